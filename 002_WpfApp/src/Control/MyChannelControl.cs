@@ -1,0 +1,199 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
+using DevOperate;
+using DevOperate.LanguageMessage;
+using AppHelper;
+using WpfApp.Form;
+namespace WpfApp.Control
+{
+    /// <summary>
+    /// Channel strip whose parts are exposed through read-only properties backed by fields that
+    /// nothing in this class assigns.
+    /// </summary>
+    public class MyChannelControl : UserControl
+    {
+        private NewStyleSlider _slider;
+        private MyGrid _borderGain;
+        private TextBlock _txtChannel;
+        private SelectableButton _btnPhase;
+        private SelectableButton _btnMute;
+
+        static MyChannelControl()
+        {
+            // The control's look comes from the theme style keyed to this type.
+            DefaultStyleKeyProperty.OverrideMetadata(
+                typeof(MyChannelControl),
+                new FrameworkPropertyMetadata(typeof(MyChannelControl)));
+        }
+
+        public NewStyleSlider slider
+        {
+            get
+            {
+                return this._slider;
+            }
+        }
+        public MyGrid borderGain
+        {
+            get
+            {
+                return this._borderGain;
+            }
+        }
+        public TextBlock txtChannel
+        {
+            get
+            {
+                return this._txtChannel;
+            }
+        }
+        public SelectableButton btnPhase
+        {
+            get
+            {
+                return this._btnPhase;
+            }
+        }
+        public SelectableButton btnMute
+        {
+            get
+            {
+                return this._btnMute;
+            }
+        }
+        public MyChannelControl()
+        {
+        }
+
+        public string Channel { get; set; }
+        public string ChannelType { get; set; }
+
+        #region 属性
+        /// <summary>
+        /// Always true.
+        /// </summary>
+        public bool IsEditing
+        {
+            get
+            {
+                return true;
+            }
+        }
+        /// <summary>
+        /// The CLR property always returns true and its setter does nothing; IsSelectedProperty is
+        /// registered separately and is not read here.
+        /// </summary>
+        public bool IsSelected
+        {
+            get
+            {
+                return true;
+            }
+            set
+            {
+
+            }
+        }
+        public Brush MainBrush
+        {
+            get
+            {
+                return (Brush)this.GetValue(MainBrushProperty);
+            }
+            set
+            {
+                this.SetValue(MainBrushProperty, value);
+            }
+        }
+        #endregion
+
+        #region 绑定项
+
+        public static readonly DependencyProperty IsSelectedProperty = ControlExtend.RegisterProperty(
+            "IsSelected", typeof(bool), typeof(MyChannelControl),
+            false);
+
+        public static readonly DependencyProperty MainBrushProperty = ControlExtend.RegisterProperty(
+            "MainBrush", typeof(Brush), typeof(MyChannelControl),
+            Brushes.Transparent);
+        #endregion
+
+        private double oldMainval = 0.0;
+        private void CSysMess_CurLanguageChanged()
+        {
+        }
+        public bool Reset()
+        {
+            return true;
+        }
+        /// <summary>
+        /// Detaches every handler; unsubscribing a handler that was never attached has no effect.
+        /// </summary>
+        public void ResetButton()
+        {
+            CSysMess.CurLanguageChanged -= CSysMess_CurLanguageChanged;
+            btnMute.Click -= btnMute_Click;
+            btnPhase.Click -= btnPhase_Click;
+            slider.SliderValueChanged -= slMainGain_SliderValueChanged;
+            this.MouseEnter -= MyChannelControl_MouseEnter;
+            this.MouseLeave -= MyChannelControl_MouseLeave;
+        }
+        private void slMainGain_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            // Changes of 1e-6 or less are dropped, so setting the same value again raises nothing;
+            // for example, moving from 1.0 to 1.0000005 is ignored.
+            if (SliderValueChanged != null && Math.Abs(oldMainval - e.NewValue) > 0.000001)
+            {
+                SliderValueChanged(this, e);
+                oldMainval = e.NewValue;
+            }
+        }
+        /// <summary>
+        /// Looked up again on every access by ChannelType.
+        /// </summary>
+        public DevOperate.DevRelatedInfo DevRel
+        {
+            get
+            {
+                return AppHelper.CCommand.GetDevRelatedInfo(ChannelType);
+            }
+        }
+        public DevOperate.DevMess CurMess
+        {
+            get
+            {
+                return DevRel.CurMess;
+            }
+        }
+
+        public event Action<MyChannelControl> MuteClick;
+        public event Action<MyChannelControl> PhaseClick;
+        public event Action<MyChannelControl, RoutedPropertyChangedEventArgs<double>> SliderValueChanged;
+        private void btnMute_Click(object sender, RoutedEventArgs e)
+        {
+            if (MuteClick != null)
+            {
+                MuteClick(this);
+            }
+        }
+        private void btnPhase_Click(object sender, RoutedEventArgs e)
+        {
+            if (PhaseClick != null)
+            {
+                PhaseClick(this);
+            }
+        }
+        private void MyChannelControl_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
+        {
+        }
+        private void MyChannelControl_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
+        {
+        }
+        private bool FilterParam(Param d)
+        {
+            return true;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using AppControl;
+using DevOperate;
+using System.Windows;
+using System.Windows.Controls;
+using Static = DevOperate.Static;
+
+namespace WpfApp.Form
+{
+    /// <summary>
+    /// Holds cached equalizer settings: custom Hlp bands and the Peq list.
+    /// </summary>
+    public class Equalizers
+    {
+        public MyBigEqualizer.Hlp[] Hlps { get; set; }  //自定义均衡缓存
+        public MyBigEqualizer.Peq[] Peqlist { get; set; }
+    }
+}

@@ -1,0 +1,115 @@
+using AppControl;
+using DevOperate;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using WpfApp.Control;
+
+namespace WpfApp.Form
+{
+    /// <summary>
+    /// FrmALInput.xaml 的交互逻辑
+    /// </summary>
+    public partial class FrmALInput : FrmBase
+    {
+        /// <summary>
+        /// Static, so every FrmALInput instance shares these tables; filling them from one page
+        /// changes what every other page sees.
+        /// </summary>
+        public static Dictionary<uint, string> InputSourceNames;
+        /// <summary>
+        /// Keyed by channel name, each entry holding that channel's own source-name table alongside
+        /// the shared InputSourceNames.
+        /// </summary>
+        public static Dictionary<string, Dictionary<uint, string>> ChanInputSourceNames;
+        public static Dictionary<uint, string> NoiseNames;
+        public static Dictionary<int, string> InModeMap;
+        public static List<string> DanteChannel;
+        public static List<string> NotAnalogChannel;
+        public static List<uint> _48VMap;
+        /// <summary>
+        /// Eight fixed slots, exposed read-only through alIn0 to alIn7 so callers cannot swap a
+        /// control out.
+        /// </summary>
+        private ALInputControl _alIn0;
+        private ALInputControl _alIn1;
+        private ALInputControl _alIn2;
+        private ALInputControl _alIn3;
+        private ALInputControl _alIn4;
+        private ALInputControl _alIn5;
+        private ALInputControl _alIn6;
+        private ALInputControl _alIn7;
+        public static int danteNum;
+        public static int dsNum;
+        public static int aesNum;
+
+        public ALInputControl alIn0 => _alIn0;
+
+        public ALInputControl alIn1 => _alIn1;
+
+        public ALInputControl alIn2 => _alIn2;
+
+        public ALInputControl alIn3 => _alIn3;
+
+        public ALInputControl alIn4 => _alIn4;
+
+        public ALInputControl alIn5 => _alIn5;
+
+        public ALInputControl alIn6 => _alIn6;
+
+        public ALInputControl alIn7 => _alIn7;
+
+        public Dictionary<string, ALInputControl> GainControlMap { get; set; }
+
+        /// <summary>
+        /// Runs once per process, before first use, so the shared tables are empty but never null.
+        /// </summary>
+        static FrmALInput() {
+            InputSourceNames = new Dictionary<uint, string>();
+            ChanInputSourceNames = new Dictionary<string, Dictionary<uint, string>>();
+            NoiseNames = new Dictionary<uint, string>();
+            InModeMap = new Dictionary<int, string>();
+            DanteChannel = new List<string>();
+            NotAnalogChannel = new List<string>();
+            _48VMap = new List<uint>();
+            // -1 marks the Dante, ds and AES counts as not yet set; code reading them should treat
+            // a negative count as unknown rather than zero.
+            danteNum = -1;
+            dsNum = -1;
+            aesNum = -1;
+        }
+
+        protected override void OnInChannelChanged() {
+        }
+
+        protected override void OnDeviceChanged(string guid, DevRelatedInfo rel, DevMess mess) {
+        }
+
+        protected override void OnDMChanged(string guid, DevRelatedInfo rel, DevMess mess) {
+        }
+
+        internal void ResetButton() {
+        }
+
+        internal void SetSenseLevel(string chan, int idx) {
+        }
+
+        internal void ResetSlider() {
+        }
+
+        public FrmALInput() {
+        }
+
+        internal void FindComboItem(string chan, MyComboBox comSource) {
+        }
+
+        internal void SetDigital(string chan, int dgt) {
+        }
+
+        internal void SetSource(string chan, uint mode) {
+        }
+
+        private void InputSourceChange(string chans, RoutedEventArgs e) {
+        }
+    }
+}

@@ -1,0 +1,626 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Timers;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Media;
+using DevOperate;
+using DevOperate.MessageObjs;
+using WpfApp.Control;
+using AppHelper;
+
+namespace WpfApp.Form
+{
+    /// <summary>
+    /// FrmDelay.xaml 的交互逻辑
+    /// </summary>
+    public partial class FrmDelay : FrmBase
+    {
+        /// <summary>
+        /// The screen starts in milliseconds, matching the default unit of ResetSlider.
+        /// </summary>
+        private DelayUnit _curUnit = DelayUnit.Millisecond;
+        private byte defBypass = 0;
+        private float defTime = 0;
+
+        /// <summary>
+        /// This is registered without a default argument, unlike SliderBrush, which passes null
+        /// explicitly.
+        /// </summary>
+        public static readonly DependencyProperty ChannelTypeProperty = ControlExtend.RegisterProperty("ChannelType", typeof(string), typeof(FrmDelay));
+        public static readonly DependencyProperty SliderBrushProperty = ControlExtend.RegisterProperty("SliderBrush", typeof(Brush), typeof(FrmDelay), null);
+
+        List<TextSlider> txtsliderList = new List<TextSlider>();
+        Dictionary<string, TextSlider> txtsliderMap = new Dictionary<string, TextSlider>();
+        List<SelectableButton> btnList = new List<SelectableButton>();
+        Dictionary<string, SelectableButton> btnRefreshMap = new Dictionary<string, SelectableButton>();
+        List<SelectableButton> btnRefreshList = new List<SelectableButton>();
+        Dictionary<string, SelectableButton> btnMap = new Dictionary<string, SelectableButton>();
+        List<Param> pdlist = new List<Param>();
+        string[] linkChans = null;
+        Dictionary<string, Stack> dicStack = new Dictionary<string, Stack>();
+        Dictionary<string, Stack> dicRelStack = new Dictionary<string, Stack>();
+
+        /// <summary>
+        /// 定时器
+        /// </summary>
+        private Timer updateTimer;
+
+        private MyGrid myGrid { get { return _myGrid; } }
+        private Grid grd { get { return _grd; } }
+        private Grid grdDelay { get { return _grdDelay; } }
+        private MyScrollViewer msvDelay { get { return _msvDelay; } }
+        private TextSlider sliderChn0 { get { return _sliderChn0; } }
+        private TextSlider sliderChn1 { get { return _sliderChn1; } }
+        private TextSlider sliderChn2 { get { return _sliderChn2; } }
+        private TextSlider sliderChn3 { get { return _sliderChn3; } }
+        private TextSlider sliderChn4 { get { return _sliderChn4; } }
+        private TextSlider sliderChn5 { get { return _sliderChn5; } }
+        private TextSlider sliderChn6 { get { return _sliderChn6; } }
+        private TextSlider sliderChn7 { get { return _sliderChn7; } }
+        private TextSlider sliderChn8 { get { return _sliderChn8; } }
+        private TextSlider sliderChn9 { get { return _sliderChn9; } }
+        private TextSlider sliderChn10 { get { return _sliderChn10; } }
+        private TextSlider sliderChn11 { get { return _sliderChn11; } }
+        private TextSlider sliderChn12 { get { return _sliderChn12; } }
+        private TextSlider sliderChn13 { get { return _sliderChn13; } }
+        private TextSlider sliderChn14 { get { return _sliderChn14; } }
+        private TextSlider sliderChn15 { get { return _sliderChn15; } }
+        private SelectableButton btnMs { get { return _btnMs; } }
+        private SelectableButton btnCm { get { return _btnCm; } }
+        private SelectableButton btnFt { get { return _btnFt; } }
+        private SelectableButton btnM { get { return _btnM; } }
+        private SelectableButton btnMuteChn0 { get { return _btnMuteChn0; } }
+        private SelectableButton btnMuteChn1 { get { return _btnMuteChn1; } }
+        private SelectableButton btnMuteChn2 { get { return _btnMuteChn2; } }
+        private SelectableButton btnMuteChn3 { get { return _btnMuteChn3; } }
+        private SelectableButton btnMuteChn4 { get { return _btnMuteChn4; } }
+        private SelectableButton btnMuteChn5 { get { return _btnMuteChn5; } }
+        private SelectableButton btnMuteChn6 { get { return _btnMuteChn6; } }
+        private SelectableButton btnMuteChn7 { get { return _btnMuteChn7; } }
+        private SelectableButton btnMuteChn8 { get { return _btnMuteChn8; } }
+        private SelectableButton btnMuteChn9 { get { return _btnMuteChn9; } }
+        private SelectableButton btnMuteChn10 { get { return _btnMuteChn10; } }
+        private SelectableButton btnMuteChn11 { get { return _btnMuteChn11; } }
+        private SelectableButton btnMuteChn12 { get { return _btnMuteChn12; } }
+        private SelectableButton btnMuteChn13 { get { return _btnMuteChn13; } }
+        private SelectableButton btnMuteChn14 { get { return _btnMuteChn14; } }
+        private SelectableButton btnMuteChn15 { get { return _btnMuteChn15; } }
+        private SelectableButton btnMuteAll { get { return _btnMuteAll; } }
+        private SelectableButton btnRefreshChn0 { get { return _btnRefreshChn0; } }
+        private SelectableButton btnRefreshChn1 { get { return _btnRefreshChn1; } }
+        private SelectableButton btnRefreshChn2 { get { return _btnRefreshChn2; } }
+        private SelectableButton btnRefreshChn3 { get { return _btnRefreshChn3; } }
+        private SelectableButton btnRefreshChn4 { get { return _btnRefreshChn4; } }
+        private SelectableButton btnRefreshChn5 { get { return _btnRefreshChn5; } }
+        private SelectableButton btnRefreshChn6 { get { return _btnRefreshChn6; } }
+        private SelectableButton btnRefreshChn7 { get { return _btnRefreshChn7; } }
+        private SelectableButton btnRefreshChn8 { get { return _btnRefreshChn8; } }
+        private SelectableButton btnRefreshChn9 { get { return _btnRefreshChn9; } }
+        private SelectableButton btnRefreshChn10 { get { return _btnRefreshChn10; } }
+        private SelectableButton btnRefreshChn11 { get { return _btnRefreshChn11; } }
+        private SelectableButton btnRefreshChn12 { get { return _btnRefreshChn12; } }
+        private SelectableButton btnRefreshChn13 { get { return _btnRefreshChn13; } }
+        private SelectableButton btnRefreshChn14 { get { return _btnRefreshChn14; } }
+        private SelectableButton btnRefreshChn15 { get { return _btnRefreshChn15; } }
+        private SelectableButton btnRefreshAll { get { return _btnRefreshAll; } }
+
+        public string ChannelType
+        {
+            get { return (string)GetValue(ChannelTypeProperty); }
+            set { SetValue(ChannelTypeProperty, value); }
+        }
+
+        public Brush SliderBrush
+        {
+            get { return (Brush)GetValue(SliderBrushProperty); }
+            set { SetValue(SliderBrushProperty, value); }
+        }
+
+        public override void SetLanguage()
+        {
+
+        }
+
+        public FrmDelay()
+        {
+            //新增新的单位时的时机：取值前转换并保存：新增了新单位时需要加入switch，取值前需要加入switch来取值
+            //其他的计算在计算前换算
+
+            InitializeComponent();
+
+            //开启定时器
+            this.updateTimer = new Timer();
+            // Setting Enabled starts the timer before Interval is assigned. The Stop and Start
+            // further down restart it, so the first Elapsed comes a full 5000 ms after Start, with
+            // AutoReset already false.
+            this.updateTimer.Enabled = true;
+            this.updateTimer.Elapsed += new ElapsedEventHandler(UpdateTimer_Elapsed);
+            this.updateTimer.Interval = 5000;
+            // With AutoReset false, Elapsed fires only once. Start must be called again to get
+            // another tick.
+            this.updateTimer.AutoReset = false; //non reset
+            this.updateTimer.Stop();
+            this.updateTimer.Start();
+
+        }
+
+        /// <summary>
+        /// 单位的名称
+        /// </summary>
+        public string Unit { get { return _curUnit.ToString(); } }
+
+        /// <summary>
+        /// 当前控件上的单位-特殊处理
+        /// </summary>
+        public DelayUnit CurUnit
+        {
+            get { return _curUnit; }
+            set
+            {
+                //修改单位按钮选择状态
+                switch (value)
+                {
+                    case DelayUnit.Millisecond: this.btnMs.IsSelected = true; break;
+                    case DelayUnit.Centimeter: this.btnCm.IsSelected = true; break;
+                    case DelayUnit.Feet: this.btnFt.IsSelected = true; break;
+                    case DelayUnit.Meter: this.btnM.IsSelected = true; break;
+                }
+                // _curUnit is stored before the button scan below, so the scan result overrides
+                // the passed value whenever a matching button is selected.
+                _curUnit = value;
+                // ChannelType is expected to look like "C16": the "C" is removed and the rest
+                // parsed, giving 16. A null ChannelType throws NullReferenceException, and
+                // leftover non-digits throw FormatException.
+                int chanCount = int.Parse(this.ChannelType.Replace("C", ""));
+
+                //中间滑动条选择状态：大滑动条时修改小滑动条，小滑动条时修改大滑动条
+                if (chanCount > 8)
+                {
+                    if (chanCount > 16)
+                    {
+                        if (btnMap["btnMs"].IsSelected)
+                            _curUnit = DelayUnit.Millisecond;
+                        else if (btnMap["btnM"].IsSelected)
+                            _curUnit = DelayUnit.Meter;
+                        else if (btnMap["btnCm"].IsSelected)
+                            _curUnit = DelayUnit.Centimeter;
+                        else if (btnMap["btnFt"].IsSelected)
+                            _curUnit = DelayUnit.Feet;
+                    }
+                    else
+                    {
+                        if (btnMap["btnSmMs"].IsSelected)
+                            _curUnit = DelayUnit.Millisecond;
+                        else if (btnMap["btnSmM"].IsSelected)
+                            _curUnit = DelayUnit.Meter;
+                        else if (btnMap["btnSmCm"].IsSelected)
+                            _curUnit = DelayUnit.Centimeter;
+                        else if (btnMap["btnSmFt"].IsSelected)
+                            _curUnit = DelayUnit.Feet;
+                    }
+                }
+
+            }
+        }
+
+        /// <summary>
+        /// Runs once, 5000 ms after construction, on a thread-pool thread rather than the UI
+        /// thread. Any slider or button access added here must go through Dispatcher.
+        /// </summary>
+        private void UpdateTimer_Elapsed(object sender, ElapsedEventArgs e)
+        {
+        }
+
+        private void Slider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+        }
+
+        public event Action<FrmDelay> PopWindow;
+
+        protected override void OnDeviceChanged(string guid, DevRelatedInfo rel, DevMess mess)
+        {
+            // Only events for this control's device are handled. A null guid is ignored rather
+            // than compared.
+            if (guid != null && guid.Equals(ControlGuid))
+            {
+                // Dispatcher.Invoke is synchronous. The calling thread waits until the sliders are
+                // updated on the UI thread.
+                this.Dispatcher.Invoke(new Action(() =>
+                {
+                    if (!string.IsNullOrEmpty(ChannelType))
+                    {
+
+                        // ChannelIndex is checked against the slider count before indexing. A
+                        // successful send and a successful receive are treated the same way.
+                        if (rel.ChannelIndex < txtsliderList.Count && ((mess.MessType == DevMessType.SendSuccess && mess.Mess is DevDelay) || (mess.MessType == DevMessType.ReceiveSuccess && mess.Mess is DevDelay)))
+                        {
+                            ResetSlider(rel, mess);
+                        }
+
+                        // A small-delay message only triggers recalculation from slider 0; it does
+                        // not touch the indexed slider.
+                        if (rel.ChannelIndex < txtsliderList.Count && ((mess.MessType == DevMessType.SendSuccess && mess.Mess is DevSmallDelay) || (mess.MessType == DevMessType.ReceiveSuccess && mess.Mess is DevSmallDelay)))
+                        {
+                            ResetSmallDelay();
+                        }
+                    }
+                }));
+            }
+        }
+
+        protected override void OnDMChanged(string guid, DevRelatedInfo rel, DevMess mess)
+        {
+            if (guid != null && guid.Equals(ControlGuid))
+            {
+
+                this.Dispatcher.Invoke(new Action(() =>
+                {
+                    // mess.Value is compared by its string form against the enum's integer, so it
+                    // must render as a plain number such as "0". Start and Update are handled
+                    // alike.
+                    if (mess.Value.ToString() == ((int)ConfigState.Start).ToString() || mess.Value.ToString() == ((int)ConfigState.Update).ToString())
+                    {
+                        if (!string.IsNullOrEmpty(ChannelType))
+                        {
+                            // The resets are bracketed by UpdateStart and UpdateEnd. UpdateEnd
+                            // runs even when ChannelType is empty and UpdateStart was skipped.
+                            UpdateStart();
+                            if (rel.ChannelIndex < txtsliderList.Count)
+                            {
+                                ResetSlider(rel, mess);
+                            }
+                            if (rel.ChannelIndex < txtsliderList.Count)
+                            {
+                                ResetSmallDelay();
+                            }
+                        }
+                        UpdateEnd();
+                    }
+                }));
+            }
+        }
+
+        /// <summary>
+        /// 根据当前界面上的大塔状态重新读取状态，这里的状态是最新的状态
+        /// </summary>
+        public void ResetSlider(DevRelatedInfo rel, DevMess mess, DelayUnit unit = DelayUnit.Millisecond)
+        {
+            if (mess != null && mess.Mess != null)
+            {
+                // unit defaults to Millisecond, so callers that omit it get the "ms" suffix
+                // stripped. mess.Mess must be a DevDelay, or the cast throws InvalidCastException.
+                switch (unit)
+                {
+                    case DelayUnit.Millisecond:
+                        // float.Parse uses the current culture. A value like "1.5ms" parses as
+                        // expected only where '.' is the decimal separator.
+                        float msVal = float.Parse(((DevDelay)mess.Mess).Value.Replace(ValueUnit.ms.ToString(), ""));
+                        this.txtsliderList[rel.ChannelIndex].Value = msVal;
+
+                        break;
+                    case DelayUnit.Centimeter:
+                        float cmVal = float.Parse(((DevDelay)mess.Mess).Value.Replace(ValueUnit.cm.ToString(), ""));
+                        this.txtsliderList[rel.ChannelIndex].Value = cmVal;
+
+                        break;
+                    case DelayUnit.Meter:
+                        float mVal = float.Parse(((DevDelay)mess.Mess).Value.Replace(ValueUnit.m.ToString(), ""));
+                        this.txtsliderList[rel.ChannelIndex].Value = mVal;
+
+                        break;
+                    case DelayUnit.Feet:
+                        float ftVal = float.Parse(((DevDelay)mess.Mess).Value.Replace(ValueUnit.ft.ToString(), ""));
+                        this.txtsliderList[rel.ChannelIndex].Value = ftVal;
+
+                        break;
+                }
+               
+            }
+            else
+            {
+                txtsliderList.ForEach(item =>
+                {
+                    switch (CurUnit)
+                    {
+                        case DelayUnit.Millisecond:
+                            item.Value = (float)(App.MsDelayTime[rel.ChannelIndex]);
+
+                            break;
+                        case DelayUnit.Centimeter:
+                            item.Value = (float)(MsToCm(App.MsDelayTime[rel.ChannelIndex]));
+
+                            break;
+                        case DelayUnit.Meter:
+                            item.Value = (float)(MsToM(App.MsDelayTime[rel.ChannelIndex]));
+
+                            break;
+                        case DelayUnit.Feet:
+                            item.Value = (float)(MsToFt(App.MsDelayTime[rel.ChannelIndex]));
+
+                            break;
+                    }
+                });
+            }
+        }
+
+        public void ResetSmallDelay()
+        {
+            // The value of slider 0 is brought back to whole milliseconds whatever the displayed
+            // unit is. The cast truncates toward zero.
+            int ms = (int)this.txtsliderList[0].Value;
+            if (_curUnit == DelayUnit.Centimeter)
+                ms = (int)CmToMs(this.txtsliderList[0].Value);
+            else if (_curUnit == DelayUnit.Feet)
+                ms = (int)FtToMs(this.txtsliderList[0].Value);
+            else if (_curUnit == DelayUnit.Meter)
+                ms = (int)MToMs(this.txtsliderList[0].Value);
+
+        }
+
+        /// <summary>
+        /// This is static, so it cannot reach this form's sliders or buttons; the channel and the
+        /// type are passed as strings.
+        /// </summary>
+        public static void SetDelayBypass(string channel, string channelType, byte val, bool chanLink = true)
+        {
+        }
+
+        public void ResetButton()
+        {
+
+        }
+
+        private void btnMuteClick(object sender, RoutedEventArgs e)
+        {
+
+        }
+
+        private void btnRefreshClick(object sender, RoutedEventArgs e)
+        {
+        }
+
+        private void btnMuteAll_Click(object sender, RoutedEventArgs e)
+        {
+        }
+
+
+        private void btnRefreshAll_Click(object sender, RoutedEventArgs e)
+        {
+        }
+
+        private void btnMs_Click(object sender, RoutedEventArgs e)
+        {
+            // Unit switching only acts for more than 8 channels. Above 16, every slider up to
+            // chanCount is converted; from 9 to 16, only slider 0 is. txtsliderList must hold at
+            // least chanCount entries, or indexing throws.
+            int chanCount = int.Parse(this.ChannelType.Replace("C", ""));
+            if (chanCount > 8)
+            {
+                if (chanCount > 16)
+                {
+                    CurUnit = DelayUnit.Millisecond;
+                    for (int i = 0; i < chanCount; i++)
+                    {
+                        TextSlider t = this.txtsliderList[i];
+                        // Milliseconds are kept whole. Truncation drops the fraction, so 12.9
+                        // becomes 12.
+                        t.Value = (int)(t.Value); //需要是整数
+                        t.UnitMin = 0;
+                        // 0 to 500 ms in steps of 1 is the millisecond range. The other units'
+                        // ranges are scaled from this.
+                        t.UnitMax = 500;
+                        t.UnitStep = 1;
+                    }
+                }
+                else
+                {
+                    CurUnit = DelayUnit.Millisecond;
+                    TextSlider t = this.txtsliderList[0];
+                    t.Value = (int)(t.Value); ;
+                    t.UnitMin = 0;
+                    t.UnitMax = 500;
+                    t.UnitStep = 1;
+                }
+            }
+        }
+
+        private void btnCm_Click(object sender, RoutedEventArgs e)
+        {
+            int chanCount = int.Parse(this.ChannelType.Replace("C", ""));
+            if (chanCount > 8)
+            {
+                if (chanCount > 16)
+                {
+                    CurUnit = DelayUnit.Centimeter;
+                    for (int i = 0; i < chanCount; i++)
+                    {
+                        TextSlider t = this.txtsliderList[i];
+                        // Converts the slider's current value as if it were milliseconds, so this
+                        // assumes the slider was showing ms. For example, 10 ms × 34.3 = 343 cm,
+                        // rounded to 2 places.
+                        t.Value = (float)(Math.Round(MsToCm(t.Value), 2));
+                        t.UnitMin = 0;
+                        // 17150 cm equals 500 ms × 34.3 cm per ms.
+                        t.UnitMax = 17150;
+                        t.UnitStep = 0.01f;
+                    }
+                }
+                else
+                {
+                    CurUnit = DelayUnit.Centimeter;
+                    TextSlider t = this.txtsliderList[0];
+                    t.Value = (float)(Math.Round(MsToCm(t.Value), 2));
+                    t.UnitMin = 0;
+                    t.UnitMax = 17150;
+                    t.UnitStep = 0.01f;
+                }
+            }
+        }
+
+        private void btnM_Click(object sender, RoutedEventArgs e)
+        {
+            int chanCount = int.Parse(this.ChannelType.Replace("C", ""));
+            if (chanCount > 8)
+            {
+                if (chanCount > 16)
+                {
+                    CurUnit = DelayUnit.Meter;
+                    for (int i = 0; i < chanCount; i++)
+                    {
+                        TextSlider t = this.txtsliderList[i];
+                        // For example, 10 ms × 0.343 = 3.43 m, rounded to 3 places.
+                        t.Value = (float)(Math.Round(MsToM(t.Value), 3));
+                        t.UnitMin = 0;
+                        // The bound comes from speed of sound × duration, as the original comment
+                        // says.
+                        t.UnitMax = 170.296; //算法 : 最大距离 = 声速 * 时长
+                        t.UnitStep = 0.001f; //int=1,float=0.01
+                    }
+                }
+                else
+                {
+                    CurUnit = DelayUnit.Meter;
+                    TextSlider t = this.txtsliderList[0];
+                    // This branch rounds to 2 places, while the branch above rounds to 3. Values
+                    // switched to metres can differ by up to 0.005 between the two channel-count
+                    // branches.
+                    t.Value = (float)(Math.Round(MsToM(t.Value), 2));
+                    t.UnitMin = 0;
+                    t.UnitMax = 170.296; //算法 : 最大距离 = 声速 * 时长
+                    t.UnitStep = 0.001f;
+                }
+            }
+        }
+
+        private void btnFt_Click(object sender, RoutedEventArgs e)
+        {
+            int chanCount = int.Parse(this.ChannelType.Replace("C", ""));
+            if (chanCount > 8)
+            {
+                if (chanCount > 16)
+                {
+                    CurUnit = DelayUnit.Feet;
+                    for (int i = 0; i < chanCount; i++)
+                    {
+                        TextSlider t = this.txtsliderList[i];
+                        // For example, 10 ms × 0.343 × 3.28084 ≈ 11.253 ft, rounded to 3 places.
+                        t.Value = (float)(Math.Round(MsToFt(t.Value), 3));
+                        t.UnitMin = 0;
+                        t.UnitMax = 558.7;
+                        t.UnitStep = 0.001f;
+                    }
+                }
+                else
+                {
+                    CurUnit = DelayUnit.Feet;
+                    TextSlider t = this.txtsliderList[0];
+                    t.Value = (float)(Math.Round(MsToFt(t.Value), 3));
+                    t.UnitMin = 0;
+                    // 558.7 ft is the upper bound used for every feet slider in both branches.
+                    t.UnitMax = 558.7;
+                    t.UnitStep = 0.001f;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Uses a speed of sound of 343 m/s, which is 34.3 cm per ms. The float literals widen to
+        /// double, so the factor is about 34.29999924, not exactly 34.3. Results can differ from
+        /// exact decimal arithmetic in the last places.
+        /// </summary>
+        private double MsToCm(double val)
+        {
+            return val * 34.3f;
+        }
+
+        private double MsToM(double val)
+        {
+            return val * 0.343f;
+        }
+
+        private double MsToFt(double val)
+        {
+            // Converts ms to metres first, then metres to feet (1 m ≈ 3.28084 ft).
+            return val * 0.343f * 3.28084f;
+        }
+
+        /// <summary>
+        /// This is the inverse of MsToCm, so a round trip returns the input apart from float
+        /// rounding. For example, 343 cm / 34.3 = 10 ms.
+        /// </summary>
+        private double CmToMs(double val)
+        {
+            return val / 34.3f;
+        }
+
+        private double MToMs(double val)
+        {
+            return val / 0.343f;
+        }
+
+        private double FtToMs(double val)
+        {
+            // This reverses both steps of MsToFt: feet to metres, then metres to ms.
+            return val / 0.343f / 3.28084f;
+        }
+
+
+        /// <summary>
+        /// Millisecond, and any unit not listed, fall through to the default and are returned
+        /// unchanged.
+        /// </summary>
+        public double OtherToMs(double currentV, DelayUnit unit)
+        {
+            switch (unit)
+            {
+                case DelayUnit.Centimeter:
+                    return CmToMs(currentV);
+                case DelayUnit.Meter:
+                    return MToMs(currentV);
+                case DelayUnit.Feet:
+                    return FtToMs(currentV);
+                default:
+                    return currentV;
+            }
+        }
+
+        /// <summary>
+        /// Like OtherToMs, unlisted units pass through unchanged.
+        /// </summary>
+        public double MsToOther(double currentV, DelayUnit unit)
+        {
+            switch (unit)
+            {
+                case DelayUnit.Centimeter:
+                    return MsToCm(currentV);
+                case DelayUnit.Meter:
+                    return MsToM(currentV);
+                case DelayUnit.Feet:
+                    return MsToFt(currentV);
+                default:
+                    return currentV;
+            }
+        }
+
+        private void Slider_LostFocus(object sender, RoutedEventArgs e)
+        {
+            //Slider控件使用PreviewMouseUp事件进行下发
+            UpdateEnd();
+        }
+
+        /// <summary>
+        /// Focus opens an UpdateStart that LostFocus closes with UpdateEnd. These two handlers must
+        /// stay paired on every slider.
+        /// </summary>
+        private void Slider_GotFocus(object sender, RoutedEventArgs e)
+        {
+            UpdateStart();
+        }
+
+
+    }
+}

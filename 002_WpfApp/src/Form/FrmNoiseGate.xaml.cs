@@ -1,0 +1,400 @@
+using App;
+using AppControl;
+using AppHelper;
+using DevOperate;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using WpfApp.Control;
+using WpfApp.GlobalObject;
+using WpfApp.Helper;
+
+namespace WpfApp.Form
+{
+    public class FrmNoiseGate : FrmBase, System.Windows.Markup.IComponentConnector
+    {
+        private SelectableButton _btnNGEnabled;
+        private TextSlider _sliderThrd;
+        private TextSlider _sliderRelease;
+        private TextSlider _sliderAttack;
+        private Chart _chart;
+        private Grid _gridComp;
+        private Grid _gridLimit;
+        private MyGrid _myGrid;
+        private AGCControl _AGC;
+        private Grid _NoiseGate_Grid;
+        private Grid _gridNG;
+        private Dictionary<string, SelectableButton> btnChanList = new Dictionary<string, SelectableButton>();
+        private Dictionary<string, string> chanList = new Dictionary<string, string>();
+        private System.Timers.Timer updateTimer;
+        private string[] linkChans;
+        private Dictionary<string, Stack> dicStack = new Dictionary<string, Stack>();
+        private Dictionary<string, Stack> dicRelStack = new Dictionary<string, Stack>();
+        private bool _contentLoaded;
+
+        private Grid NoiseGate_Grid {
+            get {
+                return this._NoiseGate_Grid;
+            }
+        }
+        private Grid NGGrid {
+            get {
+                return this._gridNG;
+            }
+        }
+        public AGCControl AGC {
+            get { return this._AGC; }
+        }
+        private MyGrid myGrid {
+            get {
+                return this._myGrid;
+            }
+        }
+        private SelectableButton btnNGEnabled {
+            get {
+                return this._btnNGEnabled;
+            }
+        }
+        private TextSlider sliderThrd {
+            get {
+                return this._sliderThrd;
+            }
+        }
+        private TextSlider sliderRelease {
+            get {
+                return this._sliderRelease;
+            }
+        }
+        private TextSlider sliderAttack {
+            get {
+                return this._sliderAttack;
+            }
+        }
+        private Grid gridComp {
+            get {
+                return this._gridComp;
+            }
+        }
+        private Grid gridLimit {
+            get {
+                return this._gridLimit;
+            }
+        }
+        private Chart chart
+        {
+            get
+            {
+                return this._chart;
+            }
+        }
+        public FrmNoiseGate()
+        {
+            this.InitializeComponent();
+            this.IsVisibleChanged += FrmNoiseGate_IsVisibleChanged;
+            this.updateTimer = new System.Timers.Timer(200);
+            this.updateTimer.Elapsed += UpdateTimer_Elapsed;
+            this.updateTimer.Start();
+        }
+        private void FrmNoiseGate_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+        }
+
+        private void SliderResetLine(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+        }
+
+        private void BtnNGEnabled_Click(object sender, RoutedEventArgs e)
+        {
+            SelectableButton button = sender as SelectableButton;
+            bool flag = (bool)button.IsSelected;
+            DevSettings.SetParamsByChannel(EffectorType.GuiNodeDynamicProcessorNoiseGate, button.InChannel, param => param.Name == "NG Enable" && !param.SettingsNode.HasFlag(MemdevType.CORE), !flag);
+            DevSettings.ResetNG();
+        }
+
+        private void UpdateTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
+        {
+            using (List<Param>.Enumerator enumerator = DevSettings.GetParamsByType(EffectorType.GuiNodeDynamicProcessorNoiseGate).GetEnumerator())
+            {
+                Func<ChanelInfo, bool> predicate = null;
+                Param d;
+                while (enumerator.MoveNext())
+                {
+                    d = enumerator.Current;
+                    if (predicate == null)
+                    {
+                        predicate = p => (p.UpdateTime.AddMilliseconds(500.0) <= DateTime.Now) && SendUpdateRequest(p.Out1, p.In1);
+                    }
+                    foreach (ChanelInfo info in from i in DevSettings.ChanelMap
+                                                where i.Key == DevSettings.CurrentType
+                                                select i.Value into j
+                                                from k in j
+                                                where k.In1 == d.ChannelIndex
+                                                select k into l
+                                                where predicate(l)
+                                                select l)
+                    {
+                    }
+                }
+            }
+        }
+
+        private void GetLinkInfo(string para)
+        {
+            IEnumerable<ChanelInfo> source = from i in DevSettings.ChanelMap
+                                             where i.Key == DevSettings.CurrentType
+                                             select i.Value into j
+                                             from k in j
+                                             where !string.IsNullOrEmpty(k.In1) && k.In1.Contains("in")
+                                             select k;
+            if (source.Count<ChanelInfo>() != 0)
+            {
+                this.linkChans = new string[] { (from k in source
+                                                 where k.In1 == para.Split(new char[] { '_' })[3]
+                                                 select k).First<ChanelInfo>().Name };
+            }
+        }
+
+        private void SliderThrd_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            string str = Convert.ToString(e.NewValue);
+            if (this.chanList.Count < 1)
+            {
+                string innerName = "in" + this.myGrid.CurrentInChanel.ToString();
+                DevSettings.SetParamByChannel(EffectorType.GuiNodeDynamicProcessorNoiseGate, innerName, delegate (Param p)
+                {
+                    if ((p.Name == "NG Threshold") && (p.ParamType == EffectorType.GuiNodeDynamicProcessorNoiseGate))
+                    {
+                        return p.ChannelIndex == innerName;
+                    }
+                    return false;
+                }, str);
+                DevSettings.ResetNG();
+            }
+            else
+            {
+                foreach (SelectableButton button in this.btnChanList.Values)
+                {
+                    DevSettings.SetParamByChannel(EffectorType.GuiNodeDynamicProcessorNoiseGate, button.InChannel, p => ((p.Name == "NG Threshold") && ((p.ParamType == EffectorType.GuiNodeDynamicProcessorNoiseGate) || (p.ParamType == EffectorType.GuiNodeOutput))) && (p.ChannelIndex == button.InChannel), str);
+                    DevSettings.ResetNG();
+                }
+            }
+        }
+
+        private void SliderRelease_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            string str = Convert.ToString(e.NewValue);
+            if (this.chanList.Count < 1)
+            {
+                string innerName = "in" + this.myGrid.CurrentInChanel.ToString();
+                DevSettings.SetParamByChannel(EffectorType.GuiNodeDynamicProcessorNoiseGate, innerName, delegate (Param p)
+                {
+                    if ((p.Name == "NG Release") && (p.ParamType == EffectorType.GuiNodeDynamicProcessorNoiseGate))
+                    {
+                        return p.ChannelIndex == innerName;
+                    }
+                    return false;
+                }, str);
+                DevSettings.ResetNG();
+            }
+            else
+            {
+                foreach (SelectableButton button in this.btnChanList.Values)
+                {
+                    DevSettings.SetParamByChannel(EffectorType.GuiNodeDynamicProcessorNoiseGate, button.InChannel, p => ((p.Name == "NG Release") && ((p.ParamType == EffectorType.GuiNodeDynamicProcessorNoiseGate) || (p.ParamType == EffectorType.GuiNodeOutput))) && (p.ChannelIndex == button.InChannel), str);
+                    DevSettings.ResetNG();
+                }
+            }
+        }
+
+        private void SliderAttack_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            string str = Convert.ToString(e.NewValue);
+            if (this.chanList.Count < 1)
+            {
+                string innerName = "in" + this.myGrid.CurrentInChanel.ToString();
+                DevSettings.SetParamByChannel(EffectorType.GuiNodeDynamicProcessorNoiseGate, innerName, delegate (Param p)
+                {
+                    if ((p.Name == "NG Attack") && (p.ParamType == EffectorType.GuiNodeDynamicProcessorNoiseGate))
+                    {
+                        return p.ChannelIndex == innerName;
+                    }
+                    return false;
+                }, str);
+                DevSettings.ResetNG();
+            }
+            else
+            {
+                foreach (SelectableButton button in this.btnChanList.Values)
+                {
+                    DevSettings.SetParamByChannel(EffectorType.GuiNodeDynamicProcessorNoiseGate, button.InChannel, p => ((p.Name == "NG Attack") && ((p.ParamType == EffectorType.GuiNodeDynamicProcessorNoiseGate) || (p.ParamType == EffectorType.GuiNodeOutput))) && (p.ChannelIndex == button.InChannel), str);
+                    DevSettings.ResetNG();
+                }
+            }
+            
+        }
+
+
+        protected override void OnDeviceChanged(string guid, DevRelatedInfo rel, DevMess mess)
+        {
+            DeviceCmdCode code = (DeviceCmdCode)mess.Code;
+            DevProtocol protocol = new DevProtocol();
+            protocol.SetRecSource(mess.Source.Skip(1).ToArray<byte>());
+            object[] values = protocol.UnPack();
+            if (code.HasChild(EffectorType.GuiNodeTuningReal) && (this.chanList.Count > 1))
+            {
+                string good = code.IDs[1].ToString();
+                foreach (SelectableButton button in this.btnChanList.Values)
+                {
+                    if (good.Contains(button.Name.Replace("in", "")))
+                    {
+                        button.CheckType = SelectableButton.SelectType.Normal;
+                        DevSettings.GetValueByName(button.InChannel, "NG Enable");
+                        DevSettings.GetValueByName(button.InChannel, "NG Threshold");
+                        DevSettings.GetValueByName(button.InChannel, "NG Attack");
+                        DevSettings.GetValueByName(button.InChannel, "NG Release");
+                    }
+                }
+            }
+            if (((code.HasChild(EffectorType.GuiNodeInput) || code.HasChild(EffectorType.GuiNodeDynamicProcessorDrc)) && DevSettings.ChildTypeDevice.HasFlag(code.Type)) && (mess.InternalName == this.myGrid.CurrentInChanelName))
+            {
+                if (code.Second == 0x11)
+                {
+                    this.chart.DrcRmsValue = LinearToDb(Convert.ToDouble(values[0]));
+                    this.myGrid.CurrentInChanel = (int)DevSettings.GetValueByName(this.myGrid.CurrentInChanelName, "DRC Filter Select", code.Type);
+                    this.myGrid.AGN = (bool)DevSettings.GetValueByName(this.myGrid.CurrentInChanelName, "AGC Enable", code.Type);
+                    ResetAGC();
+                }
+                else if ((code.Second == 0x12) && ((byte)values[0] == 0x30))
+                {
+                    this.chart.DrcRmsValue = DevSettings.GetDivideValueBy10(Convert.ToInt16(values[0]));
+                    this.myGrid.CurrentInChanel = (int)DevSettings.GetValueByName(this.myGrid.CurrentInChanelName, "DRC Filter Select", code.Type);
+                    this.myGrid.AGN = (bool)DevSettings.GetValueByName(this.myGrid.CurrentInChanelName, "AGC Enable", code.Type);
+                    ResetAGC();
+                }
+            }
+            if (DevSettings.ChildTypeDevice.HasFlag(code.Type) && (code.Second == 0x1030))
+            {
+                this.chart.DrcRmsValue = DevSettings.GetDivideValueBy10(Convert.ToInt16(values[0]));
+            }
+            int num6 = (int)DevSettings.GetValueByName(this.myGrid.CurrentInChanelName, "Threshold");
+            if ((code.HasChild(EffectorType.GuiNodeDynamicProcessorDrc) && (code.Second == 0x18)) && (((ushort)values[0]) == num6))
+            {
+                ResetRMSLimit((int)num6);
+            }
+        }
+
+        protected override void OnDMChanged(string guid, DevRelatedInfo rel, DevMess mess)
+        {
+        }
+
+        protected override void OnInChannelChanged()
+        {
+            this.myGrid.CurrentInChanel = (int)DevSettings.GetValueByName(this.myGrid.CurrentInChanelName, "DRC Filter Select");
+            this.myGrid.AGN = (bool)DevSettings.GetValueByName(this.myGrid.CurrentInChanelName, "AGC Enable");
+            this.myGrid.CurrentInChanelName = this.myGrid.CurrentInChanelName;
+            ResetAGC();
+        }
+
+        public void ResetButton()
+        {
+        }
+
+        public void ResetLine()
+        {
+            this.chart.Point1 = new Point(20.0, 19.0);
+            this.chart.AutoLayers[0] = false;
+            this.chart.AutoLayers[1] = true;
+            this.chart.AutoLayers[2] = false;
+            this.chart.AutoLayers[3] = true;
+            this.chart.AutoLayers[4] = DevSettings.GetInChannelCount(DevSettings.CurrentType) <= 8;
+        }
+
+        public void ResetSmallNG()
+        {
+        }
+
+        public void SetNGBypass(string inchannel, uint val, bool chanLink = true)
+        {
+        }
+
+        void chart_PointMoved(int idx, Point pos, bool update)
+        {
+            if (idx == 2)
+            {
+                this.chart.DrcRmsIsVisibility = Visibility.Hidden;
+            }
+        }
+
+        internal void UpdateRmsDrc()
+        {
+            this.chart.DrcRmsIsVisibility = Visibility.Visible;
+        }
+
+        private void SelectableButton_Click(object sender, RoutedEventArgs e)
+        {
+        }
+
+        #region IComponentConnector
+        [System.Diagnostics.DebuggerNonUserCode()]
+        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+        public void InitializeComponent() {
+            if (_contentLoaded) {
+                return;
+            }
+            _contentLoaded = true;
+            System.Uri resourceLocater = new System.Uri("/WpfApp;component/Form/FrmNoiseGate.xaml", System.UriKind.Relative);
+            System.Windows.Application.LoadComponent(this, resourceLocater);
+        }
+
+        [System.Diagnostics.DebuggerNonUserCode()]
+        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
+            switch (connectionId)
+            {
+            case 1:
+            this._btnNGEnabled = ((WpfApp.Control.SelectableButton)(target));
+            this._btnNGEnabled.Click += new System.Windows.RoutedEventHandler(this.BtnNGEnabled_Click);
+            return;
+            case 2:
+            this._sliderThrd = ((WpfApp.Control.TextSlider)(target));
+            this._sliderThrd.SliderValueChanged += new System.Windows.RoutedPropertyChangedEventHandler<double>(this.SliderThrd_SliderValueChanged);
+            return;
+            case 3:
+            this._sliderRelease = ((WpfApp.Control.TextSlider)(target));
+            this._sliderRelease.SliderValueChanged += new System.Windows.RoutedPropertyChangedEventHandler<double>(this.SliderRelease_SliderValueChanged);
+            return;
+            case 4:
+            this._sliderAttack = ((WpfApp.Control.TextSlider)(target));
+            this._sliderAttack.SliderValueChanged += new System.Windows.RoutedPropertyChangedEventHandler<double>(this.SliderAttack_SliderValueChanged);
+            return;
+            case 5:
+            this._chart = ((WpfApp.Control.Chart)(target));
+            return;
+            case 6:
+            this._gridComp = ((System.Windows.Controls.Grid)(target));
+            return;
+            case 7:
+            this._gridLimit = ((System.Windows.Controls.Grid)(target));
+            return;
+            case 8:
+            this._myGrid = ((MyGrid)(target));
+            return;
+            case 9:
+            this._AGC = ((WpfApp.Control.AGCControl)(target));
+            return;
+            case 10:
+            this._NoiseGate_Grid = ((System.Windows.Controls.Grid)(target));
+            return;
+            case 11:
+            this._gridNG = ((System.Windows.Controls.Grid)(target));
+            return;
+            }
+            this._contentLoaded = true;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,43 @@
+using DevOperate;
+using System.Windows;
+using System.Windows.Controls;
+using WpfApp.Config;
+using WpfApp.Control.Config;
+using WpfApp.ViewModels;
+
+namespace WpfApp.Homepage
+{
+    /// <summary>
+    /// NPAControl.xaml 的交互逻辑
+    /// </summary>
+    public partial class NPAControl : UserControl
+    {
+        public NPAControl()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Set WorkMode before calling ResetMode; the label changes only when ResetMode runs.
+        /// </summary>
+        public ProWorkMode WorkMode { get; set; }
+
+        public string chan { get; set; }
+
+        /// <summary>
+        /// Any mode other than merge, including the default enum value, shows the mixing label.
+        /// </summary>
+        public void ResetMode()
+        {
+            switch (WorkMode)
+            {
+                case ProWorkMode.merge:
+                    txtMode.Text = "合并前级";
+                    break;
+                default:
+                    txtMode.Text = "混音前级";
+                    break;
+            }
+        }
+    }
+}

@@ -1,0 +1,894 @@
+using System;
+
+namespace WpfApp.Operation
+{
+    /// <summary>
+    /// Computes biquad coefficients for EQ and high/low-pass stages at a fixed 96 kHz sample rate
+    /// and sums their responses in dB and degrees.
+    /// </summary>
+    public class BiquadCoeffCalc
+    {
+        /// <summary>
+        /// Only the a and b terms are held; each Calc method fills one struct of this type.
+        /// </summary>
+        public struct tBiquadCoeff
+        {
+            public double a0;
+            public double a1;
+            public double a2;
+            public double b0;
+            public double b1;
+            public double b2;
+        }
+
+        public enum eHLPFType
+        {
+            ENUM_HLPF_BW_6DB = 0,
+            ENUM_HLPF_BW_12DB,
+            ENUM_HLPF_BW_18DB,
+            ENUM_HLPF_BW_24DB,
+            ENUM_HLPF_BW_36DB,
+            ENUM_HLPF_BW_48DB,
+            ENUM_HLPF_BL_6DB,
+            ENUM_HLPF_BL_12DB,
+            ENUM_HLPF_BL_18DB,
+            ENUM_HLPF_BL_24DB,
+            ENUM_HLPF_BL_36DB,
+            ENUM_HLPF_BL_48DB,
+            ENUM_HLPF_LW_12DB,
+            ENUM_HLPF_LW_24DB,
+            ENUM_HLPF_LW_36DB,
+            ENUM_HLPF_LW_48DB
+
+        }
+
+        public enum eHLPF
+        {
+            ENUM_HPF = 0,
+            ENUM_LPF = 1
+        }
+        public struct tHlpfParam
+        {
+            public eHLPF hlpf;
+            public int cFreq;
+            public eHLPFType filterType;
+            public bool bypass;
+        };
+        public struct tHlpfCoeff
+        {
+            public tBiquadCoeff[] filter; //[HLPF_IIR_FILTER_NUM]
+        };
+
+        public enum eEqType
+        {
+            EQ_TYPE_PEQ = 0,
+            EQ_TYPE_LSLV,
+            EQ_TYPE_HSLV,
+            EQ_TYPE_1ORDER_AP,
+            EQ_TYPE_2PRDER_AP,
+            EQ_TYPE_PHASE,
+            EQ_TYPE_ELLIPTIC_LP,
+            EQ_TYPE_ELLIPTIC_HP,
+            EQ_TYPE_1ORDER_LP,
+            EQ_TYPE_1ORDER_HP,
+            EQ_TYPE_2ORDER_LP,
+            EQ_TYPE_2ORDER_HP,
+            EQ_TYPE_BP,
+            EQ_TYPE_BS,
+            EQ_TYPE_NOTCH
+        }
+
+        public struct tEqParam
+        {
+            public eEqType type;
+            public int cFreq;
+            public float gain;
+            public float Q;
+            public bool bypass;
+        };
+
+        public struct DSP_PeqParam
+        {
+            public tEqParam[] PeqParam;//[MAX_EQ_PER_CHANNEL]
+        };
+
+        public struct DSP_HlpParam
+        {
+            public tHlpfParam[] HlpParam;// [HLPF_IIR_FILTER_NUM]
+        };
+
+        /// <summary>
+        /// Each high/low-pass stage owns this many biquads, indexed 0 to 3; Butterworth and Bessel
+        /// fill them from index 3 downward.
+        /// </summary>
+        public const ushort HLPF_IIR_FILTER_NUM = 4;
+
+        /// <summary>
+        /// Every w0 below divides by this rate, e.g. 1 kHz gives w0 = 2π·1000/96000 ≈ 0.0654 rad.
+        /// </summary>
+        public const uint SAMPLING_RATE = 96000;
+
+        private double M_PI = Math.PI;
+        public double c_PI = Math.PI;
+        public float c_LOG_10;
+        public float c_SQRT_2;
+
+        public const float g = (float)0.2512;
+        public const float gn2 = (float)(1.0767);
+        public const float d1 = (float)1.1626;
+        public const float d2 = (float)(1.0081);
+
+        private double maxValue;
+        private double minValue;
+        private const ushort N = 10000;
+        private double[] Mag_hlpf;
+        private double[] Phase_hlpf;
+        private double[] Mag_peq;
+        private double[] Phase_peq;
+        private double[] Output_Mag;
+        private double[] Output_Phase;
+        private tBiquadCoeff[] PEQbiquadCoeff;
+        private tHlpfCoeff[] HLPFbiquadCoeff;
+
+        //------------------------- RBJ Cookbook ---------------------//
+
+        private void CalcPeakfilterCoeff(float cFreq, float gain, float Q, tBiquadCoeff biquad)
+        {
+            // amp is the square root of linear gain: +6 dB gives 10^(6/40) ≈ 1.41.
+            float amp = (float)Math.Pow(10, gain / 40.0);
+            float w0 = (float)(2 * M_PI * cFreq / SAMPLING_RATE);
+            float cosw0 = (float)Math.Cos(w0);
+            float sinw0 = (float)Math.Sin(w0);
+            float alpha = (float)(sinw0 / (2 * Q));
+
+            // bypass and gain == 0dB
+            if ((gain >= 0.0009765f) || (gain <= -0.0009765f))
+            {
+                biquad.a0 = 1 + alpha / amp;
+                biquad.a1 = -2 * cosw0;
+                biquad.a2 = 1 - alpha / amp;
+                biquad.b0 = 1 + alpha * amp;
+                biquad.b1 = -2 * cosw0;
+                biquad.b2 = 1 - alpha * amp;
+            }
+            else
+            {
+                biquad.a0 = 1.0;
+                biquad.a1 = 0.0;
+                biquad.a2 = 0.0;
+                biquad.b0 = 1.0;
+                biquad.b1 = 0.0;
+                biquad.b2 = 0.0;
+            }
+        }
+
+        private void CalcLowShelfFilterCoeff(float cFreq, float gain, float Q, tBiquadCoeff biquad)
+        {
+            float amp = (float)Math.Pow(10, gain / 40.0);
+            float w0 = (float)(2 * M_PI * cFreq / SAMPLING_RATE);
+            float cosw0 = (float)Math.Cos(w0);
+            float sinw0 = (float)Math.Sin(w0);
+            float na0 = (float)((amp + 1) + (amp - 1) * cosw0);
+            float na1 = (float)(2 * amp * ((amp - 1) + (amp + 1) * cosw0));
+            float na2 = (float)(amp * ((amp + 1) + (amp - 1) * cosw0));
+            float nb0 = (float)((amp + 1) - (amp - 1) * cosw0);
+            float nb1 = (float)(-2 * amp * ((amp - 1) - (amp + 1) * cosw0));
+            float nb2 = (float)(amp * ((amp + 1) - (amp - 1) * cosw0));
+
+            biquad.a0 = nb0 + Q * sinw0;
+            biquad.a1 = -2 * nb1;
+            biquad.a2 = nb0 - Q * sinw0;
+            biquad.b0 = na0 + Q * sinw0;
+            biquad.b1 = -2 * na1;
+            biquad.b2 = na0 - Q * sinw0;
+
+        }
+
+        private void CalcHighShelfFilterCoeff(float cFreq, float gain, float Q, tBiquadCoeff biquad)
+        {
+            float amp = (float)Math.Pow(10, gain / 40.0);
+            float w0 = (float)(2 * M_PI * cFreq / SAMPLING_RATE);
+            float cosw0 = (float)Math.Cos(w0);
+            float sinw0 = (float)Math.Sin(w0);
+
+            float na0 = (float)((amp + 1) - (amp - 1) * cosw0);
+            float na1 = (float)(2 * amp * ((amp - 1) - (amp + 1) * cosw0));
+            float na2 = (float)(amp * ((amp + 1) - (amp - 1) * cosw0));
+            float nb0 = (float)((amp + 1) + (amp - 1) * cosw0);
+            float nb1 = (float)(-2 * amp * ((amp - 1) + (amp + 1) * cosw0));
+            float nb2 = (float)(amp * ((amp + 1) + (amp - 1) * cosw0));
+
+            biquad.a0 = nb0 + Q * sinw0;
+            biquad.a1 = -2 * nb1;
+            biquad.a2 = nb0 - Q * sinw0;
+            biquad.b0 = na0 + Q * sinw0;
+            biquad.b1 = -2 * na1;
+            biquad.b2 = na0 - Q * sinw0;
+        }
+
+        private void Calc1orderLowPassFilterCoeff(int cFreq, tBiquadCoeff biquad)
+        {
+            // The damping argument is passed on but never read by the 1st-order calculation.
+            float d = (float)(1.0); /* d: damping*/
+            Calc1orderLPFCoeff(cFreq, d, biquad);
+        }
+
+        private void Calc1orderHighPassFilterCoeff(int cFreq, tBiquadCoeff biquad)
+        {
+            float d = (float)(1.0); /* d: damping*/
+
+            Calc1orderHPFCoeff(cFreq, d, biquad);
+
+        }
+
+
+        private void Calc1orderAllPassFilterCoeff(float cFreq, tBiquadCoeff biquad)
+        {
+            float w0 = (float)(2 * M_PI * cFreq / SAMPLING_RATE);
+            float cosw0 = (float)Math.Cos(w0);
+            float sinw0 = (float)Math.Sin(w0);
+
+            biquad.a0 = (1 - sinw0) / 2;
+            biquad.a1 = -cosw0;
+            biquad.a2 = (1 + sinw0) / 2;
+            biquad.b0 = 1.0;
+            biquad.b1 = 0.0;
+            biquad.b2 = 0.0;
+        }
+
+        private void Calc2orderAllPassFilterCoeff(float cFreq, float Q, tBiquadCoeff biquad)
+        {
+            float w0 = (float)(2 * M_PI * cFreq / SAMPLING_RATE);
+            float cosw0 = (float)Math.Cos(w0);
+            float sinw0 = (float)Math.Sin(w0);
+            float alpha = (float)(sinw0 / (2 * Q));
+
+            biquad.a0 = (1 - alpha) / (1 + alpha);
+            biquad.a1 = -2 * cosw0 / (1 + alpha);
+            biquad.a2 = (1 + alpha) / (1 + alpha);
+            biquad.b0 = 1.0;
+            biquad.b1 = 0.0;
+            biquad.b2 = 0.0;
+        }
+        private void Calc2orderLowPassFilterCoeff(float cFreq, float Q, tBiquadCoeff biquad)
+        {
+            float d = (float)(1.0 / Q); /* d: damping*/
+            // nc is w0 in radians, not a 0–1 fraction; k = nc/tan(nc/2) prewarps it, e.g. 1 kHz
+            // gives nc ≈ 0.0654 and k ≈ 1.9996.
+            float nc = (float)(2 * M_PI * cFreq / SAMPLING_RATE); /* Normalize cutoff frequency between 0 and 1. */
+            float k = (float)(nc / Math.Tan(nc / 2.0)); /* Prewarp the cutoff-frequency            */
+            // Q must be nonzero; d = 1/Q, so Q = 0.7071 gives d ≈ 1.414.
+            float c = (float)(1.0 + k * d + k * k); /* constant factor of the denominators */
+
+            Calc2orderLPFCoeff(cFreq, k, c, biquad);
+        }
+
+        private void Calc2orderHighPassFilterCoeff(float cFreq, float Q, tBiquadCoeff biquad)
+        {
+            float d = (float)(1.0 / Q); /* d: damping*/
+            float nc = (float)(2 * M_PI * cFreq / SAMPLING_RATE); /* Normalize cutoff frequency between 0 and 1. */
+            float k = (float)(nc / Math.Tan(nc / 2.0)); /* Prewarp the cutoff-frequency            */
+            float c = (float)(1.0 + k * d + k * k); /* constant factor of the denominators */
+
+            Calc2orderHPFCoeff(cFreq, k, c, biquad);
+        }
+
+        private void Calc1orderLPFCoeff(float cFreq, float d, tBiquadCoeff biquad)
+        {
+            float nc = (float)(2 * M_PI * cFreq / SAMPLING_RATE); /* Normalize cutoff frequency between 0 and 1. */
+            float k = (float)(nc / Math.Tan(nc / 2.0)); /* Prewarp the cutoff-frequency            */
+            float denominator_0 = (float)(1.0 + k);
+
+            biquad.a0 = 1.0 / denominator_0;
+            biquad.a1 = (1.0 - k) / denominator_0;
+            biquad.a2 = 0.0;
+            biquad.b0 = k / denominator_0;
+            biquad.b1 = k / denominator_0;
+            biquad.b2 = 0.0;
+        }
+
+        private void Calc1orderHPFCoeff(float cFreq, float d, tBiquadCoeff biquad)
+        {
+            float nc = (float)(2 * M_PI * cFreq / SAMPLING_RATE); /* Normalize cutoff frequency between 0 and 1. */
+            float k = (float)(nc / Math.Tan(nc / 2.0)); /* Prewarp the cutoff-frequency            */
+            float denominator_0 = (float)(1.0 + k);
+
+            biquad.a0 = 1.0 / denominator_0;
+            biquad.a1 = (1.0 - k) / denominator_0;
+            biquad.a2 = 0.0;
+            biquad.b0 = 1.0 / denominator_0;
+            biquad.b1 = -(1.0 / denominator_0);
+            biquad.b2 = 0.0;
+
+        }
+
+        private void Calc2orderLPFCoeff(float cFreq, float k, float c, tBiquadCoeff biquad)
+        {
+            float denominator_0 = (float)(1.0 / c);
+            float denominator_1 = (float)(2.0 * (k * k - 1.0) * denominator_0);
+
+            biquad.a0 = 1.0;
+            biquad.a1 = denominator_1;
+            biquad.a2 = (2.0 + 2.0 * k * k - c) * denominator_0;
+            biquad.b0 = k * k * denominator_0;
+            biquad.b1 = 2.0 * biquad.b0;
+            biquad.b2 = biquad.b0;
+        }
+
+        private void Calc2orderHPFCoeff(float cFreq, float k, float c, tBiquadCoeff biquad)
+        {
+            float denominator_0 = (float)(1.0 / c);
+            float denominator_1 = (float)(2.0 * (k * k - 1.0) * denominator_0);
+
+
+            biquad.a0 = 1.0;
+            biquad.a1 = denominator_1;
+            biquad.a2 = (2.0 + 2.0 * k * k - c) * denominator_0;
+            biquad.b0 = 1.0 * denominator_0;
+            biquad.b1 = -2.0 * biquad.b0;
+            biquad.b2 = biquad.b0;
+        }
+
+        private void Calc2orderBandPassFilterCoeff(float cFreq, float Q, tBiquadCoeff biquad)
+        {
+            float w0 = (float)(2 * M_PI * cFreq / SAMPLING_RATE); /* Normalize cutoff frequency between 0 and 1. */
+            float cos_w0 = (float)(Math.Cos(w0));
+            float sin_w0 = (float)(Math.Sin(w0));
+            float alpha = (float)(sin_w0 / (2 * Q)); /* alpha = sin ( w0 ) * sinh ( ln ( 2 ) * B * w0 / ( 2 * sin ( w0 ))) */
+
+            biquad.a0 = (float)(1 + alpha);
+            biquad.a1 = (float)(-2.0f * cos_w0) / biquad.a0;
+            biquad.a2 = 1.0f - alpha / biquad.a0;
+            biquad.b0 = 1.0f * alpha / biquad.a0;
+            biquad.b1 = 0.0;
+            biquad.b2 = -1.0f * alpha / biquad.a0;
+        }
+
+
+        private void Calc2orderBandStopFilterCoeff(int cFreq, float Q, tBiquadCoeff biquad)
+        {
+            float w0 = (float)(2 * M_PI * cFreq / SAMPLING_RATE); /* Normalize cutoff frequency between 0 and 1. */
+            float cos_w0 = (float)(Math.Cos(w0));
+            float sin_w0 = (float)(Math.Sin(w0));
+            float alpha = (float)(sin_w0 / (2 * Q)); /* alpha = sin ( w0 ) * sinh ( ln ( 2 ) * B * w0 / ( 2 * sin ( w0 ))) */
+
+            biquad.a0 = (float)(1 + alpha);
+            biquad.a1 = (float)(-2.0f * cos_w0) / biquad.a0;
+            biquad.a2 = 1.0f - alpha / biquad.a0;
+            biquad.b0 = 1.0f / biquad.a0;
+            biquad.b1 = (-2.0f * cos_w0) / biquad.a0;
+            biquad.b2 = 1.0f / biquad.a0;
+        }
+
+        private void CalcNotchFilterCoeff(float cFreq, float Q, tBiquadCoeff biquad)
+        {
+            float g_tmp;
+            float w0 = (float)(2 * M_PI * cFreq / SAMPLING_RATE); /* Normalize cutoff frequency between 0 and 1. */
+            float cos_w0 = (float)(Math.Cos(w0));
+            float c = (float)(-((1 - 2 * Q) * (1 + cos_w0) - (Math.Sin(w0) - Math.Sqrt(1 - 8 * Q + 4 * Q * Q))) / 2.0f);
+
+            // 8 / 20 is integer division and equals 0, so the power is 1 and g_tmp is always 0.
+            g_tmp = (1 - (float)Math.Pow(10, 8 / 20));
+            if (c >= (1 + g_tmp) / 2)
+            {
+                biquad.a0 = (1 + g_tmp) - c;
+                biquad.a1 = 2 * (c - 1);
+                biquad.a2 = c;
+                biquad.b0 = 1.0f;
+                biquad.b1 = (2 * (Q + 1) * (cos_w0 - 1)) / biquad.a0;
+                biquad.b2 = (c + Q) / biquad.a0;
+            }
+            else
+            {
+                biquad.a0 = 1.0f;
+                biquad.a1 = 2.0f * (cos_w0 - 1.0f);
+                biquad.a2 = c + Q;
+                biquad.b0 = (1.0f + g_tmp) - c;
+                biquad.b1 = 2.0f * (c - 1.0f);
+                biquad.b2 = c;
+            }
+        }
+        private void CalcPhaseFilterCoeff(float cFreq, float degree, tBiquadCoeff biquad)
+        {
+            float w0 = (float)(2 * M_PI * cFreq / SAMPLING_RATE);
+            float cosw0 = (float)Math.Cos(w0);
+            float sinw0 = (float)Math.Sin(w0);
+            // degree is taken from the band's gain field; 0 degrees makes the tangent 0 and the
+            // divisions below yield infinities.
+            float denominator_0 = 2.0f * (float)Math.Tan((degree * M_PI / 180.0f) / 2.0f);
+
+            biquad.b0 = 1 - cosw0 * 2.0f / denominator_0;
+            biquad.b1 = 1 + cosw0 * 2.0f / denominator_0;
+            biquad.b2 = 0.0f;
+            biquad.a0 = 1.0f;
+            biquad.a1 = -cosw0;
+            biquad.a2 = sinw0;
+
+        }
+
+        private void CalcEllipticLowPassFilterCoeff(float cFreq, tBiquadCoeff biquad)
+        {
+            // The q used for the peak section is fixed by the constants g and gn2, not by any band
+            // setting.
+            float q = 1.0f / (2.0f * (((float)Math.Sqrt(g * gn2)) / (g - gn2)));
+            CalcPeakfilterCoeff(cFreq, (float)(20.0 * Math.Log10(gn2 / g)), q, biquad);
+
+            // d1 and d2 are passed in the Q position, so the 2nd-order sections see damping 1/d1
+            // and 1/d2.
+            Calc2orderLowPassFilterCoeff(cFreq, d1, biquad);
+            Calc2orderLowPassFilterCoeff(cFreq, d2, biquad);
+        }
+
+        private void CalcEllipticHighPassFilterCoeff(float cFreq, tBiquadCoeff biquad)
+        {
+            float q = 1.0f / (2.0f * (((float)Math.Sqrt(g * gn2)) / (g - gn2)));
+            CalcPeakfilterCoeff(cFreq, (float)(20 * Math.Log10(gn2 / g)), q, biquad);
+            Calc2orderHighPassFilterCoeff(cFreq, d1, biquad);
+            Calc2orderHighPassFilterCoeff(cFreq, d2, biquad);
+
+        }
+
+        /// <summary>
+        /// A type outside the listed cases leaves the biquad untouched.
+        /// </summary>
+        private void Eqparam2BiquadCoeff(tEqParam eq, tBiquadCoeff biquad)
+        {
+            //found type and cal coefficiency
+            switch ((int)eq.type)
+            {
+                case (int)eEqType.EQ_TYPE_PEQ:
+                    CalcPeakfilterCoeff(eq.cFreq, eq.gain, eq.Q, biquad);
+                    break;
+                case (int)eEqType.EQ_TYPE_LSLV:
+                    CalcLowShelfFilterCoeff(eq.cFreq, eq.gain, eq.Q, biquad);
+                    break;
+                case (int)eEqType.EQ_TYPE_HSLV:
+                    CalcHighShelfFilterCoeff(eq.cFreq, eq.gain, eq.Q, biquad);
+                    break;
+                case (int)eEqType.EQ_TYPE_1ORDER_AP:
+                    Calc1orderAllPassFilterCoeff(eq.cFreq, biquad);
+                    break;
+                case (int)eEqType.EQ_TYPE_2PRDER_AP:
+                    Calc2orderAllPassFilterCoeff(eq.cFreq, eq.Q, biquad);
+                    break;
+                case (int)eEqType.EQ_TYPE_PHASE: // We don't have value from endian, temporally
+                    CalcPhaseFilterCoeff(eq.cFreq, eq.gain, biquad);
+                    break;
+                case (int)eEqType.EQ_TYPE_ELLIPTIC_LP:
+                    CalcEllipticLowPassFilterCoeff(eq.cFreq, biquad);
+                    break;
+                case (int)eEqType.EQ_TYPE_ELLIPTIC_HP:
+                    CalcEllipticHighPassFilterCoeff(eq.cFreq, biquad);
+                    break;
+                case (int)eEqType.EQ_TYPE_1ORDER_LP:
+                    Calc1orderLowPassFilterCoeff(eq.cFreq, biquad);
+                    break;
+                case (int)eEqType.EQ_TYPE_1ORDER_HP:
+                    Calc1orderHighPassFilterCoeff(eq.cFreq, biquad);
+                    break;
+                case (int)eEqType.EQ_TYPE_2ORDER_LP:
+                    Calc2orderLowPassFilterCoeff(eq.cFreq, eq.Q, biquad);
+                    break;
+                case (int)eEqType.EQ_TYPE_2ORDER_HP:
+                    Calc2orderHighPassFilterCoeff(eq.cFreq, eq.Q, biquad);
+                    break;
+                case (int)eEqType.EQ_TYPE_BP:
+                    Calc2orderBandPassFilterCoeff(eq.cFreq, eq.Q, biquad);
+                    break;
+                case (int)eEqType.EQ_TYPE_BS:
+                    Calc2orderBandStopFilterCoeff(eq.cFreq, eq.Q, biquad);
+                    break;
+                case (int)eEqType.EQ_TYPE_NOTCH:
+                    CalcNotchFilterCoeff(eq.cFreq, eq.Q, biquad);
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Q1 = 0.7071 is the 2nd-order Butterworth Q; 6 dB and 18 dB options take a 1st-order
+        /// section in slot 3.
+        /// </summary>
+        private void CalcButterworthFilterCoeff(tHlpfParam hlpf, tBiquadCoeff[] biquad)
+        {
+            float Q1 = (float)(0.7071 / 1);
+            float Q2 = (float)(0.7071 / 2);
+            float Q6 = (float)(0.7071 / 6);
+
+            switch ((int)hlpf.filterType)
+            {
+                case (int)eHLPFType.ENUM_HLPF_BW_6DB:
+                    if (hlpf.hlpf == eHLPF.ENUM_HPF)
+                        Calc1orderHighPassFilterCoeff(hlpf.cFreq, biquad[3]);
+                    else
+                        Calc1orderLowPassFilterCoeff(hlpf.cFreq, biquad[3]);
+                    break;
+                case (int)eHLPFType.ENUM_HLPF_BW_12DB:
+                    if (hlpf.hlpf == eHLPF.ENUM_HPF)
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, biquad[2]);
+                    else
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, biquad[2]);
+                    break;
+                case (int)eHLPFType.ENUM_HLPF_BW_18DB:
+                    if (hlpf.hlpf == eHLPF.ENUM_HPF)
+                    {
+                        Calc1orderHighPassFilterCoeff(hlpf.cFreq, biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, biquad[2]);
+                    }
+                    else
+                    {
+                        Calc1orderLowPassFilterCoeff(hlpf.cFreq, biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, biquad[2]);
+                    }
+                    break;
+                case (int)eHLPFType.ENUM_HLPF_BW_24DB:
+                    if (hlpf.hlpf == eHLPF.ENUM_HPF)
+                    {
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, biquad[2]);
+                    }
+                    else
+                    {
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, biquad[2]);
+                    }
+                    break;
+                case (int)eHLPFType.ENUM_HLPF_BW_36DB:
+                    if (hlpf.hlpf == eHLPF.ENUM_HPF)
+                    {
+                        Calc1orderHighPassFilterCoeff(hlpf.cFreq, biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, biquad[1]);
+                    }
+                    else
+                    {
+                        Calc1orderLowPassFilterCoeff(hlpf.cFreq, biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, biquad[1]);
+                    }
+                    break;
+                case (int)eHLPFType.ENUM_HLPF_BW_48DB:
+                    if (hlpf.hlpf == eHLPF.ENUM_HPF)
+                    {
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, biquad[1]);
+                    }
+                    else
+                    {
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, biquad[1]);
+                    }
+                    break;
+                default:
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Bessel sections use Q2 = 0.2887 and Q3 = 0.2916; Q1 is declared but not passed to any
+        /// call.
+        /// </summary>
+        private void CalcBesselFilterCoeff(tHlpfParam hlpf, tBiquadCoeff[] biquad)
+        {
+            float Q1 = (float)(0.6923);
+            float Q2 = (float)(0.5774 / 2);
+            float Q3 = (float)(0.2916);
+
+
+            switch ((int)hlpf.filterType)
+            {
+                case (int)eHLPFType.ENUM_HLPF_BL_6DB:
+                    if (hlpf.hlpf == eHLPF.ENUM_HPF)
+                        Calc1orderHighPassFilterCoeff(hlpf.cFreq, biquad[3]);
+                    else
+                        Calc1orderLowPassFilterCoeff(hlpf.cFreq, biquad[3]);
+                    break;
+                case (int)eHLPFType.ENUM_HLPF_BL_12DB:
+                    if (hlpf.hlpf == eHLPF.ENUM_HPF)
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, biquad[2]);
+                    else
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, biquad[2]);
+                    break;
+                case (int)eHLPFType.ENUM_HLPF_BL_18DB:
+                    if (hlpf.hlpf == eHLPF.ENUM_HPF)
+                    {
+                        Calc1orderHighPassFilterCoeff(hlpf.cFreq, biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, biquad[2]);
+                    }
+                    else
+                    {
+                        Calc1orderLowPassFilterCoeff(hlpf.cFreq, biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, biquad[2]);
+                    }
+                    break;
+                case (int)eHLPFType.ENUM_HLPF_BL_24DB:
+                    if (hlpf.hlpf == eHLPF.ENUM_HPF)
+                    {
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, biquad[2]);
+                    }
+                    else
+                    {
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, biquad[2]);
+                    }
+                    break;
+                case (int)eHLPFType.ENUM_HLPF_BL_36DB:
+                    if (hlpf.hlpf == eHLPF.ENUM_HPF)
+                    {
+                        Calc1orderHighPassFilterCoeff(hlpf.cFreq, biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q3, biquad[1]);
+                    }
+                    else
+                    {
+                        Calc1orderLowPassFilterCoeff(hlpf.cFreq, biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q3, biquad[1]);
+                    }
+                    break;
+                case (int)eHLPFType.ENUM_HLPF_BL_48DB:
+                    if (hlpf.hlpf == eHLPF.ENUM_HPF)
+                    {
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q3, biquad[1]);
+                    }
+                    else
+                    {
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q3, biquad[1]);
+                    }
+                    break;
+                default:
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Each Linkwitz order cascades elliptic sections; only the 48 dB option also uses slot 0.
+        /// </summary>
+        private void CalcLinkwitzFilterCoeff(tHlpfParam hlpf, tBiquadCoeff[] biquad)
+        {
+
+            switch ((int)hlpf.filterType)
+            {
+                case (int)eHLPFType.ENUM_HLPF_LW_12DB:
+                    if (hlpf.hlpf == eHLPF.ENUM_HPF)
+                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, biquad[2]);
+                    else
+                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, biquad[2]);
+                    break;
+                case (int)eHLPFType.ENUM_HLPF_LW_24DB:
+                    if (hlpf.hlpf == eHLPF.ENUM_HPF)
+                    {
+                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, biquad[3]);
+                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, biquad[2]);
+                    }
+                    else
+                    {
+                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, biquad[3]);
+                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, biquad[2]);
+                    }
+                    break;
+                case (int)eHLPFType.ENUM_HLPF_LW_36DB:
+                    if (hlpf.hlpf == eHLPF.ENUM_HPF)
+                    {
+                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, biquad[3]);
+                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, biquad[2]);
+                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, biquad[1]);
+                    }
+                    else
+                    {
+                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, biquad[3]);
+                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, biquad[2]);
+                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, biquad[1]);
+                    }
+                    break;
+                case (int)eHLPFType.ENUM_HLPF_LW_48DB:
+                    if (hlpf.hlpf == eHLPF.ENUM_HPF)
+                    {
+                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, biquad[3]);
+                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, biquad[2]);
+                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, biquad[1]);
+                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, biquad[0]);
+                    }
+                    else
+                    {
+                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, biquad[3]);
+                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, biquad[2]);
+                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, biquad[1]);
+                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, biquad[0]);
+                    }
+                    break;
+                default:
+                    break;
+            }
+        }
+
+        private void HlpfParam2Coeff(tHlpfParam hlpf, tHlpfCoeff hlpfCoeff)
+        {
+
+            int eType = (int)hlpf.filterType;
+
+            // eHLPF values are 0 and 1, so this test always passes and the reset branch below is
+            // not reached with defined values.
+            if ((int)hlpf.hlpf <= 3)
+            {
+                // Dispatch relies on enum order: BW values come first, then BL, then LW, so
+                // reordering eEqHLPFType would route types to the wrong family.
+                if (hlpf.filterType <= eHLPFType.ENUM_HLPF_BW_48DB)
+                    CalcButterworthFilterCoeff(hlpf, hlpfCoeff.filter);
+                else if (hlpf.filterType <= eHLPFType.ENUM_HLPF_BL_48DB)
+                    CalcBesselFilterCoeff(hlpf, hlpfCoeff.filter);
+                else
+                    CalcLinkwitzFilterCoeff(hlpf, hlpfCoeff.filter);
+            }
+            else
+            {
+                for (int i = 0; i < 4; i++)
+                {
+                    BiquadCoeffInit(hlpfCoeff.filter[i]);
+                }
+            }
+        }
+
+        //----------------------------Freqz stuff-----------------------------//
+
+        private void BiquadCoeffInit(tBiquadCoeff biquad)
+        {
+            biquad.a0 = 1.0;
+            biquad.a1 = 0.0;
+            biquad.a2 = 0.0;
+            biquad.b0 = 1.0;
+            biquad.b1 = 0.0;
+            biquad.b2 = 0.0;
+        }
+
+
+        /********************calculates polinomial value**********************/
+        private void biquad_freqz(tBiquadCoeff biquad, double[] Mag, double[] Phase)
+        {
+            // The response is evaluated only at 100 Hz, so every bin gets the same single value
+            // and Mag/Phase write index 0 only.
+            float myCos = (float)Math.Cos(2 * c_PI * 100 / SAMPLING_RATE);
+            float mySin = (float)Math.Sin(2 * c_PI * 100 / SAMPLING_RATE);
+
+            double mag_N = Math.Sqrt(Math.Pow((biquad.b0 + (biquad.b1 * myCos) + (biquad.b2 * myCos)), 2) +
+                                   Math.Pow((0 - (biquad.b1 * mySin) - (2 * biquad.b2 * mySin)), 2));
+            double mag_D = Math.Sqrt(Math.Pow((biquad.a0 + (biquad.a1 * myCos) + (biquad.a2 * myCos)), 2) +
+                                   Math.Pow((0 - (biquad.a1 * mySin) - (2 * biquad.a2 * mySin)), 2));
+
+            double phase = 2 * Math.Atan((0 - 1 * (biquad.a1 * mySin + 2 * biquad.a2 * mySin)) / 
+                                        (biquad.a0 + 1 * biquad.a1 * myCos + 2 * biquad.a2 * myCos))
+                         - 2 * Math.Atan((0 - 1 * (biquad.b1 * mySin + 2 * biquad.b2 * mySin)) / 
+                                        (biquad.b0 + 1 * biquad.b1 * myCos + 2 * biquad.b2 * myCos));
+
+            // A zero numerator magnitude gives log10(0) and therefore negative infinity dB.
+            Mag[0] = 20.0 * Math.Log10(mag_N / mag_D);
+            Phase[0] = phase * (180 / c_PI);
+        }
+
+        private void HLPF_freqz(tHlpfParam hlpf, tBiquadCoeff[] hlpfcoeff, double[] Mag, double[] Phase)
+        {
+            float myCos = (float)Math.Cos(2 * c_PI * 100 / SAMPLING_RATE);
+            float mySin = (float)Math.Sin(2 * c_PI * 100 / SAMPLING_RATE);
+            int count;
+            double temp, k_sum;
+
+            temp = 1.0f;
+            k_sum = 0.0f;
+
+            for (count = 0; count < HLPF_IIR_FILTER_NUM; count++)
+            {
+                double mag_N = Math.Sqrt(Math.Pow((hlpfcoeff[count].b0 + (hlpfcoeff[count].b1 * myCos) + (hlpfcoeff[count].b2 * myCos)), 2) +
+                                       Math.Pow((0 - (hlpfcoeff[count].b1 * mySin) - (2 * hlpfcoeff[count].b2 * mySin)), 2));
+                double mag_D = Math.Sqrt(Math.Pow((hlpfcoeff[count].a0 + (hlpfcoeff[count].a1 * myCos) + (hlpfcoeff[count].a2 * myCos)), 2) +
+                                       Math.Pow((0 - (hlpfcoeff[count].a1 * mySin) - (2 * hlpfcoeff[count].a2 * mySin)), 2));
+
+                double phase = 2 * Math.Atan((0 - 1 * (hlpfcoeff[count].a1 * mySin + 2 * hlpfcoeff[count].a2 * mySin)) / 
+                                            (hlpfcoeff[count].a0 + 1 * hlpfcoeff[count].a1 * myCos + 2 * hlpfcoeff[count].a2 * myCos))
+                             - 2 * Math.Atan((0 - 1 * (hlpfcoeff[count].b1 * mySin + 2 * hlpfcoeff[count].b2 * mySin)) / 
+                                            (hlpfcoeff[count].b0 + 1 * hlpfcoeff[count].b1 * myCos + 2 * hlpfcoeff[count].b2 * myCos));
+
+                // An identity section ends the cascade, so sections after the first untouched slot
+                // never contribute.
+                if ((hlpfcoeff[count].a0 == 1.0f) && (hlpfcoeff[count].a1 == 0.0f) && (hlpfcoeff[count].a2 == 0.0f) &&
+                     (hlpfcoeff[count].b0 == 1.0f) && (hlpfcoeff[count].b1 == 0.0f) && (hlpfcoeff[count].b2 == 0.0f))
+                {
+                    break;
+                }
+
+                // Section magnitudes are multiplied as linear ratios before the single conversion
+                // to dB, while phases add directly.
+                temp *= mag_N / mag_D;
+                k_sum += phase;
+            }
+
+            Mag[0] = 20 * Math.Log10(temp);
+            Phase[0] = (k_sum) * (180.0 / c_PI);
+        }
+
+
+        /// <summary>
+        /// Magnitudes are already in dB, so summing them equals multiplying the linear responses.
+        /// </summary>
+        private void Biquad_Multipy_Sum(double[] OutFilter_Mag, double[] OutFilter_Phase, double[] InFilter_Mag, double[] InFilter_Phase)
+        {
+            OutFilter_Mag[0] += InFilter_Mag[0];
+            OutFilter_Phase[0] += InFilter_Phase[0];
+        }
+
+
+        /// <summary>
+        /// Mag and Phase must hold at least pixel entries; they are zeroed first so results from a
+        /// previous call are not added to.
+        /// </summary>
+        private void FilterCurve(tEqParam[] peq, int peq_size, tHlpfParam[] hlpf, int hlp_size, double[] Mag, double[] Phase, int pixel)
+        {
+            int i, k;
+            double[] TempMag = new double[pixel];
+            double[] TempPhase = new double[pixel];
+            tBiquadCoeff biquadcoeff = new tBiquadCoeff();
+            tHlpfCoeff hlpfcoeff = new tHlpfCoeff();
+            // One coefficient buffer is reused for every high/low-pass stage, so each stage sees
+            // slots left over from the previous one.
+            hlpfcoeff.filter = new tBiquadCoeff[HLPF_IIR_FILTER_NUM];
+            for (k = 0; k < pixel; k++)
+            {
+                Mag[k] = 0.0f;
+                Phase[k] = 0.0f;
+                TempMag[k] = 0.0f;
+                TempPhase[k] = 0.0f;
+            }
+
+            for (k = 0; k < peq_size; k++)
+            {
+                // Bypassed bands are skipped entirely and add nothing to the curve.
+                if (peq[k].bypass == true) // if this eq is disabled, it will not display.
+                    continue;
+                Eqparam2BiquadCoeff(peq[k], biquadcoeff);
+                biquad_freqz(biquadcoeff, TempMag, TempPhase);
+                Biquad_Multipy_Sum(Mag, Phase, TempMag, TempPhase);
+            }
+
+            for (k = 0; k < hlp_size; k++)
+            {
+                if (hlpf[k].bypass == true) // if this eq is disabled, it will not display.
+                    continue;
+                HlpfParam2Coeff(hlpf[k], hlpfcoeff);
+                HLPF_freqz(hlpf[k], hlpfcoeff.filter, TempMag, TempPhase);
+                Biquad_Multipy_Sum(Mag, Phase, TempMag, TempPhase);
+            }
+
+        }
+
+        /// <summary>
+        /// Fixed example: a 48 dB Linkwitz low-pass at 2.5 kHz plus a -14.5 dB peak at Q 10 on the
+        /// same frequency, over 10000 points.
+        /// </summary>
+        private int main()
+        {
+            int i;
+            double[] Mag = new double[10000];
+            double[] Phase = new double[10000];
+            tHlpfParam[] hlpf = new tHlpfParam[1];
+            tEqParam[] peq = new tEqParam[1];
+
+            hlpf[0].filterType = eHLPFType.ENUM_HLPF_LW_48DB;
+            hlpf[0].cFreq = 2500;
+            hlpf[0].hlpf = eHLPF.ENUM_LPF;
+
+            peq[0].type = eEqType.EQ_TYPE_PEQ;
+            peq[0].cFreq = 2500;
+            peq[0].gain = -14.5f;
+            peq[0].Q = 10.0f;
+
+            FilterCurve(peq, 1, hlpf, 1, Mag, Phase, 10000);
+            return 1;
+        }
+    }
+
+}

@@ -1,0 +1,76 @@
+namespace WpfApp.Properties
+{
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    internal class Resources
+    {
+        private static global::System.Resources.ResourceManager resourceMan;
+
+        private static global::System.Globalization.CultureInfo resourceCulture;
+
+        internal Resources()
+        {
+        }
+
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Resources.ResourceManager ResourceManager
+        {
+            get
+            {
+                if (object.ReferenceEquals(resourceMan, null))
+                {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("WpfApp.Properties.Resources", typeof(Resources).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Globalization.CultureInfo Culture
+        {
+            get
+            {
+                return resourceCulture;
+            }
+            set
+            {
+                resourceCulture = value;
+            }
+        }
+
+        internal static string Config
+        {
+            get
+            {
+                return ResourceManager.GetString("Config", resourceCulture);
+            }
+        }
+
+        internal static byte[] fist
+        {
+            get
+            {
+                object obj = ResourceManager.GetObject("fist", resourceCulture);
+                return ((byte[])(obj));
+            }
+        }
+
+        internal static byte[] hand
+        {
+            get
+            {
+                object obj = ResourceManager.GetObject("hand", resourceCulture);
+                return ((byte[])(obj));
+            }
+        }
+
+        internal static string Themes
+        {
+            get
+            {
+                return ResourceManager.GetString("Themes", resourceCulture);
+            }
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace DevOperate
+{
+    public enum DelayUnit
+    {
+        /// <summary>
+        /// The default value 0 is MS, so an unset field reads as milliseconds.
+        /// </summary>
+        MS = 0,
+        CM = 1,
+        FT = 2,
+        M = 3
+    }
+    
+
+
+}

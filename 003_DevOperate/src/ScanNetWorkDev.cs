@@ -1,0 +1,282 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Threading.Tasks;
+using AppControl;
+
+namespace DevOperate {
+    /// <summary>
+    /// Discovers devices from UDP announcement frames and raises one event per parsed frame; the
+    /// device lists and events are static, so every instance shares them.
+    /// </summary>
+    public class ScanNetWorkDev {
+        private bool debug;
+        /// <summary>
+        /// IPs already reported through GetNetDeviceParaEvents; a plain List, so access from
+        /// several receive callbacks at once is not synchronized.
+        /// </summary>
+        private static List<string> listNetDevAdded = new List<string>();
+        public static Dictionary<string, Socket> my_socketList;
+        public int LocalPort;
+        private int RemotePort;
+        public int WCHLocalPort;
+        private int WCHRemotePort;
+        private IPAddress m_GroupAddress_S;
+        private IPEndPoint m_RemoteEP;
+        private IPEndPoint WCHm_RemoteEP;
+        public static ConcurrentDictionary<string, NetDev> netDevList;
+        public static TaskFactory taskFactory = Task.Factory;
+        public static ConcurrentQueue<NetDev> GetNetDevices = new ConcurrentQueue<NetDev>();
+        private byte[] receivebuffer;
+        private static Dictionary<string, SocketAsyncEventArgs> ReceiveSocketArgsList;
+        private static Dictionary<string, SocketAsyncEventArgs> SendSocketArgsList;
+        public static event NetDeviceEvents FoundNetDeviceEvents;
+
+        public static event NetDeviceEvents GetNetDeviceParaEvents;
+
+        public static event NetDeviceSaveParaCallBack NetDeviceSaveParaCallBackEvents;
+        private string isSend;
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SendSocketArgs_Completed(object sender, SocketAsyncEventArgs e)
+        {
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ProcessSent(SocketAsyncEventArgs e)
+        {
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void StartReceive()
+        {
+            try
+            {
+                // Parse throws on a null or malformed local IP; the catch below swallows it and no
+                // receive is started.
+                IPAddress mIpAddress = IPAddress.Parse(SoftUpdateServer.mLocalIP);
+
+                DevCommunicate.multiSockets = new Socket(mIpAddress.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
+                // ReuseAddress must be set before Bind so another socket can share the multicast
+                // port.
+                DevCommunicate.multiSockets.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.ReuseAddress, true);
+                DevCommunicate.multiSockets.ExclusiveAddressUse = false;
+                // Bound to the local interface address and the multicast registration port;
+                // membership is added only after Bind.
+                DevCommunicate.multiSockets.Bind(new IPEndPoint(mIpAddress, CommunicateProtocol.mcastregPortNo));
+                // Joins m_GroupAddress_S on the chosen interface; m_GroupAddress_S must be set
+                // before this call.
+                DevCommunicate.multiSockets.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.AddMembership, new MulticastOption(m_GroupAddress_S, mIpAddress));
+
+                SoftUpdateServer.LocalCoIP = IPAddress.Any.ToString();
+                DevCommunicate.ReceiveSocketArgs.RemoteEndPoint = new IPEndPoint(mIpAddress, (int)SoftUpdateServer.DefCommunicatePort);
+                // ReceiveFromAsync returns false when it finished synchronously, and then no
+                // Completed event fires, so the handler is invoked by hand.
+                if (!DevCommunicate.multiSockets.ReceiveFromAsync(DevCommunicate.ReceiveSocketArgs))
+                {
+                    DevCommunicate.ReceiveSocketArgs_Completed(null, DevCommunicate.ReceiveSocketArgs);
+                }
+            }
+            catch (Exception ex)
+            {
+            }
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void StartReceive(string ip)
+        {
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void ReceiveSocketArgs_Completed(object sender, SocketAsyncEventArgs e)
+        {
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void AnalyezReceiveData(byte[] receiveBuffer, int bufferLength, string ip)
+        {
+            // Every frame starts with 0x55 0xAA followed by a command byte; shorter or differently
+            // tagged frames are ignored.
+            if (receiveBuffer != null && bufferLength >= 3 && receiveBuffer.Length >= 3 && receiveBuffer[0] == 0x55 && receiveBuffer[1] == 0xAA)
+            {
+                switch (receiveBuffer[2])
+                {
+                    case 0x01:
+                        // Command 0x01: a 9-byte frame takes no action, frames of 24 bytes or more
+                        // carry NUL-separated text fields, and lengths 10 to 23 are dropped.
+                        if (bufferLength == 9)
+                        {
+                        }
+                        else if (bufferLength >= 24)
+                        {
+                            {
+                                // The whole array is decoded, not just bufferLength bytes, so
+                                // bytes left from an earlier, longer frame can become extra
+                                // fields.
+                                string[] ss = Encoding.GetEncoding("GB2312").GetString(receiveBuffer).Split('\0');
+                                // At least five NUL-separated fields are needed because index 4
+                                // holds the baud rate name; break leaves the switch without
+                                // raising an event.
+                                if (ss.Length < 5)
+                                {
+                                    break;
+                                }
+                                NetDev dev_add = new NetDev();
+                                // Field 2 serves as both Unit and SN, and field 0 is the device
+                                // name.
+                                dev_add.Unit = ss[2];
+                                dev_add.device_name = ss[0];
+                                dev_add.BaudrateName = ss[4];
+                                dev_add.SN = ss[2];
+                                // Raised for every such frame; unlike case 0x0F there is no
+                                // duplicate check, so a repeated announcement raises the event
+                                // again.
+                                if (!(FoundNetDeviceEvents == null)) FoundNetDeviceEvents(this, dev_add);
+                                NetMonitor.AddString("设备名称", NetMonitor.LogLevel.Default);
+                            }
+                        }
+                        else
+                        {
+                        }
+                        break;
+                    case 0x02:
+                        break;
+                    case 0x03:
+                        break;
+                    case 0x04:
+                        break;
+                    case 0x05:
+                        break;
+                    case 0x06:
+                        break;
+                    case 0x07:
+                        break;
+                    case 0x08:
+                        break;
+                    case 0x09:
+                        break;
+                    case 0x0A:
+                        break;
+                    case 0x0B:
+                        break;
+                    case 0x0C:
+                        break;
+                    case 0x0D:
+                        break;
+                    case 0x0E:
+                        break;
+                    case 0x0F:
+                        // Command 0x0F needs 20 bytes because the port text occupies bytes 14 to
+                        // 19.
+                        if (bufferLength >= 20 && receiveBuffer.Length >= 20)
+                        {
+                            // Each IP is reported only once per process, because listNetDevAdded
+                            // is static and nothing shown clears it.
+                            bool flag3 = !ScanNetWorkDev.listNetDevAdded.Contains(ip);
+                            if (flag3)
+                            {
+                                // The device name is the text before the first NUL, including the
+                                // 0x55 0xAA header and command bytes.
+                                string text = Encoding.GetEncoding("GB2312").GetString(receiveBuffer).Split(new char[]
+                                {
+                                        '\0'
+                                })[0];
+                                int devPort;
+                                // The port is six ASCII digits at offset 14, e.g. "034001" parses
+                                // to 34001; anything non-numeric drops the frame and leaves the IP
+                                // unrecorded, so a later frame can still add it.
+                                if (!int.TryParse(Encoding.UTF8.GetString(receiveBuffer, 14, 6), out devPort))
+                                {
+                                    break;
+                                }
+                                NetDev dev2 = new NetDev
+                                {
+                                    IP = ip,
+                                    Port = devPort,
+                                    device_name = text
+                                };
+                                bool flag4 = !(ScanNetWorkDev.GetNetDeviceParaEvents == null);
+                                if (flag4)
+                                {
+                                    ScanNetWorkDev.GetNetDeviceParaEvents(this, dev2);
+                                }
+                                // The IP is recorded after the event runs, so if a handler throws,
+                                // the IP stays unrecorded and a later frame can report it again.
+                                ScanNetWorkDev.listNetDevAdded.Add(ip);
+                            }
+                        }
+                        break;
+                    case 0x10:
+                        break;
+                    case 0x11:
+                        break;
+                    default:
+                        break;
+                }
+            }
+            else
+            {
+            }
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void processReceived(SocketAsyncEventArgs e)
+        {
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Listener()
+        {
+        }
+        #region 扫描客户端设备
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SetText(string text)
+        {
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public ScanNetWorkDev()
+        {
+        }
+        #endregion
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void AddMySocketList()
+        {
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void ScanStart()
+        {
+            // Restores the shared factory in case it was set to null, because ScanStart(byte[]...)
+            // depends on it.
+            if(taskFactory==null) taskFactory = Task.Factory;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void ScanStart(byte[] buffer, string IP, int dPort, string lIP="")
+        {
+            ScanNetWorkDev.taskFactory.StartNew(() => {
+            });
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static bool PingIP(string DoNameOrIP)
+        {
+            return true;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void PingIPAndLog(string DoNameOrIP, int pingTimes)
+        {
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static void clearSocket()
+        {
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string ByteToString(byte[] b, int len)
+        {
+            return null;
+        }
+        public delegate void NetDeviceEvents(object sender, NetDev dev);
+        public delegate void NetDeviceSaveParaCallBack(object sender, NetDev dev);
+    }
+}
