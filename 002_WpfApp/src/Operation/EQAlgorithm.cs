@@ -1,4 +1,5 @@
 using System;
+using AppControl;
 
 namespace WpfApp.Operation
 {
@@ -258,6 +259,13 @@ namespace WpfApp.Operation
         //通过所有已知条件计算出最终的滤波后曲线
         public void FilterCurve()
         {
+            // The math stands once, in BiquadCoeffCalc; the enums share its order.
+            mag = new double[N];
+            pha = new double[N];
+            new BiquadCoeffCalc { SAMPLING_RATE = SAMPLING_RATE }.FilterCurve(
+                Array.ConvertAll(eqs, e => new BiquadCoeffCalc.tEqParam { type = (BiquadCoeffCalc.eEqType)e.type, cFreq = e.cFreq, gain = e.gain, Q = e.Q, bypass = e.bypass }), eqs.Length,
+                Array.ConvertAll(hlpf, h => new BiquadCoeffCalc.tHlpfParam { hlpf = (BiquadCoeffCalc.eHLPF)h.hlpf, cFreq = h.cFreq, filterType = (BiquadCoeffCalc.eHLPFType)h.filterType, bypass = h.bypass }), hlpf.Length,
+                mag, pha, N);
         }
 
         private int main() { return 0; }

@@ -1,9 +1,9 @@
 using System;
 
-namespace WpfApp.Operation
+namespace AppControl
 {
     /// <summary>
-    /// Computes biquad coefficients for EQ and high/low-pass stages at a fixed 96 kHz sample rate
+    /// Computes biquad coefficients for EQ and high/low-pass stages at SAMPLING_RATE (96 kHz)
     /// and sums their responses in dB and degrees.
     /// </summary>
     public class BiquadCoeffCalc
@@ -106,7 +106,7 @@ namespace WpfApp.Operation
         /// <summary>
         /// Every w0 below divides by this rate, e.g. 1 kHz gives w0 = 2π·1000/96000 ≈ 0.0654 rad.
         /// </summary>
-        public const uint SAMPLING_RATE = 96000;
+        public uint SAMPLING_RATE = 96000;
 
         private double M_PI = Math.PI;
         public double c_PI = Math.PI;
@@ -132,7 +132,7 @@ namespace WpfApp.Operation
 
         //------------------------- RBJ Cookbook ---------------------//
 
-        private void CalcPeakfilterCoeff(float cFreq, float gain, float Q, tBiquadCoeff biquad)
+        private void CalcPeakfilterCoeff(float cFreq, float gain, float Q, ref tBiquadCoeff biquad)
         {
             // amp is the square root of linear gain: +6 dB gives 10^(6/40) ≈ 1.41.
             float amp = (float)Math.Pow(10, gain / 40.0);
@@ -162,67 +162,61 @@ namespace WpfApp.Operation
             }
         }
 
-        private void CalcLowShelfFilterCoeff(float cFreq, float gain, float Q, tBiquadCoeff biquad)
+        private void CalcLowShelfFilterCoeff(float cFreq, float gain, float Q, ref tBiquadCoeff biquad)
         {
             float amp = (float)Math.Pow(10, gain / 40.0);
             float w0 = (float)(2 * M_PI * cFreq / SAMPLING_RATE);
             float cosw0 = (float)Math.Cos(w0);
             float sinw0 = (float)Math.Sin(w0);
+            float sq = (float)(Math.Sqrt(amp) * sinw0 / Q); /* 2*sqrt(A)*alpha, alpha = sin(w0)/(2Q) */
             float na0 = (float)((amp + 1) + (amp - 1) * cosw0);
-            float na1 = (float)(2 * amp * ((amp - 1) + (amp + 1) * cosw0));
-            float na2 = (float)(amp * ((amp + 1) + (amp - 1) * cosw0));
             float nb0 = (float)((amp + 1) - (amp - 1) * cosw0);
-            float nb1 = (float)(-2 * amp * ((amp - 1) - (amp + 1) * cosw0));
-            float nb2 = (float)(amp * ((amp + 1) - (amp - 1) * cosw0));
 
-            biquad.a0 = nb0 + Q * sinw0;
-            biquad.a1 = -2 * nb1;
-            biquad.a2 = nb0 - Q * sinw0;
-            biquad.b0 = na0 + Q * sinw0;
-            biquad.b1 = -2 * na1;
-            biquad.b2 = na0 - Q * sinw0;
+            biquad.a0 = na0 + sq;
+            biquad.a1 = -2 * ((amp - 1) + (amp + 1) * cosw0);
+            biquad.a2 = na0 - sq;
+            biquad.b0 = amp * (nb0 + sq);
+            biquad.b1 = 2 * amp * ((amp - 1) - (amp + 1) * cosw0);
+            biquad.b2 = amp * (nb0 - sq);
 
         }
 
-        private void CalcHighShelfFilterCoeff(float cFreq, float gain, float Q, tBiquadCoeff biquad)
+        private void CalcHighShelfFilterCoeff(float cFreq, float gain, float Q, ref tBiquadCoeff biquad)
         {
             float amp = (float)Math.Pow(10, gain / 40.0);
             float w0 = (float)(2 * M_PI * cFreq / SAMPLING_RATE);
             float cosw0 = (float)Math.Cos(w0);
             float sinw0 = (float)Math.Sin(w0);
 
+            float sq = (float)(Math.Sqrt(amp) * sinw0 / Q); /* 2*sqrt(A)*alpha, alpha = sin(w0)/(2Q) */
             float na0 = (float)((amp + 1) - (amp - 1) * cosw0);
-            float na1 = (float)(2 * amp * ((amp - 1) - (amp + 1) * cosw0));
-            float na2 = (float)(amp * ((amp + 1) - (amp - 1) * cosw0));
             float nb0 = (float)((amp + 1) + (amp - 1) * cosw0);
-            float nb1 = (float)(-2 * amp * ((amp - 1) + (amp + 1) * cosw0));
-            float nb2 = (float)(amp * ((amp + 1) + (amp - 1) * cosw0));
 
-            biquad.a0 = nb0 + Q * sinw0;
-            biquad.a1 = -2 * nb1;
-            biquad.a2 = nb0 - Q * sinw0;
-            biquad.b0 = na0 + Q * sinw0;
-            biquad.b1 = -2 * na1;
-            biquad.b2 = na0 - Q * sinw0;
+            biquad.a0 = na0 + sq;
+            biquad.a1 = 2 * ((amp - 1) - (amp + 1) * cosw0);
+            biquad.a2 = na0 - sq;
+            biquad.b0 = amp * (nb0 + sq);
+            biquad.b1 = -2 * amp * ((amp - 1) + (amp + 1) * cosw0);
+            biquad.b2 = amp * (nb0 - sq);
         }
 
-        private void Calc1orderLowPassFilterCoeff(int cFreq, tBiquadCoeff biquad)
+        private void Calc1orderLowPassFilterCoeff(int cFreq, ref tBiquadCoeff biquad)
         {
             // The damping argument is passed on but never read by the 1st-order calculation.
             float d = (float)(1.0); /* d: damping*/
-            Calc1orderLPFCoeff(cFreq, d, biquad);
+            Calc1orderLPFCoeff(cFreq, d, ref biquad);
         }
 
-        private void Calc1orderHighPassFilterCoeff(int cFreq, tBiquadCoeff biquad)
+        private void Calc1orderHighPassFilterCoeff(int cFreq, ref tBiquadCoeff biquad)
         {
             float d = (float)(1.0); /* d: damping*/
 
-            Calc1orderHPFCoeff(cFreq, d, biquad);
+            Calc1orderHPFCoeff(cFreq, d, ref biquad);
 
         }
 
 
-        private void Calc1orderAllPassFilterCoeff(float cFreq, tBiquadCoeff biquad)
+        private void Calc1orderAllPassFilterCoeff(float cFreq, ref tBiquadCoeff biquad)
         {
             float w0 = (float)(2 * M_PI * cFreq / SAMPLING_RATE);
             float cosw0 = (float)Math.Cos(w0);
@@ -236,65 +230,65 @@ namespace WpfApp.Operation
             biquad.b2 = 0.0;
         }
 
-        private void Calc2orderAllPassFilterCoeff(float cFreq, float Q, tBiquadCoeff biquad)
+        private void Calc2orderAllPassFilterCoeff(float cFreq, float Q, ref tBiquadCoeff biquad)
         {
             float w0 = (float)(2 * M_PI * cFreq / SAMPLING_RATE);
             float cosw0 = (float)Math.Cos(w0);
             float sinw0 = (float)Math.Sin(w0);
             float alpha = (float)(sinw0 / (2 * Q));
 
-            biquad.a0 = (1 - alpha) / (1 + alpha);
-            biquad.a1 = -2 * cosw0 / (1 + alpha);
-            biquad.a2 = (1 + alpha) / (1 + alpha);
-            biquad.b0 = 1.0;
-            biquad.b1 = 0.0;
-            biquad.b2 = 0.0;
+            biquad.b0 = (1 - alpha) / (1 + alpha);
+            biquad.b1 = -2 * cosw0 / (1 + alpha);
+            biquad.b2 = 1.0;
+            biquad.a0 = 1.0;
+            biquad.a1 = biquad.b1;
+            biquad.a2 = biquad.b0;
         }
-        private void Calc2orderLowPassFilterCoeff(float cFreq, float Q, tBiquadCoeff biquad)
+        private void Calc2orderLowPassFilterCoeff(float cFreq, float Q, ref tBiquadCoeff biquad)
         {
             float d = (float)(1.0 / Q); /* d: damping*/
-            // nc is w0 in radians, not a 0–1 fraction; k = nc/tan(nc/2) prewarps it, e.g. 1 kHz
-            // gives nc ≈ 0.0654 and k ≈ 1.9996.
+            // nc is w0 in radians; k = tan(nc/2) prewarps it, e.g. 1 kHz gives nc ≈ 0.0654 and
+            // k ≈ 0.0327.
             float nc = (float)(2 * M_PI * cFreq / SAMPLING_RATE); /* Normalize cutoff frequency between 0 and 1. */
-            float k = (float)(nc / Math.Tan(nc / 2.0)); /* Prewarp the cutoff-frequency            */
+            float k = (float)Math.Tan(nc / 2.0); /* Prewarp the cutoff-frequency            */
             // Q must be nonzero; d = 1/Q, so Q = 0.7071 gives d ≈ 1.414.
             float c = (float)(1.0 + k * d + k * k); /* constant factor of the denominators */
 
-            Calc2orderLPFCoeff(cFreq, k, c, biquad);
+            Calc2orderLPFCoeff(cFreq, k, c, ref biquad);
         }
 
-        private void Calc2orderHighPassFilterCoeff(float cFreq, float Q, tBiquadCoeff biquad)
+        private void Calc2orderHighPassFilterCoeff(float cFreq, float Q, ref tBiquadCoeff biquad)
         {
             float d = (float)(1.0 / Q); /* d: damping*/
             float nc = (float)(2 * M_PI * cFreq / SAMPLING_RATE); /* Normalize cutoff frequency between 0 and 1. */
-            float k = (float)(nc / Math.Tan(nc / 2.0)); /* Prewarp the cutoff-frequency            */
+            float k = (float)Math.Tan(nc / 2.0); /* Prewarp the cutoff-frequency            */
             float c = (float)(1.0 + k * d + k * k); /* constant factor of the denominators */
 
-            Calc2orderHPFCoeff(cFreq, k, c, biquad);
+            Calc2orderHPFCoeff(cFreq, k, c, ref biquad);
         }
 
-        private void Calc1orderLPFCoeff(float cFreq, float d, tBiquadCoeff biquad)
+        private void Calc1orderLPFCoeff(float cFreq, float d, ref tBiquadCoeff biquad)
         {
             float nc = (float)(2 * M_PI * cFreq / SAMPLING_RATE); /* Normalize cutoff frequency between 0 and 1. */
-            float k = (float)(nc / Math.Tan(nc / 2.0)); /* Prewarp the cutoff-frequency            */
+            float k = (float)Math.Tan(nc / 2.0); /* Prewarp the cutoff-frequency            */
             float denominator_0 = (float)(1.0 + k);
 
-            biquad.a0 = 1.0 / denominator_0;
-            biquad.a1 = (1.0 - k) / denominator_0;
+            biquad.a0 = 1.0;
+            biquad.a1 = (k - 1.0) / denominator_0;
             biquad.a2 = 0.0;
             biquad.b0 = k / denominator_0;
             biquad.b1 = k / denominator_0;
             biquad.b2 = 0.0;
         }
 
-        private void Calc1orderHPFCoeff(float cFreq, float d, tBiquadCoeff biquad)
+        private void Calc1orderHPFCoeff(float cFreq, float d, ref tBiquadCoeff biquad)
         {
             float nc = (float)(2 * M_PI * cFreq / SAMPLING_RATE); /* Normalize cutoff frequency between 0 and 1. */
-            float k = (float)(nc / Math.Tan(nc / 2.0)); /* Prewarp the cutoff-frequency            */
+            float k = (float)Math.Tan(nc / 2.0); /* Prewarp the cutoff-frequency            */
             float denominator_0 = (float)(1.0 + k);
 
-            biquad.a0 = 1.0 / denominator_0;
-            biquad.a1 = (1.0 - k) / denominator_0;
+            biquad.a0 = 1.0;
+            biquad.a1 = (k - 1.0) / denominator_0;
             biquad.a2 = 0.0;
             biquad.b0 = 1.0 / denominator_0;
             biquad.b1 = -(1.0 / denominator_0);
@@ -302,7 +296,7 @@ namespace WpfApp.Operation
 
         }
 
-        private void Calc2orderLPFCoeff(float cFreq, float k, float c, tBiquadCoeff biquad)
+        private void Calc2orderLPFCoeff(float cFreq, float k, float c, ref tBiquadCoeff biquad)
         {
             float denominator_0 = (float)(1.0 / c);
             float denominator_1 = (float)(2.0 * (k * k - 1.0) * denominator_0);
@@ -315,7 +309,7 @@ namespace WpfApp.Operation
             biquad.b2 = biquad.b0;
         }
 
-        private void Calc2orderHPFCoeff(float cFreq, float k, float c, tBiquadCoeff biquad)
+        private void Calc2orderHPFCoeff(float cFreq, float k, float c, ref tBiquadCoeff biquad)
         {
             float denominator_0 = (float)(1.0 / c);
             float denominator_1 = (float)(2.0 * (k * k - 1.0) * denominator_0);
@@ -329,7 +323,7 @@ namespace WpfApp.Operation
             biquad.b2 = biquad.b0;
         }
 
-        private void Calc2orderBandPassFilterCoeff(float cFreq, float Q, tBiquadCoeff biquad)
+        private void Calc2orderBandPassFilterCoeff(float cFreq, float Q, ref tBiquadCoeff biquad)
         {
             float w0 = (float)(2 * M_PI * cFreq / SAMPLING_RATE); /* Normalize cutoff frequency between 0 and 1. */
             float cos_w0 = (float)(Math.Cos(w0));
@@ -338,14 +332,15 @@ namespace WpfApp.Operation
 
             biquad.a0 = (float)(1 + alpha);
             biquad.a1 = (float)(-2.0f * cos_w0) / biquad.a0;
-            biquad.a2 = 1.0f - alpha / biquad.a0;
+            biquad.a2 = (1.0f - alpha) / biquad.a0;
             biquad.b0 = 1.0f * alpha / biquad.a0;
             biquad.b1 = 0.0;
             biquad.b2 = -1.0f * alpha / biquad.a0;
+            biquad.a0 = 1.0;
         }
 
 
-        private void Calc2orderBandStopFilterCoeff(int cFreq, float Q, tBiquadCoeff biquad)
+        private void Calc2orderBandStopFilterCoeff(int cFreq, float Q, ref tBiquadCoeff biquad)
         {
             float w0 = (float)(2 * M_PI * cFreq / SAMPLING_RATE); /* Normalize cutoff frequency between 0 and 1. */
             float cos_w0 = (float)(Math.Cos(w0));
@@ -354,13 +349,14 @@ namespace WpfApp.Operation
 
             biquad.a0 = (float)(1 + alpha);
             biquad.a1 = (float)(-2.0f * cos_w0) / biquad.a0;
-            biquad.a2 = 1.0f - alpha / biquad.a0;
+            biquad.a2 = (1.0f - alpha) / biquad.a0;
             biquad.b0 = 1.0f / biquad.a0;
             biquad.b1 = (-2.0f * cos_w0) / biquad.a0;
             biquad.b2 = 1.0f / biquad.a0;
+            biquad.a0 = 1.0;
         }
 
-        private void CalcNotchFilterCoeff(float cFreq, float Q, tBiquadCoeff biquad)
+        private void CalcNotchFilterCoeff(float cFreq, float Q, ref tBiquadCoeff biquad)
         {
             float g_tmp;
             float w0 = (float)(2 * M_PI * cFreq / SAMPLING_RATE); /* Normalize cutoff frequency between 0 and 1. */
@@ -388,7 +384,7 @@ namespace WpfApp.Operation
                 biquad.b2 = c;
             }
         }
-        private void CalcPhaseFilterCoeff(float cFreq, float degree, tBiquadCoeff biquad)
+        private void CalcPhaseFilterCoeff(float cFreq, float degree, ref tBiquadCoeff biquad)
         {
             float w0 = (float)(2 * M_PI * cFreq / SAMPLING_RATE);
             float cosw0 = (float)Math.Cos(w0);
@@ -406,80 +402,80 @@ namespace WpfApp.Operation
 
         }
 
-        private void CalcEllipticLowPassFilterCoeff(float cFreq, tBiquadCoeff biquad)
+        private void CalcEllipticLowPassFilterCoeff(float cFreq, ref tBiquadCoeff biquad)
         {
             // The q used for the peak section is fixed by the constants g and gn2, not by any band
             // setting.
             float q = 1.0f / (2.0f * (((float)Math.Sqrt(g * gn2)) / (g - gn2)));
-            CalcPeakfilterCoeff(cFreq, (float)(20.0 * Math.Log10(gn2 / g)), q, biquad);
+            CalcPeakfilterCoeff(cFreq, (float)(20.0 * Math.Log10(gn2 / g)), q, ref biquad);
 
             // d1 and d2 are passed in the Q position, so the 2nd-order sections see damping 1/d1
             // and 1/d2.
-            Calc2orderLowPassFilterCoeff(cFreq, d1, biquad);
-            Calc2orderLowPassFilterCoeff(cFreq, d2, biquad);
+            Calc2orderLowPassFilterCoeff(cFreq, d1, ref biquad);
+            Calc2orderLowPassFilterCoeff(cFreq, d2, ref biquad);
         }
 
-        private void CalcEllipticHighPassFilterCoeff(float cFreq, tBiquadCoeff biquad)
+        private void CalcEllipticHighPassFilterCoeff(float cFreq, ref tBiquadCoeff biquad)
         {
             float q = 1.0f / (2.0f * (((float)Math.Sqrt(g * gn2)) / (g - gn2)));
-            CalcPeakfilterCoeff(cFreq, (float)(20 * Math.Log10(gn2 / g)), q, biquad);
-            Calc2orderHighPassFilterCoeff(cFreq, d1, biquad);
-            Calc2orderHighPassFilterCoeff(cFreq, d2, biquad);
+            CalcPeakfilterCoeff(cFreq, (float)(20 * Math.Log10(gn2 / g)), q, ref biquad);
+            Calc2orderHighPassFilterCoeff(cFreq, d1, ref biquad);
+            Calc2orderHighPassFilterCoeff(cFreq, d2, ref biquad);
 
         }
 
         /// <summary>
         /// A type outside the listed cases leaves the biquad untouched.
         /// </summary>
-        private void Eqparam2BiquadCoeff(tEqParam eq, tBiquadCoeff biquad)
+        private void Eqparam2BiquadCoeff(tEqParam eq, ref tBiquadCoeff biquad)
         {
             //found type and cal coefficiency
             switch ((int)eq.type)
             {
                 case (int)eEqType.EQ_TYPE_PEQ:
-                    CalcPeakfilterCoeff(eq.cFreq, eq.gain, eq.Q, biquad);
+                    CalcPeakfilterCoeff(eq.cFreq, eq.gain, eq.Q, ref biquad);
                     break;
                 case (int)eEqType.EQ_TYPE_LSLV:
-                    CalcLowShelfFilterCoeff(eq.cFreq, eq.gain, eq.Q, biquad);
+                    CalcLowShelfFilterCoeff(eq.cFreq, eq.gain, eq.Q, ref biquad);
                     break;
                 case (int)eEqType.EQ_TYPE_HSLV:
-                    CalcHighShelfFilterCoeff(eq.cFreq, eq.gain, eq.Q, biquad);
+                    CalcHighShelfFilterCoeff(eq.cFreq, eq.gain, eq.Q, ref biquad);
                     break;
                 case (int)eEqType.EQ_TYPE_1ORDER_AP:
-                    Calc1orderAllPassFilterCoeff(eq.cFreq, biquad);
+                    Calc1orderAllPassFilterCoeff(eq.cFreq, ref biquad);
                     break;
                 case (int)eEqType.EQ_TYPE_2PRDER_AP:
-                    Calc2orderAllPassFilterCoeff(eq.cFreq, eq.Q, biquad);
+                    Calc2orderAllPassFilterCoeff(eq.cFreq, eq.Q, ref biquad);
                     break;
                 case (int)eEqType.EQ_TYPE_PHASE: // We don't have value from endian, temporally
-                    CalcPhaseFilterCoeff(eq.cFreq, eq.gain, biquad);
+                    CalcPhaseFilterCoeff(eq.cFreq, eq.gain, ref biquad);
                     break;
                 case (int)eEqType.EQ_TYPE_ELLIPTIC_LP:
-                    CalcEllipticLowPassFilterCoeff(eq.cFreq, biquad);
+                    CalcEllipticLowPassFilterCoeff(eq.cFreq, ref biquad);
                     break;
                 case (int)eEqType.EQ_TYPE_ELLIPTIC_HP:
-                    CalcEllipticHighPassFilterCoeff(eq.cFreq, biquad);
+                    CalcEllipticHighPassFilterCoeff(eq.cFreq, ref biquad);
                     break;
                 case (int)eEqType.EQ_TYPE_1ORDER_LP:
-                    Calc1orderLowPassFilterCoeff(eq.cFreq, biquad);
+                    Calc1orderLowPassFilterCoeff(eq.cFreq, ref biquad);
                     break;
                 case (int)eEqType.EQ_TYPE_1ORDER_HP:
-                    Calc1orderHighPassFilterCoeff(eq.cFreq, biquad);
+                    Calc1orderHighPassFilterCoeff(eq.cFreq, ref biquad);
                     break;
                 case (int)eEqType.EQ_TYPE_2ORDER_LP:
-                    Calc2orderLowPassFilterCoeff(eq.cFreq, eq.Q, biquad);
+                    Calc2orderLowPassFilterCoeff(eq.cFreq, eq.Q, ref biquad);
                     break;
                 case (int)eEqType.EQ_TYPE_2ORDER_HP:
-                    Calc2orderHighPassFilterCoeff(eq.cFreq, eq.Q, biquad);
+                    Calc2orderHighPassFilterCoeff(eq.cFreq, eq.Q, ref biquad);
                     break;
                 case (int)eEqType.EQ_TYPE_BP:
-                    Calc2orderBandPassFilterCoeff(eq.cFreq, eq.Q, biquad);
+                    Calc2orderBandPassFilterCoeff(eq.cFreq, eq.Q, ref biquad);
                     break;
                 case (int)eEqType.EQ_TYPE_BS:
-                    Calc2orderBandStopFilterCoeff(eq.cFreq, eq.Q, biquad);
+                    Calc2orderBandStopFilterCoeff(eq.cFreq, eq.Q, ref biquad);
                     break;
                 case (int)eEqType.EQ_TYPE_NOTCH:
-                    CalcNotchFilterCoeff(eq.cFreq, eq.Q, biquad);
+                    CalcNotchFilterCoeff(eq.cFreq, eq.Q, ref biquad);
                     break;
             }
         }
@@ -498,66 +494,68 @@ namespace WpfApp.Operation
             {
                 case (int)eHLPFType.ENUM_HLPF_BW_6DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
-                        Calc1orderHighPassFilterCoeff(hlpf.cFreq, biquad[3]);
+                        Calc1orderHighPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
                     else
-                        Calc1orderLowPassFilterCoeff(hlpf.cFreq, biquad[3]);
+                        Calc1orderLowPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
                     break;
                 case (int)eHLPFType.ENUM_HLPF_BW_12DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[2]);
                     else
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[2]);
                     break;
                 case (int)eHLPFType.ENUM_HLPF_BW_18DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
                     {
-                        Calc1orderHighPassFilterCoeff(hlpf.cFreq, biquad[3]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, biquad[2]);
+                        Calc1orderHighPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[2]);
                     }
                     else
                     {
-                        Calc1orderLowPassFilterCoeff(hlpf.cFreq, biquad[3]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, biquad[2]);
+                        Calc1orderLowPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[2]);
                     }
                     break;
                 case (int)eHLPFType.ENUM_HLPF_BW_24DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
                     {
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, biquad[3]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[2]);
                     }
                     else
                     {
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, biquad[3]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[2]);
                     }
                     break;
                 case (int)eHLPFType.ENUM_HLPF_BW_36DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
                     {
-                        Calc1orderHighPassFilterCoeff(hlpf.cFreq, biquad[3]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, biquad[2]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, biquad[1]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[1]);
                     }
                     else
                     {
-                        Calc1orderLowPassFilterCoeff(hlpf.cFreq, biquad[3]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, biquad[2]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, biquad[1]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[1]);
                     }
                     break;
                 case (int)eHLPFType.ENUM_HLPF_BW_48DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
                     {
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, biquad[3]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, biquad[2]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, biquad[1]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[1]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[0]);
                     }
                     else
                     {
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, biquad[3]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, biquad[2]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, biquad[1]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[1]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[0]);
                     }
                     break;
                 default:
@@ -580,66 +578,66 @@ namespace WpfApp.Operation
             {
                 case (int)eHLPFType.ENUM_HLPF_BL_6DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
-                        Calc1orderHighPassFilterCoeff(hlpf.cFreq, biquad[3]);
+                        Calc1orderHighPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
                     else
-                        Calc1orderLowPassFilterCoeff(hlpf.cFreq, biquad[3]);
+                        Calc1orderLowPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
                     break;
                 case (int)eHLPFType.ENUM_HLPF_BL_12DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[2]);
                     else
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[2]);
                     break;
                 case (int)eHLPFType.ENUM_HLPF_BL_18DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
                     {
-                        Calc1orderHighPassFilterCoeff(hlpf.cFreq, biquad[3]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, biquad[2]);
+                        Calc1orderHighPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[2]);
                     }
                     else
                     {
-                        Calc1orderLowPassFilterCoeff(hlpf.cFreq, biquad[3]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, biquad[2]);
+                        Calc1orderLowPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[2]);
                     }
                     break;
                 case (int)eHLPFType.ENUM_HLPF_BL_24DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
                     {
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, biquad[3]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[2]);
                     }
                     else
                     {
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, biquad[3]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[2]);
                     }
                     break;
                 case (int)eHLPFType.ENUM_HLPF_BL_36DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
                     {
-                        Calc1orderHighPassFilterCoeff(hlpf.cFreq, biquad[3]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, biquad[2]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q3, biquad[1]);
+                        Calc1orderHighPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q3, ref biquad[1]);
                     }
                     else
                     {
-                        Calc1orderLowPassFilterCoeff(hlpf.cFreq, biquad[3]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, biquad[2]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q3, biquad[1]);
+                        Calc1orderLowPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q3, ref biquad[1]);
                     }
                     break;
                 case (int)eHLPFType.ENUM_HLPF_BL_48DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
                     {
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, biquad[3]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, biquad[2]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q3, biquad[1]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q3, ref biquad[1]);
                     }
                     else
                     {
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, biquad[3]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, biquad[2]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q3, biquad[1]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q3, ref biquad[1]);
                     }
                     break;
                 default:
@@ -657,50 +655,50 @@ namespace WpfApp.Operation
             {
                 case (int)eHLPFType.ENUM_HLPF_LW_12DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
-                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, biquad[2]);
+                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, ref biquad[2]);
                     else
-                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, biquad[2]);
+                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, ref biquad[2]);
                     break;
                 case (int)eHLPFType.ENUM_HLPF_LW_24DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
                     {
-                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, biquad[3]);
-                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, biquad[2]);
+                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
+                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, ref biquad[2]);
                     }
                     else
                     {
-                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, biquad[3]);
-                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, biquad[2]);
+                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
+                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, ref biquad[2]);
                     }
                     break;
                 case (int)eHLPFType.ENUM_HLPF_LW_36DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
                     {
-                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, biquad[3]);
-                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, biquad[2]);
-                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, biquad[1]);
+                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
+                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, ref biquad[2]);
+                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, ref biquad[1]);
                     }
                     else
                     {
-                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, biquad[3]);
-                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, biquad[2]);
-                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, biquad[1]);
+                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
+                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, ref biquad[2]);
+                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, ref biquad[1]);
                     }
                     break;
                 case (int)eHLPFType.ENUM_HLPF_LW_48DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
                     {
-                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, biquad[3]);
-                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, biquad[2]);
-                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, biquad[1]);
-                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, biquad[0]);
+                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
+                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, ref biquad[2]);
+                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, ref biquad[1]);
+                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, ref biquad[0]);
                     }
                     else
                     {
-                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, biquad[3]);
-                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, biquad[2]);
-                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, biquad[1]);
-                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, biquad[0]);
+                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
+                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, ref biquad[2]);
+                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, ref biquad[1]);
+                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, ref biquad[0]);
                     }
                     break;
                 default:
@@ -713,8 +711,12 @@ namespace WpfApp.Operation
 
             int eType = (int)hlpf.filterType;
 
-            // eHLPF values are 0 and 1, so this test always passes and the reset branch below is
-            // not reached with defined values.
+            // Every slot starts as a pass-through, so a stage holds only the sections it fills.
+            for (int i = 0; i < 4; i++)
+            {
+                BiquadCoeffInit(ref hlpfCoeff.filter[i]);
+            }
+            // eHLPF values are 0 and 1, so this test always passes with defined values.
             if ((int)hlpf.hlpf <= 3)
             {
                 // Dispatch relies on enum order: BW values come first, then BL, then LW, so
@@ -726,18 +728,11 @@ namespace WpfApp.Operation
                 else
                     CalcLinkwitzFilterCoeff(hlpf, hlpfCoeff.filter);
             }
-            else
-            {
-                for (int i = 0; i < 4; i++)
-                {
-                    BiquadCoeffInit(hlpfCoeff.filter[i]);
-                }
-            }
         }
 
         //----------------------------Freqz stuff-----------------------------//
 
-        private void BiquadCoeffInit(tBiquadCoeff biquad)
+        private void BiquadCoeffInit(ref tBiquadCoeff biquad)
         {
             biquad.a0 = 1.0;
             biquad.a1 = 0.0;
@@ -749,66 +744,59 @@ namespace WpfApp.Operation
 
 
         /********************calculates polinomial value**********************/
-        private void biquad_freqz(tBiquadCoeff biquad, double[] Mag, double[] Phase)
+        // Linear magnitude and phase (radians) of one section at w = 2π·f/fs:
+        // H = (b0 + b1·e^-jw + b2·e^-2jw) / (a0 + a1·e^-jw + a2·e^-2jw).
+        private void biquad_point(tBiquadCoeff biquad, double w, out double mag, out double phase)
         {
-            // The response is evaluated only at 100 Hz, so every bin gets the same single value
-            // and Mag/Phase write index 0 only.
-            float myCos = (float)Math.Cos(2 * c_PI * 100 / SAMPLING_RATE);
-            float mySin = (float)Math.Sin(2 * c_PI * 100 / SAMPLING_RATE);
+            double reN = biquad.b0 + biquad.b1 * Math.Cos(w) + biquad.b2 * Math.Cos(2 * w);
+            double imN = -(biquad.b1 * Math.Sin(w) + biquad.b2 * Math.Sin(2 * w));
+            double reD = biquad.a0 + biquad.a1 * Math.Cos(w) + biquad.a2 * Math.Cos(2 * w);
+            double imD = -(biquad.a1 * Math.Sin(w) + biquad.a2 * Math.Sin(2 * w));
 
-            double mag_N = Math.Sqrt(Math.Pow((biquad.b0 + (biquad.b1 * myCos) + (biquad.b2 * myCos)), 2) +
-                                   Math.Pow((0 - (biquad.b1 * mySin) - (2 * biquad.b2 * mySin)), 2));
-            double mag_D = Math.Sqrt(Math.Pow((biquad.a0 + (biquad.a1 * myCos) + (biquad.a2 * myCos)), 2) +
-                                   Math.Pow((0 - (biquad.a1 * mySin) - (2 * biquad.a2 * mySin)), 2));
-
-            double phase = 2 * Math.Atan((0 - 1 * (biquad.a1 * mySin + 2 * biquad.a2 * mySin)) / 
-                                        (biquad.a0 + 1 * biquad.a1 * myCos + 2 * biquad.a2 * myCos))
-                         - 2 * Math.Atan((0 - 1 * (biquad.b1 * mySin + 2 * biquad.b2 * mySin)) / 
-                                        (biquad.b0 + 1 * biquad.b1 * myCos + 2 * biquad.b2 * myCos));
-
-            // A zero numerator magnitude gives log10(0) and therefore negative infinity dB.
-            Mag[0] = 20.0 * Math.Log10(mag_N / mag_D);
-            Phase[0] = phase * (180 / c_PI);
+            mag = Math.Sqrt((reN * reN + imN * imN) / (reD * reD + imD * imD));
+            phase = Math.Atan2(imN * reD - reN * imD, reN * reD + imN * imD);
         }
 
-        private void HLPF_freqz(tHlpfParam hlpf, tBiquadCoeff[] hlpfcoeff, double[] Mag, double[] Phase)
+        private void biquad_freqz(tBiquadCoeff biquad, double[] Freq, double[] Mag, double[] Phase)
         {
-            float myCos = (float)Math.Cos(2 * c_PI * 100 / SAMPLING_RATE);
-            float mySin = (float)Math.Sin(2 * c_PI * 100 / SAMPLING_RATE);
+            for (int k = 0; k < Freq.Length; k++)
+            {
+                biquad_point(biquad, 2 * c_PI * Freq[k] / SAMPLING_RATE, out double mag, out double phase);
+                // A zero numerator magnitude gives log10(0) and therefore negative infinity dB.
+                Mag[k] = 20.0 * Math.Log10(mag);
+                Phase[k] = phase * (180 / c_PI);
+            }
+        }
+
+        private void HLPF_freqz(tHlpfParam hlpf, tBiquadCoeff[] hlpfcoeff, double[] Freq, double[] Mag, double[] Phase)
+        {
             int count;
             double temp, k_sum;
 
-            temp = 1.0f;
-            k_sum = 0.0f;
-
-            for (count = 0; count < HLPF_IIR_FILTER_NUM; count++)
+            for (int k = 0; k < Freq.Length; k++)
             {
-                double mag_N = Math.Sqrt(Math.Pow((hlpfcoeff[count].b0 + (hlpfcoeff[count].b1 * myCos) + (hlpfcoeff[count].b2 * myCos)), 2) +
-                                       Math.Pow((0 - (hlpfcoeff[count].b1 * mySin) - (2 * hlpfcoeff[count].b2 * mySin)), 2));
-                double mag_D = Math.Sqrt(Math.Pow((hlpfcoeff[count].a0 + (hlpfcoeff[count].a1 * myCos) + (hlpfcoeff[count].a2 * myCos)), 2) +
-                                       Math.Pow((0 - (hlpfcoeff[count].a1 * mySin) - (2 * hlpfcoeff[count].a2 * mySin)), 2));
+                temp = 1.0f;
+                k_sum = 0.0f;
 
-                double phase = 2 * Math.Atan((0 - 1 * (hlpfcoeff[count].a1 * mySin + 2 * hlpfcoeff[count].a2 * mySin)) / 
-                                            (hlpfcoeff[count].a0 + 1 * hlpfcoeff[count].a1 * myCos + 2 * hlpfcoeff[count].a2 * myCos))
-                             - 2 * Math.Atan((0 - 1 * (hlpfcoeff[count].b1 * mySin + 2 * hlpfcoeff[count].b2 * mySin)) / 
-                                            (hlpfcoeff[count].b0 + 1 * hlpfcoeff[count].b1 * myCos + 2 * hlpfcoeff[count].b2 * myCos));
-
-                // An identity section ends the cascade, so sections after the first untouched slot
-                // never contribute.
-                if ((hlpfcoeff[count].a0 == 1.0f) && (hlpfcoeff[count].a1 == 0.0f) && (hlpfcoeff[count].a2 == 0.0f) &&
-                     (hlpfcoeff[count].b0 == 1.0f) && (hlpfcoeff[count].b1 == 0.0f) && (hlpfcoeff[count].b2 == 0.0f))
+                for (count = 0; count < HLPF_IIR_FILTER_NUM; count++)
                 {
-                    break;
+                    // Untouched (identity) slots pass the signal unchanged.
+                    if ((hlpfcoeff[count].a0 == 1.0f) && (hlpfcoeff[count].a1 == 0.0f) && (hlpfcoeff[count].a2 == 0.0f) &&
+                         (hlpfcoeff[count].b0 == 1.0f) && (hlpfcoeff[count].b1 == 0.0f) && (hlpfcoeff[count].b2 == 0.0f))
+                    {
+                        continue;
+                    }
+                    biquad_point(hlpfcoeff[count], 2 * c_PI * Freq[k] / SAMPLING_RATE, out double mag, out double phase);
+
+                    // Section magnitudes are multiplied as linear ratios before the single conversion
+                    // to dB, while phases add directly.
+                    temp *= mag;
+                    k_sum += phase;
                 }
 
-                // Section magnitudes are multiplied as linear ratios before the single conversion
-                // to dB, while phases add directly.
-                temp *= mag_N / mag_D;
-                k_sum += phase;
+                Mag[k] = 20 * Math.Log10(temp);
+                Phase[k] = (k_sum) * (180.0 / c_PI);
             }
-
-            Mag[0] = 20 * Math.Log10(temp);
-            Phase[0] = (k_sum) * (180.0 / c_PI);
         }
 
 
@@ -817,24 +805,28 @@ namespace WpfApp.Operation
         /// </summary>
         private void Biquad_Multipy_Sum(double[] OutFilter_Mag, double[] OutFilter_Phase, double[] InFilter_Mag, double[] InFilter_Phase)
         {
-            OutFilter_Mag[0] += InFilter_Mag[0];
-            OutFilter_Phase[0] += InFilter_Phase[0];
+            for (int k = 0; k < InFilter_Mag.Length; k++)
+            {
+                OutFilter_Mag[k] += InFilter_Mag[k];
+                OutFilter_Phase[k] += InFilter_Phase[k];
+            }
         }
 
 
         /// <summary>
         /// Mag and Phase must hold at least pixel entries; they are zeroed first so results from a
-        /// previous call are not added to.
+        /// previous call are not added to. Point k lies at minHz·(maxHz/minHz)^(k/pixel), a log axis.
         /// </summary>
-        private void FilterCurve(tEqParam[] peq, int peq_size, tHlpfParam[] hlpf, int hlp_size, double[] Mag, double[] Phase, int pixel)
+        public void FilterCurve(tEqParam[] peq, int peq_size, tHlpfParam[] hlpf, int hlp_size, double[] Mag, double[] Phase, int pixel, double minHz = 20, double maxHz = 20000)
         {
             int i, k;
+            double[] Freq = new double[pixel];
             double[] TempMag = new double[pixel];
             double[] TempPhase = new double[pixel];
             tBiquadCoeff biquadcoeff = new tBiquadCoeff();
             tHlpfCoeff hlpfcoeff = new tHlpfCoeff();
-            // One coefficient buffer is reused for every high/low-pass stage, so each stage sees
-            // slots left over from the previous one.
+            // One coefficient buffer is reused for every high/low-pass stage; HlpfParam2Coeff
+            // resets its slots first.
             hlpfcoeff.filter = new tBiquadCoeff[HLPF_IIR_FILTER_NUM];
             for (k = 0; k < pixel; k++)
             {
@@ -842,6 +834,7 @@ namespace WpfApp.Operation
                 Phase[k] = 0.0f;
                 TempMag[k] = 0.0f;
                 TempPhase[k] = 0.0f;
+                Freq[k] = minHz * Math.Pow(maxHz / minHz, (double)k / pixel);
             }
 
             for (k = 0; k < peq_size; k++)
@@ -849,8 +842,8 @@ namespace WpfApp.Operation
                 // Bypassed bands are skipped entirely and add nothing to the curve.
                 if (peq[k].bypass == true) // if this eq is disabled, it will not display.
                     continue;
-                Eqparam2BiquadCoeff(peq[k], biquadcoeff);
-                biquad_freqz(biquadcoeff, TempMag, TempPhase);
+                Eqparam2BiquadCoeff(peq[k], ref biquadcoeff);
+                biquad_freqz(biquadcoeff, Freq, TempMag, TempPhase);
                 Biquad_Multipy_Sum(Mag, Phase, TempMag, TempPhase);
             }
 
@@ -859,7 +852,7 @@ namespace WpfApp.Operation
                 if (hlpf[k].bypass == true) // if this eq is disabled, it will not display.
                     continue;
                 HlpfParam2Coeff(hlpf[k], hlpfcoeff);
-                HLPF_freqz(hlpf[k], hlpfcoeff.filter, TempMag, TempPhase);
+                HLPF_freqz(hlpf[k], hlpfcoeff.filter, Freq, TempMag, TempPhase);
                 Biquad_Multipy_Sum(Mag, Phase, TempMag, TempPhase);
             }
 
