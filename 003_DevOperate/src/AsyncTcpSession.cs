@@ -1,6 +1,3 @@
-using DevOperate.EqActions;
-using DevOperate.EQData;
-using DevOperate.MessageFormats;
 using System;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -43,6 +40,7 @@ namespace DevOperate
         {
             PortNo = portNo;
             _ip = ip;
+            conResetEvent = new AutoResetEvent(false);
         }
 
         public void Connect()
@@ -50,19 +48,21 @@ namespace DevOperate
             // IPAddress.Parse throws on a malformed IP string, so IP must hold a literal address
             // and not a host name.
             this.Connect(new System.Net.IPEndPoint(System.Net.IPAddress.Parse(IP), PortNo));
+            // OnConnected or OnError ends the wait, so IsConnected tells the result.
+            conResetEvent.WaitOne(5000);
         }
 
         public void Send(byte[] data)
         {
-            this.TrySend(data, 0, data.Length);
+            // Cleared before each send, so every send waits for its own reply.
+            SrmInfo.LoadPort_ContinueFlag = false;
+            this.TrySend(new ArraySegment<byte>(data, 0, data.Length));
             // Cleared before waiting and set back to true by OnDataReceived, OnClosed or OnError,
             // so a reply, a disconnect or an error each end the pending state.
             passReceive = false;
             if (!WaitForContinue())
             {
                 passReceive = true;
-                // After a timeout the continue flag is forced back to true, so the next
-                // WaitForContinue call returns at once instead of waiting.
                 SrmInfo.LoadPort_ContinueFlag = true;
                 return;
             };
@@ -114,6 +114,9 @@ namespace DevOperate
         {
             // Marks the session as running; IsStop starts as true until the first connect.
             IsStop = false;
+            base.OnConnected();
+            conResetEvent.Set();
+            NConnected?.Invoke(this);
 
             if (OperaterServerInfo.LOAD_PORT_USE == "Y")
             {
@@ -141,6 +144,8 @@ namespace DevOperate
             string msg = "***************(OnConnectError):Local_IP=" + _ip + "_Local_PortNumber=" + PortNo + "_" + e.Message + " ***************";
 
             passReceive = true;
+            base.OnError(e);
+            conResetEvent.Set();
             if (OperaterServerInfo.LOAD_PORT_USE == "Y")
             {
                 LoadPortFormat.LP_Logger(msg);
@@ -154,6 +159,10 @@ namespace DevOperate
         {
             // Setting this shared flag is what releases the polling loop in WaitForContinue on the
             // sending thread.
+            // The bytes go to DataReceive under this session's key before the waiting sender is released.
+            byte[] frame = new byte[length];
+            System.Buffer.BlockCopy(data, offset, frame, 0, length);
+            DataReceive.MReceiveData(GUID, frame);
             SrmInfo.LoadPort_ContinueFlag = true;
             // Replies are decoded as ASCII, so any byte above 127 becomes a replacement character.
             string Analysis_MachineString = ASCIIEncoding.ASCII.GetString(data, offset, length);

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Collections.Concurrent;
 using System.Windows.Forms;
 using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using System.Text;
 
 namespace DevOperate
 {
@@ -44,7 +47,7 @@ namespace DevOperate
         /// Acknowledgement events pass the device key together with the ack details, so screens can
         /// match a reply to the device that sent it.
         /// </summary>
-        public delegate void AckEvents(string Key, AckArgs e);
+        public delegate void AckEvents(string Key, uint err);
         public static event AckEvents ReadWorkModeEvents;
         public static event AckEvents ReadGGainEvents;
         public static event AckEvents RecAckEvents;
@@ -96,7 +99,17 @@ namespace DevOperate
         public static bool async = false;
         public static bool isRecAck = false;
 
-        public static void MReceiveData(string key, byte[] frame) { }
+        /// <summary>
+        /// Bytes received from the device under key; complete frames that pass their check go on to ProcessData.
+        /// </summary>
+        public static void MReceiveData(string key, byte[] frame)
+        {
+            lock (dictCache)
+            {
+                byte[] cache = dictCache.TryGetValue(key, out byte[] c) ? c : new byte[0];
+                UnpackTheBuffer(key, frame, cache, cache.Length);
+            }
+        }
 
         #region 设备通讯对象方法
         public delegate void ReadCamTrackCommParamFunc(ProCamTrackCommParamSet campTrCom);
@@ -133,11 +146,19 @@ namespace DevOperate
         /// </summary>
         public static int GetBaseMode(BaseMode bas, ref ushort mdindex, byte[] frame)
         {
-            return 0;
+            DataFrame f = DataFrame.Parse(frame, 0);
+            bas.LocalAddr = f.Addr;
+            mdindex = f.MdIndex;
+            return DataFrame.HeadLength;
         }
 
         private static void RestoreFIRData(FIRDataSet obj, byte[] frame, int offset)
         {
+            obj.Channel = BitConverter.ToUInt16(frame, offset);
+            obj.Index = BitConverter.ToUInt16(frame, offset + 2);
+            ArrayFloat data = new ArrayFloat();
+            RestoreArrayFloat(data, frame, offset + 4);
+            obj.Data = data.Data;
         }
 
         /// <summary>
@@ -145,42 +166,100 @@ namespace DevOperate
         /// </summary>
         public static void RestoreObject<T>(T obj, byte[] frame, int offset)
         {
+            RestoreObject0(obj, frame, offset);
         }
 
-        private static void RestoreObject0<T>(T obj, byte[] frame, int offset) { }
+        /// <summary>
+        /// Fills the public fields of obj in declaration order (arrays keep their length) and returns the offset after them.
+        /// </summary>
+        private static int RestoreObject0<T>(T obj, byte[] frame, int offset)
+        {
+            foreach (FieldInfo fi in DataFrame.BlockFields(obj.GetType()))
+            {
+                if (fi.FieldType.IsArray)
+                {
+                    Array arr = (Array)fi.GetValue(obj);
+                    for (int i = 0; i < arr.Length; i++) arr.SetValue(ReadValue(fi.FieldType.GetElementType(), frame, ref offset), i);
+                }
+                else fi.SetValue(obj, ReadValue(fi.FieldType, frame, ref offset));
+            }
+            return offset;
+        }
 
-        private static void RestoreArrayByte(ArrayByte arByte, byte[] frame, int m_offset) { }
+        private static object ReadValue(Type t, byte[] frame, ref int offset)
+        {
+            Type u = t.IsEnum ? Enum.GetUnderlyingType(t) : t;
+            object v;
+            int size = u == typeof(byte) || u == typeof(sbyte) || u == typeof(bool) ? 1 : u == typeof(short) || u == typeof(ushort) ? 2 : 4;
+            if (u == typeof(byte)) v = frame[offset];
+            else if (u == typeof(sbyte)) v = (sbyte)frame[offset];
+            else if (u == typeof(bool)) v = frame[offset] != 0;
+            else if (u == typeof(short)) v = BitConverter.ToInt16(frame, offset);
+            else if (u == typeof(ushort)) v = BitConverter.ToUInt16(frame, offset);
+            else if (u == typeof(int)) v = BitConverter.ToInt32(frame, offset);
+            else if (u == typeof(uint)) v = BitConverter.ToUInt32(frame, offset);
+            else if (u == typeof(float)) v = BitConverter.ToSingle(frame, offset);
+            else throw new NotSupportedException(t.Name);
+            offset += size;
+            return t.IsEnum ? Enum.ToObject(t, v) : v;
+        }
 
-        private static void RestoreArrayFloat(ArrayFloat arFloat, byte[] frame, int m_offset) { }
+        /// <summary>Data of the frame from offset up to its check byte.</summary>
+        private static int DataEnd(byte[] frame) { return DataFrame.FrameLength(frame, 0) - 1; }
 
-        private static void RestoreSignal(ProSignal_Presence signal, byte[] frame, int m_offset) { }
+        private static void RestoreArrayByte(ArrayByte arByte, byte[] frame, int m_offset)
+        {
+            arByte.Data = new byte[DataEnd(frame) - m_offset];
+            Buffer.BlockCopy(frame, m_offset, arByte.Data, 0, arByte.Data.Length);
+        }
 
-        private static void RestoreDspVu(ProDspVu Vu, byte[] frame, int m_offset) { }
+        private static void RestoreArrayFloat(ArrayFloat arFloat, byte[] frame, int m_offset)
+        {
+            arFloat.Data = new float[(DataEnd(frame) - m_offset) / 4];
+            RestoreObject(arFloat, frame, m_offset);
+        }
+
+        private static void RestoreSignal(ProSignal_Presence signal, byte[] frame, int m_offset) { RestoreObject(signal, frame, m_offset); }
+
+        /// <summary>The mask, then one level per channel that the frame carries.</summary>
+        private static void RestoreDspVu(ProDspVu Vu, byte[] frame, int m_offset)
+        {
+            Vu.Level = new float[(DataEnd(frame) - m_offset - 4) / 4];
+            RestoreObject(Vu, frame, m_offset);
+        }
 
         private static void RestorePreset(DevMess dm, byte[] frame, int m_offset) { }
 
         private static void RestorePreset25Q64(DevMess dm, byte[] frame, int m_offset) { }
 
-        private static void RestorePassword(ProPassword pwd, byte[] frame, int m_offset) { }
+        private static void RestorePassword(ProPassword pwd, byte[] frame, int m_offset) { RestoreObject(pwd, frame, m_offset); }
 
        
         private static void JudgeBits(uint flagbit, DevMess dm) { }
 
-        private static void RestorePresetName(ProPresetSave r_presetNameGet, byte[] frame, int m_offset) { }
+        private static void RestorePresetName(ProPresetSave r_presetNameGet, byte[] frame, int m_offset) { RestoreObject(r_presetNameGet, frame, m_offset); }
 
         private static void RestoreAudio(string key, ushort mdindex, byte[] frame, int offset) { }
 
-        private static void RestoreInputPower(ProPhantomPower power, byte[] frame, int m_offset) { }
+        private static void RestoreInputPower(ProPhantomPower power, byte[] frame, int m_offset) { RestoreObject(power, frame, m_offset); }
 
-        private static void RestoreFeedBackLevel(ProFeedBackLevel feedback, byte[] frame, int m_offset) { }
+        private static void RestoreFeedBackLevel(ProFeedBackLevel feedback, byte[] frame, int m_offset) { RestoreObject(feedback, frame, m_offset); }
 
-        private static void RestoreFeedBack(ProFeedBack feedback, byte[] frame, int m_offset) { }
+        private static void RestoreFeedBack(ProFeedBack feedback, byte[] frame, int m_offset) { RestoreObject(feedback, frame, m_offset); }
 
-        private static void RestoreSwitch(ProSwitch Switch, byte[] frame, int m_offset) { }
+        private static void RestoreSwitch(ProSwitch Switch, byte[] frame, int m_offset) { RestoreObject(Switch, frame, m_offset); }
 
-        private static void RestoreGPIO(ProGPIO GPIO, byte[] frame, int m_offset) { }
+        private static void RestoreGPIO(ProGPIO GPIO, byte[] frame, int m_offset) { RestoreObject(GPIO, frame, m_offset); }
 
-        private static void RestoreAMP_V_I_P<T>(List<T> obj, byte[] frame, int offset) { }
+        /// <summary>One block per channel, one after another, into the blocks that obj already holds.</summary>
+        private static void RestoreAMP_V_I_P<T>(List<T> obj, byte[] frame, int offset)
+        {
+            foreach (T item in obj)
+            {
+                if (offset >= DataEnd(frame)) break;
+                offset = RestoreObject0(item, frame, offset);
+            }
+        }
 
         #endregion
         #endregion
@@ -198,7 +277,12 @@ namespace DevOperate
         /// </summary>
         public static int CheckReceiveBuffer(byte[] checkBuffer, int buffSize)
         {
-            return 0;
+            // Index of the first 55 AA header, or -1.
+            for (int i = 0; i + 1 < buffSize; i++)
+            {
+                if (checkBuffer[i] == 0x55 && checkBuffer[i + 1] == 0xAA) return i;
+            }
+            return -1;
         }
 
         /// <summary>
@@ -206,10 +290,125 @@ namespace DevOperate
         /// </summary>
         public static bool isPassReceive(byte[] frame, int headIndex)
         {
-            return true;
+            int len = DataFrame.FrameLength(frame, headIndex);
+            return frame[headIndex + len - 1] == DataFrame.CheckSum(frame, headIndex + 2, len - 3);
         }
 
-        public static void ProcessData(string key){}
+        /// <summary>
+        /// Consumer of one device's frames: decodes each and raises its event, until CloseTCP ends the queue.
+        /// </summary>
+        public static void ProcessData(string key)
+        {
+            if (!dictReceiveBuffer.TryGetValue(key, out BlockingCollection<byte[]> frames)) return;
+            foreach (byte[] buf in frames.GetConsumingEnumerable())
+            {
+                try
+                {
+                    ProcessFrame(key, buf);
+                }
+                catch (Exception ex)
+                {
+                    NetMonitor.AddString("接收处理异常" + ex.Message, NetMonitor.LogLevel.Default);
+                }
+            }
+        }
+
+        private static void ProcessFrame(string key, byte[] buf)
+        {
+            DataFrame frame = DataFrame.Parse(buf, 0);
+            TcpOpr.DevFrameList.GetOrAdd(key, k => new ConcurrentQueue<DataFrame>()).Enqueue(frame);
+            int offset = DataFrame.HeadLength;
+            switch (frame.Fun)
+            {
+                case CFunIndex.PL_FUN_ACK:
+                    Ack ack = new Ack();
+                    RestoreObject(ack, buf, offset);
+                    checkAck(ack, key.Split(':')[0], key, buf);
+                    break;
+                case CFunIndex.PL_FUN_LINK_STATUS_GET:
+                    OnLineState?.Invoke(key);
+                    break;
+                case CFunIndex.PL_FUN_DEV_ADDR_GET:
+                    ModAddrEvents?.Invoke(key);
+                    break;
+                case CFunIndex.PL_FUN_AM_GET:
+                    RestoreAudio(key, frame.MdIndex, buf, offset);
+                    break;
+                case CFunIndex.PL_FUN_DEVNAME_GET:
+                    ReadNameEvent?.Invoke(key, Encoding.GetEncoding("GB2312").GetString(frame.Data).TrimEnd('\0'));
+                    break;
+                case CFunIndex.PL_FUN_PASSWORD_GET:
+                    ProPassword pwd = new ProPassword();
+                    RestorePassword(pwd, buf, offset);
+                    ReadPasswordEvent?.Invoke(key, Encoding.ASCII.GetString(pwd.Password).TrimEnd('\0'));
+                    break;
+                case CFunIndex.PL_FUN_FACTORY_NAME_GET:
+                    ReadFactoryNameEvent?.Invoke(key, BitConverter.ToUInt32(buf, offset));
+                    break;
+                case CFunIndex.PL_FUN_TEMPERATURE_GET:
+                case CFunIndex.PL_FUN_AMP_TEMPERATURE_GET:
+                    ProTemperature temper = new ProTemperature();
+                    RestoreObject(temper, buf, offset);
+                    RefreshTemperatureEvent?.Invoke(key, temper);
+                    break;
+                case CFunIndex.PL_FUN_IMPEDANCE_GET:
+                case CFunIndex.PL_FUN_CHECKED_IMPEDANCE_GET:
+                    ProAMPImpedance imp = new ProAMPImpedance();
+                    RestoreObject(imp, buf, offset);
+                    ReadImpedanceEvent?.Invoke(key, imp);
+                    break;
+                case CFunIndex.PL_FUN_ALL_CH_GAIN_GET:
+                    ProAmpChannelGain gain = new ProAmpChannelGain();
+                    RestoreObject(gain, buf, offset);
+                    ReadChannelGain?.Invoke(gain);
+                    break;
+                case CFunIndex.PL_FUN_JOINT_TEST_PARAM_GET:
+                    ProJointTestParmaStatusRead jt = new ProJointTestParmaStatusRead();
+                    RestoreObject(jt, buf, offset);
+                    ReadJointTestParam?.Invoke(jt);
+                    break;
+                case CFunIndex.PL_CAM_TRACK_COMM_PARAM_GET:
+                    ProCamTrackCommParamSet cam = new ProCamTrackCommParamSet();
+                    RestoreObject(cam, buf, offset);
+                    ReadCamTrackCommParam?.Invoke(cam);
+                    ReadCamTrackCommParamSetEvent?.Invoke(key, cam);
+                    break;
+                case CFunIndex.PL_CAMERA_TRACK_MIC_GET:
+                    ProCameraTrackMic mic = new ProCameraTrackMic();
+                    RestoreObject(mic, buf, offset);
+                    ReadCameraTrackMic?.Invoke(mic);
+                    break;
+                case CFunIndex.PL_FUN_REMOTE_CTRL_GET:
+                    ProRemoteControlMic re = new ProRemoteControlMic();
+                    RestoreObject(re, buf, offset);
+                    ReadRemoteCtrl?.Invoke(re);
+                    break;
+                case CFunIndex.PL_FUN_DEVICE_LOCK_STATE_GET:
+                    LockStatus lck = new LockStatus();
+                    RestoreObject(lck, buf, offset);
+                    DeviceLockGetStatus?.Invoke(key, lck);
+                    break;
+                case CFunIndex.PL_FUN_DEVICE_LOCK_SET:
+                    LockSetMode lsm = new LockSetMode();
+                    RestoreObject(lsm, buf, offset);
+                    DeviceLockSetAckEvents?.Invoke(key, lsm);
+                    break;
+                case CFunIndex.PL_FUN_DEVICE_LOCK_UNCLOCK:
+                    DeviceUnLockAck?.Invoke(key, Encoding.GetEncoding("GB2312").GetString(frame.Data).TrimEnd('\0'));
+                    break;
+                case CFunIndex.PL_FUN_FIR_PARAM_GET:
+                    BaseMode bas = new BaseMode();
+                    ushort mdindex = 0;
+                    GetBaseMode(bas, ref mdindex, buf);
+                    FirGetEvent?.Invoke(bas);
+                    break;
+                case CFunIndex.PL_FUN_FIR_DATA_GET:
+                    FIRDataSet fir = new FIRDataSet();
+                    RestoreFIRData(fir, buf, offset);
+                    FirGetDataEvent?.Invoke(fir);
+                    break;
+            }
+        }
 
 
         /// <summary>
@@ -218,15 +417,66 @@ namespace DevOperate
         /// </summary>
         private static int UnpackTheBuffer(string key, byte[] buffer, byte[] cache, int cacheLength)
         {
-            return 0;
+            byte[] buf = new byte[cacheLength + buffer.Length];
+            Buffer.BlockCopy(cache, 0, buf, 0, cacheLength);
+            Buffer.BlockCopy(buffer, 0, buf, cacheLength, buffer.Length);
+            int count = 0;
+            while (true)
+            {
+                int head = CheckReceiveBuffer(buf, buf.Length);
+                if (head < 0)
+                {
+                    // Keep a last 0x55: it may be the first half of the next header.
+                    buf = buf.Length > 0 && buf[buf.Length - 1] == 0x55 ? new byte[] { 0x55 } : new byte[0];
+                    break;
+                }
+                buf = buf.Skip(head).ToArray();
+                // A frame not yet whole stays in the cache for the next read.
+                if (buf.Length < 4 || buf.Length < DataFrame.FrameLength(buf, 0)) break;
+                int len = DataFrame.FrameLength(buf, 0);
+                if (isPassReceive(buf, 0))
+                {
+                    ProcessCacheData(key, buf.Take(len).ToArray());
+                    count++;
+                    buf = buf.Skip(len).ToArray();
+                }
+                else
+                {
+                    // A bad check drops this header; the search goes on behind it.
+                    NetMonitor.AddString("校验错误 " + ScanNetWorkDev.ByteToString(buf, len), NetMonitor.LogLevel.Default);
+                    buf = buf.Skip(2).ToArray();
+                }
+            }
+            dictCache[key] = buf;
+            return count;
         }
 
+        /// <summary>Bytes of a frame not yet whole, per device key.</summary>
+        private static Dictionary<string, byte[]> dictCache = new Dictionary<string, byte[]>();
+
         //处理粘包数据
-        private static void ProcessCacheData(string key, byte[] buffer) { }
+        private static void ProcessCacheData(string key, byte[] buffer)
+        {
+            try
+            {
+                dictReceiveBuffer.GetOrAdd(key, k => new BlockingCollection<byte[]>()).Add(buffer);
+            }
+            catch (InvalidOperationException)
+            {
+                // The device was closed.
+            }
+        }
         #endregion
 
         #region 收到ACK 判断唯一状态  向界面发送ACK
-        public static void RecAck(string key) { }
+        /// <summary>
+        /// An ack arrived from the device under key.
+        /// </summary>
+        public static void RecAck(string key)
+        {
+            isRecAck = true;
+            RecAckTimes = 0;
+        }
 
         /// <summary>
         /// This counter is shared by all devices, not kept per key.
@@ -237,7 +487,19 @@ namespace DevOperate
         /// The ack is checked against both the sender's ip and the device key, together with the
         /// raw frame.
         /// </summary>
-        private static void checkAck(Ack ack, string ip, string key, byte[] frame) { }
+        private static void checkAck(Ack ack, string ip, string key, byte[] frame)
+        {
+            RecAck(key);
+            switch ((CFunIndex)ack.Fun)
+            {
+                case CFunIndex.PL_FUN_PRESET_DEL:
+                    PresentDeleteEvent?.Invoke(key, ack.Err);
+                    break;
+                default:
+                    RecAckEvents?.Invoke(key, ack.Err);
+                    break;
+            }
+        }
         #endregion
     }
 }

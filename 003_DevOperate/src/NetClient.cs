@@ -120,6 +120,9 @@ namespace DevOperate
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void DisConnect()
         {
+            ByReader?.Close();
+            ByWriter?.Close();
+            NetWork?.Close();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public NetClient()

@@ -87,11 +87,21 @@ namespace DevOperate {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void StartReceive(string ip)
         {
+            // Answers come back to the socket that sent the search request to ip.
+            SocketAsyncEventArgs args = new SocketAsyncEventArgs { RemoteEndPoint = new IPEndPoint(IPAddress.Any, 0), UserToken = my_socketList[ip] };
+            args.SetBuffer(receivebuffer, 0, receivebuffer.Length);
+            args.Completed += ReceiveSocketArgs_Completed;
+            ReceiveSocketArgsList[ip] = args;
+            if (!my_socketList[ip].ReceiveFromAsync(args))
+            {
+                ReceiveSocketArgs_Completed(null, args);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void ReceiveSocketArgs_Completed(object sender, SocketAsyncEventArgs e)
         {
+            if (e.LastOperation == SocketAsyncOperation.ReceiveFrom) processReceived(e);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void AnalyezReceiveData(byte[] receiveBuffer, int bufferLength, string ip)
@@ -222,6 +232,21 @@ namespace DevOperate {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void processReceived(SocketAsyncEventArgs e)
         {
+            Socket socket = (e.UserToken as Socket) ?? DevCommunicate.multiSockets;
+            try
+            {
+                do
+                {
+                    if (e.SocketError != SocketError.Success) return;
+                    byte[] data = new byte[e.BytesTransferred];
+                    Buffer.BlockCopy(e.Buffer, e.Offset, data, 0, data.Length);
+                    AnalyezReceiveData(data, data.Length, ((IPEndPoint)e.RemoteEndPoint).Address.ToString());
+                } while (!socket.ReceiveFromAsync(e));
+            }
+            catch (ObjectDisposedException)
+            {
+                // clearSocket closed the socket: the scan is over.
+            }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Listener()
@@ -235,6 +260,11 @@ namespace DevOperate {
         [MethodImpl(MethodImplOptions.NoInlining)]
         public ScanNetWorkDev()
         {
+            receivebuffer = new byte[2048];
+            if (my_socketList == null) my_socketList = new Dictionary<string, Socket>();
+            if (netDevList == null) netDevList = new ConcurrentDictionary<string, NetDev>();
+            if (ReceiveSocketArgsList == null) ReceiveSocketArgsList = new Dictionary<string, SocketAsyncEventArgs>();
+            DevCommunicate.Received += ReceiveSocketArgs_Completed;
         }
         #endregion
 
@@ -254,27 +284,55 @@ namespace DevOperate {
         public void ScanStart(byte[] buffer, string IP, int dPort, string lIP="")
         {
             ScanNetWorkDev.taskFactory.StartNew(() => {
+                try
+                {
+                    // The search request goes by unicast to IP:dPort; answers return to the same socket.
+                    Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+                    socket.Bind(new IPEndPoint(lIP == "" ? IPAddress.Any : IPAddress.Parse(lIP), LocalPort));
+                    if (my_socketList.TryGetValue(IP, out Socket old)) old.Close();
+                    my_socketList[IP] = socket;
+                    StartReceive(IP);
+                    socket.SendTo(buffer, new IPEndPoint(IPAddress.Parse(IP), dPort));
+                }
+                catch (Exception ex)
+                {
+                    NetMonitor.AddString("扫描异常" + ex.Message, NetMonitor.LogLevel.Default);
+                }
             });
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool PingIP(string DoNameOrIP)
         {
-            return true;
+            try
+            {
+                return new System.Net.NetworkInformation.Ping().Send(DoNameOrIP, 1000).Status == System.Net.NetworkInformation.IPStatus.Success;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void PingIPAndLog(string DoNameOrIP, int pingTimes)
         {
+            for (int i = 0; i < pingTimes; i++)
+            {
+                NetMonitor.AddString("Ping " + DoNameOrIP + ": " + PingIP(DoNameOrIP), NetMonitor.LogLevel.Default);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void clearSocket()
         {
+            if (my_socketList == null) return;
+            foreach (Socket socket in my_socketList.Values) socket.Close();
+            my_socketList.Clear();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string ByteToString(byte[] b, int len)
         {
-            return null;
+            return BitConverter.ToString(b, 0, len).Replace("-", "");
         }
         public delegate void NetDeviceEvents(object sender, NetDev dev);
         public delegate void NetDeviceSaveParaCallBack(object sender, NetDev dev);

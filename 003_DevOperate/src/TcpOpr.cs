@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Threading;
 using System.Collections.Concurrent;
 using System.Runtime.CompilerServices;
-using AppControl;
 using SuperSocket.ClientEngine;
 
 
@@ -35,28 +34,60 @@ namespace DevOperate
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void SetOnlineState(string key)
         {
+            // Raises DevReconnect when the device comes online and DevOffLine when it goes offline.
+            bool online = ditTcpObj.TryGetValue(key, out AsyncTcpSession session) && session.IsConnected;
+            bool was = OnlineTestList.TryGetValue(key, out bool old) && old;
+            OnlineTestList[key] = online;
+            if (online && !was) DevReconnect?.Invoke(key);
+            if (!online && was) DevOffLine?.Invoke(key);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void AllTaskClose()
         {
+            foreach (string key in ditTcpObj.Keys) CloseTCP(key);
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static void Session_NConnected(AsyncTcpSession Session)
         {
+            SetOnlineState(Session.GUID);
         }
+        /// <summary>
+        /// Connects to a device; its key is "ip:port".
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool ConnectTCP(string ipAddress, int portNo)
         {
-            return true;
+            return ConnectTCP(new AsyncTcpSession(ipAddress, portNo) { GUID = ipAddress + ":" + portNo });
         }
+        /// <summary>
+        /// Connects a session under its key (GUID) and starts the receive processing of that key.
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool ConnectTCP(AsyncTcpSession session)
         {
-            return true;
+            string key = session.GUID;
+            CloseTCP(key);
+            ditTcpObj[key] = session;
+            SocketList[key] = session;
+            DevFrameList.GetOrAdd(key, k => new ConcurrentQueue<DataFrame>());
+            DataReceive.dictReceiveBuffer[key] = new BlockingCollection<byte[]>();
+            ditProcessTask[key] = Task.Factory.StartNew(() => DataReceive.ProcessData(key), TaskCreationOptions.LongRunning);
+            session.NConnected += Session_NConnected;
+            session.Closed += (s, e) => SetOnlineState(key);
+            session.Connect();
+            return session.IsConnected;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void CloseTCP(string key)
         {
+            if (ditTcpObj.TryRemove(key, out AsyncTcpSession session))
+            {
+                SocketList.TryRemove(key, out _);
+                session.Close();
+            }
+            if (DataReceive.dictReceiveBuffer.TryRemove(key, out BlockingCollection<byte[]> frames)) frames.CompleteAdding();
+            ditProcessTask.TryRemove(key, out _);
+            SetOnlineState(key);
         }
     }
 }

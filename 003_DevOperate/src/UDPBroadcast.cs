@@ -42,18 +42,32 @@ namespace DevOperate
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ConnectSendBroadcast()
         {
+            // The search request (55 AA 0F) goes by unicast to the configured address and port.
+            SendMessage(new byte[] { 0x55, 0xAA, 0x0F });
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ConnectReceiveBroadcast()
         {
+            ReceiveMessage();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void CloseReceiveBroadcast()
         {
+            receiveUdpClient.Close();
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void CloseSendBroadcast()
         {
+            sendUdpClient.Close();
+        }
+        /// <summary>
+        /// One socket on the local port sends the requests and receives the answers to them.
+        /// </summary>
+        private void InitSocket()
+        {
+            receiveUdpClient = new UdpClient(new IPEndPoint(IPAddress.Any, localPortNo));
+            sendUdpClient = receiveUdpClient;
+            receiveState = new UdpState { client = receiveUdpClient, endPoint = remoteIpEndPoint };
         }
         #region Private方法
         [MethodImpl(MethodImplOptions.NoInlining)]
