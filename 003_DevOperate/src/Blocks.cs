@@ -35,4 +35,51 @@ namespace DevOperate
     public class ProFeedBack { public byte Enable; public byte Mode; public float Depth; }
     public class ProSwitch { public byte On; }
     public class ProGPIO { public byte Index; public byte Type; public byte Value; }
+    // Audio-module blocks, one per module row of a product (see DevHelper.InlitDevMess).
+    public class ProGain { public float Gain; public byte Mute; public byte Phase; }
+    public class ProPeq { public uint Fc; public float Gain; public float Q; public byte Type; public byte Bypass; }
+    public class ProHlpf { public ushort Fc; public byte Type; public byte Slope; public byte Enable; }
+    public class ProFirHlpf { public ushort Fc; public byte Type; public byte Taps; public byte Enable; }
+    public class ProFirPeq { public uint Fc; public float Gain; public float Q; public byte Bypass; }
+    public class ProDeq { public uint Fc; public float Gain; public float Q; public float Threshold; public byte Bypass; }
+    /// <summary>Compressor, expander and noise gate.</summary>
+    public class ProRmsDrc { public float Threshold; public float Ratio; public float Attack; public float Release; public float Gain; }
+    /// <summary>Limiter (clip).</summary>
+    public class ProPeakDrc { public float Threshold; public float Attack; public float Release; }
+    public class ProAGC { public float Target; public float Attack; public float Release; public float Ratio; public float Threshold; public byte Enable; }
+    public class ProBypass { public byte Bypass; }
+    public class ProDelay { public float Delay; public byte Bypass; }
+    public class ProMixer { public float[] Gain = new float[8]; public byte[] Mute = new byte[8]; }
+    public class ProChanel_Name_Set { public byte[] Name = new byte[16]; }
+    public class ProAMPOutMode { public byte Mode; }
+    public class ProAEC_Level_Set { public float Level; public byte Enable; }
+    public class ProAutoMix_In_Set { public byte Enable; public float Priority; public float Gain; }
+    public class ProAutoMix_In_Set_Ex { public byte Enable; public float Priority; public float Gain; public float Slope; }
+    public class ProAutoMix_Out_Set { public float Gain; public float Depth; public byte Enable; }
+    public class ProCameraTrackMicSet { public byte Mic; public byte Preset; public byte Enable; }
+    public class ProCameraChannelSet { public byte Channel; public byte Camera; }
+    public class ProEQLock { public byte Lock; }
+    public class ProDevBaudrate { public uint Baud; }
+    public class ProEcho_Set { public float Delay; public float Feedback; public float Level; }
+    public class ProReverb_Set { public float Time; public float PreDelay; public float Level; }
+    public class ProAuxMd { public byte Mode; }
+    public class ProSpdifMd { public byte Mode; }
+    public class ProOutMd { public byte Mode; }
+    public class ProInputMode { public byte Mode; }
+    public class ProInputMode_460 { public byte Mode; }
+    public class ProRouteMode { public byte Mode; }
+    public class ProInSrc { public byte Source; }
+    public class ProSelect { public byte Index; }
+    public class ProEqMode { public byte Mode; }
+    public class ProRemOut { public byte Mode; }
+    public class ProHiLevel { public byte Enable; }
+    public class ProDigitalSignal { public byte Enable; }
+    public class ProInSrcMix { public float[] Gain = new float[4]; }
+    public class ProInAndMix { public byte Source; public float Mix; }
+    public class ProSineWave { public float Freq; public float Level; public byte Enable; }
+    public class ProPinkNoise { public float Level; public byte Enable; }
+    public class ProWhiteNoise { public float Level; public byte Enable; }
+    public class ProPriority_Input { public byte Priority; public float Depth; }
+    public class ProPresetLockParam { public byte Lock; public byte Preset; }
+    public enum ProWorkMode : byte { SEP, THCV, VGA4K, OTHER, Matrix, merge }
 }

@@ -7,7 +7,6 @@ using System.Data;
 using System.Globalization;
 using System.Runtime.CompilerServices;
 using AppControl;
-using AppHelper;
 
 namespace DevOperate
 {
@@ -673,7 +672,7 @@ namespace DevOperate
 			return true;
 		}
 
-		public static DevInterface CurInterface
+		public static DevInterfaceInfo CurInterface
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			get

@@ -228,18 +228,41 @@ namespace DevOperate
             RestoreObject(Vu, frame, m_offset);
         }
 
-        private static void RestorePreset(DevMess dm, byte[] frame, int m_offset) { }
+        /// <summary>A u32 with one bit per preset that holds data.</summary>
+        private static void RestorePreset(DevMess dm, byte[] frame, int m_offset)
+        {
+            JudgeBits(BitConverter.ToUInt32(frame, m_offset), dm);
+        }
 
-        private static void RestorePreset25Q64(DevMess dm, byte[] frame, int m_offset) { }
+        private static void RestorePreset25Q64(DevMess dm, byte[] frame, int m_offset)
+        {
+            RestorePreset(dm, frame, m_offset);
+        }
 
         private static void RestorePassword(ProPassword pwd, byte[] frame, int m_offset) { RestoreObject(pwd, frame, m_offset); }
 
        
-        private static void JudgeBits(uint flagbit, DevMess dm) { }
+        private static void JudgeBits(uint flagbit, DevMess dm)
+        {
+            for (int i = 0; i < dm.PresetValid.Length; i++) dm.PresetValid[i] = (flagbit & (1u << i)) != 0;
+        }
 
         private static void RestorePresetName(ProPresetSave r_presetNameGet, byte[] frame, int m_offset) { RestoreObject(r_presetNameGet, frame, m_offset); }
 
-        private static void RestoreAudio(string key, ushort mdindex, byte[] frame, int offset) { }
+        /// <summary>
+        /// The frame's data lands in the block of the device's DevMess that has this module index.
+        /// </summary>
+        private static void RestoreAudio(string key, ushort mdindex, byte[] frame, int offset)
+        {
+            DevMess dm = CSysMess.GetMessForGUID(key);
+            if (dm == null || !dm.Blocks.TryGetValue(mdindex, out object block)) return;
+            if (block is ProDspVu vu)
+            {
+                RestoreDspVu(vu, frame, offset);
+                DspVuEvents?.Invoke(key, vu, (int)vu.Mask);
+            }
+            else RestoreObject(block, frame, offset);
+        }
 
         private static void RestoreInputPower(ProPhantomPower power, byte[] frame, int m_offset) { RestoreObject(power, frame, m_offset); }
 
@@ -333,6 +356,30 @@ namespace DevOperate
                     break;
                 case CFunIndex.PL_FUN_AM_GET:
                     RestoreAudio(key, frame.MdIndex, buf, offset);
+                    break;
+                case CFunIndex.PL_FUN_DEV_INFO_GET:
+                    uint proid = BitConverter.ToUInt32(buf, offset);
+                    DevList dev = CSysMess.DevListDt.Find(d => d.proId == proid);
+                    if (dev != null) AddDeviceEvents?.Invoke(dev);
+                    break;
+                case CFunIndex.PL_FUN_PRESET_INFO_GET:
+                case CFunIndex.PL_FUN_25Q64_PRESET_INFO_GET:
+                    DevMess dm = CSysMess.GetMessForGUID(key);
+                    if (dm == null) break;
+                    RestorePreset(dm, buf, offset);
+                    PresetValidGet?.Invoke(key);
+                    break;
+                case CFunIndex.PL_FUN_VOLTAGE_GET:
+                    RestoreAudio(key, frame.MdIndex, buf, offset);
+                    ReadVoltageEvents?.Invoke(key, 0);
+                    break;
+                case CFunIndex.PL_FUN_AMP_CURRENT_GET:
+                    RestoreAudio(key, frame.MdIndex, buf, offset);
+                    ReadCurrentEvents?.Invoke(key, 0);
+                    break;
+                case CFunIndex.PL_FUN_AMP_POWER_GET:
+                    RestoreAudio(key, frame.MdIndex, buf, offset);
+                    ReadPowerEvents?.Invoke(key, 0);
                     break;
                 case CFunIndex.PL_FUN_DEVNAME_GET:
                     ReadNameEvent?.Invoke(key, Encoding.GetEncoding("GB2312").GetString(frame.Data).TrimEnd('\0'));

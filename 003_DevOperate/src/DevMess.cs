@@ -1,12 +1,17 @@
+using System.Collections.Generic;
+
 namespace DevOperate
 {
     /// <summary>
-    /// One device's parameters.
+    /// One device's parameters: a block per module row of its product, keyed by module index (DevHelper.InlitDevMess).
     /// </summary>
     public class DevMess
     {
         public string GUID;
         public int ModelNo;
         public int PresetLockMax;
+        public Dictionary<ushort, object> Blocks = new Dictionary<ushort, object>();
+        /// <summary>Presets that hold data (PL_FUN_PRESET_INFO_GET), one bit each.</summary>
+        public bool[] PresetValid = new bool[32];
     }
 }
