@@ -8,7 +8,12 @@ namespace DevOperate
         MS = 0,
         CM = 1,
         FT = 2,
-        M = 3
+        M = 3,
+        // The names the screens use.
+        Millisecond = MS,
+        Centimeter = CM,
+        Feet = FT,
+        Meter = M
     }
     
 

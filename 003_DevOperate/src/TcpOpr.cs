@@ -75,6 +75,7 @@ namespace DevOperate
             session.NConnected += Session_NConnected;
             session.Closed += (s, e) => SetOnlineState(key);
             session.Connect();
+            if (!session.IsConnected) CloseTCP(key);
             return session.IsConnected;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
