@@ -8,7 +8,7 @@ namespace AppControl
     /// FiRPannel绘制用的基础数据集
     /// </summary>
     [ListBindable(false)]
-    public class EqItemCollection : List<EqItem>
+    public class EqItemCollection : ItemCollection<EqItem>
     {
         Control _owner;
         #region Constructor
@@ -19,6 +19,18 @@ namespace AppControl
         public EqItemCollection(Control owner)
         {
             _owner = owner;
+        }
+
+        /// <summary>为 list 中 (唯一) 通道的每个 Peq 建一个控点</summary>
+        public EqItemCollection(ref Dictionary<string, MyEqualizer.Peq[]> list)
+        {
+            foreach (var kv in list)
+            {
+                CurChannel = kv.Key;
+                for (int i = 0; i < kv.Value.Length; i++)
+                    Add(new EqItem(list, kv.Key, i));
+                break;
+            }
         }
         #endregion
         #region Method

@@ -2018,7 +2018,7 @@ namespace AppControl
             HlpItem Item = GetHlpItem(Index, HorL);
             if (Item == null)
                 return;
-            Item.FillWeight = fc;
+            Item.FillWeight = (ushort)fc;
         }
 
         /// <summary>

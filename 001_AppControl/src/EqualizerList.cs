@@ -8,7 +8,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using AppHelper;
-using AppResource;
 
 
 
@@ -894,7 +893,7 @@ namespace AppControl
         {
             // Hidden items, items with an empty size and items whose origin lies beyond the
             // control are skipped, so no transform is applied for them.
-            if ((item.State == ItemState.Hidden) || (item.Location.Width <= 0 || item.Location.Height <= 0) || (item.Location.X > Width || item.Location.Y > Height))
+            if ((item.State == ItemState.Hidden) || (item.Size.Width <= 0 || item.Size.Height <= 0) || (item.Location.X > Width || item.Location.Y > Height))
             {
                 return;  //不画不可用的控点  
             }
@@ -917,7 +916,7 @@ namespace AppControl
                 brushDark = Color.Red;
             }
 
-            Rectangle rect = new Rectangle(0, 0, item.Location.Width, item.Location.Height);
+            Rectangle rect = new Rectangle(Point.Empty, item.Size);
             if (item.State == ItemState.Selected)
             {
                 g.SmoothingMode = SmoothingMode.HighQuality;
@@ -1360,7 +1359,7 @@ namespace AppControl
             StringFormat format = new StringFormat();
             format.Alignment = StringAlignment.Center;//水平居中
             format.LineAlignment = StringAlignment.Center;//垂直居中
-            Size s = new Size(item.Location.Width, item.Location.Height);
+            Size s = item.Size;
             Rectangle rect = new Rectangle(0, 0, s.Width, s.Height);
             if (item.State == ItemState.Selected)
             {
@@ -1824,9 +1823,8 @@ namespace AppControl
             _tableBottom = _tableTop / 2;
             _tableLeft = -OffsetX;
             _tableRight = -OffsetX + TableWidth;
-            // EqItems[1] is drawn as a HlpItem, so this call depends on the Eq collection's items
-            // being usable as HlpItem; it also needs at least two items.
-            DrawRegularPoly(grpBuff, this.EqItems[1], Color.FromArgb(225, 230, 253), Color.FromArgb(147, 191, 24));
+            // Draws the low-pass handle, so it needs at least two Hlp items (InitiHlp).
+            DrawRegularPoly(grpBuff, this.HlpItems[1], Color.FromArgb(225, 230, 253), Color.FromArgb(147, 191, 24));
             grpBuff.Transform = OriTransform;
             Invalidate();
         }

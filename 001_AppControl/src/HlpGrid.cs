@@ -82,10 +82,71 @@ namespace AppControl
         /// 背景色
         /// </summary>
         public Color BackColor { get; set; }
+
+        public HlpItem() { }
+
+        /// <summary>对应 source[channel][index] 的高低通控点</summary>
+        public HlpItem(Dictionary<string, MyEqualizer.Hlp[]> source, string channel, int index)
+        {
+            _source = source;
+            _channel = channel;
+            this.index = index;
+            var h = source[channel][index];
+            Freq = h.Fc;
+            Type = h.Type;
+            Slope = h.Slope;
+            Enable = h.Enable != 0;
+            slope = h.Slope.ToString();
+            HorL = Type == 0 ? "hp" : "lp";
+        }
+
+        private readonly Dictionary<string, MyEqualizer.Hlp[]> _source;
+        private readonly string _channel;
+
+        /// <summary>频率 (Hz), 即 Freq</summary>
+        public ushort Fc { get { return (ushort)Freq; } set { Freq = value; } }
+
+        /// <summary>在集合中的序号</summary>
+        public int Index { get { return index; } set { index = value; } }
+
+        /// <summary>低通 (Type 1) 控点</summary>
+        public bool IsLowPass { get { return Type == 1; } }
+
+        /// <summary>"hp" 或 "lp", 即 HorL</summary>
+        public string HLType { get { return HorL; } set { HorL = value; } }
+
+        /// <summary>绘制用的点集</summary>
+        public PointF[] P { get; set; } = new PointF[3];
+
+        public Color PColor { get; set; } = Color.SteelBlue;
+
+        /// <summary>高低通在截止频率处的增益 (dB): 巴特沃斯为 -3.01dB, 与频率无关</summary>
+        public static float StaticGain(float fc)
+        {
+            return (float)(20.0 * Math.Log10(Math.Sqrt(0.5)));
+        }
+
+        /// <summary>把控点的频率、斜率与使能写回所对应的 Hlp</summary>
+        public override void RefreshFilter(MyEqualizer owner, float[] yOut)
+        {
+            slope = Slope.ToString();
+            if (_source == null || !_source.ContainsKey(_channel)) return;
+            var h = _source[_channel];
+            h[index].Fc = Fc;
+            h[index].Slope = Slope;
+            h[index].Enable = (byte)(Enable ? 1 : 0);
+        }
+
+        /// <summary>拖动时把新频率写回所对应的 Hlp</summary>
+        public override void Move(int x, int y, RectangleF area)
+        {
+            base.Move(x, y, area);
+            RefreshFilter(null, null);
+        }
     }
     //-------------------------------------
     [ListBindable(false)]
-    public class HlpItemCollection : List<HlpItem>
+    public class HlpItemCollection : ItemCollection<HlpItem>
     {
         /// <summary>
         /// Kept by the constructor and read by nothing shown in this class, so it may be null if no
@@ -100,6 +161,18 @@ namespace AppControl
         {
             // The owner is stored as given; no null check is made here.
             this._owner = owner;
+        }
+
+        /// <summary>为 list 中 (唯一) 通道的每个 Hlp 建一个控点</summary>
+        public HlpItemCollection(ref Dictionary<string, MyEqualizer.Hlp[]> list)
+        {
+            foreach (var kv in list)
+            {
+                CurChannel = kv.Key;
+                for (int i = 0; i < kv.Value.Length; i++)
+                    Add(new HlpItem(list, kv.Key, i));
+                break;
+            }
         }
 
         /// <summary>检查添加的结构在范围中是否存在</summary>

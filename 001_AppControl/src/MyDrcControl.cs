@@ -534,7 +534,7 @@ namespace AppControl
         [DefaultValue(typeof(uint))]
         public uint HoldValue
         {
-            get { return this.txt_Hold.Value; }
+            get { return (uint)this.txt_Hold.Value; }
             set
             {
                 this.txt_Hold.Value = value;
@@ -545,7 +545,7 @@ namespace AppControl
         [Description("保持时间最大值")]
         public uint HoldMaxValue
         {
-            get { return this.txt_Hold.MaxValue; }
+            get { return (uint)this.txt_Hold.MaxValue; }
             set
             {
                 this.txt_Hold.MaxValue = value;
@@ -556,7 +556,7 @@ namespace AppControl
         [Description("保持时间最小值")]
         public uint HoldMinValue
         {
-            get { return this.txt_Hold.MinValue; }
+            get { return (uint)this.txt_Hold.MinValue; }
             set
             {
                 this.txt_Hold.MinValue = value;
@@ -568,7 +568,7 @@ namespace AppControl
         [DefaultValue(typeof(uint))]
         public uint AttackValue
         {
-            get { return this.txt_Attack.Value; }
+            get { return (uint)this.txt_Attack.Value; }
             set
             {
                 this.txt_Attack.Value = value;
@@ -579,7 +579,7 @@ namespace AppControl
         [Description("启控时间最大值")]
         public uint AttackMaxValue
         {
-            get { return this.txt_Attack.MaxValue; }
+            get { return (uint)this.txt_Attack.MaxValue; }
             set
             {
                 this.txt_Attack.MaxValue = value;
@@ -590,7 +590,7 @@ namespace AppControl
         [Description("启控时间最小值")]
         public uint AttackMinValue
         {
-            get { return this.txt_Attack.MinValue; }
+            get { return (uint)this.txt_Attack.MinValue; }
             set
             {
                 this.txt_Attack.MinValue = value;
@@ -602,7 +602,7 @@ namespace AppControl
         [DefaultValue(typeof(uint))]
         public uint ReleaseValue
         {
-            get { return this.txt_Release.Value; }
+            get { return (uint)this.txt_Release.Value; }
             set
             {
                 this.txt_Release.Value = value;
@@ -613,7 +613,7 @@ namespace AppControl
         [Description("释放时间最大值")]
         public uint ReleaseMaxValue
         {
-            get { return this.txt_Release.MaxValue; }
+            get { return (uint)this.txt_Release.MaxValue; }
             set
             {
                 this.txt_Release.MaxValue = value;
@@ -624,7 +624,7 @@ namespace AppControl
         [Description("释放时间最小值")]
         public uint ReleaseMinValue
         {
-            get { return this.txt_Release.MinValue; }
+            get { return (uint)this.txt_Release.MinValue; }
             set
             {
                 this.txt_Release.MinValue = value;
@@ -636,7 +636,7 @@ namespace AppControl
         [DefaultValue(typeof(uint))]
         public uint KneeValue
         {
-            get { return this.txt_Knee.Value; }
+            get { return (uint)this.txt_Knee.Value; }
             set
             {
                 this.txt_Knee.Value = value;
@@ -647,7 +647,7 @@ namespace AppControl
         [Description("拐点最大值")]
         public uint KneeMaxValue
         {
-            get { return this.txt_Knee.MaxValue; }
+            get { return (uint)this.txt_Knee.MaxValue; }
             set
             {
                 this.txt_Knee.MaxValue = value;
@@ -658,7 +658,7 @@ namespace AppControl
         [Description("拐点最小值")]
         public uint KneeMinValue
         {
-            get { return this.txt_Knee.MinValue; }
+            get { return (uint)this.txt_Knee.MinValue; }
             set
             {
                 this.txt_Knee.MinValue = value;
@@ -1046,7 +1046,7 @@ namespace AppControl
 
         private void txt_Hold_ValueChanged(object sender, EventArgs e)
         {
-            this.HoldValue = this.txt_Hold.Value;
+            this.HoldValue = (uint)this.txt_Hold.Value;
         }
 
         private void txt_Attack_ValueChanged(object sender, EventArgs e)
@@ -1056,7 +1056,7 @@ namespace AppControl
             if (this.txt_Attack == null || this.FixValues == null || this.txt_Attack.Value < 0 || this.txt_Attack.Value >= this.FixValues.Length)
                 return;
 
-            this.AttackValue = this.FixValues[this.txt_Attack.Value];
+            this.AttackValue = this.FixValues[(int)this.txt_Attack.Value];
             // The quoted dot in "000'.'0" is a literal placed before the last digit, so table
             // values are tenths. For example, 125 shows as "012.5 mS".
             this.lbl_Attack.Text = this.AttackValue.ToString("000'.'0") + " mS";
@@ -1068,14 +1068,14 @@ namespace AppControl
             if (this.txt_Release == null || this.FixValues == null || this.txt_Release.Value < 0 || this.txt_Release.Value >= this.FixValues.Length)
                 return;
 
-            this.ReleaseValue = this.FixValues[this.txt_Release.Value];
+            this.ReleaseValue = this.FixValues[(int)this.txt_Release.Value];
             // Same tenths format as Attack, taken from the same FixValues table.
             this.lbl_Release.Text = this.ReleaseValue.ToString("000'.'0") + " mS";
         }
 
         private void txt_Knee_ValueChanged(object sender, EventArgs e)
         {
-            this.KneeValue = this.txt_Knee.Value;
+            this.KneeValue = (uint)this.txt_Knee.Value;
         }
 
         private void txt_Thrd_KeyPress(object sender, KeyPressEventArgs e)
@@ -1098,7 +1098,7 @@ namespace AppControl
 
         private void txt_Hold_KeyPress(object sender, KeyPressEventArgs e)
         {
-            this.HoldValue = this.txt_Hold.Value;
+            this.HoldValue = (uint)this.txt_Hold.Value;
         }
 
         private void txt_Attack_KeyPress(object sender, KeyPressEventArgs e)
@@ -1108,7 +1108,7 @@ namespace AppControl
             if (this.txt_Attack == null || this.FixValues == null || this.txt_Attack.Value < 0 || this.txt_Attack.Value >= this.FixValues.Length)
                 return;
 
-            this.AttackValue = this.FixValues[this.txt_Attack.Value];
+            this.AttackValue = this.FixValues[(int)this.txt_Attack.Value];
             this.lbl_Attack.Text = this.AttackValue.ToString("000'.'0") + " mS";
         }
 
@@ -1117,13 +1117,13 @@ namespace AppControl
             if (this.txt_Release == null || this.FixValues == null || this.txt_Release.Value < 0 || this.txt_Release.Value >= this.FixValues.Length)
                 return;
 
-            this.ReleaseValue = this.FixValues[this.txt_Release.Value];
+            this.ReleaseValue = this.FixValues[(int)this.txt_Release.Value];
             this.lbl_Release.Text = this.ReleaseValue.ToString("000'.'0") + " mS";
         }
 
         private void txt_Knee_KeyPress(object sender, KeyPressEventArgs e)
         {
-            this.KneeValue = this.txt_Knee.Value;
+            this.KneeValue = (uint)this.txt_Knee.Value;
         }
 
 
@@ -1240,8 +1240,8 @@ namespace AppControl
             // 256 and 4096, so the loop runs four times and ends once it passes 4096.
             while ((tickValue <= 4096))
             {
-                DrawTickLine(g, this.tBar._tickBounds, this.tBar._tickFrequency, tickValue, 0, 0, this.tBar.Minimum,
-                         this.tBar.Maximum, this.tBar._tickColor);
+                DrawTickLine(g, this.tBar._tickBounds, this.tBar._tickFrequency, tickValue, 0, 0, (int)this.tBar.Minimum,
+                         (int)this.tBar.Maximum, this.tBar._tickColor);
 
                 // Labels are drawn only on passes that Mod accepts, and never on the final 4096
                 // pass.

@@ -588,6 +588,19 @@ namespace AppControl
             // its GotFocus handler has already set _focus back to true.
             base.BeginInvoke(new EventHandler(c_LostFocus), sender, e);
         }
+        /// <summary>控件获得焦点: 取消尚未处理的失去焦点</summary>
+        private void c_GotFocus(object sender, EventArgs e)
+        {
+            _lostfocus = false;
+        }
+        /// <summary>延后处理的失去焦点: 焦点已不在任何子控件上时才触发控件的 LostFocus</summary>
+        private void c_LostFocus(object sender, EventArgs e)
+        {
+            if (_focus)
+                return;
+            _lostfocus = false;
+            OnLostFocus(EventArgs.Empty);
+        }
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void c_Click(object sender, EventArgs e)
         {

@@ -3305,7 +3305,7 @@ namespace AppControl
             if (h == null) return; //找不到直接返回
             h.Slope = slope;
             h.Fc = (UInt16)fc;
-            h.Enable = bypass;
+            h.Enable = bypass != 0;
             h.RefreshFilter(this, this._yOutList);
             this.DrawCurve(this.bmpBuff == null ? this.CreateGraphics() : this.bmpBuff == null ? this.CreateGraphics() : this.grpBuff);
             this.Refresh();

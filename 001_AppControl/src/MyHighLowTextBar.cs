@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 
-using AppResource;
 
 namespace AppControl
 {
@@ -663,13 +662,13 @@ namespace AppControl
         {
             get
             {
-                return this.cob_Slope.Items;
+                return this.cob_Slope.ItemsArray;
             }
             set
             {
-                if (this.cob_Slope.Items != value)
+                if (this.cob_Slope.ItemsArray != value)
                 {
-                    this.cob_Slope.Items = value;
+                    this.cob_Slope.ItemsArray = value;
                 }
             }
         }
@@ -1528,7 +1527,7 @@ namespace AppControl
             this.cob_Slope.DisplayStyle = DisplayStyle.Text;
             this.cob_Slope.DropDownEnable = TextBoxMode.KeyDown;
             this.cob_Slope.ForeColor = Color.Black;
-            this.cob_Slope.Items = new string[0];
+            this.cob_Slope.ItemsArray = new string[0];
             this.cob_Slope.Location = new Point(22, 121);
             this.cob_Slope.Name = "cob_Slope";
             this.cob_Slope.SelectId = -1;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
-using AppWin32;
 using AppHelper;
 
 namespace AppControl

@@ -1091,6 +1091,12 @@ namespace AppControl
         [Category("附加属性"), Description("Mute按钮事件")]
         public event EventHandler MuteButtonClick;
 
+        /// <summary>通道名按钮单击即控件单击</summary>
+        void btn_ChannelText_Click(object sender, EventArgs e)
+        {
+            OnClick(e);
+        }
+
         void btn_Mute_Click(object sender, EventArgs e)
         {
             if (MuteButtonClick != null)

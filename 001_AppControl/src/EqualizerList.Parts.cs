@@ -1,0 +1,51 @@
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+
+namespace AppControl
+{
+    public partial class EqualizerList
+    {
+        /// <summary>频率刻度: 31 段 1/3 倍频程中心频率</summary>
+        public class HzTick
+        {
+            public float minHz = 20f, maxHz = 20000f;
+            public float[] Hz = { 20, 25, 31.5f, 40, 50, 63, 80, 100, 125, 160, 200, 250, 315, 400, 500, 630, 800,
+                1000, 1250, 1600, 2000, 2500, 3150, 4000, 5000, 6300, 8000, 10000, 12500, 16000, 20000 };
+        }
+
+        /// <summary>增益刻度: ±maxGain dB</summary>
+        public class GainTick
+        {
+            public float maxGain = 15f;
+        }
+
+        private HzTick TickHz = new HzTick();
+        private GainTick TickGain = new GainTick();
+        /// <summary>绘制前的原始坐标变换</summary>
+        private Matrix OriTransform = new Matrix();
+        private EqItem _tempActive;
+        private EqItem TempActive { get { return _tempActive; } }
+        private bool update_text_sign;
+
+        public EqualizerList()
+        {
+            DoubleBuffered = true;
+            m_font = new Font("宋体", 8);
+            _eqItems = new EqItemCollection(this);
+            _hlpItems = new HlpItemCollection(this);
+        }
+
+        /// <summary>文本改变后重画文字</summary>
+        private void UpdateEditText()
+        {
+            _isDrawText = true;
+            Invalidate();
+        }
+
+        public void Invalidate(int x, int y, int width, int height)
+        {
+            Invalidate(new Rectangle(x, y, width, height));
+        }
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+using System.Windows.Forms;
+
+namespace AppControl
+{
+    public partial class MyEqualizer
+    {
+        /// <summary>由 Peq 计算 Q 值</summary>
+        public delegate float ComputeFunction(Peq peq);
+
+        /// <summary>由高/低通的频率与斜率计算 -3dB 点</summary>
+        public delegate void ComputeHlpFunction(ushort fc, byte slope, out int f3db);
+
+        /// <summary>相位图上的高低通控点</summary>
+        private readonly HlpItemCollection PhaseHlpItems = new HlpItemCollection((Control)null) { new HlpItem(), new HlpItem() };
+
+        /// <summary>通知宿主 Eq 控点已改变</summary>
+        private void BitmapCall(EqItem item)
+        {
+            EqItemChanged?.Invoke(item);
+        }
+
+        /// <summary>频率 (Hz) 在坐标区中的横向位置 (相对 TableLeft, 20Hz..20kHz 对数刻度)</summary>
+        public float GetPixlXbyFc(float fc)
+        {
+            fc = Math.Max(20f, Math.Min(20000f, fc));
+            return (float)(Math.Log(fc / 20.0) / Math.Log(1000.0) * TableWidth);
+        }
+
+        /// <summary>增益在坐标区中的纵坐标: MaxTickGain 在顶, MinTickGain 在底</summary>
+        public int GetPointFromData(bool isItem, float gain)
+        {
+            float span = _maxTickGain - _minTickGain;
+            if (span <= 0) return (int)(_tableTop + TableHeight / 2);
+            return (int)(_tableTop + (_maxTickGain - gain) / span * TableHeight);
+        }
+
+        /// <summary>相位 (度, -180..180) 的纵坐标, 180 在顶</summary>
+        public int GetPhasePointFromData(float phase)
+        {
+            return (int)(_tableTop + (180f - phase) / 360f * TableHeight);
+        }
+
+        /// <summary>0..30 的相位格值对应的纵坐标</summary>
+        public float GetPixlYInt(float value)
+        {
+            return _tableTop + value / 30f * TableHeight;
+        }
+
+        /// <summary>第 a 条横线相对最小增益的偏移 (以 100 为单位)</summary>
+        public float OffsetForGainTable(int a)
+        {
+            return a * _steptGain / 100f;
+        }
+
+        /// <summary>(x, y) 处的控点: 先找 Eq 控点, 再找高低通控点</summary>
+        public IItem HitTestItem(int x, int y)
+        {
+            var p = new System.Drawing.Point(x, y);
+            IItem item = null;
+            if (CurChannel != null && _eqItems.ContainsKey(CurChannel))
+                item = _eqItems[CurChannel].GetObjectAtPoint(p);
+            if (item == null && CurChannel != null && _hlpItems.ContainsKey(CurChannel))
+                item = _hlpItems[CurChannel].GetObjectAtPoint(p);
+            return item;
+        }
+
+        /// <summary>模拟的鼠标位置改变, 与鼠标移动相同</summary>
+        protected void OnLocationChange(MouseEventArgs e)
+        {
+            OnMouseMove(e);
+        }
+    }
+}
