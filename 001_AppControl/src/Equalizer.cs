@@ -1099,6 +1099,7 @@ namespace AppControl
             InlitMenu();
             _eqItems = new EqItemCollection(this);
             _hlpItems = new HlpItemCollection(this);
+            InitiHlp();
 
 
             // Builds the 32 display positions used as the frequency axis. The loop sets index i−1
@@ -1180,9 +1181,13 @@ namespace AppControl
         /// </summary>
         public void InitiHlp()
         {
-            // Returns early when there are no filter pairs. Nothing else is done in either case.
+            // Returns early when there are no filter pairs. Otherwise builds _hLpCount + 1 handles,
+            // high pass at even and low pass at odd positions; pair i uses items i and i + 1.
             if (_hLpCount == 0)
                 return;
+            _hlpItems.Clear();
+            for (int i = 0; i <= _hLpCount; i++)
+                _hlpItems.Add(new HlpItem { Index = i, Type = (byte)(i % 2), HorL = i % 2 == 0 ? "hp" : "lp", Visible = true });
         }
 
 

@@ -399,7 +399,7 @@ namespace AppControl
 		/// designer.
 		/// </summary>
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible), Category("Appearance"), DescriptionAttribute("The text associated with the control."), Browsable(true)]
-		public override string Text { get; set; }
+		public override string Text { get; set; } = "";
 
 		public Font TextFont { get; set; }
 

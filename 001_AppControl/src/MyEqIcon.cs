@@ -187,16 +187,15 @@ namespace AppControl
         }
 
         /// <summary>
-        /// Splits the table width into _eqPointList.Length columns. At the default 550x230 size the
-        /// table is 493 px wide, giving a step of about 15.9 px. _ratio is pixels per gain unit:
-        /// 200 / (50 - -50) = 2 px per unit.
+        /// Gives the x of each of the _pixl + 1 curve samples, as OnPaint reads _pStepList per
+        /// sample. _ratio is pixels per gain unit: 200 / (50 - -50) = 2 px per unit.
         /// </summary>
         public void InlitDrawParameters()
         {
             _decCount = _eqPointList.Length;
-            _pStepList = new float[_eqPointList.Length];
-            float size = TableWidth / _eqPointList.Length;
-            for (int i = 0; i < _eqPointList.Length; i++)
+            _pStepList = new float[_pixl + 1];
+            float size = TableWidth / _pixl;
+            for (int i = 0; i < _pStepList.Length; i++)
             {
                 _pStepList[i] = _tableLeft + size * (i);
             }
@@ -450,8 +449,9 @@ namespace AppControl
                     }
                     else if (i > _pixl * (4 / 5f))
                     {
-                        // Picks the label by block number: i / 28, with the default _pixl.
-                        xCoord = xList[i / ((int)(_pixl) / 10)];
+                        // Picks the label by block number: i / 28, with the default _pixl; the
+                        // last block (i = 279) shows the last label.
+                        xCoord = xList[Math.Min(i / ((int)(_pixl) / 10), xList.Length - 1)];
                         g.DrawLine(darkPen, _pStepList[i + 1], TableTop - 1, _pStepList[i + 1], TableBottom);
                         g.DrawLine(bPen, _pStepList[i + 1] - 1, TableTop - 1, _pStepList[i + 1] - 1, TableBottom);
                     }

@@ -30,8 +30,8 @@ namespace AppControl
         [Description("The text associated with the control."), Browsable(true), DesignerSerializationVisibility(DesignerSerializationVisibility.Visible), Category("Appearance")]
 		public override string Text
 		{
-			// Text always reads null and ignores writes. The chart shows no caption text.
-			get { return null; }
+			// Text always reads empty (never null: Mono creates the window with it) and ignores writes. The chart shows no caption text.
+			get { return ""; }
 			set
 			{
 			}

@@ -55,7 +55,7 @@ namespace AppControl
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
         [Category("附加属性")]
         [Description("控件的文本")]
-        public override string Text { get; set; }
+        public override string Text { get; set; } = "";
 
         /// <summary>
         /// 文本的字体

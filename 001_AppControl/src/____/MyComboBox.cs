@@ -24,7 +24,7 @@ namespace AppControl
         public string[] ItemsArray
         {
             get { return Items.Cast<object>().Select(Convert.ToString).ToArray(); }
-            set { Items.Clear(); if (value != null) Items.AddRange(value); }
+            set { Items.Clear(); if (value != null) Items.AddRange(value.Select(v => (object)(v ?? "")).ToArray()); }
         }
 
         public bool Border { get; set; } = true;
