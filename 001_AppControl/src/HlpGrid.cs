@@ -130,11 +130,14 @@ namespace AppControl
         public override void RefreshFilter(MyEqualizer owner, float[] yOut)
         {
             slope = Slope.ToString();
-            if (_source == null || !_source.ContainsKey(_channel)) return;
-            var h = _source[_channel];
-            h[index].Fc = Fc;
-            h[index].Slope = Slope;
-            h[index].Enable = (byte)(Enable ? 1 : 0);
+            if (_source != null && _source.ContainsKey(_channel))
+            {
+                var h = _source[_channel];
+                h[index].Fc = Fc;
+                h[index].Slope = Slope;
+                h[index].Enable = (byte)(Enable ? 1 : 0);
+            }
+            owner?.ComputeCurve();
         }
 
         /// <summary>拖动时把新频率写回所对应的 Hlp</summary>

@@ -160,6 +160,7 @@ namespace AppControl
                 Bypass = peq.Bypass;
             }
             Invalidate();
+            owner?.ComputeCurve();
         }
 
         private void Store()

@@ -14,6 +14,25 @@ namespace AppControl
         /// <summary>相位图上的高低通控点</summary>
         private readonly HlpItemCollection PhaseHlpItems = new HlpItemCollection((Control)null) { new HlpItem(), new HlpItem() };
 
+        /// <summary>
+        /// 由当前通道的 Peq 与 Hlp 重新计算幅度与相位曲线 (_pixl + 1 个点, 20Hz..20kHz)。
+        /// 控点的 RefreshFilter 调用它。
+        /// </summary>
+        internal void ComputeCurve()
+        {
+            if (CurChannel == null || !_peqList.ContainsKey(CurChannel) || !_hLpList.ContainsKey(CurChannel))
+                return;
+            if (_yOutList == null || _yOutList.Length != _pixl + 1)
+            {
+                _yOutList = new float[_pixl + 1];
+                _yPhaseOutList = new float[_pixl + 1];
+            }
+            Peq[] peq = _peqList[CurChannel];
+            Hlp[] hlp = _hLpList[CurChannel];
+            FilterY(peq, peq.Length, hlp, hlp.Length, ref _yOutList[0], _pixl, 20f, 20000f);
+            FilterPhaseY(peq, peq.Length, hlp, hlp.Length, ref _yPhaseOutList[0], _pixl, 20f, 20000f);
+        }
+
         /// <summary>通知宿主 Eq 控点已改变</summary>
         private void BitmapCall(EqItem item)
         {
