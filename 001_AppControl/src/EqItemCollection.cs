@@ -19,6 +19,7 @@ namespace AppControl
         public EqItemCollection(Control owner)
         {
             _owner = owner;
+            Attach(owner);
         }
 
         /// <summary>为 list 中 (唯一) 通道的每个 Peq 建一个控点</summary>

@@ -164,6 +164,7 @@ namespace AppControl
         {
             // The owner is stored as given; no null check is made here.
             this._owner = owner;
+            Attach(owner);
         }
 
         /// <summary>为 list 中 (唯一) 通道的每个 Hlp 建一个控点</summary>

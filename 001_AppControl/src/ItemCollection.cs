@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Windows.Forms;
 
 namespace AppControl
 {
@@ -26,12 +27,25 @@ namespace AppControl
 
         public T SelectedItem { get { return this.FirstOrDefault(i => i.Selected); } }
 
-        /// <summary>点下的控点 (后加入的在上层), 没有时为 null</summary>
+        /// <summary>
+        /// 点下的控点 (后加入的在上层), 没有时为 null。命中的控点成为选中项, 其余选中项取消选中。
+        /// </summary>
         public IItem GetObjectAtPoint(Point p)
         {
-            for (int i = Count - 1; i >= 0; i--)
-                if (this[i].HitTest(p)) return this[i];
-            return null;
+            T hit = null;
+            for (int i = Count - 1; i >= 0 && hit == null; i--)
+                if (this[i].HitTest(p)) hit = this[i];
+            foreach (T item in this)
+                if (item.Selected != ReferenceEquals(item, hit) && item.State != ItemState.Hidden)
+                    item.Selected = ReferenceEquals(item, hit);
+            return hit;
+        }
+
+        /// <summary>宿主控件松开左键时结束拖动</summary>
+        protected void Attach(Control owner)
+        {
+            if (owner != null)
+                owner.MouseUp += (s, e) => { if (e.Button == MouseButtons.Left) Focused = null; };
         }
 
         /// <summary>开始或继续拖动: 记下拖动前的位置, 把控点中心移到 p</summary>

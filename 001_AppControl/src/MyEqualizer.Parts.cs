@@ -84,10 +84,27 @@ namespace AppControl
             return item;
         }
 
-        /// <summary>模拟的鼠标位置改变, 与鼠标移动相同</summary>
+        /// <summary>鼠标位置改变: 左键按在控点上时拖动该控点 (Eq 控点同时成为当前控点)</summary>
         protected void OnLocationChange(MouseEventArgs e)
         {
-            OnMouseMove(e);
+            if (lastMouseButtons != MouseButtons.Left || lastMouseDownItem == null)
+                return;
+            var eq = lastMouseDownItem as EqItem;
+            if (eq != null)
+            {
+                _currEqItem = eq;
+                MoveEqItem(eq, e);
+            }
+            else
+            {
+                MoveHlpItem((HlpItem)lastMouseDownItem, e);
+            }
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            OnLocationChange(e);
         }
     }
 }

@@ -65,8 +65,11 @@ namespace AppControl.Tests
             items[0].Rect = new RectangleF(10, 10, 20, 20);
             items[1].Rect = new RectangleF(20, 20, 20, 20);
             Assert.Same(items[1], items.GetObjectAtPoint(new Point(25, 25)));
+            Assert.Same(items[1], items.SelectedItem);
             Assert.Same(items[0], items.GetObjectAtPoint(new Point(12, 12)));
+            Assert.Equal(new[] { items[0] }, items.SelectedObjects);
             Assert.Null(items.GetObjectAtPoint(new Point(60, 60)));
+            Assert.Empty(items.SelectedObjects);
             items[1].State = ItemState.Hidden;
             Assert.Same(items[0], items.GetObjectAtPoint(new Point(25, 25)));
             items[0].Visible = false;
@@ -96,6 +99,26 @@ namespace AppControl.Tests
             items.CancelMove();
             Assert.Null(items.Focused);
             Assert.Equal(new RectangleF(20, 20, 20, 20), items[1].Rect);
+        }
+
+        private class Owner : Control
+        {
+            public void Up(MouseButtons b) { OnMouseUp(new MouseEventArgs(b, 1, 0, 0, 0)); }
+        }
+
+        [Fact]
+        public void ReleasingTheLeftButtonOnTheOwnerEndsTheDrag()
+        {
+            using (var owner = new Owner())
+            {
+                var items = new HlpItemCollection(owner) { new HlpItem { Rect = new RectangleF(0, 0, 10, 10) } };
+                items.MoveItem(items[0], new Point(50, 50), false);
+                owner.Up(MouseButtons.Right);
+                Assert.Same(items[0], items.Focused);
+                owner.Up(MouseButtons.Left);
+                Assert.Null(items.Focused);
+                Assert.Equal(new RectangleF(45, 45, 10, 10), items[0].Rect);
+            }
         }
 
         [Fact]
