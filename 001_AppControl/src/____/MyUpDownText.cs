@@ -40,7 +40,13 @@ namespace AppControl
             }
             btnUp.Click += (s, e) => Step(1);
             btnDown.Click += (s, e) => Step(-1);
-            txt.KeyPress += (s, e) => { OnKeyPress(e); if (e.KeyChar == '\r') { CommitText(); e.Handled = true; } };
+            txt.KeyPress += (s, e) =>
+            {
+                // Enter first takes the typed number, so KeyPress handlers see the new Value.
+                if (e.KeyChar == '\r') CommitText();
+                OnKeyPress(e);
+                if (e.KeyChar == '\r') e.Handled = true;
+            };
             txt.KeyDown += txt_KeyDown;
             txt.LostFocus += (s, e) => { CommitText(); OnLostFocus(e); };
             Controls.Add(txt);

@@ -1,0 +1,51 @@
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+namespace AppControl.Tests
+{
+    /// <summary>The slider and the up/down box of the composite bars stay in step through the bars' own wiring.</summary>
+    public class CompositeBarsTests
+    {
+        private static void Wheel(Control c, int delta)
+        {
+            typeof(Control).GetMethod("OnMouseWheel", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.None, 0, 0, 0, delta) });
+        }
+
+        [Fact]
+        public void NiceTextBarSliderFollowsTheBoxButtons()
+        {
+            using (var bar = new MyNiceTextBar { MinValue = -20, MaxValue = 20 })
+            {
+                int clicks = 0;
+                bar.UpDowClick += (s, e) => clicks++;
+                bar.Value = 5;
+                Assert.Equal((5f, 5f), (bar.TkBar.Value, bar.UpDownText.Value));
+                bar.Value = 50;
+                Assert.Equal(5f, bar.TkBar.Value);
+
+                bar.UpDownText.Increment = 2;
+                bar.UpDownText.Step(-1);
+                Assert.Equal((3f, 3f), (bar.UpDownText.Value, bar.TkBar.Value));
+                Assert.Equal(1, clicks);
+            }
+        }
+
+        [Fact]
+        public void HorizontalTextBarTakesTheWheelOnItsSlider()
+        {
+            using (var bar = new MyHorizontalTextBar { MaxValue = 100, MinValue = 0 })
+            {
+                bar.Value = 40;
+                bar.TkBar.SmallChange = 5;
+                Wheel(bar.TkBar, 120);
+                Assert.Equal((45f, 45f, 45f), (bar.Value, bar.TkBar.Value, bar.UpDownText.Value));
+
+                bar.UpDownText.Value = 70;
+                Assert.Equal((70f, 70f), (bar.Value, bar.TkBar.Value));
+            }
+        }
+    }
+}
