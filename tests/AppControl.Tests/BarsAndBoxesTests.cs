@@ -56,6 +56,12 @@ namespace AppControl.Tests
                 box.ReadOnly = true;
                 box.Step(1);
                 Assert.Equal(0f, box.Value);
+
+                // The designer's values arrive between BeginInit and EndInit without events.
+                box.BeginInit();
+                box.Value = 4;
+                box.EndInit();
+                Assert.Equal((4f, 4), (box.Value, changed));
             }
         }
 

@@ -12,6 +12,7 @@ namespace AppControl
     /// </summary>
     public class MyKnobButton : Control, ISupportInitialize
     {
+        private bool _initializing;
         private float _value, _min, _max = 100f;
         private int _lastY;
         private bool _dragging;
@@ -33,7 +34,7 @@ namespace AppControl
                 if (v == _value) return;
                 _value = v;
                 Invalidate();
-                ValueChanged?.Invoke(this, EventArgs.Empty);
+                if (!_initializing) ValueChanged?.Invoke(this, EventArgs.Empty);
             }
         }
 
@@ -115,8 +116,9 @@ namespace AppControl
                 g.DrawLine(p, cx, cy, cx + (float)Math.Cos(a) * d / 2f, cy + (float)Math.Sin(a) * d / 2f);
         }
 
-        public void BeginInit() { }
+        /// <summary>设计器初始化期间不触发 ValueChanged</summary>
+        public void BeginInit() { _initializing = true; }
 
-        public void EndInit() { Invalidate(); }
+        public void EndInit() { _initializing = false; Invalidate(); }
     }
 }

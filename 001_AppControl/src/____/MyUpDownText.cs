@@ -18,6 +18,7 @@ namespace AppControl
         private readonly TextBox txt = new TextBox();
         private readonly Button btnUp = new Button();
         private readonly Button btnDown = new Button();
+        private bool _initializing;
         private float _value, _min, _max = 100f, _increment = 1f;
         private int _places;
         private string _unit = "", _minValueText = "";
@@ -67,7 +68,7 @@ namespace AppControl
                 if (v == _value) { UpdateText(); return; }
                 _value = v;
                 UpdateText();
-                ValueChanged?.Invoke(this, EventArgs.Empty);
+                if (!_initializing) ValueChanged?.Invoke(this, EventArgs.Empty);
             }
         }
 
@@ -181,8 +182,9 @@ namespace AppControl
                 txt.Text = _value.ToString("F" + _places, CultureInfo.InvariantCulture) + _unit;
         }
 
-        public void BeginInit() { }
+        /// <summary>设计器初始化期间不触发 ValueChanged</summary>
+        public void BeginInit() { _initializing = true; }
 
-        public void EndInit() { UpdateText(); }
+        public void EndInit() { _initializing = false; UpdateText(); }
     }
 }
