@@ -1181,13 +1181,13 @@ namespace AppControl
         /// </summary>
         public void InitiHlp()
         {
-            // Returns early when there are no filter pairs. Otherwise builds _hLpCount + 1 handles,
-            // high pass at even and low pass at odd positions; pair i uses items i and i + 1.
+            // Returns early when there are no filter pairs. Otherwise builds two handles per pair,
+            // high pass "H" at 2·pair and low pass "L" at 2·pair + 1, as GetHlpItem reads them.
             if (_hLpCount == 0)
                 return;
             _hlpItems.Clear();
-            for (int i = 0; i <= _hLpCount; i++)
-                _hlpItems.Add(new HlpItem { Index = i, Type = (byte)(i % 2), HorL = i % 2 == 0 ? "hp" : "lp", Visible = true });
+            for (int i = 0; i < 2 * _hLpCount; i++)
+                _hlpItems.Add(new HlpItem { Index = i, Type = (byte)(i % 2), HorL = i % 2 == 0 ? "H" : "L", Visible = true });
         }
 
 

@@ -9,10 +9,10 @@ namespace AppControl
     /// </summary>
     public abstract class IItem
     {
-        private static readonly string[] TypeStrings = { "Peak", "Low Shelf", "High Shelf", "Notch" };
+        private static readonly string[] TypeStrings = { "Peak", "Shelf", "High Pass", "Low Pass" };
         private static readonly string[] BypassStrings = { "Gain", "Q" };
 
-        /// <summary>滤波器类型的显示文本: 0 峰, 1 低搁板, 2 高搁板, 3 陷波</summary>
+        /// <summary>滤波器类型的显示文本: 0 峰, 1 搁板, 2 高通, 3 低通</summary>
         public static string GetTypeString(int type)
         {
             return type >= 0 && type < TypeStrings.Length ? TypeStrings[type] : type.ToString();
