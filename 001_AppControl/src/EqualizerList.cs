@@ -332,7 +332,7 @@ namespace AppControl
         public int CurrEqIndex
         {
             get { return _currEqIndex; }
-            set { _currEqIndex = value; }
+            set { _currEqIndex = value; _currEqItem = value >= 0 && value < EqItems.Count ? EqItems[value] : null; }
         }
         /// <summary>
         /// 当前选中的Eq控点
@@ -350,7 +350,7 @@ namespace AppControl
         public int SelectedHlpIndex
         {
             get { return _selectedHlpIndex; }
-            set { _selectedHlpIndex = value; }
+            set { _selectedHlpIndex = value; _selectedHlpItem = value >= 0 && value < HlpItems.Count ? HlpItems[value] : null; }
         }
         /// <summary>
         /// 控点的颜色列表

@@ -93,7 +93,6 @@ namespace AppControl
             _source = source;
             _channel = channel;
             this.index = index;
-            _id = index;
             RefreshFilter(null, null);
         }
 
@@ -108,7 +107,8 @@ namespace AppControl
         public int Y { get; set; }
         public float Area { get; set; }
         public int MergeIndex { get; set; }
-        public int _id;
+        /// <summary>序号, 即 index</summary>
+        public int _id { get { return index; } set { index = value; } }
         public bool IsSelect { get; set; }
         public EqNodeMode Mode { get; set; } = EqNodeMode.Custom;
 
