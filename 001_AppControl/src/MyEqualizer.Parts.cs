@@ -92,7 +92,7 @@ namespace AppControl
             var eq = lastMouseDownItem as EqItem;
             if (eq != null)
             {
-                _currEqItem = eq;
+                CurrEqIndex = EqItems.IndexOf(eq);
                 MoveEqItem(eq, e);
             }
             else

@@ -1210,6 +1210,7 @@ namespace AppControl
             set
             {
                 this._currEqIndex = value;
+                this._currEqItem = this.CurChannel != null && this._eqItems.ContainsKey(this.CurChannel) && value >= 0 && value < this.EqItems.Count ? this.EqItems[value] : null;
             }
         }
         #endregion
@@ -1238,6 +1239,7 @@ namespace AppControl
             set
             {
                 this._selectedHlpIndex = value;
+                this._selectedHlpItem = this.CurChannel != null && this._hlpItems.ContainsKey(this.CurChannel) && value >= 0 && value < this.HlpItems.Count ? this.HlpItems[value] : null;
             }
         }
         #endregion
