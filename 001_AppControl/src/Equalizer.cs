@@ -1099,6 +1099,7 @@ namespace AppControl
             InlitMenu();
             _eqItems = new EqItemCollection(this);
             _hlpItems = new HlpItemCollection(this);
+            InitiHlp();
 
 
             // Builds the 32 display positions used as the frequency axis. The loop sets index i−1
@@ -1180,9 +1181,13 @@ namespace AppControl
         /// </summary>
         public void InitiHlp()
         {
-            // Returns early when there are no filter pairs. Nothing else is done in either case.
+            // Returns early when there are no filter pairs. Otherwise builds two handles per pair,
+            // high pass "H" at 2·pair and low pass "L" at 2·pair + 1, as GetHlpItem reads them.
             if (_hLpCount == 0)
                 return;
+            _hlpItems.Clear();
+            for (int i = 0; i < 2 * _hLpCount; i++)
+                _hlpItems.Add(new HlpItem { Index = i, Type = (byte)(i % 2), HorL = i % 2 == 0 ? "H" : "L", Visible = true });
         }
 
 
@@ -2018,7 +2023,7 @@ namespace AppControl
             HlpItem Item = GetHlpItem(Index, HorL);
             if (Item == null)
                 return;
-            Item.FillWeight = fc;
+            Item.FillWeight = (ushort)fc;
         }
 
         /// <summary>

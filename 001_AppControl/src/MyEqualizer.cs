@@ -1210,6 +1210,7 @@ namespace AppControl
             set
             {
                 this._currEqIndex = value;
+                this._currEqItem = this.CurChannel != null && this._eqItems.ContainsKey(this.CurChannel) && value >= 0 && value < this.EqItems.Count ? this.EqItems[value] : null;
             }
         }
         #endregion
@@ -1238,6 +1239,7 @@ namespace AppControl
             set
             {
                 this._selectedHlpIndex = value;
+                this._selectedHlpItem = this.CurChannel != null && this._hlpItems.ContainsKey(this.CurChannel) && value >= 0 && value < this.HlpItems.Count ? this.HlpItems[value] : null;
             }
         }
         #endregion
@@ -3305,7 +3307,7 @@ namespace AppControl
             if (h == null) return; //找不到直接返回
             h.Slope = slope;
             h.Fc = (UInt16)fc;
-            h.Enable = bypass;
+            h.Enable = bypass != 0;
             h.RefreshFilter(this, this._yOutList);
             this.DrawCurve(this.bmpBuff == null ? this.CreateGraphics() : this.bmpBuff == null ? this.CreateGraphics() : this.grpBuff);
             this.Refresh();
