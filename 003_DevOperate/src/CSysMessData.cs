@@ -52,6 +52,20 @@ namespace DevOperate
             set { CurMess = value; }
         }
 
+        /// <summary>The same object as CurMess.</summary>
+        public static DevMess CurDm
+        {
+            get { return CurMess; }
+            set { CurMess = value; }
+        }
+
+        /// <summary>The same object as CurDevRel.</summary>
+        public static DevRelatedInfo CurDevRelated
+        {
+            get { return CurDevRel; }
+            set { CurDevRel = value; }
+        }
+
         /// <summary>A device with a matrix mixer module.</summary>
         public static bool IsMatrixMixer
         {

@@ -29,6 +29,15 @@ namespace DevOperate
         /// <summary>A frame that carries the fields of a parameter block, in declaration order.</summary>
         public DataFrame(CFunIndex fun, ushort mdindex, object block) : this(fun, mdindex, ObjectToBytes(block)) { }
 
+        /// <summary>A request for count values of the module (channel) mdindex, frameLen values per answer frame.</summary>
+        public static DataFrame GetReadDataFrame(int mdindex, CFunIndex fun, int count, uint frameLen)
+        {
+            byte[] data = new byte[4];
+            BitConverter.GetBytes((ushort)count).CopyTo(data, 0);
+            BitConverter.GetBytes((ushort)frameLen).CopyTo(data, 2);
+            return new DataFrame(fun, (ushort)mdindex, data);
+        }
+
         public byte[] ToBytes()
         {
             byte[] buf = new byte[HeadLength + Data.Length + 1];

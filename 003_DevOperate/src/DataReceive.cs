@@ -61,10 +61,22 @@ namespace DevOperate
         public static event AckEvents ReadAMPFaultStaEvents;
         public static event AckEvents ReadStByActEvents;
 
-        public delegate void FirGetEvents(BaseMode mode);
-        public static event FirGetEvents FirGetEvent;
-        public delegate void FirGetDataEvents(FIRDataSet fir);
-        public static event FirGetDataEvents FirGetDataEvent;
+        /// <summary>
+        /// The receive side as an object (the screens subscribe to its FIR and unlock events through Inst).
+        /// </summary>
+        public static DataReceive Inst { get; } = new DataReceive();
+        /// <summary>The last error a device acknowledged (function and result), or null.</summary>
+        public string Err;
+        /// <summary>The device selected now.</summary>
+        public string Guid { get { return CSysMess.CurGUID; } }
+
+        /// <summary>A FIR chunk of a channel arrived; chunk is Order.FINISHED_CHK when the device has sent the last one.</summary>
+        public delegate void FirGetEvents(DevRelatedInfo related, FIRParam param, int chunk);
+        public event FirGetEvents FirGetEvent;
+        public delegate void FirGetDataEvents(DevRelatedInfo related, FIRDataSet fir);
+        public event FirGetDataEvents FirGetDataEvent;
+        public delegate void UnLockAckEvent(string key, DevOperate.MessageClass.DeviceLock_UnlockAck ack);
+        public event UnLockAckEvent UnLockAckEvents;
         public delegate void ReadChannelGainEvents(ProAmpChannelGain channelGain);
         public static event ReadChannelGainEvents ReadChannelGain;
         public static event AckEvents ReadAMPMagnification;
@@ -136,8 +148,6 @@ namespace DevOperate
         public delegate void DeviceLockSetEvents(string key, LockSetMode dw);
         public static event DeviceLockSetEvents DeviceLockSetAckEvents;
 
-        public delegate void DeviceUnLockAckEvents(string key, string str);
-        public static event DeviceUnLockAckEvents DeviceUnLockAck;
 
         #endregion
         #region 补充方法
@@ -441,18 +451,21 @@ namespace DevOperate
                     DeviceLockSetAckEvents?.Invoke(key, lsm);
                     break;
                 case CFunIndex.PL_FUN_DEVICE_LOCK_UNCLOCK:
-                    DeviceUnLockAck?.Invoke(key, Encoding.GetEncoding("GB2312").GetString(frame.Data).TrimEnd('\0'));
+                    DevOperate.MessageClass.DeviceLock_UnlockAck unlock = new DevOperate.MessageClass.DeviceLock_UnlockAck();
+                    RestoreObject(unlock, buf, offset);
+                    Inst.UnLockAckEvents?.Invoke(key, unlock);
                     break;
                 case CFunIndex.PL_FUN_FIR_PARAM_GET:
-                    BaseMode bas = new BaseMode();
-                    ushort mdindex = 0;
-                    GetBaseMode(bas, ref mdindex, buf);
-                    FirGetEvent?.Invoke(bas);
+                case CFunIndex.PL_FUN_FIR_GET_END:
+                    CSysMess.GuidAndDevRel.TryGetValue(key, out DevRelatedInfo firRel);
+                    int chunk = frame.Fun == CFunIndex.PL_FUN_FIR_GET_END || frame.Data.Length < 2 ? Order.FINISHED_CHK : BitConverter.ToUInt16(frame.Data, 0);
+                    Inst.FirGetEvent?.Invoke(firRel, new FIRParam { channlIndex = frame.MdIndex }, chunk);
                     break;
                 case CFunIndex.PL_FUN_FIR_DATA_GET:
                     FIRDataSet fir = new FIRDataSet();
                     RestoreFIRData(fir, buf, offset);
-                    FirGetDataEvent?.Invoke(fir);
+                    CSysMess.GuidAndDevRel.TryGetValue(key, out DevRelatedInfo dataRel);
+                    Inst.FirGetDataEvent?.Invoke(dataRel, fir);
                     break;
             }
         }
@@ -537,6 +550,7 @@ namespace DevOperate
         private static void checkAck(Ack ack, string ip, string key, byte[] frame)
         {
             RecAck(key);
+            if (ack.Err != 0) Inst.Err = (CFunIndex)ack.Fun + ": " + ack.Err;
             switch ((CFunIndex)ack.Fun)
             {
                 case CFunIndex.PL_FUN_PRESET_DEL:

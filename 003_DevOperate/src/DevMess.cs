@@ -13,5 +13,9 @@ namespace DevOperate
         public Dictionary<ushort, object> Blocks = new Dictionary<ushort, object>();
         /// <summary>Presets that hold data (PL_FUN_PRESET_INFO_GET), one bit each.</summary>
         public bool[] PresetValid = new bool[32];
+        /// <summary>Address, preset and product of the device (DevUdp.rxc_device_init).</summary>
+        public BaseMode pBim = new BaseMode();
+        /// <summary>The same value as GUID.</summary>
+        public string Guid { get { return GUID; } }
     }
 }

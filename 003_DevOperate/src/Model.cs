@@ -12,6 +12,50 @@ namespace DevOperate
         public int Port;
         public string Guid;
         public DevMess Mess;
+        /// <summary>The key "ip:port" split (discovery).</summary>
+        public BigMac BigMac;
+        /// <summary>Address, preset and product the device reported (discovery).</summary>
+        public BaseMode proMode = new BaseMode();
+        /// <summary>Preset (project) number the device works with.</summary>
+        public byte PProject;
+        public string statu;
+        public int rel;
+        public int blk;
+        public bool IsRefreshed;
+        public string DeviceGroup;
+        public string FactoryName;
+
+        // Other names the screens use for the same members.
+        public string DevGuid { get { return Guid; } set { Guid = value; } }
+        public string key { get { return Guid; } }
+        public string name { get { return DeviceName; } set { DeviceName = value; } }
+        public string Name { get { return DeviceName; } set { DeviceName = value; } }
+        public DevMess devMess { get { return Mess; } set { Mess = value; } }
+        /// <summary>The device as DevUdp addresses it: its session key.</summary>
+        public string PDevice { get { return Guid; } }
+
+        /// <summary>Registration of a device that a discovery found.</summary>
+        public static class NotFoundSQ
+        {
+            /// <summary>
+            /// The found device, keyed by its "ip:port", with a device model built from its product's module rows,
+            /// entered in CSysMess (GuidAndDevRel, GuidAndMess).
+            /// </summary>
+            public static DevRelatedInfo Registration(BigMac bigMac, DataReceive receive, object owner, ProDevInf inf, System.Net.IPEndPoint localep, System.Net.IPEndPoint remoteep)
+            {
+                DevRelatedInfo rel = new DevRelatedInfo
+                {
+                    Guid = bigMac.Key, BigMac = bigMac, IP = bigMac.AddrInf, Port = bigMac.Port,
+                    ModelID = inf.ProductId, DeviceName = inf.DevName,
+                    proMode = new BaseMode { LocalAddr = 1, Preset = 1, ProductId = inf.ProductId }
+                };
+                if (CSysMess.ModuleDt.TryGetValue(inf.ProductId, out List<ModIndex> rows) && CSysMess.ProInterface.TryGetValue(inf.ProductId, out DevInterface itfc))
+                    CSysMess.GuidAndMess[rel.Guid] = DevHelper.InlitDevMess(rows, rel, itfc);
+                CSysMess.GuidAndDevRel[rel.Guid] = rel;
+                CSysMess.AddGuidAndIP(rel.Guid, rel.IP);
+                return rel;
+            }
+        }
     }
 
     public class ProductInfo

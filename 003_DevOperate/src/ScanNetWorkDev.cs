@@ -181,8 +181,7 @@ namespace DevOperate {
                         // 19.
                         if (bufferLength >= 20 && receiveBuffer.Length >= 20)
                         {
-                            // Each IP is reported only once per process, because listNetDevAdded
-                            // is static and nothing shown clears it.
+                            // Each IP is reported once per search request (ScanStart clears it).
                             bool flag3 = !ScanNetWorkDev.listNetDevAdded.Contains(ip);
                             if (flag3)
                             {
@@ -287,6 +286,8 @@ namespace DevOperate {
                 try
                 {
                     // The search request goes by unicast to IP:dPort; answers return to the same socket.
+                    // A new request to IP is answered anew.
+                    lock (listNetDevAdded) listNetDevAdded.Remove(IP);
                     Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
                     socket.Bind(new IPEndPoint(lIP == "" ? IPAddress.Any : IPAddress.Parse(lIP), LocalPort));
                     if (my_socketList.TryGetValue(IP, out Socket old)) old.Close();

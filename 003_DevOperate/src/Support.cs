@@ -86,5 +86,12 @@ namespace DevOperate
         public string Unit;
         public string SN;
         public string BaudrateName;
+        // The row of the known-devices table (BiultNet).
+        public int ID { get; set; }
+        public string DbMac { get; set; }
+        public string IpAddress { get; set; }
+        public string Name { get; set; }
+        public int Type { get; set; }
+        public int Isdelete { get; set; }
     }
 }

@@ -1,0 +1,66 @@
+using System;
+using System.Linq;
+using System.Reflection;
+
+namespace DevOperate
+{
+    /// <summary>
+    /// The one way the device API classes (DM, DevUdp, CommDataMessage, Para, ...) reach a device: a frame with
+    /// its function code and module index, sent on the device's session in TcpOpr (key "ip:port", the GUID of
+    /// its DevMess and DevRelatedInfo).
+    /// </summary>
+    public static class DevCmd
+    {
+        public static bool Send(string key, DataFrame frame)
+        {
+            if (key == null || !TcpOpr.ditTcpObj.TryGetValue(key, out AsyncTcpSession session) || !session.IsConnected) return false;
+            session.Send(frame.ToBytes());
+            return true;
+        }
+
+        /// <summary>A write when block is given, else a read.</summary>
+        public static bool Send(string key, CFunIndex fun, ushort mdindex, object block = null)
+        {
+            return Send(key, block == null ? new DataFrame(fun, mdindex) : new DataFrame(fun, mdindex, block));
+        }
+
+        /// <summary>The module row of the device's product; "CHn" names input n ("INn").</summary>
+        public static ModIndex Row(DevMess dm, string module, string channel)
+        {
+            if (dm == null || !CSysMess.ModuleDt.TryGetValue((uint)dm.ModelNo, out var rows)) return null;
+            string alias = channel != null && channel.StartsWith("CH") ? "IN" + channel.Substring(2) : channel;
+            return rows.Find(r => r.module == module && (r.channel == channel || r.channel == alias));
+        }
+
+        /// <summary>Sets one field of a block of the device model and sends the block (PL_FUN_AM_SET).</summary>
+        public static bool SetValue(DevMess dm, string module, string channel, string field, object value)
+        {
+            ModIndex row = Row(dm, module, channel);
+            if (row == null || !dm.Blocks.TryGetValue(row.mdindex, out object block)) return false;
+            return SetField(block, field, value) && Send(dm.GUID, CFunIndex.PL_FUN_AM_SET, row.mdindex, block);
+        }
+
+        /// <summary>Sets the field of the first block of the channel that has one of that name, and sends it.</summary>
+        public static bool SetChannelValue(DevMess dm, string channel, string field, object value)
+        {
+            if (dm == null || !CSysMess.ModuleDt.TryGetValue((uint)dm.ModelNo, out var rows)) return false;
+            ModIndex row = rows.FirstOrDefault(r => Row(dm, r.module, channel) == r && dm.Blocks.TryGetValue(r.mdindex, out object b) && b.GetType().GetField(field) != null);
+            return row != null && SetValue(dm, row.module, row.channel, field, value);
+        }
+
+        public static bool SetField(object block, string field, object value)
+        {
+            FieldInfo fi = block.GetType().GetField(field);
+            if (fi == null || fi.FieldType.IsArray) return false;
+            if (value is bool b) value = b ? 1 : 0;
+            fi.SetValue(block, fi.FieldType.IsEnum ? Enum.ToObject(fi.FieldType, value) : Convert.ChangeType(value, fi.FieldType));
+            return true;
+        }
+
+        /// <summary>Reads every block of the device model (PL_FUN_AM_GET); the answers land in its blocks (DataReceive).</summary>
+        public static int ReadAll(DevMess dm)
+        {
+            return dm == null ? 0 : dm.Blocks.Keys.ToList().Count(md => Send(dm.GUID, CFunIndex.PL_FUN_AM_GET, md));
+        }
+    }
+}

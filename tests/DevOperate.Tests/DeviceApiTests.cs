@@ -1,0 +1,151 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Threading;
+using DeviceSim;
+using DevOperate;
+using DevOperate.MessageClass;
+using DevOperate.UdpBroadcastLib;
+using Xunit;
+
+namespace DevOperate.Tests
+{
+    /// <summary>The device API the screens call (discovery, DevUdp, DM, CommDataMessage, Para), through the core to the stand-in.</summary>
+    public class DeviceApiTests : IDisposable
+    {
+        private Device dev;
+
+        public DeviceApiTests()
+        {
+            CSysMess.LoadProductData();
+        }
+
+        public void Dispose()
+        {
+            TcpOpr.AllTaskClose();
+            ScanNetWorkDev.clearSocket();
+            dev?.Stop();
+        }
+
+        private static ushort Md(uint proid, string module, string channel)
+        {
+            return CSysMess.ModuleDt[proid].First(r => r.module == module && r.channel == channel).mdindex;
+        }
+
+        private static void WaitFor(Func<bool> done)
+        {
+            for (int i = 0; i < 50 && !done(); i++) Thread.Sleep(100);
+        }
+
+        /// <summary>Plays product proid, registers it as a found device, connects and selects it.</summary>
+        private DevRelatedInfo Connected(uint proid)
+        {
+            dev = new Device("DEV-" + proid, 0, 0, proid);
+            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
+            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = proid }, null, null);
+            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+            CSysMess.CurMess = rel.Mess;
+            CSysMess.CurDevRel = rel;
+            return rel;
+        }
+
+        [Fact]
+        public void BroadcastFindsDeviceAndReadAllFillsItsModel()
+        {
+            dev = new Device("NPA-29", 0, 0, 29);
+            var found = new BlockingCollection<Tuple<uint, string, ProDevInf>>();
+            BroadCaster.Inst.RemoteRcPort = dev.UdpPort;
+            BroadCaster.Inst.Broadcast(null, (err, key, bm, inf) => found.Add(Tuple.Create(err, key, inf)), false);
+            Assert.True(found.TryTake(out var answer, 5000));
+            Assert.Equal(0u, answer.Item1);
+            Assert.Equal("127.0.0.1:" + dev.TcpPort, answer.Item2);
+            Assert.Equal(29u, answer.Item3.ProductId);
+
+            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(new BigMac(answer.Item2, BigMac.EthrType.UDP_CLI), DataReceive.Inst, null, answer.Item3, null, null);
+            Assert.Same(rel.Mess, CSysMess.GetMessForGUID(answer.Item2));
+            Assert.Equal(0xff, DevUdp.getAdress(rel));
+            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+            Assert.Equal(1, DevUdp.getAdress(rel));
+
+            // The device holds a gain for OUT1 (-7.5 dB, muted); a read-all brings it into the model.
+            lock (dev.Blocks) dev.Blocks[(Md(29, "GAIN", "OUT1"), 5)] = BitConverter.GetBytes(-7.5f).Concat(new byte[] { 1, 0 }).ToArray();
+            ProGain gain = (ProGain)rel.Mess.Blocks[Md(29, "GAIN", "OUT1")];
+            DevUdp.rxc_all_read(rel.PDevice, 0);
+            WaitFor(() => gain.Mute == 1);
+            Assert.Equal(-7.5f, gain.Gain);
+            Assert.Equal(1, gain.Mute);
+        }
+
+        [Fact]
+        public void InputPageValuesReachDeviceAndReadBack()
+        {
+            DevRelatedInfo rel = Connected(29);
+            Assert.True(DM.SetAsylumValue("CH1", -12.5, EDMControlProp.DCP_IN_VOLUME));
+            Assert.True(DM.SetAsylumValue("CH1", 1, EDMControlProp.DCP_IN_NPHASE));
+            Assert.True(DM.SetParamValue(EDeviceType.DT_STK_IN, "IN2", "Mute", true));
+            // The product has no module for the sensitivity: nothing is sent.
+            Assert.False(DM.SetAsylumValue("CH1", 2, EDMControlProp.DCP_IN_DIGISENSITIVE));
+            Assert.Equal(-12.5, DM.CurMp.InVolMap["CH1"].SValue);
+
+            // A fresh model of the device reads back what the device now holds.
+            DevRelatedInfo fresh = DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
+            ProGain in1 = (ProGain)fresh.Mess.Blocks[Md(29, "GAIN", "IN1")];
+            ProGain in2 = (ProGain)fresh.Mess.Blocks[Md(29, "GAIN", "IN2")];
+            DevCmd.ReadAll(fresh.Mess);
+            WaitFor(() => in2.Mute == 1);
+            Assert.Equal(-12.5f, in1.Gain);
+            Assert.Equal(1, in1.Phase);
+            Assert.Equal(1, in2.Mute);
+        }
+
+        [Fact]
+        public void AgcAndAfcOnOffReachTheChannelsModule()
+        {
+            DevRelatedInfo rel = Connected(11);
+            Assert.True(CommDataMessage.SetAGCBypass(rel.Mess, 1, 0, 1, out uint value));
+            Assert.Equal(1u, value);
+            Assert.True(CommDataMessage.SetAFCBypass(rel.Mess, 0, 0, 1, out _));
+            Assert.False(CommDataMessage.SetAGCBypass(rel.Mess, 5, 0, 1, out _));
+            lock (dev.Blocks)
+            {
+                // ProAGC: five floats, then Enable; ProFeedBack: Enable first.
+                Assert.Equal(1, dev.Blocks[(Md(11, "AGC", "IN2"), 5)][20]);
+                Assert.False(dev.Blocks.ContainsKey((Md(11, "AGC", "IN1"), 5)));
+                Assert.Equal(1, dev.Blocks[(Md(11, "AFC", "IN1"), 5)][0]);
+            }
+        }
+
+        [Fact]
+        public void UnlockNeedsThePasswordTheDeviceWasLockedWith()
+        {
+            Connected(29);
+            var locks = new BlockingCollection<LockSetMode>();
+            var unlocks = new BlockingCollection<DeviceLock_UnlockAck>();
+            DataReceive.DeviceLockSetEvents onLock = (k, m) => locks.Add(m);
+            DataReceive.UnLockAckEvent onUnlock = (k, a) => unlocks.Add(a);
+            DataReceive.DeviceLockSetAckEvents += onLock;
+            Para.DataReceive.UnLockAckEvents += onUnlock;
+            try
+            {
+                Assert.True(Para.DeviceLock("1234"));
+                Assert.True(locks.TryTake(out LockSetMode set, 5000));
+                Assert.Equal(0, set.Result);
+
+                Assert.True(Para.DeviceUnLock("0000"));
+                Assert.True(unlocks.TryTake(out DeviceLock_UnlockAck wrong, 5000));
+                Assert.Equal(1, wrong.Result);
+                Assert.NotNull(dev.LockPassword);
+
+                Assert.True(Para.DeviceUnLock("1234"));
+                Assert.True(unlocks.TryTake(out DeviceLock_UnlockAck right, 5000));
+                Assert.Equal(0, right.Result);
+                Assert.Null(dev.LockPassword);
+            }
+            finally
+            {
+                DataReceive.DeviceLockSetAckEvents -= onLock;
+                Para.DataReceive.UnLockAckEvents -= onUnlock;
+            }
+        }
+    }
+}
