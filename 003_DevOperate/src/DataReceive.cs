@@ -14,7 +14,7 @@ namespace DevOperate
     /// connection in the process. Handlers run on whichever thread raises the event, so Windows
     /// Forms subscribers must marshal to the UI thread before touching controls.
     /// </summary>
-    public class DataReceive
+    public partial class DataReceive
     {
         #region 本地定义的委托/事件/feedback静态量
         /// <summary>
@@ -335,6 +335,8 @@ namespace DevOperate
             if (!dictReceiveBuffer.TryGetValue(key, out BlockingCollection<byte[]> frames)) return;
             foreach (byte[] buf in frames.GetConsumingEnumerable())
             {
+                // A paused device's frames wait here until SetResume.
+                if (pauses.TryGetValue(key, out var gate)) gate.Wait();
                 try
                 {
                     ProcessFrame(key, buf);

@@ -34,6 +34,12 @@ namespace DevOperate
         /// <summary>The device as DevUdp addresses it: its session key.</summary>
         public string PDevice { get { return Guid; } }
 
+        /// <summary>Sends a command to this device.</summary>
+        public bool SendCmd(DataFrame cmd, DevMess dm)
+        {
+            return DevCmd.Send(Guid, cmd);
+        }
+
         /// <summary>Registration of a device that a discovery found.</summary>
         public static class NotFoundSQ
         {

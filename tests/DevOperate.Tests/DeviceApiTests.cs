@@ -147,5 +147,47 @@ namespace DevOperate.Tests
                 Para.DataReceive.UnLockAckEvents -= onUnlock;
             }
         }
+            [Fact]
+        public void PausedDeviceIsDispatchedAfterResumeAndGainReadFillsModel()
+        {
+            DevRelatedInfo rel = Connected(29);
+            var acks = new BlockingCollection<uint>();
+            DataReceive.AckEvents onAck = (k, err) => acks.Add(err);
+            DataReceive.RecAckEvents += onAck;
+            try
+            {
+                DataReceive.SetPause(rel.Guid);
+                Assert.True(DataReceive.IsEnablePause(rel.Guid));
+                Assert.True(DM.SetAsylumValue("OUT2", -3.0, EDMControlProp.DCP_IN_VOLUME));
+                Assert.False(acks.TryTake(out _, 500));
+                DataReceive.SetResume(rel.Guid);
+                Assert.False(DataReceive.IsEnablePause(rel.Guid));
+                Assert.True(acks.TryTake(out uint err, 5000));
+                Assert.Equal(0u, err);
+            }
+            finally
+            {
+                DataReceive.RecAckEvents -= onAck;
+            }
+            ProGain out2 = (ProGain)rel.Mess.Blocks[Md(29, "GAIN", "OUT2")];
+            out2.Gain = 0;
+            DataReceive.AsyncReadOuptGain(rel.Guid, "OUT2").Wait();
+            WaitFor(() => out2.Gain != 0);
+            Assert.Equal(-3f, out2.Gain);
+        }
+
+        [Fact]
+        public void GpioAndWorkModeCommandsReachDevice()
+        {
+            DevRelatedInfo rel = Connected(29);
+            Assert.True(Protocol.setGpioParam(2, 1, 5));
+            Assert.True(rel.SendCmd(ProtocolNode.Set_WorkMode_Single((int)ProWorkMode.Matrix), rel.Mess));
+            lock (dev.Blocks)
+            {
+                Assert.Equal(new byte[] { 2, 1, 5 }, dev.Blocks[(0, (ushort)CFunIndex.PL_FUN_GPIO_PARAM_SET)]);
+                Assert.Equal(new byte[] { (byte)ProWorkMode.Matrix }, dev.Blocks[(0, (ushort)CFunIndex.PL_FUN_OPERATION_MODE_SET)]);
+            }
+            Assert.Equal(new byte[] { 0x7E, 0x01, 0x7D }, Protocol.Control(new byte[] { 0x7E }, 0x7D, 1));
+        }
     }
 }
