@@ -14,7 +14,7 @@ namespace DevOperate
     public class ArrayFloat { public float[] Data = new float[0]; }
 
     public class DeviceWork { public byte PresetLock; public byte Preset; }
-    public class LockStatus { public byte Locked; public byte Mode; }
+    public class ProDeviceLockStatus { public byte IsLocked; public byte Mode; }
     public class LockSetMode { public byte Mode; public byte Result; }
 
     public class ProAmpChannelGain { public float[] Gain = new float[8]; }
@@ -26,7 +26,7 @@ namespace DevOperate
     public class ProCameraFunctionSet { public byte Function; public byte Value; }
     public class ProCamTrackCommParamSet { public byte Protocol; public byte Address; public uint Baud; }
     public class ProCameraTrackMic { public byte Mic; public byte Preset; public byte Enable; }
-    public class ProRemoteControlMic { public byte Enable; public byte Mic; }
+    public class ProRemoteCtrl { public byte IshardRightEnble; public byte Mic; }
     public class ProSignal_Presence { public byte[] Presence = new byte[16]; }
     public class ProPassword { public byte[] Password = new byte[8]; }
     public class ProPresetSave { public byte Index; public byte[] Name = new byte[16]; }

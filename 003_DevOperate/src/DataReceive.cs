@@ -134,7 +134,7 @@ namespace DevOperate
         public delegate void ReadCameraTrackMicFunc(ProCameraTrackMic Mic);
         public static event ReadCameraTrackMicFunc ReadCameraTrackMic;
 
-        public delegate void ReadRemoteCtrlFunc(ProRemoteControlMic re);
+        public delegate void ReadRemoteCtrlFunc(string key, ProRemoteCtrl re);
         
         public static event ReadRemoteCtrlFunc ReadRemoteCtrl;
 
@@ -142,10 +142,11 @@ namespace DevOperate
         public delegate void PresetLockEvents(string key, DeviceWork dw);
         public static event PresetLockEvents LockEvents;
 
-        public delegate void DeviceLockGetStatusEvents(string key, LockStatus lckatus);
+        public delegate void DeviceLockGetStatusEvents(string key, ProDeviceLockStatus status);
         public static event DeviceLockGetStatusEvents DeviceLockGetStatus;
 
-        public delegate void DeviceLockSetEvents(string key, LockSetMode dw);
+        /// <summary>Answer to a lock: result 0 = locked.</summary>
+        public delegate void DeviceLockSetEvents(string key, byte result);
         public static event DeviceLockSetEvents DeviceLockSetAckEvents;
 
 
@@ -438,19 +439,19 @@ namespace DevOperate
                     ReadCameraTrackMic?.Invoke(mic);
                     break;
                 case CFunIndex.PL_FUN_REMOTE_CTRL_GET:
-                    ProRemoteControlMic re = new ProRemoteControlMic();
+                    ProRemoteCtrl re = new ProRemoteCtrl();
                     RestoreObject(re, buf, offset);
-                    ReadRemoteCtrl?.Invoke(re);
+                    ReadRemoteCtrl?.Invoke(key, re);
                     break;
                 case CFunIndex.PL_FUN_DEVICE_LOCK_STATE_GET:
-                    LockStatus lck = new LockStatus();
+                    ProDeviceLockStatus lck = new ProDeviceLockStatus();
                     RestoreObject(lck, buf, offset);
                     DeviceLockGetStatus?.Invoke(key, lck);
                     break;
                 case CFunIndex.PL_FUN_DEVICE_LOCK_SET:
                     LockSetMode lsm = new LockSetMode();
                     RestoreObject(lsm, buf, offset);
-                    DeviceLockSetAckEvents?.Invoke(key, lsm);
+                    DeviceLockSetAckEvents?.Invoke(key, lsm.Result);
                     break;
                 case CFunIndex.PL_FUN_DEVICE_LOCK_UNCLOCK:
                     DevOperate.MessageClass.DeviceLock_UnlockAck unlock = new DevOperate.MessageClass.DeviceLock_UnlockAck();

@@ -336,6 +336,6 @@ namespace DevOperate {
             return BitConverter.ToString(b, 0, len).Replace("-", "");
         }
         public delegate void NetDeviceEvents(object sender, NetDev dev);
-        public delegate void NetDeviceSaveParaCallBack(object sender, NetDev dev);
+        public delegate void NetDeviceSaveParaCallBack(byte[] buffer);
     }
 }

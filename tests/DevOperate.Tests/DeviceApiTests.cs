@@ -119,17 +119,17 @@ namespace DevOperate.Tests
         public void UnlockNeedsThePasswordTheDeviceWasLockedWith()
         {
             Connected(29);
-            var locks = new BlockingCollection<LockSetMode>();
+            var locks = new BlockingCollection<byte>();
             var unlocks = new BlockingCollection<DeviceLock_UnlockAck>();
-            DataReceive.DeviceLockSetEvents onLock = (k, m) => locks.Add(m);
+            DataReceive.DeviceLockSetEvents onLock = (k, result) => locks.Add(result);
             DataReceive.UnLockAckEvent onUnlock = (k, a) => unlocks.Add(a);
             DataReceive.DeviceLockSetAckEvents += onLock;
             Para.DataReceive.UnLockAckEvents += onUnlock;
             try
             {
                 Assert.True(Para.DeviceLock("1234"));
-                Assert.True(locks.TryTake(out LockSetMode set, 5000));
-                Assert.Equal(0, set.Result);
+                Assert.True(locks.TryTake(out byte locked, 5000));
+                Assert.Equal(0, locked);
 
                 Assert.True(Para.DeviceUnLock("0000"));
                 Assert.True(unlocks.TryTake(out DeviceLock_UnlockAck wrong, 5000));
