@@ -189,5 +189,21 @@ namespace DevOperate.Tests
             }
             Assert.Equal(new byte[] { 0x7E, 0x01, 0x7D }, Protocol.Control(new byte[] { 0x7E }, 0x7D, 1));
         }
+            [Fact]
+        public void CompressorValuesReachDeviceAndModel()
+        {
+            DevRelatedInfo rel = Connected(29);
+            Assert.True(OpDevViewToGui.SetDataGridComp("OUT2", DevProperty.DevDefine.piThreshold, -20));
+            Assert.True(OpDevViewToGui.SetDataGridComp("OUT2", DevProperty.DevDefine.ptAttack, DevProperty.DevDefine.pt_DPK_AT_V_x, 15));
+            Assert.False(OpDevViewToGui.SetDataGridComp("OUT2", DevProperty.DevDefine.ptKnee, DevProperty.DevDefine.piCkneeK16, 3));
+            Assert.Equal(-20, OpDevViewToGui.GetFromViewValue("OUT2", DevProperty.DevDefine.ptComp, DevProperty.DevDefine.piThreshold));
+            lock (dev.Blocks)
+            {
+                // ProRmsDrc: Threshold, Ratio, Attack, ... as floats.
+                byte[] held = dev.Blocks[(Md(29, "COMP", "OUT2"), 5)];
+                Assert.Equal(-20f, BitConverter.ToSingle(held, 0));
+                Assert.Equal(15f, BitConverter.ToSingle(held, 8));
+            }
+        }
     }
 }

@@ -1,0 +1,57 @@
+using System;
+
+namespace DevProperty
+{
+    /// <summary>Parameter names of the dynamics pages: the module (pt) and the field of its block (pi).</summary>
+    public static class DevDefine
+    {
+        public const string ptComp = "COMP";
+        public const string ptLimit = "LIMIT";
+        public const string ptAttack = ptComp, ptRelease = ptComp, ptKnee = ptComp;
+        public const string piThreshold = "Threshold";
+        public const string piRatio = "Ratio";
+        public const string piAttack = "Attack";
+        public const string piRelease = "Release";
+        /// <summary>The compressor blocks have no knee: a knee change reaches no device.</summary>
+        public const string piCkneeK16 = "Knee";
+        public const string pt_DPK_AT_V_x = piAttack;
+        public const string pt_DPK_RL_V_x = piRelease;
+        public const string piLimit = piThreshold;
+        public const string piSetReleaseTime = piRelease;
+    }
+}
+
+namespace DevOperate
+{
+    public static class OpDevBase
+    {
+        public static string DevErrInfo = "Device error: ";
+    }
+
+    /// <summary>
+    /// The device side of the compressor and limiter pages: a value goes into the field of the channel's
+    /// COMP (or LIMIT) block of the current device and from there to the device.
+    /// </summary>
+    public static class OpDevViewToGui
+    {
+        public static bool SetDataGridComp(string channel, string pi, int val)
+        {
+            return SetDataGridComp(channel, DevProperty.DevDefine.ptComp, pi, val);
+        }
+
+        public static bool SetDataGridComp(string channel, string pt, string pi, int val)
+        {
+            return DevCmd.SetValue(CSysMess.CurMess, pt, channel, pi, val);
+        }
+
+        /// <summary>The value the current device's model holds (0 when the block has no such field).</summary>
+        public static double GetFromViewValue(string channel, string pt, string pi)
+        {
+            DevMess dm = CSysMess.CurMess;
+            ModIndex row = DevCmd.Row(dm, pt, channel);
+            if (row == null || !dm.Blocks.TryGetValue(row.mdindex, out object block)) return 0;
+            var fi = block.GetType().GetField(pi);
+            return fi == null ? 0 : Convert.ToDouble(fi.GetValue(block));
+        }
+    }
+}
