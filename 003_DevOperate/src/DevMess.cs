@@ -15,6 +15,8 @@ namespace DevOperate
         public bool[] PresetValid = new bool[32];
         /// <summary>Address, preset and product of the device (DevUdp.rxc_device_init).</summary>
         public BaseMode pBim = new BaseMode();
+        /// <summary>The channel link groups of all devices (CSysMess.GroupList).</summary>
+        public static IEnumerable<DevLinkGroup> _devLinkGroups { get { return CSysMess.GroupList; } }
         /// <summary>The same value as GUID.</summary>
         public string Guid { get { return GUID; } }
     }

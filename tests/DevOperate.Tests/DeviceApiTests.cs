@@ -205,5 +205,18 @@ namespace DevOperate.Tests
                 Assert.Equal(15f, BitConverter.ToSingle(held, 8));
             }
         }
+            [Fact]
+        public void MatrixCrosspointMuteReachesDevice()
+        {
+            DevRelatedInfo rel = Connected(78);
+            Assert.True(DevSettings.setMute("OUT2", "IN1", 1));
+            Assert.False(DevSettings.setMute("OUT9", "IN1", 1));
+            lock (dev.Blocks)
+            {
+                // ProMixer: 8 gains (floats), then 8 mutes; OUT2 / IN1 of two inputs is entry 2.
+                byte[] held = dev.Blocks[(Md(78, "MIXER", "ALL"), 5)];
+                Assert.Equal(new byte[] { 0, 0, 1, 0, 0, 0, 0, 0 }, held.Skip(32).ToArray());
+            }
+        }
     }
 }

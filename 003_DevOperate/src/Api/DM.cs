@@ -63,9 +63,9 @@ namespace DevOperate
             { EDMControlProp.DCP_IN_VOLUME, Tuple.Create("GAIN", "Gain") },
             { EDMControlProp.DCP_IN_MUTETRIM, Tuple.Create("GAIN", "Mute") },
             { EDMControlProp.DCP_IN_NPHASE, Tuple.Create("GAIN", "Phase") },
-            { EDMControlProp.DCP_IN_LINE_NG, Tuple.Create("INPUTMODE", "Mode") },
+            { EDMControlProp.DCP_IN_LINE_NG, Tuple.Create("INMODE", "Mode") },
             { EDMControlProp.DCP_IN_DIGIMODE, Tuple.Create("INSRC", "Source") },
-            { EDMControlProp.DCP_IN_NOISEGENTEST, Tuple.Create("PINKNOISE", "Enable") },
+            { EDMControlProp.DCP_IN_NOISEGENTEST, Tuple.Create("PINK", "Enable") },
         };
 
         /// <summary>Sets an input property of a channel; false when the device's product has no such module or no session.</summary>
