@@ -218,5 +218,25 @@ namespace DevOperate.Tests
                 Assert.Equal(new byte[] { 0, 0, 1, 0, 0, 0, 0, 0 }, held.Skip(32).ToArray());
             }
         }
+            [Fact]
+        public void TestSignalLevelsReachDeviceAndTypeFollowsTheModel()
+        {
+            DevRelatedInfo rel = Connected(11);
+            Assert.Equal(-60, Para.NoiseArg.min);
+            Assert.Equal(20000, Para.SineFreqArg.max);
+            Assert.Equal("Hz", Para.SineFreqUnit);
+            Assert.Equal(-20, Para.GetNoiseValue());   // the product's default
+            Assert.True(Para.SetNoiseValue(-30));
+            Assert.True(Para.SetSineFreq(440));
+            Assert.Equal(0, Para.GetSignalType());
+            ((ProPinkNoise)rel.Mess.Blocks[Md(11, "PINK", "ALL")]).Enable = 1;
+            Assert.Equal(2, Para.GetSignalType());
+            lock (dev.Blocks)
+            {
+                Assert.Equal(-30f, BitConverter.ToSingle(dev.Blocks[(Md(11, "WHITE", "ALL"), 5)], 0));
+                Assert.Equal(-30f, BitConverter.ToSingle(dev.Blocks[(Md(11, "PINK", "ALL"), 5)], 0));
+                Assert.Equal(440f, BitConverter.ToSingle(dev.Blocks[(Md(11, "SINE", "ALL"), 5)], 0));
+            }
+        }
     }
 }

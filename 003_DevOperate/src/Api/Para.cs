@@ -22,6 +22,60 @@ namespace DevOperate
             return DevCmd.Send(rel?.Guid, CFunIndex.PL_FUN_DEVICE_LOCK_UNCLOCK, 0, Password(password));
         }
 
+        /// <summary>Range of a test signal slider.</summary>
+        public class SliderArg { public double min; public double max; public double interval; }
+
+        // The test signal generator of the current device: SINE (ProSineWave), PINK and WHITE noise, the input source (INSRC).
+        public static SliderArg NoiseArg { get { return Arg("PINK", "Level"); } }
+        public static SliderArg SineFreqArg { get { return Arg("SINE", "Freq"); } }
+        public static string DBUnit { get { return Row("PINK", "Level")?.unit ?? "dB"; } }
+        public static string SineFreqUnit { get { return Row("SINE", "Freq")?.unit ?? "Hz"; } }
+
+        /// <summary>0 none, 1 white, 2 pink, 3 sine: the first generator that is on.</summary>
+        public static int GetSignalType()
+        {
+            string[] order = { "WHITE", "PINK", "SINE" };
+            for (int i = 0; i < order.Length; i++) if (Value(order[i], "Enable") != 0) return i + 1;
+            return 0;
+        }
+
+        public static int GetInputSourceMode() { return (int)Value("INSRC", "Source"); }
+
+        /// <summary>White and pink noise share one level.</summary>
+        public static double GetNoiseValue() { return Value("PINK", "Level"); }
+        public static bool SetNoiseValue(double value)
+        {
+            bool white = DevCmd.SetValue(CSysMess.CurMess, "WHITE", "ALL", "Level", value);
+            return DevCmd.SetValue(CSysMess.CurMess, "PINK", "ALL", "Level", value) && white;
+        }
+        public static double GetSineValue() { return Value("SINE", "Level"); }
+        public static bool SetSineValue(double value) { return DevCmd.SetValue(CSysMess.CurMess, "SINE", "ALL", "Level", value); }
+        public static double GetSineFreq() { return Value("SINE", "Freq"); }
+        public static bool SetSineFreq(double value) { return DevCmd.SetValue(CSysMess.CurMess, "SINE", "ALL", "Freq", value); }
+
+        private static double Value(string module, string field)
+        {
+            DevMess dm = CSysMess.CurMess;
+            ModIndex row = DevCmd.Row(dm, module, "ALL");
+            object block = null;
+            if (row == null || !dm.Blocks.TryGetValue(row.mdindex, out block)) return 0;
+            var fi = block.GetType().GetField(field);
+            return fi == null ? 0 : System.Convert.ToDouble(fi.GetValue(block));
+        }
+
+        private static Param Row(string module, string parmname)
+        {
+            DevMess dm = CSysMess.CurMess;
+            if (dm == null || CSysMess.ParamsDefMap == null || !CSysMess.ParamsDefMap.TryGetValue((uint)dm.ModelNo, out List<Param> rows)) return null;
+            return rows.Find(r => r.module == module && r.parmname == parmname);
+        }
+
+        private static SliderArg Arg(string module, string parmname)
+        {
+            Param p = Row(module, parmname);
+            return p == null ? new SliderArg() : new SliderArg { min = p.minvalue, max = p.maxvalue, interval = p.step };
+        }
+
         private static ProPassword Password(string password)
         {
             ProPassword pwd = new ProPassword();
