@@ -43,9 +43,9 @@ namespace DevOperate
     public class ProFirPeq { public uint Fc; public float Gain; public float Q; public byte Bypass; }
     public class ProDeq { public uint Fc; public float Gain; public float Q; public float Threshold; public byte Bypass; }
     /// <summary>Compressor, expander and noise gate.</summary>
-    public class ProRmsDrc { public float Threshold; public float Ratio; public float Attack; public float Release; public float Gain; }
+    public class ProRmsDrc { public float Threshold; public float Ratio; public float Attack; public float Release; public float Gain; public byte Bypass; }
     /// <summary>Limiter (clip).</summary>
-    public class ProPeakDrc { public float Threshold; public float Attack; public float Release; }
+    public class ProPeakDrc { public float Threshold; public float Attack; public float Release; public byte Bypass; }
     public class ProAGC { public float Target; public float Attack; public float Release; public float Ratio; public float Threshold; public byte Enable; }
     public class ProBypass { public byte Bypass; }
     public class ProDelay { public float Delay; public byte Bypass; }

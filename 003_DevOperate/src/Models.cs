@@ -7,6 +7,17 @@ namespace DevOperate
     /// </summary>
     public class Param
     {
+        // Channel switches of the gain strips (GainControl): "MODULE.Field" of the channel's blocks (DevCmd.SetChannelValue).
+        public const string GAIN = "GAIN.Gain";
+        public const string MUTE = "GAIN.Mute";
+        public const string INPHASE = "GAIN.Phase";
+        public const string OUTPHASE = "GAIN.Phase";
+        public const string EQ = "PEQ.Bypass";
+        public const string COMPRESS = "COMP.Bypass";
+        public const string LIMIT = "LIMIT.Bypass";
+        public const string NG = "NGBP.Bypass";
+        public const string AFC = "AFC.Enable";
+
         /// <summary>
         /// One row per parameter of a product; proid ties the row to a product and module names the
         /// hardware module it belongs to.

@@ -238,5 +238,23 @@ namespace DevOperate.Tests
                 Assert.Equal(440f, BitConverter.ToSingle(dev.Blocks[(Md(11, "SINE", "ALL"), 5)], 0));
             }
         }
+            [Fact]
+        public void StripSwitchesReachEveryBlockOfTheChannelsModule()
+        {
+            DevRelatedInfo rel = Connected(29);
+            Assert.True(DevCmd.SetChannelValue(rel.Mess, "CH2", Param.EQ, 1));
+            Assert.True(DevCmd.SetChannelValue(rel.Mess, "OUT1", Param.COMPRESS, 1));
+            Assert.True(DevCmd.SetChannelValue(rel.Mess, "OUT1", Param.MUTE, 1));
+            Assert.False(DevCmd.SetChannelValue(rel.Mess, "OUT1", Param.LIMIT, 1));   // the product has no limiter
+            lock (dev.Blocks)
+            {
+                // Both EQ bands of IN2 (ProPeq: Fc u32, Gain, Q floats, Type, Bypass).
+                foreach (ModIndex band in CSysMess.ModuleDt[29].Where(r => r.module == "PEQ" && r.channel == "IN2"))
+                    Assert.Equal(1, dev.Blocks[(band.mdindex, 5)][13]);
+                Assert.False(dev.Blocks.ContainsKey((Md(29, "PEQ", "IN1"), 5)));
+                Assert.Equal(1, dev.Blocks[(Md(29, "COMP", "OUT1"), 5)][20]);
+                Assert.Equal(1, dev.Blocks[(Md(29, "GAIN", "OUT1"), 5)][4]);
+            }
+        }
     }
 }

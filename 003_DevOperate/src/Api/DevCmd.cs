@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 
@@ -40,10 +41,20 @@ namespace DevOperate
             return SetField(block, field, value) && Send(dm.GUID, CFunIndex.PL_FUN_AM_SET, row.mdindex, block);
         }
 
-        /// <summary>Sets the field of the first block of the channel that has one of that name, and sends it.</summary>
+        /// <summary>
+        /// Sets a field of the channel and sends its block: "MODULE.Field" (Param.MUTE, ...) sets it in every block of
+        /// that module of the channel (EQ bands), a plain field name in the first block of the channel that has it.
+        /// </summary>
         public static bool SetChannelValue(DevMess dm, string channel, string field, object value)
         {
             if (dm == null || !CSysMess.ModuleDt.TryGetValue((uint)dm.ModelNo, out var rows)) return false;
+            string[] parts = field.Split('.');
+            if (parts.Length == 2)
+            {
+                ModIndex first = Row(dm, parts[0], channel);
+                List<ModIndex> bands = first == null ? new List<ModIndex>() : rows.FindAll(r => r.module == first.module && r.channel == first.channel);
+                return bands.Count > 0 && bands.All(r => dm.Blocks.TryGetValue(r.mdindex, out object b) && SetField(b, parts[1], value) && Send(dm.GUID, CFunIndex.PL_FUN_AM_SET, r.mdindex, b));
+            }
             ModIndex row = rows.FirstOrDefault(r => Row(dm, r.module, channel) == r && dm.Blocks.TryGetValue(r.mdindex, out object b) && b.GetType().GetField(field) != null);
             return row != null && SetValue(dm, row.module, row.channel, field, value);
         }
