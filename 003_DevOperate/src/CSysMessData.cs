@@ -66,6 +66,25 @@ namespace DevOperate
             set { CurDevRel = value; }
         }
 
+        /// <summary>
+        /// A block of the device guid was sent or received: DevMess.Mess / MessType and DevRelatedInfo.ChannelIndex tell which,
+        /// and CurDMChanged tells the pages.
+        /// </summary>
+        public static void DMChanged(string guid, ushort mdindex, MessageObjs.DevMessType type)
+        {
+            DevMess dm = GetMessForGUID(guid);
+            if (dm == null || !dm.Blocks.TryGetValue(mdindex, out object block)) return;
+            GuidAndDevRel.TryGetValue(guid, out DevRelatedInfo rel);
+            if (rel != null && ModuleDt.TryGetValue((uint)dm.ModelNo, out List<ModIndex> rows))
+            {
+                ModIndex row = rows.Find(r => r.mdindex == mdindex);
+                rel.ChannelIndex = rows.Where(r => r.module == row.module).Select(r => r.channel).Distinct().ToList().IndexOf(row.channel);
+            }
+            dm.Mess = block;
+            dm.MessType = type;
+            CurDMChanged?.Invoke(guid, rel, dm);
+        }
+
         /// <summary>A device with a matrix mixer module.</summary>
         public static bool IsMatrixMixer
         {

@@ -273,6 +273,7 @@ namespace DevOperate
                 DspVuEvents?.Invoke(key, vu, (int)vu.Mask);
             }
             else RestoreObject(block, frame, offset);
+            CSysMess.DMChanged(key, mdindex, MessageObjs.DevMessType.ReceiveSuccess);
         }
 
         private static void RestoreInputPower(ProPhantomPower power, byte[] frame, int m_offset) { RestoreObject(power, frame, m_offset); }

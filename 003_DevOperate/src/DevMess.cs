@@ -17,6 +17,9 @@ namespace DevOperate
         public BaseMode pBim = new BaseMode();
         /// <summary>The channel link groups of all devices (CSysMess.GroupList).</summary>
         public static IEnumerable<DevLinkGroup> _devLinkGroups { get { return CSysMess.GroupList; } }
+        /// <summary>The block last sent to or received from the device, and which of the two (CSysMess.CurDMChanged).</summary>
+        public object Mess;
+        public MessageObjs.DevMessType MessType;
         /// <summary>The same value as GUID.</summary>
         public string Guid { get { return GUID; } }
     }

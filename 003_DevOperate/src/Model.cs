@@ -22,6 +22,8 @@ namespace DevOperate
         public int rel;
         public int blk;
         public bool IsRefreshed;
+        /// <summary>Position of the channel of the block last changed among the rows of its module (CSysMess.DMChanged).</summary>
+        public int ChannelIndex;
         public string DeviceGroup;
         public string FactoryName;
 

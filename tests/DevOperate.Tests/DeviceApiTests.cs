@@ -256,5 +256,31 @@ namespace DevOperate.Tests
                 Assert.Equal(1, dev.Blocks[(Md(29, "GAIN", "OUT1"), 5)][4]);
             }
         }
+            [Fact]
+        public void PagesAreToldOfEachBlockSentAndReceived()
+        {
+            DevRelatedInfo rel = Connected(29);
+            var told = new BlockingCollection<Tuple<object, DevOperate.MessageObjs.DevMessType, int>>();
+            Action<string, DevRelatedInfo, DevMess> onDm = (g, r, dm) => told.Add(Tuple.Create(dm.Mess, dm.MessType, r.ChannelIndex));
+            CSysMess.CurDMChanged += onDm;
+            try
+            {
+                Assert.True(DevCmd.SetValue(rel.Mess, "DELAY", "OUT2", "Delay", 12.5));
+                Assert.True(told.TryTake(out var sent, 5000));
+                Assert.Equal(DevOperate.MessageObjs.DevMessType.SendSuccess, sent.Item2);
+                Assert.Equal(12.5f, ((ProDelay)sent.Item1).Delay);
+                Assert.Equal(1, sent.Item3);   // OUT2 is the second DELAY channel
+
+                lock (dev.Blocks) dev.Blocks[(Md(29, "GAIN", "OUT1"), 5)] = BitConverter.GetBytes(-1f).Concat(new byte[2]).ToArray();
+                DataReceive.AsyncReadOuptGain(rel.Guid, "OUT1").Wait();
+                Assert.True(told.TryTake(out var got, 5000));
+                Assert.Equal(DevOperate.MessageObjs.DevMessType.ReceiveSuccess, got.Item2);
+                Assert.Same(rel.Mess.Blocks[Md(29, "GAIN", "OUT1")], got.Item1);
+            }
+            finally
+            {
+                CSysMess.CurDMChanged -= onDm;
+            }
+        }
     }
 }

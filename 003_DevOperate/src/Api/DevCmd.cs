@@ -38,7 +38,15 @@ namespace DevOperate
         {
             ModIndex row = Row(dm, module, channel);
             if (row == null || !dm.Blocks.TryGetValue(row.mdindex, out object block)) return false;
-            return SetField(block, field, value) && Send(dm.GUID, CFunIndex.PL_FUN_AM_SET, row.mdindex, block);
+            return SetField(block, field, value) && SendBlock(dm, row.mdindex, block);
+        }
+
+        /// <summary>Sends a block of the model (PL_FUN_AM_SET) and tells the pages (CSysMess.DMChanged).</summary>
+        public static bool SendBlock(DevMess dm, ushort mdindex, object block)
+        {
+            if (!Send(dm.GUID, CFunIndex.PL_FUN_AM_SET, mdindex, block)) return false;
+            CSysMess.DMChanged(dm.GUID, mdindex, MessageObjs.DevMessType.SendSuccess);
+            return true;
         }
 
         /// <summary>
@@ -53,7 +61,7 @@ namespace DevOperate
             {
                 ModIndex first = Row(dm, parts[0], channel);
                 List<ModIndex> bands = first == null ? new List<ModIndex>() : rows.FindAll(r => r.module == first.module && r.channel == first.channel);
-                return bands.Count > 0 && bands.All(r => dm.Blocks.TryGetValue(r.mdindex, out object b) && SetField(b, parts[1], value) && Send(dm.GUID, CFunIndex.PL_FUN_AM_SET, r.mdindex, b));
+                return bands.Count > 0 && bands.All(r => dm.Blocks.TryGetValue(r.mdindex, out object b) && SetField(b, parts[1], value) && SendBlock(dm, r.mdindex, b));
             }
             ModIndex row = rows.FirstOrDefault(r => Row(dm, r.module, channel) == r && dm.Blocks.TryGetValue(r.mdindex, out object b) && b.GetType().GetField(field) != null);
             return row != null && SetValue(dm, row.module, row.channel, field, value);

@@ -20,7 +20,7 @@ namespace DevOperate
             if (row.channel == "ALL") index += (int.Parse(new string(outChannel.Where(char.IsDigit).ToArray())) - 1) * inputs;
             if (index < 0 || index >= mixer.Mute.Length) return false;
             mixer.Mute[index] = (byte)mute;
-            return DevCmd.Send(dm.GUID, CFunIndex.PL_FUN_AM_SET, row.mdindex, mixer);
+            return DevCmd.SendBlock(dm, row.mdindex, mixer);
         }
     }
 }
