@@ -282,5 +282,25 @@ namespace DevOperate.Tests
                 CSysMess.CurDMChanged -= onDm;
             }
         }
+            [Fact]
+        public void DeviceNameIsSavedOnDeviceAndReadBack()
+        {
+            DevRelatedInfo rel = Connected(29);
+            var names = new BlockingCollection<string>();
+            DataReceive.ReadNameEvents onName = (k, name) => names.Add(name);
+            DataReceive.ReadNameEvent += onName;
+            try
+            {
+                Para.rel.name = "Hall-2";
+                Assert.True(Para.SaveDeviceName());
+                Assert.True(DevCmd.Send(rel.Guid, CFunIndex.PL_FUN_DEVNAME_GET, 0));
+                Assert.True(names.TryTake(out string back, 5000));
+                Assert.Equal("Hall-2", back);
+            }
+            finally
+            {
+                DataReceive.ReadNameEvent -= onName;
+            }
+        }
     }
 }

@@ -22,6 +22,15 @@ namespace DevOperate
             return DevCmd.Send(rel?.Guid, CFunIndex.PL_FUN_DEVICE_LOCK_UNCLOCK, 0, Password(password));
         }
 
+        /// <summary>Gives the current device the name rel.name (PL_FUN_DEVNAME_SET; a read answers DataReceive.ReadNameEvent).</summary>
+        public static bool SaveDeviceName()
+        {
+            byte[] name = new byte[16];
+            byte[] text = Encoding.GetEncoding("GB2312").GetBytes(rel?.name ?? "");
+            System.Array.Copy(text, name, System.Math.Min(text.Length, name.Length));
+            return DevCmd.Send(rel?.Guid, CFunIndex.PL_FUN_DEVNAME_SET, 0, new ArrayByte { Data = name });
+        }
+
         /// <summary>Range of a test signal slider.</summary>
         public class SliderArg { public double min; public double max; public double interval; }
 
