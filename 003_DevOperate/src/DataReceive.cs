@@ -14,7 +14,7 @@ namespace DevOperate
     /// connection in the process. Handlers run on whichever thread raises the event, so Windows
     /// Forms subscribers must marshal to the UI thread before touching controls.
     /// </summary>
-    public class DataReceive
+    public partial class DataReceive
     {
         #region 本地定义的委托/事件/feedback静态量
         /// <summary>
@@ -61,10 +61,22 @@ namespace DevOperate
         public static event AckEvents ReadAMPFaultStaEvents;
         public static event AckEvents ReadStByActEvents;
 
-        public delegate void FirGetEvents(BaseMode mode);
-        public static event FirGetEvents FirGetEvent;
-        public delegate void FirGetDataEvents(FIRDataSet fir);
-        public static event FirGetDataEvents FirGetDataEvent;
+        /// <summary>
+        /// The receive side as an object (the screens subscribe to its FIR and unlock events through Inst).
+        /// </summary>
+        public static DataReceive Inst { get; } = new DataReceive();
+        /// <summary>The last error a device acknowledged (function and result), or null.</summary>
+        public string Err;
+        /// <summary>The device selected now.</summary>
+        public string Guid { get { return CSysMess.CurGUID; } }
+
+        /// <summary>A FIR chunk of a channel arrived; chunk is Order.FINISHED_CHK when the device has sent the last one.</summary>
+        public delegate void FirGetEvents(DevRelatedInfo related, FIRParam param, int chunk);
+        public event FirGetEvents FirGetEvent;
+        public delegate void FirGetDataEvents(DevRelatedInfo related, FIRDataSet fir);
+        public event FirGetDataEvents FirGetDataEvent;
+        public delegate void UnLockAckEvent(string key, DevOperate.MessageClass.DeviceLock_UnlockAck ack);
+        public event UnLockAckEvent UnLockAckEvents;
         public delegate void ReadChannelGainEvents(ProAmpChannelGain channelGain);
         public static event ReadChannelGainEvents ReadChannelGain;
         public static event AckEvents ReadAMPMagnification;
@@ -122,7 +134,7 @@ namespace DevOperate
         public delegate void ReadCameraTrackMicFunc(ProCameraTrackMic Mic);
         public static event ReadCameraTrackMicFunc ReadCameraTrackMic;
 
-        public delegate void ReadRemoteCtrlFunc(ProRemoteControlMic re);
+        public delegate void ReadRemoteCtrlFunc(string key, ProRemoteCtrl re);
         
         public static event ReadRemoteCtrlFunc ReadRemoteCtrl;
 
@@ -130,14 +142,13 @@ namespace DevOperate
         public delegate void PresetLockEvents(string key, DeviceWork dw);
         public static event PresetLockEvents LockEvents;
 
-        public delegate void DeviceLockGetStatusEvents(string key, LockStatus lckatus);
+        public delegate void DeviceLockGetStatusEvents(string key, ProDeviceLockStatus status);
         public static event DeviceLockGetStatusEvents DeviceLockGetStatus;
 
-        public delegate void DeviceLockSetEvents(string key, LockSetMode dw);
+        /// <summary>Answer to a lock: result 0 = locked.</summary>
+        public delegate void DeviceLockSetEvents(string key, byte result);
         public static event DeviceLockSetEvents DeviceLockSetAckEvents;
 
-        public delegate void DeviceUnLockAckEvents(string key, string str);
-        public static event DeviceUnLockAckEvents DeviceUnLockAck;
 
         #endregion
         #region 补充方法
@@ -262,6 +273,7 @@ namespace DevOperate
                 DspVuEvents?.Invoke(key, vu, (int)vu.Mask);
             }
             else RestoreObject(block, frame, offset);
+            CSysMess.DMChanged(key, mdindex, MessageObjs.DevMessType.ReceiveSuccess);
         }
 
         private static void RestoreInputPower(ProPhantomPower power, byte[] frame, int m_offset) { RestoreObject(power, frame, m_offset); }
@@ -325,6 +337,8 @@ namespace DevOperate
             if (!dictReceiveBuffer.TryGetValue(key, out BlockingCollection<byte[]> frames)) return;
             foreach (byte[] buf in frames.GetConsumingEnumerable())
             {
+                // A paused device's frames wait here until SetResume.
+                if (pauses.TryGetValue(key, out var gate)) gate.Wait();
                 try
                 {
                     ProcessFrame(key, buf);
@@ -426,33 +440,36 @@ namespace DevOperate
                     ReadCameraTrackMic?.Invoke(mic);
                     break;
                 case CFunIndex.PL_FUN_REMOTE_CTRL_GET:
-                    ProRemoteControlMic re = new ProRemoteControlMic();
+                    ProRemoteCtrl re = new ProRemoteCtrl();
                     RestoreObject(re, buf, offset);
-                    ReadRemoteCtrl?.Invoke(re);
+                    ReadRemoteCtrl?.Invoke(key, re);
                     break;
                 case CFunIndex.PL_FUN_DEVICE_LOCK_STATE_GET:
-                    LockStatus lck = new LockStatus();
+                    ProDeviceLockStatus lck = new ProDeviceLockStatus();
                     RestoreObject(lck, buf, offset);
                     DeviceLockGetStatus?.Invoke(key, lck);
                     break;
                 case CFunIndex.PL_FUN_DEVICE_LOCK_SET:
                     LockSetMode lsm = new LockSetMode();
                     RestoreObject(lsm, buf, offset);
-                    DeviceLockSetAckEvents?.Invoke(key, lsm);
+                    DeviceLockSetAckEvents?.Invoke(key, lsm.Result);
                     break;
                 case CFunIndex.PL_FUN_DEVICE_LOCK_UNCLOCK:
-                    DeviceUnLockAck?.Invoke(key, Encoding.GetEncoding("GB2312").GetString(frame.Data).TrimEnd('\0'));
+                    DevOperate.MessageClass.DeviceLock_UnlockAck unlock = new DevOperate.MessageClass.DeviceLock_UnlockAck();
+                    RestoreObject(unlock, buf, offset);
+                    Inst.UnLockAckEvents?.Invoke(key, unlock);
                     break;
                 case CFunIndex.PL_FUN_FIR_PARAM_GET:
-                    BaseMode bas = new BaseMode();
-                    ushort mdindex = 0;
-                    GetBaseMode(bas, ref mdindex, buf);
-                    FirGetEvent?.Invoke(bas);
+                case CFunIndex.PL_FUN_FIR_GET_END:
+                    CSysMess.GuidAndDevRel.TryGetValue(key, out DevRelatedInfo firRel);
+                    int chunk = frame.Fun == CFunIndex.PL_FUN_FIR_GET_END || frame.Data.Length < 2 ? Order.FINISHED_CHK : BitConverter.ToUInt16(frame.Data, 0);
+                    Inst.FirGetEvent?.Invoke(firRel, new FIRParam { channlIndex = frame.MdIndex }, chunk);
                     break;
                 case CFunIndex.PL_FUN_FIR_DATA_GET:
                     FIRDataSet fir = new FIRDataSet();
                     RestoreFIRData(fir, buf, offset);
-                    FirGetDataEvent?.Invoke(fir);
+                    CSysMess.GuidAndDevRel.TryGetValue(key, out DevRelatedInfo dataRel);
+                    Inst.FirGetDataEvent?.Invoke(dataRel, fir);
                     break;
             }
         }
@@ -537,6 +554,7 @@ namespace DevOperate
         private static void checkAck(Ack ack, string ip, string key, byte[] frame)
         {
             RecAck(key);
+            if (ack.Err != 0) Inst.Err = (CFunIndex)ack.Fun + ": " + ack.Err;
             switch ((CFunIndex)ack.Fun)
             {
                 case CFunIndex.PL_FUN_PRESET_DEL:
