@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace WpfApp.Control
+{
+    /// <summary>
+    /// Tree item of the link dialogs.
+    /// </summary>
+    public class MyTreeViewItem : TreeViewItem
+    {
+    }
+}
