@@ -69,11 +69,28 @@ namespace WpfApp.Control
             AutoSetProperty = ControlExtend.RegisterProperty("AutoSet", typeof(Boolean), typeof(MyBothScrollViewer), true);
             HorizontalPageOffsetProperty = ControlExtend.RegisterProperty("HorizontalPageOffset", typeof(Double), typeof(MyBothScrollViewer), 20d);
             VerticalPageOffsetProperty = ControlExtend.RegisterProperty("VerticalPageOffset", typeof(Double), typeof(MyBothScrollViewer), 20d);
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(MyBothScrollViewer), new FrameworkPropertyMetadata(typeof(MyBothScrollViewer)));
         }
 
         public MyBothScrollViewer()
         {
             this.PreviewMouseWheel += new MouseWheelEventHandler(MyBothScrollViewer_PreviewMouseWheel);
+        }
+
+        /// <summary>
+        /// Takes the parts of the template (Themes/Generic.xaml) and connects their handlers.
+        /// </summary>
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            _svForm = GetTemplateChild("svForm") as ScrollViewer;
+            _grdContent = GetTemplateChild("grdContent") as Grid;
+            _slHorizontal = GetTemplateChild("slHorizontal") as Slider;
+            _slVertical = GetTemplateChild("slVertical") as Slider;
+            _grdContent.SizeChanged += GrdContent_SizeChanged;
+            _slHorizontal.ValueChanged += SlHorizontal_ValueChanged;
+            _slVertical.ValueChanged += SlVertical_ValueChanged;
+            SetVerticalScroll(Show);
         }
 
         private bool Show = false;

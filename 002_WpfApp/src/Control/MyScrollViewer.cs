@@ -64,6 +64,7 @@ namespace WpfApp.Control
 
         static MyScrollViewer()
         {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(MyScrollViewer), new FrameworkPropertyMetadata(typeof(MyScrollViewer)));
             PageOffsetProperty = ControlExtend.RegisterProperty("PageOffset", typeof(Double), typeof(MyScrollViewer), 20d);
             BtnPreNextVisableProperty = DependencyProperty.Register("BtnPreNextVisable", typeof(Visibility), typeof(MyScrollViewer), new PropertyMetadata(Visibility.Visible, BtnPreNextVisableValueChanged));
 
@@ -136,6 +137,23 @@ namespace WpfApp.Control
         {
             this.PreviewMouseWheel += new MouseWheelEventHandler(SvForm_PreviewMouseWheel);
 
+        }
+
+        /// <summary>
+        /// Takes the parts of the template (Themes/Generic.xaml) and connects their handlers.
+        /// </summary>
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            _svForm = GetTemplateChild("svForm") as ScrollViewer;
+            _grdContent = GetTemplateChild("grdContent") as Grid;
+            _grdControl = GetTemplateChild("grdControl") as Grid;
+            _btnPrePage = GetTemplateChild("btnPrePage") as SelectableButton;
+            _btnNextPage = GetTemplateChild("btnNextPage") as SelectableButton;
+            _PART_HorizontalScrollBar = GetTemplateChild("PART_HorizontalScrollBar") as ScrollBar;
+            _grdContent.SizeChanged += GrdContent_SizeChanged;
+            _btnPrePage.Click += btnPrePage_Click;
+            _btnNextPage.Click += btnNextPage_Click;
         }
 
         #endregion

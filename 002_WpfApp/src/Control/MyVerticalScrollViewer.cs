@@ -49,6 +49,7 @@ namespace WpfApp.Control
         static MyVerticalScrollViewer()
         {
             PageOffsetProperty = ControlExtend.RegisterProperty("PageOffset", typeof(Double), typeof(MyVerticalScrollViewer), 20d);
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(MyVerticalScrollViewer), new FrameworkPropertyMetadata(typeof(MyVerticalScrollViewer)));
         }
 
         #endregion
@@ -67,6 +68,26 @@ namespace WpfApp.Control
 
         public MyVerticalScrollViewer()
         {
+        }
+
+        /// <summary>
+        /// Takes the parts of the template (Themes/Generic.xaml) and connects their handlers.
+        /// </summary>
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            _svForm = GetTemplateChild("svForm") as ScrollViewer;
+            _grdContent = GetTemplateChild("grdContent") as Grid;
+            _btnPrePage = GetTemplateChild("btnPrePage") as SelectableButton;
+            _btnNextPage = GetTemplateChild("btnNextPage") as SelectableButton;
+            _grdContent.SizeChanged += GrdContent_SizeChanged;
+            _grdContent.MouseWheel += GrdContent_MouseWheel;
+            _btnPrePage.Click += btnPrePage_Click;
+            _btnNextPage.Click += btnNextPage_Click;
+            _btnPrePage.PreviewMouseDown += btnPrePage_MouseDown;
+            _btnNextPage.PreviewMouseDown += btnNextPage_MouseDown;
+            _btnPrePage.PreviewMouseUp += btn_MouseUp;
+            _btnNextPage.PreviewMouseUp += btn_MouseUp;
         }
 
         #endregion
