@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
 using System.Diagnostics;
+using WpfApp.Control;
 
 namespace WpfApp.Form.SubForm
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using WpfApp.Control;
 
 namespace WpfApp.Form.SubForm
 {

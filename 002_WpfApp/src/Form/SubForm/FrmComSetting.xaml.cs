@@ -4,6 +4,7 @@ using System.Xml.Serialization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
+using WpfApp.Control;
 
 namespace WpfApp.Form.SubForm
 {

@@ -5,6 +5,7 @@ using DevOperate.MessageClass;
 using DevOperate;
 using System.Configuration;
 using System.Windows.Input;
+using WpfApp.Control;
 
 namespace WpfApp.Form.SubForm
 {

@@ -4,6 +4,7 @@ using System.Configuration;
 using System.Linq;
 using System.Windows.Input;
 using AppControl;
+using WpfApp.Control;
 
 namespace WpfApp.Form.SubForm
 {

@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using WpfApp.Operation;
+using WpfApp.Control;
 
 namespace WpfApp.Form.SubForm {
     /// <summary>

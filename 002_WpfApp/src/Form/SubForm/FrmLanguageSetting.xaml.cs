@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using Newtonsoft.Json.Linq;
 using DevOperate;
 using Newtonsoft.Json;
+using WpfApp.Control;
 
 namespace WpfApp.Form.SubForm
 {

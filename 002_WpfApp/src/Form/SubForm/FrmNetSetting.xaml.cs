@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using System.Threading;
 using System.Windows.Forms;
 using System.Windows.Threading;
+using WpfApp.Control;
 
 namespace WpfApp.Form.SubForm
 {

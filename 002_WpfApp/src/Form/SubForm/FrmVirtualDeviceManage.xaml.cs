@@ -5,6 +5,7 @@ using AppControl;
 using AppHelper;
 using DevOperate;
 using DevOperate.AudioClass;
+using WpfApp.Control;
 
 namespace WpfApp.Form.SubForm
 {

@@ -336,7 +336,7 @@ namespace WpfApp.Homepage.NPA
         {
             get; private set;
         }
-        public WpfApp.Form.MyGrid myGrid
+        public WpfApp.Control.MyGrid myGrid
         {
             get; private set;
         }

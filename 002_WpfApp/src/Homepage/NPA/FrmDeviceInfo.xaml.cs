@@ -8,6 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using WpfApp.Form;
 using WpfApp.Operation;
+using WpfApp.Control;
 
 namespace WpfApp.Homepage.NPA
 {
