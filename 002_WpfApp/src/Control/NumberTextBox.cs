@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Media;
 
 namespace WpfApp.Control
 {
@@ -35,6 +36,20 @@ namespace WpfApp.Control
         {
             get { return (double)GetValue(StepProperty); }
             set { SetValue(StepProperty, value); }
+        }
+
+        // the same limits under the names other pages use
+        public double Min { get { return MinValue; } set { MinValue = value; } }
+        public double Max { get { return MaxValue; } set { MaxValue = value; } }
+        public double step { get { return Step; } set { Step = value; } }
+
+        /// <summary>
+        /// Colour of the text.
+        /// </summary>
+        public Brush ForeColor
+        {
+            get { return Foreground; }
+            set { Foreground = value; }
         }
 
         /// <summary>

@@ -1,0 +1,54 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace WpfApp.Control
+{
+    /// <summary>
+    /// Master gain of a device: a vertical fader with the current value shown under it
+    /// (uCurrentValue). Gain is the fader's value, in [Minimum, Maximum].
+    /// </summary>
+    public class MainGainControl : UserControl
+    {
+        private readonly NewSlider slider = new NewSlider { Orientation = Orientation.Vertical, Minimum = 0, Maximum = 100 };
+
+        public MainGainControl()
+        {
+            uCurrentValue = new TextBlock { HorizontalAlignment = HorizontalAlignment.Center };
+            DockPanel panel = new DockPanel();
+            DockPanel.SetDock(uCurrentValue, Dock.Bottom);
+            panel.Children.Add(uCurrentValue);
+            panel.Children.Add(slider);
+            Content = panel;
+            slider.ValueChanged += (s, e) => uCurrentValue.Text = ValueRange.Format(e.NewValue, null, 1);
+            uCurrentValue.Text = ValueRange.Format(slider.Value, null, 1);
+        }
+
+        /// <summary>
+        /// The text under the fader that shows the gain.
+        /// </summary>
+        public TextBlock uCurrentValue { get; private set; }
+
+        public double Gain
+        {
+            get { return slider.Value; }
+            set { slider.Value = value; }
+        }
+
+        public double Minimum
+        {
+            get { return slider.Minimum; }
+            set { slider.Minimum = value; }
+        }
+
+        public double Maximum
+        {
+            get { return slider.Maximum; }
+            set { slider.Maximum = value; }
+        }
+
+        public void SetVisible(Visibility visibility)
+        {
+            Visibility = visibility;
+        }
+    }
+}
