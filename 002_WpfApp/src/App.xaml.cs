@@ -170,6 +170,8 @@ namespace WpfApp
 
             #endregion
 
+            // icons the dialogs look up by key (information, fail, warning)
+            Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("/WpfApp;component/src/Themes/Icons.xaml", UriKind.Relative) });
             base.OnStartup(e);
             if (!string.IsNullOrEmpty(WpfApp.Properties.Resources.Themes))
                 AppThemes.CurrentTheme = AppThemes.GetTheme("Precise");

@@ -1,13 +1,25 @@
 using System.Windows;
+using System.Windows.Controls;
 
 namespace WpfApp.Control
 {
     /// <summary>
     /// Base window of the dialogs (SubForm). DeliverMsgWin is the window that opened the dialog
-    /// and gets its answer.
+    /// and gets its answer; frameBackground is a frame over the whole window (template in
+    /// Themes/Generic.xaml) that holds a FrmBackground to dim the dialog.
     /// </summary>
     public class FrmWinBase : Window
     {
+        static FrmWinBase()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(FrmWinBase), new FrameworkPropertyMetadata(typeof(FrmWinBase)));
+        }
+
         public Window DeliverMsgWin { get; set; }
+
+        public Frame frameBackground
+        {
+            get { return GetTemplateChild("frameBackground") as Frame; }
+        }
     }
 }

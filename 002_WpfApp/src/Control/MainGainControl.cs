@@ -34,6 +34,15 @@ namespace WpfApp.Control
             set { slider.Value = value; }
         }
 
+        /// <summary>
+        /// Same as Gain.
+        /// </summary>
+        public double Value
+        {
+            get { return Gain; }
+            set { Gain = value; }
+        }
+
         public double Minimum
         {
             get { return slider.Minimum; }

@@ -82,6 +82,14 @@ namespace WpfApp.Control
             Value = ValueRange.Commit(Text, value, MinValue, MaxValue, Step);
         }
 
+        /// <summary>
+        /// Drops an edit: shows the last committed value again.
+        /// </summary>
+        public void ResetText()
+        {
+            Text = ValueRange.Format(value, Format, Step);
+        }
+
         protected override void OnPreviewTextInput(TextCompositionEventArgs e)
         {
             string text = Text.Remove(SelectionStart, SelectionLength);
