@@ -33,8 +33,9 @@ namespace WpfApp.Tests
             // no step: unrounded but clamped
             Assert.Equal(2.345, ValueRange.Snap(2.345, 0, 10, 0));
             Assert.Equal(10, ValueRange.Snap(11, 0, 10, 0));
-            // decimal steps give clean values
+            // decimal steps give clean values, also from a minimum off the step's grid
             Assert.Equal(0.3, ValueRange.Snap(0.29, 0, 1, 0.1));
+            Assert.Equal(0.15, ValueRange.Snap(0.16, 0.05, 1, 0.1));
         }
 
         [Fact]
@@ -72,6 +73,8 @@ namespace WpfApp.Tests
             Assert.Equal("1.50", ValueRange.Format(1.5, null, 0.01));
             Assert.Equal("2", ValueRange.Format(2, "", 1));
             Assert.Equal("1.5", ValueRange.Format(1.5, "0.0", 1));
+            // no step: the value as it is
+            Assert.Equal("12.25", ValueRange.Format(12.25, null, 0));
         }
     }
 

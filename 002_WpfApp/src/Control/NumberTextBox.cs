@@ -105,6 +105,15 @@ namespace WpfApp.Control
             base.OnPreviewKeyDown(e);
         }
 
+        protected override void OnGotFocus(RoutedEventArgs e)
+        {
+            // text a page wrote itself is the value an edit falls back to
+            double v;
+            if (ValueRange.TryParse(Text, out v))
+                value = v;
+            base.OnGotFocus(e);
+        }
+
         protected override void OnLostFocus(RoutedEventArgs e)
         {
             Commit();

@@ -8,7 +8,8 @@ namespace WpfApp.Control
     /// The button of every page: a Button that also carries a selected state (IsSelected, with
     /// IsSelectedChanged) and an on/off state (IsChecked); neither changes by itself on a click,
     /// the page's Click handler sets them. Channel buttons carry their channel (Id, ButtonType,
-    /// InChannel, OutChannel) and the per-channel values a page keeps on them.
+    /// InChannel, OutChannel) and the per-channel values a page keeps on them. Its default style
+    /// (Themes/Generic.xaml) shows a selected, checked or highlighted button in the highlight colour.
     /// </summary>
     public class SelectableButton : Button
     {
@@ -20,6 +21,11 @@ namespace WpfApp.Control
             Mute,
             NoUse,
             Normal
+        }
+
+        static SelectableButton()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(SelectableButton), new FrameworkPropertyMetadata(typeof(SelectableButton)));
         }
 
         public static readonly DependencyProperty IsSelectedProperty = DependencyProperty.Register("IsSelected", typeof(bool), typeof(SelectableButton),

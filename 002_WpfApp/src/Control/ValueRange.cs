@@ -33,8 +33,8 @@ namespace WpfApp.Control
             if (step > 0)
             {
                 v = min + Math.Round((v - min) / step, MidpointRounding.AwayFromZero) * step;
-                // the step count keeps the digits of the step, so 0.1 steps give 0.3, not 0.30000000000000004
-                v = Math.Round(v, Decimals(step));
+                // keeps the digits of the step and the minimum, so 0.1 steps give 0.3, not 0.30000000000000004
+                v = Math.Round(v, Math.Max(Decimals(step), Decimals(min)));
                 v = Clamp(v, min, max);
             }
             return v;
@@ -130,12 +130,12 @@ namespace WpfApp.Control
 
         /// <summary>
         /// Formats a value with format (a .NET format such as "0.0"), or with the decimals of step
-        /// when no format is given.
+        /// when no format is given, or as it is when there is no step either.
         /// </summary>
         public static string Format(double v, string format, double step)
         {
             if (string.IsNullOrEmpty(format))
-                format = "F" + Decimals(step);
+                format = step > 0 ? "F" + Decimals(step) : "G";
             return v.ToString(format, CultureInfo.InvariantCulture);
         }
     }
