@@ -1,0 +1,179 @@
+using System;
+using System.Globalization;
+using System.Windows;
+using System.Windows.Input;
+using System.Windows.Media;
+
+namespace WpfApp.Control
+{
+    /// <summary>
+    /// Raised while a handle of a Chart is dragged (update false) and once when it is let go
+    /// (update true); pos is the handle's new place in chart units.
+    /// </summary>
+    public delegate void ChartPointMovedHandler(int idx, Point pos, bool update);
+
+    /// <summary>
+    /// The transfer curve of the dynamics pages (compressor, limiter, noise gate): input level on X,
+    /// output level on Y, both over Range = { xMin, xMax, yMin, yMax }. The curve runs through the
+    /// handles ArrayPoint (the pages set them; SetPoints shows only the points it is given); the
+    /// user drags a handle within Range and not left of ArrayMin[idx], and PointMoved reports it.
+    /// A vertical marker shows the measured level DrcRmsValue while DrcRmsIsVisibility is Visible.
+    /// </summary>
+    public class Chart : FrameworkElement
+    {
+        private const double HandleRadius = 5;
+
+        private double[] range = { -100, 20, -100, 20 };
+        private int shown;
+        private int dragged = -1;
+
+        public Chart()
+        {
+            ArrayPoint = new Point[4];
+            ArrayMin = new double[] { double.NegativeInfinity, double.NegativeInfinity, double.NegativeInfinity, double.NegativeInfinity };
+            shown = ArrayPoint.Length;
+        }
+
+        public event ChartPointMovedHandler PointMoved;
+
+        /// <summary>
+        /// The handles, in chart units.
+        /// </summary>
+        public Point[] ArrayPoint { get; private set; }
+
+        /// <summary>
+        /// Least X each handle may be dragged to.
+        /// </summary>
+        public double[] ArrayMin { get; private set; }
+
+        /// <summary>
+        /// Axis range { xMin, xMax, yMin, yMax }.
+        /// </summary>
+        public double[] Range
+        {
+            get { return range; }
+            set
+            {
+                range = value;
+                InvalidateVisual();
+            }
+        }
+
+        private double drcRmsValue;
+        public double DrcRmsValue
+        {
+            get { return drcRmsValue; }
+            set
+            {
+                drcRmsValue = value;
+                InvalidateVisual();
+            }
+        }
+
+        private Visibility drcRmsIsVisibility = Visibility.Hidden;
+        public Visibility DrcRmsIsVisibility
+        {
+            get { return drcRmsIsVisibility; }
+            set
+            {
+                drcRmsIsVisibility = value;
+                InvalidateVisual();
+            }
+        }
+
+        /// <summary>
+        /// Shows only the given points: they become the first handles and the curve runs through
+        /// them alone.
+        /// </summary>
+        public void SetPoints(Point[] points)
+        {
+            shown = Math.Min(points.Length, ArrayPoint.Length);
+            Array.Copy(points, ArrayPoint, shown);
+            InvalidateVisual();
+        }
+
+        private Point ToPixel(Point p)
+        {
+            return new Point(ChartScale.ToPixel(p.X, range[0], range[1], ActualWidth, false),
+                ChartScale.ToPixel(p.Y, range[2], range[3], ActualHeight, true));
+        }
+
+        protected override void OnRender(DrawingContext dc)
+        {
+            Pen axis = new Pen(Brushes.Gray, 1);
+            dc.DrawRectangle(Brushes.Black, axis, new Rect(0, 0, ActualWidth, ActualHeight));
+            // a grid line every 10 units
+            for (double x = Math.Ceiling(range[0] / 10) * 10; x < range[1]; x += 10)
+            {
+                double px = ChartScale.ToPixel(x, range[0], range[1], ActualWidth, false);
+                dc.DrawLine(axis, new Point(px, 0), new Point(px, ActualHeight));
+            }
+            for (double y = Math.Ceiling(range[2] / 10) * 10; y < range[3]; y += 10)
+            {
+                double py = ChartScale.ToPixel(y, range[2], range[3], ActualHeight, true);
+                dc.DrawLine(axis, new Point(0, py), new Point(ActualWidth, py));
+            }
+            Pen curve = new Pen(Brushes.Orange, 2);
+            for (int i = 1; i < shown; i++)
+                dc.DrawLine(curve, ToPixel(ArrayPoint[i - 1]), ToPixel(ArrayPoint[i]));
+            for (int i = 0; i < shown; i++)
+                dc.DrawEllipse(Brushes.White, curve, ToPixel(ArrayPoint[i]), HandleRadius, HandleRadius);
+            if (DrcRmsIsVisibility == Visibility.Visible)
+            {
+                double px = ChartScale.ToPixel(DrcRmsValue, range[0], range[1], ActualWidth, false);
+                dc.DrawLine(new Pen(Brushes.LimeGreen, 2), new Point(px, 0), new Point(px, ActualHeight));
+                dc.DrawText(new FormattedText(DrcRmsValue.ToString("F1", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture,
+                    FlowDirection.LeftToRight, new Typeface("Segoe UI"), 10, Brushes.LimeGreen), new Point(px + 2, 2));
+            }
+        }
+
+        protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
+        {
+            base.OnMouseLeftButtonDown(e);
+            Point m = e.GetPosition(this);
+            double[] xs = new double[shown], ys = new double[shown];
+            for (int i = 0; i < shown; i++)
+            {
+                Point p = ToPixel(ArrayPoint[i]);
+                xs[i] = p.X;
+                ys[i] = p.Y;
+            }
+            dragged = ChartScale.HitIndex(xs, ys, shown, m.X, m.Y, HandleRadius * 2);
+            if (dragged >= 0)
+            {
+                CaptureMouse();
+                e.Handled = true;
+            }
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            if (dragged >= 0)
+                MoveDragged(e.GetPosition(this), false);
+        }
+
+        protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
+        {
+            base.OnMouseLeftButtonUp(e);
+            if (dragged < 0)
+                return;
+            MoveDragged(e.GetPosition(this), true);
+            dragged = -1;
+            ReleaseMouseCapture();
+        }
+
+        private void MoveDragged(Point m, bool update)
+        {
+            double x = ValueRange.Clamp(ChartScale.ToValue(m.X, range[0], range[1], ActualWidth, false), range[0], range[1]);
+            double y = ValueRange.Clamp(ChartScale.ToValue(m.Y, range[2], range[3], ActualHeight, true), range[2], range[3]);
+            if (dragged < ArrayMin.Length)
+                x = Math.Max(x, ArrayMin[dragged]);
+            int idx = dragged;
+            ArrayPoint[idx] = new Point(x, y);
+            InvalidateVisual();
+            if (PointMoved != null)
+                PointMoved(idx, ArrayPoint[idx], update);
+        }
+    }
+}
