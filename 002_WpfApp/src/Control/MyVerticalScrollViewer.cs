@@ -88,6 +88,19 @@ namespace WpfApp.Control
             _btnNextPage.PreviewMouseDown += btnNextPage_MouseDown;
             _btnPrePage.PreviewMouseUp += btn_MouseUp;
             _btnNextPage.PreviewMouseUp += btn_MouseUp;
+            // holding a page button repeats its step until the button is let go
+            tmMouseDown = new Timer(500);
+            tmMouseDown.Elapsed += TmMouseDown_Elapsed;
+            MouseButtonEventHandler start = (s, e) => tmMouseDown.Start();
+            MouseButtonEventHandler stop = (s, e) =>
+            {
+                tmMouseDown.Stop();
+                isNextDown = isPreDown = false;
+            };
+            _btnPrePage.PreviewMouseDown += start;
+            _btnNextPage.PreviewMouseDown += start;
+            _btnPrePage.PreviewMouseUp += stop;
+            _btnNextPage.PreviewMouseUp += stop;
         }
 
         #endregion
