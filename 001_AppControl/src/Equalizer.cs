@@ -23,15 +23,13 @@ namespace AppControl
         /// to its first element. Calling convention and parameter order must match the export
         /// exactly, or the stack and arguments are misread.
         /// </summary>
-        [DllImport("filter.dll", EntryPoint = "FilterY", CallingConvention = CallingConvention.Cdecl)]
-        static extern void FilterY(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel, float minHz, float maxHz);
+        static void FilterY(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel, float minHz, float maxHz) => FilterDll.FilterY(peq, peq_size, hlp, hlp_size, ref y_Out, pixel, minHz, maxHz);
 
         /// <summary>
         /// Same signature as FilterY, filling the buffer with the phase response instead of the
         /// magnitude response.
         /// </summary>
-        [DllImport("filter.dll", EntryPoint = "FilterPhaseY", CallingConvention = CallingConvention.Cdecl)]
-        static extern void FilterPhaseY(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel, float minHz, float maxHz);
+        static void FilterPhaseY(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel, float minHz, float maxHz) => FilterDll.FilterPhaseY(peq, peq_size, hlp, hlp_size, ref y_Out, pixel, minHz, maxHz);
         #endregion
 
         #region  变量声明

@@ -1115,18 +1115,14 @@ namespace AppControl
         /// <param name="hlp_size"></param>
         /// <param name="y_Out"></param>
         /// <param name="pixel"></param>
-        [DllImport("filter.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern void FilterCurve(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel);
+        private static void FilterCurve(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel) => FilterDll.FilterCurve(peq, peq_size, hlp, hlp_size, ref y_Out, pixel);
 
 
 
-        [DllImport("filter.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern void FilterPhaseCurve(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel);
+        private static void FilterPhaseCurve(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel) => FilterDll.FilterPhaseCurve(peq, peq_size, hlp, hlp_size, ref y_Out, pixel);
 
-        [DllImport("filter.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern void FilterY(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel, float minHz, float maxHz);
-        [DllImport("filter.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern void FilterPhaseY(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel, float minHz, float maxHz);
+        private static void FilterY(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel, float minHz, float maxHz) => FilterDll.FilterY(peq, peq_size, hlp, hlp_size, ref y_Out, pixel, minHz, maxHz);
+        private static void FilterPhaseY(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel, float minHz, float maxHz) => FilterDll.FilterPhaseY(peq, peq_size, hlp, hlp_size, ref y_Out, pixel, minHz, maxHz);
         private bool _isBtnDown;//是否有触发控点
         private int _hLpCount;//hlp段数
         private bool _allByPass;//全部byPass

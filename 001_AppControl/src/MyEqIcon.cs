@@ -19,10 +19,8 @@ namespace AppControl
         /// hold at least that many. The struct arrays are marshalled by field order, so the two
         /// band structs must keep their layout.
         /// </summary>
-        [DllImport("filter.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern void FilterCurve(ParametricBand[] peq, int peq_size, HighLowPassBand[] hlp, int hlp_size, ref float y_Out, int pixel);
-        [DllImport("filter.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern void FilterPhaseCurve(ParametricBand[] peq, int peq_size, HighLowPassBand[] hlp, int hlp_size, ref float y_Out, int pixel);
+        private static void FilterCurve(ParametricBand[] peq, int peq_size, HighLowPassBand[] hlp, int hlp_size, ref float y_Out, int pixel) => FilterDll.FilterCurve(peq, peq_size, hlp, hlp_size, ref y_Out, pixel);
+        private static void FilterPhaseCurve(ParametricBand[] peq, int peq_size, HighLowPassBand[] hlp, int hlp_size, ref float y_Out, int pixel) => FilterDll.FilterPhaseCurve(peq, peq_size, hlp, hlp_size, ref y_Out, pixel);
         public MyEqIcon()
         {
             InitializeComponent();

@@ -25,8 +25,7 @@ namespace AppControl
         /// <param name="hlp_size">大小</param>
         /// <param name="y_Out">存储曲线上的点</param>
         /// <param name="pixel">大小</param>
-        [DllImport("filter.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern void FilterCurve(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel);
+        private static void FilterCurve(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel) => FilterDll.FilterCurve(peq, peq_size, hlp, hlp_size, ref y_Out, pixel);
 
         /// <summary>
         /// 计算相位值
@@ -37,22 +36,19 @@ namespace AppControl
         /// <param name="hlp_size">大小</param>
         /// <param name="y_Out">存储曲线上的点</param>
         /// <param name="pixel">大小</param>
-        [DllImport("filter.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern void FilterPhaseCurve(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel);
+        private static void FilterPhaseCurve(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel) => FilterDll.FilterPhaseCurve(peq, peq_size, hlp, hlp_size, ref y_Out, pixel);
 
 
         /// <summary>
         /// 根据坐标计算y值，得到该点上的dB值
         /// </summary>
-        [DllImport("filter.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern void FilterY(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel, float minHz, float maxHz);
+        private static void FilterY(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel, float minHz, float maxHz) => FilterDll.FilterY(peq, peq_size, hlp, hlp_size, ref y_Out, pixel, minHz, maxHz);
 
 
         /// <summary>
         /// 根据坐标计算y值，得到该点上的相位值
         /// </summary>
-        [DllImport("filter.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern void FilterPhaseY(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel, float minHz, float maxHz);
+        private static void FilterPhaseY(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel, float minHz, float maxHz) => FilterDll.FilterPhaseY(peq, peq_size, hlp, hlp_size, ref y_Out, pixel, minHz, maxHz);
         #region 均衡器数据结构
 
         /// <summary>

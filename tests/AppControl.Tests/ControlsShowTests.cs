@@ -52,12 +52,6 @@ namespace AppControl.Tests
                 }
                 return null;
             }
-            catch (DllNotFoundException ex) when (ex.Message.Contains("filter.dll"))
-            {
-                // The curve maths of the native filter.dll is being replaced by managed code in
-                // another change; until then drawing a curve stops here, after create and show.
-                return null;
-            }
             catch (Exception ex)
             {
                 return t.Name + ": " + (ex.InnerException ?? ex);
