@@ -1839,11 +1839,11 @@ namespace AppControl
         private void DrawCurve(Graphics g)
         {
             //画Y
-            FilterY(_peqList[0], _showNum, _hLpList[0], _hLpCount + 1, ref _yOutList[0], (int)(_tableRight - _tableLeft), DataSwitch.GetHzByIndex(TableLeft), DataSwitch.GetHzByIndex(TableRight));
+            FilterY(_peqList[0], _showNum, _hLpList[0], _hLpCount + 1, ref _yOutList[0], _pixl, DataSwitch.GetHzByIndex(TableLeft), DataSwitch.GetHzByIndex(TableRight));
             for (int i = 1; i < _curveCount; i++)
             {
                 float[] t_YOut = new float[_pixl];
-                FilterY(_peqList[i], _showNum, _hLpList[i], _hLpCount + 1, ref t_YOut[0], (int)(_tableRight - _tableLeft), DataSwitch.GetHzByIndex(TableLeft), DataSwitch.GetHzByIndex(TableRight));
+                FilterY(_peqList[i], _showNum, _hLpList[i], _hLpCount + 1, ref t_YOut[0], _pixl, DataSwitch.GetHzByIndex(TableLeft), DataSwitch.GetHzByIndex(TableRight));
                 for (int j = 0; j < _pixl; j++)
                 {
                     _yOutList[j] += t_YOut[j];
@@ -1851,11 +1851,11 @@ namespace AppControl
             }
 
             //画Phase
-            FilterPhaseY(_peqList[0], _showNum, _hLpList[0], _hLpCount + 1, ref _yPhaseOutList[0], (int)(_tableRight - _tableLeft), DataSwitch.GetHzByIndex(TableLeft), DataSwitch.GetHzByIndex(TableRight));
+            FilterPhaseY(_peqList[0], _showNum, _hLpList[0], _hLpCount + 1, ref _yPhaseOutList[0], _pixl, DataSwitch.GetHzByIndex(TableLeft), DataSwitch.GetHzByIndex(TableRight));
             for (int i = 1; i < _curveCount; i++)
             {
                 float[] t_yOutPhaseList = new float[_pixl];
-                FilterPhaseY(_peqList[i], _showNum, _hLpList[i], _hLpCount + 1, ref t_yOutPhaseList[0], (int)(_tableRight - _tableLeft), DataSwitch.GetHzByIndex(TableLeft), DataSwitch.GetHzByIndex(TableRight));
+                FilterPhaseY(_peqList[i], _showNum, _hLpList[i], _hLpCount + 1, ref t_yOutPhaseList[0], _pixl, DataSwitch.GetHzByIndex(TableLeft), DataSwitch.GetHzByIndex(TableRight));
                 for (int j = 0; j < _pixl; j++)
                 {
                     _yPhaseOutList[j] += t_yOutPhaseList[j];
