@@ -15,8 +15,8 @@ namespace AppControl
     public class MyEqIcon : PictureBox
     {
         /// <summary>
-        /// The native side writes _pixl + 1 floats starting at y_Out, so the managed buffer must
-        /// hold at least that many. The struct arrays are marshalled by field order, so the two
+        /// They write pixel floats starting at y_Out; DrawCurve asks for _pixl + 1, the length of
+        /// its buffers. The struct arrays are marshalled by field order, so the two
         /// band structs must keep their layout.
         /// </summary>
         private static void FilterCurve(ParametricBand[] peq, int peq_size, HighLowPassBand[] hlp, int hlp_size, ref float y_Out, int pixel) => FilterDll.FilterCurve(peq, peq_size, hlp, hlp_size, ref y_Out, pixel);
@@ -233,7 +233,7 @@ namespace AppControl
             _hLpList[0].Enable = 0;
             _hLpList[0].CutoffFrequency = 20;
             _hLpList[0].Slope = 2;
-            _hLpList[0].Type = 2;
+            _hLpList[0].Type = 0;
             _hLpList[1].Enable = 0;
             _hLpList[1].CutoffFrequency = 20000;
             _hLpList[1].Slope = 2;
@@ -247,7 +247,7 @@ namespace AppControl
         private void DrawCurve(Graphics g)
         {
             // 计算增益曲线
-            FilterCurve(_peqList, _peqCount, _hLpList, _hLpList.Length, ref _yOutList[0], _pixl);
+            FilterCurve(_peqList, _peqCount, _hLpList, _hLpList.Length, ref _yOutList[0], _pixl + 1);
             PointF[] gain_points = new PointF[_pixl + 1];
             int i, j;
             for (i = 0; i < gain_points.Length; i++)
@@ -266,7 +266,7 @@ namespace AppControl
             g.DrawCurve(curve_pen, gain_points);
 
             //包络
-            FilterPhaseCurve(_peqList, _peqCount, _hLpList, _hLpList.Length, ref _yPhaseOutList[0], _pixl);
+            FilterPhaseCurve(_peqList, _peqCount, _hLpList, _hLpList.Length, ref _yPhaseOutList[0], _pixl + 1);
 
             PointF[] phase_points = new PointF[_pixl + 1];
 
@@ -303,7 +303,7 @@ namespace AppControl
             // 对高通滤波器做修改
             if (HorL == "H")
             {
-                _hLpList[0].Enable = bypass;                // 高通使能状态
+                _hLpList[0].Enable = (byte)(bypass == 0 ? 1 : 0);  // 高通使能状态
                 _hLpList[0].Slope = slope;                  // 高通滤波器斜率
                 _hLpList[0].CutoffFrequency = (ushort)fc;   // 高通截止频率
             }
@@ -311,7 +311,7 @@ namespace AppControl
             // 对低通滤波器做修改
             else if (HorL == "L")
             {
-                _hLpList[1].Enable = bypass;                // 低通使能状态
+                _hLpList[1].Enable = (byte)(bypass == 0 ? 1 : 0);  // 低通使能状态
                 _hLpList[1].Slope = slope;                  // 低通滤波器斜率
                 _hLpList[1].CutoffFrequency = (ushort)fc;   // 低通截止频率
             }
@@ -679,7 +679,7 @@ namespace AppControl
         public struct HighLowPassBand
         {
             public ushort CutoffFrequency;  //截止频率
-            public byte Type;           //滤波器类型  rbj=2; butter=4;
+            public byte Type;           //滤波器类型  0 高通, 1 低通
             public byte Slope;          // 斜率
             public byte Enable;         // 使能状态
         }

@@ -3263,7 +3263,7 @@ namespace AppControl
             for (var index = 0; index < this.HLpList[chan].Length; index++)
             {
                 if (HorL != (hlpList[index].Type == 0 ? "Hp" : "Lp")) continue;
-                hlpList[index].Enable = bypass;
+                hlpList[index].Enable = (byte)(bypass == 0 ? 1 : 0);
                 // Scanning from the last band, bypass goes to the last type-2 Peq for a high-pass
                 // and the last type-3 Peq for a low-pass.
                 for (int i = this.PeqList[chan].Length - 1; i >= 0; i--)
@@ -3303,7 +3303,7 @@ namespace AppControl
             if (h == null) return; //找不到直接返回
             h.Slope = slope;
             h.Fc = (UInt16)fc;
-            h.Enable = bypass != 0;
+            h.Enable = bypass == 0;
             h.RefreshFilter(this, this._yOutList);
             this.DrawCurve(this.bmpBuff == null ? this.CreateGraphics() : this.bmpBuff == null ? this.CreateGraphics() : this.grpBuff);
             this.Refresh();
@@ -3455,7 +3455,7 @@ namespace AppControl
                 var hlpList = this.HLpList[chan];
                 if (HorL != (hlpList[index].Type == 0 ? "Hp" : "Lp")) continue;
                 hlpList[index].Fc = (ushort)fc;
-                hlpList[index].Enable = bypass;
+                hlpList[index].Enable = (byte)(bypass == 0 ? 1 : 0);
                 hlpList[index].Slope = slope;
                 // A redraw runs for each matching filter on the current channel.
                 if (chan == this.CurChannel)
