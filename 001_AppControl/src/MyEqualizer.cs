@@ -443,6 +443,9 @@ namespace AppControl
         /// </summary>
         public int _pixl = 1;
 
+        /// <summary>DrawCurve 出错后正在重建默认控点</summary>
+        private bool _rebuilding;
+
         /// <summary>
         /// 传给算法用的数据
         /// 使用的曲线点
@@ -2436,7 +2439,10 @@ namespace AppControl
             catch (Exception e)
             {
                 // Any failure while placing points drops all items and rebuilds default PEQ and
-                // Hlp data for the current channel, then skips drawing for this pass.
+                // Hlp data for the current channel, then skips drawing for this pass. InitiPeq
+                // draws again: a failure inside that rebuild is not rebuilt once more.
+                if (this._rebuilding) return;
+                this._rebuilding = true;
                 this._eqItems.Clear();
                 this._hlpItems.Clear();
 
@@ -2446,6 +2452,7 @@ namespace AppControl
                 this.InlitDrawParameters();
                 this.InitiPeq(this._peqCount, this._showNum);
                 this.InitiHlp();
+                this._rebuilding = false;
                 return;
             }
             #endregion
@@ -2809,7 +2816,9 @@ namespace AppControl
             catch (Exception e)
             {
                 // Any failure while placing points rebuilds default items for the current channel
-                // and skips drawing for this pass.
+                // and skips drawing for this pass (once, as in DrawCurve).
+                if (this._rebuilding) return;
+                this._rebuilding = true;
                 this._eqItems.Clear();
                 this._hlpItems.Clear();
 
@@ -2817,6 +2826,7 @@ namespace AppControl
                 this.InlitDrawParameters();
                 this.InitiPeq(this._peqCount, this._showNum);
                 this.InitiHlp();
+                this._rebuilding = false;
                 return;
             }
             #endregion
@@ -3010,6 +3020,7 @@ namespace AppControl
         {
             this.Width = this.Width < 100 ? 100 : this.Width;
             this.Height = this.Height < 50 ? 50 : this.Height;
+            this.grpBuff?.Dispose();
             this.bmpBuff = new Bitmap(this.Width, this.Height);
             this.grpBuff = Graphics.FromImage(this.bmpBuff);
             try
@@ -3021,12 +3032,6 @@ namespace AppControl
             catch (Exception ex)
             {
 
-            }
-            finally
-            {
-                // grpBuff is disposed here too, so callers that reuse it after a resize get a
-                // disposed object.
-                this.grpBuff.Dispose();
             }
 
             base.OnSizeChanged(e);

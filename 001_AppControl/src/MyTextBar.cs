@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.ComponentModel;
 using System.Drawing;
 using LibInterface;
@@ -15,6 +16,10 @@ namespace AppControl
         public MyTextBar()
         {
             InitializeComponent();
+            // The EQ thumbnail paints from its bands, colours and drawing parameters (MyEqIcon's order).
+            EqIcon.InitiPeq(EqIcon.PeqCount);
+            EqIcon.PeqBtnColorList = Enumerable.Repeat(Color.FromArgb(80, 255, 72, 72), EqIcon.PeqCount).ToList();
+            EqIcon.InlitDrawParameters();
         }
 
         private int tBarHeight;
