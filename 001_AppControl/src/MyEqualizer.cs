@@ -25,8 +25,7 @@ namespace AppControl
         /// <param name="hlp_size">大小</param>
         /// <param name="y_Out">存储曲线上的点</param>
         /// <param name="pixel">大小</param>
-        [DllImport("filter.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern void FilterCurve(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel);
+        private static void FilterCurve(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel) => FilterDll.FilterCurve(peq, peq_size, hlp, hlp_size, ref y_Out, pixel);
 
         /// <summary>
         /// 计算相位值
@@ -37,22 +36,19 @@ namespace AppControl
         /// <param name="hlp_size">大小</param>
         /// <param name="y_Out">存储曲线上的点</param>
         /// <param name="pixel">大小</param>
-        [DllImport("filter.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern void FilterPhaseCurve(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel);
+        private static void FilterPhaseCurve(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel) => FilterDll.FilterPhaseCurve(peq, peq_size, hlp, hlp_size, ref y_Out, pixel);
 
 
         /// <summary>
         /// 根据坐标计算y值，得到该点上的dB值
         /// </summary>
-        [DllImport("filter.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern void FilterY(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel, float minHz, float maxHz);
+        private static void FilterY(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel, float minHz, float maxHz) => FilterDll.FilterY(peq, peq_size, hlp, hlp_size, ref y_Out, pixel, minHz, maxHz);
 
 
         /// <summary>
         /// 根据坐标计算y值，得到该点上的相位值
         /// </summary>
-        [DllImport("filter.dll", CallingConvention = CallingConvention.Cdecl)]
-        private static extern void FilterPhaseY(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel, float minHz, float maxHz);
+        private static void FilterPhaseY(Peq[] peq, int peq_size, Hlp[] hlp, int hlp_size, ref float y_Out, int pixel, float minHz, float maxHz) => FilterDll.FilterPhaseY(peq, peq_size, hlp, hlp_size, ref y_Out, pixel, minHz, maxHz);
         #region 均衡器数据结构
 
         /// <summary>
@@ -446,6 +442,9 @@ namespace AppControl
         /// 传给算法用的数据
         /// </summary>
         public int _pixl = 1;
+
+        /// <summary>DrawCurve 出错后正在重建默认控点</summary>
+        private bool _rebuilding;
 
         /// <summary>
         /// 传给算法用的数据
@@ -2440,7 +2439,10 @@ namespace AppControl
             catch (Exception e)
             {
                 // Any failure while placing points drops all items and rebuilds default PEQ and
-                // Hlp data for the current channel, then skips drawing for this pass.
+                // Hlp data for the current channel, then skips drawing for this pass. InitiPeq
+                // draws again: a failure inside that rebuild is not rebuilt once more.
+                if (this._rebuilding) return;
+                this._rebuilding = true;
                 this._eqItems.Clear();
                 this._hlpItems.Clear();
 
@@ -2450,6 +2452,7 @@ namespace AppControl
                 this.InlitDrawParameters();
                 this.InitiPeq(this._peqCount, this._showNum);
                 this.InitiHlp();
+                this._rebuilding = false;
                 return;
             }
             #endregion
@@ -2813,7 +2816,9 @@ namespace AppControl
             catch (Exception e)
             {
                 // Any failure while placing points rebuilds default items for the current channel
-                // and skips drawing for this pass.
+                // and skips drawing for this pass (once, as in DrawCurve).
+                if (this._rebuilding) return;
+                this._rebuilding = true;
                 this._eqItems.Clear();
                 this._hlpItems.Clear();
 
@@ -2821,6 +2826,7 @@ namespace AppControl
                 this.InlitDrawParameters();
                 this.InitiPeq(this._peqCount, this._showNum);
                 this.InitiHlp();
+                this._rebuilding = false;
                 return;
             }
             #endregion
@@ -3014,6 +3020,7 @@ namespace AppControl
         {
             this.Width = this.Width < 100 ? 100 : this.Width;
             this.Height = this.Height < 50 ? 50 : this.Height;
+            this.grpBuff?.Dispose();
             this.bmpBuff = new Bitmap(this.Width, this.Height);
             this.grpBuff = Graphics.FromImage(this.bmpBuff);
             try
@@ -3025,12 +3032,6 @@ namespace AppControl
             catch (Exception ex)
             {
 
-            }
-            finally
-            {
-                // grpBuff is disposed here too, so callers that reuse it after a resize get a
-                // disposed object.
-                this.grpBuff.Dispose();
             }
 
             base.OnSizeChanged(e);
@@ -3267,7 +3268,7 @@ namespace AppControl
             for (var index = 0; index < this.HLpList[chan].Length; index++)
             {
                 if (HorL != (hlpList[index].Type == 0 ? "Hp" : "Lp")) continue;
-                hlpList[index].Enable = bypass;
+                hlpList[index].Enable = (byte)(bypass == 0 ? 1 : 0);
                 // Scanning from the last band, bypass goes to the last type-2 Peq for a high-pass
                 // and the last type-3 Peq for a low-pass.
                 for (int i = this.PeqList[chan].Length - 1; i >= 0; i--)
@@ -3307,7 +3308,7 @@ namespace AppControl
             if (h == null) return; //找不到直接返回
             h.Slope = slope;
             h.Fc = (UInt16)fc;
-            h.Enable = bypass != 0;
+            h.Enable = bypass == 0;
             h.RefreshFilter(this, this._yOutList);
             this.DrawCurve(this.bmpBuff == null ? this.CreateGraphics() : this.bmpBuff == null ? this.CreateGraphics() : this.grpBuff);
             this.Refresh();
@@ -3459,7 +3460,7 @@ namespace AppControl
                 var hlpList = this.HLpList[chan];
                 if (HorL != (hlpList[index].Type == 0 ? "Hp" : "Lp")) continue;
                 hlpList[index].Fc = (ushort)fc;
-                hlpList[index].Enable = bypass;
+                hlpList[index].Enable = (byte)(bypass == 0 ? 1 : 0);
                 hlpList[index].Slope = slope;
                 // A redraw runs for each matching filter on the current channel.
                 if (chan == this.CurChannel)
