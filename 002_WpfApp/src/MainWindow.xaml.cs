@@ -20,7 +20,6 @@ using WpfApp.Form;
 using System.Windows.Media.Animation;
 using WpfApp.Operation;
 using System.Windows.Threading;
-using WpfApp.Access;
 using System.Windows.Controls.Primitives;
 using DevOperate;
 using Newtonsoft.Json;

@@ -5,11 +5,8 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using WpfApp.ViewModel;
-using WpfApp.Windows;
 using WpfApp.Properties;
 using DevOperate;
-using DevOperate.MixControl;
 using System.Windows.Threading;
 
 namespace WpfApp.Control

@@ -6,8 +6,6 @@ using System.Windows.Media;
 using System.ComponentModel;
 using System.Windows.Input;
 using AppControl;
-using AppControl.Model;
-using AppControl.Control;
 using DevOperate;
 
 namespace WpfApp.Control

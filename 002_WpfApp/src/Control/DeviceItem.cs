@@ -1,5 +1,4 @@
 using AppHelper;
-using AppHelper.WCF.Client;
 using DevHelper;
 using DevHelper.CompCtrl;
 using DevOperate;

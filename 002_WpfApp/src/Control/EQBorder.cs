@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using WpfApp.Config;
-using WpfApp.ViewModels;
 
 namespace WpfApp.Control
 {

@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Shapes;
-using WpfApp.Setting;
 
 namespace WpfApp.Control
 {

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using DevOperate;
-using DevOperate.LanguageMessage;
 using AppHelper;
 using WpfApp.Form;
 namespace WpfApp.Control

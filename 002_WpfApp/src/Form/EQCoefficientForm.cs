@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using AppHelper;
-using DevOperate.MessageBox;
 using WpfApp.Control;
 using WpfApp.Operation;
 

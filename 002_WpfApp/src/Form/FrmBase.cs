@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using WpfApp.Control;
 using WpfApp.Operation;
-using WpfApp.View;
 
 namespace WpfApp.Form
 {

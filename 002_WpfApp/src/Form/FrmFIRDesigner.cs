@@ -11,7 +11,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using AppControl;
 using DevOperate;
-using WpfApp.Common;
 using WpfApp.Control;
 
 namespace WpfApp.Form

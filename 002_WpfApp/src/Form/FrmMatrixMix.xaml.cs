@@ -12,8 +12,6 @@ namespace WpfApp.Form
     using DevOperate;
     using Newtonsoft.Json;
     using WpfApp.Control;
-    using WpfApp.GlobalObject;
-    using WpfApp.Helper;
     using App;
 
     public class FrmMatrixMix : FrmBase, System.Windows.Markup.IComponentConnector

@@ -11,7 +11,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using WpfApp.Control;
 using WpfApp.Operation;
-using WpfApp.Style;
 
 namespace WpfApp.Form
 {

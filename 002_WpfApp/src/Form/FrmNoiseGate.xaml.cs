@@ -9,8 +9,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using WpfApp.Control;
-using WpfApp.GlobalObject;
-using WpfApp.Helper;
 
 namespace WpfApp.Form
 {

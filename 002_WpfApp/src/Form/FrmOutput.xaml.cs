@@ -15,7 +15,6 @@ using System.Windows.Shapes;
 using WpfApp;
 using WpfApp.Control;
 using WpfApp.Operation;
-using WpfApp.View;
 
 namespace WpfApp.Form
 {

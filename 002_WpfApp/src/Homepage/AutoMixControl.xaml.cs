@@ -5,9 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using WpfApp.Control;
-using WpfApp.Control.Cross;
-using WpfApp.Control.Dsp;
-using WpfApp.ViewModels;
 
 namespace WpfApp.Homepage
 {

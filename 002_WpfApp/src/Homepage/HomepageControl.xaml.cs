@@ -6,17 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using WpfApp.Config;
 using WpfApp.Control;
-using WpfApp.Control.Common;
-using WpfApp.Control.Config;
-using WpfApp.Control.Config.Pannel;
-using WpfApp.Control.Cross;
-using WpfApp.Control.Dsp;
-using WpfApp.Dialog;
-using WpfApp.Util;
-using WpfApp.ViewModels;
-using WpfApp.Window;
 
 namespace WpfApp.Homepage
 {

@@ -1,9 +1,6 @@
 using DevOperate;
 using System.Windows;
 using System.Windows.Controls;
-using WpfApp.Config;
-using WpfApp.Control.Config;
-using WpfApp.ViewModels;
 
 namespace WpfApp.Homepage
 {

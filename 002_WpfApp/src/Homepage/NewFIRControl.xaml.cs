@@ -2,11 +2,7 @@ using DevOperate;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using WpfApp.Config;
 using WpfApp.Control;
-using WpfApp.Control.Cross;
-using WpfApp.Control.Dsp;
-using WpfApp.ViewModels;
 
 namespace WpfApp.Homepage
 {

@@ -7,6 +7,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Forms;
 
 using DevOperate;
+using AppHelper;
 using System.Xml;
 
 namespace WpfApp.Operation

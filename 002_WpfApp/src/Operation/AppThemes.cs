@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using DevOperate;
+using AppHelper;
 
 namespace WpfApp.Operation
 {

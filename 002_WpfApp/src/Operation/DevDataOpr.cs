@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows;
 using WpfApp.Form.SubForm;
-using WpfApp.UI;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Timers;

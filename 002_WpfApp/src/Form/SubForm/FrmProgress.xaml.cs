@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using WpfApp.Control;
-using WpfApp.Management;
 using WpfApp.Operation;
 
 namespace WpfApp.Form.SubForm {

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using AppControl;
 using AppHelper;
 using DevOperate;
-using DevOperate.AudioClass;
 using WpfApp.Control;
 
 namespace WpfApp.Form.SubForm

@@ -12,8 +12,6 @@ using WpfApp.Operation;
 using static WpfApp.DialogOperate;
 using WpfApp.Control;
 using AppHelper;
-using AppControl.Model;
-using WpfApp.Model;
 
 namespace WpfApp.Homepage.NPA
 {
