@@ -50,6 +50,12 @@ namespace AppHelper
             return key != null && _texts.TryGetValue(key, out text) ? text : key;
         }
 
+        /// <summary>The dialogs' name for <see cref="GetText"/>.</summary>
+        public string GetMessage(string key)
+        {
+            return GetText(key);
+        }
+
         /// <summary>The texts of one form: the keys "&lt;form&gt;:&lt;key&gt;", without the prefix.</summary>
         public Dictionary<string, string> GetTexts(string form)
         {

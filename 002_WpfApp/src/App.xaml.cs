@@ -33,6 +33,17 @@ namespace WpfApp
 
         public static bool BeforeXP { get; private set; }
 
+        /// <summary>The program's texts (the same lookup as MainWindow.GetText).</summary>
+        public static Language CommonLanguage { get { return Language.Instance(); } }
+
+        /// <summary>Debug log of the program (Log writes to it too).</summary>
+        public static System.IO.TextWriter LogApp = new DebugWriter();
+
+        private class DebugWriter : System.IO.StringWriter
+        {
+            public override void WriteLine(string value) { Log(value); }
+        }
+
         public App()
         {
         }
@@ -50,7 +61,7 @@ namespace WpfApp
             }
             catch (Exception expNet)
             {
-                MessageBox.Show(Window1.CURRENT_LANGUAGE.Find("pleaseRestartTheSoftware") + " , " + $"Error at: {Environment.NewLine} " + expNet.Message + $"{Environment.NewLine}");
+                MessageBox.Show(Language.Instance().GetText("pleaseRestartTheSoftware") + " , " + $"Error at: {Environment.NewLine} " + expNet.Message + $"{Environment.NewLine}");
                 Shutdown();
             }
 
@@ -157,15 +168,11 @@ namespace WpfApp
                     });
                     
                 }
-                else if(Versions.Find(c => c.Contains("v4.5.2") && c.Contains("SP 2")) == null)
-                    if (Versions.Find(c => c.Contains("v4.0") ) == null || Versions.Find(c => c.Contains("4.5.1") ) == null )
+                else if (!FrameworkVersion.IsNet452OrLater(Versions))
                 {
                     MessageBox.Show("Please install .Net Framework 4.5.2 or above .Net Framework.");
                     Environment.Exit(-1);
                 }
-
-
-                
             }
 
             #endregion
@@ -182,9 +189,9 @@ namespace WpfApp
                 return;
             }
 
-            Window1 window1 = new Window1();
+            MainWindow mainWindow = new MainWindow();
 
-            window1.Show();
+            mainWindow.Show();
         }
 
         public static bool RunningInstance()

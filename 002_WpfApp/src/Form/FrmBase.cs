@@ -1,3 +1,4 @@
+using System;
 using DevOperate;
 using System.Windows;
 using System.Windows.Controls;
@@ -29,86 +30,51 @@ namespace WpfApp.Form
 
 		public Brush MainBrush
 		{
-			get
-			{
-				return null;
-			}
-			set
-			{
-			}
+			get { return (Brush)GetValue(MainBrushProperty); }
+			set { SetValue(MainBrushProperty, value); }
 		}
 
 		public Brush FocusedBrush
 		{
-			get
-			{
-				return null;
-			}
-			set
-			{
-			}
+			get { return (Brush)GetValue(FocusedBrushProperty); }
+			set { SetValue(FocusedBrushProperty, value); }
 		}
 
 		public string Title
 		{
-			get
-			{
-				return null;
-			}
-			set
-			{
-			}
+			get { return (string)GetValue(TitleProperty); }
+			set { SetValue(TitleProperty, value); }
 		}
 
 		public bool ShowTitle
 		{
-			get
-			{
-				return true;
-			}
-			set
-			{
-			}
+			get { return (bool)GetValue(ShowTitleProperty); }
+			set { SetValue(ShowTitleProperty, value); }
 		}
 
 		public bool ShowMax
 		{
-			get
-			{
-				return true;
-			}
-			set
-			{
-			}
+			get { return (bool)GetValue(ShowMaxProperty); }
+			set { SetValue(ShowMaxProperty, value); }
 		}
 
 		public bool IsMax
 		{
-			get
-			{
-				return true;
-			}
-			set
-			{
-			}
+			get { return (bool)GetValue(IsMaxProperty); }
+			set { SetValue(IsMaxProperty, value); }
 		}
 
 		public Brush LineBrush
 		{
-			get
-			{
-				return null;
-			}
-			set
-			{
-			}
+			get { return (Brush)GetValue(LineBrushProperty); }
+			set { SetValue(LineBrushProperty, value); }
 		}
 
 		public DevMess CurMess
 		{
 			get
 			{
-				return null;
+				return CSysMess.CurMess;
 			}
 		}
 
@@ -119,7 +85,7 @@ namespace WpfApp.Form
 		{
 			get
 			{
-				return null;
+				return _inChannel;
 			}
 		}
 
@@ -127,7 +93,7 @@ namespace WpfApp.Form
 		{
 			get
 			{
-				return null;
+				return _outChannel;
 			}
 		}
 
@@ -135,24 +101,86 @@ namespace WpfApp.Form
 		{
 			get
 			{
-				return null;
+				return CSysMess.CurDevRel;
 			}
+		}
+
+		private static string _inChannel;
+
+		private static string _outChannel;
+
+		/// <summary>Raised on the UI thread when a channel is picked; each loaded form calls its hook.</summary>
+		private static event Action InChannelSelected;
+
+		private static event Action OutChannelSelected;
+
+		/// <summary>Picks the current input channel of every form.</summary>
+		public static void SelectInChannel(string channel)
+		{
+			_inChannel = channel;
+			InChannelSelected?.Invoke();
+		}
+
+		/// <summary>Picks the current output channel of every form.</summary>
+		public static void SelectOutChannel(string channel)
+		{
+			_outChannel = channel;
+			OutChannelSelected?.Invoke();
 		}
 
 		public FrmBase()
 		{
+			Loaded += FrmBase_Loaded;
+			Unloaded += FrmBase_Unloaded;
 		}
 
+		/// <summary>
+		/// A shown form follows the device, its messages, the language and the channel picks; a hidden
+		/// one lets go of them.
+		/// </summary>
 		private void FrmBase_Loaded(object sender, RoutedEventArgs e)
 		{
+			CSysMess.CurDeviceChanged += CSysMess_CurDeviceChanged;
+			CSysMess.CurDMChanged += CSysMess_CurDMChanged;
+			CSysMess.CurLanguageChanged += SetLanguage;
+			InChannelSelected += OnInChannelChanged;
+			OutChannelSelected += OnOutChannelChanged;
+			SetLanguage();
 		}
 
+		private void FrmBase_Unloaded(object sender, RoutedEventArgs e)
+		{
+			CSysMess.CurDeviceChanged -= CSysMess_CurDeviceChanged;
+			CSysMess.CurDMChanged -= CSysMess_CurDMChanged;
+			CSysMess.CurLanguageChanged -= SetLanguage;
+			InChannelSelected -= OnInChannelChanged;
+			OutChannelSelected -= OnOutChannelChanged;
+		}
+
+		// CSysMess raises its events on the thread that sent or received the block.
+		private void CSysMess_CurDeviceChanged(string guid, DevRelatedInfo devRel, DevMess mess)
+		{
+			Dispatcher.BeginInvoke(new Action(() => OnDeviceChanged(guid, devRel, mess)));
+		}
+
+		private void CSysMess_CurDMChanged(string guid, DevRelatedInfo devRel, DevMess mess)
+		{
+			Dispatcher.BeginInvoke(new Action(() => OnDMChanged(guid, devRel, mess)));
+		}
+
+		/// <summary>The title is a text key; the shown text is the current language's.</summary>
 		public virtual void SetLanguage()
 		{
+			if (_titleKey == null)
+				_titleKey = Title;
+			Title = GetText(_titleKey);
 		}
+
+		private string _titleKey;
 
 		public override void OnApplyTemplate()
 		{
+			base.OnApplyTemplate();
 		}
 
 		protected virtual void OnOutChannelChanged()
@@ -198,7 +226,7 @@ namespace WpfApp.Form
 
 		public virtual string GetText(string key)
 		{
-			return null;
+			return AppHelper.Language.Instance().GetText(key);
 		}
 	}
 }

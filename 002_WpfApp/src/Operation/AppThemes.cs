@@ -41,11 +41,18 @@ namespace WpfApp.Operation
             return AppThemeMap[name];
         }
 
-        public static Dictionary<string, AppThemes> AppThemeMap;
-        static AppThemes()
+        private static Dictionary<string, AppThemes> _appThemeMap;
+
+        /// <summary>Built once, on first use, from the embedded Themes XML.</summary>
+        public static Dictionary<string, AppThemes> AppThemeMap
         {
-            AppThemeMap = new Dictionary<string, AppThemes>();
-            string themeString = Properties.Resources.Themes;
+            get { return _appThemeMap ?? (_appThemeMap = Parse(Properties.Resources.Themes)); }
+        }
+
+        /// <summary>The theme map of a Themes XML.</summary>
+        public static Dictionary<string, AppThemes> Parse(string themeString)
+        {
+            var AppThemeMap = new Dictionary<string, AppThemes>();
             System.Xml.XmlDocument xDoc = new System.Xml.XmlDocument();
             xDoc.LoadXml(themeString);
             System.Xml.XmlNode xn = xDoc.SelectSingleNode("Themes");
@@ -74,6 +81,7 @@ namespace WpfApp.Operation
                 // element wins.
                 AppThemeMap[name].PathList[DataOpr.ToInt32(index, 0)] = path;
             }
+            return AppThemeMap;
         }
     }
 }
