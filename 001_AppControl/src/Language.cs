@@ -99,9 +99,12 @@ namespace AppHelper
             Language.Instance().Load(type.ToString());
         }
 
+        /// <summary>The text under "section:key"; the key itself where the file lacks it.</summary>
         public static string Find(string section, string key)
         {
-            return Language.Instance().GetText(section + ":" + key);
+            string full = section + ":" + key;
+            string text = Language.Instance().GetText(full);
+            return text == full ? key : text;
         }
     }
 

@@ -1,4 +1,3 @@
-using DataConvert;
 using DevOperate;
 using System.Collections.Generic;
 using System.Windows;

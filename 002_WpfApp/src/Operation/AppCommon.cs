@@ -170,16 +170,24 @@ namespace WpfApp.Operation
         }
 
         /// <summary>
-        /// Returns null for every type and key, so displayed text built from it can be empty.
+        /// The text of key in section type ("type:key" in the language file); the key itself where the file lacks it.
         /// </summary>
         public static string GetText(string type, string key)
         {
-            return null;
+            return MultiLanguage.Find(type, key);
         }
 
+        /// <summary>The text of key in the section of the form's class.</summary>
         public static string GetText(object frm, string key)
         {
-            return null;
+            return GetText(frm.GetType().Name, key);
+        }
+
+        /// <summary>The program's text of key, with args put into its {0}, {1} ...</summary>
+        public static string GetText(string key, params object[] args)
+        {
+            string text = Language.Instance().GetText(key);
+            return args.Length == 0 ? text : string.Format(text, args);
         }
 
         /// <summary>
