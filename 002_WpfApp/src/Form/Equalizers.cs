@@ -2,7 +2,6 @@ using AppControl;
 using DevOperate;
 using System.Windows;
 using System.Windows.Controls;
-using Static = DevOperate.Static;
 
 namespace WpfApp.Form
 {

@@ -1,4 +1,3 @@
-using App;
 using AppControl;
 using AppHelper;
 using DevOperate;

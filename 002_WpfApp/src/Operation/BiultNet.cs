@@ -1,6 +1,5 @@
 using DevOperate;
 using Newtonsoft.Json;
-using NetOpr;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

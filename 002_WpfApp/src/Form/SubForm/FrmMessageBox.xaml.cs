@@ -1,3 +1,4 @@
+using AppHelper;
 using System;
 using System.Windows;
 using System.Windows.Controls;
