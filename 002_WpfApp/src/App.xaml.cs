@@ -36,6 +36,9 @@ namespace WpfApp
         /// <summary>The program's texts (the same lookup as MainWindow.GetText).</summary>
         public static Language CommonLanguage { get { return Language.Instance(); } }
 
+        /// <summary>Several channels may be picked at once (the product's ChannelMultiSelect).</summary>
+        public static bool MultipleSelect { get { return AppCfg.CurrentAppConfig != null && AppCfg.CurrentAppConfig.ChannelMultiSelect; } }
+
         /// <summary>Debug log of the program (Log writes to it too).</summary>
         public static System.IO.TextWriter LogApp = new DebugWriter();
 
@@ -182,6 +185,8 @@ namespace WpfApp
             base.OnStartup(e);
             if (!string.IsNullOrEmpty(WpfApp.Properties.Resources.Themes))
                 AppThemes.CurrentTheme = AppThemes.GetTheme("Precise");
+            // the product of this program (App.config ProName) among the Config resource's products
+            AppCfg.CurrentAppConfig = AppCfg.GetAppConfig(AppCommon.ProName);
 
             if (!RunningInstance())
             {
