@@ -1,4 +1,3 @@
-using App;
 using AppControl;
 using AppHelper;
 using DevOperate;
@@ -9,8 +8,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using WpfApp.Control;
-using WpfApp.GlobalObject;
-using WpfApp.Helper;
 
 namespace WpfApp.Form
 {

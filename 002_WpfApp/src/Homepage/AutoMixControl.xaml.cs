@@ -1,13 +1,9 @@
-using DataConvert;
 using DevOperate;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using WpfApp.Control;
-using WpfApp.Control.Cross;
-using WpfApp.Control.Dsp;
-using WpfApp.ViewModels;
 
 namespace WpfApp.Homepage
 {
