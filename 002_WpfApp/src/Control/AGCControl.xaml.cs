@@ -221,16 +221,16 @@ namespace WpfApp.Control
             if (linkChans != null)
             {
                 // The current channel is removed from its chip's link group, and the rest get the
-                // value by position. The current channel is then sent through its link. Values go
-                // out in tenths, e.g. 2.5 becomes 25.
+                // value by position. The current channel is then sent through its link. Each
+                // slider sends its own field of the AGC block, in the slider's units.
                 foreach (var s in this.linkChans[(int)CurMess.CtrChipID - 1].Replace(btnChan0.ButtonType, "").Split(DevInfo.SplitStr.ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
                 {
                     btnChanList["btnChan" + s].Target_Threshold = sliderTargetThrd.Value;
-                    SetAGCressBypass(DataDefine.AGC, s, (ushort)(sliderTargetThrd.Value * 10), false);
+                    SetAGCValue(s, "Target", sliderTargetThrd.Value, false);
                 }
             }
             btnChan0.Target_Threshold = sliderTargetThrd.Value;
-            SetAGCressBypass(DataDefine.AGC, btnChan0.ButtonType, (ushort)(sliderTargetThrd.Value * 10));
+            SetAGCValue(btnChan0.ButtonType, "Target", sliderTargetThrd.Value);
         }
         /// <summary>
         /// Attack参数
@@ -244,11 +244,11 @@ namespace WpfApp.Control
                 foreach (var s in this.linkChans[(int)CurMess.CtrChipID - 1].Replace(btnChan0.ButtonType, "").Split(DevInfo.SplitStr.ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
                 {
                     btnChanList["btnChan" + s].Attack = sliderAttack.Value;
-                    SetAGCressBypass(DataDefine.AGC, s, (ushort)(sliderAttack.Value * 10), false);
+                    SetAGCValue(s, "Attack", sliderAttack.Value, false);
                 }
             }
             btnChan0.Attack = sliderAttack.Value;
-            SetAGCressBypass(DataDefine.AGC, btnChan0.ButtonType, (ushort)(sliderAttack.Value * 10));
+            SetAGCValue(btnChan0.ButtonType, "Attack", sliderAttack.Value);
         }
         /// <summary>
         /// ReleaseSlider参数
@@ -263,12 +263,12 @@ namespace WpfApp.Control
                 foreach (var s in this.linkChans[(int)CurMess.CtrChipID - 1].Replace(btnChan0.ButtonType, "").Split(DevInfo.SplitStr.ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
                 {
                     btnChanList["btnChan" + s].Release = sliderRelease.Value;
-                    SetAGCressBypass(DataDefine.AGC, s, (ushort)(sliderRelease.Value * 10), false);
+                    SetAGCValue(s, "Release", sliderRelease.Value, false);
                 }
             }
 
             btnChan0.Release = sliderRelease.Value;
-            SetAGCressBypass(DataDefine.AGC, btnChan0.ButtonType, (ushort)(sliderRelease.Value * 10));
+            SetAGCValue(btnChan0.ButtonType, "Release", sliderRelease.Value);
         }
         /// <summary>
         /// Ratio奇偶转换
@@ -278,6 +278,8 @@ namespace WpfApp.Control
             // Ratio is kept odd: an even value is raised by one, e.g. 4 becomes 5.
             if (sliderRatio.Value % 2 == 0)
                 sliderRatio.SetValue(sliderRatio.Value + 1);
+            else if (CurMess != null)
+                SetAGCValue(btnChan0.ButtonType, "Ratio", sliderRatio.Value);
         }
         /// <summary>
         /// AttackThreshold值
@@ -292,12 +294,12 @@ namespace WpfApp.Control
                 foreach (var s in this.linkChans[(int)CurMess.CtrChipID - 1].Replace(btnChan0.ButtonType, "").Split(DevInfo.SplitStr.ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
                 {
                     btnChanList["btnChan" + s].Attack_Threshold = sliderAttackThrd.Value;
-                    SetAGCressBypass(DataDefine.AGC, s, (ushort)(sliderAttackThrd.Value * 10), false);
+                    SetAGCValue(s, "Threshold", sliderAttackThrd.Value, false);
                 }
             }
 
             btnChan0.Attack_Threshold = sliderAttackThrd.Value;
-            SetAGCressBypass(DataDefine.AGC, btnChan0.ButtonType, (ushort)(sliderAttackThrd.Value * 10));
+            SetAGCValue(btnChan0.ButtonType, "Threshold", sliderAttackThrd.Value);
         }
 
         public void InChannelChanged()
@@ -615,6 +617,17 @@ namespace WpfApp.Control
         }
 
 
+
+        /// <summary>
+        /// Sends one AGC parameter (field of the block) of the channel, in the slider's units.
+        /// </summary>
+        internal void SetAGCValue(string channel, string field, double val, bool chanLink = true)
+        {
+            ushort channNO;
+            int chipID;
+            this.GetControlChannel(DataDefine.AGC, channel, out channNO, out chipID, chanLink);
+            CommDataMessage.SetAGCValue(CurMess, channNO, chipID, field, val);
+        }
 
         #region  smallAGCControl
         private void chart_PointMoved(int idx, Point pos, bool update)

@@ -682,8 +682,8 @@ namespace WpfApp.Form
             if(idx == 0)
             {
                 // Threshold = X of point 0 minus the ratio; for example X 30 with ratio 4 gives
-                // 26. The ushort cast wraps negative results, so -10 becomes 65526.
-                ushort val = (ushort)(pos.X - (int)Math.Round(sliderRatio.SliderValue, halfNum, MidpointRounding.AwayFromZero));
+                // 26, and X -6 with ratio 4 gives -10.
+                int val = (int)(pos.X - (int)Math.Round(sliderRatio.SliderValue, halfNum, MidpointRounding.AwayFromZero));
                 OpDevViewToGui.SetDataGridComp(Channel, DevDefine.piThreshold, val);//直接修改
                 ResetSliderCompItems();
                 UpdateSliderComp();
@@ -694,7 +694,7 @@ namespace WpfApp.Form
                 // example X 30 with threshold 26 gives 4.
                 if (pos.X == 0)
                     return;
-                ushort val = (ushort)(Math.Round(pos.X - sliderComp.SliderValue, halfNum, MidpointRounding.AwayFromZero));
+                int val = (int)(Math.Round(pos.X - sliderComp.SliderValue, halfNum, MidpointRounding.AwayFromZero));
                 OpDevViewToGui.SetDataGridComp(Channel, DevDefine.piRatio, val);
                 ResetSliderCompItems();
                 UpdateSliderComp();

@@ -26,6 +26,12 @@ namespace DevOperate
     public static class OpDevBase
     {
         public static string DevErrInfo = "Device error: ";
+
+        /// <summary>Sets field pi of the channel's pt block (LIMIT, COMP) of device guid and sends the block.</summary>
+        public static bool SetRealMessView(string guid, string single, string channel, string pt, string pi, object val)
+        {
+            return DevCmd.SetValue(CSysMess.GetMessForGUID(guid), pt, channel, pi, val);
+        }
     }
 
     /// <summary>

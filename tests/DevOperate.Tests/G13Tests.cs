@@ -1,0 +1,121 @@
+using System;
+using System.Linq;
+using System.Threading;
+using DeviceSim;
+using DevOperate;
+using DevOperate.UdpBroadcastLib;
+using DevProperty;
+using Xunit;
+
+namespace DevOperate.Tests
+{
+    /// <summary>The dynamics pages (compressor, limiter, AGC): values through the core to the stand-in, and read back from it.</summary>
+    public class G13Tests : IDisposable
+    {
+        private Device dev;
+
+        public G13Tests()
+        {
+            CSysMess.LoadProductData();
+        }
+
+        public void Dispose()
+        {
+            TcpOpr.AllTaskClose();
+            ScanNetWorkDev.clearSocket();
+            dev?.Stop();
+        }
+
+        private static ushort Md(uint proid, string module, string channel)
+        {
+            return CSysMess.ModuleDt[proid].First(r => r.module == module && r.channel == channel).mdindex;
+        }
+
+        private static void WaitFor(Func<bool> done)
+        {
+            for (int i = 0; i < 50 && !done(); i++) Thread.Sleep(100);
+        }
+
+        private DevRelatedInfo Connected(uint proid)
+        {
+            dev = new Device("DEV-" + proid, 0, 0, proid);
+            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
+            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = proid }, null, null);
+            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+            CSysMess.CurMess = rel.Mess;
+            CSysMess.CurDevRel = rel;
+            return rel;
+        }
+
+        /// <summary>Forgets the model's copy of a block, reads every block from the device and waits for it.</summary>
+        private static void ReadBack(DevMess dm, ushort mdindex, Func<bool> arrived)
+        {
+            object block = dm.Blocks[mdindex];
+            foreach (var fi in block.GetType().GetFields().Where(f => f.FieldType == typeof(float))) fi.SetValue(block, 0f);
+            Assert.True(DevCmd.ReadAll(dm) > 0);
+            WaitFor(arrived);
+        }
+
+        [Fact]
+        public void CompressorNegativeThresholdAndRatioReadBackFromDevice()
+        {
+            DevRelatedInfo rel = Connected(29);
+            // The curve's threshold point can lie below 0 dB: it reaches the device as -10, not as a wrapped 65526.
+            Assert.True(OpDevViewToGui.SetDataGridComp("OUT1", DevDefine.piThreshold, -10));
+            Assert.True(OpDevViewToGui.SetDataGridComp("OUT1", DevDefine.piRatio, 4));
+            Assert.True(OpDevViewToGui.SetDataGridComp("OUT1", DevDefine.pt_DPK_RL_V_x, 200));
+            ushort md = Md(29, "COMP", "OUT1");
+            ReadBack(rel.Mess, md, () => ((ProRmsDrc)rel.Mess.Blocks[md]).Threshold != 0);
+            Assert.Equal(-10, OpDevViewToGui.GetFromViewValue("OUT1", DevDefine.ptComp, DevDefine.piThreshold));
+            Assert.Equal(4, OpDevViewToGui.GetFromViewValue("OUT1", DevDefine.ptComp, DevDefine.piRatio));
+            Assert.Equal(200, OpDevViewToGui.GetFromViewValue("OUT1", DevDefine.ptRelease, DevDefine.piRelease));
+        }
+
+        [Fact]
+        public void LimiterValuesReachDeviceAndReadBack()
+        {
+            DevRelatedInfo rel = Connected(11);
+            Assert.True(OpDevBase.SetRealMessView(rel.Mess.GUID, "OUT2", "OUT2", DevDefine.ptLimit, DevDefine.piLimit, -6));
+            Assert.True(OpDevBase.SetRealMessView(rel.Mess.GUID, "OUT2", "OUT2", DevDefine.ptLimit, DevDefine.piSetReleaseTime, 250));
+            Assert.True(DevCmd.SetChannelValue(rel.Mess, "OUT2", Param.LIMIT, 1));
+            Assert.False(OpDevBase.SetRealMessView(rel.Mess.GUID, "IN1", "IN1", DevDefine.ptLimit, DevDefine.piLimit, -6));
+            ushort md = Md(11, "LIMIT", "OUT2");
+            lock (dev.Blocks)
+            {
+                // ProPeakDrc: Threshold, Attack, Release (floats), Bypass.
+                byte[] held = dev.Blocks[(md, 5)];
+                Assert.Equal(-6f, BitConverter.ToSingle(held, 0));
+                Assert.Equal(250f, BitConverter.ToSingle(held, 8));
+                Assert.Equal(1, held[12]);
+                Assert.False(dev.Blocks.ContainsKey((Md(11, "LIMIT", "OUT1"), 5)));
+            }
+            ReadBack(rel.Mess, md, () => ((ProPeakDrc)rel.Mess.Blocks[md]).Release != 0);
+            Assert.Equal(-6, OpDevViewToGui.GetFromViewValue("OUT2", DevDefine.ptLimit, DevDefine.piLimit));
+            Assert.Equal(250, OpDevViewToGui.GetFromViewValue("OUT2", DevDefine.ptLimit, DevDefine.piRelease));
+        }
+
+        [Fact]
+        public void EachAgcSliderReachesItsOwnFieldAndReadsBack()
+        {
+            DevRelatedInfo rel = Connected(11);
+            Assert.True(CommDataMessage.SetAGCBypass(rel.Mess, 1, 0, 1, out _));
+            Assert.True(CommDataMessage.SetAGCValue(rel.Mess, 1, 0, "Target", -20));
+            Assert.True(CommDataMessage.SetAGCValue(rel.Mess, 1, 0, "Attack", 50));
+            Assert.True(CommDataMessage.SetAGCValue(rel.Mess, 1, 0, "Release", 500));
+            Assert.True(CommDataMessage.SetAGCValue(rel.Mess, 1, 0, "Ratio", 3));
+            Assert.True(CommDataMessage.SetAGCValue(rel.Mess, 1, 0, "Threshold", -30));
+            Assert.False(CommDataMessage.SetAGCValue(rel.Mess, 2, 0, "Target", -20));
+            ushort md = Md(11, "AGC", "IN2");
+            lock (dev.Blocks)
+            {
+                // ProAGC: Target, Attack, Release, Ratio, Threshold (floats), Enable; the sliders leave Enable alone.
+                byte[] held = dev.Blocks[(md, 5)];
+                Assert.Equal(new[] { -20f, 50f, 500f, 3f, -30f }, Enumerable.Range(0, 5).Select(i => BitConverter.ToSingle(held, i * 4)));
+                Assert.Equal(1, held[20]);
+            }
+            ProAGC agc = (ProAGC)rel.Mess.Blocks[md];
+            ReadBack(rel.Mess, md, () => agc.Threshold != 0);
+            Assert.Equal(new[] { -20f, 50f, 500f, 3f, -30f }, new[] { agc.Target, agc.Attack, agc.Release, agc.Ratio, agc.Threshold });
+        }
+    }
+}
