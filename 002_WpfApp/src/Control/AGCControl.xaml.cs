@@ -105,6 +105,7 @@ namespace WpfApp.Control
         {
             InitializeComponent();
             this.DataContext = this;
+            btnChanList = Enumerable.Range(0, 16).ToDictionary(i => "btnChan" + i, i => (SelectableButton)FindName("btnChan" + i));
 
             CSysMess.CurDeviceChanged += CSysMess_CurDeviceChanged;
             CSysMess.CurDMChanged += CSysMess_CurDMChanged;

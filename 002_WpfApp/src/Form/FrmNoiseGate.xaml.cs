@@ -11,82 +11,15 @@ using WpfApp.Control;
 
 namespace WpfApp.Form
 {
-    public class FrmNoiseGate : FrmBase, System.Windows.Markup.IComponentConnector
+    public partial class FrmNoiseGate : FrmBase
     {
-        private SelectableButton _btnNGEnabled;
-        private TextSlider _sliderThrd;
-        private TextSlider _sliderRelease;
-        private TextSlider _sliderAttack;
-        private Chart _chart;
-        private Grid _gridComp;
-        private Grid _gridLimit;
-        private MyGrid _myGrid;
-        private AGCControl _AGC;
-        private Grid _NoiseGate_Grid;
-        private Grid _gridNG;
         private Dictionary<string, SelectableButton> btnChanList = new Dictionary<string, SelectableButton>();
         private Dictionary<string, string> chanList = new Dictionary<string, string>();
         private System.Timers.Timer updateTimer;
         private string[] linkChans;
         private Dictionary<string, Stack> dicStack = new Dictionary<string, Stack>();
         private Dictionary<string, Stack> dicRelStack = new Dictionary<string, Stack>();
-        private bool _contentLoaded;
 
-        private Grid NoiseGate_Grid {
-            get {
-                return this._NoiseGate_Grid;
-            }
-        }
-        private Grid NGGrid {
-            get {
-                return this._gridNG;
-            }
-        }
-        public AGCControl AGC {
-            get { return this._AGC; }
-        }
-        private MyGrid myGrid {
-            get {
-                return this._myGrid;
-            }
-        }
-        private SelectableButton btnNGEnabled {
-            get {
-                return this._btnNGEnabled;
-            }
-        }
-        private TextSlider sliderThrd {
-            get {
-                return this._sliderThrd;
-            }
-        }
-        private TextSlider sliderRelease {
-            get {
-                return this._sliderRelease;
-            }
-        }
-        private TextSlider sliderAttack {
-            get {
-                return this._sliderAttack;
-            }
-        }
-        private Grid gridComp {
-            get {
-                return this._gridComp;
-            }
-        }
-        private Grid gridLimit {
-            get {
-                return this._gridLimit;
-            }
-        }
-        private Chart chart
-        {
-            get
-            {
-                return this._chart;
-            }
-        }
         public FrmNoiseGate()
         {
             this.InitializeComponent();
@@ -333,65 +266,5 @@ namespace WpfApp.Form
         private void SelectableButton_Click(object sender, RoutedEventArgs e)
         {
         }
-
-        #region IComponentConnector
-        [System.Diagnostics.DebuggerNonUserCode()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/WpfApp;component/Form/FrmNoiseGate.xaml", System.UriKind.Relative);
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
-
-        [System.Diagnostics.DebuggerNonUserCode()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-            this._btnNGEnabled = ((WpfApp.Control.SelectableButton)(target));
-            this._btnNGEnabled.Click += new System.Windows.RoutedEventHandler(this.BtnNGEnabled_Click);
-            return;
-            case 2:
-            this._sliderThrd = ((WpfApp.Control.TextSlider)(target));
-            this._sliderThrd.SliderValueChanged += new System.Windows.RoutedPropertyChangedEventHandler<double>(this.SliderThrd_SliderValueChanged);
-            return;
-            case 3:
-            this._sliderRelease = ((WpfApp.Control.TextSlider)(target));
-            this._sliderRelease.SliderValueChanged += new System.Windows.RoutedPropertyChangedEventHandler<double>(this.SliderRelease_SliderValueChanged);
-            return;
-            case 4:
-            this._sliderAttack = ((WpfApp.Control.TextSlider)(target));
-            this._sliderAttack.SliderValueChanged += new System.Windows.RoutedPropertyChangedEventHandler<double>(this.SliderAttack_SliderValueChanged);
-            return;
-            case 5:
-            this._chart = ((WpfApp.Control.Chart)(target));
-            return;
-            case 6:
-            this._gridComp = ((System.Windows.Controls.Grid)(target));
-            return;
-            case 7:
-            this._gridLimit = ((System.Windows.Controls.Grid)(target));
-            return;
-            case 8:
-            this._myGrid = ((MyGrid)(target));
-            return;
-            case 9:
-            this._AGC = ((WpfApp.Control.AGCControl)(target));
-            return;
-            case 10:
-            this._NoiseGate_Grid = ((System.Windows.Controls.Grid)(target));
-            return;
-            case 11:
-            this._gridNG = ((System.Windows.Controls.Grid)(target));
-            return;
-            }
-            this._contentLoaded = true;
-        }
-        #endregion
     }
 }
