@@ -40,6 +40,12 @@ namespace DevOperate
         public string unit { get; set; }
         public string enable { get; set; }
         public string rem { get; set; }
+
+        /// <summary>A stage's parameter as the dynamics pages name it: "MODULE Field" ("NG Threshold").</summary>
+        public string Name { get { return module + " " + parmname; } }
+        /// <summary>The stage and the channel ("in1") of a parameter that DevSettings.GetParamsByType hands out.</summary>
+        public EffectorType ParamType { get; set; }
+        public string ChannelIndex { get; set; }
     }
 
     /// <summary>

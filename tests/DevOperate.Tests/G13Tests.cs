@@ -117,5 +117,29 @@ namespace DevOperate.Tests
             ReadBack(rel.Mess, md, () => agc.Threshold != 0);
             Assert.Equal(new[] { -20f, 50f, 500f, 3f, -30f }, new[] { agc.Target, agc.Attack, agc.Release, agc.Ratio, agc.Threshold });
         }
+
+        [Fact]
+        public void NoiseGateSlidersReachTheChannelsGateAndReadBack()
+        {
+            DevRelatedInfo rel = Connected(11);
+            // The page hands on the slider's text and picks the parameter by name, stage and channel.
+            Func<string, Func<Param, bool>> named = name => p => p.Name == name && p.ParamType == EffectorType.GuiNodeDynamicProcessorNoiseGate && p.ChannelIndex == "in2";
+            Assert.True(DevSettings.SetParamByChannel(EffectorType.GuiNodeDynamicProcessorNoiseGate, "in2", named("NG Threshold"), "-50"));
+            Assert.True(DevSettings.SetParamByChannel(EffectorType.GuiNodeDynamicProcessorNoiseGate, "in2", named("NG Attack"), "5"));
+            Assert.True(DevSettings.SetParamByChannel(EffectorType.GuiNodeDynamicProcessorNoiseGate, "in2", named("NG Release"), "300"));
+            Assert.False(DevSettings.SetParamByChannel(EffectorType.GuiNodeDynamicProcessorNoiseGate, "in2", named("NG Knee"), "3"));
+            Assert.False(DevSettings.SetParamByChannel(EffectorType.GuiNodeDynamicProcessorNoiseGate, "in1", named("NG Threshold"), "-50"));
+            ushort md = Md(11, "NG", "IN2");
+            lock (dev.Blocks)
+            {
+                // ProRmsDrc: Threshold, Ratio, Attack, Release (floats), ...
+                byte[] held = dev.Blocks[(md, 5)];
+                Assert.Equal(new[] { -50f, 5f, 300f }, new[] { 0, 8, 12 }.Select(o => BitConverter.ToSingle(held, o)));
+                Assert.False(dev.Blocks.ContainsKey((Md(11, "NG", "IN1"), 5)));
+            }
+            ProRmsDrc ng = (ProRmsDrc)rel.Mess.Blocks[md];
+            ReadBack(rel.Mess, md, () => ng.Release != 0);
+            Assert.Equal(new[] { -50f, 5f, 300f }, new[] { ng.Threshold, ng.Attack, ng.Release });
+        }
     }
 }

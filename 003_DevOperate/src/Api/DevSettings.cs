@@ -3,7 +3,7 @@ using System.Linq;
 namespace DevOperate
 {
     /// <summary>The device side of the matrix mixing page.</summary>
-    public static class DevSettings
+    public static partial class DevSettings
     {
         /// <summary>
         /// Mutes (1) or opens (0) the crosspoint of input inChannel on output outChannel: entry (out - 1) * inputs + (in - 1)
