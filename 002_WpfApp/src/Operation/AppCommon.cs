@@ -1,10 +1,16 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using System.Windows.Forms;
 using System.Configuration;
 using System.Xml.Serialization;
 using DevOperate;
 using AppControl;
 using AppHelper;
+using Newtonsoft.Json;
 
 namespace WpfApp.Operation
 {
@@ -21,16 +27,22 @@ namespace WpfApp.Operation
         /// same copied entries.
         /// </summary>
         public static Dictionary<string, object> CopyDic = new Dictionary<string, object>();
+
+        /// <summary>The project in use: its channel names (saved with it).</summary>
+        public static SysPreset Current { get { return ProjectFile.Current; } }
+
+        /// <summary>Copies the blocks of module Ex (all modules when empty) of channel chn of the device.</summary>
         public static void CopyFilter(string Ex, DevRelatedInfo devRel, string chn)
         {
+            CopyDic[Ex ?? ""] = ProjectFile.Presets(devRel.devMess, chn, Ex);
         }
         /// <summary>
-        /// Returns true for every input, so callers cannot tell a failed paste from a successful
-        /// one.
+        /// Pastes what CopyFilter copied under Ex into channel chn of the device and sends it; false when nothing was
+        /// copied or nothing fits the channel.
         /// </summary>
         public static bool PrasteFilter(string Ex, DevRelatedInfo devRel, string chn)
         {
-            return true;
+            return CopyDic.TryGetValue(Ex ?? "", out object copied) && ProjectFile.Paste(devRel.devMess, chn, (List<DevPreset>)copied) > 0;
         }
 
         /// <summary>
@@ -55,11 +67,11 @@ namespace WpfApp.Operation
 
         #region ---------建立设备信息参数文本内容------------
         /// <summary>
-        /// Returns null, so callers must check for null before using the archive.
+        /// The device's blocks as saved to file; null for a device that is not known.
         /// </summary>
         public static DevArchive BuildArchive(string guid)
         {
-            return null;
+            return CSysMess.GuidAndDevRel.TryGetValue(guid, out DevRelatedInfo rel) && rel.devMess != null ? ProjectFile.Build(rel) : null;
         }
 
         /// <summary>
@@ -88,36 +100,67 @@ namespace WpfApp.Operation
         #region ---------序列化和反序列化--------
         public static string Serialize<T>(T obj)
         {
-            return null;
+            return JsonConvert.SerializeObject(obj, Formatting.Indented);
         }
 
-        /// <summary>
-        /// Returns default(T) whatever the json is: null for reference types and zero values for
-        /// value types.
-        /// </summary>
         public static T Deserialize<T>(string json)
         {
-            return default(T);
+            return JsonConvert.DeserializeObject<T>(json);
         }
 
+        /// <summary>DES (CBC) with the 8 bytes of key as key and IV; Base64 text.</summary>
         public static string Encrypt(string str, string key = "changeme")
         {
-
-            return null;
+            using (DES des = DES.Create())
+            using (ICryptoTransform enc = des.CreateEncryptor(Encoding.ASCII.GetBytes(key), Encoding.ASCII.GetBytes(key)))
+            {
+                byte[] data = Encoding.UTF8.GetBytes(str);
+                return Convert.ToBase64String(enc.TransformFinalBlock(data, 0, data.Length));
+            }
         }
 
         public static string Decrypt(string str, string key = "changeme")
         {
-            return null;
+            using (DES des = DES.Create())
+            using (ICryptoTransform dec = des.CreateDecryptor(Encoding.ASCII.GetBytes(key), Encoding.ASCII.GetBytes(key)))
+            {
+                byte[] data = Convert.FromBase64String(str);
+                return Encoding.UTF8.GetString(dec.TransformFinalBlock(data, 0, data.Length));
+            }
         }
         #endregion
         #region ---解析更新系统默认预置文件-------
         /// <summary>
-        /// Always reports success, regardless of the path.
+        /// Saves the project (every device's blocks and the channel names) to path (.plt, .pea); false when the file
+        /// cannot be written.
         /// </summary>
         public static bool PcSave(string path)
         {
-            return true;
+            try
+            {
+                ProjectFile.Save(path, ProjectFile.BuildProject(CSysMess.GuidAndDevRel.Values));
+                return true;
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is ArgumentException || ex is NotSupportedException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Opens a project or preset file into the devices' models and sends them to the connected devices; the devices
+        /// others are paused meanwhile. False when the file cannot be read or no device of it is here.
+        /// </summary>
+        public static bool OpenProSave(string path, IEnumerable<string> others = null)
+        {
+            try
+            {
+                return ProjectFile.Open(path, others) > 0;
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is ArgumentException || ex is NotSupportedException || ex is JsonException)
+            {
+                return false;
+            }
         }
 
         #endregion
@@ -126,8 +169,7 @@ namespace WpfApp.Operation
         #region ---输出通道预置文件-----
         public static void SaveChannelPreset(ChannelPreset cp, string filename)
         {
-         
-
+            File.WriteAllText(filename, Serialize(cp));
         }
         /// <summary>
         /// 加载通道配置文件
@@ -136,8 +178,7 @@ namespace WpfApp.Operation
         /// <returns></returns>
         public static ChannelPreset LoadChannelPreset(string filename)
         {
-            // Returns null for any filename, including a file that exists.
-            return null;
+            return Deserialize<ChannelPreset>(File.ReadAllText(filename));
         }
         #endregion
 
@@ -145,7 +186,7 @@ namespace WpfApp.Operation
         #region ---刷新SysPreset-----
         public static void ResolvePcSave(SysPreset pcset)
         {
-
+            ProjectFile.Resolve(pcset);
         }
 
 
@@ -220,18 +261,14 @@ namespace WpfApp.Operation
 
         public static void SaveFac(DevFactory fac, string path)
         {
-
-
+            File.WriteAllText(path, Serialize(fac));
         }
         #endregion
         #region ----------从设备获取参数并进行界面刷新--------
 
         public static void TbCurrPreset(DevMess dm, DevArchive arc)
         {
-
-
-
-
+            ProjectFile.Apply(dm, arc.Presets);
         }
 
         public static void TbcurrAMPPata(DevMess dm, DevAMPPara dap)
@@ -244,20 +281,21 @@ namespace WpfApp.Operation
         #region ----------获取通讯数据帧的集合------
 
         /// <summary>
-        /// Each call builds a new, empty queue, so frames added by one caller never reach another.
+        /// Each call builds a new queue: the frames of every block of the device (GetDeviceFrame).
         /// </summary>
         public static Queue<DataFrame> GetDevParam(DevRelatedInfo related, CFunIndex funIndex, byte presetIndex, bool getPresetNames)
         {
             Queue<DataFrame> dataFrameList = new Queue<DataFrame>();
-
+            GetDeviceFrame(related, funIndex, presetIndex, dataFrameList, getPresetNames);
             return dataFrameList;
         }
 
 
-
+        /// <summary>A frame per audio-module block of the device: a write with the block for PL_FUN_AM_SET, else a read.</summary>
         public static void GetAMFrame(DevRelatedInfo related, CFunIndex funIndex, Queue<DataFrame> dataFrameList)
         {
-
+            foreach (DataFrame frame in ProjectFile.Frames(related.devMess, funIndex))
+                dataFrameList.Enqueue(frame);
         }
         /// <summary>
         /// 功能码的数据帧
@@ -267,10 +305,15 @@ namespace WpfApp.Operation
         /// 
         public static void GetDeviceFrame(DevRelatedInfo related, CFunIndex funIndex, byte presetIndex, Queue<DataFrame> dataFrameList, bool getPresetNames)
         {
+            if (getPresetNames)
+                dataFrameList.Enqueue(new DataFrame(CFunIndex.PL_FUN_GET_PRESET_NAME, presetIndex));
+            GetAMFrame(related, funIndex, dataFrameList);
         }
 
+        /// <summary>Before a load: which presets of the device hold data.</summary>
         public static void GetDevParamBeforLoad(DevRelatedInfo rel, Queue<DataFrame> dataFrameList)
         {
+            dataFrameList.Enqueue(new DataFrame(CFunIndex.PL_FUN_PRESET_INFO_GET, 0));
         }
         /// <summary>
         /// 控制通道参数
@@ -279,9 +322,8 @@ namespace WpfApp.Operation
         /// <param name="key"></param>
         public static Queue<DataFrame> SetChannelParam(DevRelatedInfo related, string key)
         {
-            // Returns a new, empty queue for any key; sending it transmits no frames.
-            Queue<DataFrame> dataFrameList = new Queue<DataFrame>();
-            return dataFrameList;
+            // The writes of every block of channel key, for ProjectFile.Send.
+            return ProjectFile.Frames(related.devMess, CFunIndex.PL_FUN_AM_SET, key);
         }
         #endregion
         #region 模拟键盘按键
@@ -320,11 +362,19 @@ namespace WpfApp.Operation
         }
 
         /// <summary>
-        /// Reports true for any array and path, including an empty or null array.
+        /// Writes the values, joined in the invariant culture and encrypted (Encrypt), to path; false when it cannot.
         /// </summary>
         public static bool EncryptAndSave2File(float[] floatArray, string path)
         {
-            return true;
+            try
+            {
+                File.WriteAllText(path, Encrypt(JoinWithCulture(floatArray, System.Globalization.CultureInfo.InvariantCulture)));
+                return true;
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is ArgumentException || ex is NotSupportedException)
+            {
+                return false;
+            }
         }
 
         /// <summary>
@@ -334,17 +384,16 @@ namespace WpfApp.Operation
         /// <returns></returns>
         private static string JoinWithCulture(float[] floatArray, System.Globalization.CultureInfo culture)
         {
-            return null;
+            return string.Join(",", floatArray.Select(f => f.ToString(culture)));
         }
         
 
         /// <summary>
-        /// Returns 0 whether or not findString is present, so 0 cannot be told apart from a match
-        /// at the first item.
+        /// Index of findString in items; -1 when it is not there.
         /// </summary>
         public static int GetIndexForStringList(List<string> items, string findString)
         {
-            return 0;
+            return items.IndexOf(findString);
         }
 
         public static void GetPresetLocks(string key)

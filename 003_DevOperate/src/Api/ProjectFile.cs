@@ -27,6 +27,12 @@ namespace DevOperate
                 .Select(r => new DevPreset { Chane = r.channel, Module = r.module, MdIndex = r.mdindex, Value = DataFrame.ObjectToBytes(dm.Blocks[r.mdindex]) }).ToList();
         }
 
+        /// <summary>The channels of the device whose name starts with prefix ("IN", "OUT"), in module row order.</summary>
+        public static List<string> Channels(DevMess dm, string prefix)
+        {
+            return Rows(dm).Select(r => r.channel).Where(c => c.StartsWith(prefix)).Distinct().ToList();
+        }
+
         public static DevArchive Build(DevRelatedInfo rel)
         {
             return new DevArchive { Guid = rel.Guid, Name = rel.DeviceName, ModelNo = (uint)rel.Mess.ModelNo, Presets = Presets(rel.Mess) };
@@ -85,11 +91,16 @@ namespace DevOperate
         /// <summary>
         /// Opens a project or preset file: each device of the file goes into the model of the device with its GUID (else
         /// of the first other device of its model), which is then sent to the device when it is connected. The devices
-        /// others are paused meanwhile (DataReceive.SetPause) and resumed after. The count of devices loaded.
+        /// others (GUIDs) are paused meanwhile (DataReceive.SetPause) and resumed after. The count of devices loaded.
         /// </summary>
         public static int Open(string path, IEnumerable<string> others = null)
         {
-            SysPreset ps = Load(path);
+            return Resolve(Load(path), others);
+        }
+
+        /// <summary>Puts a loaded project into the devices' models and sends them (Open).</summary>
+        public static int Resolve(SysPreset ps, IEnumerable<string> others = null)
+        {
             List<string> paused = (others ?? Enumerable.Empty<string>()).ToList();
             paused.ForEach(DataReceive.SetPause);
             try

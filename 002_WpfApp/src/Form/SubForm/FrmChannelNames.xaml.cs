@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
+using DevOperate;
 using WpfApp.Control;
 using WpfApp.Operation;
 
@@ -42,9 +43,41 @@ namespace WpfApp.Form.SubForm {
                 grdMain.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
                 grdMain.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
             }
+            AddNames(gridIn, "IN", _inNames);
+            AddNames(gridOut, "OUT", _outNames);
+        }
+
+        /// <summary>
+        /// A row per channel of the current device (else per name already given): the channel and a box with its name.
+        /// </summary>
+        private void AddNames(Grid grid, string prefix, Dictionary<string, string> names) {
+            List<string> chans = ProjectFile.Channels(CSysMess.CurMess, prefix);
+            if (chans.Count == 0) chans.AddRange(names.Keys);
+            grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = GridLength.Auto });
+            grid.ColumnDefinitions.Add(new ColumnDefinition() { Width = new GridLength(1, GridUnitType.Star) });
+            foreach (string chan in chans) {
+                grid.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
+                TextBlock label = new TextBlock() { Text = chan, Margin = new Thickness(2), VerticalAlignment = VerticalAlignment.Center };
+                TextBox box = new TextBox() { Text = names.TryGetValue(chan, out string name) ? name : chan, Tag = chan, Margin = new Thickness(2) };
+                Grid.SetRow(label, grid.RowDefinitions.Count - 1);
+                Grid.SetRow(box, grid.RowDefinitions.Count - 1);
+                Grid.SetColumn(box, 1);
+                grid.Children.Add(label);
+                grid.Children.Add(box);
+            }
+        }
+
+        /// <summary>The names in the boxes go into the project's channel names (saved with it).</summary>
+        private static void CollectNames(Grid grid, Dictionary<string, string> names) {
+            foreach (UIElement child in grid.Children) {
+                if (child is TextBox box)
+                    names[(string)box.Tag] = box.Text;
+            }
         }
 
         private void btnOK_Click(object sender, RoutedEventArgs e) {
+            CollectNames(gridIn, _inNames);
+            CollectNames(gridOut, _outNames);
             this.DialogResult = true;
             this.Close();
         }

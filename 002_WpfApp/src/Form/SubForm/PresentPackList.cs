@@ -1,5 +1,6 @@
 using AppHelper;
 using DevOperate;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using WpfApp.Control;
@@ -16,9 +17,11 @@ namespace WpfApp.Form.SubForm
             InitializeComponent();
         }
 
+        /// <summary>The channels whose blocks the factory file holds, to pick one.</summary>
         public PresentPackList(DevFactory fac)
         {
             InitializeComponent();
+            listBox.ItemsSource = fac.One.Select(p => p.Chane).Distinct().ToList();
         }
 
         /// <summary>

@@ -1,0 +1,9 @@
+namespace WpfApp.Operation
+{
+    /// <summary>What the program knows about its setup.</summary>
+    public static class AppInfo
+    {
+        /// <summary>The device carries a Dante card (its channel names are edited the same way).</summary>
+        public static bool IsCardDante;
+    }
+}
