@@ -172,6 +172,12 @@ namespace DevOperate
             obj.Data = data.Data;
         }
 
+        /// <summary>Keeps the device's lock state in its model when an answer says it changed.</summary>
+        private static void SetLocked(string key, bool locked, bool done)
+        {
+            if (done && key != null && CSysMess.GuidAndMess.TryGetValue(key, out DevMess dm)) dm.i_activelock = locked;
+        }
+
         /// <summary>
         /// T is unconstrained, so any object type, reference or value, can be passed in.
         /// </summary>
@@ -447,16 +453,19 @@ namespace DevOperate
                 case CFunIndex.PL_FUN_DEVICE_LOCK_STATE_GET:
                     ProDeviceLockStatus lck = new ProDeviceLockStatus();
                     RestoreObject(lck, buf, offset);
+                    SetLocked(key, lck.IsLocked != 0, true);
                     DeviceLockGetStatus?.Invoke(key, lck);
                     break;
                 case CFunIndex.PL_FUN_DEVICE_LOCK_SET:
                     LockSetMode lsm = new LockSetMode();
                     RestoreObject(lsm, buf, offset);
+                    SetLocked(key, true, lsm.Result == 0);
                     DeviceLockSetAckEvents?.Invoke(key, lsm.Result);
                     break;
                 case CFunIndex.PL_FUN_DEVICE_LOCK_UNCLOCK:
                     DevOperate.MessageClass.DeviceLock_UnlockAck unlock = new DevOperate.MessageClass.DeviceLock_UnlockAck();
                     RestoreObject(unlock, buf, offset);
+                    SetLocked(key, false, unlock.Result == 0);
                     Inst.UnLockAckEvents?.Invoke(key, unlock);
                     break;
                 case CFunIndex.PL_FUN_FIR_PARAM_GET:

@@ -13,6 +13,8 @@ namespace DevOperate
         public Dictionary<ushort, object> Blocks = new Dictionary<ushort, object>();
         /// <summary>Presets that hold data (PL_FUN_PRESET_INFO_GET), one bit each.</summary>
         public bool[] PresetValid = new bool[32];
+        /// <summary>The device is locked with a password (lock state, lock and unlock answers; FrmDeviceLockUnLock).</summary>
+        public bool i_activelock;
         /// <summary>Address, preset and product of the device (DevUdp.rxc_device_init).</summary>
         public BaseMode pBim = new BaseMode();
         /// <summary>The channel link groups of all devices (CSysMess.GroupList).</summary>

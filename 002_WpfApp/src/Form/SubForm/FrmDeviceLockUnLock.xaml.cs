@@ -31,9 +31,12 @@ namespace WpfApp.Form.SubForm
         /// dm.i_activelock chooses between the two titles; the lock and unlock paths otherwise
         /// share one dialog.
         /// </summary>
+        private DevMess dm;
+
         public FrmDeviceLockUnLock(DevRelatedInfo related, DevMess dm)
         {
             InitializeComponent();
+            this.dm = dm;
 
             // The handler stays subscribed to the shared DataReceive for as long as that object
             // lives.
@@ -80,6 +83,11 @@ namespace WpfApp.Form.SubForm
 
         private void btnOK_Click(object sender, System.Windows.RoutedEventArgs e)
         {
+            // A locked device is unlocked with the password, an unlocked one locked with it; the device checks it.
+            if (dm != null && dm.i_activelock)
+                Para.DeviceUnLock(tbxPwd.Password);
+            else
+                Para.DeviceLock(tbxPwd.Password);
             this.DialogResult = true;
             this.Close();
         }

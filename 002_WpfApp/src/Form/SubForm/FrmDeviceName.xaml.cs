@@ -49,15 +49,11 @@ namespace WpfApp.Form.SubForm
         private void btnUpdateName_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             // Writes straight into the shared Para.rel, so the new values apply without any
-            // further confirmation.
+            // further confirmation; the name goes to the device.
             Para.rel.name = txtDeviceName.Text;
             Para.rel.DeviceGroup = txtDeviceGroup.Text;
             Para.rel.FactoryName = txtFactoryName.Text;
-
-            // Picks devLst[0] when its first channel has a nonzero localSelfIndex, otherwise the
-            // last link group whose first channel is LinkConst.mFAZ. Needs devLst and every
-            // inspected chans to be non-empty.
-            DevOperate.DevLinkGroup faz = DevOperate.Para.devLst[0].chans.First().localSelfIndex != 0 ? DevOperate.Para.devLst[0] : DevOperate.Para.devLst[0].linkGroup.FindLast(g => g.chans.First().localSelfIndex == DevOperate.LinkConst.mFAZ);
+            Para.SaveDeviceName();
 
             this.Close();
         }
