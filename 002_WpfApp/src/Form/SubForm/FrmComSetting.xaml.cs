@@ -15,6 +15,9 @@ namespace WpfApp.Form.SubForm
     {
         public bool returnResult = false;
 
+        /// <summary>The baud rates offered for RS232 and RS485.</summary>
+        private static readonly int[] Bauds = { 2400, 4800, 9600, 19200, 38400, 57600, 115200 };
+
         public FrmComSetting()
         {
             InitializeComponent();
@@ -42,7 +45,8 @@ namespace WpfApp.Form.SubForm
             }
 
             // Callers read returnResult after Close to tell OK from Cancel, since this dialog does
-            // not set DialogResult.
+            // not set DialogResult. The RS232 rate is the system's COM baud rate.
+            DevOperate.CSysMess.BaudRate = (int)comBaute.SelectedItem;
             returnResult = true;
             this.Close();
         }
@@ -62,6 +66,12 @@ namespace WpfApp.Form.SubForm
             //波特率
             txtBaute.Text = App.CommonLanguage.GetMessage("Com_Setting_Baute");
             txtBaute485.Text = App.CommonLanguage.GetMessage("Com_Setting_Baute485");
+            foreach (int baud in Bauds)
+            {
+                comBaute.Items.Add(baud);
+                comBaute485.Items.Add(baud);
+            }
+            comBaute.SelectedItem = DevOperate.CSysMess.BaudRate;
         }
     }
 }
