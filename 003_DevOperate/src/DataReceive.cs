@@ -445,6 +445,12 @@ namespace DevOperate
                     RestoreObject(mic, buf, offset);
                     ReadCameraTrackMic?.Invoke(mic);
                     break;
+                case CFunIndex.PL_FUN_OPERATION_MODE_GET:
+                    ReadWorkModeEvents?.Invoke(key, 0);
+                    break;
+                case CFunIndex.PL_FUN_STBY_ACT_TYPE_GET:
+                    ReadStByActEvents?.Invoke(key, 0);
+                    break;
                 case CFunIndex.PL_FUN_REMOTE_CTRL_GET:
                     ProRemoteCtrl re = new ProRemoteCtrl();
                     RestoreObject(re, buf, offset);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Linq;
 using System.Threading;
 using DeviceSim;
@@ -58,6 +59,36 @@ namespace DevOperate.Tests
             Assert.True(Para.DeviceUnLock("1234"));
             WaitFor(() => !rel.Mess.i_activelock);
             Assert.False(rel.Mess.i_activelock);
+        }
+        [Fact]
+        public void MainWindowReadsAnswerWithWorkModeAndRemoteControl()
+        {
+            DevRelatedInfo rel = Connected(29);
+            var modes = new BlockingCollection<string>();
+            var remotes = new BlockingCollection<ProRemoteCtrl>();
+            DataReceive.AckEvents onMode = (k, err) => modes.Add(k);
+            DataReceive.ReadRemoteCtrlFunc onRemote = (k, r) => remotes.Add(r);
+            DataReceive.ReadWorkModeEvents += onMode;
+            DataReceive.ReadRemoteCtrl += onRemote;
+            try
+            {
+                var dt = new DataReadTask();
+                Assert.True(rel.SendCmd(ProtocolNode.Set_WorkMode_Single((int)ProWorkMode.Matrix), rel.Mess));
+                Assert.True(dt.GetWorkMode(rel.Guid));
+                Assert.True(modes.TryTake(out string key, 5000));
+                Assert.Equal(rel.Guid, key);
+
+                Assert.True(DevCmd.Send(rel.Guid, CFunIndex.PL_FUN_REMOTE_CTRL_SET, 0, new ProRemoteCtrl { IshardRightEnble = 1, Mic = 3 }));
+                Assert.True(dt.GetRemoteCtrl(rel.Guid));
+                Assert.True(remotes.TryTake(out ProRemoteCtrl back, 5000));
+                Assert.Equal(1, back.IshardRightEnble);
+                Assert.Equal(3, back.Mic);
+            }
+            finally
+            {
+                DataReceive.ReadWorkModeEvents -= onMode;
+                DataReceive.ReadRemoteCtrl -= onRemote;
+            }
         }
     }
 }
