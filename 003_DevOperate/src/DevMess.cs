@@ -22,5 +22,7 @@ namespace DevOperate
         public MessageObjs.DevMessType MessType;
         /// <summary>The same value as GUID.</summary>
         public string Guid { get { return GUID; } }
+        /// <summary>The root of the amplifier pages' text commands and states ("KEYROOT_COM_STANBY_SET(0x02)"): the GUID.</summary>
+        public string KeyRoot { get { return GUID; } }
     }
 }

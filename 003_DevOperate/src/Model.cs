@@ -35,6 +35,8 @@ namespace DevOperate
         public DevMess devMess { get { return Mess; } set { Mess = value; } }
         /// <summary>The device as DevUdp addresses it: its session key.</summary>
         public string PDevice { get { return Guid; } }
+        /// <summary>The amplifier input page's commands to this device.</summary>
+        public DataCtrl dataCtrl { get { return new DataCtrl { Key = Guid }; } }
 
         /// <summary>Sends a command to this device.</summary>
         public bool SendCmd(DataFrame cmd, DevMess dm)

@@ -1,0 +1,84 @@
+using System;
+using System.Linq;
+using System.Threading;
+using DeviceSim;
+using DevOperate;
+using Xunit;
+
+namespace DevOperate.Tests
+{
+    /// <summary>The amplifier (NPA) pages' text commands, through the core to the stand-in and read back.</summary>
+    public class G17Tests : IDisposable
+    {
+        private Device dev;
+
+        public G17Tests()
+        {
+            CSysMess.LoadProductData();
+        }
+
+        public void Dispose()
+        {
+            TcpOpr.AllTaskClose();
+            dev?.Stop();
+        }
+
+        private static void WaitFor(Func<bool> done)
+        {
+            for (int i = 0; i < 50 && !done(); i++) Thread.Sleep(100);
+        }
+
+        private DevRelatedInfo Connected()
+        {
+            dev = new Device("NPA-29", 0, 0, 29);
+            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
+            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "NPA", ProductId = 29 }, null, null);
+            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+            return rel;
+        }
+
+        [Fact]
+        public void StandbyAndPowerLedReachDeviceAndReadBack()
+        {
+            DevRelatedInfo rel = Connected();
+            Assert.True(Message.Ach.Manage.ContainsKey("127.0.0.1"));
+            Message mim = Message.Ach.Manage.GetClient(rel.IP);
+            Assert.Equal("", Message.Ach.Manage.GetState(rel.Mess.KeyRoot + "_COM_STANBY_SET"));
+
+            Assert.True(mim.Send(rel.Mess.KeyRoot + "_COM_STANBY_SET(0x04)"));
+            Assert.True(mim.Send(rel.Mess.KeyRoot + "_SET_364(0x01)"));
+            WaitFor(() => Message.Ach.Manage.GetState(rel.Mess.KeyRoot + "_SET_364") != "");
+            lock (dev.Blocks)
+            {
+                Assert.Equal(new byte[] { 4 }, dev.Blocks[(0, (ushort)CFunIndex.PL_FUN_WORK_STATUS_SET)]);
+                Assert.Equal(new byte[] { 1 }, dev.Blocks[(0, (ushort)CFunIndex.PL_FUN_PWR_LED_STATUS_SET)]);
+            }
+            Assert.Equal("04", Message.Ach.Manage.GetState(rel.Mess.KeyRoot + "_COM_STANBY_SET").Split(',')[0]);
+            Assert.Equal("01", Message.Ach.Manage.GetState(rel.Mess.KeyRoot + "_SET_364"));
+
+            // A command the channel doesn't know is not sent.
+            Assert.False(mim.Send(rel.Mess.KeyRoot + "_SET_999(0x01)"));
+        }
+
+        [Fact]
+        public void InputGainMuteAndPhaseReachDeviceAndReadBack()
+        {
+            DevRelatedInfo rel = Connected();
+            ushort md = CSysMess.ModuleDt[29].First(r => r.module == "GAIN" && r.channel == "IN2").mdindex;
+            Assert.True(rel.dataCtrl.WriteCmd(0, "set ChaDgvIn02 -6.5\r\n"));
+            Assert.True(rel.dataCtrl.SetMute(1, "Ch2", 0));
+            Assert.True(rel.dataCtrl.SetPhase(1, "Ch2", 0));
+            Assert.False(rel.dataCtrl.SetMute(1, "Ch9", 0));
+
+            // Clear the model's block, then read the device's block back into it.
+            ProGain gain = (ProGain)rel.Mess.Blocks[md];
+            gain.Gain = 0; gain.Mute = 0; gain.Phase = 0;
+            Thread.Sleep(300);
+            DevCmd.Send(rel.Guid, CFunIndex.PL_FUN_AM_GET, md);
+            WaitFor(() => gain.Phase == 1);
+            Assert.Equal(-6.5f, gain.Gain);
+            Assert.Equal(1, gain.Mute);
+            Assert.Equal(1, gain.Phase);
+        }
+    }
+}
