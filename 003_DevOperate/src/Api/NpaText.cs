@@ -58,6 +58,12 @@ namespace DevOperate
         }
     }
 
+    /// <summary>The master gain of an amplifier (dB).</summary>
+    public class Gain
+    {
+        public float Val;
+    }
+
     /// <summary>The amplifier input page's commands to one device (its key): text commands and the input channels' gain block ("Ch1" = IN1).</summary>
     public class DataCtrl
     {
