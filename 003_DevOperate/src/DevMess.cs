@@ -24,5 +24,7 @@ namespace DevOperate
         public string Guid { get { return GUID; } }
         /// <summary>The root of the amplifier pages' text commands and states ("KEYROOT_COM_STANBY_SET(0x02)"): the GUID.</summary>
         public string KeyRoot { get { return GUID; } }
+        /// <summary>The auto-mix switches of the inputs, by channel (the home page).</summary>
+        public Dictionary<string, ProAutoMix> ProAutoMixMap { get { return ProAutoMix.Map(this); } }
     }
 }
