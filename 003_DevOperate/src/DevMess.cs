@@ -26,5 +26,10 @@ namespace DevOperate
         public string KeyRoot { get { return GUID; } }
         /// <summary>The auto-mix switches of the inputs, by channel (the home page).</summary>
         public Dictionary<string, ProAutoMix> ProAutoMixMap { get { return ProAutoMix.Map(this); } }
+        /// <summary>The matrices and their mixer blocks (the home page): input mixer, pre-amp mixer, pre-stage mixer.</summary>
+        public List<MatrixInfo> matrixList { get { return MatrixInfo.List(this); } }
+        public Dictionary<string, ProMixer> InputMixerMap { get { return MatrixInfo.MixerMap(this, 0); } }
+        public Dictionary<string, ProMixer> ProcFrgPaMixerMap { get { return MatrixInfo.MixerMap(this, 1); } }
+        public Dictionary<string, ProMixer> ProcFrgMixerMap { get { return MatrixInfo.MixerMap(this, 2); } }
     }
 }

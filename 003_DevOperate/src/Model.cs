@@ -22,6 +22,9 @@ namespace DevOperate
         public int rel;
         public int blk;
         public bool IsRefreshed;
+        /// <summary>The home page follows this device's changes: its channel blocks and its overview.</summary>
+        public bool RefreshChannel = true;
+        public bool RefreshHomePage = true;
         /// <summary>Position of the channel of the block last changed among the rows of its module (CSysMess.DMChanged).</summary>
         public int ChannelIndex;
         public string DeviceGroup;

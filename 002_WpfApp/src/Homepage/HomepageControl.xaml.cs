@@ -51,16 +51,126 @@ namespace WpfApp.Homepage
             }
         }
 
+        /// <summary>
+        /// Builds the channel blocks when another device (or product) is shown, then shows each channel's
+        /// gain and stages as the device model holds them.
+        /// </summary>
         public void ResetChannel(DevMess dm)
         {
+            if (dm == null)
+            {
+                return;
+            }
+            if (builtFor != dm.GUID + "/" + dm.ModelNo)
+            {
+                builtFor = dm.GUID + "/" + dm.ModelNo;
+                BuildChannels(dm);
+            }
+            foreach (string chan in InputControlMap.Keys.Concat(OutputControlMap.Keys).Distinct().ToList())
+            {
+                ResetInputOutputGain(chan);
+                ResetEQ(chan);
+                ResetNewFIR(chan);
+                ProRmsDrc comp = HomeRules.Block<ProRmsDrc>(dm, "COMP", chan);
+                if (comp != null)
+                {
+                    ResetCompLine(chan, comp.Ratio, comp.Threshold, 0, 0, 0, comp.Bypass == 0);
+                }
+                ProDelay delay = HomeRules.Block<ProDelay>(dm, "DELAY", chan);
+                if (delay != null)
+                {
+                    ResetDelay(chan, delay.Bypass == 0, delay.Delay);
+                }
+                ProFeedBack afc = HomeRules.Block<ProFeedBack>(dm, "AFC", chan);
+                if (afc != null)
+                {
+                    ResetAFC(chan, afc.Enable != 0, afc.Mode);
+                }
+            }
         }
 
+        private string builtFor;
+
+        private void BuildChannels(DevMess dm)
+        {
+            InputControlMap.Clear();
+            OutputControlMap.Clear();
+            AutoControlMap.Clear();
+            GPAControlMap.Clear();
+            OutputNameBdMap.Clear();
+            OutputNameMap.Clear();
+            pnlIn.Children.Clear();
+            ClearRows(grdOut);
+            ClearRows(grdGPA);
+            Dictionary<string, ProAutoMix> autoMix = dm.ProAutoMixMap;
+            foreach (string chan in HomeRules.Channels(dm, "IN"))
+            {
+                InputControlMap[chan] = new InputControl(chan);
+                pnlIn.Children.Add(InputControlMap[chan]);
+                if (autoMix.ContainsKey(chan))
+                {
+                    AutoControlMap[chan] = new AutoMixControl();
+                    pnlIn.Children.Add(AutoControlMap[chan]);
+                }
+            }
+            foreach (string chan in HomeRules.Channels(dm, "OUT"))
+            {
+                OutputNameMap[chan] = new TextBlock();
+                OutputNameBdMap[chan] = new Border { Child = OutputNameMap[chan] };
+                OutputControlMap[chan] = new OutputControl(chan);
+                AddRow(grdOut, new StackPanel { Children = { OutputNameBdMap[chan], OutputControlMap[chan] } });
+                if (DevCmd.Row(dm, "FIR", chan) != null)
+                {
+                    GPAControlMap[chan] = new GPAControl();
+                    AddRow(grdGPA, GPAControlMap[chan]);
+                }
+            }
+            ResetAutoMix();
+            ResetChannelNames();
+        }
+
+        private static void ClearRows(Grid grd)
+        {
+            grd.Children.Clear();
+            grd.RowDefinitions.Clear();
+        }
+
+        private static void AddRow(Grid grd, UIElement element)
+        {
+            grd.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            Grid.SetRow(element, grd.RowDefinitions.Count - 1);
+            grd.Children.Add(element);
+        }
+
+        /// <summary>The page follows the selected device's changes (they come on the thread that sent or received them).</summary>
         private void Homepage_Loaded(object sender, RoutedEventArgs e)
         {
+            Common.gridLock = grdLock;
+            CSysMess.CurDeviceChanged -= CSysMess_Changed;
+            CSysMess.CurDMChanged -= CSysMess_Changed;
+            CSysMess.CurDeviceChanged += CSysMess_Changed;
+            CSysMess.CurDMChanged += CSysMess_Changed;
+            ResetLockIcon();
+            CSysMess_Changed(CSysMess.CurDm?.GUID, CSysMess.CurDevRelated, CSysMess.CurDm);
         }
 
+        private void CSysMess_Changed(string guid, DevRelatedInfo rel, DevMess dm)
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (rel != null && dm != null && dm == CSysMess.CurDm)
+                {
+                    CSysMess_CurDMChanged(guid, rel, dm);
+                }
+            }));
+        }
+
+        /// <summary>A locked page takes no clicks on its blocks.</summary>
         public void SetLock(bool islock)
         {
+            CSysMess.PresetLockStatus.IsLocked = islock;
+            grdBody.IsEnabled = !islock;
+            ResetLockIcon();
         }
 
         private static bool GetIsInLock()
@@ -103,10 +213,20 @@ namespace WpfApp.Homepage
 
         public void ResetNGLine(string chan, double value, double min, double max, bool enabled)
         {
+            if (InputControlMap.ContainsKey(chan))
+            {
+                InputControlMap[chan].SetStatus("NG", enabled, "NG " + value.ToString("0.0"));
+            }
         }
 
+        /// <summary>Shows the gain the device model holds for the channel.</summary>
         public void ResetInputOutputGain(string chan)
         {
+            ProGain gain = HomeRules.Block<ProGain>(ViewModel.GetInstance().CurDevice, "GAIN", chan);
+            if (gain != null)
+            {
+                ResetInputOutput(chan, gain.Gain);
+            }
         }
 
         /// <summary>
@@ -138,6 +258,7 @@ namespace WpfApp.Homepage
 
         public void ResetLockIcon()
         {
+            grdLock.Background = SelectableButtonCache.GetInstance().GetIsLock(grdLock) ? Brushes.OrangeRed : Brushes.LightGray;
         }
 
         public void ResetAFC(string chan, bool enabled, uint level)
@@ -166,6 +287,10 @@ namespace WpfApp.Homepage
 
         public void ResetExtendLine(string chan, double ratio, double value, double knee, double min, double max, bool enabled)
         {
+            if (InputControlMap.ContainsKey(chan))
+            {
+                InputControlMap[chan].SetStatus("EXP", enabled);
+            }
         }
 
         /// <summary>
@@ -189,10 +314,19 @@ namespace WpfApp.Homepage
 
         public void ResetAGCLine(string chan, double ratio, double AttackThrd, double TargetThrd, double min, double max, bool enabled)
         {
+            if (InputControlMap.ContainsKey(chan))
+            {
+                InputControlMap[chan].SetStatus("AGC", enabled);
+            }
         }
 
         public void ResetLimitLine(string chan, double ratio, double comp, double knee, double clip, double min, double max, bool compEnabled, bool clipEnable)
         {
+            if (OutputControlMap.ContainsKey(chan))
+            {
+                OutputControlMap[chan].SetComp(compEnabled);
+                OutputControlMap[chan].SetLimit(chan, clipEnable, clip);
+            }
         }
 
         /// <summary>
@@ -285,16 +419,80 @@ namespace WpfApp.Homepage
                 new List<List<string>> { vm.CurDevice.matrixList[4].InputChanList }, 1, Common.GetOutputChan(OutputType.Preout1));
         }
 
+        /// <summary>
+        /// Draws a bridge / parallel stage: merged (bridge), every input goes to out0; else each input to its own row.
+        /// The stage's mode control shows out0.
+        /// </summary>
         private void DrawBridgeOrPrallel(Grid mainGrid, FrameworkElement middleCtrl, FrameworkElement rightCtrl, DevMess mess, int rowcnt, List<List<string>> list, int i1, string out0)
         {
+            NPAControl npa = rightCtrl as NPAControl;
+            bool merge = npa != null && npa.WorkMode == ProWorkMode.merge;
+            if (npa != null)
+            {
+                npa.chan = out0;
+            }
+            List<string> chans = list[i1 - 1];
+            DrawCells(mainGrid, rowcnt, chans.Count, (r, c) => merge ? r == 0 : r == c, null);
+            middleCtrl.Visibility = Visibility.Visible;
         }
 
+        /// <summary>Draws the matrix: a cell per output row and input column, lit where the point is on (not muted).</summary>
         public static void DrawMatrix(Grid grd, DevMess mess, int rowcnt, List<string> chanlist, Dictionary<string, ProMixer> mixerList, int matrixIndex)
         {
+            DrawCells(grd, rowcnt, chanlist.Count, (r, c) =>
+            {
+                ProMixer mixer = HomeRules.MixerPoint(mixerList, r, c, chanlist.Count, out int index);
+                return mixer != null && mixer.Mute[index] == 0;
+            }, (r, c) => new int[] { matrixIndex, r, c });
         }
 
+        private static void DrawCells(Grid grd, int rowcnt, int colcnt, Func<int, int, bool> on, Func<int, int, object> tag)
+        {
+            grd.Children.Clear();
+            grd.RowDefinitions.Clear();
+            grd.ColumnDefinitions.Clear();
+            for (int r = 0; r < rowcnt; r++)
+            {
+                grd.RowDefinitions.Add(new RowDefinition());
+            }
+            for (int c = 0; c < colcnt; c++)
+            {
+                grd.ColumnDefinitions.Add(new ColumnDefinition());
+            }
+            for (int r = 0; r < rowcnt; r++)
+            {
+                for (int c = 0; c < colcnt; c++)
+                {
+                    Border cell = new Border { Width = 12, Height = 12, Margin = new Thickness(1), Background = on(r, c) ? Brushes.LimeGreen : Brushes.DimGray, Tag = tag?.Invoke(r, c) };
+                    Grid.SetRow(cell, r);
+                    Grid.SetColumn(cell, c);
+                    grd.Children.Add(cell);
+                }
+            }
+        }
+
+        /// <summary>A click on a matrix point switches it and sends the mixer block to the device.</summary>
         private void grdMatrix_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            Border cell = e.OriginalSource as Border;
+            int[] point = cell?.Tag as int[];
+            DevMess dm = ViewModel.GetInstance().CurDevice;
+            if (point == null || dm == null || GetIsInLock())
+            {
+                return;
+            }
+            MatrixInfo matrix = dm.matrixList[point[0]];
+            Dictionary<string, ProMixer> map = MatrixInfo.MixerMap(dm, point[0]);
+            ProMixer mixer = HomeRules.MixerPoint(map, point[1], point[2], matrix.InputChanList.Count, out int index);
+            if (mixer == null)
+            {
+                return;
+            }
+            mixer.Mute[index] = (byte)(mixer.Mute[index] == 0 ? 1 : 0);
+            if (DevCmd.SendBlock(dm, matrix.MdIndex, mixer))
+            {
+                cell.Background = mixer.Mute[index] == 0 ? Brushes.LimeGreen : Brushes.DimGray;
+            }
         }
 
         internal void ResetInputOutput()
@@ -304,14 +502,26 @@ namespace WpfApp.Homepage
 
         private void grdLock_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
+            SetLock(!SelectableButtonCache.GetInstance().GetIsLock(grdLock));
         }
 
+        /// <summary>Each auto-mix block shows whether its channel mixes automatically.</summary>
         private void ResetAutoMixPanel()
         {
+            Dictionary<string, ProAutoMix> map = ViewModel.GetInstance().CurDevice.ProAutoMixMap;
+            AutoControlMap.Each(auto =>
+            {
+                bool enabled = map.ContainsKey(auto.Key) && map[auto.Key].Enabled;
+                auto.Value.borderAuto.Visibility = enabled ? Visibility.Visible : Visibility.Collapsed;
+                auto.Value.bdOffAuto.Visibility = enabled ? Visibility.Collapsed : Visibility.Visible;
+            });
         }
 
         private void ResetChannelNames()
         {
+            InputControlMap.Values.Each(ic => ic.SetName());
+            OutputControlMap.Values.Each(oc => oc.SetName());
+            OutputNameMap.Each(name => name.Value.Text = ChannelNameMgt.GetInstance().GetDisplayChanName(name.Key));
         }
     }
 }

@@ -26,5 +26,24 @@ namespace WpfApp
                 box.Text = v.ToString();
             };
         }
+
+        /// <summary>The home page's lock grid: the input and output blocks share its lock state.</summary>
+        public static FrameworkElement gridLock;
+
+        public static bool IsInputChan(string chan)
+        {
+            return chan != null && (chan.StartsWith("IN") || chan.StartsWith("CH"));
+        }
+
+        public static bool IsOutputChan(string chan)
+        {
+            return chan != null && chan.StartsWith("OUT");
+        }
+
+        /// <summary>The output channel a pre-out feeds: Preout0 is OUT1.</summary>
+        public static string GetOutputChan(OutputType type)
+        {
+            return "OUT" + ((int)type + 1);
+        }
     }
 }
