@@ -56,8 +56,34 @@ namespace DevOperate.Tests
             Assert.Equal("04", Message.Ach.Manage.GetState(rel.Mess.KeyRoot + "_COM_STANBY_SET").Split(',')[0]);
             Assert.Equal("01", Message.Ach.Manage.GetState(rel.Mess.KeyRoot + "_SET_364"));
 
+            // A mark has no state to read.
+            Assert.True(mim.Send(rel.Mess.KeyRoot + "_SET_361(*)"));
+            WaitFor(() => { lock (dev.Blocks) return dev.Blocks.ContainsKey((0, (ushort)CFunIndex.PL_FUN_DEVICE_MARK)); });
+            lock (dev.Blocks) Assert.Equal(new byte[] { 1 }, dev.Blocks[(0, (ushort)CFunIndex.PL_FUN_DEVICE_MARK)]);
+
             // A command the channel doesn't know is not sent.
             Assert.False(mim.Send(rel.Mess.KeyRoot + "_SET_999(0x01)"));
+        }
+
+        [Fact]
+        public void AmpChannelLimitsAndModesReachDeviceAndReadBack()
+        {
+            DevRelatedInfo rel = Connected();
+            CSysMess.CurMess = rel.Mess;
+            CSysMess.CurDevRel = rel;
+            ushort md = CSysMess.ModuleDt[29].First(r => r.module == "GAIN" && r.channel == "OUT2").mdindex;
+            Assert.Equal(0, CSysMess.p_wndSfm.SetChannelPowerLimit("CH2", 350));
+            Assert.Equal(0, CSysMess.p_wndSfm.SetChannelIMod("CH2", 1));
+            // the NPA has two channels
+            Assert.Equal(-1, CSysMess.p_wndSfm.SetChannelPowerLimit("CH3", 350));
+
+            // a read of the limit is answered with what the device holds for that channel
+            Assert.True(DevCmd.Send(rel.Guid, CFunIndex.PL_FUN_POWER_LIMIT_GET, md));
+            DataFrame answer = null;
+            WaitFor(() => (answer = TcpOpr.DevFrameList[rel.Guid].LastOrDefault(f => f.Fun == CFunIndex.PL_FUN_POWER_LIMIT_GET)) != null);
+            Assert.Equal(md, answer.MdIndex);
+            Assert.Equal(350u, BitConverter.ToUInt32(answer.Data, 0));
+            lock (dev.Blocks) Assert.Equal(new byte[] { 1 }, dev.Blocks[(md, (ushort)CFunIndex.PL_FUN_IMPEDANCE_SET)]);
         }
 
         [Fact]

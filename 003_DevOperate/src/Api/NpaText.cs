@@ -8,20 +8,22 @@ namespace DevOperate
 {
     /// <summary>
     /// The amplifier (NPA) pages' text commands, each mapped to a frame of the one core (DevCmd):
-    /// "KEYROOT_COM_STANBY_SET(0x02)" work / standby, "KEYROOT_SET_364(0x01)" power LED, "set ChaDgvIn03 2.5" input gain.
+    /// "KEYROOT_COM_STANBY_SET(0x02)" work / standby, "KEYROOT_SET_364(0x01)" power LED, "KEYROOT_SET_361(*)" marks the
+    /// device, "set ChaDgvIn03 2.5" input gain.
     /// </summary>
     public static class NpaText
     {
-        private static readonly Regex Code = new Regex(@"^(?<key>.+)_(?<cmd>COM_STANBY_SET|SET_364)\((?<val>0x[0-9A-Fa-f]+|\d+)\)$");
+        private static readonly Regex Code = new Regex(@"^(?<key>.+)_(?<cmd>COM_STANBY_SET|SET_364|SET_361)\((?<val>0x[0-9A-Fa-f]+|\d+|\*)\)$");
         private static readonly Regex Set = new Regex(@"^set ChaDgvIn(?<ch>\d+) (?<val>-?[\d.]+)\s*$");
 
-        /// <summary>The set and get function codes of each state name.</summary>
+        /// <summary>The set and get function codes of each state name (a mark has no get).</summary>
         private static CFunIndex[] Funs(string cmd)
         {
             switch (cmd)
             {
                 case "COM_STANBY_SET": return new[] { CFunIndex.PL_FUN_WORK_STATUS_SET, CFunIndex.PL_FUN_WORK_STATUS_GET };
                 case "SET_364": return new[] { CFunIndex.PL_FUN_PWR_LED_STATUS_SET, CFunIndex.PL_FUN_PWR_LED_STATUS_GET };
+                case "SET_361": return new[] { CFunIndex.PL_FUN_DEVICE_MARK };
                 default: return null;
             }
         }
@@ -33,10 +35,10 @@ namespace DevOperate
             if (m.Success)
             {
                 string val = m.Groups["val"].Value;
-                byte b = val.StartsWith("0x") ? byte.Parse(val.Substring(2), NumberStyles.HexNumber) : byte.Parse(val);
+                byte b = val == "*" ? (byte)1 : val.StartsWith("0x") ? byte.Parse(val.Substring(2), NumberStyles.HexNumber) : byte.Parse(val);
                 CFunIndex[] funs = Funs(m.Groups["cmd"].Value);
                 key = m.Groups["key"].Value;
-                return DevCmd.Send(key, new DataFrame(funs[0], 0, new[] { b })) && DevCmd.Send(key, funs[1], 0);
+                return DevCmd.Send(key, new DataFrame(funs[0], 0, new[] { b })) && (funs.Length < 2 || DevCmd.Send(key, funs[1], 0));
             }
             m = Set.Match(text);
             if (m.Success)
@@ -52,7 +54,7 @@ namespace DevOperate
         {
             int cut = state.IndexOf('_');
             CFunIndex[] funs = cut < 0 ? null : Funs(state.Substring(cut + 1));
-            if (funs == null || !TcpOpr.DevFrameList.TryGetValue(state.Substring(0, cut), out ConcurrentQueue<DataFrame> frames)) return "";
+            if (funs == null || funs.Length < 2 || !TcpOpr.DevFrameList.TryGetValue(state.Substring(0, cut), out ConcurrentQueue<DataFrame> frames)) return "";
             DataFrame last = frames.LastOrDefault(f => f.Fun == funs[1]);
             return last == null ? "" : string.Join(",", last.Data.Select(b => b.ToString("X2")));
         }
