@@ -36,6 +36,7 @@ namespace DevOperate
         public string name { get { return DeviceName; } set { DeviceName = value; } }
         public string Name { get { return DeviceName; } set { DeviceName = value; } }
         public DevMess devMess { get { return Mess; } set { Mess = value; } }
+        public DevMess CurMess { get { return Mess; } }
         /// <summary>The device as DevUdp addresses it: its session key.</summary>
         public string PDevice { get { return Guid; } }
         /// <summary>The amplifier input page's commands to this device.</summary>

@@ -66,6 +66,27 @@ namespace WpfApp.Control
         {
         }
 
+        /// <summary>Takes the parts from the template and follows their clicks and the slider.</summary>
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            if (_btnMute != null)
+            {
+                ResetButton();
+            }
+            _slider = (NewStyleSlider)GetTemplateChild("slider");
+            _borderGain = (MyGrid)GetTemplateChild("borderGain");
+            _txtChannel = (TextBlock)GetTemplateChild("txtChannel");
+            _btnPhase = (SelectableButton)GetTemplateChild("btnPhase");
+            _btnMute = (SelectableButton)GetTemplateChild("btnMute");
+            CSysMess.CurLanguageChanged += CSysMess_CurLanguageChanged;
+            btnMute.Click += btnMute_Click;
+            btnPhase.Click += btnPhase_Click;
+            slider.SliderValueChanged += slMainGain_SliderValueChanged;
+            this.MouseEnter += MyChannelControl_MouseEnter;
+            this.MouseLeave += MyChannelControl_MouseLeave;
+        }
+
         public string Channel { get; set; }
         public string ChannelType { get; set; }
 
