@@ -24,5 +24,14 @@ namespace DevOperate
         public MessageObjs.DevMessType MessType;
         /// <summary>The same value as GUID.</summary>
         public string Guid { get { return GUID; } }
+        /// <summary>The root of the amplifier pages' text commands and states ("KEYROOT_COM_STANBY_SET(0x02)"): the GUID.</summary>
+        public string KeyRoot { get { return GUID; } }
+        /// <summary>The auto-mix switches of the inputs, by channel (the home page).</summary>
+        public Dictionary<string, ProAutoMix> ProAutoMixMap { get { return ProAutoMix.Map(this); } }
+        /// <summary>The matrices and their mixer blocks (the home page): input mixer, pre-amp mixer, pre-stage mixer.</summary>
+        public List<MatrixInfo> matrixList { get { return MatrixInfo.List(this); } }
+        public Dictionary<string, ProMixer> InputMixerMap { get { return MatrixInfo.MixerMap(this, 0); } }
+        public Dictionary<string, ProMixer> ProcFrgPaMixerMap { get { return MatrixInfo.MixerMap(this, 1); } }
+        public Dictionary<string, ProMixer> ProcFrgMixerMap { get { return MatrixInfo.MixerMap(this, 2); } }
     }
 }

@@ -22,6 +22,9 @@ namespace DevOperate
         public int rel;
         public int blk;
         public bool IsRefreshed;
+        /// <summary>The home page follows this device's changes: its channel blocks and its overview.</summary>
+        public bool RefreshChannel = true;
+        public bool RefreshHomePage = true;
         /// <summary>Position of the channel of the block last changed among the rows of its module (CSysMess.DMChanged).</summary>
         public int ChannelIndex;
         public string DeviceGroup;
@@ -33,8 +36,11 @@ namespace DevOperate
         public string name { get { return DeviceName; } set { DeviceName = value; } }
         public string Name { get { return DeviceName; } set { DeviceName = value; } }
         public DevMess devMess { get { return Mess; } set { Mess = value; } }
+        public DevMess CurMess { get { return Mess; } }
         /// <summary>The device as DevUdp addresses it: its session key.</summary>
         public string PDevice { get { return Guid; } }
+        /// <summary>The amplifier input page's commands to this device.</summary>
+        public DataCtrl dataCtrl { get { return new DataCtrl { Key = Guid }; } }
 
         /// <summary>Sends a command to this device.</summary>
         public bool SendCmd(DataFrame cmd, DevMess dm)
