@@ -26,11 +26,7 @@ namespace WpfApp.Form
         private byte defBypass = 0;
         private float defTime = 0;
 
-        /// <summary>
-        /// This is registered without a default argument, unlike SliderBrush, which passes null
-        /// explicitly.
-        /// </summary>
-        public static readonly DependencyProperty ChannelTypeProperty = ControlExtend.RegisterProperty("ChannelType", typeof(string), typeof(FrmDelay));
+        public static readonly DependencyProperty ChannelTypeProperty = ControlExtend.RegisterProperty("ChannelType", typeof(string), typeof(FrmDelay), null);
         public static readonly DependencyProperty SliderBrushProperty = ControlExtend.RegisterProperty("SliderBrush", typeof(Brush), typeof(FrmDelay), null);
 
         List<TextSlider> txtsliderList = new List<TextSlider>();
@@ -48,6 +44,15 @@ namespace WpfApp.Form
         /// 定时器
         /// </summary>
         private Timer updateTimer;
+
+        /// <summary>Set while ResetSlider shows the device's values, so they are not sent back.</summary>
+        private bool resetting;
+
+        /// <summary>The device the page shows (the current one).</summary>
+        private string ControlGuid { get { return CurMess?.GUID; } }
+
+        /// <summary>MainWindow's unit reset (effect mode): the millisecond button.</summary>
+        public SelectableButton zero { get { return btnMs; } }
 
         private MyGrid myGrid { get { return _myGrid; } }
         private Grid grd { get { return _grd; } }
@@ -131,6 +136,15 @@ namespace WpfApp.Form
             //其他的计算在计算前换算
 
             InitializeComponent();
+            txtsliderList.AddRange(new[] { sliderChn0, sliderChn1, sliderChn2, sliderChn3, sliderChn4, sliderChn5, sliderChn6, sliderChn7, sliderChn8, sliderChn9, sliderChn10, sliderChn11, sliderChn12, sliderChn13, sliderChn14, sliderChn15 });
+            btnList.AddRange(new[] { btnMuteChn0, btnMuteChn1, btnMuteChn2, btnMuteChn3, btnMuteChn4, btnMuteChn5, btnMuteChn6, btnMuteChn7, btnMuteChn8, btnMuteChn9, btnMuteChn10, btnMuteChn11, btnMuteChn12, btnMuteChn13, btnMuteChn14, btnMuteChn15 });
+            btnRefreshList.AddRange(new[] { btnRefreshChn0, btnRefreshChn1, btnRefreshChn2, btnRefreshChn3, btnRefreshChn4, btnRefreshChn5, btnRefreshChn6, btnRefreshChn7, btnRefreshChn8, btnRefreshChn9, btnRefreshChn10, btnRefreshChn11, btnRefreshChn12, btnRefreshChn13, btnRefreshChn14, btnRefreshChn15 });
+            // One row of unit buttons serves the large (btn*) and the small (btnSm*) layouts.
+            foreach (string pre in new[] { "btn", "btnSm" })
+            {
+                btnMap[pre + "Ms"] = btnMs; btnMap[pre + "Cm"] = btnCm; btnMap[pre + "Ft"] = btnFt; btnMap[pre + "M"] = btnM;
+            }
+            btnMs.IsSelected = true;
 
             //开启定时器
             this.updateTimer = new Timer();
@@ -162,6 +176,7 @@ namespace WpfApp.Form
             set
             {
                 //修改单位按钮选择状态
+                btnMs.IsSelected = btnCm.IsSelected = btnFt.IsSelected = btnM.IsSelected = false;
                 switch (value)
                 {
                     case DelayUnit.Millisecond: this.btnMs.IsSelected = true; break;
@@ -213,10 +228,21 @@ namespace WpfApp.Form
         /// </summary>
         private void UpdateTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
+            Dispatcher.BeginInvoke(new Action(() => btnRefreshAll_Click(this, null)));
         }
 
+        /// <summary>The channel of slider or button i: the delay of an input page (frmDelay_In) or of an output.</summary>
+        private string Channel(int i)
+        {
+            return (Name == "frmDelay_In" ? "IN" : "OUT") + (i + 1);
+        }
+
+        /// <summary>A slider's value, in the shown unit, goes to the device as milliseconds.</summary>
         private void Slider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            int i = txtsliderList.IndexOf(sender as TextSlider);
+            if (resetting || i < 0) return;
+            DevCmd.SetValue(CurMess, "DELAY", Channel(i), "Delay", (float)OtherToMs(e.NewValue, _curUnit));
         }
 
         public event Action<FrmDelay> PopWindow;
@@ -236,14 +262,14 @@ namespace WpfApp.Form
 
                         // ChannelIndex is checked against the slider count before indexing. A
                         // successful send and a successful receive are treated the same way.
-                        if (rel.ChannelIndex < txtsliderList.Count && ((mess.MessType == DevMessType.SendSuccess && mess.Mess is DevDelay) || (mess.MessType == DevMessType.ReceiveSuccess && mess.Mess is DevDelay)))
+                        if (rel.ChannelIndex < txtsliderList.Count && ((mess.MessType == DevMessType.SendSuccess && mess.Mess is ProDelay) || (mess.MessType == DevMessType.ReceiveSuccess && mess.Mess is ProDelay)))
                         {
-                            ResetSlider(rel, mess);
+                            ResetSlider(rel, mess, _curUnit);
                         }
 
                         // A small-delay message only triggers recalculation from slider 0; it does
                         // not touch the indexed slider.
-                        if (rel.ChannelIndex < txtsliderList.Count && ((mess.MessType == DevMessType.SendSuccess && mess.Mess is DevSmallDelay) || (mess.MessType == DevMessType.ReceiveSuccess && mess.Mess is DevSmallDelay)))
+                        if (rel.ChannelIndex < txtsliderList.Count && ((mess.MessType == DevMessType.SendSuccess && mess.Mess is ProDelay) || (mess.MessType == DevMessType.ReceiveSuccess && mess.Mess is ProDelay)))
                         {
                             ResetSmallDelay();
                         }
@@ -259,10 +285,8 @@ namespace WpfApp.Form
 
                 this.Dispatcher.Invoke(new Action(() =>
                 {
-                    // mess.Value is compared by its string form against the enum's integer, so it
-                    // must render as a plain number such as "0". Start and Update are handled
-                    // alike.
-                    if (mess.Value.ToString() == ((int)ConfigState.Start).ToString() || mess.Value.ToString() == ((int)ConfigState.Update).ToString())
+                    // A delay block sent to or read from the device.
+                    if (mess.Mess is ProDelay)
                     {
                         if (!string.IsNullOrEmpty(ChannelType))
                         {
@@ -271,12 +295,13 @@ namespace WpfApp.Form
                             UpdateStart();
                             if (rel.ChannelIndex < txtsliderList.Count)
                             {
-                                ResetSlider(rel, mess);
+                                ResetSlider(rel, mess, _curUnit);
                             }
                             if (rel.ChannelIndex < txtsliderList.Count)
                             {
                                 ResetSmallDelay();
                             }
+                            ResetButton();
                         }
                         UpdateEnd();
                     }
@@ -289,6 +314,7 @@ namespace WpfApp.Form
         /// </summary>
         public void ResetSlider(DevRelatedInfo rel, DevMess mess, DelayUnit unit = DelayUnit.Millisecond)
         {
+            resetting = true;
             if (mess != null && mess.Mess != null)
             {
                 // unit defaults to Millisecond, so callers that omit it get the "ms" suffix
@@ -298,22 +324,22 @@ namespace WpfApp.Form
                     case DelayUnit.Millisecond:
                         // float.Parse uses the current culture. A value like "1.5ms" parses as
                         // expected only where '.' is the decimal separator.
-                        float msVal = float.Parse(((DevDelay)mess.Mess).Value.Replace(ValueUnit.ms.ToString(), ""));
+                        float msVal = (float)MsToOther(((ProDelay)mess.Mess).Delay, DelayUnit.Millisecond);
                         this.txtsliderList[rel.ChannelIndex].Value = msVal;
 
                         break;
                     case DelayUnit.Centimeter:
-                        float cmVal = float.Parse(((DevDelay)mess.Mess).Value.Replace(ValueUnit.cm.ToString(), ""));
+                        float cmVal = (float)MsToOther(((ProDelay)mess.Mess).Delay, DelayUnit.Centimeter);
                         this.txtsliderList[rel.ChannelIndex].Value = cmVal;
 
                         break;
                     case DelayUnit.Meter:
-                        float mVal = float.Parse(((DevDelay)mess.Mess).Value.Replace(ValueUnit.m.ToString(), ""));
+                        float mVal = (float)MsToOther(((ProDelay)mess.Mess).Delay, DelayUnit.Meter);
                         this.txtsliderList[rel.ChannelIndex].Value = mVal;
 
                         break;
                     case DelayUnit.Feet:
-                        float ftVal = float.Parse(((DevDelay)mess.Mess).Value.Replace(ValueUnit.ft.ToString(), ""));
+                        float ftVal = (float)MsToOther(((ProDelay)mess.Mess).Delay, DelayUnit.Feet);
                         this.txtsliderList[rel.ChannelIndex].Value = ftVal;
 
                         break;
@@ -324,27 +350,36 @@ namespace WpfApp.Form
             {
                 txtsliderList.ForEach(item =>
                 {
+                    int chan = txtsliderList.IndexOf(item);
                     switch (CurUnit)
                     {
                         case DelayUnit.Millisecond:
-                            item.Value = (float)(App.MsDelayTime[rel.ChannelIndex]);
+                            item.Value = (float)(MsDelayTime(chan));
 
                             break;
                         case DelayUnit.Centimeter:
-                            item.Value = (float)(MsToCm(App.MsDelayTime[rel.ChannelIndex]));
+                            item.Value = (float)(MsToCm(MsDelayTime(chan)));
 
                             break;
                         case DelayUnit.Meter:
-                            item.Value = (float)(MsToM(App.MsDelayTime[rel.ChannelIndex]));
+                            item.Value = (float)(MsToM(MsDelayTime(chan)));
 
                             break;
                         case DelayUnit.Feet:
-                            item.Value = (float)(MsToFt(App.MsDelayTime[rel.ChannelIndex]));
+                            item.Value = (float)(MsToFt(MsDelayTime(chan)));
 
                             break;
                     }
                 });
             }
+            resetting = false;
+        }
+
+        /// <summary>The delay of channel chan that the device model holds, in ms.</summary>
+        private double MsDelayTime(int chan)
+        {
+            ModIndex row = DevCmd.Row(CurMess, "DELAY", Channel(chan));
+            return row != null && CurMess.Blocks.TryGetValue(row.mdindex, out object b) && b is ProDelay d ? d.Delay : 0;
         }
 
         public void ResetSmallDelay()
@@ -367,33 +402,67 @@ namespace WpfApp.Form
         /// </summary>
         public static void SetDelayBypass(string channel, string channelType, byte val, bool chanLink = true)
         {
+            DevMess dm = CSysMess.CurMess;
+            if (dm == null) return;
+            List<string> chans = new List<string> { channel };
+            // A linked channel follows: every channel of the device's link groups that hold this one.
+            if (chanLink)
+                chans.AddRange(CSysMess.GroupList.Where(g => g.Guid == dm.GUID && g.chans.Contains(channel)).SelectMany(g => g.chans));
+            foreach (string chan in chans.Distinct())
+                DevCmd.SetValue(dm, "DELAY", chan, "Bypass", val);
         }
 
+        /// <summary>The mute buttons show the bypass of each channel's delay in the device model.</summary>
         public void ResetButton()
         {
-
+            for (int i = 0; i < btnList.Count; i++)
+            {
+                ModIndex row = DevCmd.Row(CurMess, "DELAY", Channel(i));
+                btnList[i].IsEnabled = row != null;
+                btnList[i].IsSelected = row != null && CurMess.Blocks.TryGetValue(row.mdindex, out object b) && b is ProDelay d && d.Bypass != 0;
+            }
+            btnMuteAll.IsSelected = btnList.Where(b => b.IsEnabled).All(b => b.IsSelected);
         }
 
         private void btnMuteClick(object sender, RoutedEventArgs e)
         {
+            SelectableButton btn = (SelectableButton)sender;
+            btn.IsSelected = !btn.IsSelected;
+            SetDelayBypass(Channel(btnList.IndexOf(btn)), ChannelType, (byte)(btn.IsSelected ? 1 : 0));
+        }
 
+        /// <summary>Reads the delay block of channel i from the device; the answer shows in OnDMChanged.</summary>
+        private void RefreshChannel(int i)
+        {
+            ModIndex row = DevCmd.Row(CurMess, "DELAY", Channel(i));
+            if (row != null) DevCmd.Send(CurMess.GUID, CFunIndex.PL_FUN_AM_GET, row.mdindex);
         }
 
         private void btnRefreshClick(object sender, RoutedEventArgs e)
         {
+            RefreshChannel(btnRefreshList.IndexOf((SelectableButton)sender));
         }
 
         private void btnMuteAll_Click(object sender, RoutedEventArgs e)
         {
+            btnMuteAll.IsSelected = !btnMuteAll.IsSelected;
+            for (int i = 0; i < btnList.Count; i++)
+            {
+                btnList[i].IsSelected = btnMuteAll.IsSelected;
+                SetDelayBypass(Channel(i), ChannelType, (byte)(btnMuteAll.IsSelected ? 1 : 0), false);
+            }
         }
 
 
         private void btnRefreshAll_Click(object sender, RoutedEventArgs e)
         {
+            for (int i = 0; i < btnRefreshList.Count; i++)
+                RefreshChannel(i);
         }
 
         private void btnMs_Click(object sender, RoutedEventArgs e)
         {
+            DelayUnit old = _curUnit;
             // Unit switching only acts for more than 8 channels. Above 16, every slider up to
             // chanCount is converted; from 9 to 16, only slider 0 is. txtsliderList must hold at
             // least chanCount entries, or indexing throws.
@@ -408,7 +477,7 @@ namespace WpfApp.Form
                         TextSlider t = this.txtsliderList[i];
                         // Milliseconds are kept whole. Truncation drops the fraction, so 12.9
                         // becomes 12.
-                        t.Value = (int)(t.Value); //需要是整数
+                        t.Value = (int)OtherToMs(t.Value, old); //需要是整数
                         t.UnitMin = 0;
                         // 0 to 500 ms in steps of 1 is the millisecond range. The other units'
                         // ranges are scaled from this.
@@ -420,7 +489,7 @@ namespace WpfApp.Form
                 {
                     CurUnit = DelayUnit.Millisecond;
                     TextSlider t = this.txtsliderList[0];
-                    t.Value = (int)(t.Value); ;
+                    t.Value = (int)OtherToMs(t.Value, old); ;
                     t.UnitMin = 0;
                     t.UnitMax = 500;
                     t.UnitStep = 1;
@@ -430,6 +499,7 @@ namespace WpfApp.Form
 
         private void btnCm_Click(object sender, RoutedEventArgs e)
         {
+            DelayUnit old = _curUnit;
             int chanCount = int.Parse(this.ChannelType.Replace("C", ""));
             if (chanCount > 8)
             {
@@ -439,10 +509,9 @@ namespace WpfApp.Form
                     for (int i = 0; i < chanCount; i++)
                     {
                         TextSlider t = this.txtsliderList[i];
-                        // Converts the slider's current value as if it were milliseconds, so this
-                        // assumes the slider was showing ms. For example, 10 ms × 34.3 = 343 cm,
-                        // rounded to 2 places.
-                        t.Value = (float)(Math.Round(MsToCm(t.Value), 2));
+                        // Converts the slider's value from the unit shown before to ms, then to cm.
+                        // For example, 10 ms × 34.3 = 343 cm, rounded to 2 places.
+                        t.Value = (float)(Math.Round(MsToCm(OtherToMs(t.Value, old)), 2));
                         t.UnitMin = 0;
                         // 17150 cm equals 500 ms × 34.3 cm per ms.
                         t.UnitMax = 17150;
@@ -453,7 +522,7 @@ namespace WpfApp.Form
                 {
                     CurUnit = DelayUnit.Centimeter;
                     TextSlider t = this.txtsliderList[0];
-                    t.Value = (float)(Math.Round(MsToCm(t.Value), 2));
+                    t.Value = (float)(Math.Round(MsToCm(OtherToMs(t.Value, old)), 2));
                     t.UnitMin = 0;
                     t.UnitMax = 17150;
                     t.UnitStep = 0.01f;
@@ -463,6 +532,7 @@ namespace WpfApp.Form
 
         private void btnM_Click(object sender, RoutedEventArgs e)
         {
+            DelayUnit old = _curUnit;
             int chanCount = int.Parse(this.ChannelType.Replace("C", ""));
             if (chanCount > 8)
             {
@@ -473,7 +543,7 @@ namespace WpfApp.Form
                     {
                         TextSlider t = this.txtsliderList[i];
                         // For example, 10 ms × 0.343 = 3.43 m, rounded to 3 places.
-                        t.Value = (float)(Math.Round(MsToM(t.Value), 3));
+                        t.Value = (float)(Math.Round(MsToM(OtherToMs(t.Value, old)), 3));
                         t.UnitMin = 0;
                         // The bound comes from speed of sound × duration, as the original comment
                         // says.
@@ -488,7 +558,7 @@ namespace WpfApp.Form
                     // This branch rounds to 2 places, while the branch above rounds to 3. Values
                     // switched to metres can differ by up to 0.005 between the two channel-count
                     // branches.
-                    t.Value = (float)(Math.Round(MsToM(t.Value), 2));
+                    t.Value = (float)(Math.Round(MsToM(OtherToMs(t.Value, old)), 2));
                     t.UnitMin = 0;
                     t.UnitMax = 170.296; //算法 : 最大距离 = 声速 * 时长
                     t.UnitStep = 0.001f;
@@ -498,6 +568,7 @@ namespace WpfApp.Form
 
         private void btnFt_Click(object sender, RoutedEventArgs e)
         {
+            DelayUnit old = _curUnit;
             int chanCount = int.Parse(this.ChannelType.Replace("C", ""));
             if (chanCount > 8)
             {
@@ -508,7 +579,7 @@ namespace WpfApp.Form
                     {
                         TextSlider t = this.txtsliderList[i];
                         // For example, 10 ms × 0.343 × 3.28084 ≈ 11.253 ft, rounded to 3 places.
-                        t.Value = (float)(Math.Round(MsToFt(t.Value), 3));
+                        t.Value = (float)(Math.Round(MsToFt(OtherToMs(t.Value, old)), 3));
                         t.UnitMin = 0;
                         t.UnitMax = 558.7;
                         t.UnitStep = 0.001f;
@@ -518,7 +589,7 @@ namespace WpfApp.Form
                 {
                     CurUnit = DelayUnit.Feet;
                     TextSlider t = this.txtsliderList[0];
-                    t.Value = (float)(Math.Round(MsToFt(t.Value), 3));
+                    t.Value = (float)(Math.Round(MsToFt(OtherToMs(t.Value, old)), 3));
                     t.UnitMin = 0;
                     // 558.7 ft is the upper bound used for every feet slider in both branches.
                     t.UnitMax = 558.7;
@@ -534,18 +605,17 @@ namespace WpfApp.Form
         /// </summary>
         private double MsToCm(double val)
         {
-            return val * 34.3f;
+            return DelayConvert.MsToOther(val, DelayUnit.CM);
         }
 
         private double MsToM(double val)
         {
-            return val * 0.343f;
+            return DelayConvert.MsToOther(val, DelayUnit.M);
         }
 
         private double MsToFt(double val)
         {
-            // Converts ms to metres first, then metres to feet (1 m ≈ 3.28084 ft).
-            return val * 0.343f * 3.28084f;
+            return DelayConvert.MsToOther(val, DelayUnit.FT);
         }
 
         /// <summary>
@@ -554,18 +624,17 @@ namespace WpfApp.Form
         /// </summary>
         private double CmToMs(double val)
         {
-            return val / 34.3f;
+            return DelayConvert.OtherToMs(val, DelayUnit.CM);
         }
 
         private double MToMs(double val)
         {
-            return val / 0.343f;
+            return DelayConvert.OtherToMs(val, DelayUnit.M);
         }
 
         private double FtToMs(double val)
         {
-            // This reverses both steps of MsToFt: feet to metres, then metres to ms.
-            return val / 0.343f / 3.28084f;
+            return DelayConvert.OtherToMs(val, DelayUnit.FT);
         }
 
 
@@ -604,6 +673,17 @@ namespace WpfApp.Form
                 default:
                     return currentV;
             }
+        }
+
+        /// <summary>While a slider is edited or the device's values are shown, the device's answers wait (DataReceive pause).</summary>
+        private void UpdateStart()
+        {
+            if (ControlGuid != null) DataReceive.SetPause(ControlGuid);
+        }
+
+        private void UpdateEnd()
+        {
+            if (ControlGuid != null) DataReceive.SetResume(ControlGuid);
         }
 
         private void Slider_LostFocus(object sender, RoutedEventArgs e)

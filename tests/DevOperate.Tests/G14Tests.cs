@@ -1,0 +1,70 @@
+using System;
+using System.Linq;
+using System.Threading;
+using DeviceSim;
+using DevOperate;
+using Xunit;
+
+namespace DevOperate.Tests
+{
+    /// <summary>The delay page's device side: a delay in another unit reaches the stand-in as ms, and reads back.</summary>
+    public class G14Tests : IDisposable
+    {
+        private Device dev;
+
+        public G14Tests()
+        {
+            CSysMess.LoadProductData();
+        }
+
+        public void Dispose()
+        {
+            TcpOpr.AllTaskClose();
+            dev?.Stop();
+        }
+
+        private static ushort Md(uint proid, string module, string channel)
+        {
+            return CSysMess.ModuleDt[proid].First(r => r.module == module && r.channel == channel).mdindex;
+        }
+
+        [Fact]
+        public void DelaySetInCentimetersReachesDeviceAsMsAndReadsBack()
+        {
+            dev = new Device("DEV-29", 0, 0, 29);
+            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
+            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
+            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+
+            // FrmDelay: 343 cm is 10 ms; the mute button sets the delay's bypass.
+            Assert.True(DevCmd.SetValue(rel.Mess, "DELAY", "OUT2", "Delay", (float)DelayConvert.OtherToMs(343, DelayUnit.Centimeter)));
+            Assert.True(DevCmd.SetValue(rel.Mess, "DELAY", "OUT2", "Bypass", (byte)1));
+            byte[] held = null;
+            for (int i = 0; i < 50 && held == null; i++)
+            {
+                Thread.Sleep(100);
+                lock (dev.Blocks) if (dev.Blocks.TryGetValue((Md(29, "DELAY", "OUT2"), 5), out byte[] b) && b[4] == 1) held = b;
+            }
+            Assert.NotNull(held);
+            Assert.Equal(10f, BitConverter.ToSingle(held, 0), 3);
+
+            // The refresh button reads the block back into a fresh model of the device.
+            DevRelatedInfo fresh = DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
+            ProDelay delay = (ProDelay)fresh.Mess.Blocks[Md(29, "DELAY", "OUT2")];
+            Assert.True(DevCmd.Send(fresh.Guid, CFunIndex.PL_FUN_AM_GET, Md(29, "DELAY", "OUT2")));
+            for (int i = 0; i < 50 && delay.Bypass == 0; i++) Thread.Sleep(100);
+            Assert.Equal(1, delay.Bypass);
+            Assert.Equal(343, DelayConvert.MsToOther(delay.Delay, DelayUnit.Centimeter), 2);
+        }
+
+        [Theory]
+        [InlineData(DelayUnit.Meter, 3.43)]
+        [InlineData(DelayUnit.Feet, 11.2533)]
+        [InlineData(DelayUnit.Millisecond, 10)]
+        public void DelayUnitsConvertBothWays(DelayUnit unit, double tenMs)
+        {
+            Assert.Equal(tenMs, DelayConvert.MsToOther(10, unit), 3);
+            Assert.Equal(10, DelayConvert.OtherToMs(tenMs, unit), 3);
+        }
+    }
+}
