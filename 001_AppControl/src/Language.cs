@@ -56,6 +56,12 @@ namespace AppHelper
             return GetText(key);
         }
 
+        /// <summary>The work mode controls' name for <see cref="GetText"/>.</summary>
+        public string GetItemString(string key)
+        {
+            return GetText(key);
+        }
+
         /// <summary>The texts of one form: the keys "&lt;form&gt;:&lt;key&gt;", without the prefix.</summary>
         public Dictionary<string, string> GetTexts(string form)
         {

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 
 namespace DevOperate
@@ -20,6 +21,17 @@ namespace DevOperate
         /// <summary>The block last sent to or received from the device, and which of the two (CSysMess.CurDMChanged).</summary>
         public object Mess;
         public MessageObjs.DevMessType MessType;
+        /// <summary>The work mode the matrix page last sent to the device (ProtocolNode.Set_WorkMode_Single).</summary>
+        public ProWorkMode WorkMode;
+        /// <summary>Inputs and outputs of the matrix: the product's GAIN rows of inputs and of outputs.</summary>
+        public int? MatrixIn { get { return GainRows("IN"); } }
+        public int? MatrixOut { get { return GainRows("OUT"); } }
+
+        private int? GainRows(string dir)
+        {
+            if (!CSysMess.ModuleDt.TryGetValue((uint)ModelNo, out List<ModIndex> rows)) return null;
+            return rows.Count(r => r.module == "GAIN" && r.channel.StartsWith(dir));
+        }
         /// <summary>The same value as GUID.</summary>
         public string Guid { get { return GUID; } }
     }

@@ -57,6 +57,36 @@ namespace DevOperate.Tests
             Assert.Equal(343, DelayConvert.MsToOther(delay.Delay, DelayUnit.Centimeter), 2);
         }
 
+        [Fact]
+        public void MatrixCrosspointGainReachesDeviceAndReadsBack()
+        {
+            dev = new Device("DEV-78", 0, 0, 78);
+            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
+            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 78 }, null, null);
+            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+            CSysMess.CurMess = rel.Mess;
+            CSysMess.CurDevRel = rel;
+
+            // MatrixMixControl's slider on the crosspoint OUT2 / IN2 (two inputs: entry 3 of the ALL block).
+            Assert.True(DevSettings.setGain("OUT2", "IN2", -6.5f));
+            Assert.False(DevSettings.setGain("OUT5", "IN2", -6.5f));
+            byte[] held = null;
+            for (int i = 0; i < 50 && held == null; i++)
+            {
+                Thread.Sleep(100);
+                lock (dev.Blocks) dev.Blocks.TryGetValue((Md(78, "MIXER", "ALL"), 5), out held);
+            }
+            Assert.NotNull(held);
+            Assert.Equal(-6.5f, BitConverter.ToSingle(held, 12));
+
+            ProMixer mixer = (ProMixer)rel.Mess.Blocks[Md(78, "MIXER", "ALL")];
+            mixer.Gain[3] = 0;
+            Assert.True(DevCmd.Send(rel.Guid, CFunIndex.PL_FUN_AM_GET, Md(78, "MIXER", "ALL")));
+            for (int i = 0; i < 50 && mixer.Gain[3] == 0; i++) Thread.Sleep(100);
+            Assert.Equal(3, DevSettings.Crosspoint("OUT2", "IN2", out ProMixer read, out _));
+            Assert.Equal(-6.5f, read.Gain[3]);
+        }
+
         [Theory]
         [InlineData(DelayUnit.Meter, 3.43)]
         [InlineData(DelayUnit.Feet, 11.2533)]

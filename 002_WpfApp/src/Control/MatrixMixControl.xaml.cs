@@ -2,6 +2,7 @@ using DevOperate;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
@@ -31,6 +32,7 @@ namespace WpfApp.Control
 
         internal void ResetWorkMode(String WorkModeKey, uint oldmode)
         {
+            ResetComboBox();
         }
         private Dictionary<String, TextBlock> _inTextMap, _outTextMap;
         public Dictionary<String, ProMixer> MixerList
@@ -166,8 +168,41 @@ namespace WpfApp.Control
             InitRoute();
         }
 
+        /// <summary>One crosspoint button per input (column) and output (row), keyed "Btn_n" from 1, row by row.</summary>
         public void InitRoute(Int32 InCount = 4, Int32 OutCount = 4)
         {
+            btnMap = new Dictionary<String, SelectableButton>();
+            _inTextMap = new Dictionary<String, TextBlock>();
+            _outTextMap = new Dictionary<String, TextBlock>();
+            grdBtns.Children.Clear();
+            grdBtns.RowDefinitions.Clear();
+            grdBtns.ColumnDefinitions.Clear();
+            for (int i = 0; i <= InCount; i++) grdBtns.ColumnDefinitions.Add(new ColumnDefinition());
+            for (int o = 0; o <= OutCount; o++) grdBtns.RowDefinitions.Add(new RowDefinition());
+            for (int i = 1; i <= InCount; i++)
+            {
+                TextBlock text = new TextBlock { Text = "in" + i };
+                Grid.SetColumn(text, i);
+                _inTextMap[text.Text] = text;
+                grdBtns.Children.Add(text);
+            }
+            for (int o = 1; o <= OutCount; o++)
+            {
+                TextBlock text = new TextBlock { Text = "out" + o };
+                Grid.SetRow(text, o);
+                _outTextMap[text.Text] = text;
+                grdBtns.Children.Add(text);
+                for (int i = 1; i <= InCount; i++)
+                {
+                    SelectableButton btn = new SelectableButton { InChannel = "IN" + i, OutChannel = "OUT" + o };
+                    btn.Click += Btn_Click;
+                    btn.MouseDoubleClick += Btn_MouseDoubleClick;
+                    Grid.SetRow(btn, o);
+                    Grid.SetColumn(btn, i);
+                    btnMap["Btn_" + ((o - 1) * InCount + i)] = btn;
+                    grdBtns.Children.Add(btn);
+                }
+            }
         }
 
         /// <summary>
@@ -199,22 +234,48 @@ namespace WpfApp.Control
                 }
             }
         }
+        /// <summary>A double click mutes an open crosspoint and opens a muted one.</summary>
         private void Btn_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
+            SelectableButton btn = (SelectableButton)sender;
+            bool mute = btn.CheckType != SelectableButton.SelectType.Mute;
+            if (DevSettings.setMute(btn.OutChannel, btn.InChannel, mute ? 1 : 0))
+                btn.CheckType = mute ? SelectableButton.SelectType.Mute : SelectableButton.SelectType.Normal;
         }
 
+        /// <summary>A click picks the crosspoint whose gain the slider shows and sets.</summary>
         private void Btn_Click(object sender, RoutedEventArgs e)
         {
+            SelectableButton btn = (SelectableButton)sender;
+            SelectedButton = btn;
+            btn.IsSelected = true;
+            InChannel = btn.InChannel;
+            OutChannel = btn.OutChannel;
+            int index = DevSettings.Crosspoint(OutChannel, InChannel, out ProMixer mixer, out _);
+            reseting = true;
+            if (index >= 0) sliderGain.Value = mixer.Gain[index];
+            reseting = false;
         }
         private SelectableButton _selectedButton = null;
         public void CurDeviceChanged(String guid, DevRelatedInfo rel, DevMess mess)
         {
+            ResetMixer(mess);
         }
         public void CurDMChanged(String guid, DevRelatedInfo rel, DevMess mess)
         {
+            if (mess != null && mess.Mess is ProMixer)
+                ResetMixer(mess);
         }
+        /// <summary>Each crosspoint button shows its mute in the device model (updatechannel: only that output).</summary>
         public void ResetButton(String updatechannel = "")
         {
+            foreach (SelectableButton btn in btnMap.Values)
+            {
+                if (updatechannel != "" && btn.OutChannel != updatechannel) continue;
+                int index = DevSettings.Crosspoint(btn.OutChannel, btn.InChannel, out ProMixer mixer, out _);
+                btn.CheckType = index < 0 ? SelectableButton.SelectType.NoUse
+                    : mixer.Mute[index] != 0 ? SelectableButton.SelectType.Mute : SelectableButton.SelectType.Normal;
+            }
         }
         private Boolean reseting = false;
         /// <summary>
@@ -284,28 +345,62 @@ namespace WpfApp.Control
 
         public void ResetWorkModeButtonState()
         {
+            ResetComboBox();
         }
 
+        /// <summary>Lays the matrix out for the device's inputs and outputs and shows its crosspoints.</summary>
         public void ResetMixer(DevMess mess)
         {
+            if (mess == null) return;
+            int ins = mess.MatrixIn ?? 4, outs = mess.MatrixOut ?? 4;
+            if (_inTextMap.Count != ins || _outTextMap.Count != outs)
+                InitRoute(ins, outs);
+            ResetButton();
+            ResetComboBox();
         }
+        /// <summary>A picked work mode (in ProWorkMode order) is sent to the device.</summary>
         private void comMode_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            ComboBox com = (ComboBox)sender;
+            if (reseting || CurMess == null || com.SelectedIndex < 0 || com.SelectedIndex > (int)ProWorkMode.Matrix) return;
+            ProWorkMode mode = (ProWorkMode)com.SelectedIndex;
+            if (DevRel.SendCmd(ProtocolNode.Set_WorkMode_Single((int)mode), CurMess))
+                CurMess.WorkMode = mode;
         }
+        /// <summary>Mutes every crosspoint.</summary>
         private void btnClear_Click(object sender, RoutedEventArgs e)
         {
+            foreach (SelectableButton btn in btnMap.Values)
+                DevSettings.setMute(btn.OutChannel, btn.InChannel, 1);
+            ResetButton();
         }
+        /// <summary>Reads the mixer back from the device; the answer shows in CurDMChanged.</summary>
         private void btnReset_Click(object sender, RoutedEventArgs e)
         {
+            SelectableButton first = btnMap.Values.FirstOrDefault();
+            if (first != null && DevSettings.Crosspoint(first.OutChannel, first.InChannel, out _, out ushort mdindex) >= 0)
+                DevCmd.Send(CurMess.GUID, CFunIndex.PL_FUN_AM_GET, mdindex);
         }
         private void SliderGain_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            if (!reseting && _selectedButton != null)
+                DevSettings.setGain(_selectedButton.OutChannel, _selectedButton.InChannel, (float)e.NewValue);
         }
         private void UpdateTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
         }
+        /// <summary>The work mode lists, in ProWorkMode order.</summary>
         public void SetLanguage()
         {
+            reseting = true;
+            foreach (ComboBox com in new[] { comMode0, comMode1 })
+            {
+                com.Items.Clear();
+                foreach (string key in new[] { "SepMode", "ThcvMode", "Vga4kMode", "OtherMode" })
+                    com.Items.Add(LoginWindow.language.GetItemString(key));
+                com.Items.Add("Matrix");
+            }
+            reseting = false;
         }
     }
 }

@@ -16,28 +16,28 @@ namespace WpfApp.Form
         {
             get
             {
-                return null;
+                return _grd;
             }
         }
         private MatrixMixControl ctrlMatrix1
         {
             get
             {
-                return null;
+                return _ctrlMatrix1;
             }
         }
         private MatrixMixControl ctrlMatrix2
         {
             get
             {
-                return null;
+                return _ctrlMatrix2;
             }
         }
         private MatrixMixControl ctrlMatrix3
         {
             get
             {
-                return null;
+                return _ctrlMatrix3;
             }
         }
         public FrmGPAMatrixMix()
@@ -66,6 +66,7 @@ namespace WpfApp.Form
         {
             // Keep the base call so FrmBase still handles the device switch.
             base.OnDeviceChanged(guid, rel, mess);
+            foreach (MatrixMixControl ctrl in Panels) ctrl.CurDeviceChanged(guid, rel, mess);
         }
 
         //*--------------继承自FrmBase(3),切换调配方案响应-------------*//
@@ -73,6 +74,7 @@ namespace WpfApp.Form
         {
             // Keep the base call so FrmBase still handles the preset switch.
             base.OnDMChanged(guid, rel, mess);
+            foreach (MatrixMixControl ctrl in Panels) ctrl.CurDMChanged(guid, rel, mess);
         }
 
         /// <summary>
@@ -80,25 +82,31 @@ namespace WpfApp.Form
         /// </summary>
         private void FrmGPAMatrixMix_Loaded(object sender, RoutedEventArgs e)
         {
+            ResetMixer(CurMess);
         }
+
+        private MatrixMixControl[] Panels { get { return new[] { ctrlMatrix1, ctrlMatrix2, ctrlMatrix3 }; } }
 
         //语言设置
         public override void SetLanguage()
         {
+            base.SetLanguage();
+            foreach (MatrixMixControl ctrl in Panels) ctrl.SetLanguage();
         }
         //恢复默认设置,点击"清除方案按钮"执行
         internal void ResetButton()
         {
-
+            foreach (MatrixMixControl ctrl in Panels) ctrl.ResetButton();
         }
 
         internal void ResetWorkMode(string workModeKey, uint oldmode)
         {
-
+            foreach (MatrixMixControl ctrl in Panels) ctrl.ResetWorkMode(workModeKey, oldmode);
         }
 
         internal void ResetMixer(DevMess mess)
         {
+            foreach (MatrixMixControl ctrl in Panels) ctrl.ResetMixer(mess);
         }
     }
 }
