@@ -285,8 +285,8 @@ namespace WpfApp.Form
 
                 this.Dispatcher.Invoke(new Action(() =>
                 {
-                    // A delay block sent to or read from the device.
-                    if (mess.Mess is ProDelay)
+                    // A delay block of this page's channels, sent to or read from the device.
+                    if (mess.Mess is ProDelay && ShowsBlock(rel.ChannelIndex, mess.Mess))
                     {
                         if (!string.IsNullOrEmpty(ChannelType))
                         {
@@ -373,6 +373,13 @@ namespace WpfApp.Form
                 });
             }
             resetting = false;
+        }
+
+        /// <summary>The block is the delay of this page's channel chan (an input page shows no output delay).</summary>
+        private bool ShowsBlock(int chan, object block)
+        {
+            ModIndex row = DevCmd.Row(CurMess, "DELAY", Channel(chan));
+            return row != null && CurMess.Blocks.TryGetValue(row.mdindex, out object b) && b == block;
         }
 
         /// <summary>The delay of channel chan that the device model holds, in ms.</summary>
