@@ -1,0 +1,100 @@
+using System;
+using System.Linq;
+using System.Threading;
+using DeviceSim;
+using DevOperate;
+using Xunit;
+
+namespace DevOperate.Tests
+{
+    /// <summary>The delay page's device side: a delay in another unit reaches the stand-in as ms, and reads back.</summary>
+    public class G14Tests : IDisposable
+    {
+        private Device dev;
+
+        public G14Tests()
+        {
+            CSysMess.LoadProductData();
+        }
+
+        public void Dispose()
+        {
+            TcpOpr.AllTaskClose();
+            dev?.Stop();
+        }
+
+        private static ushort Md(uint proid, string module, string channel)
+        {
+            return CSysMess.ModuleDt[proid].First(r => r.module == module && r.channel == channel).mdindex;
+        }
+
+        [Fact]
+        public void DelaySetInCentimetersReachesDeviceAsMsAndReadsBack()
+        {
+            dev = new Device("DEV-29", 0, 0, 29);
+            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
+            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
+            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+
+            // FrmDelay: 343 cm is 10 ms; the mute button sets the delay's bypass.
+            Assert.True(DevCmd.SetValue(rel.Mess, "DELAY", "OUT2", "Delay", (float)DelayConvert.OtherToMs(343, DelayUnit.Centimeter)));
+            Assert.True(DevCmd.SetValue(rel.Mess, "DELAY", "OUT2", "Bypass", (byte)1));
+            byte[] held = null;
+            for (int i = 0; i < 50 && held == null; i++)
+            {
+                Thread.Sleep(100);
+                lock (dev.Blocks) if (dev.Blocks.TryGetValue((Md(29, "DELAY", "OUT2"), 5), out byte[] b) && b[4] == 1) held = b;
+            }
+            Assert.NotNull(held);
+            Assert.Equal(10f, BitConverter.ToSingle(held, 0), 3);
+
+            // The refresh button reads the block back into a fresh model of the device.
+            DevRelatedInfo fresh = DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
+            ProDelay delay = (ProDelay)fresh.Mess.Blocks[Md(29, "DELAY", "OUT2")];
+            Assert.True(DevCmd.Send(fresh.Guid, CFunIndex.PL_FUN_AM_GET, Md(29, "DELAY", "OUT2")));
+            for (int i = 0; i < 50 && delay.Bypass == 0; i++) Thread.Sleep(100);
+            Assert.Equal(1, delay.Bypass);
+            Assert.Equal(343, DelayConvert.MsToOther(delay.Delay, DelayUnit.Centimeter), 2);
+        }
+
+        [Fact]
+        public void MatrixCrosspointGainReachesDeviceAndReadsBack()
+        {
+            dev = new Device("DEV-78", 0, 0, 78);
+            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
+            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 78 }, null, null);
+            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+            CSysMess.CurMess = rel.Mess;
+            CSysMess.CurDevRel = rel;
+
+            // MatrixMixControl's slider on the crosspoint OUT2 / IN2 (two inputs: entry 3 of the ALL block).
+            Assert.True(DevSettings.setGain("OUT2", "IN2", -6.5f));
+            Assert.False(DevSettings.setGain("OUT5", "IN2", -6.5f));
+            byte[] held = null;
+            for (int i = 0; i < 50 && held == null; i++)
+            {
+                Thread.Sleep(100);
+                lock (dev.Blocks) dev.Blocks.TryGetValue((Md(78, "MIXER", "ALL"), 5), out held);
+            }
+            Assert.NotNull(held);
+            Assert.Equal(-6.5f, BitConverter.ToSingle(held, 12));
+
+            ProMixer mixer = (ProMixer)rel.Mess.Blocks[Md(78, "MIXER", "ALL")];
+            mixer.Gain[3] = 0;
+            Assert.True(DevCmd.Send(rel.Guid, CFunIndex.PL_FUN_AM_GET, Md(78, "MIXER", "ALL")));
+            for (int i = 0; i < 50 && mixer.Gain[3] == 0; i++) Thread.Sleep(100);
+            Assert.Equal(3, DevSettings.Crosspoint("OUT2", "IN2", out ProMixer read, out _));
+            Assert.Equal(-6.5f, read.Gain[3]);
+        }
+
+        [Theory]
+        [InlineData(DelayUnit.Meter, 3.43)]
+        [InlineData(DelayUnit.Feet, 11.2533)]
+        [InlineData(DelayUnit.Millisecond, 10)]
+        public void DelayUnitsConvertBothWays(DelayUnit unit, double tenMs)
+        {
+            Assert.Equal(tenMs, DelayConvert.MsToOther(10, unit), 3);
+            Assert.Equal(10, DelayConvert.OtherToMs(tenMs, unit), 3);
+        }
+    }
+}
