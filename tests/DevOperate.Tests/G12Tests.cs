@@ -1,0 +1,75 @@
+using System;
+using System.Linq;
+using System.Threading;
+using DeviceSim;
+using DevOperate;
+using DevOperate.MessageClass;
+using Xunit;
+
+namespace DevOperate.Tests
+{
+    /// <summary>The EQ page's device side (DevEQ) through the core to the stand-in.</summary>
+    public class G12Tests : IDisposable
+    {
+        private Device dev;
+
+        public G12Tests()
+        {
+            CSysMess.LoadProductData();
+        }
+
+        public void Dispose()
+        {
+            TcpOpr.AllTaskClose();
+            dev?.Stop();
+        }
+
+        private static ushort Md(uint proid, string module, string channel, int nth = 0)
+        {
+            return CSysMess.ModuleDt[proid].Where(r => r.module == module && r.channel == channel).ElementAt(nth).mdindex;
+        }
+
+        private DevRelatedInfo Connected(uint proid)
+        {
+            dev = new Device("DEV-" + proid, 0, 0, proid);
+            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
+            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = proid }, null, null);
+            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+            CSysMess.CurMess = rel.Mess;
+            CSysMess.CurDevRel = rel;
+            return rel;
+        }
+
+        [Fact]
+        public void BandAndPassEditsReachTheDeviceAndReadBack()
+        {
+            DevRelatedInfo rel = Connected(29);
+            Assert.True(DevEQ.SetBand(rel.Mess, "IN2", 1, 2500, -6.5f, 2.5f, 1, 0));
+            Assert.True(DevEQ.SetPass(rel.Mess, "LPF", "OUT1", 8000, 1, 3, 1));
+            // IN2 has two bands; a third does not exist and sends nothing.
+            Assert.False(DevEQ.SetBand(rel.Mess, "IN2", 2, 100, 0, 1, 0, 0));
+            lock (dev.Blocks)
+            {
+                byte[] band = dev.Blocks[(Md(29, "PEQ", "IN2", 1), 5)];
+                Assert.Equal(2500u, BitConverter.ToUInt32(band, 0));
+                Assert.Equal(-6.5f, BitConverter.ToSingle(band, 4));
+                Assert.False(dev.Blocks.ContainsKey((Md(29, "PEQ", "IN2", 0), 5)));
+            }
+
+            // A fresh model of the device reads the channel's EQ back.
+            DevRelatedInfo fresh = DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
+            // OUT1 has a high- and a low-pass, IN2 two bands.
+            Assert.Equal(2, DevEQ.Read(fresh.Mess, "OUT1"));
+            Assert.Equal(2, DevEQ.Read(fresh.Mess, "IN2"));
+            ProPeq read = DevEQ.Bands(fresh.Mess, "IN2")[1];
+            for (int i = 0; i < 50 && read.Fc != 2500; i++) Thread.Sleep(100);
+            Assert.Equal(2500u, read.Fc);
+            Assert.Equal(2.5f, read.Q);
+            Assert.Equal(1, read.Type);
+            ProHlpf lpf = DevEQ.Pass(fresh.Mess, "LPF", "OUT1");
+            for (int i = 0; i < 50 && lpf.Fc != 8000; i++) Thread.Sleep(100);
+            Assert.Equal(3, lpf.Slope);
+            Assert.Equal(1, lpf.Enable);
+        }
+    }
+}
