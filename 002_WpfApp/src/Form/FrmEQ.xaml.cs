@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Diagnostics.CodeAnalysis;
 using System.Timers;
 using System.Windows;
@@ -10,6 +11,8 @@ using System.Windows.Media;
 using DevOperate;
 using WpfApp.Control;
 using WpfApp.Operation;
+using Peq = AppControl.MyEqualizer.Peq;
+using Hlpf = AppControl.MyEqualizer.Hlp;
 
 namespace WpfApp.Form
 {
@@ -19,88 +22,19 @@ namespace WpfApp.Form
     /// FrmEQ.xaml 的交互逻辑
     /// </summary>
 
-    public class FrmEQ : FrmBase
+    public partial class FrmEQ : FrmBase
     {
-        private Grid _gridPeq;
-        private Grid _grdChannel;
-        private NumberTextBox _txtLPF;
-        private NumberTextBox _txtHPF;
-        private NumberTextBox _txtFreq;
-        private NumberTextBox _txtQ;
-        private NumberTextBox _txtGain;
-        private TextBlock _lblLPF;
-        private TextBlock _lblHPF;
-        private TextBlock _txtHPFType;
-        private TextBlock _txtHPFFreq;
-        private TextBlock _txtLPFType;
-        private TextBlock _txtLPFFreq;
-        private TextBlock _EQName;
-        private TextBlock _txtChannel;
-        private SelectableButton _btnHidden;
-        private SelectableButton _btnHP;
-        private SelectableButton _btnLP;
-        private SelectableButton _btnHPInfo;
-        private SelectableButton _btnLPInfo;
-        private SelectableButton _btnOnOff;
-        private SelectableButton _btnPhase;
-        private SelectableButton _btnCopy;
-        private SelectableButton _btnPaste;
-        private SelectableButton _btnView;
-        private SelectableButton _btnBypass;
-        private SelectableButton _btnPresent;
-        private SelectableButton _btnReset;
-        private StackPanel _stackEQ;
-        private MyEqualizer _myEq;
-        private MyScrollViewer _svEQ;
-        private MyComboBox _comLPF;
-        private MyComboBox _comHPF;
-        private MyComboBox _comEQType;
-        private MyComboBox _comQ;
-        private MyGrid _myGrid;
-        private Grid _grd;
-        private Grid _grdToolBox;
+        public string Channel { get { return (string)GetValue(ChannelProperty); } set { SetValue(ChannelProperty, value); } }
+        public string ChannelType { get { return (string)GetValue(ChannelTypeProperty); } set { SetValue(ChannelTypeProperty, value); } }
 
-        private MyGrid myGrid { get { return null; } }
-        private Grid grdChannel { get { return null; } }
-        private Grid gridPeq { get { return null; } }
-        private Grid grd { get { return null; } }
-        private Grid grdToolBox { get { return null; } }
-        private NumberTextBox txtLPF { get { return null; } }
-        private NumberTextBox txtHPF { get { return null; } }
-        private NumberTextBox txtFreq { get { return null; } }
-        private NumberTextBox txtQ { get { return null; } }
-        private NumberTextBox txtGain { get { return null; } }
-        private TextBlock txtHPFType { get { return null; } }
-        private TextBlock txtHPFFreq { get { return null; } }
-        private TextBlock txtLPFType { get { return null; } }
-        private TextBlock txtLPFFreq { get { return null; } }
-        private TextBlock txtChannel { get { return null; } }
-        private TextBlock lblLPF { get { return null; } }
-        private TextBlock lblHPF { get { return null; } }
-        private TextBlock EQName { get { return null; } }
-        private SelectableButton btnHidden { get { return null; } }
-        private SelectableButton btnHPInfo { get { return null; } }
-        private SelectableButton btnLPInfo { get { return null; } }
-        private SelectableButton btnHP { get { return null; } }
-        private SelectableButton btnLP { get { return null; } }
-        private SelectableButton btnOnOff { get { return null; } }
-        private SelectableButton btnBypass { get { return null; } }
-        private SelectableButton btnCopy { get { return null; } }
-        private SelectableButton btnPaste { get { return null; } }
-        private SelectableButton btnPhase { get { return null; } }
-        private SelectableButton btnView { get { return null; } }
-        private SelectableButton btnPresent { get { return null; } }
-        private SelectableButton btnReset { get { return null; } }
-        private StackPanel stackEQ { get { return null; } }
-        public MyEqualizer myEq { get { return null; } }
-        private MyScrollViewer svEQ { get { return null; } }
-        private MyComboBox comLPF { get { return null; } }
-        private MyComboBox comHPF { get { return null; } }
-        private MyComboBox comEQType { get { return null; } }
-        private MyComboBox comQ { get { return null; } }
+        /// <summary>The input page (ChannelType "InChannelType") edits the input channels, the output page the outputs.</summary>
+        private bool IsIn { get { return ChannelType == "InChannelType"; } }
 
-        public string Channel { get { return null; } set { } }
-        public string ChannelType { get { return null; } set { } }
+        /// <summary>The channel shown: the current pick of the page's side (FrmBase.InChannel / OutChannel).</summary>
+        private string CurChan { get { return IsIn ? InChannel : OutChannel; } }
+
+        /// <summary>The bands btnCopy took, for btnPaste; one clipboard for both pages.</summary>
+        private static Peq[] copiedEQ;
 
         AppControl.MyEqualizer.ComputeHlpFunction _computeHpf;
         AppControl.MyEqualizer.ComputeHlpFunction _computeLpf;
@@ -159,10 +93,25 @@ namespace WpfApp.Form
 
         public FrmEQ()
         {
+            InitializeComponent();
+            chanList = new Dictionary<string, string>();
+            SetComboItems();
+            GetMaxMinValues();
+            InitiEq();
+            // One-shot: a band dragged on the curve is sent 300 ms after its last move.
+            updateTimer = new Timer(300);
+            updateTimer.AutoReset = false;
+            updateTimer.Elapsed += UpdateTimer_Elapsed;
         }
         private Dictionary<string, string> chanList;
         private void FrmEQ_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (!IsVisible)
+                return;
+            bool visible;
+            grdToolBox.Visibility = !VisibleMap.TryGetValue(ChannelType, out visible) || visible ? Visibility.Visible : Visibility.Collapsed;
+            ResetChannelButton();
+            ResetEQ();
         }
         public event Action<FrmEQ> PopWindow;
         private void MyEq_PeqChanged(object obj)
@@ -176,19 +125,67 @@ namespace WpfApp.Form
         DateTime lastUpdHlpTime = DateTime.Now;
         private void Eq_HlpMoved(object sender, EventArgs e)
         {
+            ResetButtonText();
+            // a pass filter dragged on the curve goes to the device at most every 300 ms
+            if ((DateTime.Now - lastUpdHlpTime).TotalMilliseconds < 300)
+                return;
+            lastUpdHlpTime = DateTime.Now;
+            Eq_HlpMouseUp(sender, e);
         }
         private void Eq_HlpMouseUp(object sender, EventArgs e)
         {
+            if (myEq.SelectedHlpIndex == 0)
+                UpdateHPF(oldHpf, "Fc");
+            else if (myEq.SelectedHlpIndex == 1)
+                UpdateLPF(oldLpf, "Fc");
         }
         private void ResetButtonText()
         {
+            bool wasIniting = initing;
+            initing = true;
+            string chan = CurChan;
+            Peq[] peqs;
+            int idx = myEq.CurrEqIndex;
+            GrdFrequency.IsEnabled = chan != null && myEq.PeqList.TryGetValue(chan, out peqs) && idx >= 0 && idx < peqs.Length;
+            if (GrdFrequency.IsEnabled)
+            {
+                Peq p = myEq.PeqList[chan][idx];
+                txtFreq.Value = p.Fc;
+                txtQ.Value = p.Q;
+                txtGain.Value = p.Gain;
+                comEQType.SelectedIndex = p.Type;
+                cmbBandNum.SelectedIndex = idx;
+                btnOnOff.IsSelected = p.Bypass == 0;
+                EqCurIndicator.Text = "EQ" + (idx + 1);
+                EQName.Text = ((eqtype)p.Type).ToString();
+            }
+            Hlpf[] hlps;
+            if (chan != null && myEq.HLpList.TryGetValue(chan, out hlps))
+            {
+                txtHPF.Value = hlps[0].Fc;
+                comHPF.SelectedIndex = hlps[0].Slope;
+                btnHP.IsSelected = hlps[0].Enable != 0;
+                txtHPFType.Text = comHPF.SelectedItem as string;
+                txtHPFFreq.Text = hlps[0].Fc + "Hz";
+                txtLPF.Value = hlps[1].Fc;
+                comLPF.SelectedIndex = hlps[1].Slope;
+                btnLP.IsSelected = hlps[1].Enable != 0;
+                txtLPFType.Text = comLPF.SelectedItem as string;
+                txtLPFFreq.Text = hlps[1].Fc + "Hz";
+            }
+            initing = wasIniting;
         }
         private void Eq_PeqMoved(object sender, EventArgs e)
         {
+            ResetButtonText();
+            updateTimer.Stop();
+            updateTimer.Start();
         }
 
         private void Eq_EqMouseUp(object sender, EventArgs e)
         {
+            updateTimer.Stop();
+            UpdateEQ(CurChan, ChannelType, default(Peq), "", myEq.CurrEqIndex);
         }
 
         /// <summary>
@@ -214,6 +211,7 @@ namespace WpfApp.Form
         List<SolidColorBrush> selectedBrushList = new List<SolidColorBrush>();
         public void InitiEq()
         {
+            myEq.EqItemChanged += Eq_EqItemChanged;
         }
 
         #region eq 类型
@@ -271,34 +269,111 @@ namespace WpfApp.Form
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         private void ResetEQButtonList()
         {
+            stackEQ.Children.Clear();
+            EQButtonList.Clear();
+            cmbBandNum.Items.Clear();
+            int count = CurChan != null && myEq.PeqList.ContainsKey(CurChan) ? myEq.PeqList[CurChan].Length : 0;
+            for (int i = 0; i < count; i++)
+            {
+                EQButton btn = new EQButton();
+                btn.Btn.Content = (i + 1).ToString();
+                btn.Btn.Tag = i;
+                btn.Btn.Foreground = brushList[i % brushList.Count];
+                btn.Btn.Click += BtnEQ_Click;
+                btn.Txt.Text = "EQ" + (i + 1);
+                stackEQ.Children.Add(btn);
+                EQButtonList.Add(btn);
+                cmbBandNum.Items.Add((i + 1).ToString());
+            }
         }
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         protected override void OnDeviceChanged(string guid, DevRelatedInfo rel, DevMess mess)
         {
+            if (!IsVisible)
+                return;
+            ResetChannelButton();
+            ResetEQ();
         }
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-        protected override void OnDMChanged(string guid, DevRelatedInfo rel, DevMess mess) { }
+        protected override void OnDMChanged(string guid, DevRelatedInfo rel, DevMess mess)
+        {
+            // what the device reports (or was sent) lands in the model; the curve shows the model
+            if (IsVisible && !initing && CurMess != null && guid == CurMess.GUID)
+                ResetEQ();
+        }
         private void GetMaxMinValues()
         {
+            txtFreq.MinValue = minFc;
+            txtFreq.MaxValue = maxFc;
+            txtQ.MinValue = minQ;
+            txtQ.MaxValue = maxQ;
+            txtGain.MinValue = minGain;
+            txtGain.MaxValue = maxGain;
+            txtHPF.MinValue = minHpfFc;
+            txtHPF.MaxValue = maxHpfFc;
+            txtLPF.MinValue = minLpfFc;
+            txtLPF.MaxValue = maxLpfFc;
         }
         private void SetComboItems()
         {
+            // list positions are the type codes: eqtype for a band, the slope (EQAlgorithm.eHLPFType) for a pass filter
+            comEQType.ItemsSource = Enum.GetNames(typeof(eqtype));
+            comHPF.ItemsSource = Enum.GetNames(typeof(EQAlgorithm.eHLPFType));
+            comLPF.ItemsSource = Enum.GetNames(typeof(EQAlgorithm.eHLPFType));
         }
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         private void BtnEQ_Click(object sender, RoutedEventArgs e)
         {
+            myEq.CurrEqIndex = (int)((FrameworkElement)sender).Tag;
+            ResetButtonText();
+            myEq.Invalidate();
         }
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         protected override void OnInChannelChanged()
         {
+            if (IsIn && IsVisible)
+            {
+                ResetButton();
+                ResetEQ();
+            }
         }
         public void ResetChannelButton()
         {
+            btnChanList.Clear();
+            cbxChanList.Clear();
+            grdChannel.Children.Clear();
+            stackCopyChan.Children.Clear();
+            StackPanel panel = new StackPanel { Orientation = Orientation.Horizontal };
+            grdChannel.Children.Add(panel);
+            foreach (string chan in DevEQ.Channels(CurMess, IsIn))
+            {
+                SelectableButton btn = new SelectableButton { Content = chan, Tag = chan };
+                btn.Click += SelectableButton_Click;
+                panel.Children.Add(btn);
+                btnChanList[chan] = btn;
+                CheckBox cbx = new CheckBox { Content = chan, Tag = chan };
+                cbx.Checked += cbxChan_Checked;
+                cbx.Unchecked += cbxChan_Checked;
+                stackCopyChan.Children.Add(cbx);
+                cbxChanList[chan] = cbx;
+            }
+            linkChans = new string[0];
+            if (btnChanList.Count > 0 && (CurChan == null || !btnChanList.ContainsKey(CurChan)))
+            {
+                string first = btnChanList.Keys.First();
+                if (IsIn) SelectInChannel(first); else SelectOutChannel(first);
+            }
+            ResetButton();
         }
 
         #endregion
         protected override void OnOutChannelChanged()
         {
+            if (!IsIn && IsVisible)
+            {
+                ResetButton();
+                ResetEQ();
+            }
         }
         #region 画图标绘制
         private void myEq_RenderSizeChanged()
@@ -306,10 +381,12 @@ namespace WpfApp.Form
         }
         private void Eq_EqItemChanged(AppControl.EqItem item)
         {
+            ResetButtonText();
         }
         private void ResetButton()
         {
-
+            foreach (var item in btnChanList)
+                item.Value.IsSelected = item.Key == CurChan;
         }
         /// <summary>
         /// Delegates the equalizer uses to compute the curve. They start unset, so whatever is
@@ -336,8 +413,6 @@ namespace WpfApp.Form
         /// </summary>
         private float ComputeQ(AppControl.MyEqualizer.Peq peq)
         {
-            if (peq == null)
-                return 0f;
             return (float)peq.Q;
         }
         /// <summary>
@@ -345,8 +420,6 @@ namespace WpfApp.Form
         /// </summary>
         private ushort ComputeHpf(AppControl.MyEqualizer.Hlp peq)
         {
-            if (peq == null)
-                return 0;
             return 3;
         }
         /// <summary>
@@ -354,8 +427,6 @@ namespace WpfApp.Form
         /// </summary>
         private ushort ComputeLpf(AppControl.MyEqualizer.Hlp peq)
         {
-            if (peq == null)
-                return 0;
             return 3;
         }
         #endregion
@@ -363,59 +434,155 @@ namespace WpfApp.Form
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         private void ResetEQ()
-        { }
+        {
+            DevMess dm = CurMess;
+            string chan = CurChan;
+            if (dm == null || chan == null)
+                return;
+            initing = true;
+            List<ProPeq> bands = DevEQ.Bands(dm, chan);
+            myEq.CurChannel = chan;
+            txtChannel.Text = chan;
+            if (!myEq.PeqList.ContainsKey(chan) || myEq.PeqList[chan].Length != bands.Count)
+            {
+                myEq.InitiPeq(bands.Count, bands.Count);
+                myEq.InitiHlp();
+                ResetEQButtonList();
+            }
+            for (int i = 0; i < bands.Count; i++)
+                myEq.SetOtherEq(chan, i, bands[i].Type, bands[i].Fc, bands[i].Gain, bands[i].Q, bands[i].Bypass);
+            ProHlpf hpf = DevEQ.Pass(dm, "HPF", chan);
+            ProHlpf lpf = DevEQ.Pass(dm, "LPF", chan);
+            if (hpf != null)
+                myEq.SetOtherHlp(chan, "Hp", hpf.Fc, hpf.Slope, (byte)(hpf.Enable == 0 ? 1 : 0));
+            if (lpf != null)
+                myEq.SetOtherHlp(chan, "Lp", lpf.Fc, lpf.Slope, (byte)(lpf.Enable == 0 ? 1 : 0));
+            btnHP.IsEnabled = txtHPF.IsEnabled = comHPF.IsEnabled = hpf != null;
+            btnLP.IsEnabled = txtLPF.IsEnabled = comLPF.IsEnabled = lpf != null;
+            if (myEq.CurrEqIndex < 0 || myEq.CurrEqIndex >= bands.Count)
+                myEq.CurrEqIndex = 0;
+            ResetButtonText();
+            initing = false;
+        }
 
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         public void ResetEQLine(string chanType)
         {
+            if (chanType == ChannelType)
+                ResetEQ();
         }
         #region 编辑输出
+        /// <summary>The current band of the shown channel, false when it has none.</summary>
+        private bool CurBand(out int idx, out Peq peq)
+        {
+            idx = myEq.CurrEqIndex;
+            peq = default(Peq);
+            Peq[] peqs;
+            if (initing || CurChan == null || !myEq.PeqList.TryGetValue(CurChan, out peqs) || idx < 0 || idx >= peqs.Length)
+                return false;
+            peq = peqs[idx];
+            return true;
+        }
         private void btnOnOff_Click(object sender, RoutedEventArgs e)
         {
+            int idx; Peq p;
+            if (!CurBand(out idx, out p))
+                return;
+            myEq.SetEqBypass(idx, (byte)(p.Bypass == 0 ? 1 : 0));
+            UpdateEQ(CurChan, ChannelType, p, "Bypass", idx);
+            ResetButtonText();
         }
         private void txtGainLostFocus(object sender, RoutedEventArgs e)
         {
+            int idx; Peq p;
+            if (!CurBand(out idx, out p) || p.Gain == (float)txtGain.Value)
+                return;
+            myEq.SetEqGain(idx, (float)txtGain.Value);
+            UpdateEQ(CurChan, ChannelType, p, "Gain", idx);
         }
 
         private void txtQLostFocus(object sender, RoutedEventArgs e)
         {
+            int idx; Peq p;
+            if (!CurBand(out idx, out p) || p.Q == (float)txtQ.Value)
+                return;
+            myEq.SetEqQ(idx, (float)txtQ.Value);
+            UpdateEQ(CurChan, ChannelType, p, "Q", idx);
         }
 
         private void txtFreqLostFocus(object sender, RoutedEventArgs e)
         {
+            int idx; Peq p;
+            if (!CurBand(out idx, out p) || p.Fc == (uint)txtFreq.Value)
+                return;
+            myEq.SetEqFc(idx, (float)txtFreq.Value);
+            UpdateEQ(CurChan, ChannelType, p, "Fc", idx);
         }
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         private void txtKeyDown(object sender, KeyEventArgs e)
         {
+            // Enter ends the edit: the box loses focus and its LostFocus handler sends the value
+            if (e.Key != Key.Enter)
+                return;
+            Keyboard.ClearFocus();
+            e.Handled = true;
         }
         private void btnPhase_Click(object sender, RoutedEventArgs e)
         {
+            myEq.ShowPhase = !myEq.ShowPhase;
+            btnPhase.IsSelected = myEq.ShowPhase;
+            myEq.Invalidate();
         }
         private void btnPresent_Click(object sender, RoutedEventArgs e)
         {
         }
         private void btnView_Click(object sender, RoutedEventArgs e)
         {
+            // shows the curves of every channel or the current one only
+            btnView.IsSelected = !btnView.IsSelected;
+            myEq.SetAllVisible(btnView.IsSelected);
         }
         private void btnCopy_Click(object sender, RoutedEventArgs e)
         {
+            Peq[] peqs;
+            if (CurChan == null || !myEq.PeqList.TryGetValue(CurChan, out peqs))
+                return;
+            copiedEQ = (Peq[])peqs.Clone();
+            btnPaste.IsEnabled = true;
         }
-        [SuppressMessage("Microsoft.MaintainabilityRules", "CA1502")]
-        [SuppressMessage("Microsoft.Maintainability", "CA1506")]
-        private string ImportJsonObj(JsonFormatClass.AutoFir auto, string chan)
-        {
-            return null;
-        }
+        /// <summary>Writes the copied bands to the current channel and the channels ticked in EQAchievecopy_AllChannelsCanvas.</summary>
         private bool pasteEQ()
         {
-            return true;
+            if (copiedEQ == null || CurChan == null)
+                return false;
+            bool sent = false;
+            foreach (string chan in new[] { CurChan }.Concat(linkChans ?? new string[0]).Distinct())
+            {
+                int count = Math.Min(copiedEQ.Length, DevEQ.BandRows(CurMess, chan).Count);
+                for (int i = 0; i < count; i++)
+                    sent |= DevEQ.SetBand(CurMess, chan, i, copiedEQ[i].Fc, copiedEQ[i].Gain, copiedEQ[i].Q, copiedEQ[i].Type, copiedEQ[i].Bypass);
+            }
+            return sent;
         }
         private void btnPaste_Click(object sender, RoutedEventArgs e)
         {
+            if (pasteEQ())
+                ResetEQ();
         }
 
         private void btnReset_Click(object sender, RoutedEventArgs e)
         {
+            // every band of the channel back to 0 dB and on: a flat curve
+            Peq[] peqs;
+            if (CurChan == null || !myEq.PeqList.TryGetValue(CurChan, out peqs))
+                return;
+            for (int i = 0; i < peqs.Length; i++)
+            {
+                Peq p = peqs[i];
+                myEq.SetEq(i, p.Type, p.Fc, 0, p.Q, 0);
+                UpdateEQ(CurChan, ChannelType, p, "Gain", i);
+            }
+            ResetButtonText();
         }
 
         public void Refresh_HLpf_DataContext()
@@ -423,41 +590,71 @@ namespace WpfApp.Form
         }
         private void btnBypass_Click(object sender, RoutedEventArgs e)
         {
+            btnBypass.IsSelected = !btnBypass.IsSelected;
+            UpdateEQBypass(CurChan, ChannelType, (byte)(btnBypass.IsSelected ? 1 : 0));
         }
         private void btnHP_Click(object sender, RoutedEventArgs e)
         {
+            SetPass(0, null, null, true);
         }
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         private void btnLP_Click(object sender, RoutedEventArgs e)
         {
+            SetPass(1, null, null, true);
         }
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         private void txtHPFLostFocus(object sender, RoutedEventArgs e)
         {
+            SetPass(0, (ushort)txtHPF.Value, null, false);
         }
 
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         private void txtLPFLostFocus(object sender, RoutedEventArgs e)
         {
+            SetPass(1, (ushort)txtLPF.Value, null, false);
         }
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         private void txtLPF_GotFocus(object sender, RoutedEventArgs e)
         {
+            FilterCurIndicator.Text = lblLPF.Text;
         }
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         private void txtHPF_GotFocus(object sender, RoutedEventArgs e)
         {
+            FilterCurIndicator.Text = lblHPF.Text;
         }
 
         private void txtGain_GotFocus(object sender, RoutedEventArgs e)
         {
+            txtGain.SelectAll();
         }
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         private void comLPF_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (comLPF.SelectedIndex >= 0)
+                SetPass(1, null, (byte)comLPF.SelectedIndex, false);
         }
         private void comHPF_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (comHPF.SelectedIndex >= 0)
+                SetPass(0, null, (byte)comHPF.SelectedIndex, false);
+        }
+        /// <summary>Changes the high-pass (0) or low-pass (1) of the current channel: its frequency, its slope or its on/off.</summary>
+        private void SetPass(int which, ushort? fc, byte? slope, bool toggle)
+        {
+            Hlpf[] hlps;
+            if (initing || CurChan == null || !myEq.HLpList.TryGetValue(CurChan, out hlps))
+                return;
+            Hlpf h = hlps[which];
+            if ((fc ?? h.Fc) == h.Fc && (slope ?? h.Slope) == h.Slope && !toggle)
+                return;
+            byte enable = toggle ? (byte)(h.Enable == 0 ? 1 : 0) : h.Enable;
+            myEq.SetOtherHlp(CurChan, which == 0 ? "Hp" : "Lp", fc ?? h.Fc, slope ?? h.Slope, (byte)(enable == 0 ? 1 : 0));
+            if (which == 0)
+                UpdateHPF(h, "Fc");
+            else
+                UpdateLPF(h, "Fc");
+            ResetButtonText();
         }
         private void ResetCurChanEQItemLockParam()
         {
@@ -467,10 +664,21 @@ namespace WpfApp.Form
         }
         private void comEQType_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            int idx; Peq p;
+            if (!CurBand(out idx, out p) || comEQType.SelectedIndex < 0 || comEQType.SelectedIndex == p.Type)
+                return;
+            myEq.SetEqType(idx, (byte)comEQType.SelectedIndex);
+            UpdateEQ(CurChan, ChannelType, p, "Type", idx);
+            ResetButtonText();
         }
 
         private void comQ_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            float q;
+            if (comQ.SelectedItem == null || !float.TryParse(comQ.SelectedItem.ToString(), out q))
+                return;
+            txtQ.Value = q;
+            txtQLostFocus(sender, e);
         }
 
         #endregion
@@ -482,6 +690,12 @@ namespace WpfApp.Form
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         public void UpdateEQBypass(string channel, string chantype, Peq[] oldvals, byte val, bool chanLink, bool resetEQLine = true)
         {
+            DevEQ.SetBypass(CurMess, channel, val);
+            if (chanLink)
+                foreach (string chan in linkChans ?? new string[0])
+                    DevEQ.SetBypass(CurMess, chan, val);
+            if (resetEQLine)
+                ResetEQLine(chantype);
         }
         /// <summary>
         /// Overload without old values or link flag, for single-channel bypass changes.
@@ -489,6 +703,7 @@ namespace WpfApp.Form
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         public void UpdateEQBypass(string channel, string chantype, byte val)
         {
+            UpdateEQBypass(channel, chantype, null, val, false);
         }
         /// <summary>
         /// Applies one bypass value to a whole channel type, with chanLink deciding whether linked
@@ -497,10 +712,14 @@ namespace WpfApp.Form
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         public void UpdateTotalEQBypass(string chantype, byte val, bool chanLink)
         {
+            foreach (string chan in DevEQ.Channels(CurMess, chantype == "InChannelType"))
+                UpdateEQBypass(chan, chantype, null, val, chanLink, false);
+            ResetEQLine(chantype);
         }
         [SuppressMessage("Microsoft.Design", "CA1062: Validate arguments of public methods.")]
         public void UpdateTotalEQBypass(string chantype, byte val)
         {
+            UpdateTotalEQBypass(chantype, val, false);
         }
 
         /// <summary>
@@ -523,7 +742,7 @@ namespace WpfApp.Form
 
         private void UpdateTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-
+            Dispatcher.BeginInvoke(new Action(() => UpdateEQ(CurChan, ChannelType, default(Peq), "", myEq.CurrEqIndex)));
         }
         private void GetLinkInfo(string channel, string chantype, string moudle, string para)
         {
@@ -533,10 +752,18 @@ namespace WpfApp.Form
         /// linked channels.
         /// </summary>
         private void UpdateEQ(string channel, string chantype, Peq old, string param, int idx, bool chanLink = true)
-        { }
+        {
+            Peq[] peqs;
+            if (channel == null || !myEq.PeqList.TryGetValue(channel, out peqs) || idx < 0 || idx >= peqs.Length)
+                return;
+            Peq p = peqs[idx];
+            DevEQ.SetBand(CurMess, channel, idx, p.Fc, p.Gain, p.Q, p.Type, p.Bypass);
+        }
 
         private void UpdateHPF(Hlpf old, string param)
         {
+            Hlpf h = myEq.HLpList[CurChan][0];
+            DevEQ.SetPass(CurMess, "HPF", CurChan, h.Fc, h.Type, h.Slope, h.Enable);
         }
         /// <summary>
         /// Arguments are the visibility flag, whether the phase view is active, and the index of
@@ -545,32 +772,43 @@ namespace WpfApp.Form
         [SuppressMessage("Microsoft.Design", "CA1062: Validate arguments of public methods.")]
         internal void UpdateEQ(bool visible, bool phase, int curIdx)
         {
+            myEq.SetAllVisible(visible);
+            myEq.ShowPhase = phase;
+            myEq.CurrEqIndex = curIdx;
+            ResetButtonText();
         }
 
         private void UpdateLPF(Hlpf old, string param)
         {
+            Hlpf h = myEq.HLpList[CurChan][1];
+            DevEQ.SetPass(CurMess, "LPF", CurChan, h.Fc, h.Type, h.Slope, h.Enable);
         }
 
 
         #region Number Keyboard
         private void txtFreq_PreviewKeyDown(object sender, KeyEventArgs e)
         {
+            txtKeyDown(sender, e);
         }
 
         private void txtQ_PreviewKeyDown(object sender, KeyEventArgs e)
         {
+            txtKeyDown(sender, e);
         }
 
         private void txtGain_PreviewKeyDown(object sender, KeyEventArgs e)
         {
+            txtKeyDown(sender, e);
         }
 
         private void txtHPF_PreviewKeyDown(object sender, KeyEventArgs e)
         {
+            txtKeyDown(sender, e);
         }
 
         private void txtLPF_PreviewKeyDown(object sender, KeyEventArgs e)
         {
+            txtKeyDown(sender, e);
         }
         #endregion
 
@@ -578,10 +816,17 @@ namespace WpfApp.Form
         #region 工具栏按键
         private void btnHidden_Click(object sender, RoutedEventArgs e)
         {
+            bool visible = grdToolBox.Visibility != Visibility.Visible;
+            grdToolBox.Visibility = visible ? Visibility.Visible : Visibility.Collapsed;
+            VisibleMap[ChannelType] = visible;
         }
 
         private void SelectableButton_Click(object sender, RoutedEventArgs e)
         {
+            string chan = ((FrameworkElement)sender).Tag as string;
+            if (chan == null)
+                return;
+            if (IsIn) SelectInChannel(chan); else SelectOutChannel(chan);
         }
 
         private void SelectableButton_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
@@ -592,6 +837,23 @@ namespace WpfApp.Form
 
         private void cbxChan_Checked(object sender, RoutedEventArgs e)
         {
+            linkChans = cbxChanList.Where(c => c.Value.IsChecked == true).Select(c => c.Key).ToArray();
+        }
+
+        /// <summary>Redraws the curve (MainWindow.UpdateEQ).</summary>
+        public void UpEQRender()
+        {
+            myEq.Invalidate();
+        }
+
+        /// <summary>The band picked in cmbBandNum becomes the current one.</summary>
+        private void cmbBandNum_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (initing || cmbBandNum.SelectedIndex < 0)
+                return;
+            myEq.CurrEqIndex = cmbBandNum.SelectedIndex;
+            ResetButtonText();
+            myEq.Invalidate();
         }
 
         public void MyEQ_DrawCurve(string chan)

@@ -10,6 +10,14 @@ namespace DevOperate
     /// </summary>
     public static class DevEQ
     {
+        /// <summary>The input (IN..) or output (OUT..) channels of the device that have bands or a pass filter, in row order.</summary>
+        public static List<string> Channels(DevMess dm, bool input)
+        {
+            if (dm == null || !CSysMess.ModuleDt.TryGetValue((uint)dm.ModelNo, out var rows)) return new List<string>();
+            return rows.Where(r => (r.module == "PEQ" || r.module == "HPF" || r.module == "LPF") && r.channel.StartsWith(input ? "IN" : "OUT"))
+                .Select(r => r.channel).Distinct().ToList();
+        }
+
         /// <summary>The PEQ band rows of a channel ("IN1", "OUT2", "CH1"), in band order.</summary>
         public static List<ModIndex> BandRows(DevMess dm, string channel)
         {
