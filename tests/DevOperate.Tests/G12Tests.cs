@@ -71,5 +71,22 @@ namespace DevOperate.Tests
             Assert.Equal(3, lpf.Slope);
             Assert.Equal(1, lpf.Enable);
         }
+
+        [Fact]
+        public void BypassReachesEveryBandOfTheChannelOnly()
+        {
+            DevRelatedInfo rel = Connected(29);
+            // the input page lists the inputs with bands, the output page the outputs with pass filters
+            Assert.Equal(new[] { "IN1", "IN2" }, DevEQ.Channels(rel.Mess, true));
+            Assert.Equal(new[] { "OUT1", "OUT2" }, DevEQ.Channels(rel.Mess, false));
+            Assert.True(DevEQ.SetBypass(rel.Mess, "IN1", 1));
+            lock (dev.Blocks)
+            {
+                // ProPeq: Fc, Gain, Q (4 bytes each), Type, then Bypass at byte 13.
+                Assert.Equal(1, dev.Blocks[(Md(29, "PEQ", "IN1", 0), 5)][13]);
+                Assert.Equal(1, dev.Blocks[(Md(29, "PEQ", "IN1", 1), 5)][13]);
+                Assert.False(dev.Blocks.ContainsKey((Md(29, "PEQ", "IN2", 0), 5)));
+            }
+        }
     }
 }

@@ -297,8 +297,8 @@ namespace WpfApp.Form
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         protected override void OnDMChanged(string guid, DevRelatedInfo rel, DevMess mess)
         {
-            // what the device reports (or was sent) lands in the model; the curve shows the model
-            if (IsVisible && !initing && CurMess != null && guid == CurMess.GUID)
+            // a band or pass filter the device reports (or was sent) lands in the model; the curve shows the model
+            if (IsVisible && !initing && CurMess != null && guid == CurMess.GUID && (mess.Mess is ProPeq || mess.Mess is ProHlpf))
                 ResetEQ();
         }
         private void GetMaxMinValues()
