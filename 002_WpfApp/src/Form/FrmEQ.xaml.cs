@@ -112,6 +112,7 @@ namespace WpfApp.Form
             grdToolBox.Visibility = !VisibleMap.TryGetValue(ChannelType, out visible) || visible ? Visibility.Visible : Visibility.Collapsed;
             ResetChannelButton();
             ResetEQ();
+            DevEQ.Read(CurMess, CurChan);
         }
         public event Action<FrmEQ> PopWindow;
         private void MyEq_PeqChanged(object obj)
@@ -134,6 +135,8 @@ namespace WpfApp.Form
         }
         private void Eq_HlpMouseUp(object sender, EventArgs e)
         {
+            if (CurChan == null || !myEq.HLpList.ContainsKey(CurChan))
+                return;
             if (myEq.SelectedHlpIndex == 0)
                 UpdateHPF(oldHpf, "Fc");
             else if (myEq.SelectedHlpIndex == 1)
@@ -293,6 +296,7 @@ namespace WpfApp.Form
                 return;
             ResetChannelButton();
             ResetEQ();
+            DevEQ.Read(CurMess, CurChan);
         }
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         protected override void OnDMChanged(string guid, DevRelatedInfo rel, DevMess mess)
@@ -827,6 +831,7 @@ namespace WpfApp.Form
             if (chan == null)
                 return;
             if (IsIn) SelectInChannel(chan); else SelectOutChannel(chan);
+            DevEQ.Read(CurMess, chan);
         }
 
         private void SelectableButton_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
@@ -858,7 +863,8 @@ namespace WpfApp.Form
 
         public void MyEQ_DrawCurve(string chan)
         {
-
+            if (chan == CurChan)
+                ResetEQ();
         }
 
         // EQ 算法
@@ -872,7 +878,8 @@ namespace WpfApp.Form
         /// </summary>
         private int GetHpfTypeValue(Dictionary<int, int> myDict, int type)
         {
-            return 0;
+            int value;
+            return myDict.TryGetValue(type, out value) ? value : 0;
         }
 
         /// <summary>
@@ -880,7 +887,7 @@ namespace WpfApp.Form
         /// </summary>
         public static EQAlgorithm.eHLPFType MapStringToEnum(string input)
         {
-            return default(EQAlgorithm.eHLPFType);
+            return (EQAlgorithm.eHLPFType)Enum.Parse(typeof(EQAlgorithm.eHLPFType), input);
         }
         #endregion
 
