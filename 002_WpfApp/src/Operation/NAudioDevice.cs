@@ -27,42 +27,54 @@ namespace WpfApp.Operation
         /// deviceFlow picks render or capture endpoints; channelIndex picks the channel to follow.
         /// </summary>
         public NAudioDevice(DataFlow deviceFlow, int channelIndex)
-        { }
+        {
+            DeviceFlow = deviceFlow;
+            this.channelIndex = channelIndex;
+        }
         /// <summary>
         /// Must run before Mute, Volume or the range properties are used, since they read
         /// USBDevice.
         /// </summary>
         public void InitNAudioDevice()
-        { }
+        {
+            if (USBDevice != null)
+                USBDevice.AudioEndpointVolume.OnVolumeNotification -= AudioEndpointVolume_OnVolumeNotification;
+            USBDevice = new MMDeviceEnumerator().GetDefaultAudioEndpoint(DeviceFlow, Role.Multimedia);
+            USBDevice.AudioEndpointVolume.OnVolumeNotification += AudioEndpointVolume_OnVolumeNotification;
+            session = USBDevice.AudioSessionManager.AudioSessionControl;
+            session.RegisterEventClient(this);
+            DeviceChanged?.Invoke(this, EventArgs.Empty);
+        }
         public bool Mute
         {
             get
             {
-                return default(bool);
+                return USBDevice.AudioEndpointVolume.Mute;
             }
             set
-            { }
+            { USBDevice.AudioEndpointVolume.Mute = value; }
         }
+        /// <summary>The followed channel's volume, 0 to 200 (GainControl's USB scale).</summary>
         public float Volume
         {
             get
             {
-                return default(float);
+                return USBDevice.AudioEndpointVolume.Channels[channelIndex].VolumeLevelScalar * 200;
             }
-            set { }
+            set { SetVolume(value); }
         }
         public double VolumeMaximum
         {
             get
             {
-                return default(double);
+                return USBDevice.AudioEndpointVolume.VolumeRange.MaxDecibels;
             }
         }
         public double VolumeMinimum
         {
             get
             {
-                return default(double);
+                return USBDevice.AudioEndpointVolume.VolumeRange.MinDecibels;
             }
         }
         /// <summary>
@@ -72,32 +84,40 @@ namespace WpfApp.Operation
         {
             get
             {
-                return default(double);
+                return USBDevice.AudioEndpointVolume.VolumeRange.IncrementDecibels;
             }
         }
         public double VolumeLevel
         {
             get
             {
-                return default(double);
+                return USBDevice.AudioEndpointVolume.MasterVolumeLevel;
             }
         }
+        /// <summary>Peak meter of the endpoint, 0..1.</summary>
+        public float MeterLevel => USBDevice == null ? 0 : USBDevice.AudioMeterInformation.MasterPeakValue;
 
         public void UpdateMuted()
-        { }
+        { MuteChanged?.Invoke(this, new MuteEventArgs(Mute)); }
         public void UpdateVolume()
-        { }
+        { VolumeChanged?.Invoke(this, new VolumeEventArgs(Volume)); }
+        /// <summary>Sets the followed channel's volume, 0 to 200.</summary>
         public void SetVolume(float setVolume)
-        { }
+        {
+            USBDevice.AudioEndpointVolume.Channels[channelIndex].VolumeLevelScalar = Math.Max(0, Math.Min(200, setVolume)) / 200;
+        }
 
         /// <summary>
         /// Called on an NAudio notification thread, so handlers of VolumeChanged and MuteChanged
         /// may need to marshal to the UI thread.
         /// </summary>
         private void AudioEndpointVolume_OnVolumeNotification(AudioVolumeNotificationData data)
-        { }
+        {
+            MuteChanged?.Invoke(this, new MuteEventArgs(data.Muted));
+            UpdateVolume();
+        }
         public void OnChannelVolumeChanged(uint channelCount, IntPtr newVolumes, uint channelIndex)
-        { }
+        { UpdateVolume(); }
 
         public void OnDisplayNameChanged(string displayName)
         { }
@@ -109,7 +129,7 @@ namespace WpfApp.Operation
         { }
 
         public void OnSessionDisconnected(AudioSessionDisconnectReason disconnectReason)
-        { }
+        { InitNAudioDevice(); }
 
         public void OnStateChanged(AudioSessionState state)
         { }
@@ -118,14 +138,17 @@ namespace WpfApp.Operation
         /// Session-level volume change; mute and level arrive together in one call.
         /// </summary>
         public void OnVolumeChanged(float volume, bool isMuted)
-        { }
+        {
+            MuteChanged?.Invoke(this, new MuteEventArgs(isMuted));
+            UpdateVolume();
+        }
     }
 
     public class MuteEventArgs : EventArgs
     {
         public MuteEventArgs(bool muted)
         {
-
+            Muted = muted;
         }
         public bool Muted { get; private set; }
     }
@@ -133,7 +156,7 @@ namespace WpfApp.Operation
     public class VolumeEventArgs : EventArgs
     {
         public VolumeEventArgs(float volume)
-        { }
+        { Volume = volume; }
 
         public float Volume { get; private set; }
     }
