@@ -96,15 +96,29 @@ namespace WpfApp.Control
         private bool isreset;
 
         /// <summary>
-        /// Fetched again from DeviceMgr on every read, so it follows a device switch without being
+        /// Fetched again from CSysMess on every read, so it follows a device switch without being
         /// refreshed by hand.
         /// </summary>
-        private DevMess CurMess => DeviceMgr.Instance.GetCurrentMess();
+        private DevMess CurMess => CSysMess.CurMess;
 
         /// <summary>
         /// Like CurMess, this is read on each access and never cached in the panel.
         /// </summary>
-        private DevRelatedInfo DevRel => DeviceMgr.Instance.GetRelatedInfo();
+        private DevRelatedInfo DevRel => CSysMess.CurDevRel;
+        /// <summary>The channel's name on the input page's device API (DM).</summary>
+        private string Chan => "CH" + Channel;
+        /// <summary>The block of a module of this input in the device model, null when the product lacks it.</summary>
+        private object Block(string module)
+        {
+            ModIndex row = DevCmd.Row(CurMess, module, "IN" + Channel);
+            return row != null && CurMess.Blocks.TryGetValue(row.mdindex, out object block) ? block : null;
+        }
+        private void SetDigital(int dgt)
+        {
+            DM.SetAsylumValue(Chan, dgt, EDMControlProp.DCP_IN_DIGIMODE);
+            InputSourceChanged?.Invoke(Channel, new RoutedEventArgs());
+            ResetButton();
+        }
 
         /// <summary>
         /// Only code in this assembly can change it, while any caller can read it.
@@ -139,15 +153,36 @@ namespace WpfApp.Control
         /// </summary>
         internal void DeviceChanged()
         {
+            IsDeviceEntity();
+            ResetButton();
+            ResetSmallAFC();
         }
 
         internal void SetSenseLevel(int idx)
         {
+            isreset = true;
+            comSensitivityLevel.SelectedIndex = idx;
+            isreset = false;
         }
 
         internal void ResetButton()
         {
-
+            // The strip shows what the device model holds for its channel.
+            ProGain gain = Block("GAIN") as ProGain;
+            btnMute.IsSelected = gain != null && gain.Mute != 0;
+            btnPhase.IsSelected = gain != null && gain.Phase != 0;
+            ProInputMode mode = Block("INMODE") as ProInputMode;
+            btnMic.IsSelected = mode != null && mode.Mode != 0;
+            btnLine.IsSelected = !btnMic.IsSelected;
+            double dgt = DM.CurMp.DigitalMap.TryGetValue(Chan, out MpValue v) ? v.SValue : 0;
+            btn_Analog.IsSelected = dgt == 0;
+            btnDante.IsSelected = dgt == 1;
+            btn_AES.IsSelected = dgt == 2;
+            lblDigital.Text = btn_AES.IsSelected ? "AES" : btnDante.IsSelected ? "Dante" : "Analog";
+            int signal = Para.GetSignalType();
+            btn_WhiteNoise.IsSelected = signal == 1;
+            btn_PinkNoise.IsSelected = signal == 2;
+            btn_Sine.IsSelected = signal == 3;
         }
 
         #region [防呆]
@@ -185,11 +220,15 @@ namespace WpfApp.Control
 
         private void btnMic_Click(object sender, RoutedEventArgs e)
         {
+            DM.SetAsylumValue(Chan, true, EDMControlProp.DCP_IN_LINE_NG);
+            ResetButton();
         }
 
 
         private void btnLine_Click(object sender, RoutedEventArgs e)
         {
+            DM.SetAsylumValue(Chan, false, EDMControlProp.DCP_IN_LINE_NG);
+            ResetButton();
         }
 
         #endregion
@@ -205,41 +244,62 @@ namespace WpfApp.Control
         }
         private void btnDante_Click(object sender, RoutedEventArgs e)
         {
+            SetDigital(1);
         }
         private void btnLv2_Click(object sender, RoutedEventArgs e)
         {
+            SetAFCBypass(Channel, 3);
         }
         private void btnLv1_Click(object sender, RoutedEventArgs e)
         {
+            SetAFCBypass(Channel, 2);
         }
 
         #region [SonaMic]
         private void btnAFC_Click(object sender, RoutedEventArgs e)
         {
+            SetAFCBypass(Channel, btnAFC.IsSelected ? 0u : 1u);
         }
 
         private void btnMute_Click(object sender, RoutedEventArgs e)
         {
+            DM.SetAsylumValue(Chan, btnMute.IsSelected ? 0 : 1, EDMControlProp.DCP_IN_MUTETRIM);
+            ResetButton();
         }
 
         private void btnPhase_Click(object sender, RoutedEventArgs e)
         {
+            DM.SetAsylumValue(Chan, btnPhase.IsSelected ? 0 : 1, EDMControlProp.DCP_IN_NPHASE);
+            ResetButton();
         }
 
         private void comSensitivityLevel_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (!isreset && comSensitivityLevel.SelectedIndex >= 0)
+                DM.SetAsylumValue(Chan, comSensitivityLevel.SelectedIndex, EDMControlProp.DCP_IN_DIGISENSITIVE);
         }
 
         private void com48V_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            // Index 1 is on; the 48 V toggle only sends when the state differs.
+            if (!isreset && com48V.SelectedIndex >= 0 && (com48V.SelectedIndex == 1) != (DM.CurMp.inVolType == 1))
+                DM.UpdateMpInTest(Chan, EProInTest.EIT_48V);
         }
 
         public void ResetSmallAFC()
         {
+            ProFeedBack afc = Block("AFC") as ProFeedBack;
+            btnAFC.IsEnabled = afc != null;
+            btnAFC.IsSelected = afc != null && afc.Enable != 0;
+            btnLv1.IsSelected = afc != null && afc.Enable == 2;
+            btnLv2.IsSelected = afc != null && afc.Enable == 3;
         }
 
         internal void SetAFCBypass(string channel, uint val, bool chanLink = true)
         {
+            // channel is the strip's number; the AFC row is its position among the module's rows.
+            CommDataMessage.SetAFCBypass(CurMess, (ushort)(int.Parse(channel) - 1), 0, val, out uint value);
+            ResetSmallAFC();
         }
 
         /// <summary>
@@ -248,7 +308,8 @@ namespace WpfApp.Control
         /// </summary>
         private void UserControl_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
-
+            // Pressing anywhere on the strip picks its channel on every page.
+            WpfApp.Form.FrmBase.SelectInChannel(Channel);
         }
         #endregion
 
@@ -258,10 +319,12 @@ namespace WpfApp.Control
 
         private void btn_Analog_Click(object sender, RoutedEventArgs e)
         {
+            SetDigital(0);
         }
 
         private void btn_AES_Click(object sender, RoutedEventArgs e)
         {
+            SetDigital(2);
         }
 
 
@@ -284,6 +347,8 @@ namespace WpfApp.Control
         /// </summary>
         private void IsDeviceEntity()
         {
+            // A strip whose channel the device lacks is shown disabled.
+            IsEnabled = Block("GAIN") != null;
         }
 
         #region noise
@@ -293,23 +358,37 @@ namespace WpfApp.Control
         /// </summary>
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-
+            isreset = true;
+            com48V.ItemsSource = new[] { "OFF", "48V" };
+            com48V.SelectedIndex = DM.CurMp.inVolType;
+            comSensitivityLevel.ItemsSource = SensitivityLevelList = DM.CurMp.SensitivityStr;
+            comSensitivityLevel.SelectedIndex = DM.CurMp.InDigiSensitivityMap.TryGetValue(Chan, out MpValue v) ? (int)v.SValue : -1;
+            isreset = false;
+            DeviceChanged();
         }
 
         private void btn_WhiteNoise_Click(object sender, RoutedEventArgs e)
         {
+            ChangeAudioNoise(btn_WhiteNoise.IsSelected ? 0u : 1u);
         }
 
         private void btn_PinkNoise_Click(object sender, RoutedEventArgs e)
         {
+            ChangeAudioNoise(btn_PinkNoise.IsSelected ? 0u : 2u);
         }
 
         private void btn_Sine_Click(object sender, RoutedEventArgs e)
         {
+            ChangeAudioNoise(btn_Sine.IsSelected ? 0u : 3u);
         }
 
         private void ChangeAudioNoise(uint noiseVal)
         {
+            // 1 white, 2 pink, 3 sine (Para.GetSignalType's order); 0 turns every generator off.
+            string[] gens = { "WHITE", "PINK", "SINE" };
+            for (int i = 0; i < gens.Length; i++)
+                DevCmd.SetValue(CurMess, gens[i], "ALL", "Enable", noiseVal == i + 1 ? 1 : 0);
+            ResetButton();
         }
         #endregion
 

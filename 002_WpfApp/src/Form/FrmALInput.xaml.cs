@@ -1,4 +1,5 @@
 using AppControl;
+using MyComboBox = WpfApp.Control.MyComboBox;
 using DevOperate;
 using System.Collections.Generic;
 using System.Windows;
@@ -28,17 +29,9 @@ namespace WpfApp.Form
         public static List<string> NotAnalogChannel;
         public static List<uint> _48VMap;
         /// <summary>
-        /// Eight fixed slots, exposed read-only through alIn0 to alIn7 so callers cannot swap a
+        /// Eight fixed slots (the view's _alIn0 to _alIn7), exposed read-only through alIn0 to alIn7 so callers cannot swap a
         /// control out.
         /// </summary>
-        private ALInputControl _alIn0;
-        private ALInputControl _alIn1;
-        private ALInputControl _alIn2;
-        private ALInputControl _alIn3;
-        private ALInputControl _alIn4;
-        private ALInputControl _alIn5;
-        private ALInputControl _alIn6;
-        private ALInputControl _alIn7;
         public static int danteNum;
         public static int dsNum;
         public static int aesNum;
@@ -79,37 +72,65 @@ namespace WpfApp.Form
             aesNum = -1;
         }
 
-        protected override void OnInChannelChanged() {
+        protected override void OnInChannelChanged()
+        {
+            foreach (ALInputControl al in GainControlMap.Values)
+                al.IsSelected = al.Channel == InChannel;
         }
 
-        protected override void OnDeviceChanged(string guid, DevRelatedInfo rel, DevMess mess) {
+        protected override void OnDeviceChanged(string guid, DevRelatedInfo rel, DevMess mess)
+        {
+            foreach (ALInputControl al in GainControlMap.Values)
+                al.DeviceChanged();
         }
 
-        protected override void OnDMChanged(string guid, DevRelatedInfo rel, DevMess mess) {
+        protected override void OnDMChanged(string guid, DevRelatedInfo rel, DevMess mess)
+        {
+            ResetButton();
         }
 
-        internal void ResetButton() {
+        internal void ResetButton()
+        {
+            foreach (ALInputControl al in GainControlMap.Values)
+                al.ResetButton();
         }
 
-        internal void SetSenseLevel(string chan, int idx) {
+        internal void SetSenseLevel(string chan, int idx)
+        {
+            if (GainControlMap.TryGetValue(chan, out ALInputControl al))
+                al.SetSenseLevel(idx);
         }
 
         internal void ResetSlider() {
         }
 
-        public FrmALInput() {
+        public FrmALInput()
+        {
+            InitializeComponent();
+            GainControlMap = new Dictionary<string, ALInputControl>();
+            foreach (ALInputControl al in new[] { alIn0, alIn1, alIn2, alIn3, alIn4, alIn5, alIn6, alIn7 })
+            {
+                GainControlMap[al.Channel] = al;
+                al.InputSourceChanged += InputSourceChange;
+            }
         }
 
         internal void FindComboItem(string chan, MyComboBox comSource) {
         }
 
-        internal void SetDigital(string chan, int dgt) {
+        internal void SetDigital(string chan, int dgt)
+        {
+            DM.SetAsylumValue("CH" + chan, dgt, EDMControlProp.DCP_IN_DIGIMODE);
+            ResetButton();
         }
 
         internal void SetSource(string chan, uint mode) {
         }
 
-        private void InputSourceChange(string chans, RoutedEventArgs e) {
+        private void InputSourceChange(string chans, RoutedEventArgs e)
+        {
+            // A source change of one strip changes what the others show (the device's source is shared).
+            ResetButton();
         }
     }
 }
