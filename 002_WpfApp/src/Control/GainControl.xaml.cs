@@ -15,6 +15,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using WpfApp.Operation;
+using DevOperate;
 
 namespace WpfApp.Control
 {
@@ -222,9 +223,11 @@ namespace WpfApp.Control
             switch (type)
             {
                 case ControlType.In:
+                    FrmBase.SelectInChannel(value.Channel);
                     InChannelChanged?.Invoke();
                     break;
                 case ControlType.Out:
+                    FrmBase.SelectOutChannel(value.Channel);
                     OutChannelChanged?.Invoke();
                     break;
             }
@@ -548,6 +551,7 @@ namespace WpfApp.Control
             var rel = this.CurRel;
             string chan = this.Channel;
             string chanType = this.ChannelType;
+            DevCmd.SetChannelValue(CurMess, DevChannel(chanType, chan), Param.GAIN, e.NewValue);
             Task.Run(() => 
             {
                 List<string> changedChan = new List<string>();
@@ -1885,13 +1889,15 @@ namespace WpfApp.Control
                 Console.WriteLine(ex.Message);
             }
         }
+        /// <summary>The device's name of a strip's channel: "IN"/"OUT" + its number.</summary>
+        public static string DevChannel(string channelType, string channel) => (channelType == Str.ControlTypeOut ? "OUT" : "IN") + channel;
         public static void UpdateGainValue(DevOperate.DevRelatedInfo related, DevOperate.DevMess dm, string channel, string channelType, string param, byte val)
         {
             if (dm == null)
                 return;
-            // The command is sent over the device's first UDP socket before the change is logged.
+            // The value goes to the channel's blocks on the device ("IN"/"OUT" + channel number) before the change is logged.
             // A null device returns before either step.
-            CommonMethod.JointCmdAndSend(dm.UDPSockets[0], dm.DevType, OperateParam.GetDevChannelBaseValueChangedCmd(channel, channelType, param, val), dm.getPowOrder(), dm.DevIP);
+            DevCmd.SetChannelValue(dm, DevChannel(channelType, channel), param, val);
             SQLiteHelper.AddCallLogSet(dm.DevType, dm, related, AppConfigHelper.GetValue(ControlType.Record).ToString(), channelType, 1, int.Parse(Str.S1), channel, param, val, null);
         }
         /// <summary>
