@@ -1705,6 +1705,7 @@ namespace WpfApp.Control
                             MainWindow.mw.delayDialog.Show();
                             MainWindow.mw.delayDialog.Param = null;
                             MainWindow.mw.delayDialog.unit = null;
+                            MainWindow.mw.delayDialog.Channel = DevChannel(gc.ChannelType, gc.Channel);
                             MainWindow.mw.delayDialog.InitControlValue();
                         }
                     }
@@ -1737,6 +1738,7 @@ namespace WpfApp.Control
                         MainWindow.mw.delayDialog.Show();
                         MainWindow.mw.delayDialog.Param = null;
                         MainWindow.mw.delayDialog.unit = null;
+                        MainWindow.mw.delayDialog.Channel = DevChannel(ChannelType, Channel);
                         MainWindow.mw.delayDialog.InitControlValue();
                     }
                 }
