@@ -1,0 +1,85 @@
+using System;
+using System.Linq;
+using System.Threading;
+using DeviceSim;
+using DevOperate;
+using Xunit;
+
+namespace DevOperate.Tests
+{
+    /// <summary>The channel strips (GainControl) and their delay dialog: the API calls their handlers make, to the stand-in and back.</summary>
+    public class G11Tests : IDisposable
+    {
+        private Device dev;
+
+        public G11Tests()
+        {
+            CSysMess.LoadProductData();
+        }
+
+        public void Dispose()
+        {
+            TcpOpr.AllTaskClose();
+            dev?.Stop();
+        }
+
+        private static void WaitFor(Func<bool> done)
+        {
+            for (int i = 0; i < 50 && !done(); i++) Thread.Sleep(100);
+        }
+
+        private DevRelatedInfo Connected(uint proid)
+        {
+            dev = new Device("DEV-" + proid, 0, 0, proid);
+            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
+            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = proid }, null, null);
+            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+            CSysMess.CurMess = rel.Mess;
+            CSysMess.CurDevRel = rel;
+            return rel;
+        }
+
+        /// <summary>A model of the same device, filled by reading every block from it.</summary>
+        private static DevMess ReadBack(DevRelatedInfo rel, Func<DevMess, bool> done)
+        {
+            DevRelatedInfo fresh = DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
+            DevCmd.ReadAll(fresh.Mess);
+            WaitFor(() => done(fresh.Mess));
+            return fresh.Mess;
+        }
+
+        private static T Block<T>(DevMess dm, string module, string channel)
+        {
+            return (T)dm.Blocks[DevCmd.Row(dm, module, channel).mdindex];
+        }
+
+        [Fact]
+        public void StripGainMuteAndPhaseReachDeviceAndReadBack()
+        {
+            DevRelatedInfo rel = Connected(29);
+            // GainControl: the slider sends a double, the switches a byte, to "IN"/"OUT" + channel.
+            Assert.True(DevCmd.SetChannelValue(rel.Mess, "IN1", Param.GAIN, -6.5));
+            Assert.True(DevCmd.SetChannelValue(rel.Mess, "IN1", Param.MUTE, (byte)1));
+            Assert.True(DevCmd.SetChannelValue(rel.Mess, "OUT2", Param.OUTPHASE, (byte)1));
+            // A strip whose channel the product lacks sends nothing.
+            Assert.False(DevCmd.SetChannelValue(rel.Mess, "IN9", Param.MUTE, (byte)1));
+
+            DevMess back = ReadBack(rel, dm => Block<ProGain>(dm, "GAIN", "OUT2").Phase == 1 && Block<ProGain>(dm, "GAIN", "IN1").Mute == 1);
+            Assert.Equal(-6.5f, Block<ProGain>(back, "GAIN", "IN1").Gain);
+            Assert.Equal(1, Block<ProGain>(back, "GAIN", "IN1").Mute);
+            Assert.Equal(1, Block<ProGain>(back, "GAIN", "OUT2").Phase);
+            Assert.Equal(0, Block<ProGain>(back, "GAIN", "OUT2").Mute);
+        }
+
+        [Fact]
+        public void DelayDialogValueReachesDeviceAndReadsBack()
+        {
+            DevRelatedInfo rel = Connected(29);
+            // DelayDialog: Enter sends the Delay of the channel's DELAY block; an input has none.
+            Assert.True(DevCmd.SetValue(rel.Mess, "DELAY", "OUT1", "Delay", 20.25));
+            Assert.False(DevCmd.SetValue(rel.Mess, "DELAY", "IN1", "Delay", 5));
+            DevMess back = ReadBack(rel, dm => Block<ProDelay>(dm, "DELAY", "OUT1").Delay != 0);
+            Assert.Equal(20.25f, Block<ProDelay>(back, "DELAY", "OUT1").Delay);
+        }
+    }
+}
