@@ -23,24 +23,24 @@ namespace WpfApp.Form
     /// </summary>
     public partial class FrmOutput : FrmBase
     {
-        MyChannelControl gain0 { get { return null; } }
-        MyChannelControl gain1 { get { return null; } }
-        MyChannelControl gain2 { get { return null; } }
-        MyChannelControl gain3 { get { return null; } }
-        MyChannelControl gain4 { get { return null; } }
-        MyChannelControl gain5 { get { return null; } }
-        MyChannelControl gain6 { get { return null; } }
-        MyChannelControl gain7 { get { return null; } }
-        MainGainControl mainGain { get { return null; } }
+        MyChannelControl gain0 { get { return _gain0; } }
+        MyChannelControl gain1 { get { return _gain1; } }
+        MyChannelControl gain2 { get { return _gain2; } }
+        MyChannelControl gain3 { get { return _gain3; } }
+        MyChannelControl gain4 { get { return _gain4; } }
+        MyChannelControl gain5 { get { return _gain5; } }
+        MyChannelControl gain6 { get { return _gain6; } }
+        MyChannelControl gain7 { get { return _gain7; } }
+        MainGainControl mainGain { get { return _mainGain; } }
 
-        NewSlider slOutGain { get { return null; } }
-        MyGrid myGrid { get { return null; } }
-        Grid grdMain { get { return null; } }
-        Path pathDante { get { return null; } }
+        NewSlider slOutGain { get { return _slOutGain; } }
+        MyGrid myGrid { get { return _myGrid; } }
+        Grid grdMain { get { return _grdMain; } }
+        Path pathDante { get { return _pathDante; } }
 
-        SelectableButton btnMute { get { return null; } }
+        SelectableButton btnMute { get { return _btnMute; } }
 
-        SelectableButton btnPhase { get { return null; } }
+        SelectableButton btnPhase { get { return _btnPhase; } }
         /// <summary>
         /// 和通道控件的保持映射关系
         /// </summary>
@@ -69,18 +69,49 @@ namespace WpfApp.Form
             InitializeComponent();
 
             chanMap = new Dictionary<string, MyChannelControl>();
+            foreach (MyChannelControl cgc in new[] { gain0, gain1, gain2, gain3, gain4, gain5, gain6, gain7 })
+            {
+                cgc.MuteClick += gain_MuteClick;
+                cgc.PhaseClick += gain_PhaseClick;
+                cgc.SliderValueChanged += gain_SliderValueChanged;
+                cgc.PreviewMouseDown += gain_PreviewMouseDown;
+            }
+        }
+
+        /// <summary>MainWindow calls it when it switches pages: the page's on-screen keyboard (the focused text box's popup) closes.</summary>
+        public void CloseSubKeyboard()
+        {
+            Keyboard.ClearFocus();
+        }
+
+        /// <summary>The GAIN block of an output channel in the device model, null when the product lacks it.</summary>
+        private ProGain Gain(string chan)
+        {
+            ModIndex row = DevCmd.Row(CurMess, "GAIN", chan);
+            return row != null && CurMess.Blocks.TryGetValue(row.mdindex, out object block) ? block as ProGain : null;
         }
 
         public void ResetGain(string[] channels)
         {
+            // Each strip shows the gain the device model holds for its channel.
+            foreach (string chan in channels)
+                if (chanMap.TryGetValue(chan, out MyChannelControl cgc) && Gain(chan) is ProGain gain)
+                    cgc.Value = gain.Gain;
         }
 
         public void ResetButton()
         {
+            foreach (var kv in chanMap)
+            {
+                ProGain gain = Gain(kv.Key);
+                kv.Value.btnMute.IsSelected = gain != null && gain.Mute != 0;
+                kv.Value.btnPhase.IsSelected = gain != null && gain.Phase != 0;
+            }
         }
 
         public void ResetGain()
         {
+            ResetGain(chanMap.Keys.ToArray());
         }
 
         public void ResetMainGain()
@@ -342,6 +373,8 @@ namespace WpfApp.Form
 
             this.slOutGain.Minimum = this.mainGain.Minimum;
             this.slOutGain.Maximum = this.mainGain.Maximum;
+            ResetButton();
+            ResetGain();
         }
 
         /// <summary>
@@ -351,6 +384,8 @@ namespace WpfApp.Form
         protected override void OnDMChanged(string guid, DevRelatedInfo rel, DevMess mess)
         {
             base.OnDMChanged(guid, rel, mess);
+            ResetButton();
+            ResetGain();
             switch (mess.Code)
             {
                 case Command.CMD_ANT_MUTE:
@@ -456,6 +491,8 @@ namespace WpfApp.Form
 
         protected override void OnOutChannelChanged()
         {
+            foreach (var kv in chanMap)
+                kv.Value.IsSelected = kv.Key == OutChannel;
         }
 
         private void UpdateTimer_Elapsed(object sender, ElapsedEventArgs e)
@@ -468,14 +505,20 @@ namespace WpfApp.Form
 
         private void SliderValueChanged(string curchan, RoutedPropertyChangedEventArgs<double> e, double min, double max)
         {
+            // A value outside the channel's range is not sent.
+            if (e.NewValue < min || e.NewValue > max)
+                return;
+            DevCmd.SetChannelValue(CurMess, curchan, Param.GAIN, e.NewValue);
         }
 
         private void MuteClick(string chan, byte mute)
         {
+            DevCmd.SetChannelValue(CurMess, chan, Param.MUTE, mute);
         }
 
         private void PhaseClick(string chan, byte phase)
         {
+            DevCmd.SetChannelValue(CurMess, chan, Param.OUTPHASE, phase);
         }
 
         internal void ResetSlider(string[] channels)
@@ -484,30 +527,42 @@ namespace WpfApp.Form
 
         private void btnMute_Click(object sender, RoutedEventArgs e)
         {
+            btnMute.IsSelected = !btnMute.IsSelected;
+            MuteClick(OutChannel, (byte)(btnMute.IsSelected ? 1 : 0));
         }
 
         private void gain_MuteClick(MyChannelControl cgc)
         {
+            cgc.btnMute.IsSelected = !cgc.btnMute.IsSelected;
+            MuteClick(cgc.Chan, (byte)(cgc.btnMute.IsSelected ? 1 : 0));
         }
 
         private void btnPhase_Click(object sender, RoutedEventArgs e)
         {
+            btnPhase.IsSelected = !btnPhase.IsSelected;
+            PhaseClick(OutChannel, (byte)(btnPhase.IsSelected ? 1 : 0));
         }
 
         private void gain_PhaseClick(MyChannelControl cgc)
         {
+            cgc.btnPhase.IsSelected = !cgc.btnPhase.IsSelected;
+            PhaseClick(cgc.Chan, (byte)(cgc.btnPhase.IsSelected ? 1 : 0));
         }
 
         private void slOutGain_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            mainGain.Value = e.NewValue;
         }
 
         private void gain_SliderValueChanged(MyChannelControl cgc, RoutedPropertyChangedEventArgs<double> e)
         {
+            SliderValueChanged(cgc.Chan, e, GainMinvalue, GainMaxvalue);
         }
 
         private void gain_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
+            // Pressing a strip picks its channel on every page.
+            SelectOutChannel(((MyChannelControl)sender).Chan);
         }
 
         private void FrmBase_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
