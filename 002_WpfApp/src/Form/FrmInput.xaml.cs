@@ -8,6 +8,7 @@ using System.ComponentModel;
 using WpfApp.Control;
 using DevOperate;
 using AppControl;
+using MyComboBox = WpfApp.Control.MyComboBox;
 using System.Windows.Media;
 using System.Timers;
 using AppHelper;
@@ -319,6 +320,28 @@ namespace WpfApp.Form
         {
             get;
         } = new Dictionary<string, MyComboBox>();
+
+        /// <summary>The tabs MainWindow switches between (gain, delay, FIR).</summary>
+        public ContentRegulator contentRegulator = new ContentRegulator();
+
+        /// <summary>MainWindow shows a page of the content: "Gain", "Delay" or "FIR".</summary>
+        public void MoveToFrm(string frm)
+        {
+            contentRegulator.Select(frm);
+        }
+
+        /// <summary>MainWindow calls it before showing a page other than delay and FIR: the tabs lose the lined-up offsets.</summary>
+        public void ResetDrg()
+        {
+            contentRegulator.externalRegGainWidth = 0;
+            contentRegulator.externalRegDelayWidth = 0;
+        }
+
+        /// <summary>MainWindow calls it when it switches pages: the focused text box's on-screen keyboard closes.</summary>
+        public void CloseSubKeyboard()
+        {
+            System.Windows.Input.Keyboard.ClearFocus();
+        }
 
         public FrmInput()
         {
