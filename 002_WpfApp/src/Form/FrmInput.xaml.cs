@@ -321,6 +321,9 @@ namespace WpfApp.Form
             get;
         } = new Dictionary<string, MyComboBox>();
 
+        /// <summary>The page's current input channel (FrmBase's pick).</summary>
+        private string inChannel => InChannel;
+
         /// <summary>The tabs MainWindow switches between (gain, delay, FIR).</summary>
         public ContentRegulator contentRegulator = new ContentRegulator();
 
