@@ -321,8 +321,8 @@ namespace WpfApp.Form
             get;
         } = new Dictionary<string, MyComboBox>();
 
-        /// <summary>The page's current input channel (FrmBase's pick).</summary>
-        private string inChannel => InChannel;
+        /// <summary>The page's current input channel: the strips pick it by number (FrmBase.InChannel), the page's maps key it "CH" + number.</summary>
+        private string inChannel => "CH" + InChannel;
 
         /// <summary>The tabs MainWindow switches between (gain, delay, FIR).</summary>
         public ContentRegulator contentRegulator = new ContentRegulator();
