@@ -72,6 +72,21 @@ namespace DevOperate.Tests
         }
 
         [Fact]
+        public void AnalogInputSourceAndAfcLevelReachDevice()
+        {
+            DevRelatedInfo rel = Connected(11);
+            // ALInputControl: AES is source 2 of the device-wide INSRC block; Lv2 is AFC value 3 of the strip's row.
+            Assert.True(DM.SetAsylumValue("CH2", 2, EDMControlProp.DCP_IN_DIGIMODE));
+            Assert.True(CommDataMessage.SetAFCBypass(rel.Mess, 1, 0, 3, out _));
+            Assert.Equal(2, Para.GetInputSourceMode());
+            lock (dev.Blocks)
+            {
+                Assert.Equal(new byte[] { 2 }, dev.Blocks[(DevCmd.Row(rel.Mess, "INSRC", "ALL").mdindex, 5)]);
+                Assert.Equal(3, dev.Blocks[(DevCmd.Row(rel.Mess, "AFC", "IN2").mdindex, 5)][0]);
+            }
+        }
+
+        [Fact]
         public void DelayDialogValueReachesDeviceAndReadsBack()
         {
             DevRelatedInfo rel = Connected(29);

@@ -74,7 +74,8 @@ namespace DevOperate
             double v = value is bool b ? (b ? 1 : 0) : Convert.ToDouble(value);
             CurMp.Map(prop)[chan] = new MpValue { SValue = v };
             isInputChange = true;
-            return Props.TryGetValue(prop, out var target) && DevCmd.SetValue(CSysMess.CurMess, target.Item1, chan, target.Item2, v);
+            // A module the device has once (the input source) is its "ALL" row.
+            return Props.TryGetValue(prop, out var target) && (DevCmd.SetValue(CSysMess.CurMess, target.Item1, chan, target.Item2, v) || DevCmd.SetValue(CSysMess.CurMess, target.Item1, "ALL", target.Item2, v));
         }
 
         /// <summary>Sets the parameter name of the channel (the first of its blocks that has it).</summary>
