@@ -15,19 +15,21 @@ namespace AppControl
         private readonly HlpItemCollection PhaseHlpItems = new HlpItemCollection((Control)null) { new HlpItem(), new HlpItem() };
 
         /// <summary>
-        /// 由当前通道的 Peq 与 Hlp 重新计算幅度与相位曲线 (_pixl + 1 个点, 20Hz..20kHz)。
+        /// 由当前通道的 Peq 与 Hlp 重新计算幅度与相位曲线 (坐标区每像素一点, _pixl + 1 个点,
+        /// 20Hz..20kHz)。Peq 的增益以 0.01dB 存放 (绘图时除以 100), 算法用 dB。
         /// 控点的 RefreshFilter 调用它。
         /// </summary>
         internal void ComputeCurve()
         {
             if (CurChannel == null || !_peqList.ContainsKey(CurChannel) || !_hLpList.ContainsKey(CurChannel))
                 return;
+            _pixl = Math.Max(1, (int)TableWidth);
             if (_yOutList == null || _yOutList.Length != _pixl + 1)
             {
                 _yOutList = new float[_pixl + 1];
                 _yPhaseOutList = new float[_pixl + 1];
             }
-            Peq[] peq = _peqList[CurChannel];
+            Peq[] peq = Array.ConvertAll(_peqList[CurChannel], p => { p.Gain /= 100f; return p; });
             Hlp[] hlp = _hLpList[CurChannel];
             FilterY(peq, peq.Length, hlp, hlp.Length, ref _yOutList[0], _pixl, 20f, 20000f);
             FilterPhaseY(peq, peq.Length, hlp, hlp.Length, ref _yPhaseOutList[0], _pixl, 20f, 20000f);
@@ -44,6 +46,12 @@ namespace AppControl
         {
             fc = Math.Max(20f, Math.Min(20000f, fc));
             return (float)(Math.Log(fc / 20.0) / Math.Log(1000.0) * TableWidth);
+        }
+
+        /// <summary>count 个曲线点中第 i 个的横坐标: 首点在 TableLeft, 末点在坐标区右边</summary>
+        private int CurveX(int i, int count)
+        {
+            return (int)(_tableLeft + (count > 1 ? i * TableWidth / (count - 1) : 0));
         }
 
         /// <summary>增益在坐标区中的纵坐标: MaxTickGain 在顶, MinTickGain 在底</summary>

@@ -726,6 +726,7 @@ namespace AppControl
             // The size is clamped to at least 100x50 before the off-screen bitmap is allocated.
             this.Width = this.Width < 100 ? 100 : this.Width;
             this.Height = this.Height < 50 ? 50 : this.Height;
+            this.grpBuff?.Dispose();
             this.bmpBuff = new Bitmap(this.Width, this.Height);
 
             this.grpBuff = Graphics.FromImage(this.bmpBuff);
@@ -740,12 +741,6 @@ namespace AppControl
             catch (Exception ex)
             {
 
-            }
-            finally
-            {
-                // The buffer graphics is released each paint, so grpBuff is disposed between
-                // paints.
-                this.grpBuff.Dispose();
             }
         }
 
@@ -2558,25 +2553,11 @@ namespace AppControl
 
             //第一个数字 判断有没有逐渐变化是0 或 个数
             var Spoints = new List<Point>();
-            const int num = 0;
-            foreach (var t in this.FillY_out)
+            for (int i = 0; i < this.FillY_out.Length; i++)
             {
-                // Samples equal in value to the first or last sample are placed at (0,0), which
-                // anchors the filled polygon to the corner.
-                if (FillY_out.First() == t)
-                {
-                    Spoints.Add(new Point(num, 0));
-                    continue;
-                }
-                else if (FillY_out.Last() == t)
-                {
-                    Spoints.Add(new Point(num, 0));
-                    continue;
-                }
-                else
-                {
-                    Spoints.Add(new Point(num + Convert.ToInt32(this._tableLeft), GetPointFromData(false, t)));
-                }
+                // The first and last points sit on the 0 dB line, which closes the filled area.
+                float t = i == 0 || i == this.FillY_out.Length - 1 ? 0f : this.FillY_out[i];
+                Spoints.Add(new Point(this.CurveX(i, this.FillY_out.Length), GetPointFromData(false, t)));
             }
 
             #region 优化版
@@ -2595,10 +2576,10 @@ namespace AppControl
             #region 画相位曲线
 
             var phaseSpoints = new List<Point>();
-            const int phaseNum = 0;
             for (var i = 0; i < this.FillY_out.Length; i++)
             {
-                phaseSpoints.Add(new Point(phaseNum + Convert.ToInt32(this._tableLeft), (int)this.GetPhasePointFromData(this._yPhaseOutList[i])));
+                float t = this._yPhaseOutList[i * this._yPhaseOutList.Length / this.FillY_out.Length];
+                phaseSpoints.Add(new Point(this.CurveX(i, this.FillY_out.Length), (int)this.GetPhasePointFromData(t)));
             }
 
 
@@ -2932,24 +2913,11 @@ namespace AppControl
 
 
             var Spoints = new List<Point>();
-            const int num = 0;
-            foreach (var t in this.FillY_out)//对所有的
+            for (int i = 0; i < this.FillY_out.Length; i++)
             {
-                //*一样 为首个数字
-                if (this.FillY_out.First() == t)
-                {
-                    Spoints.Add(new Point(num, 0)); continue;
-                }
-                //*一样 为最后一个数字
-                else if (this.FillY_out.Last() == t)
-                {
-                    Spoints.Add(new Point(num, 0)); continue;
-                }
-                    //增益
-                else
-                {
-                    Spoints.Add(new Point(num + Convert.ToInt32(this._tableLeft), GetPointFromData(false, t)));
-                }
+                // The first and last points sit on the 0 dB line, which closes the filled area.
+                float t = i == 0 || i == this.FillY_out.Length - 1 ? 0f : this.FillY_out[i];
+                Spoints.Add(new Point(this.CurveX(i, this.FillY_out.Length), GetPointFromData(false, t)));
             }
 
             #region 优化版
@@ -2963,11 +2931,10 @@ namespace AppControl
             #region 画相位曲线
 
             var phaseSpoints = new List<Point>();
-            const int phaseNum = 0;
-            foreach (var t in this.FillY_out)
+            for (var i = 0; i < this.FillY_out.Length; i++)
             {
-                phaseSpoints.Add(new Point(phaseNum + Convert.ToInt32(this._tableLeft),
-                    GetPhasePointFromData(t)));
+                float t = this._yPhaseOutList[i * this._yPhaseOutList.Length / this.FillY_out.Length];
+                phaseSpoints.Add(new Point(this.CurveX(i, this.FillY_out.Length), (int)this.GetPhasePointFromData(t)));
             }
 
 
