@@ -97,7 +97,7 @@ namespace AppControl
             Slope = h.Slope;
             Enable = h.Enable != 0;
             slope = h.Slope.ToString();
-            HorL = Type == 0 ? "hp" : "lp";
+            HorL = Type == 0 ? "Hp" : "Lp";
         }
 
         private readonly Dictionary<string, MyEqualizer.Hlp[]> _source;
@@ -112,7 +112,7 @@ namespace AppControl
         /// <summary>低通 (Type 1) 控点</summary>
         public bool IsLowPass { get { return Type == 1; } }
 
-        /// <summary>"hp" 或 "lp", 即 HorL</summary>
+        /// <summary>"Hp" 或 "Lp" (MyEqualizer 的 SetHlp 按它查找), 即 HorL</summary>
         public string HLType { get { return HorL; } set { HorL = value; } }
 
         /// <summary>绘制用的点集</summary>

@@ -110,7 +110,9 @@ namespace AppControl
         /// <summary>序号, 即 index</summary>
         public int _id { get { return index; } set { index = value; } }
         public bool IsSelect { get; set; }
-        public EqNodeMode Mode { get; set; } = EqNodeMode.Custom;
+        private EqNodeMode _mode = EqNodeMode.Custom;
+        /// <summary>菜单的 bypass / enable: 旁路 (Bypass 1) 或恢复 (Bypass 0), 写回 Peq</summary>
+        public EqNodeMode Mode { get { return _mode; } set { _mode = value; Bypass = (byte)(value == EqNodeMode.ByPass ? 1 : 0); Store(); } }
 
         /// <summary>重新生成显示文本</summary>
         public void Invalidate()

@@ -713,6 +713,7 @@ namespace AppControl
 
             // true selects PEQ behaviour when Hlp types are replaced in DrawCurve.
             this.EqType = true;
+            this.InlitMenu();
         }
 
         #region 外部方法
@@ -2296,7 +2297,7 @@ namespace AppControl
                     }
                     //屏幕坐标转点 s
 
-                    float x = this.GetPixlXbyFc(this.PeqList[this.CurChannel][i].Fc);
+                    float x = this._tableLeft + this.GetPixlXbyFc(this.PeqList[this.CurChannel][i].Fc);
                     float gain = 0;
                     if (this._formStyle == EqStyle.Rough)
                         gain = (float)System.Math.Round(this.PeqList[this.CurChannel][i].Gain * 10.0f / 200.0f);
@@ -2668,7 +2669,7 @@ namespace AppControl
                     }
                     //屏幕坐标转点 s
 
-                    float x = this.GetPixlXbyFc(this.PeqList[this.CurChannel][i].Fc);
+                    float x = this._tableLeft + this.GetPixlXbyFc(this.PeqList[this.CurChannel][i].Fc);
                     float gain = 0;
                     if (this._formStyle == EqStyle.Rough)
                         gain = (float)System.Math.Round(this.PeqList[this.CurChannel][i].Gain * 10.0f / 200.0f);
@@ -3236,6 +3237,9 @@ namespace AppControl
             {
                 if (HorL != (hlpList[index].Type == 0 ? "Hp" : "Lp")) continue;
                 hlpList[index].Enable = (byte)(bypass == 0 ? 1 : 0);
+                // The control point writes itself back on every redraw: it takes the switch too.
+                var item = this.GetHlpItem(chan, HorL);
+                if (item != null) item.Enable = bypass == 0;
                 // Scanning from the last band, bypass goes to the last type-2 Peq for a high-pass
                 // and the last type-3 Peq for a low-pass.
                 for (int i = this.PeqList[chan].Length - 1; i >= 0; i--)

@@ -129,8 +129,8 @@ namespace AppControl.Tests
                 { "B", new[] { new MyEqualizer.Hlp { Fc = 20, Type = 0, Slope = 1 }, new MyEqualizer.Hlp { Fc = 20000, Type = 1, Enable = 1 } } }
             };
             var items = new HlpItemCollection(ref hlp);
-            Assert.Equal(("hp", false), (items[0].HLType, items[0].IsLowPass));
-            Assert.Equal(("lp", true, true), (items[1].HLType, items[1].IsLowPass, items[1].Enable));
+            Assert.Equal(("Hp", false), (items[0].HLType, items[0].IsLowPass));
+            Assert.Equal(("Lp", true, true), (items[1].HLType, items[1].IsLowPass, items[1].Enable));
 
             items[1].Fc = 8000;
             items[1].Slope = 3;
