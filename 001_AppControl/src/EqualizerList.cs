@@ -2311,6 +2311,8 @@ namespace AppControl
 
         public void SetOtherHlp(int Index, string HorL, float fc, byte slope, byte bypass)
         {
+            // As SetOtherEq: the point named by HorL ("hp1", "lp1", ...) takes all values.
+            SetHlp(HorL, fc, slope, bypass);
         }
         #endregion
         /// <summary>

@@ -401,6 +401,8 @@ namespace AppControl
 
         protected override void OnSizeChanged(EventArgs e)
         {
+            base.OnSizeChanged(e);
+            this.drawCurve(null, this.Threshold, this.Ratio);
         }
 
         /// <summary>
@@ -415,10 +417,36 @@ namespace AppControl
         protected override void OnMouseUp(MouseEventArgs e)
         {
             this._isBtnDown = false;
+            this._moving = null;
         }
 
+        private CpRItem _moving;
+
+        /// <summary>
+        /// With a button held, the handle under the pointer follows it: the purple (threshold) one
+        /// along the input level, the red (ratio) one sets the output level at full input.
+        /// </summary>
         protected override void OnMouseMove(MouseEventArgs e)
         {
+            base.OnMouseMove(e);
+            if (!this._isBtnDown)
+                return;
+            foreach (CpRItem item in this.BtnList.Values)
+                if (this._moving == null && item.BtnRect.Contains(e.Location))
+                    this._moving = item;
+            if (this._moving == this.BtnList["Threshold"])
+            {
+                float thd = this.InMinValue + (e.X - this.TableLeft) / this.pWidth * (this.MaxValue - this.InMinValue);
+                this.drawCurve(this._moving, (float)Math.Round(thd / this.SteptValue) * this.SteptValue, this.Ratio);
+                this.ButtonThdMoved?.Invoke(this, e);
+            }
+            else if (this._moving == this.BtnList["Rato"])
+            {
+                float output = this.MaxValue - (e.Y - this.TableTop) / this.pHeight * (this.MaxValue - this.MinValue);
+                float rate = output > this.Threshold ? (this.MaxValue - this.Threshold) / (output - this.Threshold) : this.MaxRate;
+                this.drawCurve(this._moving, this.Threshold, (float)Math.Round(rate, 1));
+                this.ButtonRateMoved?.Invoke(this, e);
+            }
         }
 
         /// <summary>
@@ -445,12 +473,65 @@ namespace AppControl
             }
         }
 
+        /// <summary>
+        /// Takes threshold and ratio (within their ranges), computes the transfer curve (soft knee
+        /// of Knee level units around the threshold; 1:1 while bypassed) and places the handles on
+        /// it: threshold, ratio at full input, knee at the knee's end.
+        /// </summary>
         public void drawCurve(CpRItem item,float thd,float rate)
         {
+            this.Threshold = Math.Max(this.InMinValue, Math.Min(this.MaxValue, thd));
+            this.Ratio = Math.Max(this.MinRate, Math.Min(this.MaxRate, rate));
+            this.pWidth = base.Width - this.TableLeft - this.TableRight - 6;
+            this.pHeight = base.Height - this.TableTop * 2f - 4;
+            float range = this.MaxValue - this.InMinValue;
+            for (int i = 0; i < this.points.Length; i++)
+            {
+                float input = this.InMinValue + i * range / Math.Max(1, this.points.Length - 1);
+                this.points[i].Y = this.LevelY(this.Output(input));
+            }
+            this.Place(this.BtnList["Threshold"], this.Threshold, this.Threshold);
+            this.Place(this.BtnList["Rato"], this.MaxValue, this.Ratio);
+            this.Place(this.BtnList["Knee"], Math.Min(this.MaxValue, this.Threshold + this.Knee / 2), this.Knee);
+            this.BtnList["Rato"].BtnRect = this.DrawRatio ? this.BtnList["Rato"].BtnRect : new Rectangle(-100, 0, this.BtnWidt, this.BtnWidt);
+            this.Invalidate();
         }
 
+        /// <summary>Output level for an input level.</summary>
+        public float Output(float input)
+        {
+            float r = this.Bypass ? 1f : this.Ratio, over = input - this.Threshold, k = this.Knee;
+            if (k > 0 && Math.Abs(over) <= k / 2)
+                return input + (1 / r - 1) * (over + k / 2) * (over + k / 2) / (2 * k);
+            return over <= 0 ? input : this.Threshold + over / r;
+        }
+
+        private float LevelY(float level)
+        {
+            return this.TableTop + 2 + this.pHeight * (this.MaxValue - level) / Math.Max(1, this.MaxValue - this.MinValue);
+        }
+
+        private void Place(CpRItem item, float input, double value)
+        {
+            float x = this.TableLeft + 2 + (input - this.InMinValue) / Math.Max(1, this.MaxValue - this.InMinValue) * this.pWidth;
+            float y = this.LevelY(this.Output(input));
+            item.Value = value;
+            item.BtnRect = new Rectangle((int)(x - this.BtnWidt / 2f), (int)(y - this.BtnWidt / 2f), this.BtnWidt, this.BtnWidt);
+            item.TextLocation = new Point(Math.Max(0, Math.Min((int)x - 20, base.Width - 60)), (int)y + this.BtnWidt / 2 + 2);
+        }
+
+        /// <summary>Frame, level ticks every SteptValue·10 and the 1:1 line.</summary>
         private void DrawArc(Graphics g)
         {
+            float w = base.Width - this.TableLeft - this.TableRight - 2, h = base.Height - this.TableTop * 2f - 1;
+            using (Pen line = new Pen(this.LineColor), tick = new Pen(this.TickColor) { DashStyle = DashStyle.Dot })
+            {
+                g.DrawRectangle(line, this.TableLeft, this.TableTop, w, h);
+                int span = Math.Max(1, this.MaxValue - this.MinValue), every = Math.Max(1, this.SteptValue * 10);
+                for (int v = this.MinValue + every; v < this.MaxValue; v += every)
+                    g.DrawLine(tick, this.TableLeft, this.TableTop + h * (this.MaxValue - v) / span, this.TableLeft + w, this.TableTop + h * (this.MaxValue - v) / span);
+                g.DrawLine(tick, this.TableLeft, this.TableTop + h, this.TableLeft + w, this.TableTop);
+            }
         }
 
         public string GetLableText()

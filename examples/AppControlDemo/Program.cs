@@ -39,8 +39,9 @@ namespace AppControlDemo
             icon.SetEq(1, 2, 6000, -6, 0.7f, 0);
             icon.SetHlp("L", 12000, 3, 0);
 
-            var comp = new MyCompRatio { Bounds = new Rectangle(10, 320, 280, 280), Threshold = -20, Ratio = 4 };
+            var comp = new MyCompRatio { Bounds = new Rectangle(10, 320, 280, 280), Bypass = false };
             form.Controls.Add(comp);
+            comp.drawCurve(null, 60, 4);            // threshold 60 of 0..100, ratio 4:1
             var drc = new MyDrcControl { Bounds = new Rectangle(300, 320, 440, 280) };
             form.Controls.Add(drc);
             drc.ThrdValue = -12;
