@@ -976,7 +976,8 @@ namespace AppControl
             // example, a maximum of 280 and a position of 200 show "8dB". A position above the
             // maximum shows a negative level.
             this.lbl_Thrd.Text = ((float)(this.ThrdMaxValue - value) / 10).ToString() + "dB";
-            this.txt_Thrd.Value = (uint)this.ThrdValue;
+            // The box, and through it ThrdValue, takes the level the slider shows.
+            this.txt_Thrd.Value = this.ThrdMaxValue - value;
             if (this.ValueChanged != null)
                 this.ValueChanged(this, e);
         }

@@ -19,6 +19,35 @@ namespace AppControl.Tests
             }
         }
 
+        private static void Mouse(Control c, string handler, int x, int y) =>
+            typeof(Control).GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+
+        [Fact]
+        public void DrcSliderSetsTheThresholdAndTheBoxesCarryTheTimes()
+        {
+            using (var form = new Form())
+            {
+                var drc = new MyDrcControl { ThrdMaxValue = 280, ThrdMinValue = 0, ThrdValue = 100, AttackMaxValue = 6, ReleaseMaxValue = 6 };
+                form.Controls.Add(drc);
+                drc.Initi();
+                var bar = (MyNewTrackBar)typeof(MyDrcControl).GetField("tBar", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(drc);
+                Assert.Equal(180f, bar.Value);                  // the slider stands at max - threshold
+                int changed = 0;
+                drc.ValueChanged += (s, e) => changed++;
+
+                int y = bar.ValueToPosition(80);
+                Mouse(bar, "OnMouseDown", 5, y);
+                Mouse(bar, "OnMouseUp", 5, y);
+                Assert.InRange(drc.ThrdValue, 199f, 201f);      // 280 - 80
+                Assert.Equal(1, changed);
+
+                drc.AttackValue = 9;                            // clamped to its range
+                drc.ReleaseValue = 4;
+                Assert.Equal((6u, 4u), (drc.AttackValue, drc.ReleaseValue));
+            }
+        }
+
         private static Point Centre(Rectangle r) => new Point(r.X + r.Width / 2, r.Y + r.Height / 2);
 
         [Fact]
