@@ -732,8 +732,33 @@ namespace AppControl
                 g.DrawPolygon(pen, newPList);
             #endregion
         }
+        /// <summary>
+        /// Computes the response of each coefficient set in Data (SampleRate in kHz) on the 512
+        /// frequencies of GraphicsUtils.dF: MagLineData gets the magnitude line (dB), PhaseList the
+        /// phase in degrees. Then paints.
+        /// </summary>
         public void DrawCurve(Graphics g)
         {
+            foreach (var kv in Data)
+            {
+                var mag = new PointF[GraphicsUtils.dF.Length];
+                var pha = new float[GraphicsUtils.dF.Length];
+                for (int j = 0; j < mag.Length; j++)
+                {
+                    double w = 2 * Math.PI * GraphicsUtils.dF[j] / (SampleRate * 1000.0), re = 0, im = 0;
+                    for (int n = 0; n < kv.Value.Length; n++)
+                    {
+                        re += kv.Value[n] * Math.Cos(w * n);
+                        im -= kv.Value[n] * Math.Sin(w * n);
+                    }
+                    float db = (float)(20 * Math.Log10(Math.Max(1e-9, Math.Sqrt(re * re + im * im))));
+                    mag[j] = new PointF(GraphicsUtils.GetXByHz(GraphicsUtils.dF[j]), GraphicsUtils.GetYByDB(db, false));
+                    pha[j] = (float)(Math.Atan2(im, re) * 180 / Math.PI);
+                }
+                MagLineData[kv.Key] = mag;
+                PhaseList[kv.Key] = pha;
+            }
+            PaintToGraphics(g);
         }
         /// <summary>
         /// The frame is first composed into bmpLine and then copied in one step, which avoids
