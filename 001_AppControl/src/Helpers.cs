@@ -192,6 +192,19 @@ namespace AppControl
             return Area.Left + (float)(Math.Log10(hz / 20.0) / 3.0) * Area.Width;
         }
 
+        /// <summary>FIR 系数 h 在采样率 fs (Hz) 下于 hz 处的幅度 (dB) 与相位 (度)</summary>
+        public static void FirResponse(float[] h, double fs, double hz, out double db, out double deg)
+        {
+            double w = 2 * Math.PI * hz / fs, re = 0, im = 0;
+            for (int n = 0; n < h.Length; n++)
+            {
+                re += h[n] * Math.Cos(w * n);
+                im -= h[n] * Math.Sin(w * n);
+            }
+            db = 20 * Math.Log10(Math.Max(1e-9, Math.Sqrt(re * re + im * im)));
+            deg = Math.Atan2(im, re) * 180 / Math.PI;
+        }
+
         /// <summary>dB (phase 为真时为 -180..180 度) 对应的纵坐标</summary>
         public static float GetYByDB(float value, bool phase)
         {

@@ -441,12 +441,65 @@ namespace AppControl
 		[Category("附加属性"), DescriptionAttribute("鼠标放在GDI+上触发")]
 		public event EventHandler MouseMoved;
 
-		public void CallSizeChanged()
+		public MyBigFIRPannel()
 		{
+			this.GenData = new Dictionary<string, Point[]>();
+			this.LineColorList = new Dictionary<string, Color>();
+			this.VisibleList = new Dictionary<string, bool>();
+			this.ModifyList = new Dictionary<string, bool>();
+			this.MinFreq = 20;
+			this.MaxFreq = 20000;
+			this.FS = 48000;
+			this.MinGain = -30;
+			this.MaxGain = 30;
+			this.ShowFIRLine = true;
+			this.SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint | ControlStyles.UserPaint, true);
 		}
 
+		/// <summary>
+		/// Lays the table out in the control (40 px left for the gain labels, 20 px below for the
+		/// frequencies) and starts an empty line layer of that size for DrawCurve.
+		/// </summary>
+		public void CallSizeChanged()
+		{
+			this.TableLeft = 40;
+			this.TableTop = 10;
+			this.TableRight = Math.Max(this.TableLeft + 1, this.Width - 10);
+			this.TableBottom = Math.Max(this.TableTop + 1, this.Height - 20);
+			this.grpLine?.Dispose();
+			this.bmpLine?.Dispose();
+			this.bmpLine = new Bitmap(Math.Max(1, this.Width), Math.Max(1, this.Height));
+			this.grpLine = Graphics.FromImage(this.bmpLine);
+			this.grpLine.SmoothingMode = SmoothingMode.AntiAlias;
+		}
+
+		/// <summary>Draws a line onto the line layer that PaintToGraphics shows.</summary>
 		public void DrawCurve(Color PenColor, Point[] Points, bool isDashStyles)
 		{
+			if (this.grpLine == null)
+				this.CallSizeChanged();
+			if (Points == null || Points.Length < 2)
+				return;
+			using (Pen pen = new Pen(PenColor, 1.5f) { DashStyle = isDashStyles ? DashStyle.Dash : DashStyle.Solid })
+				this.grpLine.DrawLines(pen, Points);
+			this.Invalidate();
+		}
+
+		/// <summary>One point per table pixel, MinFreq..MaxFreq on a log axis, of the response of h at FS.</summary>
+		private Point[] Response(float[] h, bool phase)
+		{
+			if (h == null || h.Length == 0)
+				return null;
+			var points = new Point[(int)Math.Max(2, this.TableWidth)];
+			double lo = phase ? -180 : this.MinGain, hi = phase ? 180 : this.MaxGain;
+			for (int i = 0; i < points.Length; i++)
+			{
+				double hz = this.MinFreq * Math.Pow((double)this.MaxFreq / this.MinFreq, i / (points.Length - 1.0));
+				GraphicsUtils.FirResponse(h, this.FS, hz, out double db, out double deg);
+				double v = Math.Max(lo, Math.Min(hi, phase ? deg : db));
+				points[i] = new Point((int)(this.TableLeft + i * this.TableWidth / (points.Length - 1)), (int)(this.TableTop + (hi - v) / (hi - lo) * this.TableHeight));
+			}
+			return points;
 		}
 
 		public void GenerateFIR()
@@ -460,22 +513,16 @@ namespace AppControl
 		{
 		}
 
-		/// <summary>
-		/// Returns null, so callers must handle a null point array.
-		/// </summary>
+		/// <summary>Magnitude line of the FIR coefficients (MinGain..MaxGain dB); null without coefficients.</summary>
 		public Point[] GetFIRPoint(float[] firResult)
 		{
-
-			return null;
+			return this.Response(firResult, false);
 		}
 
-		/// <summary>
-		/// Returns null as well; the same null handling applies to phase points.
-		/// </summary>
+		/// <summary>Phase line of the FIR coefficients (-180..180 degrees); null without coefficients.</summary>
 		public Point[] GetFIRPhaPoint(float[] firResult)
 		{
-
-			return null;
+			return this.Response(firResult, true);
 		}
 
 		/// <summary>
@@ -488,6 +535,7 @@ namespace AppControl
 
 		public void InlitDrawParameters()
 		{
+			this.CallSizeChanged();
 		}
 
 		/// <summary>
@@ -503,14 +551,57 @@ namespace AppControl
 
 		public void PaintToBitmap(Bitmap bitmap)
 		{
+			if (bitmap.Width == 0 || bitmap.Height == 0)
+				return;
+			using (Graphics g = Graphics.FromImage(bitmap))
+				this.PaintToGraphics(g);
 		}
 
+		/// <summary>
+		/// Grid (a line every 10 dB and at each decade), the line layer, the visible GenData lines in
+		/// their LineColorList colours, and the response of desgnFir (ShowFIRLine, ShowPhaFIRLine).
+		/// </summary>
 		public void PaintToGraphics(Graphics g)
 		{
+			if (this.grpLine == null)
+				this.CallSizeChanged();
+			g.SmoothingMode = SmoothingMode.AntiAlias;
+			g.Clear(StringFactory.COLOR_FIR_CHN_BACK);
+			using (Pen grid = new Pen(Color.FromArgb(70, 70, 70)))
+			{
+				for (int db = this.MinGain; db <= this.MaxGain; db += 10)
+				{
+					float y = this.TableTop + (float)(this.MaxGain - db) / Math.Max(1, this.MaxGain - this.MinGain) * this.TableHeight;
+					g.DrawLine(grid, this.TableLeft, y, this.TableRight, y);
+				}
+				for (double hz = 100; hz < this.MaxFreq; hz *= 10)
+				{
+					float x = this.TableLeft + (float)(Math.Log(hz / this.MinFreq) / Math.Log((double)this.MaxFreq / this.MinFreq)) * this.TableWidth;
+					g.DrawLine(grid, x, this.TableTop, x, this.TableBottom);
+				}
+			}
+			g.DrawImage(this.bmpLine, 0, 0);
+			foreach (var kv in this.GenData)
+			{
+				if (kv.Value == null || kv.Value.Length < 2 || (this.VisibleList.ContainsKey(kv.Key) && !this.VisibleList[kv.Key]))
+					continue;
+				using (Pen pen = new Pen(this.LineColorList.ContainsKey(kv.Key) ? this.LineColorList[kv.Key] : Color.White, 1.5f))
+					g.DrawLines(pen, kv.Value);
+			}
+			var fir = this.ShowFIRLine ? this.GetFIRPoint(this.desgnFir) : null;
+			if (fir != null)
+				g.DrawLines(Pens.Orange, fir);
+			var pha = this.ShowPhaFIRLine ? this.GetFIRPhaPoint(this.desgnFir) : null;
+			if (pha != null)
+				using (Pen pen = new Pen(Color.Orange) { DashStyle = DashStyle.Dash })
+					g.DrawLines(pen, pha);
 		}
 
 		public void SetAllVisible(bool visible)
 		{
+			foreach (string key in new List<string>(this.VisibleList.Keys))
+				this.VisibleList[key] = visible;
+			this.Invalidate();
 		}
 
 		public void SetLableText(string NameAndTexts)
@@ -530,6 +621,7 @@ namespace AppControl
 		/// </summary>
 		protected override void OnPaint(PaintEventArgs e)
 		{
+			this.PaintToGraphics(e.Graphics);
 		}
 
 		/// <summary>
@@ -537,6 +629,8 @@ namespace AppControl
 		/// </summary>
 		protected override void OnSizeChanged(EventArgs e)
 		{
+			this.CallSizeChanged();
+			this.Invalidate();
 		}
 
 		private void DrawRegularPoly(Graphics g, HlpItem item, Color backcolor, Color bordercolor)

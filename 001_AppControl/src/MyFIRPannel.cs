@@ -745,15 +745,9 @@ namespace AppControl
                 var pha = new float[GraphicsUtils.dF.Length];
                 for (int j = 0; j < mag.Length; j++)
                 {
-                    double w = 2 * Math.PI * GraphicsUtils.dF[j] / (SampleRate * 1000.0), re = 0, im = 0;
-                    for (int n = 0; n < kv.Value.Length; n++)
-                    {
-                        re += kv.Value[n] * Math.Cos(w * n);
-                        im -= kv.Value[n] * Math.Sin(w * n);
-                    }
-                    float db = (float)(20 * Math.Log10(Math.Max(1e-9, Math.Sqrt(re * re + im * im))));
-                    mag[j] = new PointF(GraphicsUtils.GetXByHz(GraphicsUtils.dF[j]), GraphicsUtils.GetYByDB(db, false));
-                    pha[j] = (float)(Math.Atan2(im, re) * 180 / Math.PI);
+                    GraphicsUtils.FirResponse(kv.Value, SampleRate * 1000.0, GraphicsUtils.dF[j], out double db, out double deg);
+                    mag[j] = new PointF(GraphicsUtils.GetXByHz(GraphicsUtils.dF[j]), GraphicsUtils.GetYByDB((float)db, false));
+                    pha[j] = (float)deg;
                 }
                 MagLineData[kv.Key] = mag;
                 PhaseList[kv.Key] = pha;
