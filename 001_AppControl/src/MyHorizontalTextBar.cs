@@ -645,10 +645,15 @@ namespace AppControl
 
         private void upDowTxt_KeyPress(object sender, KeyPressEventArgs e)
         {
+            // Enter (13) confirms the typed number, as in MyNiceTextBar: ValueChanged with the box
+            // as sender.
+            if (e.KeyChar == 13 && this.ValueChanged != null)
+                this.ValueChanged(sender, e);
         }
 
         private void upDowTxt_LostFocus(object sender, EventArgs e)
         {
+            this._lostfocus = true;
         }
 
         protected override void OnLostFocus(EventArgs e)

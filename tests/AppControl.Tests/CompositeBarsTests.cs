@@ -47,5 +47,19 @@ namespace AppControl.Tests
                 Assert.Equal((70f, 70f), (bar.Value, bar.TkBar.Value));
             }
         }
+
+        [Fact]
+        public void HorizontalTextBarTakesATypedValueOnEnter()
+        {
+            using (var bar = new MyHorizontalTextBar { MaxValue = 100, MinValue = 0 })
+            {
+                int changed = 0;
+                bar.ValueChanged += (s, e) => changed++;
+                var txt = (TextBox)typeof(MyUpDownText).GetField("txt", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bar.UpDownText);
+                txt.Text = "250";
+                typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(txt, new object[] { new KeyPressEventArgs('\r') });
+                Assert.Equal((100f, 100f, 1), (bar.Value, bar.TkBar.Value, changed));
+            }
+        }
     }
 }
