@@ -104,7 +104,8 @@ namespace AppControl
         public float Q { get; set; } = 1f;
         public byte Type { get; set; }
         public byte Bypass { get; set; }
-        public int Y { get; set; }
+        /// <summary>控点位置的纵坐标 (即 Location.Y)</summary>
+        public int Y { get { return Location.Y; } set { Location = new Point(Location.X, value); } }
         public float Area { get; set; }
         public int MergeIndex { get; set; }
         /// <summary>序号, 即 index</summary>

@@ -73,6 +73,7 @@ namespace AppControl
             set
             {
                 this.txt_Gain.MaxValue = value;
+                this.kobBtn.Maximum = value;    // the knob turns over the same range as the box
 
                 this._gainMaxValue = value;
             }
@@ -91,6 +92,7 @@ namespace AppControl
             set
             {
                 this.txt_Gain.MinValue = value;
+                this.kobBtn.Minimum = value;
 
                 this._gainMinValue = value;
             }

@@ -48,6 +48,21 @@ namespace AppControl.Tests
             }
         }
 
+        [Fact]
+        public void NoiseGainBoxIsClampedAndTurnsTheKnob()
+        {
+            using (var noise = new MyNoiseControl { GainMinValue = 0, GainMaxValue = 20 })
+            {
+                var knob = (MyKnobButton)typeof(MyNoiseControl).GetField("kobBtn", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(noise);
+                int changed = 0;
+                noise.ValueChanged += (s, e) => changed++;
+                noise.GainValue = 12;
+                Assert.Equal((12f, 12f, 1), (noise.GainValue, knob.Value, changed));
+                noise.GainValue = 30;
+                Assert.Equal((20f, 20f), (noise.GainValue, knob.Value));
+            }
+        }
+
         private static Point Centre(Rectangle r) => new Point(r.X + r.Width / 2, r.Y + r.Height / 2);
 
         [Fact]
