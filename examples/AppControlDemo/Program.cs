@@ -17,7 +17,7 @@ namespace AppControlDemo
         static void Main(string[] args)
         {
             Application.EnableVisualStyles();
-            var form = new Form { Text = "AppControl demo", ClientSize = new Size(1200, 760), BackColor = Color.FromArgb(60, 60, 66) };
+            var form = new Form { Text = "AppControl demo", ClientSize = new Size(1200, 900), BackColor = Color.FromArgb(60, 60, 66) };
 
             var eq = new MyEqualizer { Dock = DockStyle.None, Bounds = new Rectangle(10, 10, 580, 300), CurChannel = "CH1", MinTickGain = -20, MaxTickGain = 20, SteptGain = 2,
                 VisibleList = new System.Collections.Generic.Dictionary<string, bool> { { "CH1", true } } };
@@ -57,7 +57,7 @@ namespace AppControlDemo
             form.Controls.Add(hlp);
             var hor = new MyHorizontalTextBar { Bounds = new Rectangle(950, 320, 230, 60) };
             form.Controls.Add(hor);
-            var noise = new MyNoiseControl { Bounds = new Rectangle(950, 390, 230, 210) };
+            var noise = new MyNoiseControl { Bounds = new Rectangle(950, 390, 230, 210), GainMinValue = -40, GainMaxValue = 0, GainValue = -12 };
             form.Controls.Add(noise);
             var sine = new MySineNoise { Bounds = new Rectangle(10, 610, 380, 140) };
             form.Controls.Add(sine);
@@ -67,6 +67,10 @@ namespace AppControlDemo
             list.Items.AddRange(new object[] { "Input 1", "Input 2", "Output 1" });
             form.Controls.Add(list);
             form.Controls.Add(new MyLine { Bounds = new Rectangle(980, 610, 200, 4) });
+
+            // An 8-tap moving average at 48 kHz: notches at 6, 12 and 18 kHz.
+            var fir = new MyBigFIRPannel { Bounds = new Rectangle(10, 760, 1170, 130), FS = 48000, desgnFir = Enumerable.Repeat(0.125f, 8).ToArray() };
+            form.Controls.Add(fir);
 
             int shot = Array.IndexOf(args, "--shot");
             if (shot >= 0 && shot + 1 < args.Length)
@@ -78,7 +82,7 @@ namespace AppControlDemo
                     using (var g = Graphics.FromImage(bmp))
                     {
                         g.Clear(form.BackColor);
-                        Draw(form, g, Point.Empty);
+                        Draw(form, g, Point.Empty, new Rectangle(Point.Empty, form.ClientSize));
                         bmp.Save(args[shot + 1], ImageFormat.Png);
                     }
                     form.Close();
@@ -87,9 +91,10 @@ namespace AppControlDemo
             Application.Run(form);
         }
 
-        // Draws the children of parent and theirs, back to front. Mono's DrawToBitmap paints one
-        // control without its children and clips to its Bounds, so each is drawn at 0,0 alone.
-        static void Draw(Control parent, Graphics g, Point at)
+        // Draws the children of parent and theirs, back to front, each inside its parent. Mono's
+        // DrawToBitmap paints one control without its children and clips to its Bounds, so each
+        // is drawn at 0,0 alone.
+        static void Draw(Control parent, Graphics g, Point at, Rectangle clip)
         {
             for (int i = parent.Controls.Count - 1; i >= 0; i--)
             {
@@ -98,14 +103,16 @@ namespace AppControlDemo
                     continue;
                 var loc = c.Location;
                 var to = new Point(at.X + loc.X, at.Y + loc.Y);
+                var inside = Rectangle.Intersect(clip, new Rectangle(to, c.Size));
                 using (var part = new Bitmap(c.Width, c.Height))
                 {
                     c.Location = Point.Empty;
                     c.DrawToBitmap(part, new Rectangle(Point.Empty, c.Size));
                     c.Location = loc;
+                    g.SetClip(inside);
                     g.DrawImage(part, to);
                 }
-                Draw(c, g, to);
+                Draw(c, g, to, inside);
             }
         }
     }

@@ -49,6 +49,21 @@ namespace AppControl.Tests
         }
 
         [Fact]
+        public void ValueBarShowsTheValueItsSliderIsDraggedTo()
+        {
+            using (var bar = new MyValueBar { Size = new System.Drawing.Size(300, 50) })
+            {
+                var tBar = (MyNewTrackBar)typeof(MyValueBar).GetField("tBar", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bar);
+                int x = tBar.ValueToPosition(1500);
+                foreach (var handler in new[] { "OnMouseDown", "OnMouseUp" })
+                    typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(tBar, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, 5, 0) });
+                Assert.InRange(bar.Value, 1480f, 1520f);         // 0..2000 over the slider's length
+                Assert.Equal(bar.Value.ToString(), bar.Text);
+            }
+        }
+
+        [Fact]
         public void HorizontalTextBarTakesATypedValueOnEnter()
         {
             using (var bar = new MyHorizontalTextBar { MaxValue = 100, MinValue = 0 })
