@@ -110,6 +110,31 @@ namespace AppControl.Tests
         }
 
         [Fact]
+        public void EqControlTellsWhichValueChangedAndTogglesBypass()
+        {
+            using (var c = new MyEqControl())
+            {
+                var events = new List<string>();
+                c.GainValueChanged += (s, e) => events.Add("gain");
+                c.ByPassButtonClick += (s, e) => events.Add("bypass");
+                c.ValueChanged += (s, e) => events.Add("value");
+                var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+                var gain = (MyUpDownText)typeof(MyEqControl).GetField("txt_Gain", flags).GetValue(c);
+                gain.Value = gain.MinValue + 1;
+                Assert.Equal(MyEqControl.ValueType.Gain, c.ChangeValue);
+
+                var bypass = (MyBaseButton)typeof(MyEqControl).GetField("btn_Bypass", flags).GetValue(c);
+                byte before = c.ByPassValue;
+                typeof(Control).GetMethod("OnClick", flags).Invoke(bypass, new object[] { EventArgs.Empty });
+                Assert.Equal(1 - before, c.ByPassValue);
+                Assert.Equal(MyEqControl.ValueType.ByPass, c.ChangeValue);
+                typeof(Control).GetMethod("OnClick", flags).Invoke(bypass, new object[] { EventArgs.Empty });
+                Assert.Equal(before, c.ByPassValue);
+                Assert.Equal(new[] { "gain", "value", "bypass", "value", "bypass", "value" }, events);
+            }
+        }
+
+        [Fact]
         public void MyEqIconDrawsItsHighPassAndBands()
         {
             using (var form = new Form())
