@@ -72,7 +72,7 @@ namespace AppControl.Tests
         }
 
         [Fact]
-        public void MyEqualizerMenuBypassAndQReachTheCurve()
+        public void MyEqualizerMenuQBypassAndTypeReachTheCurve()
         {
             using (var form = new Form())
             {
@@ -92,6 +92,11 @@ namespace AppControl.Tests
                 Assert.Equal(0f, CurveAt(eq, 1000), 2);
                 menu.item10.PerformClick();                         // enable
                 Assert.Equal(6f, CurveAt(eq, 1000), 1);
+
+                menu.item3.PerformClick();                          // type: shelf
+                Assert.Equal(1, eq.PeqList["A"][2].Type);
+                Assert.Equal(6f, CurveAt(eq, 25), 0);               // a low shelf lifts the bass
+                Assert.Equal(0f, CurveAt(eq, 15000), 0);
             }
         }
 
