@@ -4,6 +4,9 @@ using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
+// Windows Forms under Mono keeps one X connection: controls are made and painted from one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace AppControl.Tests
 {
     public class ControlsShowTests
