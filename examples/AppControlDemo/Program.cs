@@ -17,7 +17,7 @@ namespace AppControlDemo
         static void Main(string[] args)
         {
             Application.EnableVisualStyles();
-            var form = new Form { Text = "AppControl demo", ClientSize = new Size(1200, 900), BackColor = Color.FromArgb(60, 60, 66) };
+            var form = new Form { Text = "AppControl demo", ClientSize = new Size(1200, 980), BackColor = Color.FromArgb(60, 60, 66) };
 
             var eq = new MyEqualizer { Dock = DockStyle.None, Bounds = new Rectangle(10, 10, 580, 300), CurChannel = "CH1", MinTickGain = -20, MaxTickGain = 20, SteptGain = 2,
                 VisibleList = new System.Collections.Generic.Dictionary<string, bool> { { "CH1", true } } };
@@ -49,7 +49,7 @@ namespace AppControlDemo
             drc.AttackValue = 20;
             drc.ReleaseValue = 200;
 
-            var bar = new MyTextBar { Bounds = new Rectangle(750, 250, 90, 350) };
+            var bar = new MyTextBar { Bounds = new Rectangle(10, 760, 1170, 70), MinValue = -60, MaxValue = 12, Value = -6 };
             form.Controls.Add(bar);
             var nice = new MyNiceTextBar { Bounds = new Rectangle(850, 250, 90, 350) };
             form.Controls.Add(nice);
@@ -69,7 +69,7 @@ namespace AppControlDemo
             form.Controls.Add(new MyLine { Bounds = new Rectangle(980, 610, 200, 4) });
 
             // An 8-tap moving average at 48 kHz: notches at 6, 12 and 18 kHz.
-            var fir = new MyBigFIRPannel { Bounds = new Rectangle(10, 760, 1170, 130), FS = 48000, desgnFir = Enumerable.Repeat(0.125f, 8).ToArray() };
+            var fir = new MyBigFIRPannel { Bounds = new Rectangle(10, 840, 1170, 130), FS = 48000, desgnFir = Enumerable.Repeat(0.125f, 8).ToArray() };
             form.Controls.Add(fir);
 
             int shot = Array.IndexOf(args, "--shot");

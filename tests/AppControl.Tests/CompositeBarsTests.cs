@@ -49,6 +49,25 @@ namespace AppControl.Tests
         }
 
         [Fact]
+        public void TextBarSliderDragMovesValueAndBox()
+        {
+            using (var bar = new MyTextBar { Size = new System.Drawing.Size(900, 80), MinValue = -60, MaxValue = 12 })
+            {
+                int changed = 0;
+                bar.ValueChanged += (s, e) => changed++;
+                var tBar = bar.TkBar;
+                int p = tBar.ValueToPosition(-20);
+                int x = tBar.Orientation == Orientation.Vertical ? 3 : p, y = tBar.Orientation == Orientation.Vertical ? p : 3;
+                foreach (var handler in new[] { "OnMouseDown", "OnMouseUp" })
+                    typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(tBar, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+                Assert.InRange(bar.Value, -21f, -19f);
+                Assert.Equal(bar.Value, bar.UpDownText.Value);
+                Assert.True(changed >= 1);
+            }
+        }
+
+        [Fact]
         public void ValueBarShowsTheValueItsSliderIsDraggedTo()
         {
             using (var bar = new MyValueBar { Size = new System.Drawing.Size(300, 50) })
