@@ -104,13 +104,16 @@ namespace AppControl
         public float Q { get; set; } = 1f;
         public byte Type { get; set; }
         public byte Bypass { get; set; }
-        public int Y { get; set; }
+        /// <summary>控点位置的纵坐标 (即 Location.Y)</summary>
+        public int Y { get { return Location.Y; } set { Location = new Point(Location.X, value); } }
         public float Area { get; set; }
         public int MergeIndex { get; set; }
         /// <summary>序号, 即 index</summary>
         public int _id { get { return index; } set { index = value; } }
         public bool IsSelect { get; set; }
-        public EqNodeMode Mode { get; set; } = EqNodeMode.Custom;
+        private EqNodeMode _mode = EqNodeMode.Custom;
+        /// <summary>菜单的 bypass / enable: 旁路 (Bypass 1) 或恢复 (Bypass 0), 写回 Peq</summary>
+        public EqNodeMode Mode { get { return _mode; } set { _mode = value; Bypass = (byte)(value == EqNodeMode.ByPass ? 1 : 0); Store(); } }
 
         /// <summary>重新生成显示文本</summary>
         public void Invalidate()

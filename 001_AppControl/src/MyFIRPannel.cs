@@ -732,8 +732,27 @@ namespace AppControl
                 g.DrawPolygon(pen, newPList);
             #endregion
         }
+        /// <summary>
+        /// Computes the response of each coefficient set in Data (SampleRate in kHz) on the 512
+        /// frequencies of GraphicsUtils.dF: MagLineData gets the magnitude line (dB), PhaseList the
+        /// phase in degrees. Then paints.
+        /// </summary>
         public void DrawCurve(Graphics g)
         {
+            foreach (var kv in Data)
+            {
+                var mag = new PointF[GraphicsUtils.dF.Length];
+                var pha = new float[GraphicsUtils.dF.Length];
+                for (int j = 0; j < mag.Length; j++)
+                {
+                    GraphicsUtils.FirResponse(kv.Value, SampleRate * 1000.0, GraphicsUtils.dF[j], out double db, out double deg);
+                    mag[j] = new PointF(GraphicsUtils.GetXByHz(GraphicsUtils.dF[j]), GraphicsUtils.GetYByDB((float)db, false));
+                    pha[j] = (float)deg;
+                }
+                MagLineData[kv.Key] = mag;
+                PhaseList[kv.Key] = pha;
+            }
+            PaintToGraphics(g);
         }
         /// <summary>
         /// The frame is first composed into bmpLine and then copied in one step, which avoids

@@ -47,5 +47,53 @@ namespace AppControl.Tests
                 Assert.Equal((70f, 70f), (bar.Value, bar.TkBar.Value));
             }
         }
+
+        [Fact]
+        public void TextBarSliderDragMovesValueAndBox()
+        {
+            using (var bar = new MyTextBar { Size = new System.Drawing.Size(900, 80), MinValue = -60, MaxValue = 12 })
+            {
+                int changed = 0;
+                bar.ValueChanged += (s, e) => changed++;
+                var tBar = bar.TkBar;
+                int p = tBar.ValueToPosition(-20);
+                int x = tBar.Orientation == Orientation.Vertical ? 3 : p, y = tBar.Orientation == Orientation.Vertical ? p : 3;
+                foreach (var handler in new[] { "OnMouseDown", "OnMouseUp" })
+                    typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(tBar, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+                Assert.InRange(bar.Value, -21f, -19f);
+                Assert.Equal(bar.Value, bar.UpDownText.Value);
+                Assert.True(changed >= 1);
+            }
+        }
+
+        [Fact]
+        public void ValueBarShowsTheValueItsSliderIsDraggedTo()
+        {
+            using (var bar = new MyValueBar { Size = new System.Drawing.Size(300, 50) })
+            {
+                var tBar = (MyNewTrackBar)typeof(MyValueBar).GetField("tBar", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bar);
+                int x = tBar.ValueToPosition(1500);
+                foreach (var handler in new[] { "OnMouseDown", "OnMouseUp" })
+                    typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(tBar, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, 5, 0) });
+                Assert.InRange(bar.Value, 1480f, 1520f);         // 0..2000 over the slider's length
+                Assert.Equal(bar.Value.ToString(), bar.Text);
+            }
+        }
+
+        [Fact]
+        public void HorizontalTextBarTakesATypedValueOnEnter()
+        {
+            using (var bar = new MyHorizontalTextBar { MaxValue = 100, MinValue = 0 })
+            {
+                int changed = 0;
+                bar.ValueChanged += (s, e) => changed++;
+                var txt = (TextBox)typeof(MyUpDownText).GetField("txt", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bar.UpDownText);
+                txt.Text = "250";
+                typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(txt, new object[] { new KeyPressEventArgs('\r') });
+                Assert.Equal((100f, 100f, 1), (bar.Value, bar.TkBar.Value, changed));
+            }
+        }
     }
 }
