@@ -441,6 +441,22 @@ namespace AppControl
 		[Category("附加属性"), DescriptionAttribute("鼠标放在GDI+上触发")]
 		public event EventHandler MouseMoved;
 
+		/// <summary>WPF 宿主用: 按给定尺寸创建</summary>
+		public MyBigFIRPannel(int width, int height)
+		{
+			Size = new Size(width, height);
+			CallSizeChanged();
+		}
+
+		/// <summary>WPF 宿主逐个绘制的曲线面板, 键为通道名</summary>
+		public Dictionary<string, MyBigFIRPannel> ListDic = new Dictionary<string, MyBigFIRPannel>();
+
+		/// <summary>把本面板画到宿主的 Graphics 上</summary>
+		public void Draw(Graphics g)
+		{
+			PaintToGraphics(g);
+		}
+
 		public void CallSizeChanged()
 		{
 		}

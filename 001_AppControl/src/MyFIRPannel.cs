@@ -350,6 +350,19 @@ namespace AppControl
         {
             dPen = new Pen(_darkLineColor, 1);
         }
+        /// <summary>WPF 宿主用: 按给定尺寸创建并布局</summary>
+        public MyFIRPannel(int width, int height) : this()
+        {
+            Size = new Size(width, height);
+            CallSizeChanged();
+        }
+        /// <summary>WPF 宿主逐个绘制的曲线面板, 键为通道名</summary>
+        public Dictionary<string, MyFIRPannel> Hlpf = new Dictionary<string, MyFIRPannel>();
+        /// <summary>把本面板画到宿主的 Graphics 上</summary>
+        public void Draw(Graphics g)
+        {
+            PaintToGraphics(g);
+        }
         public void PaintToGraphics(Graphics g)
         {
             // Without a bitmap created by CallSizeChanged there is nothing to draw on, so controls

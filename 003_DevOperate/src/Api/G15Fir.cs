@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace DevOperate
+{
+    /// <summary>
+    /// FIR coefficient transfer of the FIR pages (FrmFIR, FrmNewFIR, FrmFIRDesigner, DevDataOpr): a FIR
+    /// block is longer than a frame, so it travels in chunks of Order.FIR_LEN floats, each frame carrying
+    /// the channel, the chunk index and the floats (the layout DataReceive reads into FIRDataSet).
+    /// </summary>
+    public static class FirTransfer
+    {
+        /// <summary>Number of chunks for count coefficients.</summary>
+        public static int ChunkCount(int count)
+        {
+            return (int)((count + Order.FIR_LEN - 1) / Order.FIR_LEN);
+        }
+
+        /// <summary>
+        /// Writes the coefficients of a channel (module index) with PL_FUN_FIR_DATA_SET frames, then
+        /// PL_FUN_FIR_SET_END with the chunk count. False when the device has no session.
+        /// </summary>
+        public static bool Write(string key, ushort channel, IList<float> coefs)
+        {
+            int chunks = ChunkCount(coefs.Count);
+            for (int i = 0; i < chunks; i++)
+            {
+                float[] part = coefs.Skip(i * (int)Order.FIR_LEN).Take((int)Order.FIR_LEN).ToArray();
+                byte[] data = new byte[4 + part.Length * 4];
+                BitConverter.GetBytes(channel).CopyTo(data, 0);
+                BitConverter.GetBytes((ushort)i).CopyTo(data, 2);
+                Buffer.BlockCopy(part, 0, data, 4, part.Length * 4);
+                if (!DevCmd.Send(key, new DataFrame(CFunIndex.PL_FUN_FIR_DATA_SET, channel, data))) return false;
+            }
+            return DevCmd.Send(key, new DataFrame(CFunIndex.PL_FUN_FIR_SET_END, channel, BitConverter.GetBytes((ushort)chunks)));
+        }
+
+        /// <summary>Asks for chunk index of a channel; the answer raises DataReceive.FirGetDataEvent.</summary>
+        public static bool ReadChunk(string key, ushort channel, ushort index)
+        {
+            byte[] data = new byte[4];
+            BitConverter.GetBytes(channel).CopyTo(data, 0);
+            BitConverter.GetBytes(index).CopyTo(data, 2);
+            return DevCmd.Send(key, new DataFrame(Order.CHANNEL_WR, channel, data));
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Threading;
+using DeviceSim;
+using DevOperate;
+using DevOperate.UdpBroadcastLib;
+using Xunit;
+
+namespace DevOperate.Tests
+{
+    /// <summary>The FIR pages' coefficient transfer: written to the stand-in in chunks and read back.</summary>
+    public class G15Tests : IDisposable
+    {
+        private Device dev;
+
+        public G15Tests()
+        {
+            CSysMess.LoadProductData();
+        }
+
+        public void Dispose()
+        {
+            TcpOpr.AllTaskClose();
+            ScanNetWorkDev.clearSocket();
+            dev?.Stop();
+        }
+
+        private DevRelatedInfo Connected(uint proid)
+        {
+            dev = new Device("DEV-" + proid, 0, 0, proid);
+            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
+            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = proid }, null, null);
+            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+            return rel;
+        }
+
+        [Fact]
+        public void FirCoefficientsWrittenInChunksReadBackEqual()
+        {
+            DevRelatedInfo rel = Connected(29);
+            float[] coefs = Enumerable.Range(0, 200).Select(i => (float)Math.Sin(i * 0.1) / (i + 1)).ToArray();
+            Assert.Equal(3, FirTransfer.ChunkCount(coefs.Length));
+            Assert.True(FirTransfer.Write(rel.Guid, 5, coefs));
+
+            var chunks = new ConcurrentDictionary<int, float[]>();
+            DataReceive.FirGetDataEvents got = (r, fir) => { if (r == rel && fir.Channel == 5) chunks[fir.Index] = fir.Data; };
+            DataReceive.Inst.FirGetDataEvent += got;
+            try
+            {
+                for (ushort i = 0; i < 3; i++) Assert.True(FirTransfer.ReadChunk(rel.Guid, 5, i));
+                for (int i = 0; i < 50 && chunks.Count < 3; i++) Thread.Sleep(100);
+            }
+            finally
+            {
+                DataReceive.Inst.FirGetDataEvent -= got;
+            }
+            Assert.Equal(new[] { 69, 69, 62 }, Enumerable.Range(0, 3).Select(i => chunks[i].Length));
+            Assert.Equal(coefs, Enumerable.Range(0, 3).SelectMany(i => chunks[i]).ToArray());
+        }
+    }
+}
