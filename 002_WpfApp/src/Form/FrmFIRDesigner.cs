@@ -12,6 +12,7 @@ using System.Windows.Media;
 using AppControl;
 using DevOperate;
 using WpfApp.Control;
+using MyComboBox = WpfApp.Control.MyComboBox;
 
 namespace WpfApp.Form
 {
