@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using DeviceSim;
@@ -57,6 +58,28 @@ namespace DevOperate.Tests
             }
             Assert.Equal(new[] { 69, 69, 62 }, Enumerable.Range(0, 3).Select(i => chunks[i].Length));
             Assert.Equal(coefs, Enumerable.Range(0, 3).SelectMany(i => chunks[i]).ToArray());
+        }
+
+        [Fact]
+        public void CoefficientFileExportedAndImportedIsUnchanged()
+        {
+            float[] coefs = { 0.5f, -0.000123456f, 42f, 0f, 1e-7f, (float)Math.PI / 10 };
+            string file = Path.GetTempFileName();
+            try
+            {
+                // DevDataOpr.WriteFir writes one FormatCoef line per coefficient; InputFir reads them back.
+                File.WriteAllLines(file, coefs.Select(FirTransfer.FormatCoef));
+                bool res = false;
+                Assert.Equal(coefs, FirTransfer.ReadFile(file, ref res));
+                Assert.True(res);
+                File.AppendAllText(file, "x\n");
+                Assert.Equal(coefs, FirTransfer.ReadFile(file, ref res));
+                Assert.False(res);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
     }
 }

@@ -319,31 +319,7 @@ namespace WpfApp.Operation
         /// <returns>系数列表</returns>
         private static List<float> GetFile(string fileName, ref bool res)
         {
-            // res stays false if the file cannot be opened or any non-blank line fails
-            // float.Parse, which uses the current culture. Blank lines are skipped, and values
-            // parsed before a failure are still returned.
-            List<float> coefList = new List<float>();
-            try
-            {
-                res = false;
-                using (StreamReader reader = new StreamReader(fileName))
-                {
-                    while (reader.Peek() >= 0)
-                    {
-                        string str = reader.ReadLine();
-                        if (!string.IsNullOrWhiteSpace(str))
-                        {
-                            coefList.Add(float.Parse(str.Trim()));
-                        }
-                    }
-                }
-                res = true;
-            }
-            catch
-            {
-            }
-
-            return coefList;
+            return FirTransfer.ReadFile(fileName, ref res);
         }
 
         /// <summary>
@@ -366,15 +342,7 @@ namespace WpfApp.Operation
                         {
                             for (int i = 0; i < firParam.FirValue.Count; i++)
                             {
-                                // Each value is truncated to an int. A two-character integer is
-                                // written as a fraction, e.g. 42 becomes "0.42"; zero is written
-                                // "0"; anything else is written as its integer.
-                                if (2 == ((int)firParam.FirValue[i]).ToString().Length)
-                                    s = "0." + ((int)firParam.FirValue[i]).ToString();
-                                else if (0 == (int)firParam.FirValue[i])
-                                    s = "0";
-                                else
-                                    s = ((int)firParam.FirValue[i]).ToString();
+                                s = FirTransfer.FormatCoef(firParam.FirValue[i]);
                                 writer.WriteLine(s);
                             }
                         }
@@ -401,12 +369,7 @@ namespace WpfApp.Operation
                             {
                                 if (firParam.FirValue.Count > index)
                                 {
-                                    if (2 == ((int)firParam.FirValue[index]).ToString().Length)
-                                        s = "0." + ((int)firParam.FirValue[index]).ToString();
-                                    else if (0 == (int)firParam.FirValue[index])
-                                        s = "0";
-                                    else
-                                        s = ((int)firParam.FirValue[index]).ToString();
+                                    s = FirTransfer.FormatCoef(firParam.FirValue[index]);
                                 }
                                 index++;
                                 writer.WriteLine(s);

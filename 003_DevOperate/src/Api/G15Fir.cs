@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 
 namespace DevOperate
@@ -34,6 +36,35 @@ namespace DevOperate
                 if (!DevCmd.Send(key, new DataFrame(CFunIndex.PL_FUN_FIR_DATA_SET, channel, data))) return false;
             }
             return DevCmd.Send(key, new DataFrame(CFunIndex.PL_FUN_FIR_SET_END, channel, BitConverter.GetBytes((ushort)chunks)));
+        }
+
+        /// <summary>One line of a coefficient file: the value in a form that reads back equal.</summary>
+        public static string FormatCoef(float value)
+        {
+            return value.ToString("R", CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// Reads a coefficient file, one value a line; blank lines are skipped. res stays false if the
+        /// file cannot be opened or a line is not a number; values read before a failure are returned.
+        /// </summary>
+        public static List<float> ReadFile(string fileName, ref bool res)
+        {
+            List<float> coefList = new List<float>();
+            res = false;
+            try
+            {
+                foreach (string str in File.ReadAllLines(fileName))
+                {
+                    if (!string.IsNullOrWhiteSpace(str))
+                        coefList.Add(float.Parse(str.Trim(), CultureInfo.InvariantCulture));
+                }
+                res = true;
+            }
+            catch (Exception)
+            {
+            }
+            return coefList;
         }
 
         /// <summary>Asks for chunk index of a channel; the answer raises DataReceive.FirGetDataEvent.</summary>
