@@ -103,6 +103,9 @@ namespace DevOperate
             {
                 AddBlocks(dm, mdDt, listdef, module);
             }
+            int inFirChunks = 0, outFirChunks = 0;
+            foreach (FIRParam fir in InitFirParam(mdDt, listdef, ref inFirChunks, ref outFirChunks, null))
+                dm._dicFir[fir.FirFileName] = fir;
             curDevRel.Mess = dm;
             return dm;
         }

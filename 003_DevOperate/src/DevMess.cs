@@ -22,6 +22,8 @@ namespace DevOperate
         /// <summary>The block last sent to or received from the device, and which of the two (CSysMess.CurDMChanged).</summary>
         public object Mess;
         public MessageObjs.DevMessType MessType;
+        /// <summary>The FIR channels of the device (its FIR module rows), keyed by channel (FIR pages, DevDataOpr).</summary>
+        public Dictionary<string, FIRParam> _dicFir = new Dictionary<string, FIRParam>();
         /// <summary>The same value as GUID.</summary>
         public string Guid { get { return GUID; } }
     }

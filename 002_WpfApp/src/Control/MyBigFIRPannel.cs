@@ -128,6 +128,9 @@ namespace WpfApp.Control
             }
 
             bmp = new System.Drawing.Bitmap(width, height);
+            // The drawer lays itself out for the same size.
+            firPannel.Size = new System.Drawing.Size(width, height);
+            firPannel.CallSizeChanged();
 
             wbmp = new System.Windows.Media.Imaging.WriteableBitmap(
                 width, height, 96, 96, PixelFormats.Pbgra32, null);

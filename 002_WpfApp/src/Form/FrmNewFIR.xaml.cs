@@ -18,64 +18,8 @@ namespace WpfApp.Form
     /// Configuration window for the FIR filters of one device. It has ten channel slots, each with
     /// a show button, a NewFirControl and a LeftFirControl.
     /// </summary>
-    public class FrmNewFIR : FrmBase
+    public partial class FrmNewFIR : FrmBase
     {
-        private WpfApp.Control.SelectableButton _btn144dB;
-        private WpfApp.Control.SelectableButton _btn72dB;
-        private WpfApp.Control.SelectableButton _btnDesign;
-        private WpfApp.Control.SelectableButton _btnFilter;
-        private WpfApp.Control.SelectableButton _btnPhase;
-        private WpfApp.Control.SelectableButton _btnMagnitude;
-        /// <summary>
-        /// The show buttons are numbered 1 to 10, while the matching NewFirControl and
-        /// LeftFirControl fields below are numbered 0 to 9. Button N pairs with control N-1 by
-        /// name.
-        /// </summary>
-        private WpfApp.Control.SelectableButton _btnShowCh1;
-        private WpfApp.Control.SelectableButton _btnShowCh2;
-        private WpfApp.Control.SelectableButton _btnShowCh3;
-        private WpfApp.Control.SelectableButton _btnShowCh4;
-        private WpfApp.Control.SelectableButton _btnShowCh5;
-        private WpfApp.Control.SelectableButton _btnShowCh6;
-        private WpfApp.Control.SelectableButton _btnShowCh7;
-        private WpfApp.Control.SelectableButton _btnShowCh8;
-        private WpfApp.Control.SelectableButton _btnShowCh9;
-        private WpfApp.Control.SelectableButton _btnShowCh10;
-        /// <summary>
-        /// One right-hand FIR control per channel slot, ten in all.
-        /// </summary>
-        private WpfApp.Control.NewFirControl _ctrlFir0;
-        private WpfApp.Control.NewFirControl _ctrlFir1;
-        private WpfApp.Control.NewFirControl _ctrlFir2;
-        private WpfApp.Control.NewFirControl _ctrlFir3;
-        private WpfApp.Control.NewFirControl _ctrlFir4;
-        private WpfApp.Control.NewFirControl _ctrlFir5;
-        private WpfApp.Control.NewFirControl _ctrlFir6;
-        private WpfApp.Control.NewFirControl _ctrlFir7;
-        private WpfApp.Control.NewFirControl _ctrlFir8;
-        private WpfApp.Control.NewFirControl _ctrlFir9;
-        /// <summary>
-        /// One left-hand control per channel slot, carrying the per-channel bypass, import and
-        /// selection events handled below.
-        /// </summary>
-        private WpfApp.Control.LeftFirControl _leftFir0;
-        private WpfApp.Control.LeftFirControl _leftFir1;
-        private WpfApp.Control.LeftFirControl _leftFir2;
-        private WpfApp.Control.LeftFirControl _leftFir3;
-        private WpfApp.Control.LeftFirControl _leftFir4;
-        private WpfApp.Control.LeftFirControl _leftFir5;
-        private WpfApp.Control.LeftFirControl _leftFir6;
-        private WpfApp.Control.LeftFirControl _leftFir7;
-        private WpfApp.Control.LeftFirControl _leftFir8;
-        private WpfApp.Control.LeftFirControl _leftFir9;
-        private WpfApp.Control.MyBothScrollViewer _msvBtn;
-        private WpfApp.Control.MyFIRPannel _myFIR;
-        private MyGrid _myGrid;
-        private System.Windows.Controls.RowDefinition _rowFIR;
-        private System.Windows.Controls.StackPanel _stackEQ;
-        private WpfApp.Control.MyScrollViewer _svEQ;
-        private System.Windows.Controls.ScrollViewer _svMain;
-
         public static readonly DependencyProperty ChannelProperty;
         public static readonly DependencyProperty ChannelTypeProperty;
         public static readonly DependencyProperty IsMaxProperty;
@@ -482,22 +426,26 @@ namespace WpfApp.Form
 
         public int MaxOrder {
             get  {
-                return 0;
+                return (int)GetValue(MaxOrderProperty);
             }
 
             set {
+                SetValue(MaxOrderProperty, value);
             }
         }
         public uint[] OrderItems {
             get  {
-                return null;
+                return (uint[])GetValue(OrderItemsProperty);
             }
 
             set {
+                SetValue(OrderItemsProperty, value);
             }
         }
         public FrmNewFIR()
         {
+            InitializeComponent();
+            Form = this;
         }
 
         /// <summary>
@@ -516,44 +464,48 @@ namespace WpfApp.Form
 
         public string Channel {
             get  {
-                return null;
+                return (string)GetValue(ChannelProperty);
             }
 
             set {
+                SetValue(ChannelProperty, value);
             }
         }
         public string ChannelType {
             get  {
-                return null;
+                return (string)GetValue(ChannelTypeProperty);
             }
 
             set {
+                SetValue(ChannelTypeProperty, value);
             }
         }
         public bool IsMax {
             get  {
-                return true;
+                return (bool)GetValue(IsMaxProperty);
             }
 
             set {
+                SetValue(IsMaxProperty, value);
             }
         }
         public bool IsGPAForm {
             get  {
-                return true;
+                return (bool)GetValue(IsGPAFormProperty);
             }
 
             set {
+                SetValue(IsGPAFormProperty, value);
             }
         }
         public AppControl.MyFIRPannel MyFir1 {
             get  {
-                return null;
+                return myFIR.FirPan;
             }
         }
         protected WpfApp.Operation.DevDataOpr DeviceHelper {
             get  {
-                return null;
+                return DevDataOpr.Inst;
             }
         }
         /// <summary>
@@ -562,6 +514,14 @@ namespace WpfApp.Form
         /// </summary>
         public void CopyStatus(FrmNewFIR frmSource)
         {
+            Channel = frmSource.Channel;
+            myFIR.ShowPhase = frmSource.myFIR.ShowPhase;
+            btnMagnitude.IsSelected = frmSource.btnMagnitude.IsSelected;
+            btnPhase.IsSelected = frmSource.btnPhase.IsSelected;
+            btn72dB.IsSelected = frmSource.btn72dB.IsSelected;
+            btn144dB.IsSelected = frmSource.btn144dB.IsSelected;
+            SetMaxMinGain();
+            RedrawLine();
         }
 
         /// <summary>
@@ -570,18 +530,56 @@ namespace WpfApp.Form
         /// </summary>
         public void Inst_ReadDevFinished(DevRelatedInfo devRel)
         {
+            Dispatcher.BeginInvoke(new Action(() => ResetFir(devRel, devRel.Mess)));
         }
 
         public void ResetButton()
         {
+            btnMagnitude.IsSelected = !myFIR.ShowPhase;
+            btnPhase.IsSelected = myFIR.ShowPhase;
         }
 
         public void ResetFir(DevRelatedInfo devRel, DevMess mess)
         {
+            // One slot per FIR channel of the device, in its order; the rest are hidden.
+            reseting = true;
+            ResetList();
+            LeftFirMap.Clear();
+            NewFirMap.Clear();
+            ShowBtnMap.Clear();
+            int i = 0;
+            if (mess != null)
+            {
+                foreach (string chan in mess._dicFir.Keys)
+                {
+                    if (i >= LeftFirList.Count) break;
+                    LeftFirList[i].Channel = chan;
+                    NewFirList[i].Channel = chan;
+                    LeftFirMap[chan] = LeftFirList[i];
+                    NewFirMap[chan] = NewFirList[i];
+                    ShowBtnMap[chan] = ShowBtnList[i];
+                    ResetLeftControl(chan);
+                    i++;
+                }
+            }
+            for (int k = 0; k < LeftFirList.Count; k++)
+            {
+                Visibility v = k < i ? Visibility.Visible : Visibility.Collapsed;
+                LeftFirList[k].Visibility = v;
+                NewFirList[k].Visibility = v;
+                ShowBtnList[k].Visibility = v;
+            }
+            if (!string.IsNullOrEmpty(Channel) && LeftFirMap.ContainsKey(Channel))
+                leftFir_SelectedChanged(LeftFirMap[Channel]);
+            else if (i > 0)
+                leftFir_SelectedChanged(LeftFirList[0]);
+            reseting = false;
+            RedrawLine();
         }
 
         public void ResetSmallFIR()
         {
+            ResetFir(CurDevRel, CurMess);
         }
 
         public void SetRecord()
@@ -594,22 +592,30 @@ namespace WpfApp.Form
         /// </summary>
         protected override void OnDeviceChanged(string guid, DevRelatedInfo devRel, DevMess mess)
         {
+            ResetFir(devRel, mess);
         }
 
         protected override void OnDMChanged(string guid, DevRelatedInfo rel, DevMess mess)
         {
+            if (!reseting) ResetFir(rel, mess);
         }
 
         protected override void OnInChannelChanged()
         {
+            if (InChannel != null && LeftFirMap != null && LeftFirMap.ContainsKey(InChannel)) leftFir_SelectedChanged(LeftFirMap[InChannel]);
         }
 
         protected override void OnOutChannelChanged()
         {
+            if (OutChannel != null && LeftFirMap != null && LeftFirMap.ContainsKey(OutChannel)) leftFir_SelectedChanged(LeftFirMap[OutChannel]);
         }
 
         private void btndB_Click(object sender, RoutedEventArgs e)
         {
+            btn72dB.IsSelected = sender == btn72dB;
+            btn144dB.IsSelected = sender == btn144dB;
+            SetMaxMinGain();
+            RedrawLine();
         }
 
         public void btnDesign_Click(object sender, RoutedEventArgs e)
@@ -622,22 +628,38 @@ namespace WpfApp.Form
 
         public void FrmFIRDesigner_AfterGeneralFir(string channel)
         {
+            // The designer wrote a new FIR into the channel: show it.
+            ResetLeftControl(channel);
+            RedrawLine();
         }
 
         public void ResetLeftControl(string channel)
         {
+            if (CurMess == null || !CurMess._dicFir.ContainsKey(channel) || !LeftFirMap.ContainsKey(channel)) return;
+            FIRParam fir = CurMess._dicFir[channel];
+            LeftFirMap[channel].ChannelName = channel;
+            NewFirMap[channel].Info = fir.FirValue.Count + " taps";
         }
 
         private void btnImport_Click(object sender, RoutedEventArgs e)
         {
+            if (!string.IsNullOrEmpty(Channel) && LeftFirMap.ContainsKey(Channel))
+                LeftFir_ImportBtnClick(LeftFirMap[Channel]);
         }
 
         private void btnPhase_Click(object sender, RoutedEventArgs e)
         {
+            myFIR.ShowPhase = true;
+            ResetButton();
+            RedrawLine();
         }
 
         private void btnShowCh_IsVisibleChanged(object sender, RoutedEventArgs e)
         {
+            // Show button N selects the channel of slot N.
+            int idx = ShowBtnList.IndexOf(sender as SelectableButton);
+            if (idx >= 0 && LeftFirList[idx].Channel != null)
+                leftFir_SelectedChanged(LeftFirList[idx]);
         }
 
         /// <summary>
@@ -646,7 +668,7 @@ namespace WpfApp.Form
         /// </summary>
         private decimal ChangeDataToD(string strData)
         {
-            return (default(decimal));
+            return decimal.Parse(strData.Trim(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
         }
     
         /// <summary>
@@ -672,6 +694,26 @@ namespace WpfApp.Form
 
         private void FrmNewFIR_Loaded(object sender, RoutedEventArgs e)
         {
+            if (LeftFirList != null) return;
+            LeftFirList = new List<LeftFirControl> { leftFir0, leftFir1, leftFir2, leftFir3, leftFir4, leftFir5, leftFir6, leftFir7, leftFir8, leftFir9 };
+            NewFirList = new List<NewFirControl> { ctrlFir0, ctrlFir1, ctrlFir2, ctrlFir3, ctrlFir4, ctrlFir5, ctrlFir6, ctrlFir7, ctrlFir8, ctrlFir9 };
+            ShowBtnList = new List<SelectableButton> { btnShowCh1, btnShowCh2, btnShowCh3, btnShowCh4, btnShowCh5, btnShowCh6, btnShowCh7, btnShowCh8, btnShowCh9, btnShowCh10 };
+            LeftFirMap = new Dictionary<string, LeftFirControl>();
+            NewFirMap = new Dictionary<string, NewFirControl>();
+            ShowBtnMap = new Dictionary<string, SelectableButton>();
+            foreach (LeftFirControl left in LeftFirList)
+            {
+                left.BypassClick += LeftFir_BypassClick;
+                left.ImportBtnClick += LeftFir_ImportBtnClick;
+                left.SelectedChanged += leftFir_SelectedChanged;
+            }
+            foreach (NewFirControl ctrl in NewFirList)
+                ctrl.CreateButtonClick += ctrlFir_CreateButtonClick;
+            myFIR.RenderSizeChanged += myFIR_RenderSizeChanged;
+            btn72dB.IsSelected = true;
+            SetMaxMinGain();
+            ResetButton();
+            ResetFir(CurDevRel, CurMess);
         }
 
         private void Inst_ReadDevFinished(DataRow obj)
@@ -680,34 +722,85 @@ namespace WpfApp.Form
     
         private void LeftFir_BypassClick(LeftFirControl ctrl)
         {
+            // The channel's FIR on or off: PL_FUN_FIR_PARAM_SET to its module index, 1 = bypassed.
+            if (CurDevRel == null || CurMess == null || !CurMess._dicFir.ContainsKey(ctrl.Channel)) return;
+            DevCmd.Send(CurDevRel.Guid, CFunIndex.PL_FUN_FIR_PARAM_SET, (ushort)CurMess._dicFir[ctrl.Channel].channlIndex,
+                new ArrayByte { Data = new byte[] { (byte)(ctrl.IsBypass ? 1 : 0) } });
         }
 
         private void LeftFir_ImportBtnClick(LeftFirControl ctrl)
         {
+            // A coefficient file (one value a line) becomes the channel's FIR and is written to the device.
+            if (CurDevRel == null || CurMess == null || !CurMess._dicFir.ContainsKey(ctrl.Channel)) return;
+            OpenFileDialog dlg = new OpenFileDialog { Filter = "FIR (*.txt)|*.txt|*.*|*.*" };
+            if (dlg.ShowDialog() != true) return;
+            bool res = false;
+            List<float> coefs = FirTransfer.ReadFile(dlg.FileName, ref res);
+            if (!res || coefs.Count > MaxOrder) return;
+            FIRParam fir = CurMess._dicFir[ctrl.Channel];
+            fir.FirValue.Clear();
+            fir.FirValue.AddRange(coefs);
+            FirTransfer.Write(CurDevRel.Guid, (ushort)fir.channlIndex, fir.FirValue);
+            ResetLeftControl(ctrl.Channel);
+            RedrawLine();
         }
 
         private void leftFir_SelectedChanged(LeftFirControl left)
         {
+            foreach (LeftFirControl other in LeftFirList)
+                if (other != left) other.IsSelected = false;
+            left.IsSelected = true;
+            for (int i = 0; i < ShowBtnList.Count; i++)
+                ShowBtnList[i].IsSelected = LeftFirList[i] == left;
+            Channel = left.Channel;
+            RedrawLine();
         }
 
         private void myFIR_RenderSizeChanged()
         {
+            RedrawLine();
         }
 
         public void RedrawLine()
         {
+            // The panel draws the selected channel's coefficients.
+            if (CurMess == null || string.IsNullOrEmpty(Channel) || !CurMess._dicFir.ContainsKey(Channel)) return;
+            AppControl.MyFIRPannel pan = myFIR.FirPan;
+            pan.Data[Channel] = CurMess._dicFir[Channel].FirValue.ToArray();
+            pan.CurChannel = Channel;
+            pan.ShowPhase = myFIR.ShowPhase;
+            pan.Hlpf[Channel] = pan;
+            myFIR.Channel = Channel;
+            if (myFIR.ActualWidth > 0 && myFIR.ActualHeight > 0)
+            {
+                myFIR.Redraw();
+                myFIR.InvalidateVisual();
+            }
         }
 
         private void ResetList()
         {
+            foreach (LeftFirControl left in LeftFirList)
+            {
+                left.Channel = null;
+                left.IsSelected = false;
+            }
+            foreach (NewFirControl ctrl in NewFirList)
+                ctrl.Channel = null;
         }
 
         private void SetMaxMinGain()
         {
+            // 72 dB or 144 dB of range below 0 dB.
+            myFIR.FirPan.MaxGain = 0;
+            myFIR.FirPan.MinGain = btn144dB.IsSelected ? -144 : -72;
         }
 
         private void btnMagnitude_Click(object sender, RoutedEventArgs e)
         {
+            myFIR.ShowPhase = false;
+            ResetButton();
+            RedrawLine();
         }
 
         /// <summary>
@@ -716,6 +809,7 @@ namespace WpfApp.Form
         /// </summary>
         private void frm_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (IsVisible) RedrawLine();
         }
     }
 }
