@@ -45,17 +45,22 @@ namespace DevOperate.Tests
             Assert.True(FirTransfer.Write(rel.Guid, 5, coefs));
 
             var chunks = new ConcurrentDictionary<int, float[]>();
+            int end = 0;
             DataReceive.FirGetDataEvents got = (r, fir) => { if (r == rel && fir.Channel == 5) chunks[fir.Index] = fir.Data; };
+            DataReceive.FirGetEvents done = (r, p, chunk) => { if (r == rel && p.channlIndex == 5 && chunk == Order.FINISHED_CHK) end++; };
             DataReceive.Inst.FirGetDataEvent += got;
+            DataReceive.Inst.FirGetEvent += done;
             try
             {
-                for (ushort i = 0; i < 3; i++) Assert.True(FirTransfer.ReadChunk(rel.Guid, 5, i));
-                for (int i = 0; i < 50 && chunks.Count < 3; i++) Thread.Sleep(100);
+                Assert.True(FirTransfer.Read(rel.Guid, 5, coefs.Length));
+                for (int i = 0; i < 50 && end == 0; i++) Thread.Sleep(100);
             }
             finally
             {
                 DataReceive.Inst.FirGetDataEvent -= got;
+                DataReceive.Inst.FirGetEvent -= done;
             }
+            Assert.Equal(1, end);
             Assert.Equal(new[] { 69, 69, 62 }, Enumerable.Range(0, 3).Select(i => chunks[i].Length));
             Assert.Equal(coefs, Enumerable.Range(0, 3).SelectMany(i => chunks[i]).ToArray());
         }

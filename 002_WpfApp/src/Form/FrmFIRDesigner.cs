@@ -57,9 +57,9 @@ namespace WpfApp.Form
         private uint minLpfFc;
         private float minQ;
         private Dictionary<string, float> minQList;
-        private ProFirPeq[] oldEQ;
-        private ProFirHlpf oldHpf;
-        private ProFirHlpf oldLpf;
+        private FirPeq[] oldEQ;
+        private FirHlpf oldHpf;
+        private FirHlpf oldLpf;
         private uint _fs;
         private DataTable dtCalEQ;
         private DataTable dtEQ;

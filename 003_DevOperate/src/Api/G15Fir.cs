@@ -67,13 +67,13 @@ namespace DevOperate
             return coefList;
         }
 
-        /// <summary>Asks for chunk index of a channel; the answer raises DataReceive.FirGetDataEvent.</summary>
-        public static bool ReadChunk(string key, ushort channel, ushort index)
+        /// <summary>
+        /// Asks for count coefficients of a channel (the request DevDataOpr.GetWriteFirFrame queues); the
+        /// device answers chunk by chunk (DataReceive.FirGetDataEvent), then PL_FUN_FIR_GET_END (FirGetEvent).
+        /// </summary>
+        public static bool Read(string key, ushort channel, int count)
         {
-            byte[] data = new byte[4];
-            BitConverter.GetBytes(channel).CopyTo(data, 0);
-            BitConverter.GetBytes(index).CopyTo(data, 2);
-            return DevCmd.Send(key, new DataFrame(Order.CHANNEL_WR, channel, data));
+            return DevCmd.Send(key, DataFrame.GetReadDataFrame(channel, Order.CHANNEL_WR, count, Order.FIR_LEN));
         }
     }
 }
