@@ -358,10 +358,12 @@ namespace AppControl
         }
         /// <summary>WPF 宿主逐个绘制的曲线面板, 键为通道名</summary>
         public Dictionary<string, MyFIRPannel> Hlpf = new Dictionary<string, MyFIRPannel>();
-        /// <summary>把本面板画到宿主的 Graphics 上</summary>
+        /// <summary>把本面板画到宿主的 Graphics 上 (同 OnPaint: 先画到 bmpLine, 再一次拷贝)</summary>
         public void Draw(Graphics g)
         {
-            PaintToGraphics(g);
+            PaintToGraphics(grpLine);
+            if (g != null && bmpLine != null)
+                g.DrawImage(bmpLine, 0, 0);
         }
         public void PaintToGraphics(Graphics g)
         {
