@@ -34,6 +34,8 @@ namespace DevOperate
             if (!CSysMess.ModuleDt.TryGetValue((uint)ModelNo, out List<ModIndex> rows)) return null;
             return rows.Count(r => r.module == "GAIN" && r.channel.StartsWith(dir));
         }
+        /// <summary>The FIR channels of the device (its FIR module rows), keyed by channel (FIR pages, DevDataOpr).</summary>
+        public Dictionary<string, FIRParam> _dicFir = new Dictionary<string, FIRParam>();
         /// <summary>The same value as GUID.</summary>
         public string Guid { get { return GUID; } }
         /// <summary>The root of the amplifier pages' text commands and states ("KEYROOT_COM_STANBY_SET(0x02)"): the GUID.</summary>
