@@ -205,7 +205,7 @@ namespace WpfApp
             // re-evaluated after the item state refresh.
             SelectedItem= this.GetDevItem(guid);
             RefreshDevItemState();
-            var _dm = DataReceive.CSysMess.CurDevMess;
+            var _dm = CSysMess.CurMess;
             this.HotKeys();
             this.OnlinTestModeChanged();
         }
@@ -262,7 +262,7 @@ namespace WpfApp
         /// </summary>
         /// <param name="key"></param>
         /// <param name="joint"></param>
-        private void DataReceive_ReadJointTestParam(string key, JointTestParam joint)
+        private void DataReceive_ReadJointTestParam(ProJointTestParmaStatusRead joint)
         {
             this.DispatcherInvoke(() =>
             {
@@ -742,7 +742,7 @@ namespace WpfApp
 
                         // For other elements, the nearest ancestor menu button, if any, is
                         // clicked.
-                        var menu = element.GetParent<MenuImgButton>();
+                        var menu = element.FindParent<MenuImgButton>();
                         if (menu == null)
                         {
                             return;
@@ -871,11 +871,11 @@ namespace WpfApp
             string strInfo;
             if (isPre)
             {
-                strInfo = Language.Instance().GetText("deviceSyncMes");
+                strInfo = AppHelper.Language.Instance().GetText("deviceSyncMes");
             }
             else
             {
-                strInfo = Language.Instance().GetText("deviceRecallMes");
+                strInfo = AppHelper.Language.Instance().GetText("deviceRecallMes");
             }
 
             System.Windows.Forms.OpenFileDialog dialog = new System.Windows.Forms.OpenFileDialog();
@@ -924,11 +924,11 @@ namespace WpfApp
                     {
                         if (this.OpenProSave(this.CurrentPath, false))
                         {
-                            PopupCtrl.Form.POP(Language.Instance().GetText("presetOpenSuccMes"), PopupCtrl.PopupType.Succeed);
+                            PopupCtrl.Form.POP(AppHelper.Language.Instance().GetText("presetOpenSuccMes"), PopupCtrl.PopupType.Succeed);
                         }
                         else
                         {
-                            PopupCtrl.Form.POP(Language.Instance().GetText("presetOpenFailMes"), PopupCtrl.PopupType.Error);
+                            PopupCtrl.Form.POP(AppHelper.Language.Instance().GetText("presetOpenFailMes"), PopupCtrl.PopupType.Error);
                         }
                         // The flag starts false so that a failure popup is shown only when PcSave
                         // fails for a reason other than the user cancelling.
@@ -949,11 +949,11 @@ namespace WpfApp
                     {
                         if (this.OpenProSave(this.CurrentPath, false))
                         {
-                            PopupCtrl.Form.POP(Language.Instance().GetText("scenesOpenSuccMes"), PopupCtrl.PopupType.Succeed);
+                            PopupCtrl.Form.POP(AppHelper.Language.Instance().GetText("scenesOpenSuccMes"), PopupCtrl.PopupType.Succeed);
                         }
                         else
                         {
-                            PopupCtrl.Form.POP(Language.Instance().GetText("scenesOpenFailMes"), PopupCtrl.PopupType.Error);
+                            PopupCtrl.Form.POP(AppHelper.Language.Instance().GetText("scenesOpenFailMes"), PopupCtrl.PopupType.Error);
                         }
                     }
 
@@ -1238,7 +1238,7 @@ namespace WpfApp
             return related;
         }
 
-        private void ReadNameEvent(string key, ProDevName devName)
+        private void ReadNameEvent(string key, string devName)
         {
 
         }
@@ -1400,7 +1400,7 @@ namespace WpfApp
 
         public virtual string GetText(string key)
         {
-            return Language.Instance().GetText(key);
+            return AppHelper.Language.Instance().GetText(key);
         }
 
         private void Window_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
@@ -3652,13 +3652,10 @@ namespace WpfApp
         {
         }
 
-        FrmCOM frmcom = new FrmCOM();
-
         private void btnComSetting_Click(object sender, RoutedEventArgs e)
         {
             btnComSetting.IsSelected = true;
-            frmcom = new FrmCOM();
-            this.OpenFrm(sender, frmcom);
+            new FrmComSetting { Owner = this }.ShowDialog();
         }
        
         private void btnRemote_Click(object sender, RoutedEventArgs e)
@@ -3713,11 +3710,58 @@ namespace WpfApp
                 btnMax.OnClick();
                 return;
             }
+            if (e.ChangedButton == MouseButton.Left && e.ClickCount == 1)
+                this.DragMove();
         }
 
         private void trang_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             btnMax.OnClick();
+        }
+
+        private void btnMin_Click(object sender, RoutedEventArgs e)
+        {
+            this.WindowState = WindowState.Minimized;
+        }
+
+        private void btnMax_Click(object sender, RoutedEventArgs e)
+        {
+            this.WindowState = this.WindowState == WindowState.Maximized ? WindowState.Normal : WindowState.Maximized;
+        }
+
+        private void btnClose_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+
+        /// <summary>
+        /// A menu of the menu bar shows or hides the panel of its items (the element after it).
+        /// </summary>
+        private void btnMenu_Click(object sender, RoutedEventArgs e)
+        {
+            var panel = (Panel)((FrameworkElement)sender).Parent;
+            var items = panel.Children[1];
+            items.Visibility = items.Visibility == Visibility.Visible ? Visibility.Collapsed : Visibility.Visible;
+        }
+
+        private void btnAddDevice_Click(object sender, RoutedEventArgs e)
+        {
+            popNewDevice.IsOpen = true;
+        }
+
+        private void btnHelpFile_Click(object sender, RoutedEventArgs e)
+        {
+            popFile.IsOpen = true;
+        }
+
+        /// <summary>
+        /// A grip at the window's border resizes it the way the system's frame does.
+        /// </summary>
+        private void Resize_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            var dir = (ResizeDirection)Enum.Parse(typeof(ResizeDirection), ((FrameworkElement)sender).Name.Substring("Resize".Length));
+            if (HwndSource != null)
+                SendMessage(HwndSource.Handle, WM_SYSCOMMAND, (IntPtr)(61440 + dir), IntPtr.Zero);
         }
 
         /// <summary>

@@ -1,9 +1,5 @@
 using AppHelper;
-using DevHelper;
-using DevHelper.CompCtrl;
 using DevOperate;
-using DevParam;
-using NetVoice;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -19,9 +15,6 @@ using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using WpfApp.Operation;
-using DevSrv.Json.JDevOption;
-using DevSrv.CompOption;
-using NetAssist;
 
 namespace WpfApp.Control
 {
@@ -174,7 +167,7 @@ namespace WpfApp.Control
             set => SetValue(GuidProperty, value);
         }
         bool ggain;
-        public DevOperate.Gain TempGGain { get; set; }
+        public ProGain TempGGain { get; set; }
         Dictionary<DevInterface, Brush> _brushMap = new Dictionary<DevInterface, Brush>();
 
         double min = 0;
@@ -492,11 +485,11 @@ namespace WpfApp.Control
             this.ggain = ggain;
             if (!ggain)
             {
-                DevRel.SetAndUploadGain(DevRel.GID, new DevOperate.Gain { G = 20, GS = false }, true);
+                DevRel.SetAndUploadGain(DevRel.GID, new ProGain { G = 20, GS = false }, true);
             }
             else
             {
-                DevRel.SetAndUploadGain(DevRel.GID, (DevOperate.Gain)DevRel.TempGain, true);
+                DevRel.SetAndUploadGain(DevRel.GID, (ProGain)DevRel.TempGain, true);
             }
             ResetLinkData();
         }
@@ -608,7 +601,7 @@ namespace WpfApp.Control
             dtOnOffLine = DateTime.Now;
             // A copy of the working gain is kept as TempGGain, so later edits to TempGain do not
             // change it.
-            TempGGain = (DevOperate.Gain)DevRel.TempGain.Clone();
+            TempGGain = (ProGain)DevRel.TempGain.Clone();
             timerUpdate?.Start();
             popGain.IsOpen = true;
         }

@@ -1,4 +1,6 @@
 using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media;
 
 namespace WpfApp.Operation
 {
@@ -9,7 +11,35 @@ namespace WpfApp.Operation
         /// </summary>
         public static T FindParent<T>(this DependencyObject element) where T : DependencyObject
         {
+            for (var e = element; e != null; e = e is Visual ? VisualTreeHelper.GetParent(e) : LogicalTreeHelper.GetParent(e))
+                if (e is T t)
+                    return t;
             return null;
+        }
+
+        /// <summary>
+        /// The named element inside a part of the window (FindName in its name scope).
+        /// </summary>
+        public static T GetChildByName<T>(this FrameworkElement element, string name) where T : class
+        {
+            return element.FindName(name) as T;
+        }
+
+        /// <summary>
+        /// Scrolls so that point (in the viewer's content) is at the top left.
+        /// </summary>
+        public static void LineScrollTo(this ScrollViewer viewer, Point point)
+        {
+            viewer.ScrollToHorizontalOffset(viewer.HorizontalOffset + point.X);
+            viewer.ScrollToVerticalOffset(viewer.VerticalOffset + point.Y);
+        }
+
+        /// <summary>
+        /// The position of point of element in target's coordinates.
+        /// </summary>
+        public static Point TranslatePointTo(this UIElement element, UIElement target, Point point)
+        {
+            return element.TranslatePoint(point, target);
         }
     }
 }
