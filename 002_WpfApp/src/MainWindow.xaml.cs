@@ -101,7 +101,7 @@ namespace WpfApp
         /// <summary>
         /// 设备读取管理对象
         /// </summary>
-        DevDataOpr DevDataHelper { get { return DevDataOpr.GetInstance(); } }
+        DevDataOpr DevDataHelper { get { return DevDataOpr.Inst; } }
         public static uint unReadproid = 917695500;
         /// <summary>
         /// 读取VU
@@ -199,11 +199,250 @@ namespace WpfApp
         /// </summary>
         private List<string> broadcastKeys = new List<string>() { "M","L","K","X", "N" };    // shift键 M 合集Mix A/B/C/D L/R ；shift键 K 加vox Mic一起 ； N  混音主菜单 M混音衰减
 
+        /// <summary>
+        /// The window under the names other files use (Form, mw, Instance).
+        /// </summary>
+        public static MainWindow mw { get { return Form; } }
+        public static MainWindow Instance { get { return Form; } }
+        /// <summary>The device items selected in the device list.</summary>
+        public static List<DeviceItem> devs = new List<DeviceItem>();
+        /// <summary>Every found or added device (BiultNet, DevDataOpr).</summary>
+        public static List<DevRelatedInfo> DevRelated { get; } = new List<DevRelatedInfo>();
+        /// <summary>Address, preset and product each found device reported (BiultNet).</summary>
+        public List<BaseMode> DevBms { get; } = new List<BaseMode>();
+        public string senderSource;
+        public string CurrentPath;
+        public bool IsLE70;
+        private int isChanged;
+        private int isFirAppFault;
+        private int isRestorePurge;
+        private bool recallMaxMinAdverseEffect;
+        private bool isModified;
+
+        public MainWindow()
+        {
+            InitializeComponent();
+            Form = this;
+            _deviceMap = new ConcurrentDictionary<string, DeviceItem>();
+            _groupMap = new ConcurrentDictionary<string, GroupDeviceBox>();
+            _gainControlMap = new Dictionary<string, GainControl>();
+            _gainControlList = new List<GainControl>();
+            for (int i = 0; i < 16; i++)
+            {
+                var gin = (GainControl)FindName("gainIn" + i);
+                var gout = (GainControl)FindName("gainOut" + i);
+                _gainControlMap["IN" + (i + 1)] = gin;
+                _gainControlMap["OUT" + (i + 1)] = gout;
+                _gainControlList.Add(gin);
+                _gainControlList.Add(gout);
+            }
+            frmEQ_In = new FrmEQ();
+            frmEQ_Out = new FrmEQ();
+            frmFIR_In = new FrmNewFIR();
+            frmFIR_GPA = new FrmNewFIR();
+            frmFIR_Out = new FrmNewFIR();
+
+            scrollTimer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(10) };
+            scrollTimer.Tick += ScrollTimer_Tick;
+            VUTm = new System.Timers.Timer(500);
+            VUTm.Elapsed += VUTm_Elapsed;
+            ReadTm = new System.Timers.Timer(1000);
+            ReadTm.Elapsed += (s, e) => DispatcherInvoke(() => ReadVUChanged?.Invoke());
+            OnlineTestTm = new System.Timers.Timer(1000);
+            OnlineTestTm.Elapsed += OnlineTestTm_Elapsed;
+            bStByChangeWorker = new BackgroundWorker { WorkerReportsProgress = true };
+            bStByChangeWorker.DoWork += bStByChangeWorker_DoWork;
+            bStByChangeWorker.ProgressChanged += bStByChangeWorker_ProgressChanged;
+            bStByChangeWorker.RunWorkerCompleted += bStByChangeWorker_RunWorkerCompleted;
+            frmFIR_In.MaxClick += frmFIR_In_MaxClick;
+            frmFIR_GPA.MaxClick += frmFIR_GPA_MaxClick;
+            frmFIR_Out.MaxClick += frmFIR_Out_MaxClick;
+
+            DataReceive.OnLineState += DataReceive_OnLineState;
+            DataReceive.PresetValidGet += DataReceive_PresetValidGet;
+            DataReceive.ReadWorkModeEvents += DataReceive_ReadWorkModeEvents;
+            DataReceive.ReadStByActEvents += DataReceive_ReadStByActEvents;
+            DataReceive.ReadChannelGain += g => DispatcherInvoke(UpdateGain);
+            DataReceive.ReadNameEvent += ReadNameEvent;
+            DataReceive.ReadJointTestParam += DataReceive_ReadJointTestParam;
+            DataReceive.ReadRemoteCtrl += DataReceive_ReadRemoteCtrl;
+            DataReceive.DeviceLockGetStatus += DataReceive_DeviceLockGetStatus;
+            CSysMess.CurDeviceChanged += CSysMess_CurDeviceChanged;
+            CSysMess.CurDMChanged += CSysMess_CurDMChanged;
+            DevDataHelper.ReadDevFinished += DevDataHelper_ReadDevFinished;
+            DevDataHelper.Refrshed += DevDataHelper_Refrshed;
+            SourceInitialized += (s, e) => HwndSource = (HwndSource)PresentationSource.FromVisual(this);
+
+            InitLanguage();
+            InitThemes();
+            InitHelpFile();
+            InitNewDevices();
+            SetLanguage();
+            VUTm.Start();
+        }
+
+        /// <summary>Runs action on the window's thread.</summary>
+        public void DispatcherInvoke(Action action)
+        {
+            if (Dispatcher.CheckAccess())
+                action();
+            else
+                Dispatcher.Invoke(action);
+        }
+
+        /// <summary>The device item selected in the device list (the current device).</summary>
+        public DeviceItem SelectedItem
+        {
+            get { return _selectedItem; }
+            set { _selectedItem = value; }
+        }
+
+        /// <summary>The project has changes not saved: the title shows the file with a "*".</summary>
+        public bool IsModified
+        {
+            get { return isModified; }
+            set
+            {
+                isModified = value;
+                txtArchiveName.Text = (string.IsNullOrEmpty(CurrentPath) ? "" : Path.GetFileName(CurrentPath)) + (value ? " *" : "");
+            }
+        }
+
+        public DeviceItem GetDevItem(string guid)
+        {
+            DeviceItem item = null;
+            if (guid != null)
+                _deviceMap.TryGetValue(guid, out item);
+            return item;
+        }
+
+        /// <summary>Marks the item of the current device selected and the others not.</summary>
+        public void RefreshDevItemState()
+        {
+            foreach (var item in _deviceMap.Values)
+                item.IsSelected = item == SelectedItem;
+        }
+
+        /// <summary>Closes the sessions of all devices.</summary>
+        public void OfflineDevice()
+        {
+            foreach (var key in _deviceMap.Keys)
+                OfflineDevice(key);
+            RefreshDevItemState();
+        }
+
+        /// <summary>Closes the session of one device.</summary>
+        public void OfflineDevice(string key)
+        {
+            TcpOpr.CloseTCP(key);
+        }
+
+        /// <summary>Reads the levels of the current device's strips while ReadVU is on.</summary>
+        private void VUTm_Elapsed(object sender, ElapsedEventArgs e)
+        {
+            var item = SelectedItem;
+            if (!ReadVU || !ReadGain || item == null || !TcpOpr.SocketList.ContainsKey(item.GUID))
+                return;
+            foreach (var chan in _gainControlMap.Keys)
+                DataReceive_ReadChannelGain(item.GUID, chan);
+        }
+
+        /// <summary>Moves the strips' view a step from startPos toward endPos per tick (the wheel).</summary>
+        private void ScrollTimer_Tick(object sender, EventArgs e)
+        {
+            timerCnt++;
+            double pos = startPos + (endPos - startPos) * timerCnt / 10.0;
+            bsvIn.ScrollToHorizontalOffset(pos);
+            if (timerCnt >= 10)
+                scrollTimer.Stop();
+        }
+
+        /// <summary>The page shown in the pages' area (a FrmBase), or null.</summary>
+        public FrameworkElement GetCurFrm()
+        {
+            return mainGrid.Children.OfType<FrmBase>().FirstOrDefault(f => f.Visibility == Visibility.Visible)
+                ?? grdBigCenter.Children.OfType<FrmBase>().FirstOrDefault(f => f.Visibility == Visibility.Visible);
+        }
+
+        /// <summary>The grid shown in the pages' area (home, center control), or null.</summary>
+        public FrameworkElement GetCurGrid()
+        {
+            return new FrameworkElement[] { grdHomepage, grdBigCenter, mainGrid_DIF440 }.FirstOrDefault(g => g.Visibility == Visibility.Visible && ((Grid)g).Children.Count > 0);
+        }
+
+        /// <summary>Hides every page and grid of the pages' area of window w.</summary>
+        public void ResetframGridVisibility(FrameworkElement w)
+        {
+            foreach (UIElement child in mainGrid.Children)
+                if (child is FrmBase || child == grdBigCenter || child == grdHomepage || child == mainGrid_DIF440)
+                    child.Visibility = Visibility.Hidden;
+        }
+
+        /// <summary>The home grid to show (grid itself), after hiding the other layout.</summary>
+        private FrameworkElement UpdateVisibilityRoader(Grid grid)
+        {
+            mainGrid_DIF440.Visibility = grid == mainGrid_DIF440 ? Visibility.Visible : Visibility.Hidden;
+            return grid;
+        }
+
+        /// <summary>A click on the window's top area while it is normal keeps the window's size as it is.</summary>
+        private void UpArrowMaxMinMethod()
+        {
+            OriWidth = ActualWidth;
+            OriHeight = ActualHeight;
+        }
+
+        /// <summary>The gain strip of a channel (input n: gainIn n, output n: gainOut n).</summary>
+        private GainControl getCurGain(Tuple<SystemChannelType, int> chan)
+        {
+            return FindName((chan.Item1 == SystemChannelType.Input ? "gainIn" : "gainOut") + chan.Item2) as GainControl;
+        }
+
+        /// <summary>Leaves the GPA / delay setting: its masks go and the pages show again.</summary>
+        public void EndDelayTime()
+        {
+            settingGPA = false;
+            settingALDelay = false;
+            GPA_MaskLayerGrid.Visibility = Visibility.Hidden;
+            MaskGPALayer.Visibility = Visibility.Hidden;
+        }
+
+        /// <summary>Asks whether the file opens as a preset of the current device (yes) or as the scenes of all devices (no).</summary>
+        private bool IsPromptPreAction()
+        {
+            return MessageBox.Show(GetText("deviceSyncMes"), GetText("Open"), MessageBoxButton.YesNo) == MessageBoxResult.Yes;
+        }
+
+        /// <summary>The language, theme and help entries of the System menu.</summary>
+        private void Item_Click(object sender, RoutedEventArgs e)
+        {
+            var item = (Item)sender;
+            if (item.GroupName == "English")
+            {
+                AppHelper.Language.Instance().Load(item.Name);
+                CSysMess.SysLang = item.Name;
+                EN.IsSelected = item.Name == "en_US";
+                SetLanguage();
+            }
+            else if (item.SignImage1 != null)
+            {
+                AppThemes.CurrentTheme = AppThemes.AppThemeMap.Values.FirstOrDefault(t => t.PathList.ContainsValue(item.SignImage1)) ?? AppThemes.CurrentTheme;
+            }
+            else
+            {
+                string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, item.Name + ".pdf");
+                if (File.Exists(file))
+                    Process.Start(file);
+                else
+                    PopupCtrl.Form.POP(file, PopupCtrl.PopupType.Error);
+            }
+        }
+
         private void CSysMess_CurDeviceChanged(string guid, DevRelatedInfo rel, DevMess dm)
         {
             // The selection follows the current device, and hotkeys and online-test mode are
             // re-evaluated after the item state refresh.
-            SelectedItem= this.GetDevItem(guid);
+            SelectedItem= this.GetDevItem(rel?.Guid);
             RefreshDevItemState();
             var _dm = CSysMess.CurMess;
             this.HotKeys();
@@ -242,7 +481,7 @@ namespace WpfApp
             if(_deviceMap.ContainsKey(related.DevGuid))
             {
                 var dev = _deviceMap[related.DevGuid];
-                dev.SetImageFh(CSysMess.GetModeImg(related.DevId));
+                dev.SetImageFh(CSysMess.GetModeImg(related.ModelID));
             }
         }
         private void DevDataHelper_ReadDevFinished(DevRelatedInfo rel)
@@ -766,7 +1005,7 @@ namespace WpfApp
         }
         private void btnSaveFile_Click(object sender, RoutedEventArgs e)
         {
-
+            btnSave_Click(sender, e);
         }
 
         private void btnPort_Click(object sender, RoutedEventArgs e)
@@ -787,7 +1026,8 @@ namespace WpfApp
         /// <param name="e"></param>
         private void btnChannelName_Click(object sender, RoutedEventArgs e)
         {
-
+            if (new FrmChannelNames { Owner = this }.ShowDialog() == true)
+                IsModified = true;
         }
         /// <summary>
         /// 通道管理
@@ -805,7 +1045,11 @@ namespace WpfApp
         /// <param name="e"></param>
         private void btnChannelCopy_Click(object sender, RoutedEventArgs e)
         {
-
+            string src = FrmBase.InChannel;
+            AppCommon.CopyFilter("", CSysMess.CurDevRel, src);
+            var f = new FrmInputText { Owner = this, Text = src };
+            if (f.ShowDialog() == true && !AppCommon.PrasteFilter("", CSysMess.CurDevRel, f.Text))
+                PopupCtrl.Form.POP(GetText("Failed"), PopupCtrl.PopupType.Error);
         }
         /// <summary>
         /// 保存
@@ -814,7 +1058,41 @@ namespace WpfApp
         /// <param name="e"></param>
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
+            if (string.IsNullOrEmpty(CurrentPath))
+                btnSaveAs_Click(sender, e);
+            else if (PcSave(CurrentPath))
+            {
+                PopupCtrl.Form.POP(GetText("Save") + " " + GetText("Success"), PopupCtrl.PopupType.Succeed);
+                Reset_txtArchiveName();
+            }
+            else
+                PopupCtrl.Form.POP(GetText("Save") + " " + GetText("Failed"), PopupCtrl.PopupType.Error);
+        }
 
+        public bool PcSave(string path)
+        {
+            return !string.IsNullOrEmpty(path) && AppCommon.PcSave(path);
+        }
+
+        /// <summary>Saves to CurrentPath, asking for it first where there is none (cancel: isUserCancel).</summary>
+        public bool PcSave(ref bool isUserCancel)
+        {
+            if (string.IsNullOrEmpty(CurrentPath))
+            {
+                var dialog = new System.Windows.Forms.SaveFileDialog { DefaultExt = "plt", Filter = "*.plt|*.plt", RestoreDirectory = true };
+                if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                {
+                    isUserCancel = true;
+                    return false;
+                }
+                CurrentPath = dialog.FileName;
+            }
+            return AppCommon.PcSave(CurrentPath);
+        }
+
+        public bool OpenProSave(string path, bool b)
+        {
+            return AppCommon.OpenProSave(path);
         }
         /// <summary>
         /// 另存为
@@ -841,7 +1119,7 @@ namespace WpfApp
                     {
                         try
                         {
-                            this.PcSave(this.CurrentPath);
+                            if (!this.PcSave(this.CurrentPath)) throw new IOException(this.CurrentPath);
                             PopupCtrl.Form.POP(this.GetText("Save") + " " + this.GetText("Success"), PopupCtrl.PopupType.Succeed);
                             this.Reset_txtArchiveName();
                         }
@@ -883,6 +1161,23 @@ namespace WpfApp
             dialog.Filter = "增益分配器工程文件|*.pea";
             dialog.RestoreDirectory = true;
             dialog.Title = "打开工程";
+
+            dialog.FileOk += (o, e1) =>
+            {
+                // The default project name is treated as a plain success and leaves CurrentPath
+                // unchanged. Any other name becomes the new CurrentPath.
+                if(dialog.FileName == "NewProject.pea")
+                {
+                    PopupCtrl.Form.POP(this.GetText("Save") + " " + this.GetText("Success"), PopupCtrl.PopupType.Succeed);
+                    this.Reset_txtArchiveName();
+                }
+                else
+                {
+                    this.CurrentPath = dialog.FileName;
+                }
+            };
+            if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                return;
 
             // 解决 当文件被占用 【进程无法访问的情况】
             Task.Factory.StartNew(() =>
@@ -984,22 +1279,6 @@ namespace WpfApp
                 });
             });
 
-            // The handler is attached but dialog.ShowDialog is never called in this method, so the
-            // handler runs only if the dialog is shown elsewhere.
-            dialog.FileOk += (o, e1) =>
-            {
-                // The default project name is treated as a plain success and leaves CurrentPath
-                // unchanged. Any other name becomes the new CurrentPath.
-                if(dialog.FileName == "NewProject.pea")
-                {
-                    PopupCtrl.Form.POP(this.GetText("Save") + " " + this.GetText("Success"), PopupCtrl.PopupType.Succeed);
-                    this.Reset_txtArchiveName();
-                }
-                else
-                {
-                    this.CurrentPath = dialog.FileName;
-                }
-            };
         }
 
         public void UpdateEQ()
@@ -1245,7 +1524,8 @@ namespace WpfApp
 
         private void btnDeviceManage_Click(object sender, RoutedEventArgs e)
         {
-            FrmDevicesManage frmDvMg = new FrmDevicesManage();
+            FrmDeviceManage frmDvMg = new FrmDeviceManage { Owner = this };
+            frmDvMg.ShowDialog();
         }
 
         /// <summary>
@@ -2756,7 +3036,7 @@ namespace WpfApp
         /// 内容切换
         /// </summary>
         /// <param name="vs"></param>
-        private void MoveToFrm(FrmBase vs)
+        private void MoveToFrm(FrameworkElement vs)
         {
             var ii = this._deviceMap[SelectedItem.GUID].SelectedIndex;
             // Each matching senderSource re-clicks its own button. The device index chooses a
@@ -3091,10 +3371,8 @@ namespace WpfApp
         /// <param name="frm"></param>
         private void OpenFrm(object sender, FrmBase frm)
         {
-            // The sender's ToString text is stored and later compared against button names in
-            // MoveToFrm. A sender whose ToString does not return its name will match no branch
-            // there.
-            this.senderSource = sender.ToString();
+            // The sender's name is stored and later compared against button names in MoveToFrm.
+            this.senderSource = (sender as FrameworkElement)?.Name;
 
             FrmBase frmRemoveFIR = new FrmBase();
             frmInput.MoveToFrm("FIR");
@@ -3666,7 +3944,7 @@ namespace WpfApp
 
         private void btnGPIO_Click(object sender, RoutedEventArgs e)
         {
-            GPIO frmGPIO = new GPIO();
+            FrmGPIO frmGPIO = new FrmGPIO();
             frmGPIO.Show();
         }
         #endregion

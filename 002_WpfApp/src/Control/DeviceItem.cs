@@ -166,6 +166,37 @@ namespace WpfApp.Control
             get => (string)GetValue(GuidProperty);
             set => SetValue(GuidProperty, value);
         }
+        /// <summary>The device's key under the name the main window uses.</summary>
+        public string GUID
+        {
+            get => Guid;
+            set => Guid = value;
+        }
+
+        public DevRelatedInfo DevRelated => DevRel;
+
+        /// <summary>The product of the device: the main window picks its layout by it.</summary>
+        public int SelectedIndex => DevRel == null ? 0 : (int)DevRel.ModelID;
+
+        /// <summary>The online / offline text of the item.</summary>
+        public TextBlock _deviceState => this.GetChildObject<TextBlock>("txtState") ?? _state;
+        private readonly TextBlock _state = new TextBlock();
+
+        /// <summary>Opens the device's session; once it is open all its parameters are read.</summary>
+        public void Connect()
+        {
+            if (DevRel != null && TcpOpr.ConnectTCP(DevRel.IP, DevRel.Port))
+                DevDataOpr.Inst.BeginRead(DevRel);
+        }
+
+        /// <summary>Shows the model's image (a file beside the program) as the item's logo.</summary>
+        public void SetImageFh(string path)
+        {
+            string file = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, path);
+            if (devLogo != null && File.Exists(file))
+                devLogo.Source = new BitmapImage(new Uri(file, UriKind.Absolute));
+        }
+
         bool ggain;
         public ProGain TempGGain { get; set; }
         Dictionary<DevInterface, Brush> _brushMap = new Dictionary<DevInterface, Brush>();

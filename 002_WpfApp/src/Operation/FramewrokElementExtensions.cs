@@ -18,6 +18,14 @@ namespace WpfApp.Operation
         }
 
         /// <summary>
+        /// The named part of the control's template (null before the template is applied).
+        /// </summary>
+        public static T GetChildObject<T>(this System.Windows.Controls.Control control, string name) where T : class
+        {
+            return control.Template?.FindName(name, control) as T;
+        }
+
+        /// <summary>
         /// The named element inside a part of the window (FindName in its name scope).
         /// </summary>
         public static T GetChildByName<T>(this FrameworkElement element, string name) where T : class
