@@ -259,6 +259,13 @@ namespace WpfApp
             frmFIR_Out.MaxClick += frmFIR_Out_MaxClick;
 
             DataReceive.OnLineState += DataReceive_OnLineState;
+            TcpOpr.DevReconnect += DataReceive_OnLineState;
+            TcpOpr.DevOffLine += key => DispatcherInvoke(() =>
+            {
+                var item = GetDevItem(key);
+                if (item != null)
+                    item._deviceState.Text = GetText("DeviceOffline");
+            });
             DataReceive.PresetValidGet += DataReceive_PresetValidGet;
             DataReceive.ReadWorkModeEvents += DataReceive_ReadWorkModeEvents;
             DataReceive.ReadStByActEvents += DataReceive_ReadStByActEvents;
@@ -279,6 +286,54 @@ namespace WpfApp
             InitNewDevices();
             SetLanguage();
             VUTm.Start();
+        }
+
+        /// <summary>The local settings discovery hands on.</summary>
+        public static AppConfigMag _appConfigMag = new AppConfigMag();
+        /// <summary>The device the window operates on, and the preset services.</summary>
+        public static DevOprInfo DevOprInfo { get; } = new DevOprInfo();
+        /// <summary>Registration of found devices.</summary>
+        public DeviceHelper DeviceHelper { get; } = new DeviceHelper();
+
+        /// <summary>Finds the devices on the network (BiultNet.Refresh); each answer is listed by LoadCombin.</summary>
+        private void btnRefresh_Click(object sender, RoutedEventArgs e)
+        {
+            var net = new BiultNet(this) { _scanTotalTime = 3000 };
+            net.Finished += Bn_Finished;
+            net.Refresh();
+        }
+
+        /// <summary>
+        /// Lists each device of DevRelated that has no item yet (name, model image, offline until it connects);
+        /// a click on an item makes its device the current one.
+        /// </summary>
+        public void LoadCombin()
+        {
+            foreach (var rel in DevRelated.ToList())
+            {
+                if (_deviceMap.ContainsKey(rel.Guid))
+                    continue;
+                var item = new DeviceItem { DevRel = rel, Guid = rel.Guid, IsEnabled = true };
+                var text = new StackPanel();
+                text.Children.Add(new TextBlock { Text = rel.DeviceName });
+                text.Children.Add(item._deviceState);
+                item.Content = text;
+                item.Click += (s, e) =>
+                {
+                    CSysMess.CurMess = rel.Mess;
+                    CSysMess.CurDevRel = rel;
+                };
+                _deviceMap[rel.Guid] = item;
+                stpDevices.Children.Add(item);
+                item.SetImageFh(CSysMess.GetModeImg(rel.ModelID));
+                item._deviceState.Text = GetText("DeviceOffline");
+            }
+        }
+
+        /// <summary>title with the program's version ("title V1.2.3.4").</summary>
+        public string TitleVersion(string title)
+        {
+            return title.Split(new[] { " V" }, StringSplitOptions.None)[0] + " V" + System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
         }
 
         /// <summary>Runs action on the window's thread.</summary>
@@ -882,6 +937,7 @@ namespace WpfApp
                     // keeps only the most recent instance.
                     this.bn.Finished += Bn_Finished;
                     this.bn.key = guid;
+                    this.bn.Refresh();
                 }
             }
         }
@@ -1305,21 +1361,29 @@ namespace WpfApp
 
         private void btnLink_Click(object sender, RoutedEventArgs e)
         {
-
+            if (SelectedItem != null)
+                RefreshLinkData(SelectedItem.GUID);
         }
 
         private void MainWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
+            isCloseing = true;
+            VUTm.Stop();
+            ReadTm.Stop();
+            OnlineTestTm.Stop();
+            TcpOpr.AllTaskClose();
+            Application.Current.Shutdown();
         }
 
         private void btnDisConnect_Click(object sender, RoutedEventArgs e)
         {
-
+            if (SelectedItem != null)
+                OfflineDevice(SelectedItem.GUID);
         }
 
         private void btnConnect_Click(object sender, RoutedEventArgs e)
         {
-
+            SelectedItem?.Connect();
         }
 
         private void btnAbout_Click(object sender, RoutedEventArgs e)

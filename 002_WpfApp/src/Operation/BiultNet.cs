@@ -31,6 +31,19 @@ namespace WpfApp.Operation
         public int _scanTotalTime;        //后台搜索网络持续时间
         private bool IsInit = false;
         private static MainWindow _win = null;
+        /// <summary>The devices found new in this scan.</summary>
+        private readonly Queue<DevRelatedInfo> _relDetect = new Queue<DevRelatedInfo>();
+        /// <summary>The reads of the device this build is for (MainWindow.RefreshLinkData).</summary>
+        public DataReadTask dt;
+        /// <summary>The GUID of the device this build is for.</summary>
+        public string key;
+        /// <summary>The A/B view of an online test, and its length.</summary>
+        public bool changeViewAB;
+        public int totalTestTime;
+
+        public BiultNet() : this(MainWindow.Form)
+        {
+        }
 
         /// <summary>
         /// Clears any error left in the shared DataReceive instance, so a new scan does not inherit
@@ -92,6 +105,16 @@ namespace WpfApp.Operation
 
         void bRefreshWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            Finish();
+        }
+
+        /// <summary>
+        /// A device answered: code 0 a new one, 2 one known already. It is listed at once.
+        /// </summary>
+        private void MakeAlert(int code, uint proid, DevRelatedInfo rel)
+        {
+            rel.statu = code == 0 ? "New" : "Found";
+            _win.Dispatcher.BeginInvoke(new Action(_win.LoadCombin));
         }
 
         /// <summary>
@@ -154,7 +177,7 @@ namespace WpfApp.Operation
             uint devId = inf.ProductId;  //产品型号
 
             if (bm.Preset == 0 || address == 0) return;
-            DevRelatedInfo rel = _win.DevRelated.Find(delegate (DevRelatedInfo d) { return d.BigMac.Key == key; });
+            DevRelatedInfo rel = MainWindow.DevRelated.Find(delegate (DevRelatedInfo d) { return d.BigMac.Key == key; });
 
             if (rel == null)  //判断当前设备列表有无该设备，也是判断该设备是否是新的
             {
@@ -214,7 +237,7 @@ namespace WpfApp.Operation
             });
 
             DevRelatedInfo related = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, inf, localep, remoteep);
-            _win.DevRelated.Add(related);
+            MainWindow.DevRelated.Add(related);
             BaseMode bm1 = _win.DevBms.Find(delegate (BaseMode b) { return b.LocalAddr == bm.LocalAddr; });
 
             if (bm1 == null)
@@ -231,7 +254,7 @@ namespace WpfApp.Operation
                         bm.LocalAddr = (byte)(new Random()).Next(1, 254);
                         bm1 = _win.DevBms.Find(delegate (BaseMode b) { return b.LocalAddr == bm.LocalAddr; });
                     } while (bm1 != null);
-                    DevUdp.rxc_device_init(_win.DevOprInfo.PDevice, 254, bm);
+                    DevUdp.rxc_device_init(MainWindow.DevOprInfo.PDevice, 254, bm);
                     _win.DevBms.Add(bm);
                 }
             }
@@ -249,9 +272,9 @@ namespace WpfApp.Operation
             // marshalled to the window's dispatcher thread.
             DevOperate.DevMess._devLinkGroups.ToList(); //初始化连接组信息
             if (AppHelp._monitorHelper == null)
-                AppConfigMag._monitorHelper.SendDevice(_win.DevRelated);
+                AppConfigMag._monitorHelper.SendDevice(MainWindow.DevRelated);
             else
-                AppHelp._monitorHelper.SendDevice(_win.DevRelated);
+                AppHelp._monitorHelper.SendDevice(MainWindow.DevRelated);
             UdpBroadCater.RemoteEp = null;
             UdpBroadCater.LocalEp = null; ;
             _datetime = DateTime.Now;//广播设备的时间
@@ -296,12 +319,12 @@ namespace WpfApp.Operation
             // is no GUID, no matching device, address 0xff, or a product ID different from proid.
             string devguid = DataReceive.Inst.Guid;
             if (string.IsNullOrEmpty(devguid)) return;
-            DevRelatedInfo dev = _win.DevRelated.FirstOrDefault(d => d.Guid == devguid);
+            DevRelatedInfo dev = MainWindow.DevRelated.FirstOrDefault(d => d.Guid == devguid);
             if (dev == null) return;
             byte address = DevUdp.getAdress(dev);
             if (address == 0xff) return;
             if (dev.proMode.ProductId != (int)proid) return; //产品ID不符合
-            DevUdp.rxc_system_clear(_win.DevOprInfo.PDevice, address); //清除产品数据，已经不再管状态机是否反馈，是异步状态了，直接返回
+            DevUdp.rxc_system_clear(MainWindow.DevOprInfo.PDevice, address); //清除产品数据，已经不再管状态机是否反馈，是异步状态了，直接返回
             // rxc_system_clear does not wait for the device, so this fixed one-second pause is the
             // only gap before the default preset is written.
             Thread.Sleep(1000);

@@ -94,6 +94,14 @@ namespace WpfApp.Operation
 
         public DevDataOpr()
         {
+            devReadMark = new ConcurrentDictionary<string, ReadMark>();
+            _tempDic = new Queue<DataFrame>();
+            _tempDicList = new Dictionary<string, Queue<DataFrame>>();
+            devFrameCount = new ConcurrentQueue<int>();
+            stopwatch = new Stopwatch();
+            tmTimeOut = new System.Timers.Timer(1000);
+            tmTimeOut.Elapsed += TmTimeOut_Elapsed;
+            DataReceive.RecAckEvents += RecAckEvents;
         }
 
         /// <summary>
@@ -979,6 +987,20 @@ namespace WpfApp.Operation
 
         }
 
+
+        /// <summary>Ends the reads of every device (the devices go offline).</summary>
+        public void StopMonitor()
+        {
+            SetIsCancel();
+        }
+
+        /// <summary>Ends the read of one device, so that a later BeginRead reads it again.</summary>
+        public void StopMonitorDev(string key)
+        {
+            if (key == null) return;
+            lock (devReadMark)
+                devReadMark.TryRemove(key, out _);
+        }
 
         public event Action<DevRelatedInfo> Refrshed;
 
