@@ -468,6 +468,22 @@ namespace WpfApp
             return MessageBox.Show(GetText("deviceSyncMes"), GetText("Open"), MessageBoxButton.YesNo) == MessageBoxResult.Yes;
         }
 
+        /// <summary>The strips and pages show the current device's model again.</summary>
+        public void RefreshData()
+        {
+            DispatcherInvoke(UpdateGain);
+        }
+
+        /// <summary>The online test reads run while the current device is online.</summary>
+        private void OnlinTestModeChanged()
+        {
+            string key = SelectedItem?.GUID;
+            if (key != null && TcpOpr.OnlineTestList.TryGetValue(key, out bool online) && online)
+                OnlineTestTm.Start();
+            else
+                OnlineTestTm.Stop();
+        }
+
         /// <summary>The language, theme and help entries of the System menu.</summary>
         private void Item_Click(object sender, RoutedEventArgs e)
         {
@@ -1772,7 +1788,7 @@ namespace WpfApp
                 }
 
                 var curfrm = MainWindow.Form.GetCurFrm() as FrmBase;
-                // Input, output, EQ, compressor, matrix-mix and the old input/output forms scroll
+                // Input, output, EQ, compressor and matrix-mix forms scroll
                 // themselves, so the main horizontal scroll must not compete with them.
                 if (curfrm is FrmInput || curfrm is FrmOutput)
                 {
@@ -1780,7 +1796,7 @@ namespace WpfApp
                 }
                 else
                 {
-                    if (curfrm is FrmDEQ || curfrm is FrmPEQ || curfrm is FrmComp || curfrm is FrmInputOld || curfrm is FrmOutputOld || curfrm is FrmMatrixMix)
+                    if (curfrm is FrmDEQ || curfrm is FrmEQ || curfrm is FrmComp || curfrm is FrmMatrixMix)
                     {
                         return;
                     }

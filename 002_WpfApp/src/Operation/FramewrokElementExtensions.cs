@@ -43,6 +43,14 @@ namespace WpfApp.Operation
         }
 
         /// <summary>
+        /// Brings a page's content into view in the window's scroll viewer.
+        /// </summary>
+        public static void MovetoFirFrmPoint(this object content)
+        {
+            (content as FrameworkElement)?.BringIntoView();
+        }
+
+        /// <summary>
         /// The position of point of element in target's coordinates.
         /// </summary>
         public static Point TranslatePointTo(this UIElement element, UIElement target, Point point)
