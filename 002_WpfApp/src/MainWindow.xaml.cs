@@ -1599,7 +1599,15 @@ namespace WpfApp
 
         private void ReadNameEvent(string key, string devName)
         {
-
+            DispatcherInvoke(() =>
+            {
+                DevRelatedInfo rel;
+                if (CSysMess.GuidAndDevRel.TryGetValue(key, out rel))
+                    rel.DeviceName = devName;
+                var item = GetDevItem(key);
+                if (item != null && item.Content is StackPanel text)
+                    ((TextBlock)text.Children[0]).Text = devName;
+            });
         }
 
         private void btnDeviceManage_Click(object sender, RoutedEventArgs e)
@@ -3860,7 +3868,8 @@ namespace WpfApp
             // info is read for that key.
             var dm = DataControlFactory.CreateDataManager(btn.Tag.ToString(), out string key);
 
-            dm.ReadDeviceInf(key);
+            DevRelated.Add(dm.ReadDeviceInf(key));
+            this.LoadCombin();
             this.RefreshDevItemState();
         }
 

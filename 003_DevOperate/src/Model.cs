@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace DevOperate
 {
     /// <summary>A found device and its link.</summary>
-    public class DevRelatedInfo
+    public partial class DevRelatedInfo
     {
         public uint ModelID;
         public string DeviceName;

@@ -1,0 +1,37 @@
+using System.Linq;
+using DevOperate;
+using Xunit;
+
+namespace DevOperate.Tests
+{
+    /// <summary>The main window's device side: adding a device of a chosen product offline (the new-device menu).</summary>
+    public class MainWindowTests
+    {
+        public MainWindowTests()
+        {
+            CSysMess.LoadProductData();
+        }
+
+        [Fact]
+        public void NewDeviceMenuAddsAnOfflineDeviceWithItsProductsModel()
+        {
+            // the menu lists each product the factory knows, under its name
+            var names = DevLink.DevLinks.Select(d => d.NewDev).Distinct().Where(k => DataControlFactory.KeyMap.ContainsKey(k)).ToList();
+            Assert.NotEmpty(names);
+            string name = names[0];
+            uint proid = DataControlFactory.KeyMap[name];
+            Assert.Equal(name, Content.BasicConfig.DevNameExCommon[name]);
+
+            DevRelatedInfo first = DataControlFactory.CreateDataManager(name, out string key).ReadDeviceInf(key);
+            DevRelatedInfo second = DataControlFactory.CreateDataManager(name, out string key2).ReadDeviceInf(key2);
+            Assert.NotEqual(key, key2);
+            Assert.Same(first, CSysMess.GuidAndDevRel[key]);
+            Assert.Equal(proid, first.DevId);
+            Assert.Equal(name, first.DeviceName);
+            // its model holds a block per module row of the product; it has no session
+            Assert.Equal(CSysMess.ModuleDt[proid].Select(r => r.mdindex).Distinct().Count(), first.Mess.Blocks.Count);
+            Assert.Equal(0xff, DevUdp.getAdress(first));
+            Assert.NotSame(first.Mess, second.Mess);
+        }
+    }
+}
