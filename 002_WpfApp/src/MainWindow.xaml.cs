@@ -484,6 +484,20 @@ namespace WpfApp
                 OnlineTestTm.Stop();
         }
 
+        /// <summary>A DIF440 device is added like any other, and the DIF440 home layout shows it.</summary>
+        private void btnNewDevice440_Click(object sender, RoutedEventArgs e)
+        {
+            btnNewDevice_Click(sender, e);
+            btnHome_DIF440.IsSelected = true;
+        }
+
+        /// <summary>The center control takes the pages' area: no page of the side bar stays selected.</summary>
+        private void StByMenuGroup()
+        {
+            foreach (var btn in stpFunTab.Children.OfType<SelectableButton>())
+                btn.IsSelected = false;
+        }
+
         /// <summary>The language, theme and help entries of the System menu.</summary>
         private void Item_Click(object sender, RoutedEventArgs e)
         {
