@@ -70,6 +70,15 @@ namespace WpfApp
         public FrmNewFIR frmFIR_In;
         public FrmNewFIR frmFIR_GPA;
         public FrmNewFIR frmFIR_Out;
+        public FrmComp frmComp_In;
+        public FrmComp frmComp_Out;
+        public FrmLimit frmLimit;
+        public FrmNoiseGate frmNoiseGate;
+        public FrmALInput frmALInput;
+        public FrmDEQ frmDEQ;
+        public WpfApp.Homepage.Homepage homepage;
+        /// <summary>The delay dialog a gain strip opens (GainControl creates it).</summary>
+        public DelayDialog delayDialog;
 
         /// <summary>
         /// 记录所有调节框
@@ -236,11 +245,21 @@ namespace WpfApp
                 _gainControlList.Add(gin);
                 _gainControlList.Add(gout);
             }
-            frmEQ_In = new FrmEQ();
-            frmEQ_Out = new FrmEQ();
-            frmFIR_In = new FrmNewFIR();
-            frmFIR_GPA = new FrmNewFIR();
-            frmFIR_Out = new FrmNewFIR();
+            frmEQ_In = new FrmEQ { ChannelType = "InChannelType", Channel = "InChannel" };
+            frmEQ_Out = new FrmEQ { ChannelType = "OutChannelType", Channel = "OutChannel" };
+            frmFIR_In = new FrmNewFIR { Name = "frmFIR_In" };
+            frmFIR_GPA = new FrmNewFIR { Name = "frmFIR_GPA", IsGPAForm = true };
+            frmFIR_Out = new FrmNewFIR { Name = "frmFIR_Out", ChannelType = "1" };
+            frmComp_In = new FrmComp { ChannelType = "InChannelType" };
+            frmComp_Out = new FrmComp { ChannelType = "OutChannelType" };
+            frmLimit = new FrmLimit();
+            frmNoiseGate = new FrmNoiseGate();
+            frmALInput = new FrmALInput();
+            frmDEQ = new FrmDEQ();
+            frmDelay_In.ChannelType = "C16";
+            frmDelay_Out.ChannelType = "C16";
+            homepage = new WpfApp.Homepage.Homepage();
+            grdHomepage.Children.Add(homepage);
 
             scrollTimer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(10) };
             scrollTimer.Tick += ScrollTimer_Tick;
@@ -277,6 +296,12 @@ namespace WpfApp
             CSysMess.CurDeviceChanged += CSysMess_CurDeviceChanged;
             CSysMess.CurDMChanged += CSysMess_CurDMChanged;
             DevDataHelper.ReadDevFinished += DevDataHelper_ReadDevFinished;
+            DevDataHelper.ReadDevFinished += rel => DispatcherInvoke(() =>
+            {
+                frmFIR_In.Inst_ReadDevFinished(rel);
+                frmFIR_GPA.Inst_ReadDevFinished(rel);
+                frmFIR_Out.Inst_ReadDevFinished(rel);
+            });
             DevDataHelper.Refrshed += DevDataHelper_Refrshed;
             SourceInitialized += (s, e) => HwndSource = (HwndSource)PresentationSource.FromVisual(this);
 
@@ -496,6 +521,13 @@ namespace WpfApp
         {
             foreach (var btn in stpFunTab.Children.OfType<SelectableButton>())
                 btn.IsSelected = false;
+        }
+
+        /// <summary>A button of the side bar becomes the selected one; its IsSelectedChanged opens its page.</summary>
+        private void SideBar_Click(object sender, RoutedEventArgs e)
+        {
+            foreach (var btn in stpFunTab.Children.OfType<SelectableButton>())
+                btn.IsSelected = btn == sender;
         }
 
         /// <summary>The language, theme and help entries of the System menu.</summary>
@@ -1426,6 +1458,8 @@ namespace WpfApp
         {
             if (e.NewValue)
             {
+                homepage.ResetChannel(CSysMess.CurMess);
+                homepage.ResetHomePage();
                 MainWindow.Form.ResetframGridVisibility(this.frm);
 
                 if (this.frmmore.btnInst3.IsSelected == true)
@@ -1469,6 +1503,8 @@ namespace WpfApp
         {
             if (e.NewValue)
             {
+                homepage.ResetChannel(CSysMess.CurMess);
+                homepage.ResetHomePage();
                 MainWindow.Form.ResetframGridVisibility(this.frm);
 
                 if (this.frmmore.btnInst3.IsSelected == true)
@@ -3686,6 +3722,13 @@ namespace WpfApp
                     }
                 }
 
+                // A page made in code joins the pages' area the first time it opens; the page shown
+                // before it is hidden.
+                if (frm.Parent == null)
+                    mainGrid.Children.Add(frm);
+                var shown = GetCurFrm();
+                if (shown != null && shown != frm)
+                    shown.Visibility = Visibility.Hidden;
                 frm.Visibility = Visibility.Visible;
                 // The same delay and FIR forms are also exempt from the jump to the FIR point.
                 if(frm.Name != "frmFIR_In" && frm.Name != "frmFIR_GPA" && frm.Name != "frmFIR_Out" && frm.Name != "frmDelay_In" && frm.Name != "frmDelay_Out")
@@ -4056,14 +4099,20 @@ namespace WpfApp
         #region IDE天空蓝
         private void btnMatrix1_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmMatrixMix);
         }
 
         private void btnMatrixMix2_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmGPAMatrixMix);
         }
 
         private void btnALDelay_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmALDelay);
         }
 
         private void frmFIR_In_MaxClick()
@@ -4307,46 +4356,68 @@ namespace WpfApp
         #region 侧边栏选中状态
         private void btn_btnALInput_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmALInput);
         }
 
         private void btn_btnALNG_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmNoiseGate);
         }
 
         private void btn_btnPeq_In_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmEQ_In);
         }
 
         private void btnDeq_In_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmDEQ);
         }
 
         private void btnFIR_In_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmFIR_In);
         }
 
         private void btnFIR_Out_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmFIR_Out);
         }
 
         private void btn_btnPeq_Out_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmEQ_Out);
         }
 
         private void btnDelay_Out_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmDelay_Out);
         }
 
         private void btn_btnALLimit_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmLimit);
         }
 
         private void btn_btnOutput_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmOutput);
         }
 
         private void btn_btnFIR_GPA_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmFIR_GPA);
         }
 
         private void svMenu_ScrollChanged(object sender, ScrollChangedEventArgs e)
