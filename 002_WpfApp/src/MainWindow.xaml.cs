@@ -3268,11 +3268,6 @@ namespace WpfApp
                 {
                     OpenFrm(this.btnMatrixMix, this.frmMatrixMix);
                 }
-
-                if (this.frmMatrixMix != null)
-                {
-                    this.frmMatrixMix.CanvasPanel.RemoveAndClearLines();
-                }
             }
 
             if (this.senderSource == "btnFIR_GPA")
@@ -3366,7 +3361,6 @@ namespace WpfApp
                     FrmGPAMatrixMix frmGPAMatrixMix = new FrmGPAMatrixMix();
                     OpenFrm(this.btnMatrixMix3, frmGPAMatrixMix);
                 }
-                this.frmGPAMatrixMix.CanvasPanel.RemoveAndClearLines();
             }
 
             if (this.senderSource == "btnPeq_In")
