@@ -446,6 +446,9 @@ namespace DevOperate
                     ReadCameraTrackMic?.Invoke(mic);
                     break;
                 case CFunIndex.PL_FUN_OPERATION_MODE_GET:
+                    ProAMPOutMode workMode = new ProAMPOutMode();
+                    RestoreObject(workMode, buf, offset);
+                    WorkModes[key] = workMode.Mode;
                     ReadWorkModeEvents?.Invoke(key, 0);
                     break;
                 case CFunIndex.PL_FUN_STBY_ACT_TYPE_GET:

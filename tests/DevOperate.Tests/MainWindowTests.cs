@@ -1,15 +1,49 @@
+using System;
+using System.Collections.Concurrent;
 using System.Linq;
+using DeviceSim;
 using DevOperate;
 using Xunit;
 
 namespace DevOperate.Tests
 {
-    /// <summary>The main window's device side: adding a device of a chosen product offline (the new-device menu).</summary>
-    public class MainWindowTests
+    /// <summary>The main window's device side: adding a device of a chosen product offline (the new-device menu), the work mode read.</summary>
+    public class MainWindowTests : IDisposable
     {
+        private Device dev;
+
         public MainWindowTests()
         {
             CSysMess.LoadProductData();
+        }
+
+        public void Dispose()
+        {
+            TcpOpr.AllTaskClose();
+            dev?.Stop();
+        }
+
+        [Fact]
+        public void WorkModeReadKeepsWhatTheDeviceAnswers()
+        {
+            dev = new Device("DEV-29", 0, 0, 29);
+            var rel = DevRelatedInfo.NotFoundSQ.Registration(new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI), DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
+            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+            var answers = new BlockingCollection<string>();
+            DataReceive.AckEvents onMode = (k, err) => answers.Add(k);
+            DataReceive.ReadWorkModeEvents += onMode;
+            try
+            {
+                Assert.True(rel.SendCmd(ProtocolNode.Set_WorkMode_Single(4), rel.Mess));
+                Assert.True(new DataReadTask().GetWorkMode(rel.Guid));
+                Assert.True(answers.TryTake(out string key, 5000));
+                Assert.Equal(rel.Guid, key);
+                Assert.Equal(4, DataReceive.WorkModes[rel.Guid]);
+            }
+            finally
+            {
+                DataReceive.ReadWorkModeEvents -= onMode;
+            }
         }
 
         [Fact]

@@ -1,5 +1,13 @@
+using System.Collections.Concurrent;
+
 namespace DevOperate
 {
+    public partial class DataReceive
+    {
+        /// <summary>The work mode each device last answered (PL_FUN_OPERATION_MODE_GET), by device key.</summary>
+        public static readonly ConcurrentDictionary<string, byte> WorkModes = new ConcurrentDictionary<string, byte>();
+    }
+
     /// <summary>What the main window asks of the system state for its device list.</summary>
     public partial class CSysMess
     {
