@@ -17,6 +17,14 @@ namespace WpfApp.Control
             set { SetValue(TextProperty, value); }
         }
 
+        /// <summary>The captions of the button's on/off switch (the remote control button); the tooltip shows them.</summary>
+        public SwitchCaptions switchBtn { get; }
+
+        public MenuImgButton()
+        {
+            switchBtn = new SwitchCaptions(this);
+        }
+
         public event RoutedEventHandler BtnMouseDown;
         public event RoutedEventHandler BtnMouseUp;
 
@@ -30,6 +38,36 @@ namespace WpfApp.Control
         {
             base.OnPreviewMouseLeftButtonUp(e);
             BtnMouseUp?.Invoke(this, e);
+        }
+    }
+
+    /// <summary>The on and off captions of a menu button's switch.</summary>
+    public class SwitchCaptions
+    {
+        private readonly MenuImgButton owner;
+        private string on;
+        private string off;
+
+        public SwitchCaptions(MenuImgButton owner)
+        {
+            this.owner = owner;
+        }
+
+        public string OnSwitcBtnToScri
+        {
+            get { return on; }
+            set { on = value; Show(); }
+        }
+
+        public string OffSwitcBtnToScri
+        {
+            get { return off; }
+            set { off = value; Show(); }
+        }
+
+        private void Show()
+        {
+            owner.ToolTip = off + " / " + on;
         }
     }
 }
