@@ -70,6 +70,15 @@ namespace WpfApp
         public FrmNewFIR frmFIR_In;
         public FrmNewFIR frmFIR_GPA;
         public FrmNewFIR frmFIR_Out;
+        public FrmComp frmComp_In;
+        public FrmComp frmComp_Out;
+        public FrmLimit frmLimit;
+        public FrmNoiseGate frmNoiseGate;
+        public FrmALInput frmALInput;
+        public FrmDEQ frmDEQ;
+        public WpfApp.Homepage.Homepage homepage;
+        /// <summary>The delay dialog a gain strip opens (GainControl creates it).</summary>
+        public DelayDialog delayDialog;
 
         /// <summary>
         /// 记录所有调节框
@@ -101,7 +110,7 @@ namespace WpfApp
         /// <summary>
         /// 设备读取管理对象
         /// </summary>
-        DevDataOpr DevDataHelper { get { return DevDataOpr.GetInstance(); } }
+        DevDataOpr DevDataHelper { get { return DevDataOpr.Inst; } }
         public static uint unReadproid = 917695500;
         /// <summary>
         /// 读取VU
@@ -199,13 +208,360 @@ namespace WpfApp
         /// </summary>
         private List<string> broadcastKeys = new List<string>() { "M","L","K","X", "N" };    // shift键 M 合集Mix A/B/C/D L/R ；shift键 K 加vox Mic一起 ； N  混音主菜单 M混音衰减
 
+        /// <summary>
+        /// The window under the names other files use (Form, mw, Instance).
+        /// </summary>
+        public static MainWindow mw { get { return Form; } }
+        public static MainWindow Instance { get { return Form; } }
+        /// <summary>The device items selected in the device list.</summary>
+        public static List<DeviceItem> devs = new List<DeviceItem>();
+        /// <summary>Every found or added device (BiultNet, DevDataOpr).</summary>
+        public static List<DevRelatedInfo> DevRelated { get; } = new List<DevRelatedInfo>();
+        /// <summary>Address, preset and product each found device reported (BiultNet).</summary>
+        public List<BaseMode> DevBms { get; } = new List<BaseMode>();
+        public string senderSource;
+        public string CurrentPath;
+        public bool IsLE70;
+        private int isChanged;
+        private int isFirAppFault;
+        private int isRestorePurge;
+        private bool recallMaxMinAdverseEffect;
+        private bool isModified;
+
+        public MainWindow()
+        {
+            InitializeComponent();
+            Form = this;
+            _deviceMap = new ConcurrentDictionary<string, DeviceItem>();
+            _groupMap = new ConcurrentDictionary<string, GroupDeviceBox>();
+            _gainControlMap = new Dictionary<string, GainControl>();
+            _gainControlList = new List<GainControl>();
+            for (int i = 0; i < 16; i++)
+            {
+                var gin = (GainControl)FindName("gainIn" + i);
+                var gout = (GainControl)FindName("gainOut" + i);
+                _gainControlMap["IN" + (i + 1)] = gin;
+                _gainControlMap["OUT" + (i + 1)] = gout;
+                _gainControlList.Add(gin);
+                _gainControlList.Add(gout);
+            }
+            frmEQ_In = new FrmEQ { ChannelType = "InChannelType", Channel = "InChannel" };
+            frmEQ_Out = new FrmEQ { ChannelType = "OutChannelType", Channel = "OutChannel" };
+            frmFIR_In = new FrmNewFIR { Name = "frmFIR_In" };
+            frmFIR_GPA = new FrmNewFIR { Name = "frmFIR_GPA", IsGPAForm = true };
+            frmFIR_Out = new FrmNewFIR { Name = "frmFIR_Out", ChannelType = "1" };
+            frmComp_In = new FrmComp { ChannelType = "InChannelType" };
+            frmComp_Out = new FrmComp { ChannelType = "OutChannelType" };
+            frmLimit = new FrmLimit();
+            frmNoiseGate = new FrmNoiseGate();
+            frmALInput = new FrmALInput();
+            frmDEQ = new FrmDEQ();
+            frmDelay_In.ChannelType = "C16";
+            frmDelay_Out.ChannelType = "C16";
+            homepage = new WpfApp.Homepage.Homepage();
+            grdHomepage.Children.Add(homepage);
+
+            scrollTimer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(10) };
+            scrollTimer.Tick += ScrollTimer_Tick;
+            VUTm = new System.Timers.Timer(500);
+            VUTm.Elapsed += VUTm_Elapsed;
+            ReadTm = new System.Timers.Timer(1000);
+            ReadTm.Elapsed += (s, e) => DispatcherInvoke(() => ReadVUChanged?.Invoke());
+            OnlineTestTm = new System.Timers.Timer(1000);
+            OnlineTestTm.Elapsed += OnlineTestTm_Elapsed;
+            bStByChangeWorker = new BackgroundWorker { WorkerReportsProgress = true };
+            bStByChangeWorker.DoWork += bStByChangeWorker_DoWork;
+            bStByChangeWorker.ProgressChanged += bStByChangeWorker_ProgressChanged;
+            bStByChangeWorker.RunWorkerCompleted += bStByChangeWorker_RunWorkerCompleted;
+            frmFIR_In.MaxClick += frmFIR_In_MaxClick;
+            frmFIR_GPA.MaxClick += frmFIR_GPA_MaxClick;
+            frmFIR_Out.MaxClick += frmFIR_Out_MaxClick;
+
+            DataReceive.OnLineState += DataReceive_OnLineState;
+            TcpOpr.DevReconnect += DataReceive_OnLineState;
+            TcpOpr.DevOffLine += key => DispatcherInvoke(() =>
+            {
+                var item = GetDevItem(key);
+                if (item != null)
+                    item._deviceState.Text = GetText("DeviceOffline");
+            });
+            DataReceive.PresetValidGet += DataReceive_PresetValidGet;
+            DataReceive.ReadWorkModeEvents += DataReceive_ReadWorkModeEvents;
+            DataReceive.ReadStByActEvents += DataReceive_ReadStByActEvents;
+            DataReceive.ReadChannelGain += g => DispatcherInvoke(UpdateGain);
+            DataReceive.ReadNameEvent += ReadNameEvent;
+            DataReceive.ReadJointTestParam += DataReceive_ReadJointTestParam;
+            DataReceive.ReadRemoteCtrl += DataReceive_ReadRemoteCtrl;
+            DataReceive.DeviceLockGetStatus += DataReceive_DeviceLockGetStatus;
+            CSysMess.CurDeviceChanged += CSysMess_CurDeviceChanged;
+            CSysMess.CurDMChanged += CSysMess_CurDMChanged;
+            DevDataHelper.ReadDevFinished += DevDataHelper_ReadDevFinished;
+            DevDataHelper.ReadDevFinished += rel => DispatcherInvoke(() =>
+            {
+                frmFIR_In.Inst_ReadDevFinished(rel);
+                frmFIR_GPA.Inst_ReadDevFinished(rel);
+                frmFIR_Out.Inst_ReadDevFinished(rel);
+            });
+            DevDataHelper.Refrshed += DevDataHelper_Refrshed;
+            SourceInitialized += (s, e) => HwndSource = (HwndSource)PresentationSource.FromVisual(this);
+
+            InitLanguage();
+            InitThemes();
+            InitHelpFile();
+            InitNewDevices();
+            SetLanguage();
+            VUTm.Start();
+        }
+
+        /// <summary>The local settings discovery hands on.</summary>
+        public static AppConfigMag _appConfigMag = new AppConfigMag();
+        /// <summary>The device the window operates on, and the preset services.</summary>
+        public static DevOprInfo DevOprInfo { get; } = new DevOprInfo();
+        /// <summary>Registration of found devices.</summary>
+        public DeviceHelper DeviceHelper { get; } = new DeviceHelper();
+
+        /// <summary>Finds the devices on the network (BiultNet.Refresh); each answer is listed by LoadCombin.</summary>
+        private void btnRefresh_Click(object sender, RoutedEventArgs e)
+        {
+            var net = new BiultNet(this) { _scanTotalTime = 3000 };
+            net.Finished += Bn_Finished;
+            net.Refresh();
+        }
+
+        /// <summary>
+        /// Lists each device of DevRelated that has no item yet (name, model image, offline until it connects);
+        /// a click on an item makes its device the current one.
+        /// </summary>
+        public void LoadCombin()
+        {
+            foreach (var rel in DevRelated.ToList())
+            {
+                if (_deviceMap.ContainsKey(rel.Guid))
+                    continue;
+                var item = new DeviceItem { DevRel = rel, Guid = rel.Guid, IsEnabled = true };
+                var text = new StackPanel();
+                text.Children.Add(new TextBlock { Text = rel.DeviceName });
+                text.Children.Add(item._deviceState);
+                item.Content = text;
+                item.Click += (s, e) =>
+                {
+                    CSysMess.CurMess = rel.Mess;
+                    CSysMess.CurDevRel = rel;
+                };
+                _deviceMap[rel.Guid] = item;
+                stpDevices.Children.Add(item);
+                item.SetImageFh(CSysMess.GetModeImg(rel.ModelID));
+                item._deviceState.Text = GetText("DeviceOffline");
+            }
+        }
+
+        /// <summary>title with the program's version ("title V1.2.3.4").</summary>
+        public string TitleVersion(string title)
+        {
+            return title.Split(new[] { " V" }, StringSplitOptions.None)[0] + " V" + System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
+        }
+
+        /// <summary>Runs action on the window's thread.</summary>
+        public void DispatcherInvoke(Action action)
+        {
+            if (Dispatcher.CheckAccess())
+                action();
+            else
+                Dispatcher.Invoke(action);
+        }
+
+        /// <summary>The device item selected in the device list (the current device).</summary>
+        public DeviceItem SelectedItem
+        {
+            get { return _selectedItem; }
+            set { _selectedItem = value; }
+        }
+
+        /// <summary>The project has changes not saved: the title shows the file with a "*".</summary>
+        public bool IsModified
+        {
+            get { return isModified; }
+            set
+            {
+                isModified = value;
+                txtArchiveName.Text = (string.IsNullOrEmpty(CurrentPath) ? "" : Path.GetFileName(CurrentPath)) + (value ? " *" : "");
+            }
+        }
+
+        public DeviceItem GetDevItem(string guid)
+        {
+            DeviceItem item = null;
+            if (guid != null)
+                _deviceMap.TryGetValue(guid, out item);
+            return item;
+        }
+
+        /// <summary>Marks the item of the current device selected and the others not.</summary>
+        public void RefreshDevItemState()
+        {
+            foreach (var item in _deviceMap.Values)
+                item.IsSelected = item == SelectedItem;
+        }
+
+        /// <summary>Closes the sessions of all devices.</summary>
+        public void OfflineDevice()
+        {
+            foreach (var key in _deviceMap.Keys)
+                OfflineDevice(key);
+            RefreshDevItemState();
+        }
+
+        /// <summary>Closes the session of one device.</summary>
+        public void OfflineDevice(string key)
+        {
+            TcpOpr.CloseTCP(key);
+        }
+
+        /// <summary>Reads the levels of the current device's strips while ReadVU is on.</summary>
+        private void VUTm_Elapsed(object sender, ElapsedEventArgs e)
+        {
+            var item = SelectedItem;
+            if (!ReadVU || !ReadGain || item == null || !TcpOpr.SocketList.ContainsKey(item.GUID))
+                return;
+            foreach (var chan in _gainControlMap.Keys)
+                DataReceive_ReadChannelGain(item.GUID, chan);
+        }
+
+        /// <summary>Moves the strips' view a step from startPos toward endPos per tick (the wheel).</summary>
+        private void ScrollTimer_Tick(object sender, EventArgs e)
+        {
+            timerCnt++;
+            double pos = startPos + (endPos - startPos) * timerCnt / 10.0;
+            bsvIn.ScrollToHorizontalOffset(pos);
+            if (timerCnt >= 10)
+                scrollTimer.Stop();
+        }
+
+        /// <summary>The page shown in the pages' area (a FrmBase), or null.</summary>
+        public FrameworkElement GetCurFrm()
+        {
+            return mainGrid.Children.OfType<FrmBase>().FirstOrDefault(f => f.Visibility == Visibility.Visible)
+                ?? grdBigCenter.Children.OfType<FrmBase>().FirstOrDefault(f => f.Visibility == Visibility.Visible);
+        }
+
+        /// <summary>The grid shown in the pages' area (home, center control), or null.</summary>
+        public FrameworkElement GetCurGrid()
+        {
+            return new FrameworkElement[] { grdHomepage, grdBigCenter, mainGrid_DIF440 }.FirstOrDefault(g => g.Visibility == Visibility.Visible && ((Grid)g).Children.Count > 0);
+        }
+
+        /// <summary>Hides every page and grid of the pages' area of window w.</summary>
+        public void ResetframGridVisibility(FrameworkElement w)
+        {
+            foreach (UIElement child in mainGrid.Children)
+                if (child is FrmBase || child == grdBigCenter || child == grdHomepage || child == mainGrid_DIF440)
+                    child.Visibility = Visibility.Hidden;
+        }
+
+        /// <summary>The home grid to show (grid itself), after hiding the other layout.</summary>
+        private FrameworkElement UpdateVisibilityRoader(Grid grid)
+        {
+            mainGrid_DIF440.Visibility = grid == mainGrid_DIF440 ? Visibility.Visible : Visibility.Hidden;
+            return grid;
+        }
+
+        /// <summary>A click on the window's top area while it is normal keeps the window's size as it is.</summary>
+        private void UpArrowMaxMinMethod()
+        {
+            OriWidth = ActualWidth;
+            OriHeight = ActualHeight;
+        }
+
+        /// <summary>The gain strip of a channel (input n: gainIn n, output n: gainOut n).</summary>
+        private GainControl getCurGain(Tuple<SystemChannelType, int> chan)
+        {
+            return FindName((chan.Item1 == SystemChannelType.Input ? "gainIn" : "gainOut") + chan.Item2) as GainControl;
+        }
+
+        /// <summary>Leaves the GPA / delay setting: its masks go and the pages show again.</summary>
+        public void EndDelayTime()
+        {
+            settingGPA = false;
+            settingALDelay = false;
+            GPA_MaskLayerGrid.Visibility = Visibility.Hidden;
+            MaskGPALayer.Visibility = Visibility.Hidden;
+        }
+
+        /// <summary>Asks whether the file opens as a preset of the current device (yes) or as the scenes of all devices (no).</summary>
+        private bool IsPromptPreAction()
+        {
+            return MessageBox.Show(GetText("deviceSyncMes"), GetText("Open"), MessageBoxButton.YesNo) == MessageBoxResult.Yes;
+        }
+
+        /// <summary>The strips and pages show the current device's model again.</summary>
+        public void RefreshData()
+        {
+            DispatcherInvoke(UpdateGain);
+        }
+
+        /// <summary>The online test reads run while the current device is online.</summary>
+        private void OnlinTestModeChanged()
+        {
+            string key = SelectedItem?.GUID;
+            if (key != null && TcpOpr.OnlineTestList.TryGetValue(key, out bool online) && online)
+                OnlineTestTm.Start();
+            else
+                OnlineTestTm.Stop();
+        }
+
+        /// <summary>A DIF440 device is added like any other, and the DIF440 home layout shows it.</summary>
+        private void btnNewDevice440_Click(object sender, RoutedEventArgs e)
+        {
+            btnNewDevice_Click(sender, e);
+            btnHome_DIF440.IsSelected = true;
+        }
+
+        /// <summary>The center control takes the pages' area: no page of the side bar stays selected.</summary>
+        private void StByMenuGroup()
+        {
+            foreach (var btn in stpFunTab.Children.OfType<SelectableButton>())
+                btn.IsSelected = false;
+        }
+
+        /// <summary>A button of the side bar becomes the selected one; its IsSelectedChanged opens its page.</summary>
+        private void SideBar_Click(object sender, RoutedEventArgs e)
+        {
+            foreach (var btn in stpFunTab.Children.OfType<SelectableButton>())
+                btn.IsSelected = btn == sender;
+        }
+
+        /// <summary>The language, theme and help entries of the System menu.</summary>
+        private void Item_Click(object sender, RoutedEventArgs e)
+        {
+            var item = (Item)sender;
+            if (item.GroupName == "English")
+            {
+                AppHelper.Language.Instance().Load(item.Name);
+                CSysMess.SysLang = item.Name;
+                EN.IsSelected = item.Name == "en_US";
+                SetLanguage();
+            }
+            else if (item.SignImage1 != null)
+            {
+                AppThemes.CurrentTheme = AppThemes.AppThemeMap.Values.FirstOrDefault(t => t.PathList.ContainsValue(item.SignImage1)) ?? AppThemes.CurrentTheme;
+            }
+            else
+            {
+                string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, item.Name + ".pdf");
+                if (File.Exists(file))
+                    Process.Start(file);
+                else
+                    PopupCtrl.Form.POP(file, PopupCtrl.PopupType.Error);
+            }
+        }
+
         private void CSysMess_CurDeviceChanged(string guid, DevRelatedInfo rel, DevMess dm)
         {
             // The selection follows the current device, and hotkeys and online-test mode are
             // re-evaluated after the item state refresh.
-            SelectedItem= this.GetDevItem(guid);
+            SelectedItem= this.GetDevItem(rel?.Guid);
             RefreshDevItemState();
-            var _dm = DataReceive.CSysMess.CurDevMess;
+            var _dm = CSysMess.CurMess;
             this.HotKeys();
             this.OnlinTestModeChanged();
         }
@@ -242,7 +598,7 @@ namespace WpfApp
             if(_deviceMap.ContainsKey(related.DevGuid))
             {
                 var dev = _deviceMap[related.DevGuid];
-                dev.SetImageFh(CSysMess.GetModeImg(related.DevId));
+                dev.SetImageFh(CSysMess.GetModeImg(related.ModelID));
             }
         }
         private void DevDataHelper_ReadDevFinished(DevRelatedInfo rel)
@@ -262,7 +618,7 @@ namespace WpfApp
         /// </summary>
         /// <param name="key"></param>
         /// <param name="joint"></param>
-        private void DataReceive_ReadJointTestParam(string key, JointTestParam joint)
+        private void DataReceive_ReadJointTestParam(ProJointTestParmaStatusRead joint)
         {
             this.DispatcherInvoke(() =>
             {
@@ -643,6 +999,7 @@ namespace WpfApp
                     // keeps only the most recent instance.
                     this.bn.Finished += Bn_Finished;
                     this.bn.key = guid;
+                    this.bn.Refresh();
                 }
             }
         }
@@ -742,7 +1099,7 @@ namespace WpfApp
 
                         // For other elements, the nearest ancestor menu button, if any, is
                         // clicked.
-                        var menu = element.GetParent<MenuImgButton>();
+                        var menu = element.FindParent<MenuImgButton>();
                         if (menu == null)
                         {
                             return;
@@ -766,7 +1123,7 @@ namespace WpfApp
         }
         private void btnSaveFile_Click(object sender, RoutedEventArgs e)
         {
-
+            btnSave_Click(sender, e);
         }
 
         private void btnPort_Click(object sender, RoutedEventArgs e)
@@ -787,7 +1144,8 @@ namespace WpfApp
         /// <param name="e"></param>
         private void btnChannelName_Click(object sender, RoutedEventArgs e)
         {
-
+            if (new FrmChannelNames { Owner = this }.ShowDialog() == true)
+                IsModified = true;
         }
         /// <summary>
         /// 通道管理
@@ -805,7 +1163,11 @@ namespace WpfApp
         /// <param name="e"></param>
         private void btnChannelCopy_Click(object sender, RoutedEventArgs e)
         {
-
+            string src = FrmBase.InChannel;
+            AppCommon.CopyFilter("", CSysMess.CurDevRel, src);
+            var f = new FrmInputText { Owner = this, Text = src };
+            if (f.ShowDialog() == true && !AppCommon.PrasteFilter("", CSysMess.CurDevRel, f.Text))
+                PopupCtrl.Form.POP(GetText("Failed"), PopupCtrl.PopupType.Error);
         }
         /// <summary>
         /// 保存
@@ -814,7 +1176,41 @@ namespace WpfApp
         /// <param name="e"></param>
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
+            if (string.IsNullOrEmpty(CurrentPath))
+                btnSaveAs_Click(sender, e);
+            else if (PcSave(CurrentPath))
+            {
+                PopupCtrl.Form.POP(GetText("Save") + " " + GetText("Success"), PopupCtrl.PopupType.Succeed);
+                Reset_txtArchiveName();
+            }
+            else
+                PopupCtrl.Form.POP(GetText("Save") + " " + GetText("Failed"), PopupCtrl.PopupType.Error);
+        }
 
+        public bool PcSave(string path)
+        {
+            return !string.IsNullOrEmpty(path) && AppCommon.PcSave(path);
+        }
+
+        /// <summary>Saves to CurrentPath, asking for it first where there is none (cancel: isUserCancel).</summary>
+        public bool PcSave(ref bool isUserCancel)
+        {
+            if (string.IsNullOrEmpty(CurrentPath))
+            {
+                var dialog = new System.Windows.Forms.SaveFileDialog { DefaultExt = "plt", Filter = "*.plt|*.plt", RestoreDirectory = true };
+                if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                {
+                    isUserCancel = true;
+                    return false;
+                }
+                CurrentPath = dialog.FileName;
+            }
+            return AppCommon.PcSave(CurrentPath);
+        }
+
+        public bool OpenProSave(string path, bool b)
+        {
+            return AppCommon.OpenProSave(path);
         }
         /// <summary>
         /// 另存为
@@ -841,7 +1237,7 @@ namespace WpfApp
                     {
                         try
                         {
-                            this.PcSave(this.CurrentPath);
+                            if (!this.PcSave(this.CurrentPath)) throw new IOException(this.CurrentPath);
                             PopupCtrl.Form.POP(this.GetText("Save") + " " + this.GetText("Success"), PopupCtrl.PopupType.Succeed);
                             this.Reset_txtArchiveName();
                         }
@@ -871,11 +1267,11 @@ namespace WpfApp
             string strInfo;
             if (isPre)
             {
-                strInfo = Language.Instance().GetText("deviceSyncMes");
+                strInfo = AppHelper.Language.Instance().GetText("deviceSyncMes");
             }
             else
             {
-                strInfo = Language.Instance().GetText("deviceRecallMes");
+                strInfo = AppHelper.Language.Instance().GetText("deviceRecallMes");
             }
 
             System.Windows.Forms.OpenFileDialog dialog = new System.Windows.Forms.OpenFileDialog();
@@ -883,6 +1279,23 @@ namespace WpfApp
             dialog.Filter = "增益分配器工程文件|*.pea";
             dialog.RestoreDirectory = true;
             dialog.Title = "打开工程";
+
+            dialog.FileOk += (o, e1) =>
+            {
+                // The default project name is treated as a plain success and leaves CurrentPath
+                // unchanged. Any other name becomes the new CurrentPath.
+                if(dialog.FileName == "NewProject.pea")
+                {
+                    PopupCtrl.Form.POP(this.GetText("Save") + " " + this.GetText("Success"), PopupCtrl.PopupType.Succeed);
+                    this.Reset_txtArchiveName();
+                }
+                else
+                {
+                    this.CurrentPath = dialog.FileName;
+                }
+            };
+            if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                return;
 
             // 解决 当文件被占用 【进程无法访问的情况】
             Task.Factory.StartNew(() =>
@@ -924,11 +1337,11 @@ namespace WpfApp
                     {
                         if (this.OpenProSave(this.CurrentPath, false))
                         {
-                            PopupCtrl.Form.POP(Language.Instance().GetText("presetOpenSuccMes"), PopupCtrl.PopupType.Succeed);
+                            PopupCtrl.Form.POP(AppHelper.Language.Instance().GetText("presetOpenSuccMes"), PopupCtrl.PopupType.Succeed);
                         }
                         else
                         {
-                            PopupCtrl.Form.POP(Language.Instance().GetText("presetOpenFailMes"), PopupCtrl.PopupType.Error);
+                            PopupCtrl.Form.POP(AppHelper.Language.Instance().GetText("presetOpenFailMes"), PopupCtrl.PopupType.Error);
                         }
                         // The flag starts false so that a failure popup is shown only when PcSave
                         // fails for a reason other than the user cancelling.
@@ -949,11 +1362,11 @@ namespace WpfApp
                     {
                         if (this.OpenProSave(this.CurrentPath, false))
                         {
-                            PopupCtrl.Form.POP(Language.Instance().GetText("scenesOpenSuccMes"), PopupCtrl.PopupType.Succeed);
+                            PopupCtrl.Form.POP(AppHelper.Language.Instance().GetText("scenesOpenSuccMes"), PopupCtrl.PopupType.Succeed);
                         }
                         else
                         {
-                            PopupCtrl.Form.POP(Language.Instance().GetText("scenesOpenFailMes"), PopupCtrl.PopupType.Error);
+                            PopupCtrl.Form.POP(AppHelper.Language.Instance().GetText("scenesOpenFailMes"), PopupCtrl.PopupType.Error);
                         }
                     }
 
@@ -984,22 +1397,6 @@ namespace WpfApp
                 });
             });
 
-            // The handler is attached but dialog.ShowDialog is never called in this method, so the
-            // handler runs only if the dialog is shown elsewhere.
-            dialog.FileOk += (o, e1) =>
-            {
-                // The default project name is treated as a plain success and leaves CurrentPath
-                // unchanged. Any other name becomes the new CurrentPath.
-                if(dialog.FileName == "NewProject.pea")
-                {
-                    PopupCtrl.Form.POP(this.GetText("Save") + " " + this.GetText("Success"), PopupCtrl.PopupType.Succeed);
-                    this.Reset_txtArchiveName();
-                }
-                else
-                {
-                    this.CurrentPath = dialog.FileName;
-                }
-            };
         }
 
         public void UpdateEQ()
@@ -1026,21 +1423,29 @@ namespace WpfApp
 
         private void btnLink_Click(object sender, RoutedEventArgs e)
         {
-
+            if (SelectedItem != null)
+                RefreshLinkData(SelectedItem.GUID);
         }
 
         private void MainWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
+            isCloseing = true;
+            VUTm.Stop();
+            ReadTm.Stop();
+            OnlineTestTm.Stop();
+            TcpOpr.AllTaskClose();
+            Application.Current.Shutdown();
         }
 
         private void btnDisConnect_Click(object sender, RoutedEventArgs e)
         {
-
+            if (SelectedItem != null)
+                OfflineDevice(SelectedItem.GUID);
         }
 
         private void btnConnect_Click(object sender, RoutedEventArgs e)
         {
-
+            SelectedItem?.Connect();
         }
 
         private void btnAbout_Click(object sender, RoutedEventArgs e)
@@ -1053,6 +1458,8 @@ namespace WpfApp
         {
             if (e.NewValue)
             {
+                homepage.ResetChannel(CSysMess.CurMess);
+                homepage.ResetHomePage();
                 MainWindow.Form.ResetframGridVisibility(this.frm);
 
                 if (this.frmmore.btnInst3.IsSelected == true)
@@ -1096,6 +1503,8 @@ namespace WpfApp
         {
             if (e.NewValue)
             {
+                homepage.ResetChannel(CSysMess.CurMess);
+                homepage.ResetHomePage();
                 MainWindow.Form.ResetframGridVisibility(this.frm);
 
                 if (this.frmmore.btnInst3.IsSelected == true)
@@ -1238,14 +1647,23 @@ namespace WpfApp
             return related;
         }
 
-        private void ReadNameEvent(string key, ProDevName devName)
+        private void ReadNameEvent(string key, string devName)
         {
-
+            DispatcherInvoke(() =>
+            {
+                DevRelatedInfo rel;
+                if (CSysMess.GuidAndDevRel.TryGetValue(key, out rel))
+                    rel.DeviceName = devName;
+                var item = GetDevItem(key);
+                if (item != null && item.Content is StackPanel text)
+                    ((TextBlock)text.Children[0]).Text = devName;
+            });
         }
 
         private void btnDeviceManage_Click(object sender, RoutedEventArgs e)
         {
-            FrmDevicesManage frmDvMg = new FrmDevicesManage();
+            FrmDeviceManage frmDvMg = new FrmDeviceManage { Owner = this };
+            frmDvMg.ShowDialog();
         }
 
         /// <summary>
@@ -1400,7 +1818,7 @@ namespace WpfApp
 
         public virtual string GetText(string key)
         {
-            return Language.Instance().GetText(key);
+            return AppHelper.Language.Instance().GetText(key);
         }
 
         private void Window_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
@@ -1428,7 +1846,7 @@ namespace WpfApp
                 }
 
                 var curfrm = MainWindow.Form.GetCurFrm() as FrmBase;
-                // Input, output, EQ, compressor, matrix-mix and the old input/output forms scroll
+                // Input, output, EQ, compressor and matrix-mix forms scroll
                 // themselves, so the main horizontal scroll must not compete with them.
                 if (curfrm is FrmInput || curfrm is FrmOutput)
                 {
@@ -1436,7 +1854,7 @@ namespace WpfApp
                 }
                 else
                 {
-                    if (curfrm is FrmDEQ || curfrm is FrmPEQ || curfrm is FrmComp || curfrm is FrmInputOld || curfrm is FrmOutputOld || curfrm is FrmMatrixMix)
+                    if (curfrm is FrmDEQ || curfrm is FrmEQ || curfrm is FrmComp || curfrm is FrmMatrixMix)
                     {
                         return;
                     }
@@ -2756,7 +3174,7 @@ namespace WpfApp
         /// 内容切换
         /// </summary>
         /// <param name="vs"></param>
-        private void MoveToFrm(FrmBase vs)
+        private void MoveToFrm(FrameworkElement vs)
         {
             var ii = this._deviceMap[SelectedItem.GUID].SelectedIndex;
             // Each matching senderSource re-clicks its own button. The device index chooses a
@@ -2849,11 +3267,6 @@ namespace WpfApp
                 else
                 {
                     OpenFrm(this.btnMatrixMix, this.frmMatrixMix);
-                }
-
-                if (this.frmMatrixMix != null)
-                {
-                    this.frmMatrixMix.CanvasPanel.RemoveAndClearLines();
                 }
             }
 
@@ -2948,7 +3361,6 @@ namespace WpfApp
                     FrmGPAMatrixMix frmGPAMatrixMix = new FrmGPAMatrixMix();
                     OpenFrm(this.btnMatrixMix3, frmGPAMatrixMix);
                 }
-                this.frmGPAMatrixMix.CanvasPanel.RemoveAndClearLines();
             }
 
             if (this.senderSource == "btnPeq_In")
@@ -3091,10 +3503,8 @@ namespace WpfApp
         /// <param name="frm"></param>
         private void OpenFrm(object sender, FrmBase frm)
         {
-            // The sender's ToString text is stored and later compared against button names in
-            // MoveToFrm. A sender whose ToString does not return its name will match no branch
-            // there.
-            this.senderSource = sender.ToString();
+            // The sender's name is stored and later compared against button names in MoveToFrm.
+            this.senderSource = (sender as FrameworkElement)?.Name;
 
             FrmBase frmRemoveFIR = new FrmBase();
             frmInput.MoveToFrm("FIR");
@@ -3306,6 +3716,13 @@ namespace WpfApp
                     }
                 }
 
+                // A page made in code joins the pages' area the first time it opens; the page shown
+                // before it is hidden.
+                if (frm.Parent == null)
+                    mainGrid.Children.Add(frm);
+                var shown = GetCurFrm();
+                if (shown != null && shown != frm)
+                    shown.Visibility = Visibility.Hidden;
                 frm.Visibility = Visibility.Visible;
                 // The same delay and FIR forms are also exempt from the jump to the FIR point.
                 if(frm.Name != "frmFIR_In" && frm.Name != "frmFIR_GPA" && frm.Name != "frmFIR_Out" && frm.Name != "frmDelay_In" && frm.Name != "frmDelay_Out")
@@ -3502,7 +3919,8 @@ namespace WpfApp
             // info is read for that key.
             var dm = DataControlFactory.CreateDataManager(btn.Tag.ToString(), out string key);
 
-            dm.ReadDeviceInf(key);
+            DevRelated.Add(dm.ReadDeviceInf(key));
+            this.LoadCombin();
             this.RefreshDevItemState();
         }
 
@@ -3652,13 +4070,10 @@ namespace WpfApp
         {
         }
 
-        FrmCOM frmcom = new FrmCOM();
-
         private void btnComSetting_Click(object sender, RoutedEventArgs e)
         {
             btnComSetting.IsSelected = true;
-            frmcom = new FrmCOM();
-            this.OpenFrm(sender, frmcom);
+            new FrmComSetting { Owner = this }.ShowDialog();
         }
        
         private void btnRemote_Click(object sender, RoutedEventArgs e)
@@ -3669,7 +4084,7 @@ namespace WpfApp
 
         private void btnGPIO_Click(object sender, RoutedEventArgs e)
         {
-            GPIO frmGPIO = new GPIO();
+            FrmGPIO frmGPIO = new FrmGPIO();
             frmGPIO.Show();
         }
         #endregion
@@ -3678,14 +4093,20 @@ namespace WpfApp
         #region IDE天空蓝
         private void btnMatrix1_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmMatrixMix);
         }
 
         private void btnMatrixMix2_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmGPAMatrixMix);
         }
 
         private void btnALDelay_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmALDelay);
         }
 
         private void frmFIR_In_MaxClick()
@@ -3713,11 +4134,58 @@ namespace WpfApp
                 btnMax.OnClick();
                 return;
             }
+            if (e.ChangedButton == MouseButton.Left && e.ClickCount == 1)
+                this.DragMove();
         }
 
         private void trang_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             btnMax.OnClick();
+        }
+
+        private void btnMin_Click(object sender, RoutedEventArgs e)
+        {
+            this.WindowState = WindowState.Minimized;
+        }
+
+        private void btnMax_Click(object sender, RoutedEventArgs e)
+        {
+            this.WindowState = this.WindowState == WindowState.Maximized ? WindowState.Normal : WindowState.Maximized;
+        }
+
+        private void btnClose_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+
+        /// <summary>
+        /// A menu of the menu bar shows or hides the panel of its items (the element after it).
+        /// </summary>
+        private void btnMenu_Click(object sender, RoutedEventArgs e)
+        {
+            var panel = (Panel)((FrameworkElement)sender).Parent;
+            var items = panel.Children[1];
+            items.Visibility = items.Visibility == Visibility.Visible ? Visibility.Collapsed : Visibility.Visible;
+        }
+
+        private void btnAddDevice_Click(object sender, RoutedEventArgs e)
+        {
+            popNewDevice.IsOpen = true;
+        }
+
+        private void btnHelpFile_Click(object sender, RoutedEventArgs e)
+        {
+            popFile.IsOpen = true;
+        }
+
+        /// <summary>
+        /// A grip at the window's border resizes it the way the system's frame does.
+        /// </summary>
+        private void Resize_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            var dir = (ResizeDirection)Enum.Parse(typeof(ResizeDirection), ((FrameworkElement)sender).Name.Substring("Resize".Length));
+            if (HwndSource != null)
+                SendMessage(HwndSource.Handle, WM_SYSCOMMAND, (IntPtr)(61440 + dir), IntPtr.Zero);
         }
 
         /// <summary>
@@ -3882,46 +4350,68 @@ namespace WpfApp
         #region 侧边栏选中状态
         private void btn_btnALInput_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmALInput);
         }
 
         private void btn_btnALNG_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmNoiseGate);
         }
 
         private void btn_btnPeq_In_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmEQ_In);
         }
 
         private void btnDeq_In_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmDEQ);
         }
 
         private void btnFIR_In_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmFIR_In);
         }
 
         private void btnFIR_Out_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmFIR_Out);
         }
 
         private void btn_btnPeq_Out_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmEQ_Out);
         }
 
         private void btnDelay_Out_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmDelay_Out);
         }
 
         private void btn_btnALLimit_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmLimit);
         }
 
         private void btn_btnOutput_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmOutput);
         }
 
         private void btn_btnFIR_GPA_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
+            if (e.NewValue)
+                OpenFrm(sender, frmFIR_GPA);
         }
 
         private void svMenu_ScrollChanged(object sender, ScrollChangedEventArgs e)

@@ -1,9 +1,5 @@
 using AppHelper;
-using DevHelper;
-using DevHelper.CompCtrl;
 using DevOperate;
-using DevParam;
-using NetVoice;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -19,9 +15,6 @@ using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using WpfApp.Operation;
-using DevSrv.Json.JDevOption;
-using DevSrv.CompOption;
-using NetAssist;
 
 namespace WpfApp.Control
 {
@@ -173,8 +166,39 @@ namespace WpfApp.Control
             get => (string)GetValue(GuidProperty);
             set => SetValue(GuidProperty, value);
         }
+        /// <summary>The device's key under the name the main window uses.</summary>
+        public string GUID
+        {
+            get => Guid;
+            set => Guid = value;
+        }
+
+        public DevRelatedInfo DevRelated => DevRel;
+
+        /// <summary>The product of the device: the main window picks its layout by it.</summary>
+        public int SelectedIndex => DevRel == null ? 0 : (int)DevRel.ModelID;
+
+        /// <summary>The online / offline text of the item.</summary>
+        public TextBlock _deviceState => this.GetChildObject<TextBlock>("txtState") ?? _state;
+        private readonly TextBlock _state = new TextBlock();
+
+        /// <summary>Opens the device's session; once it is open all its parameters are read.</summary>
+        public void Connect()
+        {
+            if (DevRel != null && TcpOpr.ConnectTCP(DevRel.IP, DevRel.Port))
+                DevDataOpr.Inst.BeginRead(DevRel);
+        }
+
+        /// <summary>Shows the model's image (a file beside the program) as the item's logo.</summary>
+        public void SetImageFh(string path)
+        {
+            string file = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, path);
+            if (devLogo != null && File.Exists(file))
+                devLogo.Source = new BitmapImage(new Uri(file, UriKind.Absolute));
+        }
+
         bool ggain;
-        public DevOperate.Gain TempGGain { get; set; }
+        public ProGain TempGGain { get; set; }
         Dictionary<DevInterface, Brush> _brushMap = new Dictionary<DevInterface, Brush>();
 
         double min = 0;
@@ -492,11 +516,11 @@ namespace WpfApp.Control
             this.ggain = ggain;
             if (!ggain)
             {
-                DevRel.SetAndUploadGain(DevRel.GID, new DevOperate.Gain { G = 20, GS = false }, true);
+                DevRel.SetAndUploadGain(DevRel.GID, new ProGain { G = 20, GS = false }, true);
             }
             else
             {
-                DevRel.SetAndUploadGain(DevRel.GID, (DevOperate.Gain)DevRel.TempGain, true);
+                DevRel.SetAndUploadGain(DevRel.GID, (ProGain)DevRel.TempGain, true);
             }
             ResetLinkData();
         }
@@ -608,7 +632,7 @@ namespace WpfApp.Control
             dtOnOffLine = DateTime.Now;
             // A copy of the working gain is kept as TempGGain, so later edits to TempGain do not
             // change it.
-            TempGGain = (DevOperate.Gain)DevRel.TempGain.Clone();
+            TempGGain = (ProGain)DevRel.TempGain.Clone();
             timerUpdate?.Start();
             popGain.IsOpen = true;
         }
