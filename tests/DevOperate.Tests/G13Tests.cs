@@ -141,5 +141,21 @@ namespace DevOperate.Tests
             ReadBack(rel.Mess, md, () => ng.Release != 0);
             Assert.Equal(new[] { -50f, 5f, 300f }, new[] { ng.Threshold, ng.Attack, ng.Release });
         }
+    
+        [Fact]
+        public void AgcControlReadsTheChannelsValuesTenfoldFromTheDevice()
+        {
+            DevRelatedInfo rel = Connected(11);
+            Assert.True(CommDataMessage.SetAGCValue(rel.Mess, 1, 0, "Target", -20));
+            Assert.True(CommDataMessage.SetAGCBypass(rel.Mess, 1, 0, 1, out _));
+            ProAGC agc = (ProAGC)rel.Mess.Blocks[Md(11, "AGC", "IN2")];
+            agc.Enable = 0;
+            ReadBack(rel.Mess, Md(11, "AGC", "IN2"), () => agc.Target != 0 && agc.Enable == 1);
+            // The control's sliders take a tenth of these: "AGC0" the target, "AGC7" the enable, of the button's row.
+            Assert.Equal(-200, CSysMess.GetChanInfo(rel.Mess.GUID, DataDefine.AGC + "0", 1).Value);
+            Assert.Equal(10, CSysMess.GetChanInfo(rel.Mess.GUID, DataDefine.AGC + "7", 1).Value);
+            Assert.Equal(0, CSysMess.GetChanInfo(rel.Mess.GUID, DataDefine.AGC + "0", 0).Value);
+            Assert.Equal(-600, CSysMess.GetChanInfo(rel.Mess.GUID, DataDefine.AGC + "0", 1).MinValue);
+        }
     }
 }

@@ -80,6 +80,11 @@ namespace WpfApp.Control
         {
             get { return btnChan0.ButtonType; }
         }
+        /// <summary>The current channel's row in the AGC module.</summary>
+        private int Chan
+        {
+            get { return int.TryParse(btnChan0.ButtonType, out int c) ? c : 0; }
+        }
 
         /// <summary>
         /// 滑块图像
@@ -307,7 +312,7 @@ namespace WpfApp.Control
         {
             // On a device's first visit, create its stacks and select only the current channel's
             // button.
-            if (!AppHelper.IsValidated)
+            if (CSysMess.CurDevRel == null)
                 return;
 
             if (dicStack == null || dicRelStack == null)
@@ -343,7 +348,7 @@ namespace WpfApp.Control
             if (CSysMess.CurMess == null)
                 return;
             ResetButton();
-            if (AppHelper.IsValidated)
+            if (CSysMess.CurDevRel != null)
             {
                 // The dictionaries are created on the first validated change; later changes go
                 // through InChannelChanged.
@@ -358,48 +363,21 @@ namespace WpfApp.Control
                 }
             }
 
-            if (CSysMess.CurMess == null && !mess.DevName.StartsWith(DevInfo.DevDTCSName))
-            {
-                ChannelWindow._IsEnl = false;
+            if (mess.DevName.StartsWith(DevInfo.DevDTCSName))
                 return;
-            }
 
-            AbstractDevice dev = CSysMess.GetDevByGuid(mess.Guid);
-            // Release threshold starts from androidParams and is turned off when the device
-            // library reports no support for it.
-            chart.TxtReleaseThreshold = dev.androidParams.isRelThrd;
+            Resources[DataDefine.ChannelItem] = mess.DevName;
 
-            // 增加底层是否支持release_Threshold的判断
-            if (dev.Library != null && !dev.Library.getParams().isRelThrd)
-                chart.TxtReleaseThreshold = false;
+            // The device's model holds no channel link flags: the default grouping is used.
+            GetLinkInfo("none");
 
-            // In group mode the label shows the IP and InfoGUID instead of the friendly name.
-            if (CSysMess.ModeIdx == (int)EnModeIndex.EnGroup)
-                Resources[DataDefine.ChannelItem] = dev.IpAddr + ": " + dev.InfoGUID;
-            else
-                Resources[DataDefine.ChannelItem] = dev.FriendlyName;
-
-            // 获取通道link连接信息
-            ChannelWindow._IsEnl = (CurMess.DevIcon.IsEnl & (byte)CurMess.CtrChipID) != 0;
-
-            var par = CSysMess.GetChanInfo(mess.Guid, DataDefine.AGC + "0");
-            // AGC0's Gain text carries the link flags; a '-' in it means no link info.
-            if (!par.GetEntity<CommonParam>().Gain.Contains('-'))
-            {
-                GetLinkInfo(par.GetEntity<CommonParam>().Gain);
-            }
-            else
-            {
-                // 当传感器中状态没有link信息
-                GetLinkInfo("none");
-            }
-
+            ChanInfo par;
             try
             {
                 lock (sliderTargetThrd)
                 {
                     // 控制面板AGC0通道信息
-                    par = CSysMess.GetChanInfo(mess.Guid, DataDefine.AGC + "0");
+                    par = CSysMess.GetChanInfo(mess.Guid, DataDefine.AGC + "0", Chan);
                     // Stored parameters are ten times the slider units. The order is AGC0 target
                     // threshold, 1 attack, 2 release, 3 ratio, 4 attack threshold and 7 enable.
                     sliderTargetThrd.Minimum = par.MinValue / 10;
@@ -408,31 +386,31 @@ namespace WpfApp.Control
                     chart.SetSelectLineValue(Chart.DevType.AGC, 1, par.Value / 10);
                     btnChan0.Target_Threshold = par.Value / 10;
 
-                    par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "1");
+                    par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "1", Chan);
                     sliderAttack.Minimum = par.MinValue / 10;
                     sliderAttack.Maximum = par.MaxValue / 10;
                     sliderAttack.SetValue(par.Value / 10);
                     btnChan0.Attack = par.Value / 10;
 
-                    par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "2");
+                    par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "2", Chan);
                     sliderRelease.Minimum = par.MinValue / 10;
                     sliderRelease.Maximum = par.MaxValue / 10;
                     sliderRelease.SetValue(par.Value / 10);
                     btnChan0.Release = par.Value / 10;
 
-                    par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "3");
+                    par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "3", Chan);
                     sliderRatio.Minimum = par.MinValue / 10;
                     sliderRatio.Maximum = par.MaxValue / 10;
                     sliderRatio.SetValue(par.Value / 10);
 
-                    par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "4");
+                    par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "4", Chan);
                     sliderAttackThrd.Minimum = par.MinValue / 10;
                     sliderAttackThrd.Maximum = par.MaxValue / 10;
                     sliderAttackThrd.SetValue(par.Value / 10);
                     btnChan0.Attack_Threshold = par.Value / 10;
                 }
 
-                par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "7");
+                par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "7", Chan);
                 // When AGC is enabled only btnChan0 stays enabled.
                 if (par.Value == 0)
                 {
@@ -486,14 +464,7 @@ namespace WpfApp.Control
             // The enable state is read by position for ChannelType; only a stored 1 counts as on.
             this.GetControlChannel(DataDefine.AGC, ChannelType, out channel, out chipID, false);
 
-            CommInfo info = InfoDeal.FindCurComm(CurMess, DataDefine.AGC);
-            if (info == null)
-                return;
-
-            var par = info.Parameters.Find(p => p.Channel == channel && p.ChipID == chipID);
-            if (par == null)
-                return;
-
+            var par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "7", channel);
             btnAGCEnable.IsChecked = par.Value == 1;
         }
         // 重置线
@@ -505,7 +476,7 @@ namespace WpfApp.Control
                 dicRelStack[CurMess.Guid].Clear();
 
             // 控制面板AGC0通道信息
-            var par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "0");
+            var par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "0", Chan);
             sliderTargetThrd.Minimum = par.MinValue / 10;
             sliderTargetThrd.Maximum = par.MaxValue / 10;
             // The chart line and button threshold follow only channels "0" to "7"; any other
@@ -528,27 +499,27 @@ namespace WpfApp.Control
                     break;
             }
 
-            par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "1");
+            par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "1", Chan);
             sliderAttack.Minimum = par.MinValue / 10;
             sliderAttack.Maximum = par.MaxValue / 10;
             sliderAttack.Value = par.Value / 10;
 
-            par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "2");
+            par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "2", Chan);
             sliderRelease.Minimum = par.MinValue / 10;
             sliderRelease.Maximum = par.MaxValue / 10;
             sliderRelease.Value = par.Value / 10;
 
-            par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "3");
+            par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "3", Chan);
             sliderRatio.Minimum = par.MinValue / 10;
             sliderRatio.Maximum = par.MaxValue / 10;
             sliderRatio.Value = par.Value / 10;
 
-            par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "4");
+            par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "4", Chan);
             sliderAttackThrd.Minimum = par.MinValue / 10;
             sliderAttackThrd.Maximum = par.MaxValue / 10;
             sliderAttackThrd.Value = par.Value / 10;
 
-            par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "7");
+            par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "7", Chan);
             if (par.Value == 0)
             {
                 btnAGCEnable.IsChecked = false;
@@ -586,7 +557,6 @@ namespace WpfApp.Control
                     btnChanList["btnChan" + i].IsEnabled = false;
                 }
                 btnChanList["btnChan" + 0].IsEnabled = true;
-                this.SetCommInfo(DataDefine.AGC, DataDefine.ByPass, 1);
             }
             else
             {
@@ -594,7 +564,6 @@ namespace WpfApp.Control
                 {
                     btnChanList["btnChan" + i].IsEnabled = true;
                 }
-                this.SetCommInfo(DataDefine.AGC, DataDefine.ByPass, 0);
             }
             SetAGCressBypass(DataDefine.AGC, ChannelType, (ushort)(btnAGCEnable.IsChecked == true ? 1 : 0));
         }
@@ -674,6 +643,7 @@ namespace WpfApp.Control
             }
 
             SelectableButton btn = sender as SelectableButton;
+            ControlExtend.CurCtr = this;
             // btnChan0 stands for the selected channel: its ButtonType names the channel that the
             // sliders and ResetLine act on.
             btnChan0.ButtonType = btn.ButtonType;

@@ -36,6 +36,26 @@ namespace WpfApp.Control
 
         public event ChartPointMovedHandler PointMoved;
 
+        /// <summary>The stage a selected line belongs to (SetSelectLineValue).</summary>
+        public enum DevType { AGC }
+
+        /// <summary>The output channel the chart's curve belongs to.</summary>
+        public string CurOutput { get; set; }
+
+        /// <summary>Whether the release threshold text shows.</summary>
+        public bool TxtReleaseThreshold { get; set; }
+
+        /// <summary>AGC: the attack threshold (X of handle 0) and the target threshold (Y of handle 1).</summary>
+        public double TL_10X { get { return ArrayPoint[0].X; } }
+        public double TT_10X { get { return ArrayPoint[1].Y; } }
+
+        /// <summary>Moves the level line idx of the stage (AGC: 1 = target threshold) to value.</summary>
+        public void SetSelectLineValue(DevType type, int idx, double value)
+        {
+            ArrayPoint[idx] = new Point(ArrayPoint[idx].X, value);
+            InvalidateVisual();
+        }
+
         /// <summary>
         /// The handles, in chart units.
         /// </summary>

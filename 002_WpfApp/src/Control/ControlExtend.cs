@@ -10,6 +10,9 @@ namespace WpfApp.Control
     /// </summary>
     public static class ControlExtend
     {
+        /// <summary>The channel control the user worked in last (AGCControl.InChannel / OutChannel read it).</summary>
+        public static UserControl CurCtr;
+
         /// <summary>
         /// Registers a dependency property of owner with the given default value.
         /// </summary>

@@ -11,6 +11,12 @@ namespace WpfApp.Control
     /// </summary>
     public class NewSlider : Slider
     {
+        /// <summary>Sets Value (the AGC control's sliders).</summary>
+        public void SetValue(double value)
+        {
+            Value = value;
+        }
+
         public static readonly RoutedEvent SliderValueChangedEvent = EventManager.RegisterRoutedEvent("SliderValueChanged", RoutingStrategy.Bubble,
             typeof(RoutedPropertyChangedEventHandler<double>), typeof(NewSlider));
         public static readonly RoutedEvent ThumbPositionChangedEvent = EventManager.RegisterRoutedEvent("ThumbPositionChanged", RoutingStrategy.Bubble,
