@@ -157,5 +157,24 @@ namespace DevOperate.Tests
             Assert.Equal(0, CSysMess.GetChanInfo(rel.Mess.GUID, DataDefine.AGC + "0", 0).Value);
             Assert.Equal(-600, CSysMess.GetChanInfo(rel.Mess.GUID, DataDefine.AGC + "0", 1).MinValue);
         }
+
+        [Fact]
+        public void NoiseGateOnOffReachesTheDeviceAndThePageReadsItBack()
+        {
+            DevRelatedInfo rel = Connected(11);
+            // The page's on-off button: the gate of in2 goes off (Bypass 1); in1 is left alone.
+            Assert.True(DevSettings.SetParamsByChannel(EffectorType.GuiNodeDynamicProcessorNoiseGate, "in2", p => p.Name == "NG Bypass", true));
+            Assert.False(DevSettings.SetParamsByChannel(EffectorType.GuiNodeDynamicProcessorNoiseGate, "in2", p => p.Name == "NG Enable", true));
+            ushort md = Md(11, "NG", "IN2");
+            lock (dev.Blocks)
+                Assert.Equal(1, dev.Blocks[(md, 5)][20]);
+            ((ProRmsDrc)rel.Mess.Blocks[md]).Bypass = 0;
+            // ResetNG reads the gates of both inputs; the page shows what comes back, and the poll notes the read.
+            Assert.Equal(2, DevSettings.ResetNG());
+            WaitFor(() => Convert.ToInt32(DevSettings.GetValueByName("in2", "NG Bypass")) == 1);
+            Assert.Equal(1, Convert.ToInt32(DevSettings.GetValueByName("in2", "NG Bypass")));
+            Assert.Equal(0, Convert.ToInt32(DevSettings.GetValueByName("in1", "NG Bypass")));
+            Assert.True(DevSettings.ChanelMap[DevSettings.CurrentType].First(c => c.In1 == "in2").UpdateTime > DateTime.Now.AddSeconds(-10));
+        }
     }
 }

@@ -39,6 +39,20 @@ namespace WpfApp.Control
         /// <summary>The stage a selected line belongs to (SetSelectLineValue).</summary>
         public enum DevType { AGC }
 
+        /// <summary>The first handle (the noise gate's threshold point).</summary>
+        public Point Point1
+        {
+            get { return ArrayPoint[0]; }
+            set
+            {
+                ArrayPoint[0] = value;
+                InvalidateVisual();
+            }
+        }
+
+        /// <summary>Which of the chart's layers the page shows.</summary>
+        public bool[] AutoLayers { get; } = new bool[5];
+
         /// <summary>The output channel the chart's curve belongs to.</summary>
         public string CurOutput { get; set; }
 

@@ -13,6 +13,9 @@ namespace WpfApp.Control
         public static readonly DependencyProperty tbx_FocusBorderBrushProperty = ControlExtend.RegisterProperty("tbx_FocusBorderBrush", typeof(Brush), typeof(MyGrid), SystemColors.HighlightBrush);
         public static readonly DependencyProperty tbx_LostFokusBorderBrushProperty = ControlExtend.RegisterProperty("tbx_LostFokusBorderBrush", typeof(Brush), typeof(MyGrid), SystemColors.ControlDarkBrush);
 
+        /// <summary>The input channel (1 = "in1") the page shows.</summary>
+        public int CurrentInChanel { get; set; } = 1;
+
         public Brush tbx_FocusBorderBrush
         {
             get { return (Brush)GetValue(tbx_FocusBorderBrushProperty); }

@@ -40,7 +40,7 @@ namespace WpfApp.Form
         {
             SelectableButton button = sender as SelectableButton;
             bool flag = (bool)button.IsSelected;
-            DevSettings.SetParamsByChannel(EffectorType.GuiNodeDynamicProcessorNoiseGate, button.InChannel, param => param.Name == "NG Enable" && !param.SettingsNode.HasFlag(MemdevType.CORE), !flag);
+            DevSettings.SetParamsByChannel(EffectorType.GuiNodeDynamicProcessorNoiseGate, button.InChannel, param => param.Name == "NG Bypass", flag);
             DevSettings.ResetNG();
         }
 
@@ -55,7 +55,7 @@ namespace WpfApp.Form
                     d = enumerator.Current;
                     if (predicate == null)
                     {
-                        predicate = p => (p.UpdateTime.AddMilliseconds(500.0) <= DateTime.Now) && SendUpdateRequest(p.Out1, p.In1);
+                        predicate = p => (p.UpdateTime.AddMilliseconds(500.0) <= DateTime.Now) && DevSettings.ReadStage(EffectorType.GuiNodeDynamicProcessorNoiseGate, p.In1);
                     }
                     foreach (ChanelInfo info in from i in DevSettings.ChanelMap
                                                 where i.Key == DevSettings.CurrentType
@@ -169,63 +169,26 @@ namespace WpfApp.Form
 
         protected override void OnDeviceChanged(string guid, DevRelatedInfo rel, DevMess mess)
         {
-            DeviceCmdCode code = (DeviceCmdCode)mess.Code;
-            DevProtocol protocol = new DevProtocol();
-            protocol.SetRecSource(mess.Source.Skip(1).ToArray<byte>());
-            object[] values = protocol.UnPack();
-            if (code.HasChild(EffectorType.GuiNodeTuningReal) && (this.chanList.Count > 1))
-            {
-                string good = code.IDs[1].ToString();
-                foreach (SelectableButton button in this.btnChanList.Values)
-                {
-                    if (good.Contains(button.Name.Replace("in", "")))
-                    {
-                        button.CheckType = SelectableButton.SelectType.Normal;
-                        DevSettings.GetValueByName(button.InChannel, "NG Enable");
-                        DevSettings.GetValueByName(button.InChannel, "NG Threshold");
-                        DevSettings.GetValueByName(button.InChannel, "NG Attack");
-                        DevSettings.GetValueByName(button.InChannel, "NG Release");
-                    }
-                }
-            }
-            if (((code.HasChild(EffectorType.GuiNodeInput) || code.HasChild(EffectorType.GuiNodeDynamicProcessorDrc)) && DevSettings.ChildTypeDevice.HasFlag(code.Type)) && (mess.InternalName == this.myGrid.CurrentInChanelName))
-            {
-                if (code.Second == 0x11)
-                {
-                    this.chart.DrcRmsValue = LinearToDb(Convert.ToDouble(values[0]));
-                    this.myGrid.CurrentInChanel = (int)DevSettings.GetValueByName(this.myGrid.CurrentInChanelName, "DRC Filter Select", code.Type);
-                    this.myGrid.AGN = (bool)DevSettings.GetValueByName(this.myGrid.CurrentInChanelName, "AGC Enable", code.Type);
-                    ResetAGC();
-                }
-                else if ((code.Second == 0x12) && ((byte)values[0] == 0x30))
-                {
-                    this.chart.DrcRmsValue = DevSettings.GetDivideValueBy10(Convert.ToInt16(values[0]));
-                    this.myGrid.CurrentInChanel = (int)DevSettings.GetValueByName(this.myGrid.CurrentInChanelName, "DRC Filter Select", code.Type);
-                    this.myGrid.AGN = (bool)DevSettings.GetValueByName(this.myGrid.CurrentInChanelName, "AGC Enable", code.Type);
-                    ResetAGC();
-                }
-            }
-            if (DevSettings.ChildTypeDevice.HasFlag(code.Type) && (code.Second == 0x1030))
-            {
-                this.chart.DrcRmsValue = DevSettings.GetDivideValueBy10(Convert.ToInt16(values[0]));
-            }
-            int num6 = (int)DevSettings.GetValueByName(this.myGrid.CurrentInChanelName, "Threshold");
-            if ((code.HasChild(EffectorType.GuiNodeDynamicProcessorDrc) && (code.Second == 0x18)) && (((ushort)values[0]) == num6))
-            {
-                ResetRMSLimit((int)num6);
-            }
+            OnInChannelChanged();
         }
 
+        /// <summary>Shows the current input's gate as the device's model holds it.</summary>
         protected override void OnDMChanged(string guid, DevRelatedInfo rel, DevMess mess)
         {
+            string inChannel = "in" + this.myGrid.CurrentInChanel;
+            object bypass = DevSettings.GetValueByName(inChannel, "NG Bypass");
+            if (bypass == null)
+                return;
+            this.btnNGEnabled.InChannel = inChannel;
+            this.btnNGEnabled.IsSelected = Convert.ToInt32(bypass) == 0;
+            this.sliderThrd.Value = Convert.ToDouble(DevSettings.GetValueByName(inChannel, "NG Threshold"));
+            this.sliderRelease.Value = Convert.ToDouble(DevSettings.GetValueByName(inChannel, "NG Release"));
+            this.sliderAttack.Value = Convert.ToDouble(DevSettings.GetValueByName(inChannel, "NG Attack"));
         }
 
         protected override void OnInChannelChanged()
         {
-            this.myGrid.CurrentInChanel = (int)DevSettings.GetValueByName(this.myGrid.CurrentInChanelName, "DRC Filter Select");
-            this.myGrid.AGN = (bool)DevSettings.GetValueByName(this.myGrid.CurrentInChanelName, "AGC Enable");
-            this.myGrid.CurrentInChanelName = this.myGrid.CurrentInChanelName;
-            ResetAGC();
+            OnDMChanged(null, null, CSysMess.CurMess);
         }
 
         public void ResetButton()

@@ -35,5 +35,64 @@ namespace DevOperate
             Param p = GetParamsByType(type).FirstOrDefault(r => r.ChannelIndex == channel && match(r));
             return p != null && DevCmd.SetValue(CSysMess.CurMess, p.module, channel.ToUpper(), p.parmname, value);
         }
+
+        /// <summary>Sets every parameter of the channel's stage that match picks and sends their blocks.</summary>
+        public static bool SetParamsByChannel(EffectorType type, string channel, Func<Param, bool> match, object value)
+        {
+            List<Param> ps = GetParamsByType(type).Where(r => r.ChannelIndex == channel && match(r)).ToList();
+            return ps.Count > 0 && ps.All(p => DevCmd.SetValue(CSysMess.CurMess, p.module, channel.ToUpper(), p.parmname, value));
+        }
+
+        /// <summary>The value the current device's model holds for the named parameter ("NG Threshold") of the channel; null when it has none.</summary>
+        public static object GetValueByName(string channel, string name)
+        {
+            DevMess dm = CSysMess.CurMess;
+            ModIndex row = dm == null ? null : DevCmd.Row(dm, name.Split(' ')[0], (channel ?? "").ToUpper());
+            return row == null || !dm.Blocks.TryGetValue(row.mdindex, out object block) ? null
+                : block.GetType().GetField(name.Substring(name.IndexOf(' ') + 1))?.GetValue(block);
+        }
+
+        /// <summary>The current device's product (the key of ChanelMap).</summary>
+        public static string CurrentType
+        {
+            get { return CSysMess.CurMess == null ? "" : CSysMess.CurMess.ModelNo.ToString(); }
+        }
+
+        private static Dictionary<string, List<ChanelInfo>> chanelMap;
+
+        /// <summary>The channels of each product (GAIN rows), by product id.</summary>
+        public static Dictionary<string, List<ChanelInfo>> ChanelMap
+        {
+            get
+            {
+                if (chanelMap == null || chanelMap.Count != CSysMess.ModuleDt.Count)
+                    chanelMap = CSysMess.ModuleDt.ToDictionary(p => p.Key.ToString(), p => p.Value.Where(r => r.module == "GAIN")
+                    .Select(r => new ChanelInfo { Name = r.channel, In1 = r.channel.StartsWith("IN") ? r.channel.ToLower() : null, Out1 = r.channel.StartsWith("OUT") ? r.channel.ToLower() : null }).ToList());
+                return chanelMap;
+            }
+        }
+
+        /// <summary>Asks the device for the channel's block of the stage (PL_FUN_AM_GET) and notes the time in ChanelMap.</summary>
+        public static bool ReadStage(EffectorType type, string channel)
+        {
+            DevMess dm = CSysMess.CurMess;
+            ModIndex row = dm == null || !StageModules.TryGetValue(type, out string module) ? null : DevCmd.Row(dm, module, (channel ?? "").ToUpper());
+            if (row == null) return false;
+            foreach (ChanelInfo c in ChanelMap[CurrentType].Where(c => c.In1 == channel || c.Out1 == channel)) c.UpdateTime = DateTime.Now;
+            return DevCmd.Send(dm.GUID, CFunIndex.PL_FUN_AM_GET, row.mdindex);
+        }
+
+        /// <summary>Reads the gates of every input of the current device back, so the pages show what the device holds.</summary>
+        public static int ResetNG()
+        {
+            return GetParamsByType(EffectorType.GuiNodeDynamicProcessorNoiseGate).Select(p => p.ChannelIndex).Distinct()
+                .Count(ch => ReadStage(EffectorType.GuiNodeDynamicProcessorNoiseGate, ch));
+        }
+
+        /// <summary>The number of input channels of a product.</summary>
+        public static int GetInChannelCount(string type)
+        {
+            return ChanelMap.TryGetValue(type, out var chans) ? chans.Count(c => c.In1 != null) : 0;
+        }
     }
 }
