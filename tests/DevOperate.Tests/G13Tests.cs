@@ -176,5 +176,23 @@ namespace DevOperate.Tests
             Assert.Equal(0, Convert.ToInt32(DevSettings.GetValueByName("in1", "NG Bypass")));
             Assert.True(DevSettings.ChanelMap[DevSettings.CurrentType].First(c => c.In1 == "in2").UpdateTime > DateTime.Now.AddSeconds(-10));
         }
+
+        [Fact]
+        public void CompressorOnOffAndLinkedChannelsReachTheDevice()
+        {
+            DevRelatedInfo rel = Connected(11);
+            CSysMess.GroupList.Add(new DevLinkGroup { Guid = rel.Mess.GUID, chans = { "OUT1", "OUT2", "IN1" } });
+            // The release of OUT2 is copied to the channels linked with it that have a compressor (IN1 has none).
+            Assert.Equal(new[] { "OUT2", "OUT1" }, OpDevBase.GetLinkChans(DevDefine.ptComp, "OUT2"));
+            Assert.Equal(new[] { "IN2" }, OpDevBase.GetLinkChans(DevDefine.ptComp, "IN2"));
+            Assert.True(OpDevViewToView.SetCompres(null, "OUT2", 1));
+            Assert.False(OpDevViewToView.SetCompres(null, "IN1", 1));
+            ushort md = Md(11, "COMP", "OUT2");
+            lock (dev.Blocks)
+                Assert.Equal(1, dev.Blocks[(md, 5)][20]);
+            ((ProRmsDrc)rel.Mess.Blocks[md]).Bypass = 0;
+            ReadBack(rel.Mess, md, () => OpDevViewToGui.GetFromViewValue("OUT2", DevDefine.ptComp, DevDefine.piViaEC) == 1);
+            Assert.Equal(1, OpDevViewToGui.GetFromViewValue("OUT2", DevDefine.ptComp, DevDefine.piViaEC));
+        }
     }
 }

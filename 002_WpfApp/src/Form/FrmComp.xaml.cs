@@ -10,6 +10,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using WpfApp.Control;
+using static WpfApp.Form.chText;
 
 namespace WpfApp.Form
 {
@@ -26,6 +27,10 @@ namespace WpfApp.Form
         /// </summary>
         private Dictionary<string, decimal[]> thrdRange;//线对应范围
         double minValue, maxValue, virtualMinValue, virtualMaxValue;
+        /// <summary>Places the chart's threshold and ratio are rounded to.</summary>
+        private const int halfNum = 0;
+        /// <summary>The selected channel (the text of btnComp, mapped by chText.dict).</summary>
+        private static string ChanType;
 
         #region 属性
 
@@ -77,33 +82,30 @@ namespace WpfApp.Form
             unitList = new List<string> { chText.dB };
             sliderComp.ComboBox.ItemsSource = unitList;
 
-            gridComp.Background = WpfApp.SystemSet.SysMess.BgColor;
             this.IsVisibleChanged += new DependencyPropertyChangedEventHandler(FrmComp_IsVisibleChanged);
 
-            SysMess.CurLanguageChanged += new CSysMess.DelegateCurLanguageChanged(CSysMess_CurLanguageChanged);
+            CSysMess.CurLanguageChanged += CSysMess_CurLanguageChanged;
             CSysMess_CurLanguageChanged();
 
             dicStack = new Dictionary<string, Stack>() {
-                { DevDefine.ptInputL1, new Stack() },
-                { DevDefine.ptInputR1, new Stack() },
-                { DevDefine.ptInputMono, new Stack() },
-                { DevDefine.ptInputSide, new Stack() },
-                { DevDefine.ptInputMid, new Stack() },
-                { DevDefine.ptOutputL, new Stack() },
-                { DevDefine.ptOutputR, new Stack() },
-                { DevDefine.ptOutputMono, new Stack() }
+                { chInL, new Stack() },
+                { chInR, new Stack() },
+                { chInMono, new Stack() },
+                { chInSide, new Stack() },
+                { chInMid, new Stack() },
+                { chOutL, new Stack() },
+                { chOutR, new Stack() },
+                { chOutMono, new Stack() }
             };
             dicRelStack = new Dictionary<string, Stack>() {
-                { DevDefine.ptInputL1, new Stack() },
-                { DevDefine.ptInputR1, new Stack() },
-                { DevDefine.ptInputL2, new Stack() },
-                { DevDefine.ptInputR2, new Stack() },
-                { DevDefine.ptInputMono, new Stack() },
-                { DevDefine.ptInputSide, new Stack() },
-                { DevDefine.ptInputMid, new Stack() },
-                { DevDefine.ptOutputL, new Stack() },
-                { DevDefine.ptOutputR, new Stack() },
-                { DevDefine.ptOutputMono, new Stack() }
+                { chInL, new Stack() },
+                { chInR, new Stack() },
+                { chInMono, new Stack() },
+                { chInSide, new Stack() },
+                { chInMid, new Stack() },
+                { chOutL, new Stack() },
+                { chOutR, new Stack() },
+                { chOutMono, new Stack() }
             };
             // One-shot 300 ms timer; SliderCompRelease restarts it, so linked channels are synced
             // 300 ms after the last release change.
@@ -117,16 +119,8 @@ namespace WpfApp.Form
         {
             if (this.IsVisible)
             {
-                if (isInHadware)//Grid
-                {
-                    myGrid.UpdateForm(DevFind);
-                    HideFirstLine();
-                }
-                else
-                {
-                    gridDesign.Visibility = Visibility.Visible;
-                    myGrid.Visibility = Visibility.Collapsed;
-                }
+                gridDesign.Visibility = Visibility.Visible;
+                myGrid.Visibility = Visibility.Collapsed;
             }
             else
             {
@@ -148,7 +142,7 @@ namespace WpfApp.Form
             {
                 SetValue(ChannelTypeProperty, value);
                 ChanType = Channel;
-                ChanType = btnComp.Content.ToString();
+                ChanType = btnComp.Content == null ? Channel : btnComp.Content.ToString();
             }
         }
 
@@ -181,9 +175,6 @@ namespace WpfApp.Form
         {
             try
             {
-                //值对应的索引被切换
-                SysMess.SysSet.CompSelectIndex = idx;
-
                 ChanType = Channel;
                 string eng = chText.dict[btnComp.Content.ToString()];
                 ChanType = eng;
@@ -209,248 +200,28 @@ namespace WpfApp.Form
             this.Dispatcher.Invoke((Action)delegate
             {
                 ResetSliderCompItems();
-                string target = Channel;
-                CheckSideLink(ref target);
-
-                if(isInHadware)
-                {
-                    myGrid.UpdateForm(devInfo, myGrid.FeatherType == FeatherType.MDP? DevFind.DeviceIndex: -1);
-                    HideFirstLine();
-                    myGrid.BackReason -= MyGrid_BackReason;
-                    myGrid.BackReason += MyGrid_BackReason;
-
-                    DevMess mess = deFind.pickMess;
-                    if (myGrid != null && mess != null)
-                    {
-                        for (int i = 0; i < myGrid.DoubleGridList.Count; i++)
-                        {
-                            Param para = myGrid.DoubleGridList[i].para.Clone();
-                            if (rel != null && rel.Count > 0)
-                                if (!OpDevBase.CheckReleaceParaObj(myGrid.DoubleGridList[i].para))
-                                    continue;
-                            // Unlike the limiter, L2 and R2 targets are treated as their side too.
-                            if (target == DevDefine.ptInputL1 || target == DevDefine.ptInputL2)
-                            {
-                                if (para.nClass == DevDefine.ptInputR2)
-                                    para.nClass = DevDefine.ptInputL2;
-                                else if (para.nClass == DevDefine.ptInputR1)
-                                    para.nClass = DevDefine.ptInputL1;
-                            }
-                            else if (target == DevDefine.ptInputR1 || target == DevDefine.ptInputR2)
-                            {
-                                if (para.nClass == DevDefine.ptInputL2)
-                                    para.nClass = DevDefine.ptInputR2;
-                                else if (para.nClass == DevDefine.ptInputL1)
-                                    para.nClass = DevDefine.ptInputR1;
-                            }
-                            else if (rel == DevRelatedInfo.Fail)
-                            {
-                                if (para.nClass == DevDefine.ptInputL2)
-                                    para.nClass = DevDefine.ptInputL1;
-                                else if (para.nClass == DevDefine.ptInputR2)
-                                    para.nClass = DevDefine.ptInputR1;
-                            }
-                            OpDevViewToGui.SetCompButtonEnable(Channel, myGrid.DoubleGridList[i].grid, para.para, para.gNode, false);
-                        }
-
-                    }
-
-                    UpdateSliderComp();
-                }
-                else
-                {
-                    UpdateDataGrid dg = new UpdateDataGrid();
-
-                    dg.UpdateForm(gridDesign, DevDefine.piRatio, target, chantype: ChanType == FeatherType.TCL ? ProductAttribute.TCLChannelStereo : null);
-                    if(dg.myGridList.Count >0)
-                        gridDesign.CurrentGrid = dg.myGridList[0];
-
-                    dg.BackReason += Dg_BackReason;
-
-                    dg.ThenByDown();
-                    float val = dg.GetCompEnable(target);
-                    // Offline: applies the enable state read from the grid, without linking.
-                    SetCompressBypass(ChanType, target, (uint)val, false);
-                }
-
-                base.EndOpate();
-
+                // The channels of the device's compressor get their buttons.
+                foreach (var item in btnChanList)
+                    item.Value.Visibility = DevCmd.Row(CSysMess.CurMess, DevDefine.ptComp, item.Key) == null ? Visibility.Hidden : Visibility.Visible;
+                UpdateSliderComp();
                 ResetButton();
             });
         }
+        /// <summary>The sliders show what the device's model holds for the channel's compressor.</summary>
         private void UpdateSliderComp()
         {
             if (Channel == null)
                 return;
-
-            string target = Channel;
-            string single = target;
-            CheckSideLink(ref target);
-            string parent = null;
-            int mdpIndex = 0;
-            Regex reg = null;
-            if (isInHadware)
-            {
-                if (single.StartsWith(DevDefine.ptInput))
-                {
-                    switch (single[1])
-                    {
-                        case 'L':
-                            single = DevDefine.ptInputL1;
-                            break;
-                        case 'R':
-                            single = DevDefine.ptInputR1;
-                            break;
-                        default:
-                            single = DevDefine.pt_INPUT + single[1];
-                            break;
-                    }
-                }
-                parent = SubOut.GetParentGuid(single);
-                mdpIndex = FeatherType == FeatherType.MDP ? deFind.pickMess.DeviceIndex : -1;
-                reg = new Regex("\\." + deFind.pickMess.FeatherType + "\\((\\d+)");
-            }
-            else
-            {
-                parent = devInfo.GUID;
-            }
-
-            UpdateDataGrid dg = new UpdateDataGrid();
-
-
-            // MDP sub-index orders for recg and ProCompressor channels; they must be set before
-            // UpdateForm.
-            if (Device.Mess.FeatherType == FeatherType.MDP)
-            {
-                if (ChanType == FeatherType.recg)
-                    dg.SetMdpIndex2(new int[] { 1, 7, 3, 5 });
-                else if (ChanType == FeatherType.ProCompressor)
-                    dg.SetMdpIndex2(new int[] { 1, 4, 2, 3 });
-            }
-
-            dg.UpdateForm(isInHadware ? DevFind : gridDesign, DevDefine.pt_CTEMP, target);
-
-            if (dg.Count == 0)
-                return;
-
-            dg.ReceiveParamEqual(DevDefine.pt_VTEMP, target);
-            dg.ReceiveParamEqual(DevDefine.ptThresholdHPF1, target);
-            dg.ReceiveParamEqual(DevDefine.ptThresholdHPF2, target);
-
-
-            if (dg.dpr.FeatherType == FeatherType.MDP)
-            {
-                if (Channel.ContainStr("ProCompAdv"))
-                {
-                    dg.ReceiveParamEqual(DevDefine.pt_DPK_AT_V_x);
-                    dg.ReceiveParamEqual(DevDefine.pt_DPK_RL_V_x);
-                }
-
-                if (ChanType == Device.Basic.Channel.Deesser)
-                    dg.ReceiveParamEqual(DevDefine.pt_RATIO);
-                else
-                {
-                    dg.ReceiveParamEqual(DevDefine.ptRatio);
-                }
-                // Deesser and Sidechain get no attack/release rows. Linkwitz attack is not tied to
-                // a device index.
-                if (ChanType != Device.Basic.Channel.Deesser && ChanType != Device.Basic.Channel.Sidechain)
-                {
-                    dg.ThenByCustom(DevDefine.ptRelease, null, reg, parent, mdpIndex);
-                    dg.ThenByCustom(DevDefine.ptAttack, null, reg, parent, ChanType == Device.Basic.Channel.Linkwitz ? -1 : mdpIndex);
-                }
-
-                if (ChanType == FeatherType.TCL)//ATT开启后 threshold修改最大最小值
-                    dg.ThenByCustom(DevDefine.ptThreshold);
-            }
-            else
-            {
-                if (ChanType == Device.Basic.Channel.Deesser)
-                    dg.ReceiveParamEqual(DevDefine.pt_RATIO, target);
-                else
-                {
-                    dg.ReceiveParamEqual(DevDefine.ptRatio, target);
-                    dg.ReceiveParamEqual(DevDefine.ptAttack, target);
-                }
-                dg.ReceiveParamEqual(DevDefine.ptRelease, target);
-
-            }
-
-
-            if (deFind == null || deFind.pickMess == null)
-                dg.ThenByDevice(DevDefine.piGain, -1);
-            else
-                dg.ThenByDevice(DevDefine.piGain, deFind.pickMess.DeviceIndex);
-
-            if (deFind == null || deFind.pickMess == null)
-                dg.ThenByDevice(DevDefine.piThreshold, -1);
-            else
-            {
-                // These outputs and mono inputs always read threshold from device index -1.
-                if (target == DevDefine.ptOutputL || target == DevDefine.ptOutputMono || 
-                    target == DevDefine.ptOutputR || target == DevDefine.ptInputMid ||
-                    target == DevDefine.ptInputMono)
-                    dg.ThenByDevice(DevDefine.piThreshold, -1);
-                else
-                    dg.ThenByDevice(DevDefine.piThreshold, deFind.pickMess.DeviceIndex);
-            }
-            // Connection hidden: the threshold is clamped to -140..60. Collapsed: the threshold
-            // max/min is driven by the controller.
-            if (sliderComp.ConnectVisibility != Visibility.Visible)
-            {
-                if (sliderComp.ConnectVisibility == Visibility.Hidden)
-                {
-                    dg.ReceiveParamEqual(DevDefine.ptConnectChannel);
-                    object tag = dg.SetMinMax(DevDefine.ptThreshold, -140, 60);
-
-                    if (tag != null)
-                    {
-                        dg.PickCustom(DevDefine.ptThreshold, null, chTag: tag);
-                    }
-                }
-                else
-                {
-                    dg.UpdateParamEqual(DevDefine.ptThreshold, "ptThreshold");
-
-                    dg.ThenByUMC(deFind == null || deFind.pickMess == null ? 0 : deFind.pickMess.DeviceIndex,
-                        new UpdateMaxMinController()
-                        {
-                            chan = this.Channel,
-                            propGrid = this,
-                            canTag = "ptThreshold",
-                            cs = ComboBox_SelectionChanged
-                        }, reg, parent);
-
-
-                }
-            }
-
-            if (ChanType == FeatherType.ADEA)
-            {
-                dg.ReceiveParamEqual(DevDefine.piThreshold, target);
-            }
-            else
-            {
-                dg.ReceiveParamEqual(DevDefine.piThreshold, target, chantype: ChanType == FeatherType.ProCompressor ? ProductAttribute.ProCompChange : null);
-            }
-
-
-            OpDevViewToGui.SetDataGridCompThreshold(target, ChanType, deFind == null || deFind.pickMess == null ? -1 : deFind.pickMess.DeviceIndex, dg, dg.dpr.FeatherType == FeatherType.MDP);
-
-            // Only FBA devices supporting that firmware get the server-side threshold command.
-            if (ChanType == FeatherType.FBA && SysMess.SysSet.SupportVersion("v2.0.4.71"))
-            {
-                OpDevViewToView.SetDataGridCompThresholdServer(sliderComp.TB, virtualMaxValue, false);
-            }
-
-            dg.BackReason -= Dg_BackReason;
-            dg.BackReason += Dg_BackReason;
+            sliderComp.SliderValue = OpDevViewToGui.GetFromViewValue(Channel, DevDefine.ptComp, DevDefine.piThreshold);
+            sliderRatio.SliderValue = OpDevViewToGui.GetFromViewValue(Channel, DevDefine.ptComp, DevDefine.piRatio);
+            sliderCompRelease.SliderValue = OpDevViewToGui.GetFromViewValue(Channel, DevDefine.ptRelease, DevDefine.piRelease);
+            sliderAttack.SliderValue = OpDevViewToGui.GetFromViewValue(Channel, DevDefine.ptAttack, DevDefine.piAttack);
+            sliderKnee.SliderValue = OpDevViewToGui.GetFromViewValue(Channel, DevDefine.ptKnee, DevDefine.piCkneeK16);
         }
 
         private void SliderResetLine(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            if (E_Thumb == null || E_Thumb.IsDragging == false)
-                ResetLine();
+            ResetLine();
         }
 
         private void UpdateTimer_Elapsed(object sender, ElapsedEventArgs e)
@@ -464,15 +235,13 @@ namespace WpfApp.Form
         /// </summary>
         private void GetLinkInfo(string para)
         {
-            linkChans = OpDevBase.GetLinkChans("MDP", Channel);
-            int time = 0;
+            linkChans = OpDevBase.GetLinkChans(DevDefine.ptComp, Channel);
+            int val = (int)OpDevViewToGui.GetFromViewValue(Channel, DevDefine.ptComp, para);
             foreach (var item in linkChans)
             {
                 if (item == Channel)
                     continue;
-                DevMess mess = deFind.BackReason(SubOut.GetParentGuid(item)).mess;
-                Param p = mess.GetPara(item, DevDefine.pt_CTEMP, para);
-                OpDevViewToGui.SetParamAftReadFromDev(item, para, p, ref time, null, false);
+                OpDevViewToGui.SetDataGridComp(item, para, val);
             }
         }
 
@@ -537,12 +306,8 @@ namespace WpfApp.Form
 
         public void ResetButton()
         {
-            btnCompEnable.IChecked = (decimal)Channel[DevDefine.piViaEC] != 0;
-            if (isInHadware)
-            {
-                if (btnCompEnable.Enable)
-                    OpDevViewToView.SetDataGridCompCommandCancel(btnCompEnable);
-            }
+            // The button is checked while the compressor runs (Bypass 0), as SetCompressBypass shows it.
+            btnCompEnable.IChecked = OpDevViewToGui.GetFromViewValue(Channel, DevDefine.ptComp, DevDefine.piViaEC) == 0;
         }
 
         public void ResetSmallComp()
@@ -555,91 +320,35 @@ namespace WpfApp.Form
         /// </summary>
         private void ResetSliderCompItems()
         {
-            OpDevBase.ResetComboBox(sliderComp.ComboBox, (int)SysMess.SysSet.CompSelectIndex, unitList, ref SelectText);
+            sliderComp.ComboBox.ItemsSource = null;
+            sliderComp.ComboBox.ItemsSource = unitList;
+            sliderComp.ComboBox.SelectedIndex = 0;
 
             unitList.Clear();
             unitList.Add(chText.dB);
         }
         private void ResetLine()
         {
-            if (!isInHadware)
-            {
-                // The third argument carries the release value in the gain slot on purpose.
-                OpDevViewToView.ResetPointsCutlineGUI(chart, sliderComp.SliderValue,        //阈值
-                    sliderComp.SliderValue + sliderRatio.SliderValue,           //压缩比
-                    sliderCompRelease.SliderValue,                              //GAIN故意传出Release值
-                    sliderAttack.SliderValue,                                   //ATTACK
-                    sliderKnee.SliderValue,                                     //KNEE
-                    Channel);
+            // Point 0 is the threshold, drawn ratio dB to the right (chart_PointMoved takes the ratio off again);
+            // point 1 is where the compressed line meets the right edge.
+            double thr = sliderComp.SliderValue, ratio = sliderRatio.SliderValue;
+            chart.SetPoints(new Point[] { new Point(thr + ratio, thr), new Point(chart.Range[1], thr + (chart.Range[1] - thr) / Math.Max(ratio, 1)) });
 
-                // With a connection shown, only the first point is drawn.
-                if (sliderComp.ConnectVisibility == Visibility.Visible)
-                    chart.SetPoints(new System.Windows.Point[] { chart.ArrayPoint[0] });
-
-            }
-
-
-            if (myGrid.Visibility == Visibility.Visible)
-            {
-                if (DevDefine.pt_VTEMP == Channel)
-                {
-                    chart.Visibility = Visibility.Hidden;
-                }
-                else if (myGrid.DoubleGridList.Count == 0)
-                    chart.Visibility = Visibility.Hidden;
-                else
-                {
-                    chart.Visibility = Visibility.Visible;
-                    btnCompEnable.Enable = true;
-
-                    if (sliderAttack.Visibility == Visibility.Visible)
-                        //隐藏FBA部分UI控件时不响应读取
-                        SliderAttack_SliderValueChanged(null, null);
-                }
-            }
+            // With a connection shown, only the first point is drawn.
+            if (sliderComp.ConnectVisibility == Visibility.Visible)
+                chart.SetPoints(new System.Windows.Point[] { chart.ArrayPoint[0] });
         }
 
         #endregion
 
         /// <summary>
-        /// In the hardware path, val is computed but not sent; only ThenByUMC(0) runs.
+        /// A checked button (compressor running) sends 1 (bypass), an unchecked one 0.
         /// </summary>
         private void btnCompEnable_Click(object sender, RoutedEventArgs e)
         {
-            if (OpenFlag)
-            {
-                bool on = btnCompEnable.IChecked;//true关
-                uint num;
-                if (on)
-                {
-                    num = 1;
-                }
-                else
-                {
-                    num = 0;
-                }
-
-                SetCompressBypass(ChanType, this.Channel, num);
-            }
-            else
-            {
-                if (isInHadware)
-                {
-                    UpdateDataGrid dg = new UpdateDataGrid();
-                    dg.UpdateForm(DevFind, DevDefine.pt_CTEMP);
-                    dg.ThenByDown();
-                    string g = dg.GetBeStringValue(Device.Basic.Channel.CorrectOutput(Channel));
-                    float val = (string.IsNullOrWhiteSpace(g)? 0 : float.Parse(g)) - (btnCompEnable.IChecked == true ? 0 : 1);
-                    dg.ThenByUMC(0);
-                }
-                else
-                {
-                    UpdateDataGrid dg = new UpdateDataGrid();
-                    dg.SetComp(ChanType, Channel, DevDefine.piViaEC, btnCompEnable.IChecked==true? 1f : 0f);
-                    dg.Update();
-                    SetCompressBypass(ChanType, Channel, btnCompEnable.IChecked == true ? 1U : 0U);//本身联动
-                }
-            }
+            if (CSysMess.CurMess == null || Channel == null)
+                return;
+            SetCompressBypass(ChanType, this.Channel, btnCompEnable.IChecked ? 1U : 0U);
         }
 
         internal void SetCompressBypass(string chantype, string channel, uint val, bool chanLink = true)
@@ -657,15 +366,7 @@ namespace WpfApp.Form
                 }
                 ResetLine();
 
-                if (!isInHadware)
-                {
-                    OpDevViewToView.SetCompres(chantype, channel, val);
-                }
-                else
-                {
-                    if(chanLink && btnCompEnable.Enable)
-                        OpDevViewToView.SetDataGridCompCommandCancel(btnCompEnable);
-                }
+                OpDevViewToView.SetCompres(chantype, channel, val);
 
             }
             catch (Exception err)
@@ -722,15 +423,22 @@ namespace WpfApp.Form
         }
         private void SelectableButton_Click(object sender, RoutedEventArgs e)
         {
-            if (isInHadware)
-            {
-                if ((sender as SelectableButton).Content.ToString() != btnChanList[Channel].Content.ToString())
-                    (sender as SelectableButton).IsSelected = false;
-            }
-            else
-                this.SelectedButton = (sender as SelectableButton);
+            this.SelectedButton = (sender as SelectableButton);
             btnChanList[Channel].IsSelected = true;
 
+        }
+
+        /// <summary>The button of the channel the page shows: btnComp takes its channel's text, the others are unselected.</summary>
+        private SelectableButton SelectedButton
+        {
+            set
+            {
+                foreach (var item in btnChanList)
+                    item.Value.IsSelected = false;
+                btnComp.Content = chanList[btnChanList.First(b => b.Value == value).Key];
+                ChanType = chText.dict[btnComp.Content.ToString()];
+                ResetUI();
+            }
         }
 
         #endregion

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace DevProperty
 {
@@ -18,6 +19,10 @@ namespace DevProperty
         public const string pt_DPK_RL_V_x = piRelease;
         public const string piLimit = piThreshold;
         public const string piSetReleaseTime = piRelease;
+        /// <summary>The threshold lines of the compressor curve with their own ranges (FrmComp.thrdRange).</summary>
+        public const string piThresholdHPF1 = "ThresholdHPF1", piThresholdHPF2 = "ThresholdHPF2";
+        /// <summary>The on-off field of the COMP and LIMIT blocks (1 = bypassed).</summary>
+        public const string piViaEC = "Bypass";
     }
 }
 
@@ -31,6 +36,17 @@ namespace DevOperate
         public static bool SetRealMessView(string guid, string single, string channel, string pt, string pi, object val)
         {
             return DevCmd.SetValue(CSysMess.GetMessForGUID(guid), pt, channel, pi, val);
+        }
+
+        /// <summary>
+        /// The channels linked with channel on the current device (its link groups, CSysMess.GroupList) that have a pt
+        /// block, channel first; channel alone when it is in no group.
+        /// </summary>
+        public static string[] GetLinkChans(string pt, string channel)
+        {
+            DevMess dm = CSysMess.CurMess;
+            DevLinkGroup g = dm == null ? null : CSysMess.GroupList.FirstOrDefault(l => l.Guid == dm.GUID && l.chans.Contains(channel));
+            return g == null ? new[] { channel } : new[] { channel }.Concat(g.chans.Where(c => c != channel && DevCmd.Row(dm, pt, c) != null)).ToArray();
         }
     }
 
@@ -58,6 +74,16 @@ namespace DevOperate
             if (row == null || !dm.Blocks.TryGetValue(row.mdindex, out object block)) return 0;
             var fi = block.GetType().GetField(pi);
             return fi == null ? 0 : Convert.ToDouble(fi.GetValue(block));
+        }
+    }
+
+    /// <summary>The on-off of the compressor and limiter of a channel of the current device.</summary>
+    public static class OpDevViewToView
+    {
+        /// <summary>Bypasses (1) or runs (0) the channel's compressor.</summary>
+        public static bool SetCompres(string chantype, string channel, uint val)
+        {
+            return DevCmd.SetValue(CSysMess.CurMess, DevProperty.DevDefine.ptComp, channel, DevProperty.DevDefine.piViaEC, val);
         }
     }
 }
