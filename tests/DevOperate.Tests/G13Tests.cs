@@ -194,5 +194,33 @@ namespace DevOperate.Tests
             ReadBack(rel.Mess, md, () => OpDevViewToGui.GetFromViewValue("OUT2", DevDefine.ptComp, DevDefine.piViaEC) == 1);
             Assert.Equal(1, OpDevViewToGui.GetFromViewValue("OUT2", DevDefine.ptComp, DevDefine.piViaEC));
         }
+
+        [Fact]
+        public void LimiterOnOffReachesTheDevice()
+        {
+            DevRelatedInfo rel = Connected(11);
+            Assert.True(OpDevViewToView.SetLimitCommand("OUT1", 1));
+            Assert.False(OpDevViewToView.SetLimitCommand("IN1", 1));
+            ushort md = Md(11, "LIMIT", "OUT1");
+            lock (dev.Blocks)
+                Assert.Equal(1, dev.Blocks[(md, 5)][12]);
+            ((ProPeakDrc)rel.Mess.Blocks[md]).Bypass = 0;
+            ReadBack(rel.Mess, md, () => ((ProPeakDrc)rel.Mess.Blocks[md]).Bypass == 1);
+            Assert.Equal(1, OpDevViewToGui.GetFromViewValue("OUT1", DevDefine.ptLimit, DevDefine.piViaEC));
+        }
+
+        [Fact]
+        public void LimiterUnitsConvertAroundDBu()
+        {
+            // 0 dBu is 0.775 V; 0 dBV is 2.214 dBu; 1 mW into 8 ohms is 0.0894 V, -18.755 dBu.
+            Assert.Equal(0.775, OpDevBase.DBuToV(0).dBu, 4);
+            Assert.Equal(0, OpDevBase.VToDBu(0.775).dBu, 4);
+            Assert.Equal(2.214, OpDevBase.DBToDBu(0).dBu, 3);
+            Assert.Equal(-2.214, OpDevBase.DBToDBuV(0).dBu, 3);
+            Assert.Equal(-18.755, OpDevBase.WToDBu(1, 8).dBu, 3);
+            Assert.Equal(1, OpDevBase.DBuToW(OpDevBase.WToDBu(1, 8).dBu, 8).dBu, 6);
+            Assert.Equal(-6, OpDevBase.DBuToDB(-6, out double volts).dB);
+            Assert.Equal(0.3884, volts, 4);
+        }
     }
 }

@@ -11,6 +11,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using WpfApp.Control;
+using static WpfApp.Form.chText;
 
 namespace WpfApp.Form {
     /// <summary>
@@ -27,6 +28,20 @@ namespace WpfApp.Form {
 
         private bool reseting = false;
         public string unit = null;
+        /// <summary>The selected channel (the text of btnLimit, mapped by chText.dict).</summary>
+        private static string ChanType;
+        /// <summary>The unit the limit slider shows (index into unitList).</summary>
+        private static int LimitSelectIndex;
+        /// <summary>Places the limit level is rounded to.</summary>
+        private const int halfNum = 1;
+
+        public string ChannelType { get; set; }
+
+        /// <summary>The channel the page shows.</summary>
+        public string Channel
+        {
+            get { return ChanType; }
+        }
 
         /// <summary>
         /// 用于联动同MDP通道
@@ -64,10 +79,9 @@ namespace WpfApp.Form {
                 item.Value.Visibility = Visibility.Hidden;
             }
 
-            gridLimit.Background = WpfApp.SystemSet.SysMess.BgColor;
             this.IsVisibleChanged += new DependencyPropertyChangedEventHandler(FrmLimit_IsVisibleChanged);
 
-            SysMess.CurLanguageChanged += new CSysMess.DelegateCurLanguageChanged(CSysMess_CurLanguageChanged);
+            CSysMess.CurLanguageChanged += CSysMess_CurLanguageChanged;
             // Called once directly so the unit list is bound before the first language change ever
             // fires.
             CSysMess_CurLanguageChanged();
@@ -78,26 +92,24 @@ namespace WpfApp.Form {
             sliderLimit.ComboBox.ItemsSource = unitList;
 
             dicStack = new Dictionary<string, Stack>() {
-                { DevDefine.ptInputL1, new Stack() },
-                { DevDefine.ptInputR1, new Stack() },
-                { DevDefine.ptInputMono, new Stack() },
-                { DevDefine.ptInputSide, new Stack() },
-                { DevDefine.ptInputMid, new Stack() },
-                { DevDefine.ptOutputL, new Stack() },
-                { DevDefine.ptOutputR, new Stack() },
-                { DevDefine.ptOutputMono, new Stack() }
+                { chInL, new Stack() },
+                { chInR, new Stack() },
+                { chInMono, new Stack() },
+                { chInSide, new Stack() },
+                { chInMid, new Stack() },
+                { chOutL, new Stack() },
+                { chOutR, new Stack() },
+                { chOutMono, new Stack() }
             };
             dicRelStack = new Dictionary<string, Stack>() {
-                { DevDefine.ptInputL1, new Stack() },
-                { DevDefine.ptInputR1, new Stack() },
-                { DevDefine.ptInputL2, new Stack() },
-                { DevDefine.ptInputR2, new Stack() },
-                { DevDefine.ptInputMono, new Stack() },
-                { DevDefine.ptInputSide, new Stack() },
-                { DevDefine.ptInputMid, new Stack() },
-                { DevDefine.ptOutputL, new Stack() },
-                { DevDefine.ptOutputR, new Stack() },
-                { DevDefine.ptOutputMono, new Stack() }
+                { chInL, new Stack() },
+                { chInR, new Stack() },
+                { chInMono, new Stack() },
+                { chInSide, new Stack() },
+                { chInMid, new Stack() },
+                { chOutL, new Stack() },
+                { chOutR, new Stack() },
+                { chOutMono, new Stack() }
             };
             updateTimer = new System.Timers.Timer(300);
             updateTimer.Enabled = false;
@@ -111,14 +123,8 @@ namespace WpfApp.Form {
         /// </summary>
         private void FrmLimit_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e) {
             if (this.IsVisible) {
-                if (isInHadware)//Grid
-                {
-                    myGrid.UpdateForm(DevFind);
-                    HideFirstLine();
-                } else {
-                    gridDesign.Visibility = Visibility.Visible;
-                    myGrid.Visibility = Visibility.Collapsed;
-                }
+                gridDesign.Visibility = Visibility.Visible;
+                myGrid.Visibility = Visibility.Collapsed;
             } else {
                 gridDesign.Visibility = Visibility.Collapsed;
             }
@@ -139,9 +145,9 @@ namespace WpfApp.Form {
             else if (unit == chText.dBV)
                 return OpDevBase.DBToDBu(val).dBu;
             else if (unit == chText.mW)
-                return OpDevBase.DBuToW(val, 8).dBu;
+                return OpDevBase.WToDBu(val, 8).dBu;
             else if (unit == chText.V)
-                return OpDevBase.DBuToV(val).dBu;
+                return OpDevBase.VToDBu(val).dBu;
             else//dB
             {
                 return val;
@@ -152,13 +158,13 @@ namespace WpfApp.Form {
         /// </summary>
         public double ValueToText(double val, string chan) {
             if (unit == chText.dBu)
-                return OpDevBase.DBToDBu(val).dBu;
+                return OpDevBase.DBuToDB(val, out double v).dB;
             else if (unit == chText.dBV)
                 return OpDevBase.DBToDBuV(val).dBu;
             else if (unit == chText.mW)
-                return OpDevBase.WToDBu(val, 8).dBu;
+                return OpDevBase.DBuToW(val, 8).dBu;
             else if (unit == chText.V)
-                return OpDevBase.VToDBu(val).dBu;
+                return OpDevBase.DBuToV(val).dBu;
             else//DB
             {
                 return val;
@@ -166,13 +172,13 @@ namespace WpfApp.Form {
         }
         public double ValueToText(double val) {
             if (unit == chText.dBu)
-                return OpDevBase.DBToDBu(val).dBu;
+                return OpDevBase.DBuToDB(val, out double v).dB;
             else if (unit == chText.dBV)
                 return OpDevBase.DBToDBuV(val).dBu;
             else if (unit == chText.mW)
-                return OpDevBase.WToDBu(val, 8).dBu;
+                return OpDevBase.DBuToW(val, 8).dBu;
             else if (unit == chText.V)
-                return OpDevBase.VToDBu(val).dBu;
+                return OpDevBase.DBuToV(val).dBu;
             else//DB
             {
                 return val;
@@ -187,101 +193,8 @@ namespace WpfApp.Form {
             if (reseting)
                 return;
 
-            if (!OpenFlag) return;
-            if (isInHadware) {
-                base.StartOpate();
-                //判断当前Channel
-                string guid = SubOut.GetParentGuid(Channel);
-                DevMess mess = this.deFind.BackReason(guid).mess;
-                if (rel.TopInput.Device && rel.TopInput.Type && rel.TopInput.Mess)
-                    mess = rel.TopInput.Mess;
-                object param = mess.GetParamValue(Channel, Channel, DevDefine.ptLimit, DevDefine.piSetReleaseTime);
-
-                // Length passed with the order: 80 by default, 20 when no release-time param can
-                // be found, 1000 when an MDP sub-channel param is found.
-                int len = 80;
-                if (param == null)//MDP
-                {
-                    if (mess.FeatherType == FeatherType.MDP) {
-                        // Stereo input names are folded onto their first pair: any input whose
-                        // second character is 'L' maps to ptInputL1, 'R' to ptInputR1, anything
-                        // else to pt_INPUT plus that character. The same mapping is repeated in
-                        // UpdateSliderLimit and btnLimitEnable_Click; keep them in step.
-                        string single = Channel;
-                        if (single.StartsWith(DevDefine.ptInput)) {
-                            switch (single[1]) {
-                                case 'L':
-                                    single = DevDefine.ptInputL1;
-                                    break;
-                                case 'R':
-                                    single = DevDefine.ptInputR1;
-                                    break;
-                                default:
-                                    single = DevDefine.pt_INPUT + single[1];
-                                    break;
-                            }
-                        }
-                        param = mess.GetParamValue(single, Channel, DevDefine.ptLimit, DevDefine.piSetReleaseTime);
-                        if (param == null)
-                            len = 20;
-                        else {
-                            len = 1000;
-                            // With MDP the lookup returns an array indexed by DeviceIndex; only a
-                            // Param at that index is unwrapped.
-                            if (param is Array array) {//如果有MDP，为array
-                                if (array.GetValue(mess.DeviceIndex) is Param param2)
-                                    param = param2.paramValue;
-                            } else if (param is Param param3)
-                                param = param3.paramValue;
-                        }
-
-                    } else
-                        len = 20;
-                }
-                // The top of the channel's stack is the last value pushed; if it equals the slider
-                // value, this change was raised by our own write and is skipped.
-                decimal val = sliderLimitRelease.SliderValue;
-                //缓冲池中末尾数据与这次操作结果一致，则不进行操作
-                //末尾值为由Down操作引起的变化
-                if (dicRelStack[Channel].Count > 0 && (decimal)dicRelStack[Channel].Peek() == val) {
-                    return;
-                }
-                // A decimal param is compared directly. Otherwise the stored value is treated as
-                // tenths: 10 * param is compared with the slider value, so param 2.5 with a slider
-                // value from 25 up to just under 26 counts as no change. A param that is neither
-                // decimal nor convertible to decimal throws here.
-                if (param is decimal d) {
-                    if (d == val)
-                        return;
-                } else {
-                    if (val - 10 * (decimal)param >= 0 && val - 10 * (decimal)param < 1)
-                        return;
-                }
-
-                // The handler is detached so the write-back on the next lines does not re-enter
-                // this method; it is attached again after the order is queued.
-                sliderLimitRelease.SliderValueChanged -= SliderLimitRelease_SliderValueChanged;
-                //先Up操作标明到Up值
-                param = mess.GetParamValue(Channel, Channel, DevDefine.ptLimit, DevDefine.piSetReleaseTime);
-                // Two pushes: first the value currently on the device, then the new value, so the
-                // next Peek sees the new value and the guard above drops the echo.
-                dicRelStack[Channel].Push(param);
-                SetLimitValue(rel, Channel, (double)OpDevBase.TryParse(param));
-                dicRelStack[Channel].Push(val);
-                sliderLimitRelease.SliderValue = val;
-
-                OpDevBase.SetRealMessView(guid, Channel, Channel, DevDefine.ptLimit, DevDefine.piSetReleaseTime, val);
-                AddOrder(new Param(guid, "Hardware", Channel, DevDefine.ptLimit, DevDefine.piSetReleaseTime, val, len, OpDevBase.noChecks));
-                sliderLimitRelease.SliderValueChanged += SliderLimitRelease_SliderValueChanged;
-
-
-            } else {
-                // Offline: the value is written into the design grid and then read back down.
-                UpdateDataGrid dg = new UpdateDataGrid();
-                dg.SetLimit(Channel, DevDefine.piSetReleaseTime, (float)sliderLimitRelease.SliderValue);
-                dg.Update();
-                dg.ThenByDown();
-            }
+            if (CSysMess.CurMess == null || Channel == null) return;
+            OpDevBase.SetRealMessView(CSysMess.CurMess.GUID, Channel, Channel, DevDefine.ptLimit, DevDefine.piSetReleaseTime, sliderLimitRelease.SliderValue);
         }
 
         /// <summary>
@@ -297,22 +210,19 @@ namespace WpfApp.Form {
         /// piSetReleaseTime; para names only the target field passed on.
         /// </summary>
         private void GetLinkInfo(string channel, string para) {
-            string[] linkChans = OpDevBase.GetLinkChans("MDP", channel);
-            int time = 0;
+            string[] linkChans = OpDevBase.GetLinkChans(DevDefine.ptLimit, channel);
+            double val = OpDevViewToGui.GetFromViewValue(channel, DevDefine.ptLimit, DevDefine.piSetReleaseTime);
             foreach (var item in linkChans) {
                 if (item == Channel)
                     continue;
-                DevMess mess = deFindMDP.BackReason(SubOut.GetParentGuid(item)).mess;
-                Param p = mess.GetPara(item, DevDefine.ptLimit, DevDefine.piSetReleaseTime);
-                OpDevViewToGui.SetParamAftReadFromDev(item, para, p, ref time, null, false);
+                OpDevBase.SetRealMessView(CSysMess.CurMess.GUID, item, item, DevDefine.ptLimit, para, val);
             }
         }
 
         private void SliderLimitRelease_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e) {
             // Only reacts once the thumb is released, so a drag sends one order instead of one per
             // step.
-            if (E_Thumb == null || E_Thumb.IsDragging == false)
-                if (reseting == false) {
+            if (reseting == false) {
                     SliderResetLine(sender, e);
                     GetLinkInfo(Channel, DevDefine.piSetReleaseTime);
                 }
@@ -348,7 +258,8 @@ namespace WpfApp.Form {
         /// ResetLine and this handler from calling each other forever.
         /// </summary>
         private void SliderLimit_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e) {
-            if (e != null && (E_Thumb == null || E_Thumb.IsDragging == false)) {
+            if (e != null && !reseting) {
+                SetLimitValue(CSysMess.CurDevRel, Channel, e.OldValue);
                 ResetLine();
             }
         }
@@ -360,29 +271,14 @@ namespace WpfApp.Form {
         /// </summary>
         public void SetLimitValue(DevRelatedInfo rel, string channel, double old) {
             try {
-                if (rel == DevRelatedInfo.Fail)
+                if (rel == null || rel.Mess == null || channel == null)
                     return;
-                if (rel.Type && rel.Mess && rel.Device) {
-                    DevInfo dev = rel.OutputDev(channel);
-                    // Walks the device tree: first child, then the child at unitChanIndex, then
-                    // its first child. Each index must exist or the catch below shows the error.
-                    DevItem dmdp = dev.DeviceList[0];
-                    DevItem dm = dmdp.DeviceList[unitChanIndex];
-                    DevItem da = dm.DeviceList[0];
-                    DevMess mess = this.deFind.BackReason(dev.GUID).mess;
-                    double target = 0;
-                    target = sliderLimit.SliderValue;//获取当前下限界面数值
-                    double val = Math.Round(target - rel.DeviceNum, halfNum, MidpointRounding.AwayFromZero);//换算到设备值
-                    val = Math.Round((double)TextToValue(val), 1, MidpointRounding.AwayFromZero);
-                    if (double.IsNaN(val)) {
-                        return;
-                    }
-                    int size = rel.LinkCount(dmdp.FeatherType);
-
-
-                    OpDevViewToGui.SetLimitDevData(dm, da, val, old);
-                    SetLimitEnable(dm, da, val);
+                double target = sliderLimit.SliderValue;//获取当前下限界面数值
+                double val = Math.Round((double)TextToValue(Math.Round(target, halfNum, MidpointRounding.AwayFromZero)), 1, MidpointRounding.AwayFromZero);//换算到设备值
+                if (double.IsNaN(val)) {
+                    return;
                 }
+                OpDevBase.SetRealMessView(rel.Mess.GUID, channel, channel, DevDefine.ptLimit, DevDefine.piLimit, val);
             } catch (Exception err) {
                 System.Windows.MessageBox.Show(err.Message);
             }
@@ -408,7 +304,7 @@ namespace WpfApp.Form {
         private void SliderLimit_ComboBoxSelectedChanaged(int idx) {
             try {
                 //值对应的索引被切换
-                SysMess.SysSet.LimitSelectIndex = idx;
+                LimitSelectIndex = idx;
 
                 // ChanType is set twice; the second assignment from chText.dict wins.
                 ChanType = Channel;
@@ -433,153 +329,23 @@ namespace WpfApp.Form {
                 ResetSliderLimitItems();
                 string target = Channel;
 
-                if (isInHadware) {
-                    myGrid.UpdateForm(devInfo, myGrid.FeatherType == FeatherType.MDP ? DevFind.DeviceIndex : -1);
-                    HideFirstLine();
-                    // Detach then attach, so repeated resets leave a single handler.
-                    myGrid.BackReason -= MyGrid_BackReason;
-                    myGrid.BackReason += MyGrid_BackReason;
+                // The channels of the device's limiter get their buttons.
+                foreach (var item in btnChanList)
+                    item.Value.Visibility = DevCmd.Row(CSysMess.CurMess, DevDefine.ptLimit, item.Key) == null ? Visibility.Hidden : Visibility.Visible;
 
-                    DevMess mess = deFind.pickMess;
-                    if (myGrid != null && mess != null) {
-                        for (int i = 0; i < myGrid.DoubleGridList.Count; i++) {
-                            Param para = myGrid.DoubleGridList[i].para.Clone();
-                            if (rel != null && rel.Count > 0)
-                                if (OpenFlag && !OpDevBase.CheckReleaceParaObj(myGrid.DoubleGridList[i].para))
-                                    continue;
-
-                            // When the current channel is L1 or R1, grid params of the opposite
-                            // side are renamed to this side before the button state is set. With
-                            // no relation the L2/R2 entries fall back to L1/R1.
-                            if (target == DevDefine.ptInputL1) {
-                                if (para.nClass == DevDefine.ptInputR2)
-                                    para.nClass = DevDefine.ptInputL2;
-                                else if (para.nClass == DevDefine.ptInputR1)
-                                    para.nClass = DevDefine.ptInputL1;
-                            } else if (target == DevDefine.ptInputR1) {
-                                if (para.nClass == DevDefine.ptInputL2)
-                                    para.nClass = DevDefine.ptInputR2;
-                                else if (para.nClass == DevDefine.ptInputL1)
-                                    para.nClass = DevDefine.ptInputR1;
-                            } else if (rel == DevRelatedInfo.Fail) {
-                                if (para.nClass == DevDefine.ptInputL2)
-                                    para.nClass = DevDefine.ptInputL1;
-                                else if (para.nClass == DevDefine.ptInputR2)
-                                    para.nClass = DevDefine.ptInputR1;
-                            }
-                            OpDevViewToGui.SetLimitButtonEnable(Channel, myGrid.DoubleGridList[i].grid, para.para, para.gNode, false);
-                        }
-
-                    }
-
-                } else {
-                    UpdateDataGrid dg = new UpdateDataGrid();
-
-                    // Offline path: the design grid is filled for the channel, and the enable
-                    // state read from it is applied without linking (chanLink false).
-                    dg.UpdateForm(gridDesign, DevDefine.piFreqRsp, target, chantype: ChanType == FeatherType.TCL ? ProductAttribute.TCLChannelStereo : null);
-
-                    if (dg.myGridList.Count > 0)
-                        gridDesign.CurrentGrid = dg.myGridList[0];
-                    dg.BackReason += Dg_BackReason;
-                    dg.ThenByDown();
-                    float val = dg.GetLimitEnable(target);
-                    SetLimitBypass(target, (uint)val, false);
-                }
-
-
-                base.EndOpate();
-
-                // Must run after EndOpate and before ResetButton, so the sliders are set while
-                // reseting is still true and do not send changes.
-                ResetSlider(deFind.pickMess, resetAmpText);
+                // The sliders are set while reseting is still true, so they do not send changes.
+                ResetSlider(CSysMess.CurMess, resetAmpText);
 
                 ResetButton();
                 reseting = false;
+                ResetLine();
             });
         }
 
-        /// <summary>
-        /// Rebuilds the release-time grid for the current channel. Returns early when Channel is
-        /// null or when the grid has no entries.
-        /// </summary>
+        /// <summary>The sliders show what the device's model holds for the channel's limiter.</summary>
         private void UpdateSliderLimit(bool resetAmpText) {
             if (Channel == null) return;
-
-            string target = Channel;
-            string single = target;
-            string parent = null;
-            int mdpIndex = 0;
-            Regex reg = null;
-            if (isInHadware) {
-                if (single.StartsWith(DevDefine.ptInput)) {
-                    switch (single[1]) {
-                        case 'L':
-                            single = DevDefine.ptInputL1;
-                            break;
-                        case 'R':
-                            single = DevDefine.ptInputR1;
-                            break;
-                        default:
-                            single = DevDefine.pt_INPUT + single[1];
-                            break;
-                    }
-                }
-                parent = SubOut.GetParentGuid(single);
-                mdpIndex = FeatherType == FeatherType.MDP ? deFind.pickMess.DeviceIndex : -1;
-                reg = new Regex("\\." + deFind.pickMess.FeatherType + "\\((\\d+)");
-            } else {
-                parent = devInfo.GUID;
-            }
-
-            UpdateDataGrid dg = new UpdateDataGrid();
-
-            dg.UpdateForm(isInHadware ? DevFind : gridDesign, DevDefine.piReleaseTime, target);
-            if (dg.Count == 0)
-                return;
-
-            if (dg.dpr.FeatherType == FeatherType.MDP) {
-                // Only when the grid has an item whose content is "Limit". If the release-time tag
-                // holds a Param that is not ChildHadware, the tag is cleared so ThenByCustom uses
-                // no tag.
-                int index = dg.myGridList.FindIndex((MyGrid g) => g.Content.ToString() == "Limit");
-                if (index > -1)//如果存在Limit项目
-                {
-                    MyGrid gp = dg.myGridList[index];
-                    int idx = 0;
-                    idx = Array.FindIndex(gp.DoubleGridList[0].para.IndexList, (int i) => i == DevDefine.piReleaseTime);
-                    var tag = gp.DoubleGridList[0].para.Tag;
-                    if (tag is Array ts) {
-                        if (ts.Length > idx) {
-                            object o = ts.GetValue(idx);
-                            if (o is Array os) {
-                                if (os.GetValue(0) is Param p) {
-                                    if (!p.ChildHadware)
-                                        tag = null;
-                                }
-                            }
-                        }
-                    }
-                    dg.ThenByCustom(DevDefine.ptLimit, tag: tag);
-                    // Per-device rows are added only when no MDP device is picked (DeviceIndex
-                    // -1), or when the setting asks for the MDP grid only.
-                    if (deFind.pickMess.DeviceIndex == -1 || WpfApp.SystemSet.SysMess.SysSet.OnlyUpdateMDPGrid == 1)
-                        dg.ThenByDevice();
-                }
-                else//反之
-                    dg.ReceiveByThenByUpdateContent(DevDefine.piReleaseTime);
-                       
-            } else {
-                dg.ReceiveByThenByUpdateContent(DevDefine.piReleaseTime);
-            }
-
-            int mdp = -1;
-            if (deFind != null && deFind.pickMess != null)
-                mdp = deFind.pickMess.DeviceIndex;
-
-            SetLimitValue(dg, target, mdp);
-            dg.BackReason -= Dg_BackReason;
-            dg.BackReason += Dg_BackReason;
+            ResetSlider(CSysMess.CurMess, resetAmpText);
         }
 
         protected override void OnDMChanged(string guid, DevRelatedInfo rel, DevMess mess) {
@@ -592,106 +358,18 @@ namespace WpfApp.Form {
         /// </summary>
         public void ResetSlider( DevMess mess, bool resetAmpText) {
             try {
-                if (mess.FeatherType == FeatherType.TCL && (mess.deviceType.ContainStr(ProductAttribute.TCLTypeMono) || mess.deviceType == FeatherType.TDM))//不支持
-                {
-                    //隐藏UI
-                    sliderLimit.Enable = false;
-                    sliderLimitRelease.Enable = false;
-                    myGrid.Visibility = Visibility.Hidden;
-                    chart.Visibility = Visibility.Hidden;
+                if (Channel == null)
                     return;
-                }
-                else {
-                    btnLimitEnable.IsEnabled = true;
-                    sliderLimit.Enable = true;
-                    sliderLimitRelease.Enable = true;
-                    myGrid.Visibility = Visibility.Visible;
-                    chart.Visibility = Visibility.Visible;
-                }
-
-                double val;
-                UpdateSliderLimit(resetAmpText);
-                val = ValueToText((double)(decimal)Channel[DevDefine.piLimitMin]);
-                // SliderLargeChange is set to the same value as the minimum.
-                sliderLimit.SliderMinimum = sliderLimit.SliderLargeChange = (val);
-                // Chart slots 2 and 3 and the X of points 0 and 1 follow the slider minimum, so
-                // the curve cannot be dragged below it.
-                if (chart != null) {
-                    chart.ArrayMin[2] = sliderLimit.SliderMinimum;
-                    chart.ArrayMin[3] = sliderLimit.SliderMinimum;
-                    chart.ArrayPoint[0].X = sliderLimit.SliderMinimum;
-                    chart.ArrayPoint[1].X = sliderLimit.SliderMinimum;
-                }
-                // Values are only reloaded outside a reset, unless the caller asks for it with
-                // resetAmpText.
-                if (reseting == false || resetAmpText) {
-                    ResetSliderValue(mess);
-                    ResetLine();
-                }
+                GetLimitValue(Channel, unit, out double min, out double max);
+                sliderLimit.Minimum = min;
+                sliderLimit.Maximum = max;
+                // Chart slots 2 and 3 follow the slider minimum, so the curve cannot be dragged below it.
+                chart.ArrayMin[2] = min;
+                chart.ArrayMin[3] = min;
+                sliderLimit.SliderValue = ValueToText(OpDevViewToGui.GetFromViewValue(Channel, DevDefine.ptLimit, DevDefine.piLimit));
+                sliderLimitRelease.SliderValue = OpDevViewToGui.GetFromViewValue(Channel, DevDefine.ptLimit, DevDefine.piSetReleaseTime);
+                sliderLimit.TB.ToolTip = string.Format("max {0}{1}", max, unit);
             } catch { }
-        }
-        public void ResetSliderValue(DevMess mess) {
-            if (myGrid.DoubleGridList.Count == 0)
-                return;
-            
-            Param param = myGrid.DoubleGridList[0].para;
-            DevDefine.DM dm = DevMess.GetDictionary(mess.deviceType, false);
-            double val;
-            string sign = null;
-#pragma warning disable
-            double gNode = (double)param.gNode;
-            // BK10 devices: if the key ends in "31" or there is no gNode, the channel limit is
-            // used; otherwise the stored node value is used.
-            if (mess != null && mess.deviceType.EndsWith(FeatherType.BK10)) {
-                if (OpenFlag) {
-                    if (param.gListKey.EndsWith("31") || param.gNode == null)
-                        val = ValueToText((double)(decimal)Channel[DevDefine.piLimit]);
-                    else
-#pragma warning restore CS0253 // 可能非有意的引用比较: 左侧为 "object"，右侧为 "decimal"
-                        if (param.gNode == (decimal)Channel[DevDefine.piLimit])
-                            val = ValueToText(Channel.PiValue(this.Device.DeviceIndex, DevDefine.piLimit));
-                        else
-                            return;
-                } else {
-                    if (param.gListKey.EndsWith("31") || param.gNode == null)
-                        val = ValueToText((double)(decimal)Channel[DevDefine.piLimit]);
-                    else
-                        val = gNode;
-                }
-            } else {
-                val = ValueToText(gNode);
-                if (unit == chText.dB) {
-                    sliderLimit.TB.ToolTip = string.Format("max {0}dB", (double)(decimal)Channel[DevDefine.ptLimit, DevDefine.piLimitMax] - (dm.rangeNum - 1));
-                }
-            }
-            // Detached so setting the value does not redraw or send; attached again at the end of
-            // the method.
-            sliderLimit.SliderValueChanged -= SliderLimit_SliderValueChanged;
-            sliderLimit.SliderValue = (val);
-#pragma warning restore 
-            // sign is always null here, so in dB the text becomes the value to one decimal place,
-            // with "dBu" for ADEA and "dB" for others.
-            if (unit == chText.dB && sign == null) {
-                sign = val.ToString("f1");
-                if (mess.deviceType == FeatherType.ADEA)
-                    sign += "dBu";
-                else
-                    sign += "dB";
-            }
-            if (isInHadware) {
-                sliderLimit.TB.Text = sign;
-                SelectText(sliderLimit.TB);
-            }
-            sliderLimit.TB.ToolTip = string.Format("max {0}{1}", (double)(decimal)Channel[DevDefine.piLimitMax], unit);
-
-            val = OpDevViewToGui.GetFromViewValue(Channel, DevDefine.ptLimit, DevDefine.piSetReleaseTime);
-            sliderLimitRelease.SliderValue = val;
-            ResetLine();
-
-            sliderLimit.SliderValueChanged += SliderLimit_SliderValueChanged;
-            if(isInHadware)
-                OpDevViewToView.SetDataGridLimitRelCommand(sliderLimitRelease.TB);
-
         }
 
         /// <summary>
@@ -702,7 +380,7 @@ namespace WpfApp.Form {
         public void ResetComboBox()
         {
             int max = unitList.Count;
-            int idx = (int)(SysMess.SysSet.LimitSelectIndex % max);
+            int idx = LimitSelectIndex % max;
             sliderLimit.ComboBox.SelectedIndex = idx;
             sliderLimit.ComboBox.SelectionChanged -= new SelectionChangedEventHandler(ComboBox_SelectionChanged);
             sliderLimit.ComboBox.SelectionChanged += new SelectionChangedEventHandler(ComboBox_SelectionChanged);
@@ -719,9 +397,23 @@ namespace WpfApp.Form {
 
         public void ResetButton() {
 
-            btnLimitEnable.IChecked = (decimal)Channel[DevDefine.piLimitEnable] != 0;
-            if (isInHadware && btnLimitEnable.Enable)
-                OpDevViewToView.SetDataGridLimitCommandCancel(btnLimitEnable);
+            // Checked while the limiter runs (Bypass 0).
+            btnLimitEnable.IChecked = OpDevViewToGui.GetFromViewValue(Channel, DevDefine.ptLimit, DevDefine.piViaEC) == 0;
+        }
+
+        private void ComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e) {
+            unit = (string)sliderLimit.ComboBox.SelectedItem;
+        }
+
+        /// <summary>The button of the channel the page shows: btnLimit takes its channel's text, the others are unselected.</summary>
+        private SelectableButton SelectedButton {
+            set {
+                foreach (var item in btnChanList)
+                    item.Value.IsSelected = false;
+                btnLimit.Content = chanList[btnChanList.First(b => b.Value == value).Key];
+                ChanType = chText.dict[btnLimit.Content.ToString()];
+                ResetUI(false);
+            }
         }
 
         /// <summary>
@@ -731,27 +423,10 @@ namespace WpfApp.Form {
         private void ResetLine() {
             if (reseting)
                 return;
-            if (!isInHadware) {
-                OpDevViewToView.ResetPointsCutlineGUI(chart, sliderLimit.SliderValue,
-                    (sliderLimit.SliderValue + ValueToText((double)(decimal)Channel[DevDefine.piLimitMax]) - (double)(decimal)Channel[DevDefine.piLimitMin]),
-                    sliderLimitRelease.SliderValue, 0, 0, Channel);
-            }
-            if (myGrid.Visibility == Visibility.Visible) {
-
-                if (myGrid.DoubleGridList.Count == 0) {
-                    chart.Visibility = Visibility.Hidden;
-                } else {
-                    chart.Visibility = Visibility.Visible;
-                    btnLimitEnable.Enable = true;
-
-                    // Passes null args, which SliderLimit_SliderValueChanged ignores.
-                    SliderLimit_SliderValueChanged(null, null);
-                }
-            }
+            // Point 0 is the limit level; above it the output stays flat up to the right edge.
+            double lim = sliderLimit.SliderValue;
+            chart.SetPoints(new Point[] { new Point(lim, lim), new Point(chart.Range[1], lim) });
         }
-
-
-
 
         /// <summary>
         /// IChecked true sends 1. In the hardware path, the bypass is only set when it differs from
@@ -759,86 +434,25 @@ namespace WpfApp.Form {
         /// the cast.
         /// </summary>
         private void btnLimitEnable_Click(object sender, RoutedEventArgs e) {
-            if (OpenFlag) {
-                bool on = btnLimitEnable.IChecked;//true关
-                uint num;
-                if (on) {
-                    num = 1;
-                } else {
-                    num = 0;
-                }
-                SetLimitBypass(this.Channel, num);
-            } else {
-                if (isInHadware) {
-                    UpdateDataGrid dg = new UpdateDataGrid();
-                    dg.UpdateForm(DevFind, DevDefine.piFreqRsp);
-                    dg.ThenByDown();
-                    //判断当前Channel
-                    string guid = SubOut.GetParentGuid(Channel);
-                    DevMess mess = this.deFind.BackReason(guid).mess;
-                    object param = mess.GetParamValue(Channel, DevDefine.ptLimit, DevDefine.piLimitEnable);
-                    int len = 80;
-                    string single = Channel;
-                    if (mess.FeatherType == FeatherType.MDP)
-                    {
-                        if (single.StartsWith(DevDefine.ptInput)) {
-                            switch (single[1]) {
-                                case 'L':
-                                    single = DevDefine.ptInputL1;
-                                    break;
-                                case 'R':
-                                    single = DevDefine.ptInputR1;
-                                    break;
-                                default:
-                                    single = DevDefine.pt_INPUT + single[1];
-                                    break;
-                            }
-                        }
-                    }
-                    param = mess.GetParamValue(single, Channel, DevDefine.ptLimit, DevDefine.piLimitEnable);
-                    if (param == null) {
-                        param = mess.GetParamValue(single, DevDefine.ptLimit, DevDefine.piLimitEnable);
-                        if (param == null)
-                            len = 20;
-                    } else {
-                        len = 1000;
-                        if (param is Array array) {//如果有MDP，为array
-                            if (array.GetValue(mess.DeviceIndex) is Param param2)
-                                param = param2.paramValue;
-                        } else if (param is Param param3)
-                            param = param3.paramValue;
-                    }
-                    uint val = btnLimitEnable.IChecked == true ? 1U : 0U;
-                    if ((decimal)param != val) {
-                        SetLimitBypass(Channel, val);
-                    }
-
-                } else {
-                    UpdateDataGrid dg = new UpdateDataGrid();
-                    dg.SetLimit(Channel, DevDefine.piLimitEnable, btnLimitEnable.IChecked == true ? 1f : 0f);
-                    dg.Update();
-                    SetLimitBypass(Channel, btnLimitEnable.IChecked == true ? 1U : 0U);//本身联动
-                }
-            }
+            if (CSysMess.CurMess == null || Channel == null)
+                return;
+            // A checked button (limiter running) sends 1 (bypass), an unchecked one 0.
+            SetLimitBypass(this.Channel, btnLimitEnable.IChecked ? 1U : 0U);
         }
 
 
         /// <summary>
-        /// A value of 0 unchecks the button. Offline, the view command is sent as well. Linking is
-        /// skipped when chanLink is false, as ResetUI does to avoid echoing.
+        /// A value of 0 (running) checks the button, 1 (bypassed) unchecks it.
         /// </summary>
         public void SetLimitBypass(string outchannel, uint val, bool chanLink = true) {
             try {
                 string channel = outchannel;
                 bool b = val == 0U;
-                if(!isInHadware)
-                    OpDevViewToView.SetLimitCommand(channel, val);
+                OpDevViewToView.SetLimitCommand(channel, val);
 
-                btnLimitEnable.IChecked = !b;
+                btnLimitEnable.IChecked = b;
 
                 ResetLine();
-                if (chanLink && btnLimitEnable.Enable)
-                    OpDevViewToView.SetDataGridLimitCommandCancel(btnLimitEnable);
 
             } catch (Exception err) {
                 System.Windows.MessageBox.Show(DevOperate.OpDevBase.DevErrInfo + err.Message, "SetComressBypass");
@@ -853,30 +467,11 @@ namespace WpfApp.Form {
             try {
                 double val;
                 if (idx == 0 || idx == 1) {
-                    val = ((int)pos.X);
-                    double minus;
-                    OpDevViewToGui.SaveViewInformal(Channel, DevDefine.piLimit, out minus);
-                    if(minus != val)
-                        OpDevViewToGui.SaveViewInformal(Channel, DevDefine.piLimit, out val);
-                    // A dummy FBA message is passed so ResetSliderValue takes the non-BK10 branch.
-                    ResetSliderValue(new DevMess() { deviceType = FeatherType.FBA });
-                    string single = Channel;
-                    UpdateDataGrid dg = new UpdateDataGrid();
-                    dg.UpdateForm(gridDesign, DevDefine.piFreqRsp, single, chantype: ChanType == FeatherType.TCL ? ProductAttribute.TCLChannelStereo : null);
-
-                    dg.ThenByCustom(DevDefine.ptLimit, DevDefine.piLimitMax, tag: Device.Basic.Channel.LimitMaxIsCanvas);
-                    List<Pm> pms = OpDevViewToGui.SetDeviceLimitMax(Channel, out minus, null);
-                    dg.SetLimit(DevDefine.ptLimit, DevDefine.piLimitMax, "f0", "", ((int)minus).ToString(), null);
-                    dg.Update();
-                    dg.UpdateMaxByDown();
+                    // The slider's handler sends the new limit level.
+                    sliderLimit.SliderValue = (int)pos.X;
                 }
                 else {
-                    val = (pos.X);
-                    double minus;
-                    OpDevViewToGui.SetReal(Channel, DevDefine.piSetReleaseTime, out minus);
-                    if (minus != val)
-                        OpDevViewToGui.SetReal(Channel, DevDefine.piSetReleaseTime, out val, true);
-                    sliderLimitRelease.SliderValue = val;
+                    sliderLimitRelease.SliderValue = pos.X;
                 }
             } catch {
             }
@@ -911,7 +506,7 @@ namespace WpfApp.Form {
             if (e.Key.ToString().Contains("Back") || e.Key == Key.Delete)
                 e.Handled = false;
             else
-                e.Handled = !OpDevBase.DB_IsNumberKey(e.Key);
+                e.Handled = !((e.Key >= Key.D0 && e.Key <= Key.D9) || (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9) || e.Key == Key.OemPeriod || e.Key == Key.Decimal || e.Key == Key.OemMinus || e.Key == Key.Subtract);
         }
 
         private void tbxHighR_KeyDown(object sender, KeyEventArgs e) {
@@ -924,13 +519,7 @@ namespace WpfApp.Form {
         }
 
         private void SelectableButton_Click(object sender, RoutedEventArgs e) {
-            if (isInHadware)
-            {
-                if ((sender as SelectableButton).Content.ToString() != btnChanList[Channel].Content.ToString())
-                    (sender as SelectableButton).IsSelected = false;
-            }
-            else
-                this.SelectedButton = (sender as SelectableButton);
+            this.SelectedButton = (sender as SelectableButton);
             btnChanList[Channel].IsSelected = true;
         }
     }

@@ -28,9 +28,68 @@ namespace DevProperty
 
 namespace DevOperate
 {
+    /// <summary>A converted level: dB and dBu both hold the result of the conversion that made it.</summary>
+    public struct LevelValue
+    {
+        public double dB;
+        public double dBu;
+
+        public LevelValue(double value)
+        {
+            dB = dBu = value;
+        }
+    }
+
     public static class OpDevBase
     {
         public static string DevErrInfo = "Device error: ";
+
+        /// <summary>The voltage of 0 dBu; the limiter's level (dB) is in dBu.</summary>
+        private const double DBuVolts = 0.775;
+
+        /// <summary>dBu to the device's dB (the same scale); volts is the level's voltage.</summary>
+        public static LevelValue DBuToDB(double dBu, out double volts)
+        {
+            volts = DBuToV(dBu).dBu;
+            return new LevelValue(dBu);
+        }
+
+        /// <summary>dBV (dB re 1 V) to dBu.</summary>
+        public static LevelValue DBToDBu(double dBV)
+        {
+            return VToDBu(Math.Pow(10, dBV / 20));
+        }
+
+        /// <summary>dBu to dBV.</summary>
+        public static LevelValue DBToDBuV(double dBu)
+        {
+            return new LevelValue(20 * Math.Log10(DBuToV(dBu).dBu));
+        }
+
+        /// <summary>dBu to volts.</summary>
+        public static LevelValue DBuToV(double dBu)
+        {
+            return new LevelValue(DBuVolts * Math.Pow(10, dBu / 20));
+        }
+
+        /// <summary>Volts to dBu.</summary>
+        public static LevelValue VToDBu(double volts)
+        {
+            return new LevelValue(20 * Math.Log10(volts / DBuVolts));
+        }
+
+        /// <summary>dBu to the power (mW) it gives into ohms.</summary>
+        public static LevelValue DBuToW(double dBu, double ohms)
+        {
+            double v = DBuToV(dBu).dBu;
+            return new LevelValue(v * v / ohms * 1000);
+        }
+
+        /// <summary>A power (mW) into ohms to dBu.</summary>
+        public static LevelValue WToDBu(double mW, double ohms)
+        {
+            return VToDBu(Math.Sqrt(mW / 1000 * ohms));
+        }
 
         /// <summary>Sets field pi of the channel's pt block (LIMIT, COMP) of device guid and sends the block.</summary>
         public static bool SetRealMessView(string guid, string single, string channel, string pt, string pi, object val)
@@ -80,6 +139,12 @@ namespace DevOperate
     /// <summary>The on-off of the compressor and limiter of a channel of the current device.</summary>
     public static class OpDevViewToView
     {
+        /// <summary>Bypasses (1) or runs (0) the channel's limiter.</summary>
+        public static bool SetLimitCommand(string channel, uint val)
+        {
+            return DevCmd.SetValue(CSysMess.CurMess, DevProperty.DevDefine.ptLimit, channel, DevProperty.DevDefine.piViaEC, val);
+        }
+
         /// <summary>Bypasses (1) or runs (0) the channel's compressor.</summary>
         public static bool SetCompres(string chantype, string channel, uint val)
         {
