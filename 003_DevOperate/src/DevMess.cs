@@ -25,6 +25,13 @@ namespace DevOperate
         public MessageObjs.DevMessType MessType;
         /// <summary>The same value as GUID.</summary>
         public string Guid { get { return GUID; } }
+        /// <summary>The networked path devices by GUID (none are found on this product line: the AGC page then links no channels).</summary>
+        public static Dictionary<string, PathDevice> DevList = new Dictionary<string, PathDevice>();
+        /// <summary>The AGC on-off of the receive and transmit paths when no path device is known.</summary>
+        public static bool DanteRxBypass, DanteTxBypass;
+        /// <summary>The channel names of the inputs and outputs by their colour (button text).</summary>
+        public static Dictionary<string, string> InputchannelDictionary = new Dictionary<string, string>();
+        public static Dictionary<string, string> OutputchannelDictionary = new Dictionary<string, string>();
         /// <summary>The device's name (its DevRelatedInfo's DeviceName).</summary>
         public string DevName { get { return CSysMess.GuidAndDevRel.TryGetValue(GUID ?? "", out DevRelatedInfo rel) ? rel.DeviceName ?? "" : ""; } }
         /// <summary>The control chip the channel controls address (a device here has one).</summary>

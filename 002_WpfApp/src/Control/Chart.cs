@@ -19,6 +19,12 @@ namespace WpfApp.Control
     /// user drags a handle within Range and not left of ArrayMin[idx], and PointMoved reports it.
     /// A vertical marker shows the measured level DrcRmsValue while DrcRmsIsVisibility is Visible.
     /// </summary>
+    /// <summary>How an added line runs: Parallel a level line at its end value (or its function), XAxis its function over X.</summary>
+    public enum ChartLineOrientation { Parallel, XAxis }
+
+    /// <summary>The pen styles of added lines.</summary>
+    public enum LineBrushStyle { BrushStyle7, BrushStyle16, BrushStyle17 }
+
     public class Chart : FrameworkElement
     {
         private const double HandleRadius = 5;
@@ -52,6 +58,32 @@ namespace WpfApp.Control
 
         /// <summary>Which of the chart's layers the page shows.</summary>
         public bool[] AutoLayers { get; } = new bool[5];
+
+        private readonly System.Collections.Generic.List<Tuple<Func<Point, double>, Color, double, double, LineBrushStyle>> lines =
+            new System.Collections.Generic.List<Tuple<Func<Point, double>, Color, double, double, LineBrushStyle>>();
+
+        /// <summary>Removes the added lines.</summary>
+        public void ClearLines()
+        {
+            lines.Clear();
+            InvalidateVisual();
+        }
+
+        /// <summary>
+        /// Adds a line: y = f(x) over the X range, or without f a level line at y1; from x = x0 on (Parallel lines
+        /// run across the whole range). Returns the index of the line.
+        /// </summary>
+        public int AddLine(Func<Point, double> f, Color color, double width, double x0, double y1, ChartLineOrientation orientation, int count, LineBrushStyle style, object tag)
+        {
+            lines.Add(Tuple.Create(f ?? (p => y1), color, width, orientation == ChartLineOrientation.XAxis ? x0 : range[0], style));
+            InvalidateVisual();
+            return lines.Count - 1;
+        }
+
+        public int AddLine(Func<Point, double> f, Color color, double width, double x0, double y1, ChartLineOrientation orientation, LineBrushStyle style)
+        {
+            return AddLine(f, color, width, x0, y1, orientation, 1, style, null);
+        }
 
         /// <summary>The output channel the chart's curve belongs to.</summary>
         public string CurOutput { get; set; }
@@ -146,6 +178,15 @@ namespace WpfApp.Control
             {
                 double py = ChartScale.ToPixel(y, range[2], range[3], ActualHeight, true);
                 dc.DrawLine(axis, new Point(0, py), new Point(ActualWidth, py));
+            }
+            foreach (var l in lines)
+            {
+                Pen pen = new Pen(new SolidColorBrush(l.Item2), l.Item3);
+                if (l.Item5 != LineBrushStyle.BrushStyle7)
+                    pen.DashStyle = DashStyles.Dash;
+                double step = (range[1] - l.Item4) / 50;
+                for (double x = Math.Max(l.Item4, range[0]); step > 0 && x + step <= range[1]; x += step)
+                    dc.DrawLine(pen, ToPixel(new Point(x, l.Item1(new Point(x, 0)))), ToPixel(new Point(x + step, l.Item1(new Point(x + step, 0)))));
             }
             Pen curve = new Pen(Brushes.Orange, 2);
             for (int i = 1; i < shown; i++)

@@ -24,29 +24,6 @@ namespace WpfApp.Form
     public partial class FrmAGC : FrmBase
     {
         /// <summary>
-        /// Named controls are looked up lazily from the visual tree on first use and cached in
-        /// these backing fields; each lookup runs once per page instance.
-        /// </summary>
-        private SelectableButton _btnAGCEnable;
-        private TextSlider _sliderTargetThrd;
-        private TextSlider _sliderRatio;
-        private TextSlider _sliderAttackThrd;
-        private TextSlider _sliderRelease;
-        private TextSlider _sliderAttack;
-        private Chart _chart;
-        private Grid _gridAGC;
-        private MyGrid _myGrid;
-        private MyGrid myGrid => _myGrid ?? (MyGrid)(_myGrid = this.GetVisualChild<MyGrid>("myGrid"));
-        private SelectableButton btnAGCEnable => _btnAGCEnable ?? (SelectableButton)(_btnAGCEnable = this.GetVisualChild<SelectableButton>("btnAGCEnable"));
-        private TextSlider sliderAttack => _sliderAttack ?? (TextSlider)(_sliderAttack = this.GetVisualChild<TextSlider>("sliderAttack"));
-        private TextSlider sliderRatio => _sliderRatio ?? (TextSlider)(_sliderRatio = this.GetVisualChild<TextSlider>("sliderRatio"));
-        private TextSlider sliderAttackThrd => _sliderAttackThrd ?? (TextSlider)(_sliderAttackThrd = this.GetVisualChild<TextSlider>("sliderAttackThrd"));
-        private TextSlider sliderTargetThrd => _sliderTargetThrd ?? (TextSlider)(_sliderTargetThrd = this.GetVisualChild<TextSlider>("sliderTargetThrd"));
-        private TextSlider sliderRelease => _sliderRelease ?? (TextSlider)(_sliderRelease = this.GetVisualChild<TextSlider>("sliderRelease"));
-        private Grid gridAGC => _gridAGC ?? (Grid)(_gridAGC = this.GetVisualChild<Grid>("gridAGC"));
-        private Chart chart => _chart ?? (Chart)(_chart = this.GetVisualChild<Chart>("chart"));
-
-        /// <summary>
         /// Channel buttons keyed by names such as "in0" and "in1"; several members index "in0" and
         /// "in1" directly, so both keys must be present before those members run.
         /// </summary>
@@ -55,6 +32,13 @@ namespace WpfApp.Form
         public FrmAGC()
         {
             InitializeComponent();
+            btnChanList.Add("in0", in0);
+            btnChanList.Add("in1", in1);
+            ChannelType = "in";
+            minValue = -120;
+            maxValue = 0;
+            thrdRange = new Dictionary<string, decimal[]> { { ChannelType, new decimal[] { -120, 0, -120, 0 } } };
+            this.IsVisibleChanged += FrmAGC_IsVisibleChanged;
         }
         /// <summary>
         /// Every time the page becomes visible the selection is reset to "in0", so the chosen
@@ -72,6 +56,8 @@ namespace WpfApp.Form
                     item.Value.IsSelected = false;
                 }
                 btnChanList["in0"].IsSelected = true;
+                // Without a path device's link table the sliders act on the selected channel.
+                linkChans = new string[] { Channel, Channel, Channel };
             }
         }
 
@@ -95,7 +81,7 @@ namespace WpfApp.Form
                     if (item.Value.IsSelected)
                         return item.Key;
                 }
-                throw new Exception(CInvariant.Factory(SR.GetString(SRID.Gain_Channel), " no select"));
+                throw new Exception("Channel no select");
             }
         }
 
@@ -264,8 +250,8 @@ namespace WpfApp.Form
         /// </summary>
         private void SliderTargetThrd_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            // The sender is cast to SelectableButton; a sender of any other type throws here.
-            SelectableButton button = (SelectableButton)sender;
+            // The sender is the slider that changed.
+            TextSlider button = (TextSlider)sender;
             string curValue = button.SliderValue.ToString(sliderTargetThrd.Format);
             if (this.thrdRange.ContainsKey(ChannelType))
             {
@@ -276,7 +262,7 @@ namespace WpfApp.Form
 
         private void SliderAttack_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            SelectableButton button = (SelectableButton)sender;
+            TextSlider button = (TextSlider)sender;
             string curValue = button.SliderValue.ToString(sliderAttack.Format);
             if (this.thrdRange.ContainsKey(ChannelType))
             {
@@ -287,7 +273,7 @@ namespace WpfApp.Form
 
         private void SliderRelease_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            SelectableButton button = (SelectableButton)sender;
+            TextSlider button = (TextSlider)sender;
             string curValue = button.SliderValue.ToString(sliderRelease.Format);
             if (this.thrdRange.ContainsKey(ChannelType))
             {
@@ -298,7 +284,7 @@ namespace WpfApp.Form
 
         private void SliderRatio_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            SelectableButton button = (SelectableButton)sender;
+            TextSlider button = (TextSlider)sender;
             string curValue = button.SliderValue.ToString(sliderRatio.Format);
             if (this.thrdRange.ContainsKey(ChannelType))
             {
@@ -309,7 +295,7 @@ namespace WpfApp.Form
 
         private void SliderAttackThrd_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            SelectableButton button = (SelectableButton)sender;
+            TextSlider button = (TextSlider)sender;
             string curValue = button.SliderValue.ToString(sliderAttackThrd.Format);
             if (this.thrdRange.ContainsKey(ChannelType))
             {
@@ -467,6 +453,9 @@ namespace WpfApp.Form
             }
             else
             {
+                foreach (var item in btnChanList)
+                    item.Value.IsSelected = item.Value == selectBtn;
+                linkChans = new string[] { Channel, Channel, Channel };
                 sliderRelease.lostFocusHandle();
                 sliderRelease.SetTextValue(double.Parse(Coefficient_CalculateCal(36, GetThrdValue("Release Time", (4, true)))));
                 sliderAttack.lostFocusHandle();
