@@ -188,6 +188,9 @@ namespace WpfApp.Form
 
         protected override void OnInChannelChanged()
         {
+            // The picked input ("IN2", "CH2") becomes the grid's current input.
+            if (InChannel != null && int.TryParse(new string(InChannel.Where(char.IsDigit).ToArray()), out int ch))
+                this.myGrid.CurrentInChanel = ch;
             OnDMChanged(null, null, CSysMess.CurMess);
         }
 
