@@ -47,5 +47,18 @@ namespace DevOperate
         public Dictionary<string, ProMixer> InputMixerMap { get { return MatrixInfo.MixerMap(this, 0); } }
         public Dictionary<string, ProMixer> ProcFrgPaMixerMap { get { return MatrixInfo.MixerMap(this, 1); } }
         public Dictionary<string, ProMixer> ProcFrgMixerMap { get { return MatrixInfo.MixerMap(this, 2); } }
+        /// <summary>The networked path devices by GUID (none are found on this product line: the AGC page then links no channels).</summary>
+        public static Dictionary<string, PathDevice> DevList = new Dictionary<string, PathDevice>();
+        /// <summary>The AGC on-off of the receive and transmit paths when no path device is known.</summary>
+        public static bool DanteRxBypass, DanteTxBypass;
+        /// <summary>The channel names of the inputs and outputs by their colour (button text).</summary>
+        public static Dictionary<string, string> InputchannelDictionary = new Dictionary<string, string>();
+        public static Dictionary<string, string> OutputchannelDictionary = new Dictionary<string, string>();
+        /// <summary>The device's name (its DevRelatedInfo's DeviceName).</summary>
+        public string DevName { get { return CSysMess.GuidAndDevRel.TryGetValue(GUID ?? "", out DevRelatedInfo rel) ? rel.DeviceName ?? "" : ""; } }
+        /// <summary>The control chip the channel controls address (a device here has one).</summary>
+        public uint CtrChipID = 1;
+        /// <summary>The number of input channels (GAIN rows of the inputs).</summary>
+        public uint ChannelNum { get { return CSysMess.ModuleDt.TryGetValue((uint)ModelNo, out var rows) ? (uint)rows.Count(r => r.module == "GAIN" && r.channel.StartsWith("IN")) : 0; } }
     }
 }
