@@ -539,6 +539,12 @@ namespace WpfApp.Form
         }
         private void btnPresent_Click(object sender, RoutedEventArgs e)
         {
+            // the presets of the current channel; a preset saved or used redraws the page from the model
+            if (CurChan == null)
+                return;
+            var frm = new SubForm.FrmEQPresent(CurChan) { Owner = Window.GetWindow(this) };
+            frm.LoadPresent += (s, a) => ResetEQ();
+            frm.ShowDialog();
         }
         private void btnView_Click(object sender, RoutedEventArgs e)
         {

@@ -11,5 +11,13 @@ namespace WpfApp.Operation
         {
             return null;
         }
+
+        /// <summary>
+        /// Shows a message box with the caption over the element's window.
+        /// </summary>
+        public static void MyMessageShow(this FrameworkElement element, string caption, string text)
+        {
+            MessageBox.Show(Window.GetWindow(element), text, caption);
+        }
     }
 }

@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using WpfApp.Operation;
 using WpfApp.Control;
+using DevOperate;
+using DataFormat = WpfApp.Operation.DataFormat;
 
 namespace WpfApp.Form.SubForm {
     /// <summary>
@@ -29,9 +32,30 @@ namespace WpfApp.Form.SubForm {
         /// <summary>
         /// 应用显示”正在使用“的字样
         /// </summary>
-        public Brush usingBrush => (Brush)App.Current.FindResource("BrushYellow");
+        public Brush usingBrush => (Brush)Application.Current.FindResource("BrushYellow");
 
         Queue<object> _tempDic;
+
+        /// <summary>
+        /// The preset slots of a channel in the list
+        /// </summary>
+        const int PresetCount = 10;
+
+        /// <summary>
+        /// The file of preset idx (from 1) of the channel
+        /// </summary>
+        string PresetFile(int idx) => AppData.Preset_path + string.Format(@"{0}Preset_EQ{1}.bin", Channel, idx);
+
+        /// <summary>
+        /// Lists the slots: the name of the preset saved there, "-" when none is
+        /// </summary>
+        void ListPresets() {
+            int sel = lstBox.SelectedIndex;
+            lstBox.Items.Clear();
+            for (int i = 1; i <= PresetCount; i++)
+                lstBox.Items.Add(File.Exists(PresetFile(i)) ? PersistenceProxy.Load<PresetXML>(PresetFile(i), false).Name : "-");
+            lstBox.SelectedIndex = sel;
+        }
 
 
         /// <summary>
@@ -80,17 +104,17 @@ namespace WpfApp.Form.SubForm {
             if (rtn == 0) {
 
                 Queue<object> queue = Operation.DataCacheManager.GetInstance().GetCache<Queue<object>>(Operation.DataCacheManager.EQPresent);
-                if (queue != null && queue.Count > 0) {
-
-                    //保存新的预置文件，并绑定对应数据
-                    string txt = AppData.Preset_path + string.Format(@"{0}Preset_EQ{1}.bin", Channel, idx);
-                    // With a non-empty cache, SavePresent only renames the head entry when its
-                    // path equals this file, so the queue is dequeued here only after that match.
-                    var rtnn = SavePresent(idx, "Preset " + idx, false, txt);
-                    if (rtnn == "OK") {
-                        queue.Dequeue();
-                    }
+                //保存新的预置文件，并绑定对应数据
+                string txt = PresetFile(idx);
+                // the channel's EQ is written to the file first; SavePresent then caches it
+                PersistenceProxy.Save(txt, EQPartManager<BandEQ>.Read(CSysMess.CurMess, Channel, "Preset " + idx));
+                // With a non-empty cache, SavePresent only renames the head entry when its
+                // path equals this file, so the queue is dequeued here only after that match.
+                var rtnn = SavePresent(idx, "Preset " + idx, false, txt);
+                if (rtnn == "OK" && queue != null && queue.Count > 0) {
+                    queue.Dequeue();
                 }
+                ListPresets();
                 // LoadPresent is invoked without a null check, so a subscriber must be attached
                 // before Save is clicked.
                 LoadPresent(this, new EventArgs());
@@ -135,11 +159,17 @@ namespace WpfApp.Form.SubForm {
         }
 
         private void btnDelete_Click(object sender, RoutedEventArgs e) {
-            
+            if (lstBox.SelectedIndex < 0) return;
+            File.Delete(PresetFile(lstBox.SelectedIndex + 1));
+            ListPresets();
         }
 
         private void btnUse_Click(object sender, RoutedEventArgs e) {
-            
+            string file = lstBox.SelectedIndex < 0 ? null : PresetFile(lstBox.SelectedIndex + 1);
+            if (file == null || !File.Exists(file)) return;
+            // the preset's bands go to the current channel of the device; the page redraws from the model
+            EQPartManager<BandEQ>.Apply(CSysMess.CurMess, Channel, EQPartManager<BandEQ>.Convert(PersistenceProxy.Load<PresetXML>(file, false)));
+            LoadPresent(this, new EventArgs());
         }
 
         private void btnRename_Click(object sender, RoutedEventArgs e) {
@@ -155,9 +185,13 @@ namespace WpfApp.Form.SubForm {
             if (Operation.DataCacheManager.GetInstance().GetCache<string>(Operation.DataCacheManager.Language) == "繁體中文")
                 frm.MaxLength = 9;
             frm.Text = lstBox.SelectedItem.ToString();
-            // The entered name is not read back after OK; only a cancelled dialog returns early
-            // here.
             if (frm.ShowDialog() != true) return;
+            string file = PresetFile(lstBox.SelectedIndex + 1);
+            if (!File.Exists(file)) return;
+            PresetXML px = PersistenceProxy.Load<PresetXML>(file, false);
+            px.Name = frm.Text;
+            PersistenceProxy.Save(file, px);
+            ListPresets();
         }
 
         /// <summary>
@@ -166,6 +200,7 @@ namespace WpfApp.Form.SubForm {
         private void FrmWinBase_Loaded(object sender, RoutedEventArgs e) {
             string str = Operation.DataCacheManager.GetInstance().GetCache<string>(Operation.DataCacheManager.TitleName);
             if (!string.IsNullOrWhiteSpace(str)) this.Title = str;
+            ListPresets();
         }
     }
 }
