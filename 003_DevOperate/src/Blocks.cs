@@ -41,7 +41,8 @@ namespace DevOperate
     public class ProHlpf { public ushort Fc; public byte Type; public byte Slope; public byte Enable; }
     public class ProFirHlpf { public ushort Fc; public byte Type; public byte Taps; public byte Enable; }
     public class ProFirPeq { public uint Fc; public float Gain; public float Q; public byte Bypass; }
-    public class ProDeq { public uint Fc; public float Gain; public float Q; public float Threshold; public byte Bypass; }
+    /// <summary>Dynamic EQ band: Gain is its most gain; Mode and Type index the page's lists.</summary>
+    public class ProDeq { public uint Fc; public float Gain; public float Q; public float Threshold; public byte Bypass; public byte Mode; public float Ratio; public float Attack; public float Release; public byte Type; }
     /// <summary>Compressor, expander and noise gate.</summary>
     public class ProRmsDrc { public float Threshold; public float Ratio; public float Attack; public float Release; public float Gain; public byte Bypass; }
     /// <summary>Limiter (clip).</summary>

@@ -30,6 +30,7 @@ namespace WpfApp.Control
         {
             InitializeComponent();
             SetLanguage();
+            CSysMess.CurDeviceChanged += CSysMess_CurDeviceChanged;
         }
 
         public void SetLanguage()
@@ -44,6 +45,24 @@ namespace WpfApp.Control
         /// this.
         /// </summary>
         private DevMess CurMess { get => this.Tag as DevMess; }
+
+        /// <summary>
+        /// The page's bypass of the shown block (0 on, 1 bypassed)
+        /// </summary>
+        public byte PEQBypass => btnBypass.IsSelected ? (byte)1 : (byte)0;
+
+        /// <summary>
+        /// 1 while the page's channels are linked
+        /// </summary>
+        public int linkBypass { get; set; }
+
+        /// <summary>
+        /// The value boxes and the block value each shows
+        /// </summary>
+        private Dictionary<NumberTextBox, DevOperate.Tag> Boxes => new Dictionary<NumberTextBox, DevOperate.Tag> {
+            { tbxThrd, DevOperate.Tag.DEQThresholdValue }, { tbxQ, DevOperate.Tag.DEQQValue }, { tbxRatio, DevOperate.Tag.DEQRatioValue },
+            { tbxMaxGain, DevOperate.Tag.DEQGainValue }, { tbxAttack, DevOperate.Tag.DEQAttackValue }, { tbxFc, DevOperate.Tag.DEQFcValue },
+            { tbxRelease, DevOperate.Tag.DEQReleaseValue } };
         public string Channel
         {
             get;
@@ -59,13 +78,19 @@ namespace WpfApp.Control
             // The timer fires on a worker thread, so the combo boxes and bypass button are only
             // touched through the main control's dispatcher.
             GlobalData.MainControl.Dispatcher.Invoke(() => {
+                if (this.CurMess.GetTagValue(DevOperate.Tag.DEQModeValue, Channel, XH) == null) return;
+                // what is shown from the device is not sent back
+                reseting = true;
                 // Mode and type device values are used straight as combo indexes 0 to 3; a value
                 // outside that range changes the selection in a way that does not match the
                 // device.
-                this.comMode.SelectedIndex = (Byte)this.CurMess.GetTagValue(DevOperate.Tag.DEQModeValue);
-                this.comType.SelectedIndex = (Byte)this.CurMess.GetTagValue(DevOperate.Tag.DEQTypeValue);
+                this.comMode.SelectedIndex = (Byte)this.CurMess.GetTagValue(DevOperate.Tag.DEQModeValue, Channel, XH);
+                this.comType.SelectedIndex = (Byte)this.CurMess.GetTagValue(DevOperate.Tag.DEQTypeValue, Channel, XH);
                 // Any nonzero bypass byte counts as selected.
-                this.btnBypass.IsSelected = (Byte)this.CurMess.GetTagValue(DevOperate.Tag.DEQBypassValue) == 0 ? false : true;
+                this.btnBypass.IsSelected = (Byte)this.CurMess.GetTagValue(DevOperate.Tag.DEQBypassValue, Channel, XH) == 0 ? false : true;
+                foreach (var box in Boxes)
+                    box.Key.Value = Convert.ToDouble(this.CurMess.GetTagValue(box.Value, Channel, XH));
+                reseting = false;
             });
             
         }
@@ -76,28 +101,46 @@ namespace WpfApp.Control
         }
         private void CSysMess_CurDeviceChanged(string guid, DevRelatedInfo rel, DevMess dm)
         {
-
+            this.Tag = dm;
+            LoadDEQ();
         }
 
 
         #region 加载DECControl
+        /// <summary>
+        /// Asks the device for the block of the channel; the timer shows what it holds shortly after.
+        /// </summary>
         public void LoadDEQ()
         {
+            if (CurMess == null || Channel == null) return;
+            DevDEQ.Read(CurMess, Channel, XH);
+            if (updateTimer == null)
+            {
+                updateTimer = new Timer(300) { AutoReset = false };
+                updateTimer.Elapsed += UpdateTimer_Elapsed;
+            }
+            updateTimer.Stop();
+            updateTimer.Start();
         }
 
         #region 操作值的显示
         private void tbx_LostFocus(object sender, RoutedEventArgs e)
         {
+            NumberTextBox box = (NumberTextBox)sender;
+            if (!reseting && CurMess != null)
+                CurMess.SetTagValue(Boxes[box], Channel, XH, box.Value);
         }
 
         private void comMode_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-
+            if (!reseting && CurMess != null && comMode.SelectedIndex >= 0)
+                CurMess.SetTagValue(DevOperate.Tag.DEQModeValue, Channel, XH, comMode.SelectedIndex);
         }
 
         private void comType_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-
+            if (!reseting && CurMess != null && comType.SelectedIndex >= 0)
+                CurMess.SetTagValue(DevOperate.Tag.DEQTypeValue, Channel, XH, comType.SelectedIndex);
         }
 
 
@@ -109,6 +152,10 @@ namespace WpfApp.Control
 
         private void tbx_KeyDown(object sender, KeyEventArgs e)
         {
+            // Enter ends the edit: the box loses focus and its LostFocus handler sends the value
+            if (e.Key != Key.Enter) return;
+            Keyboard.ClearFocus();
+            e.Handled = true;
         }
 
         private void tbx_GotFocus(object sender, RoutedEventArgs e)
@@ -118,6 +165,9 @@ namespace WpfApp.Control
 
         private void btnBypass_Click(object sender, RoutedEventArgs e)
         {
+            btnBypass.IsSelected = !btnBypass.IsSelected;
+            if (CurMess != null)
+                CurMess.SetTagValue(DevOperate.Tag.DEQBypassValue, Channel, XH, PEQBypass);
         }
         #endregion
     }

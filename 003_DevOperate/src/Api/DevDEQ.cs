@@ -1,0 +1,52 @@
+using System.Linq;
+
+namespace DevOperate
+{
+    /// <summary>A value of a dynamic EQ block: the field between "DEQ" and "Value" of its ProDeq (DEQGainValue is the most gain).</summary>
+    public enum Tag
+    {
+        DEQModeValue, DEQThresholdValue, DEQQValue, DEQRatioValue, DEQGainValue, DEQAttackValue, DEQFcValue, DEQReleaseValue, DEQTypeValue, DEQBypassValue
+    }
+
+    /// <summary>
+    /// The dynamic EQ page's device access (G12b): the DEQ blocks of a channel are its DEQ rows in the device model,
+    /// block xh (from 0) in row order; a change goes into the block and to the device (DevCmd, PL_FUN_AM_SET), a read
+    /// asks the device for them (PL_FUN_AM_GET).
+    /// </summary>
+    public static class DevDEQ
+    {
+        /// <summary>Block xh (from 0) of the channel's DEQ rows, null when it has none.</summary>
+        private static ModIndex Row(DevMess dm, string channel, int xh)
+        {
+            ModIndex first = DevCmd.Row(dm, "DEQ", channel);
+            return first == null ? null : CSysMess.ModuleDt[(uint)dm.ModelNo].Where(r => r.module == "DEQ" && r.channel == first.channel).OrderBy(r => r.xh).ElementAtOrDefault(xh);
+        }
+
+        private static string Field(Tag tag)
+        {
+            string name = tag.ToString();
+            return name.Substring(3, name.Length - 8);
+        }
+
+        /// <summary>The value of block xh of the channel as the model holds it, null when there is no such block.</summary>
+        public static object GetTagValue(this DevMess dm, Tag tag, string channel, int xh)
+        {
+            ModIndex row = Row(dm, channel, xh);
+            return row != null && dm.Blocks.TryGetValue(row.mdindex, out object b) ? b.GetType().GetField(Field(tag)).GetValue(b) : null;
+        }
+
+        /// <summary>Sets the value in block xh of the channel and sends the block; false when there is no such block or no session.</summary>
+        public static bool SetTagValue(this DevMess dm, Tag tag, string channel, int xh, object value)
+        {
+            ModIndex row = Row(dm, channel, xh);
+            return row != null && dm.Blocks.TryGetValue(row.mdindex, out object b) && DevCmd.SetField(b, Field(tag), value) && DevCmd.SendBlock(dm, row.mdindex, b);
+        }
+
+        /// <summary>Asks the device for block xh of the channel; the answer lands in the model (DataReceive).</summary>
+        public static bool Read(DevMess dm, string channel, int xh)
+        {
+            ModIndex row = Row(dm, channel, xh);
+            return row != null && DevCmd.Send(dm.GUID, CFunIndex.PL_FUN_AM_GET, row.mdindex);
+        }
+    }
+}
