@@ -34,6 +34,13 @@ namespace DevOperate
             if (!CSysMess.ModuleDt.TryGetValue((uint)ModelNo, out List<ModIndex> rows)) return null;
             return rows.Count(r => r.module == "GAIN" && r.channel.StartsWith(dir));
         }
+        /// <summary>The sources the dynamic EQ page's buttons pick (FrmDEQ), and the Dante channel it picked last.</summary>
+        public const string AudioInChannel = "AudioIn", AnalogInChannel = "AnalogIn", DanteInChannel = "DanteIn", LocalOutChannel = "LocalOut", MonitorOutChannel = "MonitorOut", DanteOutChannel = "DanteOut";
+        public static int DanteChan;
+        /// <summary>The paths the device has (a flag per ChannelTypeInt tx/rx code); none until a device reports one.</summary>
+        public DevAuto DevAuto = new DevAuto();
+        /// <summary>Linked (a TCP session is open) or not.</summary>
+        public DevDetailType UIType { get { return TcpOpr.ditTcpObj.ContainsKey(GUID ?? "") ? DevDetailType.Dev_Connect : DevDetailType.Dev_Disconnect; } }
         /// <summary>The same value as GUID.</summary>
         public string Guid { get { return GUID; } }
         /// <summary>The root of the amplifier pages' text commands and states ("KEYROOT_COM_STANBY_SET(0x02)"): the GUID.</summary>

@@ -5,6 +5,8 @@ namespace DevOperate
     /// <summary>A found device and its link.</summary>
     public class DevRelatedInfo
     {
+        /// <summary>What a page is told instead of a device: the current device changed (PathChanged), a message of it (DevMess).</summary>
+        public static readonly DevRelatedInfo PathChanged = new DevRelatedInfo(), DevMess = new DevRelatedInfo();
         public uint ModelID;
         public string DeviceName;
         public ProductInfo Prod = new ProductInfo();

@@ -52,5 +52,25 @@ namespace DevOperate.Tests
             Assert.Equal(-20.5f, fresh.Mess.GetTagValue(Tag.DEQThresholdValue, "IN2", 2));
             Assert.Null(fresh.Mess.GetTagValue(Tag.DEQTypeValue, "OUT1", 0));
         }
+
+        [Fact]
+        public void PageTextCommandReadsTheBlocksOfItsChannel()
+        {
+            dev = new Device("DEV-29", 0, 0, 29);
+            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
+            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
+            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+            Assert.True(rel.Mess.SetTagValue(Tag.DEQQValue, "IN2", 1, 4.5));
+            ((ProDeq)rel.Mess.Blocks[22]).Q = 1;
+            // PEQ_rx0 + 1: the second channel with DEQ blocks (IN2), its three blocks
+            Assert.Equal(new[] { "IN1", "IN2" }, DevDEQ.Channels(rel.Mess));
+            Assert.Equal(3, DevDEQ.NetSend(rel.Mess, "2-" + ((int)ChannelTypeInt.PEQ_rx0 + 1)));
+            for (int i = 0; i < 50 && ((ProDeq)rel.Mess.Blocks[22]).Q != 4.5f; i++) Thread.Sleep(100);
+            Assert.Equal(4.5f, ((ProDeq)rel.Mess.Blocks[22]).Q);
+            // a code before PEQ_rx0, past the channels, or a set command reads nothing
+            Assert.Equal(0, DevDEQ.NetSend(rel.Mess, "2-30"));
+            Assert.Equal(0, DevDEQ.NetSend(rel.Mess, "2-" + ((int)ChannelTypeInt.PEQ_rx0 + 2)));
+            Assert.Equal(0, DevDEQ.NetSend(rel.Mess, "1-uint8-122-0"));
+        }
     }
 }

@@ -116,6 +116,8 @@ namespace WpfApp.Control
         public bool SliderIsMove { get; set; }
         public string Stack { get; set; }
         public bool DisableIsEnabled { get; set; }
+        /// <summary>The button's path toggle (FrmDEQ): ticked, its path is taken out.</summary>
+        public DisableToggle btnDisable { get; } = new DisableToggle();
 
         /// <summary>
         /// Background brush of the button; setting it paints the button.

@@ -10,6 +10,7 @@ using DevOperate;
 using System.Data;
 using AppHelper;
 using WpfApp.Control;
+using WpfApp.Operation;
 using Enumerable = System.Linq.Enumerable;
 using Clipboard = System.Windows.Clipboard;
 using System.IO.Ports;
@@ -21,29 +22,6 @@ namespace WpfApp.Form
     /// </summary>
     public partial class FrmDEQ : FrmBase
     {
-        private MyBothScrollViewer _msvBtn;
-        private Grid _grdDEQ;
-        private DEQControl _deq1;
-        private DEQControl _deq2;
-        private DEQControl _deq3;
-        private MyGrid _myGrid;
-
-        private MyBothScrollViewer msvBtn => _msvBtn ?? (MyBothScrollViewer)(_msvBtn = this.GetVisualChild<MyBothScrollViewer>("msvBtn"));
-        private Grid grdDEQ => _grdDEQ ?? (Grid)(_grdDEQ = this.GetVisualChild<Grid>("grdDEQ"));
-        private DEQControl deq1 => _deq1 ?? (DEQControl)(_deq1 = this.GetVisualChild<DEQControl>("deq1"));
-        private DEQControl deq2 => _deq2 ?? (DEQControl)(_deq2 = this.GetVisualChild<DEQControl>("deq2"));
-        private DEQControl deq3 => _deq3 ?? (DEQControl)(_deq3 = this.GetVisualChild<DEQControl>("deq3"));
-
-        private MyGrid myGrid => _myGrid ?? (MyGrid)(_myGrid = this.GetVisualChild<MyGrid>("myGrid"));
-
-        private SelectableButton _btnChan0;
-        private SelectableButton _btnChan1;
-        private SelectableButton _btnChan2;
-        private SelectableButton _btnChan3;
-        private SelectableButton btnChan0 => _btnChan0 ?? (SelectableButton)(_btnChan0 = this.GetVisualChild<SelectableButton>("btnChan0")); 
-        private SelectableButton btnChan1 => _btnChan1 ?? (SelectableButton)(_btnChan1 = this.GetVisualChild<SelectableButton>("btnChan1"));
-        private SelectableButton btnChan2 => _btnChan2 ?? (SelectableButton)(_btnChan2 = this.GetVisualChild<SelectableButton>("btnChan2"));
-        private SelectableButton btnChan3 => _btnChan3 ?? (SelectableButton)(_btnChan3 = this.GetVisualChild<SelectableButton>("btnChan3"));
         public string Channel
         {
             get { return (string)GetValue(ChannelProperty); }
@@ -66,9 +44,54 @@ namespace WpfApp.Form
 
         private Dictionary<string, SelectableButton> btnChanList = new Dictionary<string, SelectableButton>();
         private bool isClearSelect = false;
+
+        /// <summary>The sources the picked button shows (DevMess.*Channel) and the ones before.</summary>
+        private string InChannelADI, OldInChannelADI, OutChannelADI, OldOutChannelADI;
+        /// <summary>The key of the button clicked last, and the last Dante receive command.</summary>
+        private string OldChanID, LastRxCmd;
+        /// <summary>The device the page shows.</summary>
+        private string PathGuid => CurMess?.GUID;
+        /// <summary>The position (from 0) of the picked input / output channel.</summary>
+        private int InCurChan => ChanIndex(InChannel);
+        private int OutCurChan => ChanIndex(OutChannel);
+
+        private static int ChanIndex(string channel)
+        {
+            int n;
+            return channel != null && int.TryParse(new string(channel.Where(char.IsDigit).ToArray()), out n) ? n - 1 : 0;
+        }
+
         public FrmDEQ()
         {
             InitializeComponent();
+            // the channel buttons by key: "in0" is the first
+            foreach (var btn in new[] { btnChan0, btnChan1, btnChan2, btnChan3 })
+                btnChanList.Add("in" + btnChanList.Count, btn);
+        }
+
+        /// <summary>A text command of the page to the current device (DevDEQ.NetSend).</summary>
+        private void NetSend(string cmd)
+        {
+            DevDEQ.NetSend(CurMess, cmd);
+        }
+
+        /// <summary>The three blocks of the picked button's channel (the n-th channel with DEQ blocks) are read and shown.</summary>
+        private void DevMessItemChange(DevMess mess)
+        {
+            string key = btnChanList.FirstOrDefault(k => k.Value.IsSelected).Key ?? "in0";
+            string chan = DevDEQ.Channels(mess).ElementAtOrDefault(int.Parse(key.Substring(2)));
+            foreach (DEQControl deq in new[] { deq1, deq2, deq3 })
+            {
+                deq.Tag = mess;
+                deq.Channel = chan;
+                deq.LoadDEQ();
+            }
+        }
+
+        /// <summary>A device picked is a path change.</summary>
+        protected override void OnDeviceChanged(string guid, DevRelatedInfo devRel, DevMess mess)
+        {
+            OnDMChanged(guid, DevRelatedInfo.PathChanged, mess);
         }
 
         /// <summary>
@@ -83,6 +106,7 @@ namespace WpfApp.Form
                 item.Value.IsSelected = false;
             }
             btnChanList["in0"].IsSelected = true;
+            if (IsVisible) DevMessItemChange(CurMess);
         }
         public override void SetLanguage()
         {
@@ -120,8 +144,9 @@ namespace WpfApp.Form
                     NetSend(2 + "-" + 30);
                 }
             }
-            else
+            else if (rel == DevRelatedInfo.PathChanged)
             {
+                // only on a path change: the answer to a read is a message too, and would read again
                 NetSend(cmd);
             }
         }
@@ -132,14 +157,16 @@ namespace WpfApp.Form
         /// </summary>
         protected override void OnInChannelChanged()
         {
-            var btn = this.btnChanList[this.ChannelType + InCurChan];
-            btn.IsSelected = true;
+            SelectableButton btn;
+            if (this.btnChanList.TryGetValue(this.ChannelType + InCurChan, out btn))
+                btn.IsSelected = true;
         }
 
         protected override void OnOutChannelChanged()
         {
-            var btn = this.btnChanList[this.ChannelType + OutCurChan];
-            btn.IsSelected = true;
+            SelectableButton btn;
+            if (this.btnChanList.TryGetValue(this.ChannelType + OutCurChan, out btn))
+                btn.IsSelected = true;
         }
 
         public void ChannelChange()
@@ -163,6 +190,10 @@ namespace WpfApp.Form
             String cmd = "", para = "";
             var item2 = btnChanList.Where(k => k.Value.Name == selectBtn.Name).FirstOrDefault();
             OldChanID = item2.Key;
+            // the clicked channel is picked and its blocks shown
+            foreach (var item in btnChanList)
+                item.Value.IsSelected = item.Value == selectBtn;
+            DevMessItemChange(CurMess);
             if (!string.IsNullOrWhiteSpace(cmd) && (sender as SelectableButton).IsSelected)
             {
                 para = "-" + ((int)deq1.PEQBypass).ToString();

@@ -13,6 +13,14 @@ namespace WpfApp.Operation
         }
 
         /// <summary>
+        /// Takes the element out of the layout.
+        /// </summary>
+        public static void Hide(this UIElement element)
+        {
+            element.Visibility = Visibility.Collapsed;
+        }
+
+        /// <summary>
         /// Shows a message box with the caption over the element's window.
         /// </summary>
         public static void MyMessageShow(this FrameworkElement element, string caption, string text)

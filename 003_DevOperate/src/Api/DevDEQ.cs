@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 
 namespace DevOperate
@@ -7,6 +8,13 @@ namespace DevOperate
     {
         DEQModeValue, DEQThresholdValue, DEQQValue, DEQRatioValue, DEQGainValue, DEQAttackValue, DEQFcValue, DEQReleaseValue, DEQTypeValue, DEQBypassValue
     }
+
+    /// <summary>The dynamic EQ page's codes: the flags of DevAuto.Bypass, and PEQ_rx0 + n, the code of a text command that reads the DEQ blocks of channel n.</summary>
+    public enum ChannelTypeInt { Dante_Tx, EQ_Tx, DRC_Tx, Gain_Tx, Dante_Rx, EQ_Rx, DRC_Rx, Gain_Rx, PEQ_rx0 = 31 }
+
+    public enum DevDetailType { Dev_Connect, Dev_Disconnect }
+
+    public class DevAuto { public bool[] Bypass = new bool[8]; }
 
     /// <summary>
     /// The dynamic EQ page's device access (G12b): the DEQ blocks of a channel are its DEQ rows in the device model,
@@ -40,6 +48,24 @@ namespace DevOperate
         {
             ModIndex row = Row(dm, channel, xh);
             return row != null && dm.Blocks.TryGetValue(row.mdindex, out object b) && DevCmd.SetField(b, Field(tag), value) && DevCmd.SendBlock(dm, row.mdindex, b);
+        }
+
+        /// <summary>The channels with DEQ blocks, in row order.</summary>
+        public static List<string> Channels(DevMess dm)
+        {
+            if (dm == null || !CSysMess.ModuleDt.TryGetValue((uint)dm.ModelNo, out var rows)) return new List<string>();
+            return rows.Where(r => r.module == "DEQ").OrderBy(r => r.xh).Select(r => r.channel).Distinct().ToList();
+        }
+
+        /// <summary>
+        /// The page's text command as frames: "2-&lt;PEQ_rx0 + n&gt;" reads the DEQ blocks of channel n. The count of reads
+        /// sent; other commands name nothing this device model holds and send none.
+        /// </summary>
+        public static int NetSend(DevMess dm, string cmd)
+        {
+            string[] p = cmd.Split('-');
+            string channel = p.Length == 2 && p[0] == "2" && int.TryParse(p[1], out int code) ? Channels(dm).ElementAtOrDefault(code - (int)ChannelTypeInt.PEQ_rx0) : null;
+            return channel == null ? 0 : Enumerable.Range(0, 3).Count(xh => Read(dm, channel, xh));
         }
 
         /// <summary>Asks the device for block xh of the channel; the answer lands in the model (DataReceive).</summary>
