@@ -101,8 +101,8 @@ namespace WpfApp.Control
         }
         private void CSysMess_CurDeviceChanged(string guid, DevRelatedInfo rel, DevMess dm)
         {
-            this.Tag = dm;
-            LoadDEQ();
+            // CSysMess raises it on the thread that set the device
+            Dispatcher.BeginInvoke(new Action(() => { this.Tag = dm; LoadDEQ(); }));
         }
 
 
