@@ -56,6 +56,19 @@ namespace WpfApp.Operation
         public static Point TranslatePointTo(this UIElement element, UIElement target, Point point)
         {
             return element.TranslatePoint(point, target);
+        /// Takes the element out of the layout.
+        /// </summary>
+        public static void Hide(this UIElement element)
+        {
+            element.Visibility = Visibility.Collapsed;
+        }
+
+        /// <summary>
+        /// Shows a message box with the caption over the element's window.
+        /// </summary>
+        public static void MyMessageShow(this FrameworkElement element, string caption, string text)
+        {
+            MessageBox.Show(Window.GetWindow(element), text, caption);
         }
     }
 }
