@@ -5,5 +5,7 @@ namespace WpfApp.Operation
     {
         /// <summary>The device carries a Dante card (its channel names are edited the same way).</summary>
         public static bool IsCardDante;
+        /// <summary>The progress window now open, if any.</summary>
+        public static System.Windows.Window ProgressForm;
     }
 }

@@ -8,9 +8,13 @@ using System.Windows.Controls;
 using DevOperate;
 using DevOperate.MessageClass;
 using System.Collections;
+using MyComboBox = WpfApp.Control.MyComboBox;
 
 namespace WpfApp.Form.SubForm
 {
+    /// <summary>Raised when an input source of the test signal changes.</summary>
+    public delegate void SourceChangeEvents();
+
     /// <summary>
     /// FrmTestSignal_DAP.xaml 的交互逻辑
     /// </summary>
