@@ -190,5 +190,38 @@ namespace WpfApp.Control
             address = b;
             return true;
         }
+
+        /// <summary>
+        /// A subnet mask: an address whose bits are ones from the top, then zeros (255.255.255.0).
+        /// </summary>
+        public static bool IsSubnetMask(string text)
+        {
+            if (!TryParse(text, out byte[] b))
+                return false;
+            uint m = (uint)(b[0] << 24 | b[1] << 16 | b[2] << 8 | b[3]);
+            return m != 0 && (~m & (~m + 1)) == 0;
+        }
+
+        /// <summary>
+        /// A physical address: six two-digit hex parts joined by '-' or ':'.
+        /// </summary>
+        public static bool IsMac(string text)
+        {
+            string[] parts = (text ?? "").Split('-', ':');
+            if (parts.Length != 6)
+                return false;
+            foreach (string p in parts)
+                if (p.Length != 2 || !byte.TryParse(p, System.Globalization.NumberStyles.HexNumber, null, out _))
+                    return false;
+            return true;
+        }
+
+        /// <summary>
+        /// A port number, 1 to 65535.
+        /// </summary>
+        public static bool IsPort(string text)
+        {
+            return ushort.TryParse(text, out ushort port) && port > 0;
+        }
     }
 }

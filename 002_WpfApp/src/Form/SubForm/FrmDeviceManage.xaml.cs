@@ -5,6 +5,7 @@ namespace WpfApp.Form.SubForm
     using DevOperate;
     using SuperSocket.ClientEngine;
     using System.Collections.Generic;
+    using System.Linq;
     using System.Configuration;
     using System.Runtime.CompilerServices;
     using System.Threading;
@@ -14,14 +15,14 @@ namespace WpfApp.Form.SubForm
     using WpfApp.Control;
     using WpfApp.Form;
 
-    public class FrmDeviceManage : FrmWinBase
+    public partial class FrmDeviceManage : FrmWinBase
     {
         /// <summary>
         /// Shared by all instances and read once, when the type is first used.
         /// </summary>
         public static string ShortKey;
 
-        private ProDeviceLockSet deviceLockSet;
+        private ProPassword deviceLockSet;
 
         private bool isUpdateName;
 
@@ -59,25 +60,38 @@ namespace WpfApp.Form.SubForm
 
         public FrmDeviceManage()
         {
+            InitializeComponent();
         }
 
         /// <summary>
         /// Takes the devices keyed by string so the device selector can be filled from them.
         /// </summary>
-        public FrmDeviceManage(Dictionary<string, NetDev> netDevList)
+        public FrmDeviceManage(Dictionary<string, NetDev> netDevList) : this()
         {
+            foreach (NetDev dev in netDevList.Values)
+                comDevice.Items.Add(dev);
         }
 
         private void FrmWinBase_Loaded(object sender, RoutedEventArgs e)
         {
+            DataReceive.DeviceLockSetAckEvents += DataReceive_LockSetEvents;
+            Closed += (s, a) => DataReceive.DeviceLockSetAckEvents -= DataReceive_LockSetEvents;
+            if (comDevice.Items.Count > 0)
+                comDevice.SelectedIndex = 0;
+            else if (Para.rel != null)
+                SetDeviceInfo(Para.rel);
         }
 
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
+            Close();
         }
 
         private void btnDeletePassword_Click(object sender, RoutedEventArgs e)
         {
+            // The device checks the password it was locked with.
+            if (Para.rel != null)
+                Para.DeviceUnLock(txtPassword.Text);
         }
 
         private void btnDHCP_Click(object sender, RoutedEventArgs e)
@@ -94,18 +108,31 @@ namespace WpfApp.Form.SubForm
 
         private void btnUpdateName_Click(object sender, RoutedEventArgs e)
         {
+            if (Para.rel == null || !isUpdateName || !ValidateTxtName(txtName))
+                return;
+            Para.rel.name = txtName.Text.Trim();
+            isUpdateName = !Para.SaveDeviceName();
         }
 
         private void btnUpdatePassword_Click(object sender, RoutedEventArgs e)
         {
+            UpdatePassword();
         }
 
         private void comDevice_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            // The chosen device becomes the current one: name and password go to it.
+            NetDev dev = comDevice.SelectedItem as NetDev;
+            DevRelatedInfo rel = dev == null ? null : CSysMess.GuidAndDevRel.Values.FirstOrDefault(r => r.IP == dev.IP);
+            if (rel == null)
+                return;
+            CSysMess.CurDevRel = rel;
+            SetDeviceInfo(rel);
         }
 
         private void DataReceive_LockSetEvents(string key, byte result)
         {
+            Dispatcher.Invoke(() => txtResult.Text = result == 0 ? "OK" : "Failed");
         }
 
         private void frm_PreviewKeyDown(object sender, KeyEventArgs e)
@@ -113,55 +140,66 @@ namespace WpfApp.Form.SubForm
         }
 
         /// <summary>
-        /// As written, this always reports the input as valid.
+        /// Whether the address box holds an address.
         /// </summary>
         private bool InputValidate()
         {
-            return true;
+            return ValidateIP(txtIP.Text);
         }
 
         private void ScanNetWorkDev_NetDeviceSaveParaCallBackEvents(byte[] buffer)
         {
+            saveDone.Set();
         }
 
         private void SetDeviceInfo(DevRelatedInfo rel)
         {
+            txtName.Text = rel.name;
+            txtIP.Text = rel.IP;
+            isUpdateName = false;
         }
 
         private void txtName_TextChanged(object sender, TextChangedEventArgs e)
         {
+            isUpdateName = true;
         }
 
         private void txtPassword_PreviewKeyDown(object sender, KeyEventArgs e)
         {
+            if (e.Key == Key.Enter)
+                UpdatePassword();
         }
 
         private void UpdatePassword()
         {
+            // Locks the current device with the password (answer: DataReceive_LockSetEvents).
+            if (Para.rel != null && txtPassword.Text.Length > 0)
+                Para.DeviceLock(txtPassword.Text);
         }
 
         /// <summary>
-        /// Always returns true as written, so any text passes as an address.
+        /// Whether the text is a dotted address.
         /// </summary>
         private bool ValidateIP(string validateString)
         {
-            return true;
+            return IPText.TryParse(validateString, out _);
         }
 
         /// <summary>
-        /// Always returns true as written, so any subnet mask text is accepted.
+        /// Whether the text is a subnet mask.
         /// </summary>
         private bool ValidateSubnetmask(string validateString)
         {
-            return true;
+            return IPText.IsSubnetMask(validateString);
         }
 
         /// <summary>
-        /// Always returns true as written, whatever the text box holds.
+        /// A name is not blank and fits the device's 16 bytes.
         /// </summary>
         private bool ValidateTxtName(TextBox txtControl)
         {
-            return true;
+            string name = txtControl.Text.Trim();
+            return name.Length > 0 && System.Text.Encoding.GetEncoding("GB2312").GetByteCount(name) <= 16;
         }
     }
 }

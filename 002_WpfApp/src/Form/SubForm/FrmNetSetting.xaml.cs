@@ -93,8 +93,7 @@ namespace WpfApp.Form.SubForm
         #region 输入值检查
         private bool InputValidate()
         {
-            bool ret = true;
-            return ret;
+            return ValidateIP(tbxIP.Text) && ValidateSubnetmask(tbxSubnetmask.Text) && ValidateIP(tbxGateway.Text) && ValidateMAC(tbxMac.Text);
         }
         #endregion
 
@@ -106,8 +105,7 @@ namespace WpfApp.Form.SubForm
         /// <returns></returns>
         private bool ValidateIP(string validateString)
         {
-            bool ret = true;
-            return ret;
+            return IPText.TryParse(validateString, out _);
         }
         #endregion
 
@@ -119,8 +117,7 @@ namespace WpfApp.Form.SubForm
         /// <returns></returns>
         private bool ValidateSubnetmask(string validateString)
         {
-            bool ret = true;
-            return ret;
+            return IPText.IsSubnetMask(validateString);
         }
         #endregion
 
@@ -132,8 +129,7 @@ namespace WpfApp.Form.SubForm
         /// <returns></returns>
         private bool ValidateMAC(string validateString)
         {
-            bool ret = true;
-            return ret;
+            return IPText.IsMac(validateString);
         }
         #endregion
 
@@ -145,8 +141,7 @@ namespace WpfApp.Form.SubForm
         /// <returns></returns>
         private bool ValidatePortNo(string validateString)
         {
-            bool ret = true;
-            return ret;
+            return IPText.IsPort(validateString);
         }
         #endregion
 
