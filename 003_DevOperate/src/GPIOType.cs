@@ -3,13 +3,11 @@ using System;
 namespace DevOperate
 {
     /// <summary>
-    /// Pairs a GPIO ID with its direction and allowed type values; all members are strings except
-    /// the ID.
+    /// What a GPIO parameter control picks: an input or an output channel (FrmGPIO).
     /// </summary>
-    public class GPIOType
+    public enum GPIOType
     {
-        public uint ID { get; set; }
-        public String Side { get; set; }
-        public String Values { get; set; }
+        Input,
+        Output
     }
 }

@@ -7,6 +7,17 @@ namespace DevOperate
     /// </summary>
     public class GPIOTypeAndParam
     {
+        public GPIOTypeAndParam() { }
+        public GPIOTypeAndParam(uint proid, uint index, int controlType)
+        {
+            this.proid = proid;
+            this.index = index;
+            ControlType = controlType;
+        }
+        /// <summary>
+        /// The control the parameter is chosen with (GPIOType as a number)
+        /// </summary>
+        public int ControlType { get; set; }
         /// <summary>
         /// 项目ID
         /// </summary>

@@ -98,5 +98,13 @@ namespace DevOperate
         public string ctrl { get; set; }
         public string prop { get; set; }
         public string val { get; set; }
+        /// <summary>
+        /// As an option of a dialog's list: its key, value, fixed parameter value and shown text.
+        /// </summary>
+        public string Key { get; set; }
+        public object Value { get; set; }
+        public string FixedVal { get; set; }
+        public string Name { get; set; }
+        public override string ToString() { return Name ?? Key; }
     }
 }

@@ -34,5 +34,15 @@ namespace WpfApp.Tests
             Assert.False(IPText.IsPort("65536"));
             Assert.False(IPText.IsPort("80a"));
         }
+
+        [Fact]
+        public void ParseParamReadsNamedPairs()
+        {
+            var map = Methods.parseParam("ctrl1_0=3; ctrl2_0 = 1;2");
+            Assert.Equal(2, map.Count);
+            Assert.Equal("3", map["ctrl1_0"]);
+            Assert.Equal("1", map["ctrl2_0"]);
+            Assert.Empty(Methods.parseParam("2"));
+        }
     }
 }

@@ -21,5 +21,16 @@ namespace WpfApp.Control
         {
             get { return GetTemplateChild("frameBackground") as Frame; }
         }
+
+        /// <summary>
+        /// Shows a list's options (SysLang) by Name, with their Value as SelectedValue; gives the
+        /// options for the list's DataContext.
+        /// </summary>
+        protected object GetBind(System.Windows.Controls.Primitives.Selector com)
+        {
+            com.DisplayMemberPath = "Name";
+            com.SelectedValuePath = "Value";
+            return com.Items;
+        }
     }
 }
