@@ -44,5 +44,13 @@ namespace WpfApp.Tests
             Assert.Equal("1", map["ctrl2_0"]);
             Assert.Empty(Methods.parseParam("2"));
         }
+
+        [Fact]
+        public void HexTextToBytes()
+        {
+            Assert.Equal(new byte[] { 0x7E, 0x01 }, Methods.hexStrToByteArray("7e 01"));
+            Assert.Equal(new byte[] { 0x7E, 0x01 }, Methods.hexStrToByteArray("7E-01"));
+            Assert.Equal(new byte[] { 0x01, 0x23 }, Methods.hexStrToByteArray("123"));
+        }
     }
 }

@@ -20,5 +20,20 @@ namespace WpfApp.Control
             }
             return map;
         }
+
+        /// <summary>
+        /// Hex text to bytes ("7E 01", "7E-01" or "7e01"); an odd digit count reads as if it had
+        /// a leading 0.
+        /// </summary>
+        public static byte[] hexStrToByteArray(string hex)
+        {
+            hex = (hex ?? "").Replace(" ", "").Replace("-", "");
+            if (hex.Length % 2 == 1)
+                hex = "0" + hex;
+            byte[] bytes = new byte[hex.Length / 2];
+            for (int i = 0; i < bytes.Length; i++)
+                bytes[i] = System.Convert.ToByte(hex.Substring(i * 2, 2), 16);
+            return bytes;
+        }
     }
 }

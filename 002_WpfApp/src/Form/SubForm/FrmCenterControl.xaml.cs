@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using static AppHelper.LanguageHelper;
+using static WpfApp.scanBase;
 using WpfApp.Control;
 using AppHelper;
 
