@@ -21,7 +21,7 @@ namespace WpfApp.Form.SubForm
         /// </summary>
         public static readonly DependencyProperty TipProperty = ControlExtend.RegisterProperty("Tip",
                                                                                                 typeof(string),
-                                                                                                typeof(FrmModbusWinView),
+                                                                                                typeof(FrmMessageBox),
                                                                                                 "");
         /// <summary>
         /// 提示
@@ -40,6 +40,11 @@ namespace WpfApp.Form.SubForm
         }
 
         public SelectableButton focusBtn = null;
+
+        /// <summary>
+        /// Set once one of the two asking boxes was shown non-modally: the next box is modal.
+        /// </summary>
+        public static bool IsCaiDanKaiQi;
 
         #region 构造函数
 
@@ -147,7 +152,7 @@ namespace WpfApp.Form.SubForm
         /// <summary>
         /// Stays None if the window closes without any button being pressed.
         /// </summary>
-        private DialogResult dlgResult = DialogResult.None;
+        private DialogResult dlgResult = System.Windows.Forms.DialogResult.None;
         public DialogResult DlgResult
         {
             get
@@ -298,38 +303,38 @@ namespace WpfApp.Form.SubForm
         {
             // Button handlers only record the choice; closing the window is left to the base class
             // or the XAML.
-            DlgResult = DialogResult.OK;
+            DlgResult = System.Windows.Forms.DialogResult.OK;
         }
 
         // 按钮事件
         private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
-            DlgResult = DialogResult.Cancel;
+            DlgResult = System.Windows.Forms.DialogResult.Cancel;
         }
 
         private void btnYes_Click(object sender, RoutedEventArgs e)
         {
-            DlgResult = DialogResult.Yes;
+            DlgResult = System.Windows.Forms.DialogResult.Yes;
         }
 
         private void btnNo_Click(object sender, RoutedEventArgs e)
         {
-            DlgResult = DialogResult.No;
+            DlgResult = System.Windows.Forms.DialogResult.No;
         }
 
         private void btnRetry_Click(object sender, RoutedEventArgs e)
         {
-            DlgResult = DialogResult.Retry;
+            DlgResult = System.Windows.Forms.DialogResult.Retry;
         }
 
         private void btnIgnore_Click(object sender, RoutedEventArgs e)
         {
-            DlgResult = DialogResult.Ignore;
+            DlgResult = System.Windows.Forms.DialogResult.Ignore;
         }
 
         private void btnAbort_Click(object sender, RoutedEventArgs e)
         {
-            DlgResult = DialogResult.Abort;
+            DlgResult = System.Windows.Forms.DialogResult.Abort;
         }
         #endregion
 
