@@ -105,6 +105,5 @@ namespace DevOperate
         public object Value { get; set; }
         public string FixedVal { get; set; }
         public string Name { get; set; }
-        public override string ToString() { return Name ?? Key; }
     }
 }

@@ -69,7 +69,7 @@ namespace WpfApp.Form.SubForm
         public FrmDeviceManage(Dictionary<string, NetDev> netDevList) : this()
         {
             foreach (NetDev dev in netDevList.Values)
-                comDevice.Items.Add(dev);
+                comDevice.Items.Add(new ComboBoxItem { Content = dev.device_name ?? dev.IP, Tag = dev });
         }
 
         private void FrmWinBase_Loaded(object sender, RoutedEventArgs e)
@@ -122,7 +122,7 @@ namespace WpfApp.Form.SubForm
         private void comDevice_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // The chosen device becomes the current one: name and password go to it.
-            NetDev dev = comDevice.SelectedItem as NetDev;
+            NetDev dev = (comDevice.SelectedItem as ComboBoxItem)?.Tag as NetDev;
             DevRelatedInfo rel = dev == null ? null : CSysMess.GuidAndDevRel.Values.FirstOrDefault(r => r.IP == dev.IP);
             if (rel == null)
                 return;
