@@ -51,8 +51,6 @@ namespace DevOperate
         }
 
         /// <summary>Registration of a device that a discovery found.</summary>
-        /// <summary>The devRel a page is told with when the device's network path (not the device) changed.</summary>
-        public static readonly DevRelatedInfo PathChanged = new DevRelatedInfo();
 
         public static class NotFoundSQ
         {

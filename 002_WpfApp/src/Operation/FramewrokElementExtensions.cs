@@ -56,6 +56,9 @@ namespace WpfApp.Operation
         public static Point TranslatePointTo(this UIElement element, UIElement target, Point point)
         {
             return element.TranslatePoint(point, target);
+        }
+
+        /// <summary>
         /// Takes the element out of the layout.
         /// </summary>
         public static void Hide(this UIElement element)

@@ -9,12 +9,9 @@ namespace DevOperate
         DEQModeValue, DEQThresholdValue, DEQQValue, DEQRatioValue, DEQGainValue, DEQAttackValue, DEQFcValue, DEQReleaseValue, DEQTypeValue, DEQBypassValue
     }
 
-    /// <summary>The dynamic EQ page's codes: the flags of DevAuto.Bypass, and PEQ_rx0 + n, the code of a text command that reads the DEQ blocks of channel n.</summary>
-    public enum ChannelTypeInt { Dante_Tx, EQ_Tx, DRC_Tx, Gain_Tx, Dante_Rx, EQ_Rx, DRC_Rx, Gain_Rx, PEQ_rx0 = 31 }
-
     public enum DevDetailType { Dev_Connect, Dev_Disconnect }
 
-    public class DevAuto { public bool[] Bypass = new bool[8]; }
+    public class DevAuto { public bool[] Bypass = new bool[(int)ChannelTypeInt.Gain_Rx + 1]; }
 
     /// <summary>
     /// The dynamic EQ page's device access (G12b): the DEQ blocks of a channel are its DEQ rows in the device model,
