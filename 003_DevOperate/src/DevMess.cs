@@ -23,6 +23,9 @@ namespace DevOperate
         /// <summary>The block last sent to or received from the device, and which of the two (CSysMess.CurDMChanged).</summary>
         public object Mess;
         public MessageObjs.DevMessType MessType;
+        /// <summary>The code of Mess (DeviceCmdCode): PL_FUN_AM_SET in the high word, its module index in the low word; Source is Mess.</summary>
+        public uint Code;
+        public object Source { get { return Mess; } }
         /// <summary>The work mode the matrix page last sent to the device (ProtocolNode.Set_WorkMode_Single).</summary>
         public ProWorkMode WorkMode;
         /// <summary>Inputs and outputs of the matrix: the product's GAIN rows of inputs and of outputs.</summary>

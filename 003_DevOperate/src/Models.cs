@@ -46,6 +46,8 @@ namespace DevOperate
         /// <summary>The stage and the channel ("in1") of a parameter that DevSettings.GetParamsByType hands out.</summary>
         public EffectorType ParamType { get; set; }
         public string ChannelIndex { get; set; }
+        /// <summary>The value of a matrix parameter (DevSettings.GetParamByName).</summary>
+        public object Value { get; set; }
     }
 
     /// <summary>

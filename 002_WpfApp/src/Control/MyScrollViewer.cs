@@ -236,6 +236,10 @@ namespace WpfApp.Control
 
         #region 方法及函数
 
+        /// <summary>The size of the scrolled content (FrmMatrixMix centres it when shown).</summary>
+        public double ExtentHeight { get { return svForm == null ? 0 : svForm.ExtentHeight; } }
+        public double ExtentWidth { get { return svForm == null ? 0 : svForm.ExtentWidth; } }
+
         /// <summary>
         /// 横向滚动到指定位置
         /// </summary>

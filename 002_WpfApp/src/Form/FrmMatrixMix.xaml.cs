@@ -12,22 +12,10 @@ namespace WpfApp.Form
     using DevOperate;
     using Newtonsoft.Json;
     using WpfApp.Control;
-    using App;
+    using InputMode = DevOperate.InputMode;
 
-    public class FrmMatrixMix : FrmBase, System.Windows.Markup.IComponentConnector
+    public partial class FrmMatrixMix : FrmBase
     {
-        private SelectableButton _btnReset;
-        private SelectableButton _btnClear;
-        private SelectableButton _btnMode0;
-        private SelectableButton _btnMode1;
-        private NewStyleSlider _sliderGain;
-        private MyGrid _myGrid;
-        private MyScrollViewer _msvMix;
-        private Grid _grdBtns;
-        private Grid _grdPic;
-        private Grid _grdWorkMode;
-        private MyComboBox _comMode0;
-        private MyComboBox _comMode1;
 
         public static string strNPAPara;
 
@@ -40,8 +28,6 @@ namespace WpfApp.Form
         private Dictionary<string, Stack> dicStack;
 
         private System.Timers.Timer updateTimer;
-
-        private bool _contentLoaded;
 
         private MyComboBox comMode0 {
             get {
@@ -123,10 +109,18 @@ namespace WpfApp.Form
             this.msvMix.ScrollToHorizontalOffset(this.msvMix.ExtentWidth / 3);
         }
 
+        /// <summary>A column per input and a row per output, a crosspoint button (btnMap "Btn_n" from 1, row by row) at each.</summary>
         private void InitRoute(int inCount = 16, int outCount = 16)
         {
             this._inTextMap = new Dictionary<string, TextBlock>();
             this._outTextMap = new Dictionary<string, TextBlock>();
+            this.btnMap = new Dictionary<string, SelectableButton>();
+            this.grdBtns.Children.Clear();
+            this.grdBtns.RowDefinitions.Clear();
+            this.grdBtns.ColumnDefinitions.Clear();
+            for (int i = 0; i <= inCount; i++) this.grdBtns.ColumnDefinitions.Add(new ColumnDefinition());
+            for (int j = 0; j <= outCount; j++) this.grdBtns.RowDefinitions.Add(new RowDefinition());
+            this.myGrid.ChannelCount = inCount;
             for (int i = 1; i <= inCount; i++)
             {
                 TextBlock item = new TextBlock {
@@ -134,6 +128,8 @@ namespace WpfApp.Form
                     Width = 60.0
                 };
                 this._inTextMap[item.Text] = item;
+                Grid.SetColumn(item, i);
+                this.grdBtns.Children.Add(item);
             }
             for (int j = 1; j <= outCount; j++)
             {
@@ -143,6 +139,18 @@ namespace WpfApp.Form
                     LayoutTransform = new ScaleTransform(-1.0, 1.0)
                 };
                 this._outTextMap[block2.Text] = block2;
+                Grid.SetRow(block2, j);
+                this.grdBtns.Children.Add(block2);
+                for (int i = 1; i <= inCount; i++)
+                {
+                    SelectableButton btn = new SelectableButton { InChannel = "IN" + i, OutChannel = "OUT" + j };
+                    btn.Click += this.Btn_Click;
+                    btn.MouseDoubleClick += this.Btn_MouseDoubleClick;
+                    Grid.SetRow(btn, j);
+                    Grid.SetColumn(btn, i);
+                    this.btnMap["Btn_" + ((j - 1) * inCount + i)] = btn;
+                    this.grdBtns.Children.Add(btn);
+                }
             }
         }
 
@@ -214,6 +222,8 @@ namespace WpfApp.Form
             {
                 return;
             }
+            // The clicked crosspoint's input is the one routed to its output.
+            this.myGrid.CurrentInChanelName = button.InChannel.ToLower();
             Param paramByName = DevSettings.GetParamByName(button.OutChannel, new int[] { 0x37, 0x20d });
             Param param2 = DevSettings.GetParamByName(button.OutChannel, new int[] { 0x37, 0x20e });
             if ((paramByName == null) || (param2 == null))
@@ -231,7 +241,7 @@ namespace WpfApp.Form
                     if (currentInChanelName != "in1")
                     {
                         paramByName = DevSettings.GetParamByName(button.OutChannel, new int[] { 0x37, 0x20b }, EffectorType.GuiNodeMixing, $"{str2}");
-                        param2 = DevSettings.GetParamByName(button.OutChannel, new int[] { 0x37, 0x20b }, EffectorType.GuiNodeMixing, $"{str2}");
+                        param2 = DevSettings.GetParamByName(button.OutChannel, new int[] { 0x37, 0x20e }, EffectorType.GuiNodeMixing, $"{str2}");
                     }
                     if (((paramByName != null) && (param2 != null)) && (currentInChanelName == paramByName.Value.ToString()))
                     {
@@ -244,10 +254,15 @@ namespace WpfApp.Form
 
         protected override void OnDeviceChanged(string guid, DevRelatedInfo rel, DevMess mess)
         {
+            this.ResetMixer(mess);
         }
 
         protected override void OnDMChanged(string guid, DevRelatedInfo rel, DevMess mess)
         {
+            if (mess != null && mess.Mess is ProMixer)
+            {
+                this.ResetButton();
+            }
         }
 
         public static void GetInputMode(DevRelatedInfo rel, DevMess mess)
@@ -323,6 +338,7 @@ namespace WpfApp.Form
                 List<string> list2 = new List<string>();
 
                 this.InitRoute(int.TryParse(innum, out num) ? num : 16, int.TryParse(outnum, out num2) ? num2 : 16);
+                list2.AddRange(this._outTextMap.Keys);
                 this.myGrid.AttributeMap = GridAttribute.outputs;
                 this.SelectedButton = null;
                 this.comMode0.Visibility = System.Windows.Visibility.Collapsed;
@@ -346,8 +362,16 @@ namespace WpfApp.Form
             }
         }
 
+        /// <summary>Lays the matrix out for the device and shows its crosspoints and work mode.</summary>
         public void ResetMixer(DevMess mess)
         {
+            if (mess == null)
+            {
+                return;
+            }
+            this.ResetWorkMode(DevSettings.EnModes[mess.WorkMode]);
+            this.ResetButton();
+            this.ResetWorkModeButtonState();
         }
 
         private void MainWindow_UpdateAutoMix(string channel, DevRelatedInfo rel, DevMess mess)
@@ -389,12 +413,34 @@ namespace WpfApp.Form
                  DevSettings.setStereoMute(false, this.comMode1.SelectedValue.ToString());
         }
 
+        /// <summary>Reads the crosspoints back from the device; the answer shows in OnDMChanged.</summary>
         private void btnReset_Click(object sender, RoutedEventArgs e)
         {
+            HashSet<ushort> read = new HashSet<ushort>();
+            foreach (SelectableButton btn in this.btnMap.Values)
+            {
+                if (DevSettings.Crosspoint(btn.OutChannel, btn.InChannel, out ProMixer mixer, out ushort mdindex) >= 0 && read.Add(mdindex))
+                {
+                    DevCmd.Send(this.CurMess.GUID, CFunIndex.PL_FUN_AM_GET, mdindex);
+                }
+            }
         }
 
+        /// <summary>The stereo modes in comMode0, the virtual ones in comMode1 (DevSettings.ModeMap), each on its first.</summary>
         public override void SetLanguage()
         {
+            base.SetLanguage();
+            this.reseting = true;
+            this.comMode0.Items.Clear();
+            this.comMode1.Items.Clear();
+            foreach (KeyValuePair<string, string> mode in DevSettings.ModeMap)
+            {
+                (mode.Value == "CMD_STEREO" ? this.comMode0 : this.comMode1).Items.Add(mode.Key);
+            }
+            this.comMode0.SelectedIndex = 0;
+            this.comMode1.SelectedIndex = 0;
+            this.reseting = false;
+            this.ResetWorkModeButtonState();
         }
 
         private void btnMode_Click(object sender, RoutedEventArgs e)
@@ -416,12 +462,26 @@ namespace WpfApp.Form
 
         private void FrmMatrixMix_Loaded(object sender, RoutedEventArgs e)
         {
+            this.ResetMixer(this.CurMess);
         }
 
         public event System.Action<FrmMatrixMix> PopWindow;
 
+        /// <summary>Each crosspoint button shows its mute in the device model (updatechannel: only that output).</summary>
         public void ResetButton(string updatechannel = "")
         {
+            if (this.btnMap == null)
+            {
+                return;
+            }
+            foreach (SelectableButton btn in this.btnMap.Values)
+            {
+                if (updatechannel != "" && btn.OutChannel != updatechannel) continue;
+                int index = DevSettings.Crosspoint(btn.OutChannel, btn.InChannel, out ProMixer mixer, out _);
+                btn.CheckType = index < 0 ? SelectableButton.SelectType.NoUse
+                    : mixer.Mute[index] != 0 ? SelectableButton.SelectType.Mute : SelectableButton.SelectType.Normal;
+                btn.uimute = index >= 0 && mixer.Mute[index] != 0;
+            }
         }
 
         private void comMode_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -446,110 +506,5 @@ namespace WpfApp.Form
             Auto = 4,
         }
 
-        #region IComponentConnector
-        [System.Diagnostics.DebuggerNonUserCode()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/WpfApp;component/Form/FrmMatrixMix.xaml", System.UriKind.Relative);
-
-#line 1 "..\..\..\Form\FrmMatrixMix.xaml"
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-
-#line default
-#line hidden
-        }
-
-        [System.Diagnostics.DebuggerNonUserCode()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        internal System.Delegate _CreateDelegate(System.Type delegateType, string handler) {
-            return null;
-        }
-
-        [System.Diagnostics.DebuggerNonUserCode()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-            this._msvMix = ((WpfApp.Control.MyScrollViewer)(target));
-            return;
-            case 2:
-            this._grdPic = ((System.Windows.Controls.Grid)(target));
-            return;
-            case 3:
-            this._grdBtns = ((System.Windows.Controls.Grid)(target));
-            return;
-            case 4:
-            this._grdWorkMode = ((System.Windows.Controls.Grid)(target));
-            return;
-            case 5:
-            this._comMode0 = ((WpfApp.Control.MyComboBox)(target));
-
-#line 36 "..\..\..\Form\FrmMatrixMix.xaml"
-            this._comMode0.SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(this.comMode_SelectionChanged);
-
-#line default
-#line hidden
-            return;
-            case 6:
-            this._comMode1 = ((WpfApp.Control.MyComboBox)(target));
-
-#line 37 "..\..\..\Form\FrmMatrixMix.xaml"
-            this._comMode1.SelectionChanged += new System.Windows.Controls.SelectionChangedEventHandler(this.comMode_SelectionChanged);
-
-#line default
-#line hidden
-            return;
-            case 7:
-            this._myGrid = ((MyGrid)(target));
-            return;
-            case 8:
-            this._btnMode0 = ((WpfApp.Control.SelectableButton)(target));
-
-#line 39 "..\..\..\Form\FrmMatrixMix.xaml"
-            this._btnMode0.Click += new System.Windows.RoutedEventHandler(this.btnMode_Click);
-
-#line default
-#line hidden
-            return;
-            case 9:
-            this._btnMode1 = ((WpfApp.Control.SelectableButton)(target));
-
-#line 40 "..\..\..\Form\FrmMatrixMix.xaml"
-            this._btnMode1.Click += new System.Windows.RoutedEventHandler(this.btnMode_Click);
-
-#line default
-#line hidden
-            return;
-            case 10:
-            this._btnReset = ((WpfApp.Control.SelectableButton)(target));
-
-#line 81 "..\..\..\Form\FrmMatrixMix.xaml"
-            this._btnReset.Click += new System.Windows.RoutedEventHandler(this.btnReset_Click);
-
-#line default
-#line hidden
-            return;
-            case 11:
-            this._btnClear = ((WpfApp.Control.SelectableButton)(target));
-
-#line 82 "..\..\..\Form\FrmMatrixMix.xaml"
-            this._btnClear.Click += new System.Windows.RoutedEventHandler(this.btnClear_Click);
-
-#line default
-#line hidden
-            return;
-            case 12:
-            this._sliderGain = ((WpfApp.Control.NewStyleSlider)(target));
-            return;
-            }
-            this._contentLoaded = true;
-        }
-        #endregion
     }
 }
