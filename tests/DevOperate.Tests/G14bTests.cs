@@ -79,5 +79,65 @@ namespace DevOperate.Tests
             Assert.NotNull(held);
             Assert.Equal(new byte[] { 0, 0, 1, 0, 1, 1, 1, 1 }, held.Skip(32).Take(8).ToArray());
         }
+
+        [Fact]
+        public void AutoMixStripReachesDeviceAndReadsBack()
+        {
+            DevRelatedInfo rel = Connect(11);
+            ushort md = Md(11, "AUTOMIXIN", "IN2");
+
+            // AutoMixChannel "02": the gain slider, PR on with its priority, bypass (Enable 0).
+            Assert.True(DevCmd.SetValue(rel.Mess, "AUTOMIXIN", "IN2", "Gain", -4f));
+            Assert.True(DevCmd.SetValue(rel.Mess, "AUTOMIXIN", "IN2", "Priority", 3f));
+            Assert.True(DevCmd.SetValue(rel.Mess, "AUTOMIXIN", "IN2", "Enable", false));
+            Assert.False(DevCmd.SetValue(rel.Mess, "AUTOMIXINEX", "IN2", "Slope", 1f));
+            byte[] held = Held(md, CFunIndex.PL_FUN_AM_SET, b => b[0] == 0 && BitConverter.ToSingle(b, 5) == -4f);
+            Assert.NotNull(held);
+            Assert.Equal(3f, BitConverter.ToSingle(held, 1));
+
+            // A fresh model of the device reads the strip back.
+            DevRelatedInfo fresh = DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 11 }, null, null);
+            ProAutoMix_In_Set block = (ProAutoMix_In_Set)fresh.Mess.Blocks[md];
+            block.Enable = 1;
+            Assert.True(DevCmd.Send(fresh.Guid, CFunIndex.PL_FUN_AM_GET, md));
+            for (int i = 0; i < 50 && block.Gain != -4f; i++) Thread.Sleep(100);
+            Assert.False(fresh.Mess.ProAutoMixMap["IN2"].Enabled);
+            Assert.Equal(-4f, block.Gain);
+        }
+
+        [Fact]
+        public void AncPanelReachesDevice()
+        {
+            DevRelatedInfo rel = Connect(11);
+
+            // ANCControl: noise level 5, AI AFC level 3, ANC on OUT1 (Bypass 0), output automix on.
+            Assert.True(DevCmd.SetValue(rel.Mess, "ANCLEVEL", "ALL", "Level", 5f));
+            Assert.True(DevCmd.SetValue(rel.Mess, "AI_AFC", "ALL", "Level", 3));
+            Assert.True(DevCmd.SetValue(rel.Mess, "ANC", "OUT1", "Bypass", false));
+            Assert.True(DevCmd.SetValue(rel.Mess, "AUTOMIXOUT", "ALL", "Enable", true));
+            Assert.False(DevCmd.SetValue(rel.Mess, "ANC", "OUT3", "Bypass", false));
+            Assert.NotNull(Held(Md(11, "ANCLEVEL", "ALL"), CFunIndex.PL_FUN_AM_SET, b => BitConverter.ToSingle(b, 0) == 5f));
+            Assert.NotNull(Held(Md(11, "AI_AFC", "ALL"), CFunIndex.PL_FUN_AM_SET, b => BitConverter.ToSingle(b, 0) == 3f));
+            Assert.NotNull(Held(Md(11, "ANC", "OUT1"), CFunIndex.PL_FUN_AM_SET, b => b[0] == 0));
+            Assert.NotNull(Held(Md(11, "AUTOMIXOUT", "ALL"), CFunIndex.PL_FUN_AM_SET, b => b[8] == 1));
+        }
+
+        [Fact]
+        public void PermissionCheckRefusesUnlessAdministrator()
+        {
+            bool admin = CSysMess.IsAdmin;
+            try
+            {
+                CSysMess.IsAdmin = false;
+                Assert.False(XmlHelper.PermiCheck("OutputBtn_Click"));
+                CSysMess.IsAdmin = true;
+                Assert.True(XmlHelper.PermiCheck("tbxGain_KeyDown"));
+                Assert.False(XmlHelper.PermiCheck(""));
+            }
+            finally
+            {
+                CSysMess.IsAdmin = admin;
+            }
+        }
     }
 }

@@ -17,7 +17,12 @@ namespace WpfApp.Control
 
         private DevRelatedInfo DevRel => DataContext as DevRelatedInfo;
        
-        private DevMess CurMess => DevRel as DevMess;
+        private DevMess CurMess => (DevRel ?? CSysMess.CurDevRel)?.Mess;
+
+        /// <summary>The input of the strip: Channel "01" is IN1.</summary>
+        private string InChannel => "IN" + (int.TryParse(Channel, out int n) ? n : 1);
+
+        private bool reseting;
 
         public string Channel
         {
@@ -60,38 +65,92 @@ namespace WpfApp.Control
         {
             if (String.IsNullOrEmpty(this.Channel))
                 this.Channel = "01";
+            CSysMess.CurDeviceChanged += (guid, rel, dm) => Dispatcher.BeginInvoke(new Action(() => CSysMess_CurDeviceChanged(guid, rel, dm)));
+            CSysMess.CurDMChanged += (guid, rel, dm) => Dispatcher.BeginInvoke(new Action(() => CSysMess_CurDMChanged(guid, rel, dm)));
+            ShowBlock();
         }
 
+        /// <summary>
+        /// Sets a field of the strip's auto-mix block (AUTOMIXINEX, else AUTOMIXIN) and sends it.
+        /// </summary>
+        private bool SetValue(string field, object value)
+        {
+            return !reseting && CurMess != null
+                && (DevCmd.SetValue(CurMess, "AUTOMIXINEX", InChannel, field, value) || DevCmd.SetValue(CurMess, "AUTOMIXIN", InChannel, field, value));
+        }
+
+        /// <summary>The strip shows its block: gain (the minimum is muted), priority (0: PR off), slope, and bypass (not enabled).</summary>
+        private void ShowBlock()
+        {
+            ProAutoMix mix;
+            if (CurMess == null || !CurMess.ProAutoMixMap.TryGetValue(InChannel, out mix))
+            {
+                return;
+            }
+            reseting = true;
+            ProAutoMix_In_Set_Ex ex = mix.Block as ProAutoMix_In_Set_Ex;
+            ProAutoMix_In_Set plain = mix.Block as ProAutoMix_In_Set;
+            float gain = ex?.Gain ?? plain.Gain, priority = ex?.Priority ?? plain.Priority;
+            this.btnBypass.IsSelected = !mix.Enabled;
+            this.sliderGain.Value = gain;
+            this.tbxGain.Text = gain.ToString("+0.0;-0.0;0.0");
+            this.btnMute.IsSelected = gain <= this.sliderGain.Minimum;
+            this.btnPR.IsSelected = priority != 0;
+            if (priority != 0) this.sliderPR.Value = priority;
+            if (ex != null) this.sliderEx.Value = ex.Slope;
+            reseting = false;
+        }
+
+        /// <summary>The priority reaches the device while PR is on.</summary>
         private void SliderPR_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            if (this.btnPR.IsSelected)
+                SetValue("Priority", (float)e.NewValue);
         }
 
         private void SliderEx_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            SetValue("Slope", (float)e.NewValue);
         }
 
         private void SliderGain_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            if (this.tbxGain != null && !this.tbxGain.IsFocused)
+                this.tbxGain.Text = e.NewValue.ToString("+0.0;-0.0;0.0");
+            if (!this.btnMute.IsSelected || e.NewValue <= this.sliderGain.Minimum)
+                SetValue("Gain", (float)e.NewValue);
         }
 
         private void CSysMess_CurDeviceChanged(string guid, DevRelatedInfo rel, DevMess dm)
         {
+            ResetButton();
+            ShowBlock();
         }
 
         private void CSysMess_CurDMChanged(string guid, DevRelatedInfo rel, DevMess dm)
         {
+            if (dm == CurMess && (dm.Mess is ProAutoMix_In_Set || dm.Mess is ProAutoMix_In_Set_Ex))
+                ShowBlock();
         }
 
+        /// <summary>Mute sends the gain minimum; unmute sends the slider's gain again.</summary>
         private void btnMute_Click(object sender, RoutedEventArgs e)
         {
+            this.btnMute.IsSelected = !this.btnMute.IsSelected;
+            SetValue("Gain", (float)(this.btnMute.IsSelected ? this.sliderGain.Minimum : this.sliderGain.Value));
         }
 
+        /// <summary>A bypassed channel takes no part in the auto-mix (Enable 0).</summary>
         private void btnBypass_Click(object sender, RoutedEventArgs e)
         {
+            this.btnBypass.IsSelected = !this.btnBypass.IsSelected;
+            SetValue("Enable", !this.btnBypass.IsSelected);
         }
 
+        /// <summary>Leaving the box shows the slider's gain again.</summary>
         private void tbxGain_LostFocus(object sender, RoutedEventArgs e)
         {
+            this.tbxGain.Text = this.sliderGain.Value.ToString("+0.0;-0.0;0.0");
         }
 
         private void tbxGain_KeyDown(object sender, KeyEventArgs e)
@@ -161,8 +220,11 @@ namespace WpfApp.Control
             e.Handled = ControlExtend.PreviewText(this.tbxGain, e.Key);
         }
 
+        /// <summary>PR on sends the PR slider's priority, off sends 0.</summary>
         private void btnPR_Click(object sender, RoutedEventArgs e)
         {
+            this.btnPR.IsSelected = !this.btnPR.IsSelected;
+            SetValue("Priority", (float)(this.btnPR.IsSelected ? this.sliderPR.Value : 0));
         }
 
         public void SetLanguage()

@@ -62,6 +62,12 @@ namespace WpfApp.Control
             forbidAutoSync = true;
         }
 
+        /// <summary>Reports the minimum as the user's value again, so a muted strip resends it (AutoMixChannel).</summary>
+        public void SendGainMinimum(object sender)
+        {
+            RaiseEvent(new RoutedPropertyChangedEventArgs<double>(Value, Minimum, SliderValueChangedEvent));
+        }
+
         protected override void OnValueChanged(double oldValue, double newValue)
         {
             base.OnValueChanged(oldValue, newValue);
