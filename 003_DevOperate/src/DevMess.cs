@@ -39,6 +39,8 @@ namespace DevOperate
         }
         /// <summary>The same value as GUID.</summary>
         public string Guid { get { return GUID; } }
+        /// <summary>The control chip the channel controls address (a device here has one).</summary>
+        public uint CtrChipID = 1;
         /// <summary>The root of the amplifier pages' text commands and states ("KEYROOT_COM_STANBY_SET(0x02)"): the GUID.</summary>
         public string KeyRoot { get { return GUID; } }
         /// <summary>The auto-mix switches of the inputs, by channel (the home page).</summary>

@@ -123,6 +123,30 @@ namespace DevOperate.Tests
         }
 
         [Fact]
+        public void AfcPriorityReachesDeviceAndShowsFromReadBack()
+        {
+            DevRelatedInfo rel = Connect(11);
+            ushort md = Md(11, "AFC", "IN2");
+
+            // AFCControl on the second input: btn1 sends 2 (priority pause).
+            Assert.True(CommDataMessage.SetAFCBypass(rel.Mess, 1, 1, 2, out uint sent));
+            Assert.NotNull(Held(md, CFunIndex.PL_FUN_AM_SET, b => b[0] == 2));
+
+            // ResetSmallAFC reads the value of the channel's position from a model read back from the device.
+            DevRelatedInfo fresh = DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 11 }, null, null);
+            Assert.Equal(0u, InfoDeal.FindCurComm(fresh.Mess, DataDefine.AFC).Parameters[1].Value);
+            Assert.True(DevCmd.Send(fresh.Guid, CFunIndex.PL_FUN_AM_GET, md));
+            CommParam par = null;
+            for (int i = 0; i < 50 && (par == null || par.Value != 2); i++)
+            {
+                Thread.Sleep(100);
+                par = InfoDeal.FindCurComm(fresh.Mess, DataDefine.AFC).Parameters.Find(p => p.Channel == 1 && p.ChipID == 1);
+            }
+            Assert.Equal(2u, par.Value);
+            Assert.Null(InfoDeal.FindCurComm(fresh.Mess, "MIXER"));
+        }
+
+        [Fact]
         public void PermissionCheckRefusesUnlessAdministrator()
         {
             bool admin = CSysMess.IsAdmin;

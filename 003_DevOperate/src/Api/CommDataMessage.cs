@@ -21,6 +21,18 @@ namespace DevOperate
             return SetEnable(dm, "AFC", channNO, val, out value);
         }
 
+        /// <summary>Keeps a field of the channNO-th row of the module in the device's model without sending it.</summary>
+        public static bool KeepValue(DevMess dm, string module, ushort channNO, string field, object val)
+        {
+            if (dm == null || !CSysMess.ModuleDt.TryGetValue((uint)dm.ModelNo, out var rows)) return false;
+            ModIndex row = rows.Where(r => r.module == module).ElementAtOrDefault(channNO);
+            if (row == null || !dm.Blocks.TryGetValue(row.mdindex, out object block)) return false;
+            var fi = block.GetType().GetField(field);
+            if (fi == null) return false;
+            fi.SetValue(block, System.Convert.ChangeType(val, fi.FieldType));
+            return true;
+        }
+
         private static bool SetEnable(DevMess dm, string module, ushort channNO, uint val, out uint value)
         {
             value = val;
