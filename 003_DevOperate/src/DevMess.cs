@@ -41,6 +41,12 @@ namespace DevOperate
         public string Guid { get { return GUID; } }
         /// <summary>The control chip the channel controls address (a device here has one).</summary>
         public uint CtrChipID = 1;
+        /// <summary>The product family (DevList devinterface), how the device is reached, its firmware ("Virtual" for a device without hardware).</summary>
+        public string DevType { get { return CSysMess.ProInterface.TryGetValue((uint)ModelNo, out DevInterface itfc) ? itfc.ToString() : ""; } }
+        public string ConnectType { get { return "TCP"; } }
+        public string FW = "";
+        /// <summary>The GUID while no session to the device is connected (the device is known only from its information), else null.</summary>
+        public string InfoGUID { get { return GUID != null && TcpOpr.ditTcpObj.TryGetValue(GUID, out var session) && session.IsConnected ? null : GUID; } }
         /// <summary>The root of the amplifier pages' text commands and states ("KEYROOT_COM_STANBY_SET(0x02)"): the GUID.</summary>
         public string KeyRoot { get { return GUID; } }
         /// <summary>The auto-mix switches of the inputs, by channel (the home page).</summary>

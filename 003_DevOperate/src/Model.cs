@@ -29,6 +29,12 @@ namespace DevOperate
         public int ChannelIndex;
         public string DeviceGroup;
         public string FactoryName;
+        /// <summary>The master this device is mapped onto (null: it sends its own settings; no device here is cascaded).</summary>
+        public DevMess Relateor;
+        /// <summary>The device's serial: its session key.</summary>
+        public string DevSerialNO { get { return Guid; } }
+        /// <summary>The channels connected to the device's AEC (AECControl).</summary>
+        public List<DevChanInfo> ChanInfo { get { return CSysMess.AecConnections(Mess); } }
 
         // Other names the screens use for the same members.
         public string DevGuid { get { return Guid; } set { Guid = value; } }

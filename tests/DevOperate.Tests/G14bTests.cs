@@ -147,6 +147,33 @@ namespace DevOperate.Tests
         }
 
         [Fact]
+        public void AecRoutingLevelsAndAutomixReachDevice()
+        {
+            DevRelatedInfo rel = Connect(11);
+            Assert.True(CSysMess.CurDeviceIsMaster());
+            Assert.Null(rel.Mess.InfoGUID);
+            foreach (ModIndex row in CSysMess.ModuleDt[11].Where(r => r.module == DataDefine.AEC))
+                ((ProBypass)rel.Mess.Blocks[row.mdindex]).Bypass = 1;
+
+            // AECControl: local input 2 and remote input 1 connected, output 3 (the device has two) refused.
+            Assert.True(CSysMess.DevMapConnect(rel.Mess, rel.DevSerialNO, DataDefine.LocalDataki0, "1", true));
+            Assert.True(CSysMess.DevMapConnect(rel.Mess, rel.DevSerialNO, DataDefine.RmtDataki0, "0", true));
+            Assert.False(CSysMess.DevMapConnect(rel.Mess, rel.DevSerialNO, DataDefine.AudioOutput + 0, "2", true));
+            Assert.NotNull(Held(Md(11, "AEC", "IN2"), CFunIndex.PL_FUN_AM_SET, b => b[0] == 0));
+            Assert.NotNull(Held(Md(11, "AEC", "RIN1"), CFunIndex.PL_FUN_AM_SET, b => b[0] == 0));
+            Assert.Equal(new[] { "LocalIn1", "RemoteIn0" }, rel.ChanInfo.Select(c => c.ChanGuid).ToArray());
+            Assert.Equal(DataDefine.RmtDataki0, rel.ChanInfo[1].ChanType);
+
+            // The level boxes and the automix switch.
+            Assert.True(DataDefine.SetAECLevel(2));
+            Assert.True(DataDefine.SetNoiseLevel(3));
+            Assert.True(SocketMessageManager.SendMessage(new CommData { FirstKi = 2, FirstKo = 25, TouchKi = 2, Data = new byte[] { 1 }, Value = 1 }));
+            Assert.NotNull(Held(Md(11, "AECLEVEL", "ALL"), CFunIndex.PL_FUN_AM_SET, b => BitConverter.ToSingle(b, 0) == 2f && b[4] == 1));
+            Assert.NotNull(Held(Md(11, "ANCLEVEL", "ALL"), CFunIndex.PL_FUN_AM_SET, b => BitConverter.ToSingle(b, 0) == 3f));
+            Assert.NotNull(Held(Md(11, "AUTOMIXOUT", "ALL"), CFunIndex.PL_FUN_AM_SET, b => b[8] == 1));
+        }
+
+        [Fact]
         public void PermissionCheckRefusesUnlessAdministrator()
         {
             bool admin = CSysMess.IsAdmin;

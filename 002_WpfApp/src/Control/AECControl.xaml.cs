@@ -50,14 +50,17 @@ namespace WpfApp.Control
             InitializeComponent();
 
             // Device changes and device-map changes both run the same refresh handler.
-            CSysMess.CurDeviceChanged += CSysMess_CurDeviceChanged;
-            CSysMess.CurDMChanged += CSysMess_CurDMChanged;
+            // CSysMess raises its events on the thread that sent or received the block.
+            CSysMess.CurDeviceChanged += (guid, rel, dm) => Dispatcher.BeginInvoke(new Action(() => CSysMess_CurDeviceChanged(guid, rel, dm)));
+            CSysMess.CurDMChanged += (guid, rel, dm) => Dispatcher.BeginInvoke(new Action(() => CSysMess_CurDMChanged(guid, rel, dm)));
         }
         // 设备发生变化时(包括设备映射)
         private void CSysMess_CurDeviceChanged(string guid,DevRelatedInfo rel, DevMess dm)
         {
             // React only when the changed device is the current one, or when the topology maps it
             // onto the current one; otherwise another device's change would repaint this panel.
+            if (dm == null || CurMess == null)
+                return;
             if (!dm.Guid.Equals(CurMess.Guid) && !CSysMess.CurTopo.DevMaps[dm.Guid].Guid.Equals(CurMess.Guid))
                 return;
             
@@ -87,6 +90,10 @@ namespace WpfApp.Control
                                             { "Out10", btnOut10 }, { "Out11", btnOut11 }, { "Out12", btnOut12 }, { "Out13", btnOut13 }, { "Out14", btnOut14 }, { "Out15", btnOut15 } };
             }
             
+            // Buttons beyond the device's channels have no map entry: they are off.
+            foreach (SelectableButton btn in grdBtns.Children.OfType<SelectableButton>())
+                btn.IsEnabled = localBtnList.ContainsValue(btn) || remoteBtnList.ContainsValue(btn) || outputBtnList.ContainsValue(btn);
+
             // 将线路点亮
             if (rel != null)
             {
@@ -100,7 +107,7 @@ namespace WpfApp.Control
                         if (dp.ChanType.Equals(DataDefine.LocalDataki0))
                         {
                             // Local(AEC/Mix)
-                            string btnName = string.Format("btn{0}", dp.ChanGuid);
+                            string btnName = dp.ChanGuid;
                             // A link whose button name has no entry in the map is skipped, so
                             // links beyond the device's channel count are ignored.
                             if (localBtnList.ContainsKey(btnName))
@@ -114,7 +121,7 @@ namespace WpfApp.Control
                         else if (dp.ChanType.Equals(DataDefine.RmtDataki0))
                         {
                             //Remote(AEC/Mix)
-                            string btnName = string.Format("btn{0}", dp.ChanGuid);
+                            string btnName = dp.ChanGuid;
                             if (remoteBtnList.ContainsKey(btnName))
                             {
                                 if (!txtRemote.Text.EndsWith("*"))
@@ -126,7 +133,7 @@ namespace WpfApp.Control
                         else if (dp.ChanType.Contains(DataDefine.AudioOutput))
                         {
                             //Mix Output
-                            string btnName = string.Format("btn{0}", dp.ChanGuid);
+                            string btnName = dp.ChanGuid;
                             if (outputBtnList.ContainsKey(btnName))
                             {
                                 if (!txtOutput.Text.EndsWith("*"))
@@ -205,7 +212,7 @@ namespace WpfApp.Control
             // button's content, so that text must match a map key.
             SelectableButton btn = sender as SelectableButton;
             btn.IsSelected = !btn.IsSelected;
-            string key = "btn" + btn.Content.ToString();
+            string key = btn.Content.ToString();
             localBtnList[key].IsSelected = btn.IsSelected;
 
             // Only the master device sends the mapping change; on other devices the toggle changes
@@ -224,7 +231,7 @@ namespace WpfApp.Control
         {
             SelectableButton btn = sender as SelectableButton;
             btn.IsSelected = !btn.IsSelected;
-            string key = "btn" + btn.Content.ToString();
+            string key = btn.Content.ToString();
             remoteBtnList[key].IsSelected = btn.IsSelected;
             if (CSysMess.CurDeviceIsMaster())
             {
@@ -239,7 +246,7 @@ namespace WpfApp.Control
         {
             SelectableButton btn = sender as SelectableButton;
             btn.IsSelected = !btn.IsSelected;
-            string key = "btn" + btn.Content.ToString();
+            string key = btn.Content.ToString();
             outputBtnList[key].IsSelected = btn.IsSelected;
 
             if (CSysMess.CurDeviceIsMaster())
@@ -256,6 +263,7 @@ namespace WpfApp.Control
             // Only the master sends the automix switch.
             if (!CSysMess.CurDeviceIsMaster())
                 return;
+            btnAutoMix.IsChecked = !btnAutoMix.IsChecked;
 
             try
             {
