@@ -29,6 +29,10 @@ namespace WpfApp.Control
         public AFCControl()
         {
             InitializeComponent();
+            // The panel shows the channel's AFC of the current device when shown and when the device or its blocks change.
+            Loaded += (sender, e) => { SetLanguage(); ResetSmallAFC(); };
+            CSysMess.CurDeviceChanged += (guid, rel, dm) => Dispatcher.BeginInvoke(new Action(ResetSmallAFC));
+            CSysMess.CurDMChanged += (guid, rel, dm) => { if (dm != null && dm.Mess is ProFeedBack) Dispatcher.BeginInvoke(new Action(ResetSmallAFC)); };
         }
         // 语言变化
         public virtual void SetLanguage()

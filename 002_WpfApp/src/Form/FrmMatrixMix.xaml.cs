@@ -417,7 +417,7 @@ namespace WpfApp.Form
         private void btnReset_Click(object sender, RoutedEventArgs e)
         {
             HashSet<ushort> read = new HashSet<ushort>();
-            foreach (SelectableButton btn in this.btnMap.Values)
+            foreach (SelectableButton btn in this.btnMap?.Values ?? new Dictionary<string, SelectableButton>().Values)
             {
                 if (DevSettings.Crosspoint(btn.OutChannel, btn.InChannel, out ProMixer mixer, out ushort mdindex) >= 0 && read.Add(mdindex))
                 {
