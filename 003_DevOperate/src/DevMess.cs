@@ -23,6 +23,9 @@ namespace DevOperate
         /// <summary>The block last sent to or received from the device, and which of the two (CSysMess.CurDMChanged).</summary>
         public object Mess;
         public MessageObjs.DevMessType MessType;
+        /// <summary>The code of Mess (DeviceCmdCode): PL_FUN_AM_SET in the high word, its module index in the low word; Source is Mess.</summary>
+        public uint Code;
+        public object Source { get { return Mess; } }
         /// <summary>The work mode the matrix page last sent to the device (ProtocolNode.Set_WorkMode_Single).</summary>
         public ProWorkMode WorkMode;
         /// <summary>Inputs and outputs of the matrix: the product's GAIN rows of inputs and of outputs.</summary>
@@ -45,6 +48,14 @@ namespace DevOperate
         public DevDetailType UIType { get { return TcpOpr.ditTcpObj.ContainsKey(GUID ?? "") ? DevDetailType.Dev_Connect : DevDetailType.Dev_Disconnect; } }
         /// <summary>The same value as GUID.</summary>
         public string Guid { get { return GUID; } }
+        /// <summary>The control chip the channel controls address (a device here has one).</summary>
+        public uint CtrChipID = 1;
+        /// <summary>The product family (DevList devinterface), how the device is reached, its firmware ("Virtual" for a device without hardware).</summary>
+        public string DevType { get { return CSysMess.ProInterface.TryGetValue((uint)ModelNo, out DevInterface itfc) ? itfc.ToString() : ""; } }
+        public string ConnectType { get { return "TCP"; } }
+        public string FW = "";
+        /// <summary>The GUID while no session to the device is connected (the device is known only from its information), else null.</summary>
+        public string InfoGUID { get { return GUID != null && TcpOpr.ditTcpObj.TryGetValue(GUID, out var session) && session.IsConnected ? null : GUID; } }
         /// <summary>The root of the amplifier pages' text commands and states ("KEYROOT_COM_STANBY_SET(0x02)"): the GUID.</summary>
         public string KeyRoot { get { return GUID; } }
         /// <summary>The auto-mix switches of the inputs, by channel (the home page).</summary>
