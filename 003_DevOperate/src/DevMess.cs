@@ -74,8 +74,6 @@ namespace DevOperate
         public static Dictionary<string, string> OutputchannelDictionary = new Dictionary<string, string>();
         /// <summary>The device's name (its DevRelatedInfo's DeviceName).</summary>
         public string DevName { get { return CSysMess.GuidAndDevRel.TryGetValue(GUID ?? "", out DevRelatedInfo rel) ? rel.DeviceName ?? "" : ""; } }
-        /// <summary>The control chip the channel controls address (a device here has one).</summary>
-        public uint CtrChipID = 1;
         /// <summary>The number of input channels (GAIN rows of the inputs).</summary>
         public uint ChannelNum { get { return CSysMess.ModuleDt.TryGetValue((uint)ModelNo, out var rows) ? (uint)rows.Count(r => r.module == "GAIN" && r.channel.StartsWith("IN")) : 0; } }
     }

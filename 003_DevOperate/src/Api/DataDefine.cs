@@ -9,9 +9,6 @@ namespace DevOperate
         public const string ChannelItem = "ChannelItem";
         public const string AFC = "AFC";
         public const string AEC = "AEC";
-        public const string ByPass = "Enable";
-        /// <summary>Resource key of the control's device label.</summary>
-        public const string ChannelItem = "ChannelItem";
         /// <summary>The channel types of the AEC routing: local inputs, remote inputs, outputs (AudioOutput + output group).</summary>
         public const string LocalDataki0 = "LocalDataki0";
         public const string RmtDataki0 = "RmtDataki0";

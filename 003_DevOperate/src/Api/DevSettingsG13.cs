@@ -52,22 +52,23 @@ namespace DevOperate
                 : block.GetType().GetField(name.Substring(name.IndexOf(' ') + 1))?.GetValue(block);
         }
 
-        /// <summary>The current device's product (the key of ChanelMap).</summary>
-        public static string CurrentType
-        {
-            get { return CSysMess.CurMess == null ? "" : CSysMess.CurMess.ModelNo.ToString(); }
-        }
+        private static Dictionary<ProWorkMode, List<ChanelInfo>> chanelMap = new Dictionary<ProWorkMode, List<ChanelInfo>>();
+        private static DevMess chanelMapOf;
 
-        private static Dictionary<string, List<ChanelInfo>> chanelMap;
-
-        /// <summary>The channels of each product (GAIN rows), by product id.</summary>
-        public static Dictionary<string, List<ChanelInfo>> ChanelMap
+        /// <summary>The channels (GAIN rows) of the current device, under its work mode (DevSettings.CurrentType).</summary>
+        public static Dictionary<ProWorkMode, List<ChanelInfo>> ChanelMap
         {
             get
             {
-                if (chanelMap == null || chanelMap.Count != CSysMess.ModuleDt.Count)
-                    chanelMap = CSysMess.ModuleDt.ToDictionary(p => p.Key.ToString(), p => p.Value.Where(r => r.module == "GAIN")
-                    .Select(r => new ChanelInfo { Name = r.channel, In1 = r.channel.StartsWith("IN") ? r.channel.ToLower() : null, Out1 = r.channel.StartsWith("OUT") ? r.channel.ToLower() : null }).ToList());
+                DevMess dm = CSysMess.CurMess;
+                if (dm != chanelMapOf || !chanelMap.ContainsKey(CurrentType))
+                {
+                    chanelMapOf = dm;
+                    chanelMap.Clear();
+                    chanelMap[CurrentType] = (dm != null && CSysMess.ModuleDt.TryGetValue((uint)dm.ModelNo, out List<ModIndex> rows) ? rows : new List<ModIndex>())
+                        .Where(r => r.module == "GAIN")
+                        .Select(r => new ChanelInfo { Name = r.channel, In1 = r.channel.StartsWith("IN") ? r.channel.ToLower() : null, Out1 = r.channel.StartsWith("OUT") ? r.channel.ToLower() : null }).ToList();
+                }
                 return chanelMap;
             }
         }
@@ -90,7 +91,7 @@ namespace DevOperate
         }
 
         /// <summary>The number of input channels of a product.</summary>
-        public static int GetInChannelCount(string type)
+        public static int GetInChannelCount(ProWorkMode type)
         {
             return ChanelMap.TryGetValue(type, out var chans) ? chans.Count(c => c.In1 != null) : 0;
         }
