@@ -23,6 +23,10 @@ namespace DevOperate
         /// <summary>The block last sent to or received from the device, and which of the two (CSysMess.CurDMChanged).</summary>
         public object Mess;
         public MessageObjs.DevMessType MessType;
+        /// <summary>The last text report of a zoned product: its command, its one-byte value, its text fields (FrmOutput).</summary>
+        public Command Code;
+        public byte Byte;
+        public string[] Str;
         /// <summary>The work mode the matrix page last sent to the device (ProtocolNode.Set_WorkMode_Single).</summary>
         public ProWorkMode WorkMode;
         /// <summary>Inputs and outputs of the matrix: the product's GAIN rows of inputs and of outputs.</summary>

@@ -37,6 +37,8 @@ namespace DevOperate
         public string Name { get { return DeviceName; } set { DeviceName = value; } }
         public DevMess devMess { get { return Mess; } set { Mess = value; } }
         public DevMess CurMess { get { return Mess; } }
+        /// <summary>The device type of its product (DevList.devtype); 0 for a product the list lacks.</summary>
+        public int ProductType { get { DevList d = CSysMess.DevListDt.Find(x => x.proId == ModelID); return d == null ? 0 : d.devtype; } }
         /// <summary>The device as DevUdp addresses it: its session key.</summary>
         public string PDevice { get { return Guid; } }
         /// <summary>The amplifier input page's commands to this device.</summary>

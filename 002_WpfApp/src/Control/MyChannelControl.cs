@@ -18,6 +18,7 @@ namespace WpfApp.Control
         private TextBlock _txtChannel;
         private SelectableButton _btnPhase;
         private SelectableButton _btnMute;
+        private SelectableButton _btnChan;
 
         static MyChannelControl()
         {
@@ -62,6 +63,13 @@ namespace WpfApp.Control
                 return this._btnMute;
             }
         }
+        public SelectableButton btnChan
+        {
+            get
+            {
+                return this._btnChan;
+            }
+        }
         public MyChannelControl()
         {
         }
@@ -79,6 +87,9 @@ namespace WpfApp.Control
             _txtChannel = (TextBlock)GetTemplateChild("txtChannel");
             _btnPhase = (SelectableButton)GetTemplateChild("btnPhase");
             _btnMute = (SelectableButton)GetTemplateChild("btnMute");
+            _btnChan = (SelectableButton)GetTemplateChild("btnChan");
+            ApplySlider();
+            if (parts != null) SetVisible(parts);
             CSysMess.CurLanguageChanged += CSysMess_CurLanguageChanged;
             btnMute.Click += btnMute_Click;
             btnPhase.Click += btnPhase_Click;
@@ -88,6 +99,49 @@ namespace WpfApp.Control
         }
 
         public string Channel { get; set; }
+        /// <summary>The same value as Channel (the output page's name).</summary>
+        public string Chan { get { return Channel; } set { Channel = value; } }
+        /// <summary>Offset of a linked strip: a linked channel's value less it.</summary>
+        public double? Bias = 0;
+
+        // Range and value of the slider, kept until the template gives the slider.
+        private double sliderMin, sliderMax = 100, sliderValue;
+        private Visibility[] parts;
+        public double SliderMinimum { get { return sliderMin; } set { sliderMin = value; ApplySlider(); } }
+        public double SliderMaximum { get { return sliderMax; } set { sliderMax = value; ApplySlider(); } }
+        /// <summary>Shows a value the device holds; the slider raises no SliderValueChanged for it.</summary>
+        public double SliderValue
+        {
+            get { return slider != null ? slider.Value : sliderValue; }
+            set { sliderValue = value; oldMainval = value; ApplySlider(); }
+        }
+        /// <summary>The same value as SliderValue.</summary>
+        public double Value { get { return SliderValue; } set { SliderValue = value; } }
+
+        private void ApplySlider()
+        {
+            if (slider == null) return;
+            slider.Minimum = sliderMin;
+            slider.Maximum = sliderMax;
+            slider.Value = sliderValue;
+        }
+
+        /// <summary>
+        /// One value: the strip's own visibility. Several: in turn the channel button, the channel name, the slider,
+        /// the phase and the mute button.
+        /// </summary>
+        public void SetVisible(params Visibility[] v)
+        {
+            if (v.Length == 1)
+            {
+                Visibility = v[0];
+                return;
+            }
+            parts = v;
+            UIElement[] els = { btnChan, txtChannel, slider, btnPhase, btnMute };
+            for (int i = 0; i < v.Length && i < els.Length; i++)
+                if (els[i] != null) els[i].Visibility = v[i];
+        }
         public string ChannelType { get; set; }
 
         #region 属性
@@ -162,6 +216,7 @@ namespace WpfApp.Control
         }
         private void slMainGain_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            sliderValue = e.NewValue;
             // Changes of 1e-6 or less are dropped, so setting the same value again raises nothing;
             // for example, moving from 1.0 to 1.0000005 is ignored.
             if (SliderValueChanged != null && Math.Abs(oldMainval - e.NewValue) > 0.000001)

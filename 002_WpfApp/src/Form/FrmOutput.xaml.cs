@@ -69,6 +69,7 @@ namespace WpfApp.Form
             InitializeComponent();
 
             chanMap = new Dictionary<string, MyChannelControl>();
+            dicStack = new Dictionary<string, Stack>();
             foreach (MyChannelControl cgc in new[] { gain0, gain1, gain2, gain3, gain4, gain5, gain6, gain7 })
             {
                 cgc.MuteClick += gain_MuteClick;
@@ -198,6 +199,8 @@ namespace WpfApp.Form
 
                     gain0.btnChan.Content = "Z1";
                     gain4.btnChan.Content = "Z8";
+                    gain0.Chan = "zone_1";
+                    gain4.Chan = "zone_8";
 
                     // The vin_a and vin_4 keys stay mapped whatever the output channel is, so
                     // reports for those names still find a control.
@@ -258,6 +261,8 @@ namespace WpfApp.Form
 
                     gain0.btnChan.Content = "Z1";
                     gain4.btnChan.Content = "Z2";
+                    gain0.Chan = "zone_1";
+                    gain4.Chan = "zone_2";
 
                     chanMap["vin_a"] = gain0;
                     chanMap["vin_4"] = gain4;
@@ -339,6 +344,8 @@ namespace WpfApp.Form
                     chanMap["zone_1"] = gain0;
                     chanMap["zone_2"] = gain4;
                     chanMap["zone_mix"] = gain0;
+                    gain0.Chan = "zone_1";
+                    gain4.Chan = "zone_2";
                     break;
 
                 default:
@@ -359,6 +366,9 @@ namespace WpfApp.Form
                     // Only zone_1 and zone_mix are linked; both names and general map to the one
                     // visible control.
                     linkChans = new string[] { "zone_1", "zone_mix" };
+                    // The one strip is the output channel picked on the pages.
+                    gain0.Chan = OutChannel;
+                    chanMap[OutChannel ?? "general"] = gain0;
                     chanMap["general"] = gain0;
                     chanMap["zone_1"] = gain0;
                     chanMap["zone_mix"] = gain0;
@@ -491,6 +501,15 @@ namespace WpfApp.Form
 
         protected override void OnOutChannelChanged()
         {
+            // The General strip follows the picked output channel.
+            if (chanMap.ContainsKey("general") && OutChannel != null)
+            {
+                chanMap.Remove(gain0.Chan ?? "");
+                gain0.Chan = OutChannel;
+                chanMap[OutChannel] = gain0;
+                ResetGain();
+                ResetButton();
+            }
             foreach (var kv in chanMap)
                 kv.Value.IsSelected = kv.Key == OutChannel;
         }
