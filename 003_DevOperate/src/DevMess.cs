@@ -27,6 +27,16 @@ namespace DevOperate
         public Command Code;
         public byte Byte;
         public string[] Str;
+        /// <summary>The items of the block last changed (Mess): its module (DevItemNames); null before a change.</summary>
+        public List<DevItem> para
+        {
+            get
+            {
+                ushort md = Blocks.FirstOrDefault(kv => kv.Value == Mess && Mess != null).Key;
+                ModIndex row = CSysMess.ModuleDt.TryGetValue((uint)ModelNo, out List<ModIndex> rows) ? rows.Find(r => r.mdindex == md) : null;
+                return row == null ? null : new List<DevItem> { new DevItem { Name = row.module } };
+            }
+        }
         /// <summary>The work mode the matrix page last sent to the device (ProtocolNode.Set_WorkMode_Single).</summary>
         public ProWorkMode WorkMode;
         /// <summary>Inputs and outputs of the matrix: the product's GAIN rows of inputs and of outputs.</summary>

@@ -539,7 +539,7 @@ namespace WpfApp.Form
 
                 if (cboSensitivityLevel.SelectedIndex != DM.CurMp.InDigiSensitivityMap[inChannel].SValue)
                 {
-                    cboSensitivityLevel.SelectedIndex = DM.CurMp.InDigiSensitivityMap[inChannel].SValue;
+                    cboSensitivityLevel.SelectedIndex = (int)DM.CurMp.InDigiSensitivityMap[inChannel].SValue;
                 }
             }
             else
@@ -549,7 +549,7 @@ namespace WpfApp.Form
                 cboSensitivityLevel.Visibility = Visibility.Hidden;
                 if (DM.CurMp.InDigiSensitivityMap.ContainsKey(inChannel))
                 {
-                    SensControlMap[inChannel].SelectedIndex = DM.CurMp.InDigiSensitivityMap[inChannel].SValue;
+                    SensControlMap[inChannel].SelectedIndex = (int)DM.CurMp.InDigiSensitivityMap[inChannel].SValue;
                 }
             }
         }
@@ -1356,5 +1356,55 @@ namespace WpfApp.Form
                 DM.SetAsylumValue(curchan, e.NewValue, EDMControlProp.DCP_IN_VOLUME);
             }
         }
-    }
+    
+        /// <summary>Source value of a channel whose source the device leaves undefined (SetSource keeps the selection).</summary>
+        private const uint definedNG = uint.MaxValue - 1;
+        /// <summary>True while the page shows device values; the sliders send nothing then.</summary>
+        private bool isPageLoad;
+        /// <summary>Milliseconds before the relays settle after a Mic, Line or all-channel (Dante) power change.</summary>
+        private static readonly Dictionary<string, double> MicPowerDelay = new Dictionary<string, double> { { "CmdDelay", 1000 }, { "SendDelay", 0 } };
+        private static readonly Dictionary<string, double> LinePowerDelay = new Dictionary<string, double> { { "CmdDelay", 500 }, { "SendDelay", 0 } };
+        private static readonly Dictionary<string, double> AllPowerDelay = new Dictionary<string, double> { { "CmdDelay", 1000 }, { "SendDelay", 0 } };
+
+        private static void SetBtnEnabled(SelectableButton btn, bool enabled)
+        {
+            btn.IsEnabled = enabled;
+        }
+
+        /// <summary>The 48 V and test switches show what the page last set.</summary>
+        private void ResetSwitchStatus()
+        {
+            btn48V.IsSelected = DM.CurMp.inVolType == 1;
+            btnTest.IsSelected = DM.CurMp.OutputTestStatus == EProTestStatus.Running;
+        }
+
+        /// <summary>The device's last changed block is of the named item.</summary>
+        private static bool SecItemChange(DevMess mess, string name)
+        {
+            return mess != null && mess.para != null && mess.para.Exists(p => p.Name == name);
+        }
+
+        /// <summary>After a power change the page shows the device's values again (timer thread: through the dispatcher).</summary>
+        private void RestoreInitStatus(string channel)
+        {
+            Dispatcher.BeginInvoke(new Action(() => { ResetButton(); ResetSlider(new[] { inChannel }); }));
+        }
+
+        /// <summary>Reads the relay state (the channel's blocks) back from the device.</summary>
+        private void MpUserSet(RestoreRelay relay)
+        {
+            DM.UpdateMpInTest(relay.Channel == "all" ? inChannel : relay.Channel, EProInTest.EIT_UpdatePhantomV);
+        }
+
+        /// <summary>Shows the values the page set (timer thread: through the dispatcher).</summary>
+        private void UpdateInputPanel(string[] key)
+        {
+            Dispatcher.BeginInvoke(new Action(() => { ResetButton(); ResetSlider(new[] { inChannel }); }));
+        }
+
+        private void ChangeSrcControlsVisiableAndContent()
+        {
+            Dispatcher.BeginInvoke(new Action(ResetcomSens));
+        }
+}
 }

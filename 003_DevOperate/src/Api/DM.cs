@@ -10,7 +10,7 @@ namespace DevOperate
     public enum EProTestStatus { Stopped, Running }
 
     /// <summary>A value the input page set, per channel.</summary>
-    public class MpValue { public double SValue; }
+    public class MpValue { public double SValue; public int Mode { get { return (int)SValue; } } }
 
     /// <summary>What the input page of the current device has set (DM.SetAsylumValue fills the maps).</summary>
     public class MpState
