@@ -81,7 +81,21 @@ namespace DevOperate
         /// <summary>Sets the parameter name of the channel (the first of its blocks that has it).</summary>
         public static bool SetParamValue(EDeviceType type, string chan, string name, object value, EDir dir = EDir.DIR_Set, bool linked = false)
         {
+            // The input strip's Mode and its Line flag (NG) are the channel's input mode, not another block's Mode.
+            if (type == EDeviceType.DT_STK_IN && (name == "Mode" || name == "NG"))
+                return DevCmd.SetValue(CSysMess.CurMess, "INMODE", chan, "Mode", value);
             return DevCmd.SetChannelValue(CSysMess.CurMess, chan, name, value);
+        }
+
+        /// <summary>The 48 V of input n ("CHn" / "INn"): byte n-1 of the device's PHANTOM block (its ALL row).</summary>
+        private static bool SetPhantom(string chan, byte on)
+        {
+            DevMess dm = CSysMess.CurMess;
+            ModIndex row = DevCmd.Row(dm, "PHANTOM", "ALL");
+            if (row == null || !(dm.Blocks.TryGetValue(row.mdindex, out object b) && b is ProPhantomPower pp)
+                || !int.TryParse(chan.Substring(2), out int n) || n < 1 || n > pp.Power.Length) return false;
+            pp.Power[n - 1] = on;
+            return DevCmd.SendBlock(dm, row.mdindex, pp);
         }
 
         /// <summary>Input tests: 48 V and the output test toggle; the others read the channel's blocks back from the device.</summary>
@@ -91,7 +105,7 @@ namespace DevOperate
             {
                 case EProInTest.EIT_48V:
                     CurMp.inVolType = 1 - CurMp.inVolType;
-                    SetParamValue(EDeviceType.DT_STK_IN, chan, "Power", CurMp.inVolType);
+                    SetPhantom(chan, (byte)CurMp.inVolType);
                     break;
                 case EProInTest.EIT_OutputTest:
                     CurMp.OutputTestStatus = CurMp.OutputTestStatus == EProTestStatus.Running ? EProTestStatus.Stopped : EProTestStatus.Running;

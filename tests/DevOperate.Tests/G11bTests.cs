@@ -1,0 +1,85 @@
+using System;
+using System.Threading;
+using DeviceSim;
+using DevOperate;
+using Xunit;
+
+namespace DevOperate.Tests
+{
+    /// <summary>The input page (FrmInput): 48 V, Mic/Line mode and test noise, to the stand-in and back.</summary>
+    public class G11bTests : IDisposable
+    {
+        private Device dev;
+
+        public G11bTests()
+        {
+            CSysMess.LoadProductData();
+            DM.CurMp = new MpState();
+        }
+
+        public void Dispose()
+        {
+            TcpOpr.AllTaskClose();
+            dev?.Stop();
+        }
+
+        private DevRelatedInfo Connected(uint proid)
+        {
+            dev = new Device("DEV-" + proid, 0, 0, proid);
+            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
+            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = proid }, null, null);
+            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+            CSysMess.CurMess = rel.Mess;
+            CSysMess.CurDevRel = rel;
+            return rel;
+        }
+
+        /// <summary>The block the stand-in holds for the row (PL_FUN_AM_SET), null when none came.</summary>
+        private byte[] Held(DevMess dm, string module, string channel)
+        {
+            ushort md = DevCmd.Row(dm, module, channel).mdindex;
+            for (int i = 0; i < 50; i++)
+            {
+                lock (dev.Blocks)
+                    if (dev.Blocks.TryGetValue((md, 5), out byte[] data)) return data;
+                Thread.Sleep(100);
+            }
+            return null;
+        }
+
+        [Fact]
+        public void PhantomPowerOfOneInputReachesDeviceAndTogglesOff()
+        {
+            DevRelatedInfo rel = Connected(11);
+            // btn48V_Click: input 2's byte of the device-wide PHANTOM block.
+            DM.UpdateMpInTest("CH2", EProInTest.EIT_48V);
+            Assert.Equal(new byte[] { 0, 1, 0, 0, 0, 0, 0, 0 }, Held(rel.Mess, "PHANTOM", "ALL"));
+            DM.UpdateMpInTest("CH2", EProInTest.EIT_48V);
+            Assert.Equal(0, DM.CurMp.inVolType);
+            Thread.Sleep(300);
+            Assert.Equal(new byte[8], Held(rel.Mess, "PHANTOM", "ALL"));
+        }
+
+        [Fact]
+        public void MicLineModeAndTestNoiseReachDeviceAndReadBack()
+        {
+            DevRelatedInfo rel = Connected(11);
+            // btnMic_IsSelectedChanged: Mode 2 of the channel's INMODE block; the page learns which item changed.
+            Assert.True(DM.SetParamValue(EDeviceType.DT_STK_IN, "CH1", "Mode", 2));
+            Assert.Equal(DevItemNames.IN_INPUT_MODE, rel.Mess.para[0].Name);
+            // btnLine_Click on input 2, and the test noise (comSrc index 0) on the device's pink noise.
+            Assert.True(DM.SetAsylumValue("CH2", true, EDMControlProp.DCP_IN_LINE_NG));
+            Assert.True(DM.SetAsylumValue("CH1", true, EDMControlProp.DCP_IN_NOISEGENTEST));
+            Assert.Equal(new byte[] { 2 }, Held(rel.Mess, "INMODE", "IN1"));
+            Assert.Equal(new byte[] { 1 }, Held(rel.Mess, "INMODE", "IN2"));
+            Assert.Equal(1, Held(rel.Mess, "PINK", "ALL")[4]);
+
+            // A fresh model of the device reads the modes back.
+            DevRelatedInfo fresh = DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 11 }, null, null);
+            DevCmd.ReadAll(fresh.Mess);
+            var mode = (ProInputMode)fresh.Mess.Blocks[DevCmd.Row(fresh.Mess, "INMODE", "IN1").mdindex];
+            for (int i = 0; i < 50 && mode.Mode != 2; i++) { Thread.Sleep(100); mode = (ProInputMode)fresh.Mess.Blocks[DevCmd.Row(fresh.Mess, "INMODE", "IN1").mdindex]; }
+            Assert.Equal(2, mode.Mode);
+        }
+    }
+}
