@@ -15,6 +15,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using WpfApp.Operation;
+using WpfApp.Form;
 using DevOperate;
 
 namespace WpfApp.Control
