@@ -26,6 +26,20 @@ namespace DevOperate
         /// <summary>The code of Mess (DeviceCmdCode): PL_FUN_AM_SET in the high word, its module index in the low word; Source is Mess.</summary>
         public uint Code;
         public object Source { get { return Mess; } }
+        /// <summary>The last text report of a zoned product: its command, its one-byte value, its text fields (FrmOutput).</summary>
+        public Command Code;
+        public byte Byte;
+        public string[] Str;
+        /// <summary>The items of the block last changed (Mess): its module (DevItemNames); null before a change.</summary>
+        public List<DevItem> para
+        {
+            get
+            {
+                ushort md = Blocks.FirstOrDefault(kv => kv.Value == Mess && Mess != null).Key;
+                ModIndex row = CSysMess.ModuleDt.TryGetValue((uint)ModelNo, out List<ModIndex> rows) ? rows.Find(r => r.mdindex == md) : null;
+                return row == null ? null : new List<DevItem> { new DevItem { Name = row.module } };
+            }
+        }
         /// <summary>The work mode the matrix page last sent to the device (ProtocolNode.Set_WorkMode_Single).</summary>
         public ProWorkMode WorkMode;
         /// <summary>Inputs and outputs of the matrix: the product's GAIN rows of inputs and of outputs.</summary>
