@@ -389,6 +389,9 @@ namespace DevOperate
                     RestorePreset(dm, buf, offset);
                     PresetValidGet?.Invoke(key);
                     break;
+                case CFunIndex.PL_FUN_DEV_GAIN_VALUE_GET:
+                    ReadGGainEvents?.Invoke(key, 0);
+                    break;
                 case CFunIndex.PL_FUN_VOLTAGE_GET:
                     RestoreAudio(key, frame.MdIndex, buf, offset);
                     ReadVoltageEvents?.Invoke(key, 0);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace DevOperate
@@ -30,6 +31,33 @@ namespace DevOperate
         public int SetChannelVoltageLimit(string ch, decimal value)
         {
             return Send(ch, CFunIndex.PL_FUN_VOLTAGE_LIMIT_SET, BitConverter.GetBytes((uint)value));
+        }
+
+        /// <summary>The voltage and current set of each channel ("ip:port" + channel), sent together (PL_FUN_DEV_V_I_P_UPPER_SET).</summary>
+        private readonly Dictionary<string, uint[]> viSet = new Dictionary<string, uint[]>();
+
+        private int SetVI(string ch, int i, decimal value)
+        {
+            string key = CSysMess.CurDm?.GUID + ch;
+            if (!viSet.TryGetValue(key, out uint[] vi)) viSet[key] = vi = new uint[2];
+            vi[i] = (uint)value;
+            return Send(ch, CFunIndex.PL_FUN_DEV_V_I_P_UPPER_SET, vi.SelectMany(BitConverter.GetBytes).ToArray());
+        }
+
+        public int SetChannelVoltageSet(string ch, decimal value)
+        {
+            return SetVI(ch, 0, value);
+        }
+
+        public int SetChannelCurrent(string ch, decimal value)
+        {
+            return SetVI(ch, 1, value);
+        }
+
+        /// <summary>The protection switches (a bit each, Protect.BIT_MASK) of the current device.</summary>
+        public int SetLimit(uint mask)
+        {
+            return DevCmd.Send(CSysMess.CurDm?.GUID, new DataFrame(CFunIndex.PL_FUN_PROTECT_SET, 0, BitConverter.GetBytes(mask))) ? 0 : -1;
         }
 
         public int SetChannelCurrentLimit(string ch, decimal value)

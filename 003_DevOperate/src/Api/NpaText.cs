@@ -9,12 +9,13 @@ namespace DevOperate
     /// <summary>
     /// The amplifier (NPA) pages' text commands, each mapped to a frame of the one core (DevCmd):
     /// "KEYROOT_COM_STANBY_SET(0x02)" work / standby, "KEYROOT_SET_364(0x01)" power LED, "KEYROOT_SET_361(*)" marks the
-    /// device, "set ChaDgvIn03 2.5" input gain.
+    /// device, "set ChaDgvIn03 2.5" input gain, "set ChaDin03 1" input source; the state "KEYROOT_COM_IsShutDowm".
     /// </summary>
     public static class NpaText
     {
         private static readonly Regex Code = new Regex(@"^(?<key>.+)_(?<cmd>COM_STANBY_SET|SET_364|SET_361)\((?<val>0x[0-9A-Fa-f]+|\d+|\*)\)$");
         private static readonly Regex Set = new Regex(@"^set ChaDgvIn(?<ch>\d+) (?<val>-?[\d.]+)\s*$");
+        private static readonly Regex SetDin = new Regex(@"^set ChaDin(?<ch>\d+) (?<val>\d+)\s*$");
 
         /// <summary>The set and get function codes of each state name (a mark has no get).</summary>
         private static CFunIndex[] Funs(string cmd)
@@ -46,13 +47,27 @@ namespace DevOperate
                 float gain = float.Parse(m.Groups["val"].Value, CultureInfo.InvariantCulture);
                 return DevCmd.SetValue(CSysMess.GetMessForGUID(key), "GAIN", "IN" + int.Parse(m.Groups["ch"].Value), "Gain", gain);
             }
-            return false;
+            m = SetDin.Match(text);
+            return m.Success && SendIn(key, int.Parse(m.Groups["ch"].Value), CFunIndex.PL_FUN_EXTRA_CH1_6_SET, CFunIndex.PL_FUN_EXTRA_CH1_6_GET, new[] { byte.Parse(m.Groups["val"].Value) });
+        }
+
+        /// <summary>A block to input n (the module index of its INn gain row), then read back with get.</summary>
+        public static bool SendIn(string key, int n, CFunIndex fun, CFunIndex get, byte[] data)
+        {
+            ModIndex row = DevCmd.Row(CSysMess.GetMessForGUID(key), "GAIN", "IN" + n);
+            return row != null && DevCmd.Send(key, new DataFrame(fun, row.mdindex, data)) && DevCmd.Send(key, get, row.mdindex);
         }
 
         /// <summary>The state "KEYROOT_COM_STANBY_SET": the bytes of the device's last answer, "02,..." ("" before one came).</summary>
         public static string GetState(string state)
         {
             int cut = state.IndexOf('_');
+            // Shut down: the last work status the device answered is 0 (neither standby 0x01 nor a work mode).
+            if (cut > 0 && state.Substring(cut + 1) == "COM_IsShutDowm")
+            {
+                string work = GetState(state.Substring(0, cut) + "_COM_STANBY_SET");
+                return work == "" ? "" : work.Split(',')[0] == "00" ? "1" : "0";
+            }
             CFunIndex[] funs = cut < 0 ? null : Funs(state.Substring(cut + 1));
             if (funs == null || funs.Length < 2 || !TcpOpr.DevFrameList.TryGetValue(state.Substring(0, cut), out ConcurrentQueue<DataFrame> frames)) return "";
             DataFrame last = frames.LastOrDefault(f => f.Fun == funs[1]);
@@ -84,6 +99,57 @@ namespace DevOperate
         public bool SetPhase(uint phase, string chan, uint subnet)
         {
             return DevCmd.SetValue(CSysMess.GetMessForGUID(Key), "GAIN", chan.ToUpper(), "Phase", phase);
+        }
+
+        /// <summary>The sensitivity level code ("L", "M", "H" ...) of input chan + 1 ("0" is IN1).</summary>
+        public bool SetSensLevel(string level, string chan, uint subnet)
+        {
+            return NpaText.SendIn(Key, int.Parse(chan) + 1, CFunIndex.PL_FUN_SENSITIVITY_ONOFF_SET, CFunIndex.PL_FUN_SENSITIVITY_ONOFF_GET, System.Text.Encoding.ASCII.GetBytes(level));
+        }
+
+        /// <summary>The source of input chan + 1 ("0" is IN1): the same as "set ChaDinNN source".</summary>
+        public bool SetSource(uint source, string chan, uint subnet)
+        {
+            return WriteCmd((int)subnet, $"set ChaDin{int.Parse(chan) + 1:00} {source}");
+        }
+
+        /// <summary>The master gain block (PL_FUN_DEV_GAIN_VALUE): gain float + mute byte; the gain is the last one read.</summary>
+        public bool SetGGainMute(uint mute, uint subnet)
+        {
+            byte[] data = BitConverter.GetBytes(CSysMess.GetGGain(Key).Val).Concat(new[] { (byte)mute }).ToArray();
+            return DevCmd.Send(Key, new DataFrame(CFunIndex.PL_FUN_DEV_GAIN_VALUE_SET, 0, data));
+        }
+
+        /// <summary>Reads the master gain; ReadGGainEvents tells when it came.</summary>
+        public bool ReadGGainCmd()
+        {
+            return DevCmd.Send(Key, CFunIndex.PL_FUN_DEV_GAIN_VALUE_GET, 0);
+        }
+
+        public event DataReceive.ReadReceiveEventHander ReadGGainEvents
+        {
+            add { DataReceive.ReadGGainEvents += new DataReceive.AckEvents(value); }
+            remove { DataReceive.ReadGGainEvents -= new DataReceive.AckEvents(value); }
+        }
+    }
+
+    public partial class DataReceive
+    {
+        public delegate void ReadReceiveEventHander(string key, uint err);
+    }
+
+    public partial class CSysMess
+    {
+        /// <summary>The subnet the amplifier pages address (their commands carry it; one device is one session here).</summary>
+        public static uint CurSubNet;
+
+        /// <summary>The master gain the device key (else the current device) last answered (0 before one came).</summary>
+        public static Gain GetGGain(string key = null)
+        {
+            DataFrame last = null;
+            if (TcpOpr.DevFrameList.TryGetValue(key ?? CurDevRel?.Guid ?? "", out ConcurrentQueue<DataFrame> frames))
+                last = frames.LastOrDefault(f => f.Fun == CFunIndex.PL_FUN_DEV_GAIN_VALUE_GET && f.Data.Length >= 4);
+            return new Gain { Val = last == null ? 0 : BitConverter.ToSingle(last.Data, 0) };
         }
     }
 
