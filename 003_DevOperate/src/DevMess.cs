@@ -6,7 +6,7 @@ namespace DevOperate
     /// <summary>
     /// One device's parameters: a block per module row of its product, keyed by module index (DevHelper.InlitDevMess).
     /// </summary>
-    public class DevMess
+    public partial class DevMess
     {
         public string GUID;
         public int ModelNo;

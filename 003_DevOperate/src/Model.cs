@@ -39,6 +39,9 @@ namespace DevOperate
         public DevMess CurMess { get { return Mess; } }
         /// <summary>The device as DevUdp addresses it: its session key.</summary>
         public string PDevice { get { return Guid; } }
+        /// <summary>The product's name and the device's cascade (link) address.</summary>
+        public string ModelName { get { return CSysMess.DevListDt?.Find(d => d.proId == ModelID)?.devname; } }
+        public byte LinkID { get { return proMode.LocalAddr; } }
         /// <summary>The amplifier input page's commands to this device.</summary>
         public DataCtrl dataCtrl { get { return new DataCtrl { Key = Guid }; } }
 

@@ -125,5 +125,34 @@ namespace DevOperate.Tests
             WaitFor(() => { lock (dev.Blocks) return dev.Blocks.ContainsKey((0, (ushort)CFunIndex.PL_FUN_PROTECT_SET)); });
             lock (dev.Blocks) Assert.Equal(0x80600000u, BitConverter.ToUInt32(dev.Blocks[(0, (ushort)CFunIndex.PL_FUN_PROTECT_SET)], 0));
         }
+
+        [Fact]
+        public void RenameReachesDeviceAndTheDeviceListQuery()
+        {
+            DevRelatedInfo rel = Connected();
+            Sql.Path = System.IO.Path.GetTempFileName();
+            System.IO.File.Delete(Sql.Path);
+            try
+            {
+                Assert.True(Dev.ModifyName(rel, "AMP-A"));
+                Assert.True(DevCmd.Send(rel.Guid, CFunIndex.PL_FUN_DEVNAME_GET, 0));
+                DataFrame answer = Answer(rel, CFunIndex.PL_FUN_DEVNAME_GET, 0);
+                Assert.Equal("AMP-A", System.Text.Encoding.ASCII.GetString(answer.Data).TrimEnd('\0'));
+
+                // the device info page's reload, as written
+                System.Data.DataTable rows = null;
+                Assert.True(Sql.Query("SELECT a.* FROM dev_link_device a LEFT JOIN dev_link_room c USING('GUID_ROOM','GUID_TABLE') LEFT JOIN dev_link_table b USING('GUID_TABLE') WHERE 1 ORDER BY b.POSITION ASC,c.POSITION ASC, a.POSITION ASC", ds => (rows = ds.Tables[0]) != null));
+                Assert.Single(rows.Rows);
+                Assert.Equal("AMP-A", rows.Rows[0]["NAME"]);
+                Assert.Equal(rel.Guid, rows.Rows[0]["GUID"]);
+                // a filter that matches no row
+                Assert.True(Sql.Query("select * from dev_link_device where NAME = 'none'", ds => (rows = ds.Tables[0]) != null));
+                Assert.Empty(rows.Rows);
+            }
+            finally
+            {
+                System.IO.File.Delete(Sql.Path);
+            }
+        }
     }
 }

@@ -101,6 +101,24 @@ namespace WpfApp.Homepage.NPA
             SetText();
         }
 
+        /// <summary>The labels' texts from the language file (keys "FrmDeviceInfo:txtName" ...) where it has them.</summary>
+        private void SetText()
+        {
+            Dictionary<string, string> texts = AppHelper.Language.Instance().GetTexts(nameof(FrmDeviceInfo));
+            foreach (TextBlock txt in new[] { txtName, txtModel, txtGroup, txtLinkID, txtIP, txtPresent })
+            {
+                if (texts.TryGetValue(txt.Name.TrimStart('_'), out string text)) txt.Text = text;
+            }
+        }
+
+        /// <summary>Fills the boxes from the current device once per device, when the page is loaded.</summary>
+        private void ValidateLoaded()
+        {
+            if (IsOneLoad || !IsLoaded || DevRel == null) return;
+            IsOneLoad = true;
+            UpdateText();
+        }
+
         /// <summary>
         /// No keys are mapped yet, so every key comes back unchanged.
         /// </summary>
@@ -250,7 +268,7 @@ namespace WpfApp.Homepage.NPA
         {
             // Gets the hosting MainForm. The cast assumes this control sits inside a MainForm, and
             // every selected device in its focusList gets the new address.
-            MainForm mainForm = (MainForm)Window.GetWindow(this);
+            NpaHost mainForm = NpaHost.Inst;
             // Works on a copy of the focus list, so later edits to mainForm.focusList do not
             // change which entries are visited here.
             List<DevRelatedInfo> list = new List<DevRelatedInfo>();
@@ -320,7 +338,7 @@ namespace WpfApp.Homepage.NPA
         /// </summary>
         public static void UpdateName(DevRelatedInfo rel, string name)
         {
-            MainForm mainForm = (MainForm)Window.GetWindow(CSysMess.MessCur.UcPlayLan);
+            NpaHost mainForm = NpaHost.Inst;
             List<DevRelatedInfo> list = new List<DevRelatedInfo>();
 
             foreach (DevRelatedInfo item in mainForm.focusList)
