@@ -266,8 +266,8 @@ namespace WpfApp.Homepage.NPA
         /// <param name="ip"></param>
         public void UpdateIP(string ip)
         {
-            // Gets the hosting MainForm. The cast assumes this control sits inside a MainForm, and
-            // every selected device in its focusList gets the new address.
+            // The main window's selection (NpaHost): every selected device in its focusList gets
+            // the new address.
             NpaHost mainForm = NpaHost.Inst;
             // Works on a copy of the focus list, so later edits to mainForm.focusList do not
             // change which entries are visited here.
@@ -333,8 +333,8 @@ namespace WpfApp.Homepage.NPA
 
         /// <summary>
         /// Renames every selected device, not only the one passed in. The rel parameter is
-        /// overwritten by each focus-list entry. The window is found through
-        /// CSysMess.MessCur.UcPlayLan because this method is static and has no control of its own.
+        /// overwritten by each focus-list entry. The selection comes from NpaHost, since this
+        /// method is static and has no control of its own.
         /// </summary>
         public static void UpdateName(DevRelatedInfo rel, string name)
         {
