@@ -101,6 +101,24 @@ namespace WpfApp.Homepage.NPA
             SetText();
         }
 
+        /// <summary>The labels' texts from the language file (keys "FrmDeviceInfo:txtName" ...) where it has them.</summary>
+        private void SetText()
+        {
+            Dictionary<string, string> texts = AppHelper.Language.Instance().GetTexts(nameof(FrmDeviceInfo));
+            foreach (TextBlock txt in new[] { txtName, txtModel, txtGroup, txtLinkID, txtIP, txtPresent })
+            {
+                if (texts.TryGetValue(txt.Name.TrimStart('_'), out string text)) txt.Text = text;
+            }
+        }
+
+        /// <summary>Fills the boxes from the current device once per device, when the page is loaded.</summary>
+        private void ValidateLoaded()
+        {
+            if (IsOneLoad || !IsLoaded || DevRel == null) return;
+            IsOneLoad = true;
+            UpdateText();
+        }
+
         /// <summary>
         /// No keys are mapped yet, so every key comes back unchanged.
         /// </summary>
@@ -248,9 +266,9 @@ namespace WpfApp.Homepage.NPA
         /// <param name="ip"></param>
         public void UpdateIP(string ip)
         {
-            // Gets the hosting MainForm. The cast assumes this control sits inside a MainForm, and
-            // every selected device in its focusList gets the new address.
-            MainForm mainForm = (MainForm)Window.GetWindow(this);
+            // The main window's selection (NpaHost): every selected device in its focusList gets
+            // the new address.
+            NpaHost mainForm = NpaHost.Inst;
             // Works on a copy of the focus list, so later edits to mainForm.focusList do not
             // change which entries are visited here.
             List<DevRelatedInfo> list = new List<DevRelatedInfo>();
@@ -315,12 +333,12 @@ namespace WpfApp.Homepage.NPA
 
         /// <summary>
         /// Renames every selected device, not only the one passed in. The rel parameter is
-        /// overwritten by each focus-list entry. The window is found through
-        /// CSysMess.MessCur.UcPlayLan because this method is static and has no control of its own.
+        /// overwritten by each focus-list entry. The selection comes from NpaHost, since this
+        /// method is static and has no control of its own.
         /// </summary>
         public static void UpdateName(DevRelatedInfo rel, string name)
         {
-            MainForm mainForm = (MainForm)Window.GetWindow(CSysMess.MessCur.UcPlayLan);
+            NpaHost mainForm = NpaHost.Inst;
             List<DevRelatedInfo> list = new List<DevRelatedInfo>();
 
             foreach (DevRelatedInfo item in mainForm.focusList)
