@@ -35,6 +35,8 @@ namespace WpfApp.Control
             equalizer = new AppControl.MyBigEqualizer(width, height);
 
             equalizer.EqPForAll = new EqPoint(1000, 0, 1.0);
+            equalizer.PeqMoved += Eq_PeqMoved;
+            equalizer.HlpMoved += Eq_HlpMoved;
 
             Loaded += delegate
             {
