@@ -274,19 +274,42 @@ namespace AppControl
     public class MagPhaseToFir
     {
         #region 方法
+        /// <summary>A response table: Frequency (Hz), Magnitude (dB), Phase (degrees), rising frequency.</summary>
         public static DataTable GetDataStructure()
         {
-            return null;
+            DataTable dt = new DataTable();
+            dt.Columns.Add("Frequency", typeof(double));
+            dt.Columns.Add("Magnitude", typeof(double));
+            dt.Columns.Add("Phase", typeof(double));
+            return dt;
         }
 
+        /// <summary>The source resampled at numbers evenly spaced frequencies from minValue to maxValue.</summary>
         public static DataTable GetMoreData(DataTable dtSource, double minValue, double maxValue, int numbers)
         {
-            return null;
+            double[] points = new double[numbers];
+            for (int i = 0; i < numbers; i++)
+                points[i] = minValue + (maxValue - minValue) * i / Math.Max(1, numbers - 1);
+            return GetMoreData(dtSource, points);
         }
 
+        /// <summary>
+        /// The source at the given frequencies: magnitude and phase linear between its neighbouring rows,
+        /// the first or last row's value outside its range.
+        /// </summary>
         public static DataTable GetMoreData(DataTable dtSource, double[] points)
         {
-            return null;
+            DataTable dt = GetDataStructure();
+            int n = dtSource.Rows.Count, j = 0;
+            Func<int, int, double> v = (r, c) => Convert.ToDouble(dtSource.Rows[r][c]);
+            foreach (double f in points)
+            {
+                while (j < n - 2 && v(j + 1, 0) < f) j++;
+                double t = n < 2 ? 0 : Math.Max(0, Math.Min(1, (f - v(j, 0)) / (v(j + 1, 0) - v(j, 0))));
+                int k = Math.Min(j + 1, n - 1);
+                dt.Rows.Add(f, v(j, 1) + (v(k, 1) - v(j, 1)) * t, v(j, 2) + (v(k, 2) - v(j, 2)) * t);
+            }
+            return dt;
         }
 
         public static DataTable MirrorMagnitude(DataTable dt, MagnitudeOrPhase magOrPha)

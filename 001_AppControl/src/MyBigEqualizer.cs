@@ -96,6 +96,18 @@ namespace AppControl
             FilterDll.FilterPhaseY(peq, peq.Length, hlp, hlp.Length, ref pha[0], pha.Length, MinHz, MaxHz);
         }
 
+        /// <summary>The item's response at points frequencies of the log axis, as a MagPhaseToFir table.</summary>
+        public static System.Data.DataTable CurveTable(MyEqItem itm, int points)
+        {
+            var mag = new float[points];
+            var pha = new float[points];
+            Curve(itm, mag, pha);
+            var dt = MagPhaseToFir.GetDataStructure();
+            for (int k = 0; k < points; k++)
+                dt.Rows.Add(MinHz * Math.Pow(MaxHz / MinHz, (double)k / points), mag[k], pha[k]);
+            return dt;
+        }
+
         private float X(float hz) { return (float)(Math.Log(hz / MinHz) / Math.Log(MaxHz / MinHz) * Matrix.Width) + Matrix.Left; }
         private float Hz(float x) { return (float)(MinHz * Math.Pow(MaxHz / MinHz, (x - Matrix.Left) / Math.Max(1, Matrix.Width))); }
         private float Y(float db) { return Matrix.Top + Matrix.Height / 2f - db / MaxDb * Matrix.Height / 2f; }

@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Concurrent;
+using System.Data;
+using System.Linq;
+using System.Threading;
+using AppControl;
+using AppHelper;
+using DeviceSim;
+using DevOperate;
+using DevOperate.UdpBroadcastLib;
+using Xunit;
+
+namespace DevOperate.Tests
+{
+    /// <summary>The FIR designer's job: EQ bands -> magnitude/phase -> FIR -> written to the device's FIR channel and read back.</summary>
+    public class G15bTests : IDisposable
+    {
+        private Device dev;
+
+        public G15bTests()
+        {
+            CSysMess.LoadProductData();
+        }
+
+        public void Dispose()
+        {
+            TcpOpr.AllTaskClose();
+            ScanNetWorkDev.clearSocket();
+            dev?.Stop();
+        }
+
+        // Gain in dB of the FIR at f Hz (sample rate fs).
+        private static double Response(float[] fir, double f, double fs)
+        {
+            double re = 0, im = 0;
+            for (int n = 0; n < fir.Length; n++)
+            {
+                re += fir[n] * Math.Cos(2 * Math.PI * f * n / fs);
+                im -= fir[n] * Math.Sin(2 * Math.PI * f * n / fs);
+            }
+            return 20 * Math.Log10(Math.Sqrt(re * re + im * im));
+        }
+
+        // What FrmFIRDesigner.GeneralEQLine and GenFIR do: the channel's curve, resampled 0..fs/2, designed.
+        private static float[] Design(MyEqItem itm, int taps, double fs)
+        {
+            DataTable dt = MagPhaseToFir.GetMoreData(MyBigEqualizer.CurveTable(itm, 512), 0, fs / 2, 2049);
+            return FirDesign.MagAndPhToFir(taps,
+                dt.Rows.Cast<DataRow>().Select(r => (double)r["Magnitude"]).ToArray(),
+                dt.Rows.Cast<DataRow>().Select(r => (double)r["Phase"]).ToArray(), 2, 0);
+        }
+
+        [Fact]
+        public void FirDesignedFromEqBandsHasTheirResponseAndReachesTheDevice()
+        {
+            var itm = new MyEqItem();
+            itm.Hlpf.Peq.Points.Add(new EqPoint(4000, 6, 1.0));
+            itm.Hlpf.Peq.Points.Add(new EqPoint(12000, -6, 2.0) { Bypass = true });
+            itm.Hlpf.Hp.ParamFreq = 500;
+            itm.Hlpf.Hp.CurveType = DevCtn.HlpfTypeToParamDic["Butterworth"] + 1;
+            itm.Hlpf.Hp.Angle = 24;
+            float[] fir = Design(itm, 1024, 48000);
+
+            Assert.Equal(1024, fir.Length);
+            Assert.InRange(Response(fir, 4000, 48000), 5.5, 6.5);   // the 6 dB band
+            Assert.InRange(Response(fir, 12000, 48000), 0, 1.5);    // the bypassed -6 dB band is left out
+            Assert.True(Response(fir, 100, 48000) < -40);           // below the high pass
+            double[] at = { 500, 1000, 4000, 12000 };
+            DataTable curve = MagPhaseToFir.GetMoreData(MyBigEqualizer.CurveTable(itm, 512), at);
+            for (int i = 0; i < at.Length; i++)
+                Assert.InRange(Response(fir, at[i], 48000) - (double)curve.Rows[i]["Magnitude"], -0.5, 0.5);
+
+            dev = new Device("DEV-29", 0, 0, 29);
+            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
+            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
+            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+            FIRParam out1 = rel.Mess._dicFir["OUT1"];
+            ushort ch = (ushort)out1.channlIndex;
+            Assert.True(FirTransfer.Write(rel.Guid, ch, fir));
+
+            var chunks = new ConcurrentDictionary<int, float[]>();
+            int end = 0;
+            DataReceive.FirGetDataEvents got = (r, f) => { if (r == rel && f.Channel == ch) chunks[f.Index] = f.Data; };
+            DataReceive.FirGetEvents done = (r, p, chunk) => { if (r == rel && p.channlIndex == ch && chunk == Order.FINISHED_CHK) end++; };
+            DataReceive.Inst.FirGetDataEvent += got;
+            DataReceive.Inst.FirGetEvent += done;
+            try
+            {
+                Assert.True(FirTransfer.Read(rel.Guid, ch, fir.Length));
+                for (int i = 0; i < 50 && end == 0; i++) Thread.Sleep(100);
+            }
+            finally
+            {
+                DataReceive.Inst.FirGetDataEvent -= got;
+                DataReceive.Inst.FirGetEvent -= done;
+            }
+            Assert.Equal(fir, chunks.OrderBy(c => c.Key).SelectMany(c => c.Value).ToArray());
+        }
+    }
+}
