@@ -41,6 +41,22 @@ namespace AppControl
             return fir;
         }
 
+        /// <summary>
+        /// A response table (MagPhaseToFir) designed into taps coefficients: resampled at points
+        /// frequencies from 0 Hz to fs / 2 (at least taps / 2 + 1), then MagAndPhToFir.
+        /// </summary>
+        public static float[] MagAndPhToFir(int taps, System.Data.DataTable dtResult, double fs, int points, int windowType, float alt)
+        {
+            var dt = MagPhaseToFir.GetMoreData(dtResult, 0, fs / 2, points);
+            double[] mag = new double[points], pha = new double[points];
+            for (int i = 0; i < points; i++)
+            {
+                mag[i] = (double)dt.Rows[i]["Magnitude"];
+                pha[i] = (double)dt.Rows[i]["Phase"];
+            }
+            return MagAndPhToFir(taps, mag, pha, windowType, alt);
+        }
+
         private static double Window(int type, float alt, int n, int taps)
         {
             if (taps < 2) return 1;

@@ -41,15 +41,6 @@ namespace DevOperate.Tests
             return 20 * Math.Log10(Math.Sqrt(re * re + im * im));
         }
 
-        // What FrmFIRDesigner.GeneralEQLine and GenFIR do: the channel's curve, resampled 0..fs/2, designed.
-        private static float[] Design(MyEqItem itm, int taps, double fs)
-        {
-            DataTable dt = MagPhaseToFir.GetMoreData(MyBigEqualizer.CurveTable(itm, 512), 0, fs / 2, 2049);
-            return FirDesign.MagAndPhToFir(taps,
-                dt.Rows.Cast<DataRow>().Select(r => (double)r["Magnitude"]).ToArray(),
-                dt.Rows.Cast<DataRow>().Select(r => (double)r["Phase"]).ToArray(), 2, 0);
-        }
-
         [Fact]
         public void FirDesignedFromEqBandsHasTheirResponseAndReachesTheDevice()
         {
@@ -59,7 +50,8 @@ namespace DevOperate.Tests
             itm.Hlpf.Hp.ParamFreq = 500;
             itm.Hlpf.Hp.CurveType = DevCtn.HlpfTypeToParamDic["Butterworth"] + 1;
             itm.Hlpf.Hp.Angle = 24;
-            float[] fir = Design(itm, 1024, 48000);
+            // FrmFIRDesigner.GeneralEQLine and GenFIR: the channel's curve, designed at 48 kHz.
+            float[] fir = FirDesign.MagAndPhToFir(1024, MyBigEqualizer.CurveTable(itm, 512), 48000, 2049, 2, 0);
 
             Assert.Equal(1024, fir.Length);
             Assert.InRange(Response(fir, 4000, 48000), 5.5, 6.5);   // the 6 dB band
