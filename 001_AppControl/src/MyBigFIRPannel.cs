@@ -523,10 +523,22 @@ namespace AppControl
 		}
 
 		/// <summary>
-		/// Data is passed by ref so the method may replace the caller's array.
+		/// Data is passed by ref so the method may replace the caller's array: the table's rows
+		/// (MagPhaseToFir columns) inside MinFreq..MaxFreq as points, magnitude (type 0) or phase (type 1).
 		/// </summary>
 		public void GeneratePoints(DataTable dtMagOrPha, ref Point[] Data, int type)
 		{
+			var points = new List<Point>();
+			double lo = type == 1 ? -180 : this.MinGain, hi = type == 1 ? 180 : this.MaxGain;
+			foreach (DataRow row in dtMagOrPha.Rows)
+			{
+				double hz = Convert.ToDouble(row[0]);
+				if (hz < this.MinFreq || hz > this.MaxFreq)
+					continue;
+				double v = Math.Max(lo, Math.Min(hi, Convert.ToDouble(row[type == 1 ? 2 : 1])));
+				points.Add(new Point((int)(this.TableLeft + Math.Log(hz / this.MinFreq) / Math.Log((double)this.MaxFreq / this.MinFreq) * this.TableWidth), (int)(this.TableTop + (hi - v) / (hi - lo) * this.TableHeight)));
+			}
+			Data = points.ToArray();
 		}
 
 		/// <summary>Magnitude line of the FIR coefficients (MinGain..MaxGain dB); null without coefficients.</summary>

@@ -16,18 +16,8 @@ using MyComboBox = WpfApp.Control.MyComboBox;
 
 namespace WpfApp.Form
 {
-    public class FrmFIRDesigner : FrmBase
+    public partial class FrmFIRDesigner : FrmBase
     {
-        /// <summary>
-        /// Native entry point for tap generation. It uses Cdecl, so the caller clears the stack and
-        /// this attribute has to match how the DLL exports mathfir. The double arrays are passed as
-        /// pointers to their first element, with no length, so both must hold as many points as the
-        /// native side reads. The return value is a raw native pointer: it has to be copied into
-        /// managed memory before it is used.
-        /// </summary>
-        [DllImport("MagAndPhToFir.dll", EntryPoint = "mathfir", CallingConvention = CallingConvention.Cdecl)]
-        private static extern IntPtr mathfir(int taps, double[] magnitude, double[] phase, int windowType, float alt);
-
         /// <summary>
         /// Raised with a single string argument. Subscribers are attached from outside the form.
         /// </summary>
@@ -99,505 +89,6 @@ namespace WpfApp.Form
         private bool allVisibleForMag;
         private bool allVisibleForPha;
         internal FrmFIRDesigner frm;
-        private MyCheckBox ChkImportTarget_BMagnitude
-        {
-            get => null;
-        }
-
-        private MyCheckBox Chk_ImportTarget_Phase
-        {
-            get => null;
-        }
-
-        private TextBlock txt_TG
-        {
-            get => null;
-        }
-
-        private NumberTextBox TGLoad_Text
-        {
-            get => null;
-        }
-
-        private CheckBox chk_Target_Maxmag
-        {
-            get => null;
-        }
-
-        private NumberTextBox txtTarget_Offset
-        {
-            get => null;
-        }
-
-        public CheckBox Maxmag
-        {
-            get => null;
-        }
-
-        public TextBox FirName
-        {
-            get => null;
-        }
-
-        public SelectableButton btn144dB
-        {
-            get => null;
-        }
-
-        public SelectableButton btn72dB
-        {
-            get => null;
-        }
-
-        public SelectableButton btnDesign
-        {
-            get => null;
-        }
-
-        public SelectableButton btnFilter
-        {
-            get => null;
-        }
-
-        public SelectableButton btnMagnitude
-        {
-            get => null;
-        }
-
-        public SelectableButton btnPhase
-        {
-            get => null;
-        }
-
-        private SelectableButton btnBypass
-        {
-            get => null;
-        }
-
-        private SelectableButton btnHP
-        {
-            get => null;
-        }
-
-        private SelectableButton btnHPInfo
-        {
-            get => null;
-        }
-
-        private SelectableButton btnLP
-        {
-            get => null;
-        }
-
-        private SelectableButton btnLPInfo
-        {
-            get => null;
-        }
-
-        private SelectableButton BtnMag
-        {
-            get => null;
-        }
-
-        private SelectableButton btnOnOff
-        {
-            get => null;
-        }
-
-        private SelectableButton BtnPha
-        {
-            get => null;
-        }
-
-        private SelectableButton btnShowCh1
-        {
-            get => null;
-        }
-
-        private SelectableButton btnShowCh2
-        {
-            get => null;
-        }
-
-        private SelectableButton btnShowCh3
-        {
-            get => null;
-        }
-
-        private SelectableButton btnShowCh4
-        {
-            get => null;
-        }
-
-        private SelectableButton btnShowCh5
-        {
-            get => null;
-        }
-
-        private SelectableButton btnShowCh6
-        {
-            get => null;
-        }
-
-        private SelectableButton btnShowCh7
-        {
-            get => null;
-        }
-
-        private SelectableButton btnShowCh8
-        {
-            get => null;
-        }
-
-        private SelectableButton btnView
-        {
-            get => null;
-        }
-
-        private SelectableButton btnEQMag
-        {
-            get => null;
-        }
-
-        private SelectableButton btnEQPha
-        {
-            get => null;
-        }
-
-        private MyComboBox comB
-        {
-            get => null;
-        }
-
-        private MyComboBox comEQType
-        {
-            get => null;
-        }
-
-        private MyComboBox comHPF
-        {
-            get => null;
-        }
-
-        private MyComboBox comLPF
-        {
-            get => null;
-        }
-
-        private MyComboBox comQ
-        {
-            get => null;
-        }
-
-        private MyComboBox comWN
-        {
-            get => null;
-        }
-
-        private NewFirControl ctrlFir0
-        {
-            get => null;
-        }
-
-        private NewFirControl ctrlFir1
-        {
-            get => null;
-        }
-
-        private NewFirControl ctrlFir2
-        {
-            get => null;
-        }
-
-        private NewFirControl ctrlFir3
-        {
-            get => null;
-        }
-
-        private NewFirControl ctrlFir4
-        {
-            get => null;
-        }
-
-        private NewFirControl ctrlFir5
-        {
-            get => null;
-        }
-
-        private NewFirControl ctrlFir6
-        {
-            get => null;
-        }
-
-        private NewFirControl ctrlFir7
-        {
-            get => null;
-        }
-
-        private TextBlock EQName
-        {
-            get => null;
-        }
-
-        public MyComboBox FirCombobox
-        {
-            get => null;
-        }
-
-        private Grid GridDesign
-        {
-            get => null;
-        }
-
-        private Grid GridFilter
-        {
-            get => null;
-        }
-
-        private Grid gridPeq
-        {
-            get => null;
-        }
-
-        private CheckBox Import_Magnitude
-        {
-            get => null;
-        }
-
-        private TextBlock lblHPF
-        {
-            get => null;
-        }
-
-        private TextBlock lblLPF
-        {
-            get => null;
-        }
-
-        private LeftFirControl leftFir0
-        {
-            get => null;
-        }
-
-        private LeftFirControl leftFir1
-        {
-            get => null;
-        }
-
-        private LeftFirControl leftFir2
-        {
-            get => null;
-        }
-
-        private LeftFirControl leftFir3
-        {
-            get => null;
-        }
-
-        private LeftFirControl leftFir4
-        {
-            get => null;
-        }
-
-        private LeftFirControl leftFir5
-        {
-            get => null;
-        }
-
-        private LeftFirControl leftFir6
-        {
-            get => null;
-        }
-
-        private LeftFirControl leftFir7
-        {
-            get => null;
-        }
-
-        private MyBothScrollViewer msvBtn
-        {
-            get => null;
-        }
-
-        private MyGrid myGrid
-        {
-            get => null;
-        }
-
-        private RowDefinition RowDesign
-        {
-            get => null;
-        }
-
-        private RowDefinition RowFilter
-        {
-            get => null;
-        }
-
-        private RowDefinition rowFIR
-        {
-            get => null;
-        }
-
-        private MyScrollViewer svEQ
-        {
-            get => null;
-        }
-
-        private ScrollViewer svMain
-        {
-            get => null;
-        }
-
-        private CheckBox Target_Phase
-        {
-            get => null;
-        }
-
-        private NumberTextBox txt_ALT
-        {
-            get => null;
-        }
-
-        private NumberTextBox txt_magmaxFreq
-        {
-            get => null;
-        }
-
-        private NumberTextBox txt_magminFreq
-        {
-            get => null;
-        }
-
-        private TextBox txt_ms
-        {
-            get => null;
-        }
-
-        private TextBox txt_numtaps
-        {
-            get => null;
-        }
-
-        private NumberTextBox txt_PhaMaxFreq
-        {
-            get => null;
-        }
-
-        private NumberTextBox txt_PhaMinFreq
-        {
-            get => null;
-        }
-
-        private TextBox txt_wintype
-        {
-            get => null;
-        }
-
-        private NumberTextBox txtFreq
-        {
-            get => null;
-        }
-
-        private NumberTextBox txtGain
-        {
-            get => null;
-        }
-
-        private NumberTextBox txtHPF
-        {
-            get => null;
-        }
-
-        private TextBlock txtHPFFreq
-        {
-            get => null;
-        }
-
-        private TextBlock txtHPFType
-        {
-            get => null;
-        }
-
-        private NumberTextBox txtLPF
-        {
-            get => null;
-        }
-
-        private TextBlock txtLPFFreq
-        {
-            get => null;
-        }
-
-        private TextBlock txtLPFType
-        {
-            get => null;
-        }
-
-        private NumberTextBox txtQ
-        {
-            get => null;
-        }
-
-        private NumberTextBox txtValue
-        {
-            get => null;
-        }
-
-        private MyComboBox Target_cbType
-        {
-            get => null;
-        }
-
-        private TextBlock txt_devName
-        {
-            get => null;
-        }
-
-        private MyCheckBox Magnitude_SBPhase
-        {
-            get => null;
-        }
-
-        private MyCheckBox Magnitude_Phase
-        {
-            get => null;
-        }
-
-        private MyCheckBox Phase_SBMagnitude
-        {
-            get => null;
-        }
-
-        private MyCheckBox Phase_Magnitude
-        {
-            get => null;
-        }
-
-        private MyCheckBox EQ_Phase
-        {
-            get => null;
-        }
-
-        private MyCheckBox EQ_SBPhase
-        {
-            get => null;
-        }
-
-        private DataGrid EQDataGrid
-        {
-            get => null;
-        }
-
-        private DataGrid MagDataGrid
-        {
-            get => null;
-        }
-
-        private DataGrid PhaDataGrid
-        {
-            get => null;
-        }
 
         private TextBox _FirName;
         private TextBox _FirX;
@@ -714,109 +205,54 @@ namespace WpfApp.Form
         private WpfApp.Control.MyBigEqualizer _myEq;
         private CheckBox _chkGenerate_Fir;
 
-        public CheckBox chkGenerate_Fir
-        {
-            get => null;
-        }
-
         public AppControl.MyBigEqualizer Eq
         {
-            get => null;
+            get => myEq.Eq;
         }
 
         public AppControl.MyBigFIRPannel bigFir
         {
-            get => null;
+            get => myBigFir.FirPan;
         }
 
         public AppControl.MyBigFIRPannel bigFir1
         {
-            get => null;
+            get => myBigFir1.FirPan;
         }
 
         public AppControl.MyBigFIRPannel bigFir2
         {
-            get => null;
+            get => myBigFir2.FirPan;
         }
 
         public AppControl.MyBigFIRPannel bigFir3
         {
-            get => null;
+            get => myBigFir3.FirPan;
         }
 
         public AppControl.MyBigFIRPannel bigFir4
         {
-            get => null;
+            get => myBigFir4.FirPan;
         }
 
         public AppControl.MyBigFIRPannel bigFir5
         {
-            get => null;
+            get => myBigFir5.FirPan;
         }
 
         public AppControl.MyBigFIRPannel bigFir6
         {
-            get => null;
+            get => myBigFir6.FirPan;
         }
 
         public AppControl.MyBigFIRPannel bigFir7
         {
-            get => null;
+            get => myBigFir7.FirPan;
         }
 
         public AppControl.MyBigFIRPannel bigFir8
         {
-            get => null;
-        }
-
-        public WpfApp.Control.MyBigEqualizer myEq
-        {
-            get => null;
-        }
-
-        public WpfApp.Control.MyBigFIRPannel myBigFir
-        {
-            get => null;
-        }
-
-        public WpfApp.Control.MyBigFIRPannel myBigFir1
-        {
-            get => null;
-        }
-
-        public WpfApp.Control.MyBigFIRPannel myBigFir2
-        {
-            get => null;
-        }
-
-        public WpfApp.Control.MyBigFIRPannel myBigFir3
-        {
-            get => null;
-        }
-
-        public WpfApp.Control.MyBigFIRPannel myBigFir4
-        {
-            get => null;
-        }
-
-        public WpfApp.Control.MyBigFIRPannel myBigFir5
-        {
-            get => null;
-        }
-
-        public WpfApp.Control.MyBigFIRPannel myBigFir6
-        {
-            get => null;
-        }
-
-        public WpfApp.Control.MyBigFIRPannel myBigFir7
-        {
-            get => null;
-        }
-
-        public WpfApp.Control.MyBigFIRPannel myBigFir8
-        {
-            get => null;
+            get => myBigFir8.FirPan;
         }
 
         public bool IsGPAForm
