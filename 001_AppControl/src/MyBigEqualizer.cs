@@ -71,7 +71,7 @@ namespace AppControl
         /// <summary>The item's bands as the structs FilterDll reads.</summary>
         public static Peq[] ToPeq(MyEqItem itm)
         {
-            return itm.Hlpf.Peq.Points.Select(p => new Peq { Fc = (uint)p.ParamFreq, Gain = p.EqDB, Q = p.Q, Bypass = (byte)(p.Bypass ? 1 : 0) }).ToArray();
+            return itm.Hlpf.Peq.Points.Select(p => new Peq { Fc = (uint)p.ParamFreq, Gain = p.EqDB, Q = p.Q, Type = (byte)p.CurveType, Bypass = (byte)(p.Bypass ? 1 : 0) }).ToArray();
         }
 
         public static Hlp[] ToHlp(MyEqItem itm)
@@ -79,12 +79,26 @@ namespace AppControl
             return new[] { ToHlp(itm.Hlpf.Hp, 0), ToHlp(itm.Hlpf.Lp, 1) };
         }
 
-        // CurveType: 0 off, 1 Butterworth, 2 Bessel, 3 Linkwitz-Riley; Angle: slope in dB/oct.
+        // PEQ points: CurveType is the band type (BiquadCoeffCalc.eEqType). High/low pass: CurveType 0 off, 1 Butterworth, 2 Bessel, 3 Linkwitz-Riley; Angle: slope in dB/oct.
         private static Hlp ToHlp(EqPoint p, byte type)
         {
             int[] ranks = p.CurveType == 3 ? new[] { 12, 24, 36, 48 } : new[] { 6, 12, 18, 24, 36, 48 };
             int slope = Math.Max(0, Array.IndexOf(ranks, p.Angle)) + (p.CurveType == 2 ? 6 : p.CurveType == 3 ? 12 : 0);
             return new Hlp { Fc = (ushort)p.ParamFreq, Type = type, Slope = (byte)slope, Enable = (byte)(p.CurveType > 0 && !p.Bypass ? 1 : 0) };
+        }
+
+        /// <summary>The bands of ToPeq / ToHlp back into the item (an undo step, an EQ file).</summary>
+        public static void SetBands(MyEqItem itm, Peq[] peqs, Hlp[] hlps)
+        {
+            itm.Hlpf.Peq.Points = peqs.Select(b => new EqPoint(b.Fc, b.Gain, b.Q) { CurveType = b.Type, Bypass = b.Bypass != 0 }).ToList();
+            EqPoint[] hl = { itm.Hlpf.Hp, itm.Hlpf.Lp };
+            for (int i = 0; i < 2 && i < hlps.Length; i++)
+            {
+                int s = hlps[i].Slope;
+                hl[i].ParamFreq = hlps[i].Fc;
+                hl[i].CurveType = hlps[i].Enable == 0 ? 0 : s < 6 ? 1 : s < 12 ? 2 : 3;
+                hl[i].Angle = s < 12 ? new[] { 6, 12, 18, 24, 36, 48 }[s % 6] : new[] { 12, 24, 36, 48 }[Math.Min(3, s - 12)];
+            }
         }
 
         /// <summary>Magnitude (dB) and phase (degrees) of the item at pixel points of the log axis MinHz..MaxHz.</summary>

@@ -3,6 +3,13 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Data;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using AppHelper;
+using Microsoft.Win32;
+using Newtonsoft.Json;
+using Point = System.Drawing.Point;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using System.Windows;
@@ -257,35 +264,39 @@ namespace WpfApp.Form
 
         public bool IsGPAForm
         {
-            get => true;
-            set
-            {
-            }
+            get => (bool)GetValue(IsGPAFormProperty);
+            set => SetValue(IsGPAFormProperty, value);
         }
 
         public uint fs
         {
-            get => 0;
+            get => _fs;
         }
 
         public FrmFIRDesigner()
         {
+            InitializeComponent();
+            FIREQFileExtension = ".fireq";
+            FIRGenFileExtension = ".txt";
+            FirFreNums = 2049;
+            eqNumbers = 512;
+            _fs = 48000;
+            csEQ = new ConcurrentStack<Equalizers>();
+            LineColorList = new Dictionary<string, System.Drawing.Color>();
+            TypeList = new[] { "Off" }.Concat(DevCtn.HlpfTypeToParamDic.Keys.SelectMany(t => Slopes(t).Select(r => t + " " + r + "dB"))).ToArray();
+            frm = this;
         }
 
         public string Channel
         {
-            get => null;
-            set
-            {
-            }
+            get => (string)GetValue(ChannelProperty);
+            set => SetValue(ChannelProperty, value);
         }
 
         public string ChannelType
         {
-            get => null;
-            set
-            {
-            }
+            get => (string)GetValue(ChannelTypeProperty);
+            set => SetValue(ChannelTypeProperty, value);
         }
 
         /// <summary>
@@ -297,42 +308,82 @@ namespace WpfApp.Form
         {
             ChannelProperty = ControlExtend.RegisterProperty("Channel", typeof(string), typeof(FrmFIRDesigner), "");
             ChannelTypeProperty = ControlExtend.RegisterProperty("ChannelType", typeof(string), typeof(FrmFIRDesigner), "");
-            // The registered default here is false, while the IsGPAForm wrapper getter returns
-            // true without reading the dependency property. A binding or style sees the registered
-            // value, but code going through the wrapper sees the getter's value.
             IsGPAFormProperty = ControlExtend.RegisterProperty("IsGPAForm", typeof(bool), typeof(FrmFIRDesigner), false);
         }
 
         private void frm_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (IsVisible && comB.ItemsSource != null)
+                LoadMyEq(CurMess);
         }
 
         public void InitiEq()
         {
+            comB.ItemsSource = Enumerable.Range(1, Eq.PeqNum).ToList();
+            comEQType.ItemsSource = new[] { "PEQ", "Low shelf", "High shelf" };
+            comHPF.ItemsSource = TypeList;
+            comLPF.ItemsSource = TypeList;
+            comQ.ItemsSource = new[] { 0.5f, 0.707f, 1f, 1.41f, 2f, 4f, 8f };
+            comWN.ItemsSource = new[] { "Rectangular", "Hann", "Hamming", "Blackman", "Kaiser" };
+            comWN.SelectedIndex = 2;
+            bigFir.ListDic["FIR"] = bigFir;
+            Eq.EqItemChanged += Eq_EqItemChanged;
+            foreach (NewFirControl ctrl in FirControls)
+                ctrl.CreateButtonClick += ctrlFir_CreateButtonClick;
         }
 
         public void LoadMyEq(DevMess mess)
         {
+            // One curve per FIR channel of the device (at most eight rows).
+            if (mess == null || comB.ItemsSource == null)
+                return;
+            List<string> chans = mess._dicFir.Keys.Take(8).ToList();
+            LeftFirControl[] lefts = { leftFir0, leftFir1, leftFir2, leftFir3, leftFir4, leftFir5, leftFir6, leftFir7 };
+            System.Drawing.Color[] colors = { System.Drawing.Color.SteelBlue, System.Drawing.Color.Orange, System.Drawing.Color.LimeGreen, System.Drawing.Color.Red,
+                System.Drawing.Color.Violet, System.Drawing.Color.Gold, System.Drawing.Color.Cyan, System.Drawing.Color.White };
+            for (int i = 0; i < 8; i++)
+            {
+                Visibility vis = i < chans.Count ? Visibility.Visible : Visibility.Collapsed;
+                lefts[i].Visibility = FirControls[i].Visibility = vis;
+                if (i >= chans.Count)
+                    continue;
+                lefts[i].Channel = FirControls[i].Channel = lefts[i].ChannelName = chans[i];
+                if (!Eq.ItemDict.ContainsKey(chans[i]))
+                    Eq.AddItem(chans[i]).Color = colors[i];
+            }
+            FirCombobox.ItemsSource = chans;
+            if (chans.Count > 0 && !chans.Contains(Channel))
+                FirCombobox.SelectedIndex = 0;
         }
 
         protected override void OnDeviceChanged(string guid, DevRelatedInfo rel, DevMess mess)
         {
+            LoadMyEq(mess);
         }
 
         private void MagMax_Click(object sender, RoutedEventArgs e)
         {
+            isMagnitudeToMax = Maxmag.IsChecked;
+            SpeakerOffsetChange();
         }
 
         private void chk_Target_Maxmag_Click(object sender, RoutedEventArgs e)
         {
+            isTargetMagnitudeToMax = chk_Target_Maxmag.IsChecked;
+            TargetOffsetChange();
         }
 
         private void SpeakerOffsetChange()
         {
+            // The speaker's magnitude moved by the offset, or so that its maximum is 0 dB.
+            dtSpeakerAddOffset = AddOffset(dtImportSpeaker, speakerMagOffset - (isMagnitudeToMax == true ? speakerMagMaxOffset : 0));
+            GeneralEQLine();
         }
 
         private void TargetOffsetChange()
         {
+            dtTargetAddOffset = AddOffset(dtTarget, targetMagOffset - (isTargetMagnitudeToMax == true ? targetMagMaxOffset : 0));
+            GeneralEQLine();
         }
 
         private void AllChecked(object sender, RoutedEventArgs e)
@@ -341,14 +392,30 @@ namespace WpfApp.Form
 
         private void btnBypass_Click(object sender, RoutedEventArgs e)
         {
+            btnBypass.IsSelected = !btnBypass.IsSelected;
+            UpdateEQBypass(Channel, ChannelType, (byte)(btnBypass.IsSelected ? 1 : 0), false);
         }
 
         public void UpdateEQBypass(string channel, string chantype, byte val, bool chanLink)
         {
+            // Every band of the channel (of every channel when linked) bypassed or not.
+            GetEqualizers();
+            foreach (var itm in Eq.ItemDict.Where(d => chanLink || d.Key == channel).Select(d => d.Value))
+                itm.Hlpf.Peq.Points.ForEach(p => p.Bypass = val != 0);
+            EqChanged();
         }
 
         private void btnImport_Click(object sender, RoutedEventArgs e)
         {
+            // An EQ file saved by btnSave_Click becomes the channel's bands.
+            var itm = CurItem;
+            OpenFileDialog dlg = new OpenFileDialog { Filter = "FIR EQ (*" + FIREQFileExtension + ")|*" + FIREQFileExtension };
+            if (itm == null || dlg.ShowDialog() != true)
+                return;
+            Equalizers eqs = JsonConvert.DeserializeObject<Equalizers>(File.ReadAllText(dlg.FileName));
+            GetEqualizers();
+            AppControl.MyBigEqualizer.SetBands(itm, eqs.Peqlist, eqs.Hlps);
+            EqChanged();
         }
 
         public void phaOnandmagOnEvent()
@@ -357,30 +424,62 @@ namespace WpfApp.Form
 
         private void btnOnOff_Click(object sender, RoutedEventArgs e)
         {
+            var itm = CurItem;
+            if (itm == null)
+                return;
+            GetEqualizers();
+            EqPoint p = itm.Hlpf.Peq.GetItem(Band);
+            p.Bypass = !p.Bypass;
+            EqChanged();
         }
 
         private void btnReset_Click(object sender, RoutedEventArgs e)
         {
+            ResetFIREQ();
         }
 
         public void ResetFIREQ()
         {
+            // The channel's bands back to the default point, high and low pass off.
+            var itm = CurItem;
+            if (itm == null)
+                return;
+            GetEqualizers();
+            var fresh = new AppControl.MyBigEqualizer.HlpfItem();
+            for (int i = 0; i < itm.Hlpf.Peq.Points.Count; i++)
+                fresh.Peq.Points.Add(new EqPoint(Eq.EqPForAll.ParamFreq, Eq.EqPForAll.EqDB, Eq.EqPForAll.Q));
+            itm.Hlpf = fresh;
+            EqChanged();
         }
 
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
+            var itm = CurItem;
+            SaveFileDialog dlg = new SaveFileDialog { Filter = "FIR EQ (*" + FIREQFileExtension + ")|*" + FIREQFileExtension, FileName = Channel };
+            if (itm == null || dlg.ShowDialog() != true)
+                return;
+            File.WriteAllText(dlg.FileName, JsonConvert.SerializeObject(new Equalizers { Hlps = AppControl.MyBigEqualizer.ToHlp(itm), Peqlist = AppControl.MyBigEqualizer.ToPeq(itm) }));
         }
 
         private void btnView_Click(object sender, RoutedEventArgs e)
         {
+            // Switches between the EQ design view and the nine result panels.
+            bool filter = RowFilter.Height.Value == 0;
+            RowFilter.Height = new GridLength(filter ? 600 : 0);
+            RowDesign.Height = new GridLength(filter ? 0 : 300);
+            btnView.IsSelected = filter;
         }
 
         private void Clear_Click(object sender, RoutedEventArgs e)
         {
+            dtImportSpeaker = null;
+            SpeakerOffsetChange();
         }
 
         private void btn_Target_Clear_Click(object sender, RoutedEventArgs e)
         {
+            dtTarget = null;
+            TargetOffsetChange();
         }
 
         private float ComputeQ(AppControl.MyBigEqualizer.Peq peq)
@@ -390,23 +489,42 @@ namespace WpfApp.Form
 
         private void comQ_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            var itm = CurItem;
+            if (itm == null || updating || comQ.SelectedItem == null)
+                return;
+            GetEqualizers();
+            itm.Hlpf.Peq.GetItem(Band).Q = (float)comQ.SelectedItem;
+            EqChanged();
         }
 
         private void btnCreate_Click(object sender, RoutedEventArgs e)
         {
+            GeneralEQLine();
+            GenerateLinesToResult1();
+            if (dtForResult != null)
+                GenFIRAndDraw(dtForResult);
         }
 
         private decimal ChangeDataToD(string strData)
         {
-            return default(decimal);
+            decimal d;
+            return decimal.TryParse(strData, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : 0;
         }
 
         private void ctrlFir_CreateButtonClick(object obj)
         {
+            NewFirControl ctrl = obj as NewFirControl;
+            if (ctrl != null && ctrl.Channel != null)
+                FirCombobox.SelectedItem = ctrl.Channel;
+            btnCreate_Click(obj, null);
         }
 
         private void Eq_EqItemChanged(AppControl.MyEqItem item)
         {
+            // A point dragged on the curve: show its values and the new line.
+            if (item.Channel == Channel)
+                ResetEQParams();
+            GeneralEQLine();
         }
 
         private void Eq_HlpMoved(object sender, EventArgs e)
@@ -419,10 +537,31 @@ namespace WpfApp.Form
 
         private void GetEqualizers()
         {
+            // Undo: the channel's bands before a change.
+            var itm = CurItem;
+            if (itm != null)
+                csEQ.Push(new Equalizers { Hlps = AppControl.MyBigEqualizer.ToHlp(itm), Peqlist = AppControl.MyBigEqualizer.ToPeq(itm) });
         }
 
         private void GeneralEQLine()
         {
+            // The channel's curve (magnitude or phase) on the result panel.
+            var itm = CurItem;
+            if (itm == null)
+                return;
+            dtCalEQ = AppControl.MyBigEqualizer.CurveTable(itm, eqNumbers);
+            Point[] pts = null;
+            bigFir.GeneratePoints(dtCalEQ, ref pts, curEQChangeType == EQChangeType.Phase ? 1 : 0);
+            bigFir.GenData["EQ"] = pts;
+            bigFir.LineColorList["EQ"] = itm.Color;
+            foreach (var kv in new[] { new { Key = "Speaker", Dt = dtSpeakerAddOffset }, new { Key = "Target", Dt = dtTargetAddOffset } })
+            {
+                pts = null;
+                if (kv.Dt != null)
+                    bigFir.GeneratePoints(kv.Dt, ref pts, curEQChangeType == EQChangeType.Phase ? 1 : 0);
+                bigFir.GenData[kv.Key] = pts;
+            }
+            RedrawFir();
         }
 
         private void BigFir_PeqMoved(object sender, EventArgs e)
@@ -431,44 +570,106 @@ namespace WpfApp.Form
 
         public void EqResetButton()
         {
+            // Undo: the last bands saved by GetEqualizers.
+            Equalizers eqs;
+            var itm = CurItem;
+            if (itm != null && csEQ.TryPop(out eqs))
+            {
+                AppControl.MyBigEqualizer.SetBands(itm, eqs.Peqlist, eqs.Hlps);
+                EqChanged();
+            }
         }
 
         private void FrmFIRDesigner_Loaded(object sender, RoutedEventArgs e)
         {
+            if (comB.ItemsSource != null)
+                return;
+            InitiEq();
+            GetMaxMinValues();
+            LoadMyEq(CurMess);
         }
 
         private void GetMaxMinValues()
         {
+            minFc = (uint)AppControl.MyBigEqualizer.MinHz;
+            maxFc = (uint)AppControl.MyBigEqualizer.MaxHz;
+            minHpfFc = minLpfFc = minFc;
+            maxHpfFc = maxLpfFc = maxFc;
+            minGain = -AppControl.MyBigEqualizer.MaxDb;
+            maxGain = AppControl.MyBigEqualizer.MaxDb;
+            minQ = EqItem.MinQ;
+            maxQ = EqItem.MaxQ;
         }
 
         private void Load_Click(object sender, RoutedEventArgs e)
         {
+            // Speaker measurement: frequency, magnitude (dB), phase (degrees) a line.
+            DataTable dt = LoadResponse();
+            if (dt == null)
+                return;
+            dtImportSpeaker = dt;
+            speakerMagMaxOffset = dt.Rows.Cast<DataRow>().Max(r => (float)(double)r[1]);
+            SpeakerOffsetChange();
         }
 
         private void btn_Target_File_Click(object sender, RoutedEventArgs e)
         {
+            DataTable dt = LoadResponse();
+            if (dt == null)
+                return;
+            dtTarget = dt;
+            targetMagMaxOffset = dt.Rows.Cast<DataRow>().Max(r => (float)(double)r[1]);
+            TargetOffsetChange();
         }
 
         public float ReadSpeakerDataTxt(string path, ref DataTable dt)
         {
-            return 0;
+            double maxMag = double.MinValue, count = 0;
+            bool isWarning = false;
+            foreach (string line in File.ReadAllLines(path))
+            {
+                string[] data = line.Split(new[] { ' ', '\t', ',', ';' }, StringSplitOptions.RemoveEmptyEntries);
+                double f;
+                // Header and comment lines are skipped.
+                if (data.Length >= 2 && double.TryParse(data[0], NumberStyles.Float, CultureInfo.InvariantCulture, out f))
+                    AddImportRow(dt, data, 0, 1, data.Length > 2 ? 2 : -1, ref maxMag, ref isWarning, ref count);
+            }
+            if (isWarning)
+                Common.ShowMsgBox(GetText("FIRImportWarning"));
+            return (float)maxMag;
         }
 
         public void AddImportRow(DataTable dt, string[] data, int FrequencyIndex, int MagnitudeIndex, int PhaseIndex, ref double maxMag, ref bool isWarning, ref double count)
         {
+            double f, m, ph = 0;
+            if (!double.TryParse(data[FrequencyIndex], NumberStyles.Float, CultureInfo.InvariantCulture, out f)
+                || !double.TryParse(data[MagnitudeIndex], NumberStyles.Float, CultureInfo.InvariantCulture, out m)
+                || (PhaseIndex >= 0 && !double.TryParse(data[PhaseIndex], NumberStyles.Float, CultureInfo.InvariantCulture, out ph))
+                || (dt.Rows.Count > 0 && f <= (double)dt.Rows[dt.Rows.Count - 1][0]))
+            {
+                // Not a number, or not above the previous frequency: left out.
+                isWarning = true;
+                return;
+            }
+            dt.Rows.Add(f, m, ph);
+            maxMag = Math.Max(maxMag, m);
+            count++;
         }
 
         public static DataTable SpeakerPoint(DataTable dtTarget, DataTable dtSpeaker)
         {
-            return default(DataTable);
+            // The speaker's response at the target's frequencies.
+            return MagPhaseToFir.GetMoreData(dtSpeaker, dtTarget.Rows.Cast<DataRow>().Select(r => Convert.ToDouble(r[0])).ToArray());
         }
 
         private void MyComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            SetHlpType(CurItem?.Hlpf.Hp, comHPF);
         }
 
         private void MyComboBox2_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            SetHlpType(CurItem?.Hlpf.Lp, comLPF);
         }
 
         private void MyComboBox3_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -505,14 +706,22 @@ namespace WpfApp.Form
 
         private void FirCombobox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            Channel = FirCombobox.SelectedItem as string;
+            EQName.Text = Channel;
+            csEQ.Clear();
+            ResetEQParams();
+            GeneralEQLine();
         }
 
         private void comB_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            ResetEQParams();
         }
 
         private void winType_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            txt_wintype.Text = comWN.SelectedItem as string;
+            txt_ALT.IsEnabled = comWN.SelectedIndex == 4;
         }
 
         private void myEq_RenderSizeChanged()
@@ -537,26 +746,42 @@ namespace WpfApp.Form
 
         private void txtValue_KeyDown(object sender, KeyEventArgs e)
         {
+            if (e.Key == Key.Enter)
+                ApplyBox((TextBox)sender);
         }
 
         private void txtValue_LostFocus(object sender, RoutedEventArgs e)
         {
+            ApplyBox((TextBox)sender);
         }
 
         private void txtTarget_Offset_LostFocus(object sender, RoutedEventArgs e)
         {
+            float v;
+            if (float.TryParse(txtTarget_Offset.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out v))
+                targetMagOffset = v;
+            TargetOffsetChange();
         }
 
         private void txtValue_PreviewKeyDown(object sender, KeyEventArgs e)
         {
+            if (e.Key == Key.Z && Keyboard.Modifiers == ModifierKeys.Control)
+                EqResetButton();
         }
 
         private void altText_KeyDown(object sender, KeyEventArgs e)
         {
+            if (e.Key == Key.Enter)
+                altText_LostFocus(sender, e);
         }
 
         private void altText_LostFocus(object sender, RoutedEventArgs e)
         {
+            // Kaiser stop-band attenuation, 20 to 150 dB.
+            float v;
+            if (!float.TryParse(txt_ALT.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out v))
+                v = 60;
+            txt_ALT.Text = Math.Max(20, Math.Min(150, v)).ToString(CultureInfo.InvariantCulture);
         }
 
         private void altText_PreviewKeyDown(object sender, KeyEventArgs e)
@@ -569,10 +794,39 @@ namespace WpfApp.Form
 
         private void MyComboBox_EQType(object sender, SelectionChangedEventArgs e)
         {
+            var itm = CurItem;
+            if (itm == null || updating || comEQType.SelectedIndex < 0)
+                return;
+            GetEqualizers();
+            itm.Hlpf.Peq.GetItem(Band).CurveType = comEQType.SelectedIndex;
+            EqChanged();
         }
 
         private void GenFIRAndDraw(DataTable dtResult)
         {
+            // Designs the FIR, shows its response and writes it to the channel of the device.
+            int taps;
+            float alt;
+            if (!int.TryParse(txt_numtaps.Text, out taps) || taps < 1 || taps > 2 * (FirFreNums - 1))
+            {
+                Common.ShowMsgBox(GetText("FIRTapsError"));
+                return;
+            }
+            if (!float.TryParse(txt_ALT.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out alt))
+                alt = 60;
+            DesgnFir = GenFIR(dtResult, taps, alt, Math.Max(0, comWN.SelectedIndex));
+            txt_ms.Text = (taps * 1000.0 / fs).ToString("F2", CultureInfo.InvariantCulture);
+            bigFir.FS = (int)fs;
+            bigFir.desgnFir = DesgnFir;
+            RedrawFir();
+            FIRParam fir;
+            if (chkGenerate_Fir.IsChecked == true && CurDevRel != null && CurMess != null && Channel != null && CurMess._dicFir.TryGetValue(Channel, out fir))
+            {
+                fir.FirValue.Clear();
+                fir.FirValue.AddRange(DesgnFir);
+                if (FirTransfer.Write(CurDevRel.Guid, (ushort)fir.channlIndex, fir.FirValue))
+                    AfterGeneralFir?.Invoke(Channel);
+            }
         }
 
         /// <summary>
@@ -581,12 +835,12 @@ namespace WpfApp.Form
         /// </summary>
         public float[] GenFIR(DataTable dtResult, int tapsnum, float alt, int windowtype)
         {
-            return default(float[]);
+            return FirDesign.MagAndPhToFir(tapsnum, dtResult, fs, FirFreNums, windowtype, alt);
         }
 
         private System.Drawing.Color ChangeBrush2Argb(SolidColorBrush brush)
         {
-            return default(System.Drawing.Color);
+            return System.Drawing.Color.FromArgb(brush.Color.A, brush.Color.R, brush.Color.G, brush.Color.B);
         }
 
         private void Clipboard_Click(object sender, RoutedEventArgs e)
@@ -607,6 +861,11 @@ namespace WpfApp.Form
 
         private void BtnFIRSave_Click(object sender, RoutedEventArgs e)
         {
+            // The designed coefficients, one a line (FrmNewFIR imports this file).
+            SaveFileDialog dlg = new SaveFileDialog { Filter = "FIR (*" + FIRGenFileExtension + ")|*" + FIRGenFileExtension, FileName = FirName.Text };
+            if (DesgnFir == null || dlg.ShowDialog() != true)
+                return;
+            File.WriteAllLines(dlg.FileName, DesgnFir.Select(FirTransfer.FormatCoef));
         }
 
         public string[] TypeList { get; set; }
@@ -659,6 +918,25 @@ namespace WpfApp.Form
 
         private void GenerateLinesToResult1()
         {
+            // Result = EQ + target - speaker (magnitude; phase where its box is ticked) at the EQ's points.
+            if (dtCalEQ == null)
+                return;
+            dtForResult = dtCalEQ.Copy();
+            double[] freqs = dtForResult.Rows.Cast<DataRow>().Select(r => (double)r[0]).ToArray();
+            DataTable sp = dtSpeakerAddOffset == null ? null : MagPhaseToFir.GetMoreData(dtSpeakerAddOffset, freqs);
+            DataTable tg = dtTargetAddOffset == null ? null : MagPhaseToFir.GetMoreData(dtTargetAddOffset, freqs);
+            for (int i = 0; i < freqs.Length; i++)
+            {
+                DataRow r = dtForResult.Rows[i];
+                if (sp != null && Import_Magnitude.IsChecked == true)
+                    r[1] = (double)r[1] - (double)sp.Rows[i][1];
+                if (sp != null && Magnitude_Phase.IsChecked == true)
+                    r[2] = (double)r[2] - (double)sp.Rows[i][2];
+                if (tg != null && ChkImportTarget_BMagnitude.IsChecked == true)
+                    r[1] = (double)r[1] + (double)tg.Rows[i][1];
+                if (tg != null && Chk_ImportTarget_Phase.IsChecked == true)
+                    r[2] = (double)r[2] + (double)tg.Rows[i][2];
+            }
         }
 
         private void EQDataGrid_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -675,6 +953,7 @@ namespace WpfApp.Form
 
         private void DataGrid_PreviewKeyDown(object sender, KeyEventArgs e)
         {
+            txtValue_PreviewKeyDown(sender, e);
         }
 
         public DataGridCell GetCell(DataGrid dg, int row, int column)
@@ -694,14 +973,156 @@ namespace WpfApp.Form
 
         private void ResetEQParams()
         {
+            // The selected band's and the high/low pass's values in their boxes.
+            var itm = CurItem;
+            if (itm == null)
+                return;
+            updating = true;
+            EqPoint p = itm.Hlpf.Peq.GetItem(Band);
+            txtFreq.Text = p.ParamFreq.ToString(CultureInfo.InvariantCulture);
+            txtGain.Text = p.EqDB.ToString(CultureInfo.InvariantCulture);
+            txtQ.Text = p.Q.ToString(CultureInfo.InvariantCulture);
+            comEQType.SelectedIndex = p.CurveType;
+            btnOnOff.IsSelected = !p.Bypass;
+            btnBypass.IsSelected = itm.Hlpf.Peq.Points.All(b => b.Bypass);
+            comHPF.SelectedIndex = HlpIndex(itm.Hlpf.Hp);
+            comLPF.SelectedIndex = HlpIndex(itm.Hlpf.Lp);
+            txtHPF.Text = itm.Hlpf.Hp.ParamFreq.ToString(CultureInfo.InvariantCulture);
+            txtLPF.Text = itm.Hlpf.Lp.ParamFreq.ToString(CultureInfo.InvariantCulture);
+            txtHPFFreq.Text = txtHPF.Text + " Hz";
+            txtLPFFreq.Text = txtLPF.Text + " Hz";
+            txtHPFType.Text = comHPF.SelectedItem as string;
+            txtLPFType.Text = comLPF.SelectedItem as string;
+            updating = false;
         }
 
         private void btnEQMag_Click(object sender, RoutedEventArgs e)
         {
+            curEQChangeType = EQChangeType.Magnitude;
+            btnEQMag.IsSelected = true;
+            btnEQPha.IsSelected = false;
+            GeneralEQLine();
         }
 
         private void btnEQPha_Click(object sender, RoutedEventArgs e)
         {
+            curEQChangeType = EQChangeType.Phase;
+            btnEQMag.IsSelected = false;
+            btnEQPha.IsSelected = true;
+            GeneralEQLine();
+        }
+
+        private NewFirControl[] FirControls => new[] { ctrlFir0, ctrlFir1, ctrlFir2, ctrlFir3, ctrlFir4, ctrlFir5, ctrlFir6, ctrlFir7 };
+        private bool updating;
+
+        private AppControl.MyBigEqualizer.Item CurItem
+        {
+            get
+            {
+                AppControl.MyBigEqualizer.Item itm = null;
+                if (Channel != null)
+                    Eq.ItemDict.TryGetValue(Channel, out itm);
+                return itm;
+            }
+        }
+
+        private int Band => Math.Max(0, comB.SelectedIndex);
+
+        private static int[] Slopes(string type)
+        {
+            return DevCtn.HlpfTypeToParamDic[type] == 2 ? new[] { 12, 24, 36, 48 } : new[] { 6, 12, 18, 24, 36, 48 };
+        }
+
+        // Index in TypeList of a high/low pass (0 = off).
+        private int HlpIndex(EqPoint p)
+        {
+            if (p.CurveType <= 0)
+                return 0;
+            string type = DevCtn.HlpfTypeToParamDic.First(d => d.Value == p.CurveType - 1).Key;
+            return Array.IndexOf(TypeList, type + " " + p.Angle + "dB");
+        }
+
+        private void SetHlpType(EqPoint p, MyComboBox box)
+        {
+            if (p == null || updating || box.SelectedIndex < 0)
+                return;
+            GetEqualizers();
+            string[] parts = TypeList[box.SelectedIndex].Split(' ');
+            string type = string.Join(" ", parts.Take(parts.Length - 1));
+            p.CurveType = box.SelectedIndex == 0 ? 0 : DevCtn.HlpfTypeToParamDic[type] + 1;
+            p.Angle = box.SelectedIndex == 0 ? p.Angle : int.Parse(parts.Last().Replace("dB", ""));
+            EqChanged();
+        }
+
+        // A value box confirmed: the value, kept in its range, goes to the band or filter it shows.
+        private void ApplyBox(TextBox box)
+        {
+            var itm = CurItem;
+            float v;
+            if (itm == null || updating)
+                return;
+            if (!float.TryParse(box.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out v))
+            {
+                ResetEQParams();
+                return;
+            }
+            EqPoint p = itm.Hlpf.Peq.GetItem(Band);
+            float old = box == txtFreq ? p.ParamFreq : box == txtGain ? p.EqDB : box == txtQ ? p.Q : box == txtHPF ? itm.Hlpf.Hp.ParamFreq : itm.Hlpf.Lp.ParamFreq;
+            if (old == v)
+                return;
+            GetEqualizers();
+            if (box == txtFreq)
+                p.ParamFreq = Math.Max(minFc, Math.Min(maxFc, v));
+            else if (box == txtGain)
+                p.EqDB = Math.Max(minGain, Math.Min(maxGain, v));
+            else if (box == txtQ)
+                p.Q = Math.Max(minQ, Math.Min(maxQ, v));
+            else if (box == txtHPF)
+                itm.Hlpf.Hp.ParamFreq = Math.Max(minHpfFc, Math.Min(maxHpfFc, v));
+            else
+                itm.Hlpf.Lp.ParamFreq = Math.Max(minLpfFc, Math.Min(maxLpfFc, v));
+            EqChanged();
+        }
+
+        private void EqChanged()
+        {
+            ResetEQParams();
+            if (myEq.ActualWidth > 0)
+            {
+                myEq.Redraw();
+                myEq.InvalidateVisual();
+            }
+            GeneralEQLine();
+        }
+
+        private void RedrawFir()
+        {
+            if (myBigFir.ActualWidth > 0)
+            {
+                myBigFir.Redraw();
+                myBigFir.InvalidateVisual();
+            }
+        }
+
+        // A response file chosen by the user, or null.
+        private DataTable LoadResponse()
+        {
+            OpenFileDialog dlg = new OpenFileDialog { Filter = "*.txt|*.txt|*.*|*.*" };
+            if (dlg.ShowDialog() != true)
+                return null;
+            DataTable dt = MagPhaseToFir.GetDataStructure();
+            ReadSpeakerDataTxt(dlg.FileName, ref dt);
+            return dt.Rows.Count > 1 ? dt : null;
+        }
+
+        private static DataTable AddOffset(DataTable dt, float offset)
+        {
+            if (dt == null)
+                return null;
+            DataTable res = dt.Copy();
+            foreach (DataRow r in res.Rows)
+                r[1] = (double)r[1] + offset;
+            return res;
         }
     }
 }
