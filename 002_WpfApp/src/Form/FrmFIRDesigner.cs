@@ -603,30 +603,25 @@ namespace WpfApp.Form
 
         private void Load_Click(object sender, RoutedEventArgs e)
         {
-            // Speaker measurement: frequency, magnitude (dB), phase (degrees) a line.
-            DataTable dt = LoadResponse();
-            if (dt == null)
-                return;
-            dtImportSpeaker = dt;
-            speakerMagMaxOffset = dt.Rows.Cast<DataRow>().Max(r => (float)(double)r[1]);
-            SpeakerOffsetChange();
+            LoadSpeaker(false);
         }
 
         private void btn_Target_File_Click(object sender, RoutedEventArgs e)
         {
-            DataTable dt = LoadResponse();
-            if (dt == null)
-                return;
-            dtTarget = dt;
-            targetMagMaxOffset = dt.Rows.Cast<DataRow>().Max(r => (float)(double)r[1]);
-            TargetOffsetChange();
+            LoadTarget(false);
         }
 
         public float ReadSpeakerDataTxt(string path, ref DataTable dt)
         {
+            return ReadRows(File.ReadAllLines(path), ref dt);
+        }
+
+        // Rows of frequency, magnitude (dB) and phase (degrees), a line each, into dt; the largest magnitude.
+        private float ReadRows(string[] lines, ref DataTable dt)
+        {
             double maxMag = double.MinValue, count = 0;
             bool isWarning = false;
-            foreach (string line in File.ReadAllLines(path))
+            foreach (string line in lines)
             {
                 string[] data = line.Split(new[] { ' ', '\t', ',', ';' }, StringSplitOptions.RemoveEmptyEntries);
                 double f;
@@ -710,6 +705,7 @@ namespace WpfApp.Form
             EQName.Text = Channel;
             csEQ.Clear();
             ResetEQParams();
+            ResetEQDataGrid(curEQChangeType);
             GeneralEQLine();
         }
 
@@ -845,10 +841,12 @@ namespace WpfApp.Form
 
         private void Clipboard_Click(object sender, RoutedEventArgs e)
         {
+            LoadSpeaker(true);
         }
 
         private void btn_Target_Clip_Click(object sender, RoutedEventArgs e)
         {
+            LoadTarget(true);
         }
 
         public void RestComboBox()
@@ -866,6 +864,7 @@ namespace WpfApp.Form
             if (DesgnFir == null || dlg.ShowDialog() != true)
                 return;
             File.WriteAllLines(dlg.FileName, DesgnFir.Select(FirTransfer.FormatCoef));
+            txblPath.Text = dlg.FileName;
         }
 
         public string[] TypeList { get; set; }
@@ -876,6 +875,26 @@ namespace WpfApp.Form
 
         private void EQDataGrid_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {
+            var itm = CurItem;
+            DataRowView row = e.Row.Item as DataRowView;
+            if (itm == null || row == null || e.EditAction != DataGridEditAction.Commit)
+                return;
+            EqPoint p = itm.Hlpf.Peq.GetItem((int)row["Band"] - 1);
+            TextBox box = e.EditingElement as TextBox;
+            CheckBox chk = e.EditingElement as CheckBox;
+            float v = 0;
+            if (box != null && !float.TryParse(box.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out v))
+                return;
+            GetEqualizers();
+            switch (e.Column.Header as string)
+            {
+                case "Freq": p.ParamFreq = Math.Max(minFc, Math.Min(maxFc, v)); break;
+                case "Gain": p.EqDB = Math.Max(minGain, Math.Min(maxGain, v)); break;
+                case "Q": p.Q = Math.Max(minQ, Math.Min(maxQ, v)); break;
+                case "Bypass": p.Bypass = chk != null && chk.IsChecked == true; break;
+            }
+            // The grid is refilled once its edit has ended.
+            Dispatcher.BeginInvoke(new Action(EqChanged));
         }
 
         private float dB2Angle(float dBValue)
@@ -890,6 +909,23 @@ namespace WpfApp.Form
 
         private void ResetEQDataGrid(EQChangeType eqChangeType)
         {
+            // The channel's bands as rows: the grid edits them like the boxes.
+            var itm = CurItem;
+            if (itm == null)
+                return;
+            DataTable dt = new DataTable();
+            dt.Columns.Add("Band", typeof(int));
+            dt.Columns.Add("Freq", typeof(float));
+            dt.Columns.Add("Gain", typeof(float));
+            dt.Columns.Add("Q", typeof(float));
+            dt.Columns.Add("Bypass", typeof(bool));
+            dt.Columns[0].ReadOnly = true;
+            for (int i = 0; i < itm.Hlpf.Peq.Points.Count; i++)
+            {
+                EqPoint p = itm.Hlpf.Peq.Points[i];
+                dt.Rows.Add(i + 1, p.ParamFreq, p.EqDB, p.Q, p.Bypass);
+            }
+            EQDataGrid.ItemsSource = dt.DefaultView;
         }
 
         private void EQDGbtnOnOff_Click(object sender, RoutedEventArgs e)
@@ -941,6 +977,8 @@ namespace WpfApp.Form
 
         private void EQDataGrid_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (EQDataGrid.SelectedIndex >= 0)
+                comB.SelectedIndex = EQDataGrid.SelectedIndex;
         }
 
         private void PhaDataGrid_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
@@ -1087,6 +1125,7 @@ namespace WpfApp.Form
         private void EqChanged()
         {
             ResetEQParams();
+            ResetEQDataGrid(curEQChangeType);
             if (myEq.ActualWidth > 0)
             {
                 myEq.Redraw();
@@ -1104,15 +1143,41 @@ namespace WpfApp.Form
             }
         }
 
-        // A response file chosen by the user, or null.
-        private DataTable LoadResponse()
+        // A response from a file chosen by the user or from the clipboard's text, or null.
+        private DataTable LoadResponse(bool clipboard)
         {
-            OpenFileDialog dlg = new OpenFileDialog { Filter = "*.txt|*.txt|*.*|*.*" };
-            if (dlg.ShowDialog() != true)
-                return null;
             DataTable dt = MagPhaseToFir.GetDataStructure();
-            ReadSpeakerDataTxt(dlg.FileName, ref dt);
+            if (clipboard)
+                ReadRows(Clipboard.GetText().Split('\n'), ref dt);
+            else
+            {
+                OpenFileDialog dlg = new OpenFileDialog { Filter = "*.txt|*.txt|*.*|*.*" };
+                if (dlg.ShowDialog() != true)
+                    return null;
+                ReadSpeakerDataTxt(dlg.FileName, ref dt);
+                txblPath.Text = dlg.FileName;
+            }
             return dt.Rows.Count > 1 ? dt : null;
+        }
+
+        private void LoadSpeaker(bool clipboard)
+        {
+            DataTable dt = LoadResponse(clipboard);
+            if (dt == null)
+                return;
+            dtImportSpeaker = dt;
+            speakerMagMaxOffset = dt.Rows.Cast<DataRow>().Max(r => (float)(double)r[1]);
+            SpeakerOffsetChange();
+        }
+
+        private void LoadTarget(bool clipboard)
+        {
+            DataTable dt = LoadResponse(clipboard);
+            if (dt == null)
+                return;
+            dtTarget = dt;
+            targetMagMaxOffset = dt.Rows.Cast<DataRow>().Max(r => (float)(double)r[1]);
+            TargetOffsetChange();
         }
 
         private static DataTable AddOffset(DataTable dt, float offset)
