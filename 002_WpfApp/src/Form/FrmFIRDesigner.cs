@@ -855,6 +855,9 @@ namespace WpfApp.Form
 
         public void RestComb(string thisChannel)
         {
+            // Shows the curve of the given channel.
+            if (FirCombobox.Items.Contains(thisChannel))
+                FirCombobox.SelectedItem = thisChannel;
         }
 
         private void BtnFIRSave_Click(object sender, RoutedEventArgs e)
@@ -871,6 +874,7 @@ namespace WpfApp.Form
 
         private void DataGrid_LoadingRow(object sender, DataGridRowEventArgs e)
         {
+            e.Row.Header = e.Row.GetIndex() + 1;
         }
 
         private void EQDataGrid_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
