@@ -3,6 +3,13 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Data;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using AppHelper;
+using Microsoft.Win32;
+using Newtonsoft.Json;
+using Point = System.Drawing.Point;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using System.Windows;
@@ -16,18 +23,8 @@ using MyComboBox = WpfApp.Control.MyComboBox;
 
 namespace WpfApp.Form
 {
-    public class FrmFIRDesigner : FrmBase
+    public partial class FrmFIRDesigner : FrmBase
     {
-        /// <summary>
-        /// Native entry point for tap generation. It uses Cdecl, so the caller clears the stack and
-        /// this attribute has to match how the DLL exports mathfir. The double arrays are passed as
-        /// pointers to their first element, with no length, so both must hold as many points as the
-        /// native side reads. The return value is a raw native pointer: it has to be copied into
-        /// managed memory before it is used.
-        /// </summary>
-        [DllImport("MagAndPhToFir.dll", EntryPoint = "mathfir", CallingConvention = CallingConvention.Cdecl)]
-        private static extern IntPtr mathfir(int taps, double[] magnitude, double[] phase, int windowType, float alt);
-
         /// <summary>
         /// Raised with a single string argument. Subscribers are attached from outside the form.
         /// </summary>
@@ -99,505 +96,6 @@ namespace WpfApp.Form
         private bool allVisibleForMag;
         private bool allVisibleForPha;
         internal FrmFIRDesigner frm;
-        private MyCheckBox ChkImportTarget_BMagnitude
-        {
-            get => null;
-        }
-
-        private MyCheckBox Chk_ImportTarget_Phase
-        {
-            get => null;
-        }
-
-        private TextBlock txt_TG
-        {
-            get => null;
-        }
-
-        private NumberTextBox TGLoad_Text
-        {
-            get => null;
-        }
-
-        private CheckBox chk_Target_Maxmag
-        {
-            get => null;
-        }
-
-        private NumberTextBox txtTarget_Offset
-        {
-            get => null;
-        }
-
-        public CheckBox Maxmag
-        {
-            get => null;
-        }
-
-        public TextBox FirName
-        {
-            get => null;
-        }
-
-        public SelectableButton btn144dB
-        {
-            get => null;
-        }
-
-        public SelectableButton btn72dB
-        {
-            get => null;
-        }
-
-        public SelectableButton btnDesign
-        {
-            get => null;
-        }
-
-        public SelectableButton btnFilter
-        {
-            get => null;
-        }
-
-        public SelectableButton btnMagnitude
-        {
-            get => null;
-        }
-
-        public SelectableButton btnPhase
-        {
-            get => null;
-        }
-
-        private SelectableButton btnBypass
-        {
-            get => null;
-        }
-
-        private SelectableButton btnHP
-        {
-            get => null;
-        }
-
-        private SelectableButton btnHPInfo
-        {
-            get => null;
-        }
-
-        private SelectableButton btnLP
-        {
-            get => null;
-        }
-
-        private SelectableButton btnLPInfo
-        {
-            get => null;
-        }
-
-        private SelectableButton BtnMag
-        {
-            get => null;
-        }
-
-        private SelectableButton btnOnOff
-        {
-            get => null;
-        }
-
-        private SelectableButton BtnPha
-        {
-            get => null;
-        }
-
-        private SelectableButton btnShowCh1
-        {
-            get => null;
-        }
-
-        private SelectableButton btnShowCh2
-        {
-            get => null;
-        }
-
-        private SelectableButton btnShowCh3
-        {
-            get => null;
-        }
-
-        private SelectableButton btnShowCh4
-        {
-            get => null;
-        }
-
-        private SelectableButton btnShowCh5
-        {
-            get => null;
-        }
-
-        private SelectableButton btnShowCh6
-        {
-            get => null;
-        }
-
-        private SelectableButton btnShowCh7
-        {
-            get => null;
-        }
-
-        private SelectableButton btnShowCh8
-        {
-            get => null;
-        }
-
-        private SelectableButton btnView
-        {
-            get => null;
-        }
-
-        private SelectableButton btnEQMag
-        {
-            get => null;
-        }
-
-        private SelectableButton btnEQPha
-        {
-            get => null;
-        }
-
-        private MyComboBox comB
-        {
-            get => null;
-        }
-
-        private MyComboBox comEQType
-        {
-            get => null;
-        }
-
-        private MyComboBox comHPF
-        {
-            get => null;
-        }
-
-        private MyComboBox comLPF
-        {
-            get => null;
-        }
-
-        private MyComboBox comQ
-        {
-            get => null;
-        }
-
-        private MyComboBox comWN
-        {
-            get => null;
-        }
-
-        private NewFirControl ctrlFir0
-        {
-            get => null;
-        }
-
-        private NewFirControl ctrlFir1
-        {
-            get => null;
-        }
-
-        private NewFirControl ctrlFir2
-        {
-            get => null;
-        }
-
-        private NewFirControl ctrlFir3
-        {
-            get => null;
-        }
-
-        private NewFirControl ctrlFir4
-        {
-            get => null;
-        }
-
-        private NewFirControl ctrlFir5
-        {
-            get => null;
-        }
-
-        private NewFirControl ctrlFir6
-        {
-            get => null;
-        }
-
-        private NewFirControl ctrlFir7
-        {
-            get => null;
-        }
-
-        private TextBlock EQName
-        {
-            get => null;
-        }
-
-        public MyComboBox FirCombobox
-        {
-            get => null;
-        }
-
-        private Grid GridDesign
-        {
-            get => null;
-        }
-
-        private Grid GridFilter
-        {
-            get => null;
-        }
-
-        private Grid gridPeq
-        {
-            get => null;
-        }
-
-        private CheckBox Import_Magnitude
-        {
-            get => null;
-        }
-
-        private TextBlock lblHPF
-        {
-            get => null;
-        }
-
-        private TextBlock lblLPF
-        {
-            get => null;
-        }
-
-        private LeftFirControl leftFir0
-        {
-            get => null;
-        }
-
-        private LeftFirControl leftFir1
-        {
-            get => null;
-        }
-
-        private LeftFirControl leftFir2
-        {
-            get => null;
-        }
-
-        private LeftFirControl leftFir3
-        {
-            get => null;
-        }
-
-        private LeftFirControl leftFir4
-        {
-            get => null;
-        }
-
-        private LeftFirControl leftFir5
-        {
-            get => null;
-        }
-
-        private LeftFirControl leftFir6
-        {
-            get => null;
-        }
-
-        private LeftFirControl leftFir7
-        {
-            get => null;
-        }
-
-        private MyBothScrollViewer msvBtn
-        {
-            get => null;
-        }
-
-        private MyGrid myGrid
-        {
-            get => null;
-        }
-
-        private RowDefinition RowDesign
-        {
-            get => null;
-        }
-
-        private RowDefinition RowFilter
-        {
-            get => null;
-        }
-
-        private RowDefinition rowFIR
-        {
-            get => null;
-        }
-
-        private MyScrollViewer svEQ
-        {
-            get => null;
-        }
-
-        private ScrollViewer svMain
-        {
-            get => null;
-        }
-
-        private CheckBox Target_Phase
-        {
-            get => null;
-        }
-
-        private NumberTextBox txt_ALT
-        {
-            get => null;
-        }
-
-        private NumberTextBox txt_magmaxFreq
-        {
-            get => null;
-        }
-
-        private NumberTextBox txt_magminFreq
-        {
-            get => null;
-        }
-
-        private TextBox txt_ms
-        {
-            get => null;
-        }
-
-        private TextBox txt_numtaps
-        {
-            get => null;
-        }
-
-        private NumberTextBox txt_PhaMaxFreq
-        {
-            get => null;
-        }
-
-        private NumberTextBox txt_PhaMinFreq
-        {
-            get => null;
-        }
-
-        private TextBox txt_wintype
-        {
-            get => null;
-        }
-
-        private NumberTextBox txtFreq
-        {
-            get => null;
-        }
-
-        private NumberTextBox txtGain
-        {
-            get => null;
-        }
-
-        private NumberTextBox txtHPF
-        {
-            get => null;
-        }
-
-        private TextBlock txtHPFFreq
-        {
-            get => null;
-        }
-
-        private TextBlock txtHPFType
-        {
-            get => null;
-        }
-
-        private NumberTextBox txtLPF
-        {
-            get => null;
-        }
-
-        private TextBlock txtLPFFreq
-        {
-            get => null;
-        }
-
-        private TextBlock txtLPFType
-        {
-            get => null;
-        }
-
-        private NumberTextBox txtQ
-        {
-            get => null;
-        }
-
-        private NumberTextBox txtValue
-        {
-            get => null;
-        }
-
-        private MyComboBox Target_cbType
-        {
-            get => null;
-        }
-
-        private TextBlock txt_devName
-        {
-            get => null;
-        }
-
-        private MyCheckBox Magnitude_SBPhase
-        {
-            get => null;
-        }
-
-        private MyCheckBox Magnitude_Phase
-        {
-            get => null;
-        }
-
-        private MyCheckBox Phase_SBMagnitude
-        {
-            get => null;
-        }
-
-        private MyCheckBox Phase_Magnitude
-        {
-            get => null;
-        }
-
-        private MyCheckBox EQ_Phase
-        {
-            get => null;
-        }
-
-        private MyCheckBox EQ_SBPhase
-        {
-            get => null;
-        }
-
-        private DataGrid EQDataGrid
-        {
-            get => null;
-        }
-
-        private DataGrid MagDataGrid
-        {
-            get => null;
-        }
-
-        private DataGrid PhaDataGrid
-        {
-            get => null;
-        }
 
         private TextBox _FirName;
         private TextBox _FirX;
@@ -714,142 +212,91 @@ namespace WpfApp.Form
         private WpfApp.Control.MyBigEqualizer _myEq;
         private CheckBox _chkGenerate_Fir;
 
-        public CheckBox chkGenerate_Fir
-        {
-            get => null;
-        }
-
         public AppControl.MyBigEqualizer Eq
         {
-            get => null;
+            get => myEq.Eq;
         }
 
         public AppControl.MyBigFIRPannel bigFir
         {
-            get => null;
+            get => myBigFir.FirPan;
         }
 
         public AppControl.MyBigFIRPannel bigFir1
         {
-            get => null;
+            get => myBigFir1.FirPan;
         }
 
         public AppControl.MyBigFIRPannel bigFir2
         {
-            get => null;
+            get => myBigFir2.FirPan;
         }
 
         public AppControl.MyBigFIRPannel bigFir3
         {
-            get => null;
+            get => myBigFir3.FirPan;
         }
 
         public AppControl.MyBigFIRPannel bigFir4
         {
-            get => null;
+            get => myBigFir4.FirPan;
         }
 
         public AppControl.MyBigFIRPannel bigFir5
         {
-            get => null;
+            get => myBigFir5.FirPan;
         }
 
         public AppControl.MyBigFIRPannel bigFir6
         {
-            get => null;
+            get => myBigFir6.FirPan;
         }
 
         public AppControl.MyBigFIRPannel bigFir7
         {
-            get => null;
+            get => myBigFir7.FirPan;
         }
 
         public AppControl.MyBigFIRPannel bigFir8
         {
-            get => null;
-        }
-
-        public WpfApp.Control.MyBigEqualizer myEq
-        {
-            get => null;
-        }
-
-        public WpfApp.Control.MyBigFIRPannel myBigFir
-        {
-            get => null;
-        }
-
-        public WpfApp.Control.MyBigFIRPannel myBigFir1
-        {
-            get => null;
-        }
-
-        public WpfApp.Control.MyBigFIRPannel myBigFir2
-        {
-            get => null;
-        }
-
-        public WpfApp.Control.MyBigFIRPannel myBigFir3
-        {
-            get => null;
-        }
-
-        public WpfApp.Control.MyBigFIRPannel myBigFir4
-        {
-            get => null;
-        }
-
-        public WpfApp.Control.MyBigFIRPannel myBigFir5
-        {
-            get => null;
-        }
-
-        public WpfApp.Control.MyBigFIRPannel myBigFir6
-        {
-            get => null;
-        }
-
-        public WpfApp.Control.MyBigFIRPannel myBigFir7
-        {
-            get => null;
-        }
-
-        public WpfApp.Control.MyBigFIRPannel myBigFir8
-        {
-            get => null;
+            get => myBigFir8.FirPan;
         }
 
         public bool IsGPAForm
         {
-            get => true;
-            set
-            {
-            }
+            get => (bool)GetValue(IsGPAFormProperty);
+            set => SetValue(IsGPAFormProperty, value);
         }
 
         public uint fs
         {
-            get => 0;
+            get => _fs;
         }
 
         public FrmFIRDesigner()
         {
+            InitializeComponent();
+            FIREQFileExtension = ".fireq";
+            FIRGenFileExtension = ".txt";
+            FirFreNums = 2049;
+            eqNumbers = 512;
+            _fs = 48000;
+            csEQ = new ConcurrentStack<Equalizers>();
+            LineColorList = new Dictionary<string, System.Drawing.Color>();
+            TypeList = new[] { "Off" }.Concat(DevCtn.HlpfTypeToParamDic.Keys.SelectMany(t => Slopes(t).Select(r => t + " " + r + "dB"))).ToArray();
+            frm = this;
         }
 
         public string Channel
         {
-            get => null;
-            set
-            {
-            }
+            get => (string)GetValue(ChannelProperty);
+            set => SetValue(ChannelProperty, value);
         }
 
         public string ChannelType
         {
-            get => null;
-            set
-            {
-            }
+            get => (string)GetValue(ChannelTypeProperty);
+            set => SetValue(ChannelTypeProperty, value);
         }
 
         /// <summary>
@@ -861,42 +308,82 @@ namespace WpfApp.Form
         {
             ChannelProperty = ControlExtend.RegisterProperty("Channel", typeof(string), typeof(FrmFIRDesigner), "");
             ChannelTypeProperty = ControlExtend.RegisterProperty("ChannelType", typeof(string), typeof(FrmFIRDesigner), "");
-            // The registered default here is false, while the IsGPAForm wrapper getter returns
-            // true without reading the dependency property. A binding or style sees the registered
-            // value, but code going through the wrapper sees the getter's value.
             IsGPAFormProperty = ControlExtend.RegisterProperty("IsGPAForm", typeof(bool), typeof(FrmFIRDesigner), false);
         }
 
         private void frm_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (IsVisible && comB.ItemsSource != null)
+                LoadMyEq(CurMess);
         }
 
         public void InitiEq()
         {
+            comB.ItemsSource = Enumerable.Range(1, Eq.PeqNum).ToList();
+            comEQType.ItemsSource = new[] { "PEQ", "Low shelf", "High shelf" };
+            comHPF.ItemsSource = TypeList;
+            comLPF.ItemsSource = TypeList;
+            comQ.ItemsSource = new[] { 0.5f, 0.707f, 1f, 1.41f, 2f, 4f, 8f };
+            comWN.ItemsSource = new[] { "Rectangular", "Hann", "Hamming", "Blackman", "Kaiser" };
+            comWN.SelectedIndex = 2;
+            bigFir.ListDic["FIR"] = bigFir;
+            Eq.EqItemChanged += Eq_EqItemChanged;
+            foreach (NewFirControl ctrl in FirControls)
+                ctrl.CreateButtonClick += ctrlFir_CreateButtonClick;
         }
 
         public void LoadMyEq(DevMess mess)
         {
+            // One curve per FIR channel of the device (at most eight rows).
+            if (mess == null || comB.ItemsSource == null)
+                return;
+            List<string> chans = mess._dicFir.Keys.Take(8).ToList();
+            LeftFirControl[] lefts = { leftFir0, leftFir1, leftFir2, leftFir3, leftFir4, leftFir5, leftFir6, leftFir7 };
+            System.Drawing.Color[] colors = { System.Drawing.Color.SteelBlue, System.Drawing.Color.Orange, System.Drawing.Color.LimeGreen, System.Drawing.Color.Red,
+                System.Drawing.Color.Violet, System.Drawing.Color.Gold, System.Drawing.Color.Cyan, System.Drawing.Color.White };
+            for (int i = 0; i < 8; i++)
+            {
+                Visibility vis = i < chans.Count ? Visibility.Visible : Visibility.Collapsed;
+                lefts[i].Visibility = FirControls[i].Visibility = vis;
+                if (i >= chans.Count)
+                    continue;
+                lefts[i].Channel = FirControls[i].Channel = lefts[i].ChannelName = chans[i];
+                if (!Eq.ItemDict.ContainsKey(chans[i]))
+                    Eq.AddItem(chans[i]).Color = colors[i];
+            }
+            FirCombobox.ItemsSource = chans;
+            if (chans.Count > 0 && !chans.Contains(Channel))
+                FirCombobox.SelectedIndex = 0;
         }
 
         protected override void OnDeviceChanged(string guid, DevRelatedInfo rel, DevMess mess)
         {
+            LoadMyEq(mess);
         }
 
         private void MagMax_Click(object sender, RoutedEventArgs e)
         {
+            isMagnitudeToMax = Maxmag.IsChecked;
+            SpeakerOffsetChange();
         }
 
         private void chk_Target_Maxmag_Click(object sender, RoutedEventArgs e)
         {
+            isTargetMagnitudeToMax = chk_Target_Maxmag.IsChecked;
+            TargetOffsetChange();
         }
 
         private void SpeakerOffsetChange()
         {
+            // The speaker's magnitude moved by the offset, or so that its maximum is 0 dB.
+            dtSpeakerAddOffset = AddOffset(dtImportSpeaker, speakerMagOffset - (isMagnitudeToMax == true ? speakerMagMaxOffset : 0));
+            GeneralEQLine();
         }
 
         private void TargetOffsetChange()
         {
+            dtTargetAddOffset = AddOffset(dtTarget, targetMagOffset - (isTargetMagnitudeToMax == true ? targetMagMaxOffset : 0));
+            GeneralEQLine();
         }
 
         private void AllChecked(object sender, RoutedEventArgs e)
@@ -905,14 +392,30 @@ namespace WpfApp.Form
 
         private void btnBypass_Click(object sender, RoutedEventArgs e)
         {
+            btnBypass.IsSelected = !btnBypass.IsSelected;
+            UpdateEQBypass(Channel, ChannelType, (byte)(btnBypass.IsSelected ? 1 : 0), false);
         }
 
         public void UpdateEQBypass(string channel, string chantype, byte val, bool chanLink)
         {
+            // Every band of the channel (of every channel when linked) bypassed or not.
+            GetEqualizers();
+            foreach (var itm in Eq.ItemDict.Where(d => chanLink || d.Key == channel).Select(d => d.Value))
+                itm.Hlpf.Peq.Points.ForEach(p => p.Bypass = val != 0);
+            EqChanged();
         }
 
         private void btnImport_Click(object sender, RoutedEventArgs e)
         {
+            // An EQ file saved by btnSave_Click becomes the channel's bands.
+            var itm = CurItem;
+            OpenFileDialog dlg = new OpenFileDialog { Filter = "FIR EQ (*" + FIREQFileExtension + ")|*" + FIREQFileExtension };
+            if (itm == null || dlg.ShowDialog() != true)
+                return;
+            Equalizers eqs = JsonConvert.DeserializeObject<Equalizers>(File.ReadAllText(dlg.FileName));
+            GetEqualizers();
+            AppControl.MyBigEqualizer.SetBands(itm, eqs.Peqlist, eqs.Hlps);
+            EqChanged();
         }
 
         public void phaOnandmagOnEvent()
@@ -921,30 +424,62 @@ namespace WpfApp.Form
 
         private void btnOnOff_Click(object sender, RoutedEventArgs e)
         {
+            var itm = CurItem;
+            if (itm == null)
+                return;
+            GetEqualizers();
+            EqPoint p = itm.Hlpf.Peq.GetItem(Band);
+            p.Bypass = !p.Bypass;
+            EqChanged();
         }
 
         private void btnReset_Click(object sender, RoutedEventArgs e)
         {
+            ResetFIREQ();
         }
 
         public void ResetFIREQ()
         {
+            // The channel's bands back to the default point, high and low pass off.
+            var itm = CurItem;
+            if (itm == null)
+                return;
+            GetEqualizers();
+            var fresh = new AppControl.MyBigEqualizer.HlpfItem();
+            for (int i = 0; i < itm.Hlpf.Peq.Points.Count; i++)
+                fresh.Peq.Points.Add(new EqPoint(Eq.EqPForAll.ParamFreq, Eq.EqPForAll.EqDB, Eq.EqPForAll.Q));
+            itm.Hlpf = fresh;
+            EqChanged();
         }
 
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
+            var itm = CurItem;
+            SaveFileDialog dlg = new SaveFileDialog { Filter = "FIR EQ (*" + FIREQFileExtension + ")|*" + FIREQFileExtension, FileName = Channel };
+            if (itm == null || dlg.ShowDialog() != true)
+                return;
+            File.WriteAllText(dlg.FileName, JsonConvert.SerializeObject(new Equalizers { Hlps = AppControl.MyBigEqualizer.ToHlp(itm), Peqlist = AppControl.MyBigEqualizer.ToPeq(itm) }));
         }
 
         private void btnView_Click(object sender, RoutedEventArgs e)
         {
+            // Switches between the EQ design view and the nine result panels.
+            bool filter = RowFilter.Height.Value == 0;
+            RowFilter.Height = new GridLength(filter ? 600 : 0);
+            RowDesign.Height = new GridLength(filter ? 0 : 300);
+            btnView.IsSelected = filter;
         }
 
         private void Clear_Click(object sender, RoutedEventArgs e)
         {
+            dtImportSpeaker = null;
+            SpeakerOffsetChange();
         }
 
         private void btn_Target_Clear_Click(object sender, RoutedEventArgs e)
         {
+            dtTarget = null;
+            TargetOffsetChange();
         }
 
         private float ComputeQ(AppControl.MyBigEqualizer.Peq peq)
@@ -954,23 +489,42 @@ namespace WpfApp.Form
 
         private void comQ_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            var itm = CurItem;
+            if (itm == null || updating || comQ.SelectedItem == null)
+                return;
+            GetEqualizers();
+            itm.Hlpf.Peq.GetItem(Band).Q = (float)comQ.SelectedItem;
+            EqChanged();
         }
 
         private void btnCreate_Click(object sender, RoutedEventArgs e)
         {
+            GeneralEQLine();
+            GenerateLinesToResult1();
+            if (dtForResult != null)
+                GenFIRAndDraw(dtForResult);
         }
 
         private decimal ChangeDataToD(string strData)
         {
-            return default(decimal);
+            decimal d;
+            return decimal.TryParse(strData, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : 0;
         }
 
         private void ctrlFir_CreateButtonClick(object obj)
         {
+            NewFirControl ctrl = obj as NewFirControl;
+            if (ctrl != null && ctrl.Channel != null)
+                FirCombobox.SelectedItem = ctrl.Channel;
+            btnCreate_Click(obj, null);
         }
 
         private void Eq_EqItemChanged(AppControl.MyEqItem item)
         {
+            // A point dragged on the curve: show its values and the new line.
+            if (item.Channel == Channel)
+                ResetEQParams();
+            GeneralEQLine();
         }
 
         private void Eq_HlpMoved(object sender, EventArgs e)
@@ -983,10 +537,31 @@ namespace WpfApp.Form
 
         private void GetEqualizers()
         {
+            // Undo: the channel's bands before a change.
+            var itm = CurItem;
+            if (itm != null)
+                csEQ.Push(new Equalizers { Hlps = AppControl.MyBigEqualizer.ToHlp(itm), Peqlist = AppControl.MyBigEqualizer.ToPeq(itm) });
         }
 
         private void GeneralEQLine()
         {
+            // The channel's curve (magnitude or phase) on the result panel.
+            var itm = CurItem;
+            if (itm == null)
+                return;
+            dtCalEQ = AppControl.MyBigEqualizer.CurveTable(itm, eqNumbers);
+            Point[] pts = null;
+            bigFir.GeneratePoints(dtCalEQ, ref pts, curEQChangeType == EQChangeType.Phase ? 1 : 0);
+            bigFir.GenData["EQ"] = pts;
+            bigFir.LineColorList["EQ"] = itm.Color;
+            foreach (var kv in new[] { new { Key = "Speaker", Dt = dtSpeakerAddOffset }, new { Key = "Target", Dt = dtTargetAddOffset } })
+            {
+                pts = null;
+                if (kv.Dt != null)
+                    bigFir.GeneratePoints(kv.Dt, ref pts, curEQChangeType == EQChangeType.Phase ? 1 : 0);
+                bigFir.GenData[kv.Key] = pts;
+            }
+            RedrawFir();
         }
 
         private void BigFir_PeqMoved(object sender, EventArgs e)
@@ -995,44 +570,101 @@ namespace WpfApp.Form
 
         public void EqResetButton()
         {
+            // Undo: the last bands saved by GetEqualizers.
+            Equalizers eqs;
+            var itm = CurItem;
+            if (itm != null && csEQ.TryPop(out eqs))
+            {
+                AppControl.MyBigEqualizer.SetBands(itm, eqs.Peqlist, eqs.Hlps);
+                EqChanged();
+            }
         }
 
         private void FrmFIRDesigner_Loaded(object sender, RoutedEventArgs e)
         {
+            if (comB.ItemsSource != null)
+                return;
+            InitiEq();
+            GetMaxMinValues();
+            LoadMyEq(CurMess);
         }
 
         private void GetMaxMinValues()
         {
+            minFc = (uint)AppControl.MyBigEqualizer.MinHz;
+            maxFc = (uint)AppControl.MyBigEqualizer.MaxHz;
+            minHpfFc = minLpfFc = minFc;
+            maxHpfFc = maxLpfFc = maxFc;
+            minGain = -AppControl.MyBigEqualizer.MaxDb;
+            maxGain = AppControl.MyBigEqualizer.MaxDb;
+            minQ = EqItem.MinQ;
+            maxQ = EqItem.MaxQ;
         }
 
         private void Load_Click(object sender, RoutedEventArgs e)
         {
+            LoadSpeaker(false);
         }
 
         private void btn_Target_File_Click(object sender, RoutedEventArgs e)
         {
+            LoadTarget(false);
         }
 
         public float ReadSpeakerDataTxt(string path, ref DataTable dt)
         {
-            return 0;
+            return ReadRows(File.ReadAllLines(path), ref dt);
+        }
+
+        // Rows of frequency, magnitude (dB) and phase (degrees), a line each, into dt; the largest magnitude.
+        private float ReadRows(string[] lines, ref DataTable dt)
+        {
+            double maxMag = double.MinValue, count = 0;
+            bool isWarning = false;
+            foreach (string line in lines)
+            {
+                string[] data = line.Split(new[] { ' ', '\t', ',', ';' }, StringSplitOptions.RemoveEmptyEntries);
+                double f;
+                // Header and comment lines are skipped.
+                if (data.Length >= 2 && double.TryParse(data[0], NumberStyles.Float, CultureInfo.InvariantCulture, out f))
+                    AddImportRow(dt, data, 0, 1, data.Length > 2 ? 2 : -1, ref maxMag, ref isWarning, ref count);
+            }
+            if (isWarning)
+                Common.ShowMsgBox(GetText("FIRImportWarning"));
+            return (float)maxMag;
         }
 
         public void AddImportRow(DataTable dt, string[] data, int FrequencyIndex, int MagnitudeIndex, int PhaseIndex, ref double maxMag, ref bool isWarning, ref double count)
         {
+            double f, m, ph = 0;
+            if (!double.TryParse(data[FrequencyIndex], NumberStyles.Float, CultureInfo.InvariantCulture, out f)
+                || !double.TryParse(data[MagnitudeIndex], NumberStyles.Float, CultureInfo.InvariantCulture, out m)
+                || (PhaseIndex >= 0 && !double.TryParse(data[PhaseIndex], NumberStyles.Float, CultureInfo.InvariantCulture, out ph))
+                || (dt.Rows.Count > 0 && f <= (double)dt.Rows[dt.Rows.Count - 1][0]))
+            {
+                // Not a number, or not above the previous frequency: left out.
+                isWarning = true;
+                return;
+            }
+            dt.Rows.Add(f, m, ph);
+            maxMag = Math.Max(maxMag, m);
+            count++;
         }
 
         public static DataTable SpeakerPoint(DataTable dtTarget, DataTable dtSpeaker)
         {
-            return default(DataTable);
+            // The speaker's response at the target's frequencies.
+            return MagPhaseToFir.GetMoreData(dtSpeaker, dtTarget.Rows.Cast<DataRow>().Select(r => Convert.ToDouble(r[0])).ToArray());
         }
 
         private void MyComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            SetHlpType(CurItem?.Hlpf.Hp, comHPF);
         }
 
         private void MyComboBox2_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            SetHlpType(CurItem?.Hlpf.Lp, comLPF);
         }
 
         private void MyComboBox3_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -1069,14 +701,23 @@ namespace WpfApp.Form
 
         private void FirCombobox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            Channel = FirCombobox.SelectedItem as string;
+            EQName.Text = Channel;
+            csEQ.Clear();
+            ResetEQParams();
+            ResetEQDataGrid(curEQChangeType);
+            GeneralEQLine();
         }
 
         private void comB_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            ResetEQParams();
         }
 
         private void winType_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            txt_wintype.Text = comWN.SelectedItem as string;
+            txt_ALT.IsEnabled = comWN.SelectedIndex == 4;
         }
 
         private void myEq_RenderSizeChanged()
@@ -1101,26 +742,42 @@ namespace WpfApp.Form
 
         private void txtValue_KeyDown(object sender, KeyEventArgs e)
         {
+            if (e.Key == Key.Enter)
+                ApplyBox((TextBox)sender);
         }
 
         private void txtValue_LostFocus(object sender, RoutedEventArgs e)
         {
+            ApplyBox((TextBox)sender);
         }
 
         private void txtTarget_Offset_LostFocus(object sender, RoutedEventArgs e)
         {
+            float v;
+            if (float.TryParse(txtTarget_Offset.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out v))
+                targetMagOffset = v;
+            TargetOffsetChange();
         }
 
         private void txtValue_PreviewKeyDown(object sender, KeyEventArgs e)
         {
+            if (e.Key == Key.Z && Keyboard.Modifiers == ModifierKeys.Control)
+                EqResetButton();
         }
 
         private void altText_KeyDown(object sender, KeyEventArgs e)
         {
+            if (e.Key == Key.Enter)
+                altText_LostFocus(sender, e);
         }
 
         private void altText_LostFocus(object sender, RoutedEventArgs e)
         {
+            // Kaiser stop-band attenuation, 20 to 150 dB.
+            float v;
+            if (!float.TryParse(txt_ALT.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out v))
+                v = 60;
+            txt_ALT.Text = Math.Max(20, Math.Min(150, v)).ToString(CultureInfo.InvariantCulture);
         }
 
         private void altText_PreviewKeyDown(object sender, KeyEventArgs e)
@@ -1133,10 +790,39 @@ namespace WpfApp.Form
 
         private void MyComboBox_EQType(object sender, SelectionChangedEventArgs e)
         {
+            var itm = CurItem;
+            if (itm == null || updating || comEQType.SelectedIndex < 0)
+                return;
+            GetEqualizers();
+            itm.Hlpf.Peq.GetItem(Band).CurveType = comEQType.SelectedIndex;
+            EqChanged();
         }
 
         private void GenFIRAndDraw(DataTable dtResult)
         {
+            // Designs the FIR, shows its response and writes it to the channel of the device.
+            int taps;
+            float alt;
+            if (!int.TryParse(txt_numtaps.Text, out taps) || taps < 1 || taps > 2 * (FirFreNums - 1))
+            {
+                Common.ShowMsgBox(GetText("FIRTapsError"));
+                return;
+            }
+            if (!float.TryParse(txt_ALT.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out alt))
+                alt = 60;
+            DesgnFir = GenFIR(dtResult, taps, alt, Math.Max(0, comWN.SelectedIndex));
+            txt_ms.Text = (taps * 1000.0 / fs).ToString("F2", CultureInfo.InvariantCulture);
+            bigFir.FS = (int)fs;
+            bigFir.desgnFir = DesgnFir;
+            RedrawFir();
+            FIRParam fir;
+            if (chkGenerate_Fir.IsChecked == true && CurDevRel != null && CurMess != null && Channel != null && CurMess._dicFir.TryGetValue(Channel, out fir))
+            {
+                fir.FirValue.Clear();
+                fir.FirValue.AddRange(DesgnFir);
+                if (FirTransfer.Write(CurDevRel.Guid, (ushort)fir.channlIndex, fir.FirValue))
+                    AfterGeneralFir?.Invoke(Channel);
+            }
         }
 
         /// <summary>
@@ -1145,20 +831,22 @@ namespace WpfApp.Form
         /// </summary>
         public float[] GenFIR(DataTable dtResult, int tapsnum, float alt, int windowtype)
         {
-            return default(float[]);
+            return FirDesign.MagAndPhToFir(tapsnum, dtResult, fs, FirFreNums, windowtype, alt);
         }
 
         private System.Drawing.Color ChangeBrush2Argb(SolidColorBrush brush)
         {
-            return default(System.Drawing.Color);
+            return System.Drawing.Color.FromArgb(brush.Color.A, brush.Color.R, brush.Color.G, brush.Color.B);
         }
 
         private void Clipboard_Click(object sender, RoutedEventArgs e)
         {
+            LoadSpeaker(true);
         }
 
         private void btn_Target_Clip_Click(object sender, RoutedEventArgs e)
         {
+            LoadTarget(true);
         }
 
         public void RestComboBox()
@@ -1167,20 +855,50 @@ namespace WpfApp.Form
 
         public void RestComb(string thisChannel)
         {
+            // Shows the curve of the given channel.
+            if (FirCombobox.Items.Contains(thisChannel))
+                FirCombobox.SelectedItem = thisChannel;
         }
 
         private void BtnFIRSave_Click(object sender, RoutedEventArgs e)
         {
+            // The designed coefficients, one a line (FrmNewFIR imports this file).
+            SaveFileDialog dlg = new SaveFileDialog { Filter = "FIR (*" + FIRGenFileExtension + ")|*" + FIRGenFileExtension, FileName = FirName.Text };
+            if (DesgnFir == null || dlg.ShowDialog() != true)
+                return;
+            File.WriteAllLines(dlg.FileName, DesgnFir.Select(FirTransfer.FormatCoef));
+            txblPath.Text = dlg.FileName;
         }
 
         public string[] TypeList { get; set; }
 
         private void DataGrid_LoadingRow(object sender, DataGridRowEventArgs e)
         {
+            e.Row.Header = e.Row.GetIndex() + 1;
         }
 
         private void EQDataGrid_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {
+            var itm = CurItem;
+            DataRowView row = e.Row.Item as DataRowView;
+            if (itm == null || row == null || e.EditAction != DataGridEditAction.Commit)
+                return;
+            EqPoint p = itm.Hlpf.Peq.GetItem((int)row["Band"] - 1);
+            TextBox box = e.EditingElement as TextBox;
+            CheckBox chk = e.EditingElement as CheckBox;
+            float v = 0;
+            if (box != null && !float.TryParse(box.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out v))
+                return;
+            GetEqualizers();
+            switch (e.Column.Header as string)
+            {
+                case "Freq": p.ParamFreq = Math.Max(minFc, Math.Min(maxFc, v)); break;
+                case "Gain": p.EqDB = Math.Max(minGain, Math.Min(maxGain, v)); break;
+                case "Q": p.Q = Math.Max(minQ, Math.Min(maxQ, v)); break;
+                case "Bypass": p.Bypass = chk != null && chk.IsChecked == true; break;
+            }
+            // The grid is refilled once its edit has ended.
+            Dispatcher.BeginInvoke(new Action(EqChanged));
         }
 
         private float dB2Angle(float dBValue)
@@ -1195,6 +913,23 @@ namespace WpfApp.Form
 
         private void ResetEQDataGrid(EQChangeType eqChangeType)
         {
+            // The channel's bands as rows: the grid edits them like the boxes.
+            var itm = CurItem;
+            if (itm == null)
+                return;
+            DataTable dt = new DataTable();
+            dt.Columns.Add("Band", typeof(int));
+            dt.Columns.Add("Freq", typeof(float));
+            dt.Columns.Add("Gain", typeof(float));
+            dt.Columns.Add("Q", typeof(float));
+            dt.Columns.Add("Bypass", typeof(bool));
+            dt.Columns[0].ReadOnly = true;
+            for (int i = 0; i < itm.Hlpf.Peq.Points.Count; i++)
+            {
+                EqPoint p = itm.Hlpf.Peq.Points[i];
+                dt.Rows.Add(i + 1, p.ParamFreq, p.EqDB, p.Q, p.Bypass);
+            }
+            EQDataGrid.ItemsSource = dt.DefaultView;
         }
 
         private void EQDGbtnOnOff_Click(object sender, RoutedEventArgs e)
@@ -1223,10 +958,31 @@ namespace WpfApp.Form
 
         private void GenerateLinesToResult1()
         {
+            // Result = EQ + target - speaker (magnitude; phase where its box is ticked) at the EQ's points.
+            if (dtCalEQ == null)
+                return;
+            dtForResult = dtCalEQ.Copy();
+            double[] freqs = dtForResult.Rows.Cast<DataRow>().Select(r => (double)r[0]).ToArray();
+            DataTable sp = dtSpeakerAddOffset == null ? null : MagPhaseToFir.GetMoreData(dtSpeakerAddOffset, freqs);
+            DataTable tg = dtTargetAddOffset == null ? null : MagPhaseToFir.GetMoreData(dtTargetAddOffset, freqs);
+            for (int i = 0; i < freqs.Length; i++)
+            {
+                DataRow r = dtForResult.Rows[i];
+                if (sp != null && Import_Magnitude.IsChecked == true)
+                    r[1] = (double)r[1] - (double)sp.Rows[i][1];
+                if (sp != null && Magnitude_Phase.IsChecked == true)
+                    r[2] = (double)r[2] - (double)sp.Rows[i][2];
+                if (tg != null && ChkImportTarget_BMagnitude.IsChecked == true)
+                    r[1] = (double)r[1] + (double)tg.Rows[i][1];
+                if (tg != null && Chk_ImportTarget_Phase.IsChecked == true)
+                    r[2] = (double)r[2] + (double)tg.Rows[i][2];
+            }
         }
 
         private void EQDataGrid_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (EQDataGrid.SelectedIndex >= 0)
+                comB.SelectedIndex = EQDataGrid.SelectedIndex;
         }
 
         private void PhaDataGrid_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
@@ -1239,6 +995,7 @@ namespace WpfApp.Form
 
         private void DataGrid_PreviewKeyDown(object sender, KeyEventArgs e)
         {
+            txtValue_PreviewKeyDown(sender, e);
         }
 
         public DataGridCell GetCell(DataGrid dg, int row, int column)
@@ -1258,14 +1015,183 @@ namespace WpfApp.Form
 
         private void ResetEQParams()
         {
+            // The selected band's and the high/low pass's values in their boxes.
+            var itm = CurItem;
+            if (itm == null)
+                return;
+            updating = true;
+            EqPoint p = itm.Hlpf.Peq.GetItem(Band);
+            txtFreq.Text = p.ParamFreq.ToString(CultureInfo.InvariantCulture);
+            txtGain.Text = p.EqDB.ToString(CultureInfo.InvariantCulture);
+            txtQ.Text = p.Q.ToString(CultureInfo.InvariantCulture);
+            comEQType.SelectedIndex = p.CurveType;
+            btnOnOff.IsSelected = !p.Bypass;
+            btnBypass.IsSelected = itm.Hlpf.Peq.Points.All(b => b.Bypass);
+            comHPF.SelectedIndex = HlpIndex(itm.Hlpf.Hp);
+            comLPF.SelectedIndex = HlpIndex(itm.Hlpf.Lp);
+            txtHPF.Text = itm.Hlpf.Hp.ParamFreq.ToString(CultureInfo.InvariantCulture);
+            txtLPF.Text = itm.Hlpf.Lp.ParamFreq.ToString(CultureInfo.InvariantCulture);
+            txtHPFFreq.Text = txtHPF.Text + " Hz";
+            txtLPFFreq.Text = txtLPF.Text + " Hz";
+            txtHPFType.Text = comHPF.SelectedItem as string;
+            txtLPFType.Text = comLPF.SelectedItem as string;
+            updating = false;
         }
 
         private void btnEQMag_Click(object sender, RoutedEventArgs e)
         {
+            curEQChangeType = EQChangeType.Magnitude;
+            btnEQMag.IsSelected = true;
+            btnEQPha.IsSelected = false;
+            GeneralEQLine();
         }
 
         private void btnEQPha_Click(object sender, RoutedEventArgs e)
         {
+            curEQChangeType = EQChangeType.Phase;
+            btnEQMag.IsSelected = false;
+            btnEQPha.IsSelected = true;
+            GeneralEQLine();
+        }
+
+        private NewFirControl[] FirControls => new[] { ctrlFir0, ctrlFir1, ctrlFir2, ctrlFir3, ctrlFir4, ctrlFir5, ctrlFir6, ctrlFir7 };
+        private bool updating;
+
+        private AppControl.MyBigEqualizer.Item CurItem
+        {
+            get
+            {
+                AppControl.MyBigEqualizer.Item itm = null;
+                if (Channel != null)
+                    Eq.ItemDict.TryGetValue(Channel, out itm);
+                return itm;
+            }
+        }
+
+        private int Band => Math.Max(0, comB.SelectedIndex);
+
+        private static int[] Slopes(string type)
+        {
+            return DevCtn.HlpfTypeToParamDic[type] == 2 ? new[] { 12, 24, 36, 48 } : new[] { 6, 12, 18, 24, 36, 48 };
+        }
+
+        // Index in TypeList of a high/low pass (0 = off).
+        private int HlpIndex(EqPoint p)
+        {
+            if (p.CurveType <= 0)
+                return 0;
+            string type = DevCtn.HlpfTypeToParamDic.First(d => d.Value == p.CurveType - 1).Key;
+            return Array.IndexOf(TypeList, type + " " + p.Angle + "dB");
+        }
+
+        private void SetHlpType(EqPoint p, MyComboBox box)
+        {
+            if (p == null || updating || box.SelectedIndex < 0)
+                return;
+            GetEqualizers();
+            string[] parts = TypeList[box.SelectedIndex].Split(' ');
+            string type = string.Join(" ", parts.Take(parts.Length - 1));
+            p.CurveType = box.SelectedIndex == 0 ? 0 : DevCtn.HlpfTypeToParamDic[type] + 1;
+            p.Angle = box.SelectedIndex == 0 ? p.Angle : int.Parse(parts.Last().Replace("dB", ""));
+            EqChanged();
+        }
+
+        // A value box confirmed: the value, kept in its range, goes to the band or filter it shows.
+        private void ApplyBox(TextBox box)
+        {
+            var itm = CurItem;
+            float v;
+            if (itm == null || updating)
+                return;
+            if (!float.TryParse(box.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out v))
+            {
+                ResetEQParams();
+                return;
+            }
+            EqPoint p = itm.Hlpf.Peq.GetItem(Band);
+            float old = box == txtFreq ? p.ParamFreq : box == txtGain ? p.EqDB : box == txtQ ? p.Q : box == txtHPF ? itm.Hlpf.Hp.ParamFreq : itm.Hlpf.Lp.ParamFreq;
+            if (old == v)
+                return;
+            GetEqualizers();
+            if (box == txtFreq)
+                p.ParamFreq = Math.Max(minFc, Math.Min(maxFc, v));
+            else if (box == txtGain)
+                p.EqDB = Math.Max(minGain, Math.Min(maxGain, v));
+            else if (box == txtQ)
+                p.Q = Math.Max(minQ, Math.Min(maxQ, v));
+            else if (box == txtHPF)
+                itm.Hlpf.Hp.ParamFreq = Math.Max(minHpfFc, Math.Min(maxHpfFc, v));
+            else
+                itm.Hlpf.Lp.ParamFreq = Math.Max(minLpfFc, Math.Min(maxLpfFc, v));
+            EqChanged();
+        }
+
+        private void EqChanged()
+        {
+            ResetEQParams();
+            ResetEQDataGrid(curEQChangeType);
+            if (myEq.ActualWidth > 0)
+            {
+                myEq.Redraw();
+                myEq.InvalidateVisual();
+            }
+            GeneralEQLine();
+        }
+
+        private void RedrawFir()
+        {
+            if (myBigFir.ActualWidth > 0)
+            {
+                myBigFir.Redraw();
+                myBigFir.InvalidateVisual();
+            }
+        }
+
+        // A response from a file chosen by the user or from the clipboard's text, or null.
+        private DataTable LoadResponse(bool clipboard)
+        {
+            DataTable dt = MagPhaseToFir.GetDataStructure();
+            if (clipboard)
+                ReadRows(Clipboard.GetText().Split('\n'), ref dt);
+            else
+            {
+                OpenFileDialog dlg = new OpenFileDialog { Filter = "*.txt|*.txt|*.*|*.*" };
+                if (dlg.ShowDialog() != true)
+                    return null;
+                ReadSpeakerDataTxt(dlg.FileName, ref dt);
+                txblPath.Text = dlg.FileName;
+            }
+            return dt.Rows.Count > 1 ? dt : null;
+        }
+
+        private void LoadSpeaker(bool clipboard)
+        {
+            DataTable dt = LoadResponse(clipboard);
+            if (dt == null)
+                return;
+            dtImportSpeaker = dt;
+            speakerMagMaxOffset = dt.Rows.Cast<DataRow>().Max(r => (float)(double)r[1]);
+            SpeakerOffsetChange();
+        }
+
+        private void LoadTarget(bool clipboard)
+        {
+            DataTable dt = LoadResponse(clipboard);
+            if (dt == null)
+                return;
+            dtTarget = dt;
+            targetMagMaxOffset = dt.Rows.Cast<DataRow>().Max(r => (float)(double)r[1]);
+            TargetOffsetChange();
+        }
+
+        private static DataTable AddOffset(DataTable dt, float offset)
+        {
+            if (dt == null)
+                return null;
+            DataTable res = dt.Copy();
+            foreach (DataRow r in res.Rows)
+                r[1] = (double)r[1] + offset;
+            return res;
         }
     }
 }
