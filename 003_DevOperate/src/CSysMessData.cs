@@ -81,7 +81,7 @@ namespace DevOperate
                 rel.ChannelIndex = rows.Where(r => r.module == row.module).Select(r => r.channel).Distinct().ToList().IndexOf(row.channel);
             }
             dm.Mess = block;
-            dm.Code = (uint)CFunIndex.PL_FUN_AM_SET << 16 | mdindex;
+            dm.Code = (Command)((uint)CFunIndex.PL_FUN_AM_SET << 16 | mdindex);
             dm.MessType = type;
             CurDMChanged?.Invoke(guid, rel, dm);
         }

@@ -23,11 +23,13 @@ namespace DevOperate
         /// <summary>The block last sent to or received from the device, and which of the two (CSysMess.CurDMChanged).</summary>
         public object Mess;
         public MessageObjs.DevMessType MessType;
-        /// <summary>The code of Mess (DeviceCmdCode): PL_FUN_AM_SET in the high word, its module index in the low word; Source is Mess.</summary>
-        public uint Code;
-        public object Source { get { return Mess; } }
-        /// <summary>The last text report of a zoned product: its command, its one-byte value, its text fields (FrmOutput).</summary>
+        /// <summary>
+        /// The code of Mess: PL_FUN_AM_SET in the high word and its module index in the low word (as DeviceCmdCode, FrmMatrixMix),
+        /// or the command of a zoned product's last text report (FrmOutput); Source is Mess.
+        /// </summary>
         public Command Code;
+        public object Source { get { return Mess; } }
+        /// <summary>The last text report of a zoned product: its one-byte value, its text fields (FrmOutput).</summary>
         public byte Byte;
         public string[] Str;
         /// <summary>The items of the block last changed (Mess): its module (DevItemNames); null before a change.</summary>

@@ -29,6 +29,11 @@ namespace DevOperate
         {
             return new DeviceCmdCode { Type = (CFunIndex)(code >> 16), IDs = new[] { (int)(code >> 8) & 0xFF, (int)code & 0xFF } };
         }
+
+        public static explicit operator DeviceCmdCode(Command code)
+        {
+            return (DeviceCmdCode)(uint)code;
+        }
     }
 
     /// <summary>The memory and input mode bytes of a device message, as the device numbers them.</summary>
