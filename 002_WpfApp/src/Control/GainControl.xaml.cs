@@ -126,6 +126,83 @@ namespace WpfApp.Control
         public DevOperate.DevMess CurMess => this.Tag as DevOperate.DevMess;
         public DevOperate.DevRelatedInfo CurRel => this.DataContext as DevOperate.DevRelatedInfo;
         Dictionary<string, InputTypeStyle> InputTypeStyleMap;
+        InputTypeStyle _inputTypeStyle;
+        /// <summary>The strip's colours for the device's input type.</summary>
+        public InputTypeStyle InputTypeStyle
+        {
+            get => _inputTypeStyle;
+            set
+            {
+                _inputTypeStyle = value;
+                if (!string.IsNullOrEmpty(value?.MainColor)) MainColor = (Brush)new BrushConverter().ConvertFromString(value.MainColor);
+                if (!string.IsNullOrEmpty(value?.SelectedMainColor)) SelectedMainColor = (Brush)new BrushConverter().ConvertFromString(value.SelectedMainColor);
+                if (!string.IsNullOrEmpty(value?.ShadowColor)) ShadowColor = (Color)ColorConverter.ConvertFromString(value.ShadowColor);
+            }
+        }
+        public static readonly DependencyProperty ControlDataContextProperty = ControlExtend.RegisterProperty(nameof(ControlDataContext), typeof(object), typeof(GainControl), null);
+        /// <summary>The strip's switches as the device holds them (DevOperate.ChannelData).</summary>
+        public object ControlDataContext
+        {
+            get => this.GetValue(ControlDataContextProperty);
+            set => this.SetValue(ControlDataContextProperty, value);
+        }
+        /// <summary>Raised on the strip the compare dialog edits when one of its switches changed.</summary>
+        public static readonly RoutedEvent ValueChangedEvent = EventManager.RegisterRoutedEvent("ValueChanged", RoutingStrategy.Bubble, typeof(RoutedPropertyChangedEventHandler<int>), typeof(GainControl));
+        // The gain text box is enlarged while it has focus.
+        bool isHighlightTextBox = false;
+        // The gain at the fader's thumb position.
+        int PointYToValue = 0;
+        // Set while the buttons are refreshed from device data.
+        bool isUpdateH = false;
+        bool isVolumeChanged = false;
+        bool isInitTH = false;
+        // Set once the strip has shown the device's values.
+        bool init = false;
+
+        /// <summary>The input-group form of another product family (S4XX); no product here has one.</summary>
+        class InputGroupForm { public InputGroupInfo iInfo = new InputGroupInfo(); }
+        class InputGroupInfo { public int IOMapChanges; public void SetIOMapChange() => IOMapChanges++; }
+        InputGroupForm iForm = new InputGroupForm();
+
+        /// <summary>The whole-dB gain at pos pixels from the top of the fader (trackHeight until the fader is laid out).</summary>
+        int PosToVol(double pos, double trackHeight, double height)
+        {
+            return (int)Math.Round(ValueRange.PointYToValue(pos, sliderGain.ActualHeight > 0 ? sliderGain.ActualHeight : trackHeight, sliderGain.Minimum, sliderGain.Maximum));
+        }
+
+        private void NewSlider_DragStarted(object sender, DragStartedEventArgs e)
+        {
+            oldval = sliderGain.Value;
+        }
+
+        /// <summary>Hooks the template's parts to their handlers.</summary>
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            sliderGain.SliderValueChanged += SliderGain_SliderValueChanged;
+            sliderGain.ThumbPositionChanged += SliderGain_ThumbPositionChanged;
+            sliderGain.GotFocus += sliderGain_GotFocus;
+            sliderGain.LostFocus += sliderGain_LostFocus;
+            tbxGain.GotFocus += tbxGain_GotFocus;
+            tbxGain.LostFocus += tbxGain_LostFocus;
+            tbxGain.KeyDown += tbxGain_KeyDown;
+            tbxGain.PreviewKeyDown += tbxGain_PreviewKeyDown;
+            btnLimit.Click += btnLimit_Click;
+            btnCompress.Click += btnCompress_Click;
+            btnAFC.Click += btnAFC_Click;
+            btnNG.Click += btnNG_Click;
+            btnDelay.Click += btnDelay_Click;
+            btnInPhase.Click += btnPhase_Click;
+            btnOutPhase.Click += btnPhase_Click;
+            btnEQ.Click += btnEQ_Click;
+            btnMute.Click += btnMute_Click;
+            btnExtend.Click += btnExtend_Click;
+            foreach (SelectableButton b in new[] { btnGroup0, btnGroup1, btnGroup2, btnGroup3 })
+            {
+                _groupButtonMap[Str.GroupName + (char)('A' + _groupButtonMap.Count)] = b;
+                b.Click += groupClick;
+            }
+        }
         static GainControl()
         {
             VUChangedRoutedEvent = EventManager.RegisterRoutedEvent(nameof(VUChanged), RoutingStrategy.Direct, typeof(EventHandler), typeof(GainControl));
@@ -279,6 +356,15 @@ namespace WpfApp.Control
                 // Captured in the constructor, which runs on the UI thread, so later Post calls
                 // land back on that dispatcher.
                 dsc = (DispatcherSynchronizationContext)DispatcherSynchronizationContext.Current;
+                // The device's levels (raised on the receive thread) redraw this strip's bar.
+                DataReceive.DspVuEvents += (key, vu, mask) => dsc?.Post(delegate (object state)
+                {
+                    if (CurMess?.GUID == key && ControlDataContext is DevOperate.ChannelData cd)
+                    {
+                        RefreshVU(cd.dspSignalPath);
+                        DrawVU();
+                    }
+                }, null);
             }
             catch (Exception ex)
             {
@@ -335,8 +421,8 @@ namespace WpfApp.Control
                         bruVU = new LinearGradientBrush();
                         bruVU.StartPoint = new Point(0, 0);
                         bruVU.EndPoint = new Point(0, 1);
-                        bruVU.GradientStops.Add(new GradientStop((Color)App.Current.Resources["RedVU"], 0));
-                        bruVU.GradientStops.Add(new GradientStop((Color)App.Current.Resources["BlueVU"], 1));
+                        bruVU.GradientStops.Add(new GradientStop((Color)FindResource("RedVU"), 0));
+                        bruVU.GradientStops.Add(new GradientStop((Color)FindResource("BlueVU"), 1));
                     }
 
                     wBitmap.Clear(Color.FromArgb(0, 0, 0, 0));
@@ -450,6 +536,7 @@ namespace WpfApp.Control
                 {
                     UpdateGain(MainWindow.mw.curDev);
                     UpdateButton(MainWindow.mw.curDev);
+                    init = true;
                 }
                 LoadInputStyle();
 
@@ -715,7 +802,7 @@ namespace WpfApp.Control
                     {
                         if (MainWindow.mw.isBlend)
                             return;
-                        sliderGain.Track.DragCompleted += (sender, e) =>
+                        sliderGain.AddHandler(Thumb.DragCompletedEvent, new DragCompletedEventHandler((sender, e) =>
                         {
                             MainWindow.mw.Cursor = Cursors.Wait;
                             NewSlider slider = (NewSlider)sender;
@@ -734,7 +821,7 @@ namespace WpfApp.Control
                             // order.
                             slider.ThumbPositionChanged -= SliderGain_ThumbPositionChanged;
                             slider.SliderValueChanged -= SliderGain_SliderValueChanged;
-                            slider.Track.DragStarted -= NewSlider_DragStarted;
+                            slider.RemoveHandler(Thumb.DragStartedEvent, new DragStartedEventHandler(NewSlider_DragStarted));
 
                             if (isHighlightTextBox)
                             {
@@ -746,9 +833,9 @@ namespace WpfApp.Control
                             }
                             slider.ThumbPositionChanged += SliderGain_ThumbPositionChanged;
                             slider.SliderValueChanged += SliderGain_SliderValueChanged;
-                            slider.Track.DragStarted += NewSlider_DragStarted;
+                            slider.AddHandler(Thumb.DragStartedEvent, new DragStartedEventHandler(NewSlider_DragStarted));
                             MainWindow.mw.Cursor = null;
-                        };
+                        }));
 
                         ///Thumb 滑块
                         sliderGain.Track.Thumb.DragCompleted += (sender, e) =>
@@ -759,7 +846,7 @@ namespace WpfApp.Control
                         };
 
 
-                        sliderGain.Track.DragStarted += NewSlider_DragStarted;
+                        sliderGain.AddHandler(Thumb.DragStartedEvent, new DragStartedEventHandler(NewSlider_DragStarted));
                         isVolumeChanged = true;
                     }
 
@@ -1251,6 +1338,13 @@ namespace WpfApp.Control
                 }
             }
 
+            // The fader follows the device's gain; the change is not sent back.
+            int? gain = dm.GetGain(this.Channel, this.ChannelType);
+            if (gain != null && sliderGain != null && sliderGain.Value != gain.Value && !tbxGain.IsFocused)
+            {
+                sliderGain.SetForbidAutoSyncFlag();
+                sliderGain.Value = gain.Value;
+            }
             UpdateVirGain();
         }
         public void UpdateButton(DevOperate.DevMess dm)
@@ -1264,7 +1358,7 @@ namespace WpfApp.Control
                     // isUpdateH is raised while the buttons are set from device data and cleared
                     // at the end. The value-changed path checks it so this sync is not sent back.
                     isUpdateH = true;
-                    btnALMute.IsChecked = cData.fader_Mute == 1;
+                    btnALMute.IsChecked = btnMute.IsChecked = cData.fader_Mute == 1;
                     if (cData is DevOperate.Dev_8430_ChannelData dcData)
                     {
                         btnAFC.Visibility = Visibility.Visible;
@@ -1516,7 +1610,7 @@ namespace WpfApp.Control
                     {
                         if (gc.IsSelected == false)
                             continue;
-                        gc.UpdateGainValue(gc.CurRel, gc.CurMess, gc.Channel, gc.ChannelType, Param.LIMIT, (gc.btnLimit.IsChecked == true) ? (byte)1 : (byte)0);
+                        UpdateGainValue(gc.CurRel, gc.CurMess, gc.Channel, gc.ChannelType, Param.LIMIT, (gc.btnLimit.IsChecked == true) ? (byte)1 : (byte)0);
                     }
                 }
                 else
@@ -1560,7 +1654,7 @@ namespace WpfApp.Control
                     {
                         if (gc.IsSelected == false)
                             continue;
-                        gc.UpdateGainValue(gc.CurRel, gc.CurMess, gc.Channel, gc.ChannelType, Param.COMPRESS, (gc.btnCompress.IsChecked == true) ? (byte)1 : (byte)0);
+                        UpdateGainValue(gc.CurRel, gc.CurMess, gc.Channel, gc.ChannelType, Param.COMPRESS, (gc.btnCompress.IsChecked == true) ? (byte)1 : (byte)0);
                     }
                 }
                 else
@@ -1606,7 +1700,7 @@ namespace WpfApp.Control
                     {
                         if (gc.IsSelected == false)
                             continue;
-                        gc.UpdateGainValue(gc.CurRel, gc.CurMess, gc.Channel, gc.ChannelType, Param.AFC, gc.btnAFC.IsChecked == false ? (byte)0 : (gc.btnAFC.Content == "AFC" ? (byte)1 : (gc.btnAFC.Content == "HOLD" ? (byte)2 : (byte)3)));
+                        UpdateGainValue(gc.CurRel, gc.CurMess, gc.Channel, gc.ChannelType, Param.AFC, gc.btnAFC.IsChecked == false ? (byte)0 : (gc.btnAFC.Content == "AFC" ? (byte)1 : (gc.btnAFC.Content == "HOLD" ? (byte)2 : (byte)3)));
                     }
                 }
                 else
@@ -1650,7 +1744,7 @@ namespace WpfApp.Control
                     {
                         if (gc.IsSelected == false)
                             continue;
-                        gc.UpdateGainValue(gc.CurRel, gc.CurMess, gc.Channel, gc.ChannelType, Param.NG, gc.btnNG.IsChecked == false ? (byte)0 : (gc.btnNG.Content == "ON" ? (byte)1 : (gc.btnNG.Content == "NK" ? (byte)2 : (byte)3)));
+                        UpdateGainValue(gc.CurRel, gc.CurMess, gc.Channel, gc.ChannelType, Param.NG, gc.btnNG.IsChecked == false ? (byte)0 : (gc.btnNG.Content == "ON" ? (byte)1 : (gc.btnNG.Content == "NK" ? (byte)2 : (byte)3)));
                     }
                 }
                 else
@@ -1792,9 +1886,9 @@ namespace WpfApp.Control
                         if (gc.IsSelected == false)
                             continue;
                         if (sender != null && sender.GetType().ToString() == "WpfApp.Control.SelectableButton" && ((SelectableButton)sender).Name == "btnInPhase")
-                            gc.UpdateGainValue(gc.CurRel, gc.CurMess, gc.Channel, gc.ChannelType, Param.INPHASE, gc.btnInPhase.IsChecked == true ? (byte)1 : (byte)0);
+                            UpdateGainValue(gc.CurRel, gc.CurMess, gc.Channel, gc.ChannelType, Param.INPHASE, gc.btnInPhase.IsChecked == true ? (byte)1 : (byte)0);
                         else
-                            gc.UpdateGainValue(gc.CurRel, gc.CurMess, gc.Channel, gc.ChannelType, Param.OUTPHASE, gc.btnOutPhase.IsChecked == true ? (byte)1 : (byte)0);
+                            UpdateGainValue(gc.CurRel, gc.CurMess, gc.Channel, gc.ChannelType, Param.OUTPHASE, gc.btnOutPhase.IsChecked == true ? (byte)1 : (byte)0);
                     }
                 }
                 else
@@ -1841,7 +1935,7 @@ namespace WpfApp.Control
                     {
                         if (gc.IsSelected == false)
                             continue;
-                        gc.UpdateGainValue(gc.CurRel, gc.CurMess, gc.Channel, gc.ChannelType, Param.EQ, (gc.btnEQ.IsChecked == true) ? (byte)1 : (byte)0);
+                        UpdateGainValue(gc.CurRel, gc.CurMess, gc.Channel, gc.ChannelType, Param.EQ, (gc.btnEQ.IsChecked == true) ? (byte)1 : (byte)0);
                     }
                 }
                 else
@@ -1879,7 +1973,7 @@ namespace WpfApp.Control
                     {
                         if (gc.IsSelected == false)
                             continue;
-                        gc.UpdateGainValue(gc.CurRel, gc.CurMess, gc.Channel, gc.ChannelType, Param.MUTE, (gc.btnMute.IsChecked == true) ? (byte)1 : (byte)0);
+                        UpdateGainValue(gc.CurRel, gc.CurMess, gc.Channel, gc.ChannelType, Param.MUTE, (gc.btnMute.IsChecked == true) ? (byte)1 : (byte)0);
                     }
                 }
                 else

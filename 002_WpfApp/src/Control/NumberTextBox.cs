@@ -90,6 +90,12 @@ namespace WpfApp.Control
             Text = ValueRange.Format(value, Format, Step);
         }
 
+        /// <summary>Lets the user type in the box or not (the compare dialog's title boxes).</summary>
+        public void setEditable(bool editable)
+        {
+            IsReadOnly = !editable;
+        }
+
         protected override void OnPreviewTextInput(TextCompositionEventArgs e)
         {
             string text = Text.Remove(SelectionStart, SelectionLength);

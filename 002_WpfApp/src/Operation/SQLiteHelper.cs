@@ -12,5 +12,11 @@ namespace WpfApp.Operation
         {
             Trace.WriteLine(kind + ": " + string.Join(", ", args ?? new object[] { null }));
         }
+
+        /// <summary>The gain set (kind, number, name) of a strip's channel key on the device info.</summary>
+        public static DevOperate.GainSet QueryGainSet(string devType, DevOperate.DevMess info, string key)
+        {
+            return DevOperate.GainSet.Query(info, key);
+        }
     }
 }
