@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
-using System.Threading;
 using DeviceSim;
 using DevOperate;
 using DevOperate.MessageClass;
@@ -11,44 +10,8 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>The device API the screens call (discovery, DevUdp, DM, CommDataMessage, Para), through the core to the stand-in.</summary>
-    public class DeviceApiTests : IDisposable
+    public class DeviceApiTests : StandInTest
     {
-        private Device dev;
-
-        public DeviceApiTests()
-        {
-            CSysMess.LoadProductData();
-        }
-
-        public void Dispose()
-        {
-            TcpOpr.AllTaskClose();
-            ScanNetWorkDev.clearSocket();
-            dev?.Stop();
-        }
-
-        private static ushort Md(uint proid, string module, string channel)
-        {
-            return CSysMess.ModuleDt[proid].First(r => r.module == module && r.channel == channel).mdindex;
-        }
-
-        private static void WaitFor(Func<bool> done)
-        {
-            for (int i = 0; i < 50 && !done(); i++) Thread.Sleep(100);
-        }
-
-        /// <summary>Plays product proid, registers it as a found device, connects and selects it.</summary>
-        private DevRelatedInfo Connected(uint proid)
-        {
-            dev = new Device("DEV-" + proid, 0, 0, proid);
-            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
-            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = proid }, null, null);
-            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
-            CSysMess.CurMess = rel.Mess;
-            CSysMess.CurDevRel = rel;
-            return rel;
-        }
-
         [Fact]
         public void BroadcastFindsDeviceAndReadAllFillsItsModel()
         {

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Threading;
@@ -11,15 +10,11 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>Discovery, sessions and parameter blocks through 003's classes against the stand-in.</summary>
-    public class DeviceCoreTests : IDisposable
+    public class DeviceCoreTests : StandInTest
     {
-        private readonly Device dev = new Device("DSP-T1");
-
-        public void Dispose()
+        public DeviceCoreTests() : base(false)
         {
-            TcpOpr.AllTaskClose();
-            ScanNetWorkDev.clearSocket();
-            dev.Stop();
+            dev = new Device("DSP-T1");
         }
 
         private static T Wait<T>(BlockingCollection<T> got) where T : class

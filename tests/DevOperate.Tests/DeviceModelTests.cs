@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Concurrent;
-using System.Linq;
 using System.Threading;
 using DeviceSim;
 using DevOperate;
@@ -9,20 +7,13 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>The device model built from the shipped product data, over the core to the stand-in and back.</summary>
-    public class DeviceModelTests : IDisposable
+    public class DeviceModelTests : StandInTest
     {
         private const uint Npa = 29;
-        private readonly Device dev = new Device("NPA-29", 0, 0, Npa);
 
         public DeviceModelTests()
         {
-            CSysMess.LoadProductData();
-        }
-
-        public void Dispose()
-        {
-            TcpOpr.AllTaskClose();
-            dev.Stop();
+            dev = new Device("NPA-29", 0, 0, Npa);
         }
 
         private static DevMess Build(uint proid, string key)
@@ -33,18 +24,13 @@ namespace DevOperate.Tests
             return dm;
         }
 
-        private static ushort Md(string module, string channel)
-        {
-            return CSysMess.ModuleDt[Npa].First(r => r.module == module && r.channel == channel).mdindex;
-        }
-
         [Fact]
         public void ParameterChangedInModelIsReadBackIntoFreshModel()
         {
             string key = "127.0.0.1:" + dev.TcpPort;
             DevMess dm = Build(Npa, key);
-            ProGain gain = (ProGain)dm.Blocks[Md("GAIN", "OUT1")];
-            ProRmsDrc comp = (ProRmsDrc)dm.Blocks[Md("COMP", "OUT2")];
+            ProGain gain = (ProGain)dm.Blocks[Md(Npa, "GAIN", "OUT1")];
+            ProRmsDrc comp = (ProRmsDrc)dm.Blocks[Md(Npa, "COMP", "OUT2")];
             Assert.Equal(-10f, comp.Threshold);   // default of the product's parameter rows
             gain.Gain = -12.5f;
             gain.Mute = 1;
@@ -56,22 +42,22 @@ namespace DevOperate.Tests
             {
                 Assert.True(TcpOpr.ConnectTCP("127.0.0.1", dev.TcpPort));
                 AsyncTcpSession session = TcpOpr.ditTcpObj[key];
-                session.Send(new DataFrame(CFunIndex.PL_FUN_AM_SET, Md("GAIN", "OUT1"), gain).ToBytes());
+                session.Send(new DataFrame(CFunIndex.PL_FUN_AM_SET, Md(Npa, "GAIN", "OUT1"), gain).ToBytes());
 
                 DevMess fresh = Build(Npa, key);
-                ProGain back = (ProGain)fresh.Blocks[Md("GAIN", "OUT1")];
+                ProGain back = (ProGain)fresh.Blocks[Md(Npa, "GAIN", "OUT1")];
                 Assert.Equal(0f, back.Gain);
-                session.Send(new DataFrame(CFunIndex.PL_FUN_AM_GET, Md("GAIN", "OUT1")).ToBytes());
+                session.Send(new DataFrame(CFunIndex.PL_FUN_AM_GET, Md(Npa, "GAIN", "OUT1")).ToBytes());
                 for (int i = 0; i < 50 && back.Mute == 0; i++) Thread.Sleep(100);
                 Assert.Equal(-12.5f, back.Gain);
                 Assert.Equal(1, back.Mute);
 
                 // The stand-in reports the level of each gain it holds (OUT1 is the third GAIN row).
-                session.Send(new DataFrame(CFunIndex.PL_FUN_AM_GET, Md("VU", "ALL")).ToBytes());
+                session.Send(new DataFrame(CFunIndex.PL_FUN_AM_GET, Md(Npa, "VU", "ALL")).ToBytes());
                 Assert.True(levels.TryTake(out ProDspVu got, 5000));
                 Assert.Equal(4u, got.Mask);
                 Assert.Equal(new[] { -100f, -100f, -12.5f, -100f }, got.Level);
-                Assert.Same(got, fresh.Blocks[Md("VU", "ALL")]);
+                Assert.Same(got, fresh.Blocks[Md(Npa, "VU", "ALL")]);
             }
             finally
             {

@@ -1,44 +1,12 @@
 using System;
-using System.Linq;
-using System.Threading;
-using DeviceSim;
 using DevOperate;
 using Xunit;
 
 namespace DevOperate.Tests
 {
     /// <summary>The channel strips (GainControl) and their delay dialog: the API calls their handlers make, to the stand-in and back.</summary>
-    public class G11Tests : IDisposable
+    public class G11Tests : StandInTest
     {
-        private Device dev;
-
-        public G11Tests()
-        {
-            CSysMess.LoadProductData();
-        }
-
-        public void Dispose()
-        {
-            TcpOpr.AllTaskClose();
-            dev?.Stop();
-        }
-
-        private static void WaitFor(Func<bool> done)
-        {
-            for (int i = 0; i < 50 && !done(); i++) Thread.Sleep(100);
-        }
-
-        private DevRelatedInfo Connected(uint proid)
-        {
-            dev = new Device("DEV-" + proid, 0, 0, proid);
-            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
-            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = proid }, null, null);
-            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
-            CSysMess.CurMess = rel.Mess;
-            CSysMess.CurDevRel = rel;
-            return rel;
-        }
-
         /// <summary>A model of the same device, filled by reading every block from it.</summary>
         private static DevMess ReadBack(DevRelatedInfo rel, Func<DevMess, bool> done)
         {

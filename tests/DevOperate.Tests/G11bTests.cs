@@ -1,37 +1,15 @@
-using System;
 using System.Threading;
-using DeviceSim;
 using DevOperate;
 using Xunit;
 
 namespace DevOperate.Tests
 {
     /// <summary>The input page (FrmInput): 48 V, Mic/Line mode and test noise, to the stand-in and back.</summary>
-    public class G11bTests : IDisposable
+    public class G11bTests : StandInTest
     {
-        private Device dev;
-
         public G11bTests()
         {
-            CSysMess.LoadProductData();
             DM.CurMp = new MpState();
-        }
-
-        public void Dispose()
-        {
-            TcpOpr.AllTaskClose();
-            dev?.Stop();
-        }
-
-        private DevRelatedInfo Connected(uint proid)
-        {
-            dev = new Device("DEV-" + proid, 0, 0, proid);
-            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
-            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = proid }, null, null);
-            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
-            CSysMess.CurMess = rel.Mess;
-            CSysMess.CurDevRel = rel;
-            return rel;
         }
 
         /// <summary>The block the stand-in holds for the row (PL_FUN_AM_SET), null when none came.</summary>

@@ -1,7 +1,5 @@
 using System;
-using System.Linq;
 using System.Threading;
-using DeviceSim;
 using DevOperate;
 using DevOperate.MessageClass;
 using Xunit;
@@ -9,37 +7,8 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>The EQ page's device side (DevEQ) through the core to the stand-in.</summary>
-    public class G12Tests : IDisposable
+    public class G12Tests : StandInTest
     {
-        private Device dev;
-
-        public G12Tests()
-        {
-            CSysMess.LoadProductData();
-        }
-
-        public void Dispose()
-        {
-            TcpOpr.AllTaskClose();
-            dev?.Stop();
-        }
-
-        private static ushort Md(uint proid, string module, string channel, int nth = 0)
-        {
-            return CSysMess.ModuleDt[proid].Where(r => r.module == module && r.channel == channel).ElementAt(nth).mdindex;
-        }
-
-        private DevRelatedInfo Connected(uint proid)
-        {
-            dev = new Device("DEV-" + proid, 0, 0, proid);
-            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
-            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = proid }, null, null);
-            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
-            CSysMess.CurMess = rel.Mess;
-            CSysMess.CurDevRel = rel;
-            return rel;
-        }
-
         [Fact]
         public void BandAndPassEditsReachTheDeviceAndReadBack()
         {

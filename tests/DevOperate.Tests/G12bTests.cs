@@ -1,7 +1,5 @@
 using System;
-using System.Linq;
 using System.Threading;
-using DeviceSim;
 using DevOperate;
 using DevOperate.MessageClass;
 using Xunit;
@@ -9,28 +7,12 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>The dynamic EQ page's device side (DevDEQ) through the core to the stand-in.</summary>
-    public class G12bTests : IDisposable
+    public class G12bTests : StandInTest
     {
-        private Device dev;
-
-        public G12bTests()
-        {
-            CSysMess.LoadProductData();
-        }
-
-        public void Dispose()
-        {
-            TcpOpr.AllTaskClose();
-            dev?.Stop();
-        }
-
         [Fact]
         public void DeqValueReachesItsBlockAndReadsBack()
         {
-            dev = new Device("DEV-29", 0, 0, 29);
-            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
-            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
-            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+            DevRelatedInfo rel = Register(29);
             // the third block of IN2 (mdindex 23) gets the threshold and the type
             Assert.True(rel.Mess.SetTagValue(Tag.DEQThresholdValue, "IN2", 2, -20.5));
             Assert.True(rel.Mess.SetTagValue(Tag.DEQTypeValue, "IN2", 2, 3));
@@ -56,10 +38,7 @@ namespace DevOperate.Tests
         [Fact]
         public void PageTextCommandReadsTheBlocksOfItsChannel()
         {
-            dev = new Device("DEV-29", 0, 0, 29);
-            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
-            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
-            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+            DevRelatedInfo rel = Register(29);
             Assert.True(rel.Mess.SetTagValue(Tag.DEQQValue, "IN2", 1, 4.5));
             ((ProDeq)rel.Mess.Blocks[22]).Q = 1;
             // PEQ_rx0 + 1: the second channel with DEQ blocks (IN2), its three blocks

@@ -1,52 +1,14 @@
 using System;
 using System.Linq;
-using System.Threading;
-using DeviceSim;
 using DevOperate;
-using DevOperate.UdpBroadcastLib;
 using DevProperty;
 using Xunit;
 
 namespace DevOperate.Tests
 {
     /// <summary>The dynamics pages (compressor, limiter, AGC): values through the core to the stand-in, and read back from it.</summary>
-    public class G13Tests : IDisposable
+    public class G13Tests : StandInTest
     {
-        private Device dev;
-
-        public G13Tests()
-        {
-            CSysMess.LoadProductData();
-        }
-
-        public void Dispose()
-        {
-            TcpOpr.AllTaskClose();
-            ScanNetWorkDev.clearSocket();
-            dev?.Stop();
-        }
-
-        private static ushort Md(uint proid, string module, string channel)
-        {
-            return CSysMess.ModuleDt[proid].First(r => r.module == module && r.channel == channel).mdindex;
-        }
-
-        private static void WaitFor(Func<bool> done)
-        {
-            for (int i = 0; i < 50 && !done(); i++) Thread.Sleep(100);
-        }
-
-        private DevRelatedInfo Connected(uint proid)
-        {
-            dev = new Device("DEV-" + proid, 0, 0, proid);
-            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
-            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = proid }, null, null);
-            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
-            CSysMess.CurMess = rel.Mess;
-            CSysMess.CurDevRel = rel;
-            return rel;
-        }
-
         /// <summary>Forgets the model's copy of a block, reads every block from the device and waits for it.</summary>
         private static void ReadBack(DevMess dm, ushort mdindex, Func<bool> arrived)
         {

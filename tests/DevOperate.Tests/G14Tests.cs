@@ -1,40 +1,17 @@
 using System;
-using System.Linq;
 using System.Threading;
-using DeviceSim;
 using DevOperate;
 using Xunit;
 
 namespace DevOperate.Tests
 {
     /// <summary>The delay page's device side: a delay in another unit reaches the stand-in as ms, and reads back.</summary>
-    public class G14Tests : IDisposable
+    public class G14Tests : StandInTest
     {
-        private Device dev;
-
-        public G14Tests()
-        {
-            CSysMess.LoadProductData();
-        }
-
-        public void Dispose()
-        {
-            TcpOpr.AllTaskClose();
-            dev?.Stop();
-        }
-
-        private static ushort Md(uint proid, string module, string channel)
-        {
-            return CSysMess.ModuleDt[proid].First(r => r.module == module && r.channel == channel).mdindex;
-        }
-
         [Fact]
         public void DelaySetInCentimetersReachesDeviceAsMsAndReadsBack()
         {
-            dev = new Device("DEV-29", 0, 0, 29);
-            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
-            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
-            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+            DevRelatedInfo rel = Register(29);
 
             // FrmDelay: 343 cm is 10 ms; the mute button sets the delay's bypass.
             Assert.True(DevCmd.SetValue(rel.Mess, "DELAY", "OUT2", "Delay", (float)DelayConvert.OtherToMs(343, DelayUnit.Centimeter)));
@@ -60,12 +37,7 @@ namespace DevOperate.Tests
         [Fact]
         public void MatrixCrosspointGainReachesDeviceAndReadsBack()
         {
-            dev = new Device("DEV-78", 0, 0, 78);
-            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
-            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 78 }, null, null);
-            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
-            CSysMess.CurMess = rel.Mess;
-            CSysMess.CurDevRel = rel;
+            DevRelatedInfo rel = Connected(78);
 
             // MatrixMixControl's slider on the crosspoint OUT2 / IN2 (two inputs: entry 3 of the ALL block).
             Assert.True(DevSettings.setGain("OUT2", "IN2", -6.5f));

@@ -1,44 +1,14 @@
 using System;
 using System.Linq;
 using System.Threading;
-using DeviceSim;
 using DevOperate;
 using Xunit;
 
 namespace DevOperate.Tests
 {
     /// <summary>The device side of the matrix mixing page (FrmMatrixMix), automix, AEC, AFC and ANC against the stand-in.</summary>
-    public class G14bTests : IDisposable
+    public class G14bTests : StandInTest
     {
-        private Device dev;
-
-        public G14bTests()
-        {
-            CSysMess.LoadProductData();
-        }
-
-        public void Dispose()
-        {
-            TcpOpr.AllTaskClose();
-            dev?.Stop();
-        }
-
-        private static ushort Md(uint proid, string module, string channel)
-        {
-            return CSysMess.ModuleDt[proid].First(r => r.module == module && r.channel == channel).mdindex;
-        }
-
-        private DevRelatedInfo Connect(uint proid)
-        {
-            dev = new Device("DEV-" + proid, 0, 0, proid);
-            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
-            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = proid }, null, null);
-            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
-            CSysMess.CurMess = rel.Mess;
-            CSysMess.CurDevRel = rel;
-            return rel;
-        }
-
         /// <summary>The block the stand-in holds under (mdindex, fun) once it satisfies done.</summary>
         private byte[] Held(ushort md, CFunIndex fun, Func<byte[], bool> done)
         {
@@ -53,7 +23,7 @@ namespace DevOperate.Tests
         [Fact]
         public void MatrixRestoreAndRoutingReachDevice()
         {
-            Connect(78);
+            Connected(78);
             ushort mixer = Md(78, "MIXER", "ALL");
 
             // btnClear_Click in a virtual mode: route_initial sets the work mode and 0 dB, route_all_off mutes every crosspoint.
@@ -83,7 +53,7 @@ namespace DevOperate.Tests
         [Fact]
         public void AutoMixStripReachesDeviceAndReadsBack()
         {
-            DevRelatedInfo rel = Connect(11);
+            DevRelatedInfo rel = Connected(11);
             ushort md = Md(11, "AUTOMIXIN", "IN2");
 
             // AutoMixChannel "02": the gain slider, PR on with its priority, bypass (Enable 0).
@@ -108,7 +78,7 @@ namespace DevOperate.Tests
         [Fact]
         public void AncPanelReachesDevice()
         {
-            DevRelatedInfo rel = Connect(11);
+            DevRelatedInfo rel = Connected(11);
 
             // ANCControl: noise level 5, AI AFC level 3, ANC on OUT1 (Bypass 0), output automix on.
             Assert.True(DevCmd.SetValue(rel.Mess, "ANCLEVEL", "ALL", "Level", 5f));
@@ -125,7 +95,7 @@ namespace DevOperate.Tests
         [Fact]
         public void AfcPriorityReachesDeviceAndShowsFromReadBack()
         {
-            DevRelatedInfo rel = Connect(11);
+            DevRelatedInfo rel = Connected(11);
             ushort md = Md(11, "AFC", "IN2");
 
             // AFCControl on the second input: btn1 sends 2 (priority pause).
@@ -149,7 +119,7 @@ namespace DevOperate.Tests
         [Fact]
         public void AecRoutingLevelsAndAutomixReachDevice()
         {
-            DevRelatedInfo rel = Connect(11);
+            DevRelatedInfo rel = Connected(11);
             Assert.True(CSysMess.CurDeviceIsMaster());
             Assert.Null(rel.Mess.InfoGUID);
             foreach (ModIndex row in CSysMess.ModuleDt[11].Where(r => r.module == DataDefine.AEC))

@@ -3,43 +3,18 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using DeviceSim;
 using DevOperate;
-using DevOperate.UdpBroadcastLib;
 using Xunit;
 
 namespace DevOperate.Tests
 {
     /// <summary>The FIR pages' coefficient transfer: written to the stand-in in chunks and read back.</summary>
-    public class G15Tests : IDisposable
+    public class G15Tests : StandInTest
     {
-        private Device dev;
-
-        public G15Tests()
-        {
-            CSysMess.LoadProductData();
-        }
-
-        public void Dispose()
-        {
-            TcpOpr.AllTaskClose();
-            ScanNetWorkDev.clearSocket();
-            dev?.Stop();
-        }
-
-        private DevRelatedInfo Connected(uint proid)
-        {
-            dev = new Device("DEV-" + proid, 0, 0, proid);
-            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
-            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = proid }, null, null);
-            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
-            return rel;
-        }
-
         [Fact]
         public void FirCoefficientsWrittenInChunksReadBackEqual()
         {
-            DevRelatedInfo rel = Connected(29);
+            DevRelatedInfo rel = Register(29);
             float[] coefs = Enumerable.Range(0, 200).Select(i => (float)Math.Sin(i * 0.1) / (i + 1)).ToArray();
             Assert.Equal(3, FirTransfer.ChunkCount(coefs.Length));
             Assert.True(FirTransfer.Write(rel.Guid, 5, coefs));

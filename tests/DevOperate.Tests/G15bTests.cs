@@ -5,30 +5,14 @@ using System.Linq;
 using System.Threading;
 using AppControl;
 using AppHelper;
-using DeviceSim;
 using DevOperate;
-using DevOperate.UdpBroadcastLib;
 using Xunit;
 
 namespace DevOperate.Tests
 {
     /// <summary>The FIR designer's job: EQ bands -> magnitude/phase -> FIR -> written to the device's FIR channel and read back.</summary>
-    public class G15bTests : IDisposable
+    public class G15bTests : StandInTest
     {
-        private Device dev;
-
-        public G15bTests()
-        {
-            CSysMess.LoadProductData();
-        }
-
-        public void Dispose()
-        {
-            TcpOpr.AllTaskClose();
-            ScanNetWorkDev.clearSocket();
-            dev?.Stop();
-        }
-
         // Gain in dB of the FIR at f Hz (sample rate fs).
         private static double Response(float[] fir, double f, double fs)
         {
@@ -62,10 +46,7 @@ namespace DevOperate.Tests
             for (int i = 0; i < at.Length; i++)
                 Assert.InRange(Response(fir, at[i], 48000) - (double)curve.Rows[i]["Magnitude"], -0.5, 0.5);
 
-            dev = new Device("DEV-29", 0, 0, 29);
-            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
-            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
-            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+            DevRelatedInfo rel = Register(29);
             FIRParam out1 = rel.Mess._dicFir["OUT1"];
             ushort ch = (ushort)out1.channlIndex;
             Assert.True(FirTransfer.Write(rel.Guid, ch, fir));

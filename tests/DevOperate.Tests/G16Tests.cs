@@ -1,47 +1,13 @@
-using System;
 using System.Collections.Concurrent;
-using System.Linq;
 using System.Threading;
-using DeviceSim;
 using DevOperate;
-using DevOperate.UdpBroadcastLib;
 using Xunit;
 
 namespace DevOperate.Tests
 {
     /// <summary>Device side of the device dialogs (lock / unlock, GPIO, COM), through the core to the stand-in.</summary>
-    public class G16Tests : IDisposable
+    public class G16Tests : StandInTest
     {
-        private Device dev;
-
-        public G16Tests()
-        {
-            CSysMess.LoadProductData();
-        }
-
-        public void Dispose()
-        {
-            TcpOpr.AllTaskClose();
-            ScanNetWorkDev.clearSocket();
-            dev?.Stop();
-        }
-
-        private static void WaitFor(Func<bool> done)
-        {
-            for (int i = 0; i < 50 && !done(); i++) Thread.Sleep(100);
-        }
-
-        private DevRelatedInfo Connected(uint proid)
-        {
-            dev = new Device("DEV-" + proid, 0, 0, proid);
-            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
-            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = proid }, null, null);
-            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
-            CSysMess.CurMess = rel.Mess;
-            CSysMess.CurDevRel = rel;
-            return rel;
-        }
-
         [Fact]
         public void LockStateFollowsTheDevicesAnswers()
         {

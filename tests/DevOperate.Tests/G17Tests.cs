@@ -1,46 +1,18 @@
 using System;
 using System.Linq;
 using System.Threading;
-using DeviceSim;
 using DevOperate;
 using Xunit;
 
 namespace DevOperate.Tests
 {
     /// <summary>The amplifier (NPA) pages' text commands, through the core to the stand-in and read back.</summary>
-    public class G17Tests : IDisposable
+    public class G17Tests : StandInTest
     {
-        private Device dev;
-
-        public G17Tests()
-        {
-            CSysMess.LoadProductData();
-        }
-
-        public void Dispose()
-        {
-            TcpOpr.AllTaskClose();
-            dev?.Stop();
-        }
-
-        private static void WaitFor(Func<bool> done)
-        {
-            for (int i = 0; i < 50 && !done(); i++) Thread.Sleep(100);
-        }
-
-        private DevRelatedInfo Connected()
-        {
-            dev = new Device("NPA-29", 0, 0, 29);
-            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
-            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "NPA", ProductId = 29 }, null, null);
-            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
-            return rel;
-        }
-
         [Fact]
         public void StandbyAndPowerLedReachDeviceAndReadBack()
         {
-            DevRelatedInfo rel = Connected();
+            DevRelatedInfo rel = Register(29, name: "NPA");
             Assert.True(Message.Ach.Manage.ContainsKey("127.0.0.1"));
             Message mim = Message.Ach.Manage.GetClient(rel.IP);
             Assert.Equal("", Message.Ach.Manage.GetState(rel.Mess.KeyRoot + "_COM_STANBY_SET"));
@@ -68,7 +40,7 @@ namespace DevOperate.Tests
         [Fact]
         public void AmpChannelLimitsAndModesReachDeviceAndReadBack()
         {
-            DevRelatedInfo rel = Connected();
+            DevRelatedInfo rel = Register(29, name: "NPA");
             CSysMess.CurMess = rel.Mess;
             CSysMess.CurDevRel = rel;
             ushort md = CSysMess.ModuleDt[29].First(r => r.module == "GAIN" && r.channel == "OUT2").mdindex;
@@ -89,7 +61,7 @@ namespace DevOperate.Tests
         [Fact]
         public void InputGainMuteAndPhaseReachDeviceAndReadBack()
         {
-            DevRelatedInfo rel = Connected();
+            DevRelatedInfo rel = Register(29, name: "NPA");
             ushort md = CSysMess.ModuleDt[29].First(r => r.module == "GAIN" && r.channel == "IN2").mdindex;
             Assert.True(rel.dataCtrl.WriteCmd(0, "set ChaDgvIn02 -6.5\r\n"));
             Assert.True(rel.dataCtrl.SetMute(1, "Ch2", 0));

@@ -1,44 +1,13 @@
 using System;
 using System.Linq;
-using System.Threading;
-using DeviceSim;
 using DevOperate;
 using Xunit;
 
 namespace DevOperate.Tests
 {
     /// <summary>The amplifier pages' remaining commands (source, sensitivity, master gain, shutdown state, V/I set, protection), through the core to the stand-in and read back.</summary>
-    public class G17bTests : IDisposable
+    public class G17bTests : StandInTest
     {
-        private Device dev;
-
-        public G17bTests()
-        {
-            CSysMess.LoadProductData();
-        }
-
-        public void Dispose()
-        {
-            TcpOpr.AllTaskClose();
-            dev?.Stop();
-        }
-
-        private static void WaitFor(Func<bool> done)
-        {
-            for (int i = 0; i < 50 && !done(); i++) Thread.Sleep(100);
-        }
-
-        private DevRelatedInfo Connected()
-        {
-            dev = new Device("NPA-29", 0, 0, 29);
-            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
-            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "NPA", ProductId = 29 }, null, null);
-            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
-            CSysMess.CurMess = rel.Mess;
-            CSysMess.CurDevRel = rel;
-            return rel;
-        }
-
         private DataFrame Answer(DevRelatedInfo rel, CFunIndex fun, ushort md)
         {
             DataFrame answer = null;
@@ -54,7 +23,7 @@ namespace DevOperate.Tests
         [Fact]
         public void SourceAndSensitivityReachInputAndReadBack()
         {
-            DevRelatedInfo rel = Connected();
+            DevRelatedInfo rel = Connected(29, "NPA");
             // the source combo of input 2 ("1") and the text command name the same block
             Assert.True(rel.dataCtrl.SetSource(3, "1", CSysMess.CurSubNet));
             Assert.Equal(new byte[] { 3 }, Answer(rel, CFunIndex.PL_FUN_EXTRA_CH1_6_GET, In(2)).Data);
@@ -70,7 +39,7 @@ namespace DevOperate.Tests
         [Fact]
         public void MasterGainReadAndMuteKeepTheGain()
         {
-            DevRelatedInfo rel = Connected();
+            DevRelatedInfo rel = Connected(29, "NPA");
             lock (dev.Blocks) dev.Blocks[(0, (ushort)CFunIndex.PL_FUN_DEV_GAIN_VALUE_SET)] = BitConverter.GetBytes(-3.5f).Concat(new byte[] { 0 }).ToArray();
             string came = null;
             DataReceive.ReadReceiveEventHander read = (key, err) => came = key;
@@ -97,7 +66,7 @@ namespace DevOperate.Tests
         [Fact]
         public void ShutdownStateFollowsWorkStatus()
         {
-            DevRelatedInfo rel = Connected();
+            DevRelatedInfo rel = Connected(29, "NPA");
             Message mim = Message.Ach.Manage.GetClient(rel.IP);
             string state = rel.Mess.KeyRoot + "_COM_IsShutDowm";
             Assert.Equal("", Message.Ach.Manage.GetState(state));
@@ -112,7 +81,7 @@ namespace DevOperate.Tests
         [Fact]
         public void VoltageAndCurrentSetShareOneBlockAndProtectionMask()
         {
-            DevRelatedInfo rel = Connected();
+            DevRelatedInfo rel = Connected(29, "NPA");
             ushort md = CSysMess.ModuleDt[29].First(r => r.module == "GAIN" && r.channel == "OUT1").mdindex;
             Assert.Equal(0, CSysMess.p_wndSfm.SetChannelVoltageSet("G1", 70));
             Assert.Equal(0, CSysMess.p_wndSfm.SetChannelCurrent("G1", 12));
@@ -129,7 +98,7 @@ namespace DevOperate.Tests
         [Fact]
         public void RenameReachesDeviceAndTheDeviceListQuery()
         {
-            DevRelatedInfo rel = Connected();
+            DevRelatedInfo rel = Connected(29, "NPA");
             Sql.Path = System.IO.Path.GetTempFileName();
             System.IO.File.Delete(Sql.Path);
             try

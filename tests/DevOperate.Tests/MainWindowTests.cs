@@ -1,34 +1,17 @@
-using System;
 using System.Collections.Concurrent;
 using System.Linq;
-using DeviceSim;
 using DevOperate;
 using Xunit;
 
 namespace DevOperate.Tests
 {
     /// <summary>The main window's device side: adding a device of a chosen product offline (the new-device menu), the work mode read.</summary>
-    public class MainWindowTests : IDisposable
+    public class MainWindowTests : StandInTest
     {
-        private Device dev;
-
-        public MainWindowTests()
-        {
-            CSysMess.LoadProductData();
-        }
-
-        public void Dispose()
-        {
-            TcpOpr.AllTaskClose();
-            dev?.Stop();
-        }
-
         [Fact]
         public void WorkModeReadKeepsWhatTheDeviceAnswers()
         {
-            dev = new Device("DEV-29", 0, 0, 29);
-            var rel = DevRelatedInfo.NotFoundSQ.Registration(new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI), DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
-            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+            var rel = Register(29);
             var answers = new BlockingCollection<string>();
             DataReceive.AckEvents onMode = (k, err) => answers.Add(k);
             DataReceive.ReadWorkModeEvents += onMode;

@@ -1,0 +1,57 @@
+using System;
+using System.Linq;
+using System.Threading;
+using DeviceSim;
+using DevOperate;
+using DevOperate.UdpBroadcastLib;
+using Xunit;
+
+namespace DevOperate.Tests
+{
+    /// <summary>What the tests against the device stand-in share: the product data, the played device and its clean-up.</summary>
+    public abstract class StandInTest : IDisposable
+    {
+        protected Device dev;
+
+        protected StandInTest(bool productData = true)
+        {
+            if (productData) CSysMess.LoadProductData();
+        }
+
+        public virtual void Dispose()
+        {
+            TcpOpr.AllTaskClose();
+            ScanNetWorkDev.clearSocket();
+            dev?.Stop();
+        }
+
+        protected static ushort Md(uint proid, string module, string channel, int nth = 0)
+        {
+            return CSysMess.ModuleDt[proid].Where(r => r.module == module && r.channel == channel).ElementAt(nth).mdindex;
+        }
+
+        protected static void WaitFor(Func<bool> done)
+        {
+            for (int i = 0; i < 50 && !done(); i++) Thread.Sleep(100);
+        }
+
+        /// <summary>Plays product proid (one device a test), registers it as a found device with a fresh model; connected when asked.</summary>
+        protected DevRelatedInfo Register(uint proid, bool connect = true, string name = "DEV")
+        {
+            dev = dev ?? new Device(name + "-" + proid, 0, 0, proid);
+            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
+            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = name, ProductId = proid }, null, null);
+            if (connect) Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+            return rel;
+        }
+
+        /// <summary>Plays product proid, registers it as a found device, connects and selects it.</summary>
+        protected DevRelatedInfo Connected(uint proid, string name = "DEV")
+        {
+            DevRelatedInfo rel = Register(proid, true, name);
+            CSysMess.CurMess = rel.Mess;
+            CSysMess.CurDevRel = rel;
+            return rel;
+        }
+    }
+}
