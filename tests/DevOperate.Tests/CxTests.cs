@@ -8,36 +8,12 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>The channel strips (GainControl): switches and gain to the stand-in, and what the strip reads back (switches, gain, level, links).</summary>
-    public class CxTests : IDisposable
+    public class CxTests : StandInTest
     {
-        private Device dev;
-
-        public CxTests()
-        {
-            CSysMess.LoadProductData();
-        }
-
-        public void Dispose()
+        public override void Dispose()
         {
             while (CSysMess.GroupList.TryTake(out _)) { }
-            TcpOpr.AllTaskClose();
-            dev?.Stop();
-        }
-
-        private DevRelatedInfo Connected(uint proid)
-        {
-            dev = new Device("DEV-" + proid, 0, 0, proid);
-            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
-            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = proid }, null, null);
-            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
-            CSysMess.CurMess = rel.Mess;
-            CSysMess.CurDevRel = rel;
-            return rel;
-        }
-
-        private static void WaitFor(Func<bool> done)
-        {
-            for (int i = 0; i < 50 && !done(); i++) Thread.Sleep(100);
+            base.Dispose();
         }
 
         [Fact]
