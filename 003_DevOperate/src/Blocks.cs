@@ -7,7 +7,7 @@ namespace DevOperate
     public class Ack { public ushort Fun; public byte Err; }
 
     /// <summary>Common frame header values: device address, preset, product and modes.</summary>
-    public class BaseMode { public byte LocalAddr; public byte Preset; public uint ProductId; public byte Mode; public byte UseMode; public byte Uint; }
+    public partial class BaseMode { public byte LocalAddr; public byte Preset; public uint ProductId; public byte Mode; public byte UseMode; public byte Uint; }
 
     public class FIRDataSet { public ushort Channel; public ushort Index; public float[] Data = new float[0]; }
     public class ArrayByte { public byte[] Data = new byte[0]; }

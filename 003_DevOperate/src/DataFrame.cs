@@ -9,7 +9,7 @@ namespace DevOperate
     /// 55 AA | len u16 | addr u8 | fun u16 (CFunIndex) | mdindex u16 | data | check u8,
     /// little-endian; len counts addr..data, check is the 8-bit sum of the bytes from len to the end of data.
     /// </summary>
-    public class DataFrame
+    public partial class DataFrame
     {
         public const int HeadLength = 9;
         public byte Addr;

@@ -112,7 +112,7 @@ namespace DevOperate
     }
 
     /// <summary>Devices whose channels are linked.</summary>
-    public class DevLinkGroup
+    public partial class DevLinkGroup
     {
         public string Guid;
         public string name;

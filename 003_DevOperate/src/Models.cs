@@ -5,7 +5,7 @@ namespace DevOperate
     /// <summary>
     /// 产品参数表
     /// </summary>
-    public class Param
+    public partial class Param
     {
         // Channel switches of the gain strips (GainControl): "MODULE.Field" of the channel's blocks (DevCmd.SetChannelValue).
         public const string GAIN = "GAIN.Gain";

@@ -153,8 +153,8 @@ namespace WpfApp.Operation
         /// </summary>
         public void SetChannelPreset(DevMess dm, string chan)
         {
-            // Casts the channel's entry to Param[,][]; any other stored type gives null.
-            dm._devPreset = dm._dicPreset[chan] as Param[,][];
+            // Casts the channel's entry to its preset rows; any other stored type gives null.
+            dm._devPreset = dm._dicPreset[chan] as List<Param[][]>;
         }
         #endregion
 
@@ -840,9 +840,7 @@ namespace WpfApp.Operation
         {
             foreach (string chntype in dm._dicPreset.Keys)
             {
-                // First throws when no channel name matches, so every key in _dicPreset needs a
-                // matching row at _presentNo.
-                Param[][] firPara = dm._devPreset.First(d => (d[_presentNo][0] as StringParam).ChnName == chntype as string);
+                Param[][] firPara = dm._devPreset.FirstOrDefault(d => (d[_presentNo][0] as StringParam).ChnName == chntype as string);
                 if (firPara != null)
                 {
                     Param[] p = firPara[_presentNo];
@@ -879,7 +877,7 @@ namespace WpfApp.Operation
                     //写入状态机intr块
                     string chntype = MainWindow.DevOprInfo.Defidx.FirstOrDefault(p => p.Type == 3).Name;
 
-                    Param[][] intrPara = dm._devPreset.First(d => (d[_presentNo][0] as StringParam).ChnName == chntype);
+                    Param[][] intrPara = dm._devPreset.FirstOrDefault(d => (d[_presentNo][0] as StringParam).ChnName == chntype);
                     if (intrPara != null)
                     {
                         Param[] p = intrPara[_presentNo];
@@ -950,6 +948,38 @@ namespace WpfApp.Operation
 
         }
 
+
+        /// <summary>Clears the changed flags of the channel's parameters (chn "PC", "FIR" ...): nothing of it is left to send.</summary>
+        public void reSetust(string chn, DevMess dm)
+        {
+            foreach (Param[][] d in dm._devPreset.Where(d => (d[0][0] as StringParam)?.ChnName == chn))
+                foreach (Param[] pa in d.Where(pa => pa != null))
+                    foreach (Param pp in pa) pp.KeyChanged = false;
+        }
+
+        /// <summary>Sets the value of every parameter whose sign is sign.</summary>
+        public void reSetust(object value, string sign, DevMess dm)
+        {
+            foreach (Param pp in dm._devPreset.SelectMany(d => d).Where(pa => pa != null).SelectMany(pa => pa).Where(pp => pp.FromProperty.Sign == sign))
+                pp.FromProperty.Value = value;
+        }
+
+        /// <summary>Flags the row's parameters that the read mark reads (all for ReadAll).</summary>
+        private void ThrowGeneralDevParam(ReadMark readMark, Param[] p)
+        {
+            foreach (Param pa in p)
+                pa.KeyChanged = readMark == ReadMark.ReadAll || pa.FromProperty.Sign.Contains(readMark.ToString());
+        }
+
+        /// <summary>Copies the input channels of the source device into the target's model and sends them; false when nothing fits.</summary>
+        private bool CopyDevOneProject(DevRelatedInfo sour, DevRelatedInfo targ, bool cancel)
+        {
+            if (cancel || sour.devMess == null || targ.devMess == null) return false;
+            List<DevPreset> presets = ProjectFile.Presets(sour.devMess).Where(p => p.Chane.StartsWith("IN")).ToList();
+            if (ProjectFile.Apply(targ.devMess, presets) == 0) return false;
+            ProjectFile.Send(targ.devMess, new Queue<DataFrame>(presets.Where(p => targ.devMess.Blocks.ContainsKey(p.MdIndex)).Select(p => new DataFrame(CFunIndex.PL_FUN_AM_SET, p.MdIndex, p.Value))));
+            return true;
+        }
 
         /// <summary>Ends the reads of every device (the devices go offline).</summary>
         public void StopMonitor()

@@ -1,4 +1,8 @@
 using System.Collections.Generic;
+using System.Linq;
+using System;
+using System.Text;
+using Newtonsoft.Json.Linq;
 using DevOperate;
 
 namespace WpfApp.Operation
@@ -12,8 +16,42 @@ namespace WpfApp.Operation
         /// <summary>The found network devices (the NetDev table).</summary>
         public List<NetDev> NetDevList { get { return AppDbHelper.DbNet.Table<NetDev>(); } }
 
+        /// <summary>The kinds of channel rows: inputs, outputs, the system (state) rows.</summary>
+        public List<DefIdx> Defidx { get; } = new List<DefIdx> { new DefIdx { Type = 1, Name = "IN" }, new DefIdx { Type = 2, Name = "OUT" }, new DefIdx { Type = 3, Name = "SYS" } };
+
+        /// <summary>Where a channel number stands in a block of the key: its first byte.</summary>
+        public int GetSegAddr(string key)
+        {
+            return 0;
+        }
+
         public static class DeviceService
         {
+            /// <summary>
+            /// Copies channel oriChn of the device to each of dstChns (json of DevDataOpr.SysnChannel: names, or numbers of
+            /// channels of kind chnType) and sends them; the count of blocks copied.
+            /// </summary>
+            public static string DevOprSyncChannel(string guid, uint proid, int count, string json, byte address)
+            {
+                DevMess dm = CSysMess.GuidAndDevRel[guid].Mess;
+                JObject o = JObject.Parse(json);
+                string kind = (string)o["chnType"];
+                List<string> chans = ProjectFile.Channels(dm, kind);
+                if (chans.Count == 0) chans = ProjectFile.Channels(dm, Encoding.Default.GetString(Convert.FromBase64String(kind)));  // bytes of the kind
+                Func<JToken, string> name = t => t.Type == JTokenType.String ? (string)t : chans.ElementAtOrDefault((int)t);
+                List<DevPreset> copied = ProjectFile.Presets(dm, name(o["oriChn"]));
+                int n = 0;
+                foreach (var dst in o["dstChns"])
+                    if (name(dst) != null) n += ProjectFile.Paste(dm, name(dst), copied);
+                return n.ToString();
+            }
+
+            /// <summary>The values of a preset row of the channels as json.</summary>
+            public static string DevGetPresetJson(uint proid, string[] chns, Param[] row)
+            {
+                return Newtonsoft.Json.JsonConvert.SerializeObject(new { proid, chns, values = row.Select(p => p.FromProperty.Value) });
+            }
+
             /// <summary>
             /// Writes the product's default blocks to the device guid (a fresh model of the product holds them) and
             /// takes that model as the device's; returns the preset's description json.
@@ -27,6 +65,12 @@ namespace WpfApp.Operation
                 return json;
             }
         }
+    }
+
+    public class DefIdx
+    {
+        public int Type;
+        public string Name;
     }
 
     /// <summary>Registration of found devices.</summary>

@@ -44,6 +44,12 @@ namespace DevOperate
             DevCmd.ReadAll(CSysMess.GetMessForGUID(pDevice));
         }
 
+        /// <summary>Whether the blocks of key can be written now: the current device has a session.</summary>
+        public static bool GetWriteStatu2(string key)
+        {
+            return CSysMess.CurGUID != null && TcpOpr.ditTcpObj.ContainsKey(CSysMess.CurGUID);
+        }
+
         /// <summary>Sends one frame; 0 when sent, 1 when the device has no session.</summary>
         public static byte rxc_datafrm_send(string pDevice, DataFrame frame)
         {
