@@ -36,7 +36,7 @@ namespace DevOperate
     public class ProSwitch { public byte On; }
     public class ProGPIO { public byte Index; public byte Type; public byte Value; }
     // Audio-module blocks, one per module row of a product (see DevHelper.InlitDevMess).
-    public class ProGain { public float Gain; public byte Mute; public byte Phase; }
+    public partial class ProGain { public float Gain; public byte Mute; public byte Phase; }
     public class ProPeq { public uint Fc; public float Gain; public float Q; public byte Type; public byte Bypass; }
     public class ProHlpf { public ushort Fc; public byte Type; public byte Slope; public byte Enable; }
     public class ProFirHlpf { public ushort Fc; public byte Type; public byte Taps; public byte Enable; }

@@ -78,7 +78,7 @@ namespace DevOperate
     }
 
     /// <summary>A device found by discovery.</summary>
-    public class NetDev
+    public partial class NetDev
     {
         public string IP;
         public int Port;

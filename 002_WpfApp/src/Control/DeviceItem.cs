@@ -697,5 +697,57 @@ namespace WpfApp.Control
             catch { }
         }
         #endregion
+
+        #region Parts of the item
+
+        /// <summary>Devices waiting to be connected again.</summary>
+        private static Queue<DevRelatedInfo> reconnectRow;
+        /// <summary>The master gain edits, run one at a time in order.</summary>
+        private static readonly BlockingCollection<Action> queueModify1 = StartQueue();
+        private static readonly Log log = new Log();
+
+        private static BlockingCollection<Action> StartQueue()
+        {
+            var q = new BlockingCollection<Action>();
+            new System.Threading.Thread(() => { foreach (Action a in q.GetConsumingEnumerable()) a(); }) { IsBackground = true }.Start();
+            return q;
+        }
+
+        private class Log { public void Info(string s) { System.Diagnostics.Debug.WriteLine(s); } }
+
+        private static class MessageBox
+        {
+            public static MessageBoxResult Warning(string text, string caption, MessageBoxButton buttons) { return System.Windows.MessageBox.Show(text, caption, buttons, MessageBoxImage.Warning); }
+        }
+
+        /// <summary>The selected item's border takes the selection colour, the others none.</summary>
+        private void RedefineColor()
+        {
+            foreach (DeviceItem d in MainWindow.devs)
+                if (d.border != null) d.border.BorderBrush = d == this ? SystemColors.HighlightBrush : Brushes.Transparent;
+        }
+
+        /// <summary>The item's background by the device's family (one brush per family), online or not.</summary>
+        private void SetDeviceBrush()
+        {
+            if (border == null || DevRel == null) return;
+            DevInterface itfc = CSysMess.ProInterface.TryGetValue(DevRel.ModelID, out DevInterface i) ? i : default(DevInterface);
+            if (!_brushMap.TryGetValue(itfc, out Brush b))
+                _brushMap[itfc] = b = new SolidColorBrush(Color.FromRgb(0x30, (byte)(0x40 + 0x20 * ((int)itfc % 4)), 0x60));
+            border.Background = DevRel.LinkStatus != null ? b : Brushes.Gray;
+        }
+
+        /// <summary>Shows the device's and the panel's lock.</summary>
+        private void UpdateLockState(bool devLocked, bool proLocked)
+        {
+            if (btnDeviceLock != null) btnDeviceLock.IsSelected = devLocked;
+            if (btnLock != null) btnLock.IsSelected = proLocked;
+        }
+
+        private static ImageSource ToGrayBitmap(string file)
+        {
+            return new FormatConvertedBitmap(new BitmapImage(new Uri(file, UriKind.Absolute)), PixelFormats.Gray8, null, 0);
+        }
+        #endregion
     }
 }

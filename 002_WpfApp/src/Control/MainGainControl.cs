@@ -55,6 +55,26 @@ namespace WpfApp.Control
             set { slider.Maximum = value; }
         }
 
+        /// <summary>The fader can't be moved while the device locks the gain.</summary>
+        public bool LockInterface
+        {
+            get { return !slider.IsEnabled; }
+            set { slider.IsEnabled = !value; }
+        }
+
+        /// <summary>The device the popup shows: its product as the tooltip.</summary>
+        public DevOperate.DevProductInfo Info
+        {
+            get { return ToolTip == null ? null : new DevOperate.DevProductInfo { ProductName = ToolTip as string }; }
+            set { ToolTip = value?.ProductName; }
+        }
+
+        /// <summary>Opening the popup: the value shows in the plain colour until it is moved off the neutral gain.</summary>
+        public void InitFloat()
+        {
+            uCurrentValue.ClearValue(TextBlock.ForegroundProperty);
+        }
+
         public void SetVisible(Visibility visibility)
         {
             Visibility = visibility;
