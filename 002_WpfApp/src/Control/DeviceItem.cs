@@ -93,8 +93,11 @@ namespace WpfApp.Control
         private SelectableButton _btnLock;
         private SelectableButton _btnDeviceLock;
 
+        /// <summary>Shows the online state again when the device's session opened or closed.</summary>
         public void OnOffLine()
         {
+            if ((DevRel?.LinkStatus != null) != OldOnline)
+                Dispatcher.BeginInvoke(new Action(SetState));
         }
 
         #endregion
@@ -121,7 +124,25 @@ namespace WpfApp.Control
 
         public DeviceItem()
         {
+            Template = (ControlTemplate)((ResourceDictionary)Application.LoadComponent(new Uri("/WpfApp;component/src/Control/DeviceItem.xaml", UriKind.Relative)))["DeviceItemTemplate"];
+            Loaded += DeviceItem_Loaded;
+            IsSelectedChanged += DeviceItem_IsSelectedChanged;
         }
+
+        /// <summary>Joins the parts of the template to their handlers, and shows the logo set before.</summary>
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            btnMute.Click += btnMute_Click;
+            btnDelete.Click += btnDelete_Click;
+            btnRefresh.Click += btnRefresh_Click;
+            btnOpenGain.Click += btnOpenGain_Click;
+            btnLock.Click += btnLock_Click;
+            popGain.Closed += popGain_Closed;
+            mainGain.GainChanged += SlMainGain_ThumbPositionChanged;
+            if (imagePath != null) SetImageFh(imagePath);
+        }
+        private string imagePath;
 
         public DevRelatedInfo DevRel
         {
@@ -192,6 +213,7 @@ namespace WpfApp.Control
         /// <summary>Shows the model's image (a file beside the program) as the item's logo.</summary>
         public void SetImageFh(string path)
         {
+            imagePath = path;
             string file = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, path);
             if (devLogo != null && File.Exists(file))
                 devLogo.Source = new BitmapImage(new Uri(file, UriKind.Absolute));
@@ -397,8 +419,8 @@ namespace WpfApp.Control
         }
 
         /// <summary>
-        /// Both timers are created here, but neither is started; timerUpdate is started only while
-        /// the gain popup is open.
+        /// Both timers are created here; timerOnLine follows the online state, timerUpdate is started
+        /// only while the gain popup is open.
         /// </summary>
         private void DeviceItem_Loaded(object sender, RoutedEventArgs e)
         {
@@ -413,6 +435,7 @@ namespace WpfApp.Control
                     Interval = 500
                 };
                 timerOnLine.Elapsed += TimerOnLine_Elapsed;
+                timerOnLine.Start();
             }
             catch { }
             // The item always starts out unselected after it loads, even when setting up the
@@ -576,12 +599,19 @@ namespace WpfApp.Control
             Process.Start(web);
         }
 
+        /// <summary>Reads all parameters of the device again.</summary>
         private void btnRefresh_Click(object sender, RoutedEventArgs e)
         {
+            DevDataOpr.Inst.StopMonitorDev(Guid);
+            DevDataOpr.Inst.BeginRead(DevRel);
         }
 
+        /// <summary>Mutes or unmutes the device's outputs (the master gain's switch).</summary>
         public void btnMute_Click(object sender, RoutedEventArgs e)
         {
+            DevRel.TempGain.GS.Value = !DevRel.TempGain.GS.Value;
+            btnMute.IsSelected = DevRel.TempGain.GS.Value;
+            DevControl.ActiveNetDevMuteState(DevRel.IPAddr, DevRel.TempGain.G.Value, DevRel.TempGain.GS.Value);
         }
 
         public void SetLinkState()
@@ -590,6 +620,8 @@ namespace WpfApp.Control
 
         public void SetLanguage()
         {
+            if (iconOnline != null)
+                iconOnline.ToolTip = new TextBlock { Text = GetText(OldOnline ? "MsgOnLine" : "MsgOffLine") };
         }
 
         public string GetText(string key)
@@ -599,8 +631,13 @@ namespace WpfApp.Control
 
         #endregion
 
+        /// <summary>Closes the device's session and takes it off the device list.</summary>
         private void btnDelete_Click(object sender, RoutedEventArgs e)
         {
+            TcpOpr.CloseTCP(Guid);
+            MainWindow.DevRelated.Remove(DevRel);
+            MainWindow.devs.Remove(this);
+            (Parent as Panel)?.Children.Remove(this);
         }
 
         /// <summary>
@@ -649,8 +686,12 @@ namespace WpfApp.Control
         {
         }
 
+        /// <summary>Locks or unlocks the device with a password, then shows its lock.</summary>
         private void btnLock_Click(object sender, RoutedEventArgs e)
         {
+            CSysMess.CurDevRel = DevRel;
+            new WpfApp.Form.SubForm.FrmDeviceLockUnLock(DevRel, DevRel.Mess) { Owner = Window.GetWindow(this) }.ShowDialog();
+            UpdateLockState(DevRel.Mess?.i_activelock ?? false, DevControl.ExistProLock(DevRel.IPAddr));
         }
 
         #region Online DeviceLock Checker
@@ -703,12 +744,12 @@ namespace WpfApp.Control
         /// <summary>Devices waiting to be connected again.</summary>
         private static Queue<DevRelatedInfo> reconnectRow;
         /// <summary>The master gain edits, run one at a time in order.</summary>
-        private static readonly BlockingCollection<Action> queueModify1 = StartQueue();
+        private static readonly System.Collections.Concurrent.BlockingCollection<Action> queueModify1 = StartQueue();
         private static readonly Log log = new Log();
 
-        private static BlockingCollection<Action> StartQueue()
+        private static System.Collections.Concurrent.BlockingCollection<Action> StartQueue()
         {
-            var q = new BlockingCollection<Action>();
+            var q = new System.Collections.Concurrent.BlockingCollection<Action>();
             new System.Threading.Thread(() => { foreach (Action a in q.GetConsumingEnumerable()) a(); }) { IsBackground = true }.Start();
             return q;
         }

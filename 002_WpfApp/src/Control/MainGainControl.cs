@@ -20,6 +20,7 @@ namespace WpfApp.Control
             panel.Children.Add(slider);
             Content = panel;
             slider.ValueChanged += (s, e) => uCurrentValue.Text = ValueRange.Format(e.NewValue, null, 1);
+            slider.ValueChanged += (s, e) => GainChanged?.Invoke(this, e);
             uCurrentValue.Text = ValueRange.Format(slider.Value, null, 1);
         }
 
@@ -54,6 +55,9 @@ namespace WpfApp.Control
             get { return slider.Maximum; }
             set { slider.Maximum = value; }
         }
+
+        /// <summary>The fader moved (the device item sends the gain).</summary>
+        public event RoutedPropertyChangedEventHandler<double> GainChanged;
 
         /// <summary>The fader can't be moved while the device locks the gain.</summary>
         public bool LockInterface

@@ -138,8 +138,8 @@ namespace DevOperate
         public GainSet SetGain { get; } = new GainSet();
         public string GID { get { return Guid; } }
         public string IPAddr { get { return IP; } }
-        /// <summary>The device has a model (it is one of the project's devices).</summary>
-        public bool IsRelateDev { get { return Mess != null; } }
+        /// <summary>The device is linked: its session is open.</summary>
+        public bool IsRelateDev { get { return Guid != null && TcpOpr.ditTcpObj.ContainsKey(Guid); } }
         public DevProductInfo DevInfo { get { return new DevProductInfo { ProductName = CSysMess.ProInterface.ContainsKey(ModelID) ? ModelID.ToString() : DeviceName }; } }
 
         /// <summary>Sets the output gain blocks of the device at ip to the master gain and sends them.</summary>
