@@ -1,0 +1,79 @@
+using System;
+using System.Linq;
+using System.Threading;
+using DeviceSim;
+using Xunit;
+
+namespace DevOperate.Tests
+{
+    /// <summary>The device list item's device side: the link while a session is open, master gain and mute on the outputs, the locks.</summary>
+    public class CzTests : IDisposable
+    {
+        private Device dev;
+
+        public CzTests()
+        {
+            CSysMess.LoadProductData();
+        }
+
+        public void Dispose()
+        {
+            TcpOpr.AllTaskClose();
+            dev?.Stop();
+        }
+
+        private static void WaitFor(Func<bool> done)
+        {
+            for (int i = 0; i < 50 && !done(); i++) Thread.Sleep(100);
+        }
+
+        [Fact]
+        public void MasterGainAndMuteReachTheOutputsOfTheLinkedDevice()
+        {
+            dev = new Device("DEV-29", 0, 0, 29);
+            var rel = DevRelatedInfo.NotFoundSQ.Registration(new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI), DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
+            Assert.Null(rel.LinkStatus);
+            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+            Assert.NotNull(rel.LinkStatus);
+            Assert.True(rel.IsRelateDev);
+
+            rel.SetAndUploadGain(rel.GID, new ProGain { G = 26, GS = true }, true);
+            Assert.Equal(26, rel.SetGain.CurrData.AsDevData<DevOption<DevGainOption>>().Data.G.Value);
+            var rows = CSysMess.ModuleDt[29].Where(r => r.module == "GAIN").ToList();
+            // a fresh model reads back what the device now holds: outputs at +6 dB and muted, inputs as they were
+            DevRelatedInfo fresh = DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
+            ProGain out1 = (ProGain)fresh.Mess.Blocks[rows.First(r => r.channel == "OUT1").mdindex];
+            DevCmd.ReadAll(fresh.Mess);
+            WaitFor(() => out1.Mute == 1);
+            foreach (var r in rows)
+            {
+                ProGain g = (ProGain)fresh.Mess.Blocks[r.mdindex];
+                Assert.Equal(r.channel.StartsWith("OUT") ? 6f : 0f, g.Gain);
+                Assert.Equal(r.channel.StartsWith("OUT") ? 1 : 0, g.Mute);
+            }
+
+            DevControl.ActiveNetDevMuteState(rel.IPAddr, 26, false);
+            DevCmd.ReadAll(fresh.Mess);
+            WaitFor(() => out1.Mute == 0);
+            Assert.Equal(0, out1.Mute);
+            Assert.Equal(6f, out1.Gain);
+
+            TcpOpr.CloseTCP(rel.Guid);
+            Assert.Null(rel.LinkStatus);
+        }
+
+        [Fact]
+        public void ProLocksAreKeptPerDeviceAndTypeUntilAskedAgain()
+        {
+            DevControl.UpdateProLock("10.0.0.1", LockParamType.Gain, true);
+            DevControl.UpdateProLock("10.0.0.2", LockParamType.Mute, false);
+            Assert.True(DevControl.ExistProLock("10.0.0.1"));
+            Assert.True(DevControl.GetProEQLock("10.0.0.1", LockParamType.Gain));
+            Assert.False(DevControl.GetProEQLock("10.0.0.1", LockParamType.Delay));
+            Assert.False(DevControl.ExistProLock("10.0.0.2"));
+            Assert.False(DevControl.ExistProLock("10.0.0.11"));
+            DevControl.RemoveRequest("10.0.0.1");
+            Assert.False(DevControl.ExistProLock("10.0.0.1"));
+        }
+    }
+}
