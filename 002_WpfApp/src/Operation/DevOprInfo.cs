@@ -41,7 +41,9 @@ namespace WpfApp.Operation
                 Func<JToken, string> name = t => t.Type == JTokenType.String ? (string)t : chans.ElementAtOrDefault((int)t);
                 List<DevPreset> copied = ProjectFile.Presets(dm, name(o["oriChn"]));
                 int n = 0;
-                foreach (var dst in o["dstChns"])
+                // channel numbers as bytes come as one base64 string
+                IEnumerable<JToken> dsts = o["dstChns"].Type == JTokenType.String ? Convert.FromBase64String((string)o["dstChns"]).Select(b => (JToken)(int)b) : o["dstChns"];
+                foreach (var dst in dsts)
                     if (name(dst) != null) n += ProjectFile.Paste(dm, name(dst), copied);
                 return n.ToString();
             }
