@@ -9,10 +9,12 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Shapes;
+using WpfApp.Operation;
 
 namespace WpfApp.Control
 {
-    public class GroupDeviceBox : UserControl, IComponentConnector
+    /// <summary>A group of the device list: its name, a triangle that opens and closes it, its DeviceItems (moved in by drag and drop).</summary>
+    public partial class GroupDeviceBox : UserControl
     {
         private bool _isOpen;
 
@@ -22,15 +24,10 @@ namespace WpfApp.Control
 
         private static Cursor _fistCursor;
 
-        internal Path trangClose;
 
-        internal Path trangOpen;
 
-        internal TextBlock txtName;
 
-        internal StackPanel ContentStackPanel;
 
-        private bool _contentLoaded;
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         static GroupDeviceBox()
@@ -43,6 +40,10 @@ namespace WpfApp.Control
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public GroupDeviceBox()
         {
+            InitializeComponent();
+            GuidList = new List<string>();
+            DeviceMap = new Dictionary<string, DeviceItem>();
+            IsOpen = true;
         }
 
         public bool IsOpen
@@ -50,11 +51,15 @@ namespace WpfApp.Control
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             get
             {
-                return true;
+                return _isOpen;
             }
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             set
             {
+                _isOpen = value;
+                ContentStackPanel.Visibility = value ? Visibility.Visible : Visibility.Collapsed;
+                trangOpen.Visibility = value ? Visibility.Visible : Visibility.Collapsed;
+                trangClose.Visibility = value ? Visibility.Collapsed : Visibility.Visible;
             }
         }
 
@@ -63,27 +68,32 @@ namespace WpfApp.Control
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return txtName.Text;
             }
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             set
             {
+                txtName.Text = value;
             }
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void StackPanel_SizeChanged(object sender, SizeChangedEventArgs e)
         {
+            ResizeContent();
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void ResizeContent()
         {
+            foreach (DeviceItem item in DeviceMap.Values)
+                item.Width = ContentStackPanel.ActualWidth;
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void trang_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
+            IsOpen = !IsOpen;
         }
 
         public int Count
@@ -91,38 +101,58 @@ namespace WpfApp.Control
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             get
             {
-                return 0;
+                return DeviceMap.Count;
             }
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public void AddItem(DeviceItem ctrl)
         {
+            if (DeviceMap.ContainsKey(ctrl.Guid)) return;
+            DeviceMap[ctrl.Guid] = ctrl;
+            GuidList.Add(ctrl.Guid);
+            ContentStackPanel.Children.Add(ctrl);
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public void RemoveItem(DeviceItem ctrl)
         {
+            DeviceMap.Remove(ctrl.Guid);
+            GuidList.Remove(ctrl.Guid);
+            ContentStackPanel.Children.Remove(ctrl);
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         internal void Clear()
         {
+            DeviceMap.Clear();
+            GuidList.Clear();
+            ContentStackPanel.Children.Clear();
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
+        /// <summary>Dragging an item with the left button moves it (to another group).</summary>
         private void ContentStackPanel_OnPreviewMouseMove(object sender, MouseEventArgs e)
         {
+            DeviceItem item = (e.OriginalSource as DependencyObject)?.FindParent<DeviceItem>();
+            if (e.LeftButton == MouseButtonState.Pressed && item != null)
+                DragDrop.DoDragDrop(item, item, DragDropEffects.Move);
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void ContentStackPanel_OnDrop(object sender, DragEventArgs e)
         {
+            if (!(e.Data.GetData(typeof(DeviceItem)) is DeviceItem item) || DeviceMap.ContainsKey(item.Guid)) return;
+            (item.Parent as FrameworkElement)?.FindParent<GroupDeviceBox>()?.RemoveItem(item);
+            AddItem(item);
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private void ContentStackPanel_GiveFeedback(object sender, GiveFeedbackEventArgs e)
         {
+            e.UseDefaultCursors = false;
+            Mouse.SetCursor(FistCursor);
+            e.Handled = true;
         }
 
         public static Cursor FistCursor
@@ -130,23 +160,8 @@ namespace WpfApp.Control
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _fistCursor ?? (_fistCursor = Cursors.SizeAll);
             }
-        }
-
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
-        public void InitializeComponent()
-        {
-        }
-
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [MethodImplAttribute(MethodImplOptions.NoInlining)]
-        void IComponentConnector.Connect(int connectionId, object target)
-        {
         }
     }
 }
