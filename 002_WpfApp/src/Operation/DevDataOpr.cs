@@ -102,6 +102,7 @@ namespace WpfApp.Operation
             tmTimeOut = new System.Timers.Timer(1000);
             tmTimeOut.Elapsed += TmTimeOut_Elapsed;
             DataReceive.RecAckEvents += RecAckEvents;
+            CSysMess.CurDMChanged += DevBlockChanged;
         }
 
         /// <summary>
@@ -146,6 +147,28 @@ namespace WpfApp.Operation
             {
                 dev.NET_Exact.NetErrStatus = err;
             }
+            if (err != 0) ReadAnswered(dev, null); // a block the device doesn't hold answers with an error
+        }
+
+        /// <summary>The blocks of each device whose read-all runs that have answered.</summary>
+        ConcurrentDictionary<string, HashSet<object>> readAnswers = new ConcurrentDictionary<string, HashSet<object>>();
+
+        private void DevBlockChanged(string key, DevRelatedInfo rel, DevMess dm)
+        {
+            if (dm.MessType == DevOperate.MessageObjs.DevMessType.ReceiveSuccess) ReadAnswered(rel, dm.Mess);
+        }
+
+        /// <summary>Counts an answer of a read-all; once every block of the device answered, ReadDevFinished.</summary>
+        private void ReadAnswered(DevRelatedInfo rel, object block)
+        {
+            if (rel == null || !readAnswers.TryGetValue(rel.Guid, out HashSet<object> got)) return;
+            lock (got)
+            {
+                got.Add(block ?? new object());
+                if (got.Count < rel.devMess.Blocks.Count) return;
+            }
+            if (readAnswers.TryRemove(rel.Guid, out _))
+                ReadDevFinished?.Invoke(rel);
         }
 
         /// <summary>
@@ -758,6 +781,7 @@ namespace WpfApp.Operation
             ReadFIR(related, dm, guid);
 
             DevDataOpr.Inst.reSetust("PC", related.devMess);
+            readAnswers[guid] = new HashSet<object>();
             DevUdp.rxc_all_read(related.PDevice, 0); //普通反馈
             related.statu = "Ready";
 
