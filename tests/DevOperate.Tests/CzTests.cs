@@ -63,6 +63,38 @@ namespace DevOperate.Tests
         }
 
         [Fact]
+        public void ReadAllAnswersThePresetInformationAndEveryBlock()
+        {
+            // DevDataOpr.BeginRead counts these answers (a block, the preset information, or an error ack) to raise ReadDevFinished
+            dev = new Device("DEV-29", 0, 0, 29);
+            var rel = DevRelatedInfo.NotFoundSQ.Registration(new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI), DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
+            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+            ushort out1 = CSysMess.ModuleDt[29].First(r => r.module == "GAIN" && r.channel == "OUT1").mdindex;
+            lock (dev.Blocks) dev.Blocks[(out1, 5)] = BitConverter.GetBytes(-4f).Concat(new byte[] { 0, 0 }).ToArray();
+            int answers = 0;
+            Action<string, DevRelatedInfo, DevMess> onBlock = (k, r, dm) => { if (k == rel.Guid && dm.MessType == MessageObjs.DevMessType.ReceiveSuccess) Interlocked.Increment(ref answers); };
+            DataReceive.AckEvents onAck = (k, err) => { if (k == rel.Guid && err != 0) Interlocked.Increment(ref answers); };
+            DataReceive.RecEvents onPreset = k => { if (k == rel.Guid) Interlocked.Increment(ref answers); };
+            CSysMess.CurDMChanged += onBlock;
+            DataReceive.RecAckEvents += onAck;
+            DataReceive.PresetValidGet += onPreset;
+            try
+            {
+                DevUdp.rxc_all_read(rel.PDevice, 0);
+                WaitFor(() => answers >= rel.Mess.Blocks.Count + 1);
+                Thread.Sleep(300);
+                Assert.Equal(rel.Mess.Blocks.Count + 1, answers);
+                Assert.Equal(-4f, ((ProGain)rel.Mess.Blocks[out1]).Gain);
+            }
+            finally
+            {
+                CSysMess.CurDMChanged -= onBlock;
+                DataReceive.RecAckEvents -= onAck;
+                DataReceive.PresetValidGet -= onPreset;
+            }
+        }
+
+        [Fact]
         public void ProLocksAreKeptPerDeviceAndTypeUntilAskedAgain()
         {
             DevControl.UpdateProLock("10.0.0.1", LockParamType.Gain, true);

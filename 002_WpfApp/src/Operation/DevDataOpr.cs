@@ -103,6 +103,7 @@ namespace WpfApp.Operation
             tmTimeOut.Elapsed += TmTimeOut_Elapsed;
             DataReceive.RecAckEvents += RecAckEvents;
             CSysMess.CurDMChanged += DevBlockChanged;
+            DataReceive.PresetValidGet += key => ReadAnswered(MainWindow.DevRelated.FirstOrDefault(d => d.Guid == key), null);
         }
 
         /// <summary>
@@ -158,14 +159,14 @@ namespace WpfApp.Operation
             if (dm.MessType == DevOperate.MessageObjs.DevMessType.ReceiveSuccess) ReadAnswered(rel, dm.Mess);
         }
 
-        /// <summary>Counts an answer of a read-all; once every block of the device answered, ReadDevFinished.</summary>
+        /// <summary>Counts an answer of a read-all; once the preset information and every block of the device answered, ReadDevFinished.</summary>
         private void ReadAnswered(DevRelatedInfo rel, object block)
         {
             if (rel == null || !readAnswers.TryGetValue(rel.Guid, out HashSet<object> got)) return;
             lock (got)
             {
                 got.Add(block ?? new object());
-                if (got.Count < rel.devMess.Blocks.Count) return;
+                if (got.Count < rel.devMess.Blocks.Count + 1) return;
             }
             if (readAnswers.TryRemove(rel.Guid, out _))
                 ReadDevFinished?.Invoke(rel);
