@@ -140,7 +140,8 @@ namespace DevOperate
         public string IPAddr { get { return IP; } }
         /// <summary>The device is linked: its session is open.</summary>
         public bool IsRelateDev { get { return Guid != null && TcpOpr.ditTcpObj.ContainsKey(Guid); } }
-        public DevProductInfo DevInfo { get { return new DevProductInfo { ProductName = CSysMess.ProInterface.ContainsKey(ModelID) ? ModelID.ToString() : DeviceName }; } }
+        /// <summary>The product of the device (its name in the device list).</summary>
+        public DevProductInfo DevInfo { get { return new DevProductInfo { ProductName = CSysMess.DevListDt.Find(d => d.proId == ModelID)?.devname ?? DeviceName }; } }
 
         /// <summary>Sets the output gain blocks of the device at ip to the master gain and sends them.</summary>
         public static void PostGain(string ip, DevGain gain)
