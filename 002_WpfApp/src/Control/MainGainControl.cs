@@ -20,6 +20,7 @@ namespace WpfApp.Control
             panel.Children.Add(slider);
             Content = panel;
             slider.ValueChanged += (s, e) => uCurrentValue.Text = ValueRange.Format(e.NewValue, null, 1);
+            slider.ValueChanged += (s, e) => GainChanged?.Invoke(this, e);
             uCurrentValue.Text = ValueRange.Format(slider.Value, null, 1);
         }
 
@@ -53,6 +54,29 @@ namespace WpfApp.Control
         {
             get { return slider.Maximum; }
             set { slider.Maximum = value; }
+        }
+
+        /// <summary>The fader moved (the device item sends the gain).</summary>
+        public event RoutedPropertyChangedEventHandler<double> GainChanged;
+
+        /// <summary>The fader can't be moved while the device locks the gain.</summary>
+        public bool LockInterface
+        {
+            get { return !slider.IsEnabled; }
+            set { slider.IsEnabled = !value; }
+        }
+
+        /// <summary>The device the popup shows: its product as the tooltip.</summary>
+        public DevOperate.DevProductInfo Info
+        {
+            get { return ToolTip == null ? null : new DevOperate.DevProductInfo { ProductName = ToolTip as string }; }
+            set { ToolTip = value?.ProductName; }
+        }
+
+        /// <summary>Opening the popup: the value shows in the plain colour until it is moved off the neutral gain.</summary>
+        public void InitFloat()
+        {
+            uCurrentValue.ClearValue(TextBlock.ForegroundProperty);
         }
 
         public void SetVisible(Visibility visibility)

@@ -102,6 +102,8 @@ namespace WpfApp.Operation
             tmTimeOut = new System.Timers.Timer(1000);
             tmTimeOut.Elapsed += TmTimeOut_Elapsed;
             DataReceive.RecAckEvents += RecAckEvents;
+            CSysMess.CurDMChanged += DevBlockChanged;
+            DataReceive.PresetValidGet += key => ReadAnswered(MainWindow.DevRelated.FirstOrDefault(d => d.Guid == key), null);
         }
 
         /// <summary>
@@ -146,6 +148,28 @@ namespace WpfApp.Operation
             {
                 dev.NET_Exact.NetErrStatus = err;
             }
+            if (err != 0) ReadAnswered(dev, null); // a block the device doesn't hold answers with an error
+        }
+
+        /// <summary>The blocks of each device whose read-all runs that have answered.</summary>
+        ConcurrentDictionary<string, HashSet<object>> readAnswers = new ConcurrentDictionary<string, HashSet<object>>();
+
+        private void DevBlockChanged(string key, DevRelatedInfo rel, DevMess dm)
+        {
+            if (dm.MessType == DevOperate.MessageObjs.DevMessType.ReceiveSuccess) ReadAnswered(rel, dm.Mess);
+        }
+
+        /// <summary>Counts an answer of a read-all; once the preset information and every block of the device answered, ReadDevFinished.</summary>
+        private void ReadAnswered(DevRelatedInfo rel, object block)
+        {
+            if (rel == null || !readAnswers.TryGetValue(rel.Guid, out HashSet<object> got)) return;
+            lock (got)
+            {
+                got.Add(block ?? new object());
+                if (got.Count < rel.devMess.Blocks.Count + 1) return;
+            }
+            if (readAnswers.TryRemove(rel.Guid, out _))
+                ReadDevFinished?.Invoke(rel);
         }
 
         /// <summary>
@@ -153,8 +177,8 @@ namespace WpfApp.Operation
         /// </summary>
         public void SetChannelPreset(DevMess dm, string chan)
         {
-            // Casts the channel's entry to Param[,][]; any other stored type gives null.
-            dm._devPreset = dm._dicPreset[chan] as Param[,][];
+            // Casts the channel's entry to its preset rows; any other stored type gives null.
+            dm._devPreset = dm._dicPreset[chan] as List<Param[][]>;
         }
         #endregion
 
@@ -758,6 +782,7 @@ namespace WpfApp.Operation
             ReadFIR(related, dm, guid);
 
             DevDataOpr.Inst.reSetust("PC", related.devMess);
+            readAnswers[guid] = new HashSet<object>();
             DevUdp.rxc_all_read(related.PDevice, 0); //普通反馈
             related.statu = "Ready";
 
@@ -840,9 +865,7 @@ namespace WpfApp.Operation
         {
             foreach (string chntype in dm._dicPreset.Keys)
             {
-                // First throws when no channel name matches, so every key in _dicPreset needs a
-                // matching row at _presentNo.
-                Param[][] firPara = dm._devPreset.First(d => (d[_presentNo][0] as StringParam).ChnName == chntype as string);
+                Param[][] firPara = dm._devPreset.FirstOrDefault(d => (d[_presentNo][0] as StringParam).ChnName == chntype as string);
                 if (firPara != null)
                 {
                     Param[] p = firPara[_presentNo];
@@ -879,7 +902,7 @@ namespace WpfApp.Operation
                     //写入状态机intr块
                     string chntype = MainWindow.DevOprInfo.Defidx.FirstOrDefault(p => p.Type == 3).Name;
 
-                    Param[][] intrPara = dm._devPreset.First(d => (d[_presentNo][0] as StringParam).ChnName == chntype);
+                    Param[][] intrPara = dm._devPreset.FirstOrDefault(d => (d[_presentNo][0] as StringParam).ChnName == chntype);
                     if (intrPara != null)
                     {
                         Param[] p = intrPara[_presentNo];
@@ -950,6 +973,38 @@ namespace WpfApp.Operation
 
         }
 
+
+        /// <summary>Clears the changed flags of the channel's parameters (chn "PC", "FIR" ...): nothing of it is left to send.</summary>
+        public void reSetust(string chn, DevMess dm)
+        {
+            foreach (Param[][] d in dm._devPreset.Where(d => (d[0][0] as StringParam)?.ChnName == chn))
+                foreach (Param[] pa in d.Where(pa => pa != null))
+                    foreach (Param pp in pa) pp.KeyChanged = false;
+        }
+
+        /// <summary>Sets the value of every parameter whose sign is sign.</summary>
+        public void reSetust(object value, string sign, DevMess dm)
+        {
+            foreach (Param pp in dm._devPreset.SelectMany(d => d).Where(pa => pa != null).SelectMany(pa => pa).Where(pp => pp.FromProperty.Sign == sign))
+                pp.FromProperty.Value = value;
+        }
+
+        /// <summary>Flags the row's parameters that the read mark reads (all for ReadAll).</summary>
+        private void ThrowGeneralDevParam(ReadMark readMark, Param[] p)
+        {
+            foreach (Param pa in p)
+                pa.KeyChanged = readMark == ReadMark.ReadAll || pa.FromProperty.Sign.Contains(readMark.ToString());
+        }
+
+        /// <summary>Copies the input channels of the source device into the target's model and sends them; false when nothing fits.</summary>
+        private bool CopyDevOneProject(DevRelatedInfo sour, DevRelatedInfo targ, bool cancel)
+        {
+            if (cancel || sour.devMess == null || targ.devMess == null) return false;
+            List<DevPreset> presets = ProjectFile.Presets(sour.devMess).Where(p => p.Chane.StartsWith("IN")).ToList();
+            if (ProjectFile.Apply(targ.devMess, presets) == 0) return false;
+            ProjectFile.Send(targ.devMess, new Queue<DataFrame>(presets.Where(p => targ.devMess.Blocks.ContainsKey(p.MdIndex)).Select(p => new DataFrame(CFunIndex.PL_FUN_AM_SET, p.MdIndex, p.Value))));
+            return true;
+        }
 
         /// <summary>Ends the reads of every device (the devices go offline).</summary>
         public void StopMonitor()
