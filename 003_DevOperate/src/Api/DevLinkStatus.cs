@@ -61,13 +61,6 @@ namespace DevOperate
         public T AsDevData<T>() where T : class { return Option as T; }
     }
 
-    public class GainSet
-    {
-        public DevData CurrData;
-        /// <summary>The panel's gain differs from the one last sent.</summary>
-        public bool IsChanged;
-    }
-
     /// <summary>The product of a device, and its logo where a device file gives one.</summary>
     public class DevProductInfo
     {

@@ -83,6 +83,9 @@ namespace DevOperate
         public string type;
         public string channel;
         public string tag;
+        /// <summary>The device item's master gain panel: the data last sent, and whether the panel's gain differs from it.</summary>
+        public DevData CurrData;
+        public bool IsChanged;
 
         public static string DevChannel(string channelType, string channel) => (channelType == "Out" ? "OUT" : "IN") + channel;
 
