@@ -79,6 +79,65 @@ namespace WpfApp
         public WpfApp.Homepage.Homepage homepage;
         /// <summary>The delay dialog a gain strip opens (GainControl creates it).</summary>
         public DelayDialog delayDialog;
+        /// <summary>The delay dialog of a virtual device's strip (GainControl creates it).</summary>
+        public DelayDialog_Virtual delayDialog_Virtual;
+        /// <summary>Strip selection state GainControl keeps while strips are picked one by one or all together.</summary>
+        public bool isSingleSelectionMode;
+        public bool isSelectAll;
+        public bool isBlend;
+        public bool _isglobalcompare;
+        /// <summary>Number of network ports the strips' call log counts (multicast and dante rows).</summary>
+        public static int ethernetCount = 1;
+        /// <summary>Raised when the texts and colours of every strip must be shown again.</summary>
+        public static event Action ForceRefreshUI;
+
+        /// <summary>The element that had focus before the first message box; focus goes back to it.</summary>
+        public IInputElement CurrentlyFocusObj;
+        /// <summary>What the message boxes read at load: "cai" (a menu is open), "ge", "second" (a second
+        /// confirmation is pending); each "True" or "False".</summary>
+        public static Dictionary<string, string> DiskData = new Dictionary<string, string> { { "cai", "False" }, { "ge", "False" }, { "second", "False" } };
+
+        /// <summary>Titles of the sub forms (FrmWinBase windows other than message boxes) that are shown, oldest first.</summary>
+        public static List<string> SubFormlist
+        {
+            get
+            {
+                return Application.Current.Windows.OfType<FrmWinBase>().Where(w => w.IsVisible && !(w is FrmMessageBox)).Select(w => w.Title).ToList();
+            }
+        }
+
+        /// <summary>True while a sub form is shown.</summary>
+        public static bool IsSubFormShow
+        {
+            get { return SubFormlist.Count > 0; }
+        }
+
+        /// <summary>The first open window with this title, or null.</summary>
+        public static Window GetWindowByTitle(string title)
+        {
+            return Application.Current.Windows.OfType<Window>().FirstOrDefault(w => w.Title == title);
+        }
+
+        /// <summary>The element that has the keyboard focus.</summary>
+        public static IInputElement GetFocousWindow()
+        {
+            return Keyboard.FocusedElement;
+        }
+
+        /// <summary>A non-modal message box comes to the front above its owner.</summary>
+        public static void NotifyMsg(Window msg)
+        {
+            msg.Topmost = true;
+            msg.Topmost = false;
+            msg.Focus();
+        }
+
+        /// <summary>The text colour of the current theme (resource "TextBlockForeground"), else the block's own.</summary>
+        public static System.Windows.Media.Brush GetTextBlockForeground(TextBlock tb)
+        {
+            return Application.Current.TryFindResource("TextBlockForeground") as System.Windows.Media.Brush ?? tb.Foreground;
+        }
+
 
         /// <summary>
         /// 记录所有调节框
@@ -544,6 +603,7 @@ namespace WpfApp
             else if (item.SignImage1 != null)
             {
                 AppThemes.CurrentTheme = AppThemes.AppThemeMap.Values.FirstOrDefault(t => t.PathList.ContainsValue(item.SignImage1)) ?? AppThemes.CurrentTheme;
+                ForceRefreshUI?.Invoke();
             }
             else
             {

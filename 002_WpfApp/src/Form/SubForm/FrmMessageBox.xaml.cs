@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using AppHelper;
 using System;
 using System.Windows;
@@ -45,6 +46,9 @@ namespace WpfApp.Form.SubForm
         /// Set once one of the two asking boxes was shown non-modally: the next box is modal.
         /// </summary>
         public static bool IsCaiDanKaiQi;
+        /// <summary>A large box is always shown modally, with the main window dimmed.</summary>
+        public static bool large;
+        private static List<string> SubFormlist { get { return MainWindow.SubFormlist; } }
 
         #region 构造函数
 

@@ -139,7 +139,10 @@ namespace WpfApp.Form.SubForm {
             // Cancelable is true, leaving subscribers to stop the work and close.
             if (Cancelable) Canceled?.Invoke();
         }
+        /// <summary>True once the form has closed (a closed window cannot be shown again).</summary>
+        public bool IsDisposed { get; private set; }
         protected override void OnClosed(EventArgs e) {
+            IsDisposed = true;
             Operation.AppInfo.ProgressForm = null;
 
             // The main window is shown again on every close, whichever way the form was closed.
