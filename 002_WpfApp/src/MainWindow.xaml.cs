@@ -19,6 +19,7 @@ using System.ComponentModel;
 using WpfApp.Form;
 using System.Windows.Media.Animation;
 using WpfApp.Operation;
+using WpfApp.Homepage.NPA;
 using System.Windows.Threading;
 using System.Windows.Controls.Primitives;
 using DevOperate;
@@ -224,6 +225,10 @@ namespace WpfApp
         private System.Timers.Timer VUTm;
         private System.Timers.Timer ReadTm;
         private System.Timers.Timer OnlineTestTm;
+        /// <summary>The online test's device reads.</summary>
+        private readonly DataReadTask opt = new DataReadTask();
+        /// <summary>Ctrl + this key opens the device management (set by HotKeys for the current device).</summary>
+        private KeyBinding hotKeyBinding;
         public bool showDSP;
         private static DispatcherTimer GetHostIPTimer = new DispatcherTimer();
         private ConcurrentDictionary<string, DeviceItem> _deviceMap;
@@ -319,6 +324,22 @@ namespace WpfApp
             frmDelay_Out.ChannelType = "C16";
             homepage = new WpfApp.Homepage.Homepage();
             grdHomepage.Children.Add(homepage);
+            // A GPA block's FIR opens the GPA FIR page on that channel.
+            WpfApp.Homepage.ViewModel.GetInstance().Locator.FIR.Opened += (chan, show) => DispatcherInvoke(() =>
+            {
+                if (!show)
+                    return;
+                frmFIR_GPA.Channel = chan;
+                btnFIR_GPA.IsSelected = true;
+            });
+            ccRegulatorTabs.Content = frmInput.contentRegulator.Tabs;
+            // The amplifier pages reach the main window's selection through NpaHost.
+            NpaHost.Inst.FocusUpdated += (s, refresh) => DispatcherInvoke(() =>
+            {
+                RefreshDevItemState();
+                if (refresh)
+                    RefreshData();
+            });
 
             scrollTimer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(10) };
             scrollTimer.Tick += ScrollTimer_Tick;
@@ -408,6 +429,7 @@ namespace WpfApp
                     CSysMess.CurDevRel = rel;
                 };
                 _deviceMap[rel.Guid] = item;
+                NpaHost.Inst.rlRelatedList.Add(rel);
                 stpDevices.Children.Add(item);
                 item.SetImageFh(CSysMess.GetModeImg(rel.ModelID));
                 item._deviceState.Text = GetText("DeviceOffline");
@@ -558,6 +580,21 @@ namespace WpfApp
             DispatcherInvoke(UpdateGain);
         }
 
+        /// <summary>Ctrl + the current device family's key (App.config ShortKey, AMPShortKey for amplifiers) opens the device management.</summary>
+        private void HotKeys()
+        {
+            bool isAmp = CSysMess.CurMess != null && (CSysMess.IsNPA || CSysMess.IsAMPDevice);
+            Key key = KeyInterop.KeyFromVirtualKey(HotKeyCode.For(isAmp, ShortKey, AMPShortKey));
+            if (hotKeyBinding == null)
+            {
+                var open = new RoutedCommand();
+                CommandBindings.Add(new CommandBinding(open, (s, e) => btnDeviceManage_Click(s, e)));
+                hotKeyBinding = new KeyBinding(open, key, ModifierKeys.Control);
+                InputBindings.Add(hotKeyBinding);
+            }
+            hotKeyBinding.Key = key;
+        }
+
         /// <summary>The online test reads run while the current device is online.</summary>
         private void OnlinTestModeChanged()
         {
@@ -620,6 +657,9 @@ namespace WpfApp
             // The selection follows the current device, and hotkeys and online-test mode are
             // re-evaluated after the item state refresh.
             SelectedItem= this.GetDevItem(rel?.Guid);
+            NpaHost.Inst.focusList.Clear();
+            if (rel != null)
+                NpaHost.Inst.focusList.Add(rel);
             RefreshDevItemState();
             var _dm = CSysMess.CurMess;
             this.HotKeys();
@@ -766,7 +806,11 @@ namespace WpfApp
             }
             btnFIRDesigner.IsSelected = true;
 
+            println.previousScreen = GetCurFrm()?.Name ?? "";
             frmFIRDesigner = new FrmFIRDesigner();
+            frmFIRDesigner.AfterGeneralFir += frmFIR_In.FrmFIRDesigner_AfterGeneralFir;
+            frmFIRDesigner.AfterGeneralFir += frmFIR_GPA.FrmFIRDesigner_AfterGeneralFir;
+            frmFIRDesigner.AfterGeneralFir += frmFIR_Out.FrmFIRDesigner_AfterGeneralFir;
             this.OpenFrm(sender, frmFIRDesigner);
         }
 
@@ -776,6 +820,7 @@ namespace WpfApp
             {
                 if (key == Form.SelectedItem.GUID)
                 {
+                    println.dataScopeIndex = DataReceive.WorkModes.TryGetValue(key, out byte mode) ? mode : 0;
                     // Messages are raised only while the designer's max grid has non-zero width.
                     // This dereferences frmFIRDesigner, which is created only by the designer
                     // button handler.
@@ -1214,7 +1259,7 @@ namespace WpfApp
         /// <param name="e"></param>
         private void btnChannelManage_Click(object sender, RoutedEventArgs e)
         {
-
+            new FrmChannelLink("IN") { Owner = this }.ShowDialog();
         }
         /// <summary>
         /// 通道复制
@@ -1608,6 +1653,15 @@ namespace WpfApp
             if (e.NewValue == true)
             {
                 this.ClearVU();
+                // The side bar buttons that share this handler open their page.
+                var pages = new Dictionary<object, FrmBase>
+                {
+                    { btnInput, frmInput }, { btnComp_In, frmComp_In }, { btnDelay_In, frmDelay_In },
+                    { btnMatrixMix, frmMatrixMix }, { btnMatrixMix1, frmMatrixMix }, { btnMatrixMix3, frmGPAMatrixMix },
+                    { btnDeq_Out, frmDEQ }, { btnComp_Out, frmComp_Out }, { btnLimit, frmLimit },
+                };
+                if (pages.TryGetValue(sender, out FrmBase frm) && frm != null)
+                    OpenFrm(sender, frm);
             }
         }
 
@@ -3051,7 +3105,6 @@ namespace WpfApp
                         this.totalIn.IsSelected = true;
                         this.totalIn.SelectedChange();
                         this.bn.changeViewAB = true;
-                        this.bn.totalTestTime = this.opt.ABTestingTime.interval;
                     }
                     else
                     {
@@ -3548,10 +3601,9 @@ namespace WpfApp
         {
             // This runs on a timer thread and reads four values for the selected device on each
             // tick, so a selected device must exist while the timer is running.
+            // The recording runtimes and the space left have no function code and nothing shows them:
+            // only the joint test parameters are read.
             this.opt.ReadJointTestParam(this.SelectedItem.GUID);
-            this.opt.ReadDeviceMaxReocrdRuntime(this.SelectedItem.GUID);
-            this.opt.ReadDeviceCurrentRuntime(this.SelectedItem.GUID);
-            this.opt.ReadSpaceLeft(this.SelectedItem.GUID);
         }
 
 

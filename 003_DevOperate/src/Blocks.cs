@@ -21,7 +21,34 @@ namespace DevOperate
     public class ProDspVu { public uint Mask; public float[] Level = new float[16]; }
     public class ProTemperature { public float Temperature; public byte Status; }
     public class ProAMPImpedance { public float RealTimeImpedance; public byte Status; }
-    public class ProJointTestParmaStatusRead { public byte Enable; public byte Status; public float Value; }
+    /// <summary>Online test answer: test state, then the strategy of one channel (Channel 0 left, 1 right, 2 mono);
+    /// the L_/R_/mono_ members give it for the channel it belongs to, strategy null for the others.</summary>
+    public class ProJointTestParmaStatusRead
+    {
+        public byte Enable; public byte Status; public float Value;
+        public byte Channel; public byte Strategy; public byte WaveType; public float Wn; public float BandWidth; public float BandWidth2; public float LowGain; public float HighGain;
+        private byte? StrategyOf(int channel) { return Channel == channel ? Strategy : (byte?)null; }
+        public byte? L_strategy { get { return StrategyOf(0); } }
+        public byte? R_strategy { get { return StrategyOf(1); } }
+        public byte? mono_strategy { get { return StrategyOf(2); } }
+        public float L_wn { get { return Wn; } }
+        public float R_wn { get { return Wn; } }
+        public float mono_Wn { get { return Wn; } }
+        public float L_bandWidth { get { return BandWidth; } }
+        public float R_bandWidth { get { return BandWidth; } }
+        public float mono_bandWidth { get { return BandWidth; } }
+        public float L_bandWidth2 { get { return BandWidth2; } }
+        public float R_bandWidth2 { get { return BandWidth2; } }
+        public float L_lowGain { get { return LowGain; } }
+        public float R_lowGain { get { return LowGain; } }
+        public float mono_lowGain { get { return LowGain; } }
+        public float L_highGain { get { return HighGain; } }
+        public float R_highGain { get { return HighGain; } }
+        public float mono_highGain { get { return HighGain; } }
+        public byte L_waveType { get { return WaveType; } }
+        public byte R_waveType { get { return WaveType; } }
+        public byte mono_waveType { get { return WaveType; } }
+    }
     public class ProCameraStatusRead { public byte Status; public byte Preset; }
     public class ProCameraFunctionSet { public byte Function; public byte Value; }
     public class ProCamTrackCommParamSet { public byte Protocol; public byte Address; public uint Baud; }

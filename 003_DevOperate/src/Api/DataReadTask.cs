@@ -9,6 +9,12 @@ namespace DevOperate
             return DevCmd.Send(guid, CFunIndex.PL_FUN_OPERATION_MODE_GET, 0);
         }
 
+        /// <summary>The online test's state and strategy; answer: DataReceive.ReadJointTestParam.</summary>
+        public bool ReadJointTestParam(string guid)
+        {
+            return DevCmd.Send(guid, CFunIndex.PL_FUN_JOINT_TEST_PARAM_GET, 0);
+        }
+
         /// <summary>Answer: DataReceive.ReadStByActEvents.</summary>
         public bool BindData2StByAct(string guid)
         {
