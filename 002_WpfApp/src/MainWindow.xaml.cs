@@ -92,6 +92,82 @@ namespace WpfApp
         /// <summary>Raised when the texts and colours of every strip must be shown again.</summary>
         public static event Action ForceRefreshUI;
 
+        /// <summary>The current device's model (the strips read their device type and levels from it).</summary>
+        public DevMess curDev
+        {
+            get { return CSysMess.CurMess; }
+        }
+        /// <summary>The comparison of an input strip; nothing opens one yet, so it stays null.</summary>
+        public CompareDialog compareDialog;
+        /// <summary>The button a strip disables while its gain is dragged in blend mode: the center control.</summary>
+        public MenuImgButton butControl
+        {
+            get { return btnCenterControl; }
+        }
+        /// <summary>The device detail panel a FIR read resets.</summary>
+        public static DevDetails DevDetails = new DevDetails();
+        /// <summary>The factory data read from a device; dropped when it is saved.</summary>
+        public static DevMess DevFacMess;
+        private WindowResources _resources;
+        /// <summary>The window's brushes and styles by key.</summary>
+        public WindowResources resources
+        {
+            get { return _resources ?? (_resources = new WindowResources(this)); }
+        }
+
+        /// <summary>
+        /// The comparison of one input strip (CurrentInGainControl): a strip whose switch changes hands the switch's
+        /// state to it with SetGainBytns (index 0 mute, 1 EQ, 2/3 phase, 4 AFC, 5 NG, 7 compressor, 8 limit).
+        /// </summary>
+        public class CompareDialog
+        {
+            public GainControl CurrentInGainControl;
+            /// <summary>The compared strip's switch states, one byte per index.</summary>
+            public readonly byte[] GainBytes = new byte[9];
+
+            public void SetGainBytns(GainControl gc, int index, byte value)
+            {
+                if (gc == CurrentInGainControl)
+                    GainBytes[index] = value;
+            }
+        }
+
+        public class WindowResources
+        {
+            private readonly FrameworkElement owner;
+            public WindowResources(FrameworkElement owner) { this.owner = owner; }
+            public T GetResource<T>(string key) where T : class
+            {
+                return owner.TryFindResource(key) as T;
+            }
+        }
+
+        /// <summary>The gain strips of one kind ("In" or "Out"), channel order.</summary>
+        public List<GainControl> GetControlsByType(string type)
+        {
+            return _gainControlList.Where(g => _gainControlMap.First(kv => kv.Value == g).Key.StartsWith(type.ToUpper())).ToList();
+        }
+
+        /// <summary>A strip was picked in multi-selection mode: the all-select button is shown.</summary>
+        public void EnableMultiSelectionMode(EventArgs e)
+        {
+            btnAllSelect.Visibility = Visibility.Visible;
+        }
+
+        /// <summary>A click on the all-select button selects every input strip, or none when all are; a call
+        /// without sender (a strip changed) only shows whether all are selected.</summary>
+        public void butLinkage_AllSelect_Click(object sender, RoutedEventArgs e)
+        {
+            var ins = GetControlsByType("In");
+            if (sender != null)
+            {
+                bool all = !ins.All(g => g.IsSelected);
+                foreach (var g in ins)
+                    g.IsSelected = all;
+            }
+            btnAllSelect.IsChecked = ins.All(g => g.IsSelected);
+        }
+
         /// <summary>The element that had focus before the first message box; focus goes back to it.</summary>
         public IInputElement CurrentlyFocusObj;
         /// <summary>What the message boxes read at load: "cai" (a menu is open), "ge", "second" (a second
