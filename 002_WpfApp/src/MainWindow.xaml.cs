@@ -118,10 +118,13 @@ namespace WpfApp
         /// <summary>
         /// The comparison of one input strip (CurrentInGainControl): a strip whose switch changes hands the switch's
         /// state to it with SetGainBytns (index 0 mute, 1 EQ, 2/3 phase, 4 AFC, 5 NG, 7 compressor, 8 limit).
+        /// Nothing opens a comparison yet, so MainWindow.compareDialog stays null.
         /// </summary>
         public class CompareDialog
         {
             public GainControl CurrentInGainControl;
+            /// <summary>The title editors of the compared strips, by channel.</summary>
+            public readonly Dictionary<string, NumberTextBox> TitleEditMap = new Dictionary<string, NumberTextBox>();
             /// <summary>The compared strip's switch states, one byte per index.</summary>
             public readonly byte[] GainBytes = new byte[9];
 
