@@ -212,10 +212,10 @@ namespace WpfApp
             msg.Focus();
         }
 
-        /// <summary>The text colour of the current theme (resource "TextBlockForeground"), else the block's own.</summary>
+        /// <summary>The dialogs' text colour (the main window's resource "TextBlockForeground"), else the block's own.</summary>
         public static System.Windows.Media.Brush GetTextBlockForeground(TextBlock tb)
         {
-            return Application.Current.TryFindResource("TextBlockForeground") as System.Windows.Media.Brush ?? tb.Foreground;
+            return Form?.TryFindResource("TextBlockForeground") as System.Windows.Media.Brush ?? tb.Foreground;
         }
 
 
