@@ -39,6 +39,9 @@ namespace WpfApp
         /// <summary>Several channels may be picked at once (the product's ChannelMultiSelect).</summary>
         public static bool MultipleSelect { get { return AppCfg.CurrentAppConfig != null && AppCfg.CurrentAppConfig.ChannelMultiSelect; } }
 
+        /// <summary>The consumer edition (App.config Consumption = 1): the lock dialog shows no password box.</summary>
+        public static bool IsConsumption { get { return System.Configuration.ConfigurationManager.AppSettings["Consumption"] == "1"; } }
+
         /// <summary>Debug log of the program (Log writes to it too).</summary>
         public static System.IO.TextWriter LogApp = new DebugWriter();
 
