@@ -19,6 +19,7 @@ using System.ComponentModel;
 using WpfApp.Form;
 using System.Windows.Media.Animation;
 using WpfApp.Operation;
+using WpfApp.Homepage.NPA;
 using System.Windows.Threading;
 using System.Windows.Controls.Primitives;
 using DevOperate;
@@ -79,6 +80,144 @@ namespace WpfApp
         public WpfApp.Homepage.Homepage homepage;
         /// <summary>The delay dialog a gain strip opens (GainControl creates it).</summary>
         public DelayDialog delayDialog;
+        /// <summary>The delay dialog of a virtual device's strip (GainControl creates it).</summary>
+        public DelayDialog_Virtual delayDialog_Virtual;
+        /// <summary>Strip selection state GainControl keeps while strips are picked one by one or all together.</summary>
+        public bool isSingleSelectionMode;
+        public bool isSelectAll;
+        public bool isBlend;
+        public bool _isglobalcompare;
+        /// <summary>Number of network ports the strips' call log counts (multicast and dante rows).</summary>
+        public static int ethernetCount = 1;
+        /// <summary>Raised when the texts and colours of every strip must be shown again.</summary>
+        public static event Action ForceRefreshUI;
+
+        /// <summary>The current device's model (the strips read their device type and levels from it).</summary>
+        public DevMess curDev
+        {
+            get { return CSysMess.CurMess; }
+        }
+        /// <summary>The comparison of an input strip; nothing opens one yet, so it stays null.</summary>
+        public CompareDialog compareDialog;
+        /// <summary>The button a strip disables while its gain is dragged in blend mode: the center control.</summary>
+        public MenuImgButton butControl
+        {
+            get { return btnCenterControl; }
+        }
+        /// <summary>The device detail panel a FIR read resets.</summary>
+        public static DevDetails DevDetails = new DevDetails();
+        /// <summary>The factory data read from a device; dropped when it is saved.</summary>
+        public static DevMess DevFacMess;
+        private WindowResources _resources;
+        /// <summary>The window's brushes and styles by key.</summary>
+        public WindowResources resources
+        {
+            get { return _resources ?? (_resources = new WindowResources(this)); }
+        }
+
+        /// <summary>
+        /// The comparison of one input strip (CurrentInGainControl): a strip whose switch changes hands the switch's
+        /// state to it with SetGainBytns (index 0 mute, 1 EQ, 2/3 phase, 4 AFC, 5 NG, 7 compressor, 8 limit).
+        /// Nothing opens a comparison yet, so MainWindow.compareDialog stays null.
+        /// </summary>
+        public class CompareDialog
+        {
+            public GainControl CurrentInGainControl;
+            /// <summary>The title editors of the compared strips, by channel.</summary>
+            public readonly Dictionary<string, NumberTextBox> TitleEditMap = new Dictionary<string, NumberTextBox>();
+            /// <summary>The compared strip's switch states, one byte per index.</summary>
+            public readonly byte[] GainBytes = new byte[9];
+
+            public void SetGainBytns(GainControl gc, int index, byte value)
+            {
+                if (gc == CurrentInGainControl)
+                    GainBytes[index] = value;
+            }
+        }
+
+        public class WindowResources
+        {
+            private readonly FrameworkElement owner;
+            public WindowResources(FrameworkElement owner) { this.owner = owner; }
+            public T GetResource<T>(string key) where T : class
+            {
+                return owner.TryFindResource(key) as T;
+            }
+        }
+
+        /// <summary>The gain strips of one kind ("In" or "Out"), channel order.</summary>
+        public List<GainControl> GetControlsByType(string type)
+        {
+            return _gainControlList.Where(g => _gainControlMap.First(kv => kv.Value == g).Key.StartsWith(type.ToUpper())).ToList();
+        }
+
+        /// <summary>A strip was picked in multi-selection mode: the all-select button is shown.</summary>
+        public void EnableMultiSelectionMode(EventArgs e)
+        {
+            btnAllSelect.Visibility = Visibility.Visible;
+        }
+
+        /// <summary>A click on the all-select button selects every input strip, or none when all are; a call
+        /// without sender (a strip changed) only shows whether all are selected.</summary>
+        public void butLinkage_AllSelect_Click(object sender, RoutedEventArgs e)
+        {
+            var ins = GetControlsByType("In");
+            if (sender != null)
+            {
+                bool all = !ins.All(g => g.IsSelected);
+                foreach (var g in ins)
+                    g.IsSelected = all;
+            }
+            btnAllSelect.IsChecked = ins.All(g => g.IsSelected);
+        }
+
+        /// <summary>The element that had focus before the first message box; focus goes back to it.</summary>
+        public IInputElement CurrentlyFocusObj;
+        /// <summary>What the message boxes read at load: "cai" (a menu is open), "ge", "second" (a second
+        /// confirmation is pending); each "True" or "False".</summary>
+        public static Dictionary<string, string> DiskData = new Dictionary<string, string> { { "cai", "False" }, { "ge", "False" }, { "second", "False" } };
+
+        /// <summary>Titles of the sub forms (FrmWinBase windows other than message boxes) that are shown, oldest first.</summary>
+        public static List<string> SubFormlist
+        {
+            get
+            {
+                return Application.Current.Windows.OfType<FrmWinBase>().Where(w => w.IsVisible && !(w is FrmMessageBox)).Select(w => w.Title).ToList();
+            }
+        }
+
+        /// <summary>True while a sub form is shown.</summary>
+        public static bool IsSubFormShow
+        {
+            get { return SubFormlist.Count > 0; }
+        }
+
+        /// <summary>The first open window with this title, or null.</summary>
+        public static Window GetWindowByTitle(string title)
+        {
+            return Application.Current.Windows.OfType<Window>().FirstOrDefault(w => w.Title == title);
+        }
+
+        /// <summary>The element that has the keyboard focus.</summary>
+        public static IInputElement GetFocousWindow()
+        {
+            return Keyboard.FocusedElement;
+        }
+
+        /// <summary>A non-modal message box comes to the front above its owner.</summary>
+        public static void NotifyMsg(Window msg)
+        {
+            msg.Topmost = true;
+            msg.Topmost = false;
+            msg.Focus();
+        }
+
+        /// <summary>The dialogs' text colour (the main window's resource "TextBlockForeground"), else the block's own.</summary>
+        public static System.Windows.Media.Brush GetTextBlockForeground(TextBlock tb)
+        {
+            return Form?.TryFindResource("TextBlockForeground") as System.Windows.Media.Brush ?? tb.Foreground;
+        }
+
 
         /// <summary>
         /// 记录所有调节框
@@ -165,6 +304,10 @@ namespace WpfApp
         private System.Timers.Timer VUTm;
         private System.Timers.Timer ReadTm;
         private System.Timers.Timer OnlineTestTm;
+        /// <summary>The online test's device reads.</summary>
+        private readonly DataReadTask opt = new DataReadTask();
+        /// <summary>Ctrl + this key opens the device management (set by HotKeys for the current device).</summary>
+        private KeyBinding hotKeyBinding;
         public bool showDSP;
         private static DispatcherTimer GetHostIPTimer = new DispatcherTimer();
         private ConcurrentDictionary<string, DeviceItem> _deviceMap;
@@ -260,6 +403,22 @@ namespace WpfApp
             frmDelay_Out.ChannelType = "C16";
             homepage = new WpfApp.Homepage.Homepage();
             grdHomepage.Children.Add(homepage);
+            // A GPA block's FIR opens the GPA FIR page on that channel.
+            WpfApp.Homepage.ViewModel.GetInstance().Locator.FIR.Opened += (chan, show) => DispatcherInvoke(() =>
+            {
+                if (!show)
+                    return;
+                frmFIR_GPA.Channel = chan;
+                btnFIR_GPA.IsSelected = true;
+            });
+            ccRegulatorTabs.Content = frmInput.contentRegulator.Tabs;
+            // The amplifier pages reach the main window's selection through NpaHost.
+            NpaHost.Inst.FocusUpdated += (s, refresh) => DispatcherInvoke(() =>
+            {
+                RefreshDevItemState();
+                if (refresh)
+                    RefreshData();
+            });
 
             scrollTimer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(10) };
             scrollTimer.Tick += ScrollTimer_Tick;
@@ -349,6 +508,7 @@ namespace WpfApp
                     CSysMess.CurDevRel = rel;
                 };
                 _deviceMap[rel.Guid] = item;
+                NpaHost.Inst.rlRelatedList.Add(rel);
                 stpDevices.Children.Add(item);
                 item.SetImageFh(CSysMess.GetModeImg(rel.ModelID));
                 item._deviceState.Text = GetText("DeviceOffline");
@@ -499,6 +659,21 @@ namespace WpfApp
             DispatcherInvoke(UpdateGain);
         }
 
+        /// <summary>Ctrl + the current device family's key (App.config ShortKey, AMPShortKey for amplifiers) opens the device management.</summary>
+        private void HotKeys()
+        {
+            bool isAmp = CSysMess.CurMess != null && (CSysMess.IsNPA || CSysMess.IsAMPDevice);
+            Key key = KeyInterop.KeyFromVirtualKey(HotKeyCode.For(isAmp, ShortKey, AMPShortKey));
+            if (hotKeyBinding == null)
+            {
+                var open = new RoutedCommand();
+                CommandBindings.Add(new CommandBinding(open, (s, e) => btnDeviceManage_Click(s, e)));
+                hotKeyBinding = new KeyBinding(open, key, ModifierKeys.Control);
+                InputBindings.Add(hotKeyBinding);
+            }
+            hotKeyBinding.Key = key;
+        }
+
         /// <summary>The online test reads run while the current device is online.</summary>
         private void OnlinTestModeChanged()
         {
@@ -544,6 +719,7 @@ namespace WpfApp
             else if (item.SignImage1 != null)
             {
                 AppThemes.CurrentTheme = AppThemes.AppThemeMap.Values.FirstOrDefault(t => t.PathList.ContainsValue(item.SignImage1)) ?? AppThemes.CurrentTheme;
+                ForceRefreshUI?.Invoke();
             }
             else
             {
@@ -560,6 +736,9 @@ namespace WpfApp
             // The selection follows the current device, and hotkeys and online-test mode are
             // re-evaluated after the item state refresh.
             SelectedItem= this.GetDevItem(rel?.Guid);
+            NpaHost.Inst.focusList.Clear();
+            if (rel != null)
+                NpaHost.Inst.focusList.Add(rel);
             RefreshDevItemState();
             var _dm = CSysMess.CurMess;
             this.HotKeys();
@@ -706,7 +885,11 @@ namespace WpfApp
             }
             btnFIRDesigner.IsSelected = true;
 
+            println.previousScreen = GetCurFrm()?.Name ?? "";
             frmFIRDesigner = new FrmFIRDesigner();
+            frmFIRDesigner.AfterGeneralFir += frmFIR_In.FrmFIRDesigner_AfterGeneralFir;
+            frmFIRDesigner.AfterGeneralFir += frmFIR_GPA.FrmFIRDesigner_AfterGeneralFir;
+            frmFIRDesigner.AfterGeneralFir += frmFIR_Out.FrmFIRDesigner_AfterGeneralFir;
             this.OpenFrm(sender, frmFIRDesigner);
         }
 
@@ -716,6 +899,7 @@ namespace WpfApp
             {
                 if (key == Form.SelectedItem.GUID)
                 {
+                    println.dataScopeIndex = DataReceive.WorkModes.TryGetValue(key, out byte mode) ? mode : 0;
                     // Messages are raised only while the designer's max grid has non-zero width.
                     // This dereferences frmFIRDesigner, which is created only by the designer
                     // button handler.
@@ -1154,7 +1338,7 @@ namespace WpfApp
         /// <param name="e"></param>
         private void btnChannelManage_Click(object sender, RoutedEventArgs e)
         {
-
+            new FrmChannelLink("IN") { Owner = this }.ShowDialog();
         }
         /// <summary>
         /// 通道复制
@@ -1548,6 +1732,15 @@ namespace WpfApp
             if (e.NewValue == true)
             {
                 this.ClearVU();
+                // The side bar buttons that share this handler open their page.
+                var pages = new Dictionary<object, FrmBase>
+                {
+                    { btnInput, frmInput }, { btnComp_In, frmComp_In }, { btnDelay_In, frmDelay_In },
+                    { btnMatrixMix, frmMatrixMix }, { btnMatrixMix1, frmMatrixMix }, { btnMatrixMix3, frmGPAMatrixMix },
+                    { btnDeq_Out, frmDEQ }, { btnComp_Out, frmComp_Out }, { btnLimit, frmLimit },
+                };
+                if (pages.TryGetValue(sender, out FrmBase frm) && frm != null)
+                    OpenFrm(sender, frm);
             }
         }
 
@@ -2991,7 +3184,6 @@ namespace WpfApp
                         this.totalIn.IsSelected = true;
                         this.totalIn.SelectedChange();
                         this.bn.changeViewAB = true;
-                        this.bn.totalTestTime = this.opt.ABTestingTime.interval;
                     }
                     else
                     {
@@ -3488,10 +3680,9 @@ namespace WpfApp
         {
             // This runs on a timer thread and reads four values for the selected device on each
             // tick, so a selected device must exist while the timer is running.
+            // The recording runtimes and the space left have no function code and nothing shows them:
+            // only the joint test parameters are read.
             this.opt.ReadJointTestParam(this.SelectedItem.GUID);
-            this.opt.ReadDeviceMaxReocrdRuntime(this.SelectedItem.GUID);
-            this.opt.ReadDeviceCurrentRuntime(this.SelectedItem.GUID);
-            this.opt.ReadSpaceLeft(this.SelectedItem.GUID);
         }
 
 
