@@ -1229,9 +1229,9 @@ namespace WpfApp
                 gain.VU_Range = 12;
                 gain.VU = 12;
             }
-            totalIn.slider.ClearVUData();
-            totalOut.slider.ClearVUData();
-            alTotal.slider.ClearVUData();
+            totalIn.ClearVU();
+            totalOut.ClearVU();
+            alTotal.ClearVU();
         }
 
         private void Window_PreviewMouseUp(object sender, MouseButtonEventArgs e)

@@ -12,6 +12,8 @@ namespace DevOperate
     {
         public List<DevPreset> One = new List<DevPreset>();
         public Dictionary<string, byte[]> Two = new Dictionary<string, byte[]>();
+        /// <summary>The device's passwords as the factory file holds them (FrmDeviceLockUnLock): the lock's and the administrator's.</summary>
+        public List<FactoryPlay> playD5001 = new List<FactoryPlay>();
 
         public DevFactory() { }
 
@@ -19,6 +21,17 @@ namespace DevOperate
         {
             JsonConvert.PopulateObject(File.ReadAllText(path), this);
         }
+    }
+
+    public class FactoryPlay
+    {
+        public List<FactoryPassword> parameters = new List<FactoryPassword>();
+    }
+
+    public class FactoryPassword
+    {
+        public string password;
+        public string unLockpassword;
     }
 
     /// <summary>One block of a channel in a device file: channel, module, module index and the block's bytes.</summary>

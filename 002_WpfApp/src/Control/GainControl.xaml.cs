@@ -336,6 +336,19 @@ namespace WpfApp.Control
         /// Resets the level and clears the bitmap when one exists. Before the first draw only VU
         /// changes.
         /// </summary>
+        /// <summary>The meter's range, which MainWindow resets with the level.</summary>
+        public double VU_Range { get; set; }
+
+        /// <summary>The strip's fader.</summary>
+        public NewSlider slider => sliderGain;
+
+        /// <summary>A strip marked IsSelected becomes the selected channel of its type (In / Out), as a click makes it.</summary>
+        public void SelectedChange()
+        {
+            if (IsSelected && Channel != null)
+                SetSelectedGainControl(ChannelType, this);
+        }
+
         public void ClearVU()
         {
             VU = 0;

@@ -199,6 +199,7 @@ namespace WpfApp.Operation
         {
             _savePath = "";  //导入设备时，不带实际文件名
             _fac = fac;
+            if (dm?.GUID != null && fac != null) Para.DevFac[dm.GUID] = fac;
             _isRead = true;
             dm._isSyning = true;
             if (fac != null)

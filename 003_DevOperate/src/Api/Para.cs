@@ -9,6 +9,15 @@ namespace DevOperate
         public static DevRelatedInfo rel { get { return CSysMess.CurDevRel; } }
         public static List<DevLinkGroup> devLst = new List<DevLinkGroup>();
         public static DataReceive DataReceive { get { return DataReceive.Inst; } }
+        /// <summary>The factory file last loaded into each device, by GUID (DevDataOpr.LoadFile).</summary>
+        public static Dictionary<string, DevFactory> DevFac = new Dictionary<string, DevFactory>();
+
+        /// <summary>The factory file loaded into the current device; null when none was.</summary>
+        public static DevFactory GetCurDevFac()
+        {
+            string guid = CSysMess.CurMess?.GUID;
+            return guid != null && DevFac.TryGetValue(guid, out DevFactory fac) ? fac : null;
+        }
 
         /// <summary>Locks the current device with a password (answer: DataReceive.DeviceLockSetAckEvents).</summary>
         public static bool DeviceLock(string password)
