@@ -129,7 +129,7 @@ namespace WpfApp.Form.SubForm
         {
         }
 
-        public override void SetLanguage()
+        public void SetLanguage()
         {
         }
 
