@@ -67,6 +67,8 @@ namespace WpfApp.Form.SubForm
         // 保存
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
+            // No function code carries IP mode, IP, mask, gateway or MAC, so nothing can be saved to the device.
+            WPFMessageBox.ShowError("The device takes no network settings from this program; nothing was saved.");
         }
         #endregion
 
@@ -74,6 +76,7 @@ namespace WpfApp.Form.SubForm
         // 取消
         private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
+            Close();
         }
         #endregion
 
@@ -87,6 +90,9 @@ namespace WpfApp.Form.SubForm
         #region 读取各参数
         private void LoadDevInfo(NetDev netDev)
         {
+            // Only what the device reports of itself: its name, address and TCP port.
+            Title = netDev.device_name + " " + (netDev.IpAddress ?? netDev.IP) + ":" + netDev.Port;
+            tbxIP.Text = netDev.IpAddress ?? netDev.IP;
         }
         #endregion
 
@@ -160,7 +166,7 @@ namespace WpfApp.Form.SubForm
             catch (Exception ex)
             {
                 // 写入日志
-                Logger.AddLog(this.GetType().FullName, System.Reflection.MethodInfo.GetCurrentMethod().Name, ex);
+                NetMonitor.AddString(this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name + ": " + ex.Message, NetMonitor.LogLevel.Default);
             }
             finally
             {
