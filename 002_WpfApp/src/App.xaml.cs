@@ -36,6 +36,9 @@ namespace WpfApp
         /// <summary>The program's texts (the same lookup as MainWindow.GetText).</summary>
         public static Language CommonLanguage { get { return Language.Instance(); } }
 
+        /// <summary>The virtual devices' test-signal state (the same as DataOperate.MacManage).</summary>
+        public static MacInfo macInfo { get { return DataOperate.MacManage; } }
+
         /// <summary>Several channels may be picked at once (the product's ChannelMultiSelect).</summary>
         public static bool MultipleSelect { get { return AppCfg.CurrentAppConfig != null && AppCfg.CurrentAppConfig.ChannelMultiSelect; } }
 

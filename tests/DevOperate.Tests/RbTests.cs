@@ -30,5 +30,24 @@ namespace DevOperate.Tests
             Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
             Assert.True(DevRelatedInfo.GetIsOpened(rel));
         }
+
+        [Fact]
+        public void BindVirtualDeviceBindsOnlyActiveChannels()
+        {
+            var on = new DevChannel { id = 3, isActive = true, bindChs = { new DevBind { id = 2, name = "Pink" } } };
+            var off = new DevChannel { id = 4, bindChs = { new DevBind { id = 1, name = "Sine" } } };
+            Para.devLst.Add(new VirtualDevice { mac = "00-11", chans = { on, off } });
+            try
+            {
+                DataOperate.MacManage.BindVirtualDevice();
+                var sig = DataOperate.MacManage.macLstSignal["00-11"];
+                Assert.Equal("Pink", sig["3:I02"].ChannelName);
+                Assert.False(sig.ContainsKey("4:I01"));
+                on.isActive = false;
+                DataOperate.MacManage.BindVirtualDevice();
+                Assert.False(sig.ContainsKey("3:I02"));
+            }
+            finally { Para.devLst.Clear(); }
+        }
     }
 }

@@ -7,7 +7,7 @@ namespace DevOperate
     public static class Para
     {
         public static DevRelatedInfo rel { get { return CSysMess.CurDevRel; } }
-        public static List<DevLinkGroup> devLst = new List<DevLinkGroup>();
+        public static List<VirtualDevice> devLst = new List<VirtualDevice>();
         public static DataReceive DataReceive { get { return DataReceive.Inst; } }
         /// <summary>The factory file last loaded into each device, by GUID (DevDataOpr.LoadFile).</summary>
         public static Dictionary<string, DevFactory> DevFac = new Dictionary<string, DevFactory>();

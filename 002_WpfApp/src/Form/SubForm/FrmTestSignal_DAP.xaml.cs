@@ -52,6 +52,8 @@ namespace WpfApp.Form.SubForm
             InitializeComponent();
 
             this.Loaded += FrmTestSignal_Loaded;
+            updateTimer.Elapsed += UpdateTimer_Elapsed;
+            this.Closed += (s, e) => updateTimer.Stop();
         }
 
         private void FrmTestSignal_Loaded(object sender, RoutedEventArgs e)
@@ -61,6 +63,9 @@ namespace WpfApp.Form.SubForm
             btnWhite.Content = App.CommonLanguage.GetMessage("main_Sign_Button1");
             btnPink.Content = App.CommonLanguage.GetMessage("main_Sign_Button2");
             btnSine.Content = App.CommonLanguage.GetMessage("main_Sign_Button3");
+            BindData();
+            ResetButton();
+            updateTimer.Start();
         }
 
 

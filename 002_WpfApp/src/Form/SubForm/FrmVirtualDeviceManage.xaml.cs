@@ -28,7 +28,7 @@ namespace WpfApp.Form.SubForm
             List<UIElement> ctrLst = new List<UIElement>();
             for (int i = 0; i < DevOperate.Para.devLst.Count; ++i)
             {
-                DevLinkGroup dev = DevOperate.Para.devLst[i];
+                VirtualDevice dev = DevOperate.Para.devLst[i];
                 foreach (DevChannel chan in dev.chans)
                 {
                     ck = new CheckBox();
