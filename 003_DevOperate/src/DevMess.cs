@@ -44,6 +44,8 @@ namespace DevOperate
         }
         /// <summary>The work mode the matrix page last sent to the device (ProtocolNode.Set_WorkMode_Single).</summary>
         public ProWorkMode WorkMode;
+        /// <summary>The route lock as "routes,input,output" (ProtocolNode.RouteLock_Bit); empty while no read of it exists.</summary>
+        public string RouteLock = "";
         /// <summary>Inputs and outputs of the matrix: the product's GAIN rows of inputs and of outputs.</summary>
         public int? MatrixIn { get { return GainRows("IN"); } }
         public int? MatrixOut { get { return GainRows("OUT"); } }

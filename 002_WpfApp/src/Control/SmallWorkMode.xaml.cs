@@ -46,6 +46,8 @@ namespace WpfApp.Control
         private ComboBoxItem _cbiMode2;
         private ComboBoxItem _cbiMode3;
         private Border _bdr_Routelock;
+        private LineLabels msvMixInMatrix;
+        private LineLabels msvMixOutMatrix;
         /// <summary>
         /// Rows of route buttons for the current layout. SetRouteLayout rebuilds this list, so it
         /// must run before any loop over it.
@@ -69,6 +71,51 @@ namespace WpfApp.Control
         private void CSysMess_CurLanguageChanged()
         {
             this.SetLanguage();
+        }
+
+        /// <summary>The mode names of the combo box items, in the order of ProWorkMode.</summary>
+        public void SetLanguage()
+        {
+            if (_cbiMode0 == null)
+                return;
+            _cbiMode0.Content = LoginWindow.language.GetItemString("SepMode");
+            _cbiMode1.Content = LoginWindow.language.GetItemString("ThcvMode");
+            _cbiMode2.Content = LoginWindow.language.GetItemString("Vga4kMode");
+            _cbiMode3.Content = LoginWindow.language.GetItemString("OtherMode");
+        }
+
+        /// <summary>Takes the named parts of the template (Themes/Generic.xaml).</summary>
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            _comMode = GetTemplateChild("comMode") as MyComboBox;
+            _btnOut0 = GetTemplateChild("btnOut0") as SelectableButton;
+            _btnOut1 = GetTemplateChild("btnOut1") as SelectableButton;
+            _btnA1 = GetTemplateChild("btnA1") as SelectableButton;
+            _btnA2 = GetTemplateChild("btnA2") as SelectableButton;
+            _btnB1 = GetTemplateChild("btnB1") as SelectableButton;
+            _btnB2 = GetTemplateChild("btnB2") as SelectableButton;
+            _btnC1 = GetTemplateChild("btnC1") as SelectableButton;
+            _btnC2 = GetTemplateChild("btnC2") as SelectableButton;
+            _btnD1 = GetTemplateChild("btnD1") as SelectableButton;
+            _btnD2 = GetTemplateChild("btnD2") as SelectableButton;
+            _txtSign0 = GetTemplateChild("txtSign0") as TextBlock;
+            _txtSign1 = GetTemplateChild("txtSign1") as TextBlock;
+            _grdRoute0 = GetTemplateChild("grdRoute0") as Grid;
+            _grdRoute1 = GetTemplateChild("grdRoute1") as Grid;
+            _colIn0 = GetTemplateChild("colIn0") as ColumnDefinition;
+            _colIn1 = GetTemplateChild("colIn1") as ColumnDefinition;
+            _colIn2 = GetTemplateChild("colIn2") as ColumnDefinition;
+            _colIn3 = GetTemplateChild("colIn3") as ColumnDefinition;
+            _cbiMode0 = GetTemplateChild("cbiMode0") as ComboBoxItem;
+            _cbiMode1 = GetTemplateChild("cbiMode1") as ComboBoxItem;
+            _cbiMode2 = GetTemplateChild("cbiMode2") as ComboBoxItem;
+            _cbiMode3 = GetTemplateChild("cbiMode3") as ComboBoxItem;
+            _bdr_Routelock = GetTemplateChild("bdr_Routelock") as Border;
+            msvMixInMatrix = GetTemplateChild("msvMixInMatrix") as LineLabels;
+            msvMixOutMatrix = GetTemplateChild("msvMixOutMatrix") as LineLabels;
+            _comMode.SelectionChanged += comMode_SelectionChanged;
+            SetLanguage();
         }
         #region Control
 

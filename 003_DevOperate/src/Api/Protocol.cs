@@ -84,5 +84,20 @@ namespace DevOperate
         {
             return new DataFrame(CFunIndex.PL_FUN_OPERATION_MODE_SET, 0, new ProAMPOutMode { Mode = (byte)mode });
         }
+
+        /// <summary>
+        /// Splits a route lock "routes,input,output": the route digit of each input, the locked input
+        /// and the locked output (1-based). Anything else gives three empty strings (no lock).
+        /// </summary>
+        public static string RouteLock_Bit(string routeLock, out string innum, out string outnum)
+        {
+            innum = outnum = "";
+            string[] parts = (routeLock ?? "").Split(',');
+            if (parts.Length != 3)
+                return "";
+            innum = parts[1];
+            outnum = parts[2];
+            return parts[0];
+        }
     }
 }
