@@ -234,6 +234,21 @@ namespace WpfApp.Control
             set { SetValue(IsRouteLockProperty, value); }
         }
         public static readonly DependencyProperty IsRouteLockProperty;
+        /// <summary>
+        /// The mode shown (the combo box index, -1 for none). The amplifier settings page clears
+        /// IsCheck before setting it, so a mode it shows is not sent back to the device.
+        /// </summary>
+        public int Mode
+        {
+            get { return _comMode == null ? -1 : _comMode.SelectedIndex; }
+            set { if (_comMode != null) _comMode.SelectedIndex = value; }
+        }
+        /// <summary>Whether a change of the mode is sent to the device (the opposite of disableWorkMode).</summary>
+        public bool IsCheck
+        {
+            get { return !disableWorkMode; }
+            set { disableWorkMode = !value; }
+        }
         private static void IsRouteLockyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
         }
