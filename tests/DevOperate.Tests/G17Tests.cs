@@ -64,9 +64,9 @@ namespace DevOperate.Tests
             DevRelatedInfo rel = Register(29, name: "NPA");
             ushort md = CSysMess.ModuleDt[29].First(r => r.module == "GAIN" && r.channel == "IN2").mdindex;
             Assert.True(rel.dataCtrl.WriteCmd(0, "set ChaDgvIn02 -6.5\r\n"));
-            Assert.True(rel.dataCtrl.SetMute(1, "Ch2", 0));
-            Assert.True(rel.dataCtrl.SetPhase(1, "Ch2", 0));
-            Assert.False(rel.dataCtrl.SetMute(1, "Ch9", 0));
+            Assert.True(rel.dataCtrl.SetMute(1, "1", 0));
+            Assert.True(rel.dataCtrl.SetPhase(1, "1", 0));
+            Assert.False(rel.dataCtrl.SetMute(1, "8", 0));
 
             // Clear the model's block, then read the device's block back into it.
             ProGain gain = (ProGain)rel.Mess.Blocks[md];

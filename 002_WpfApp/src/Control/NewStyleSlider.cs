@@ -5,5 +5,14 @@ namespace WpfApp.Control
     /// </summary>
     public class NewStyleSlider : NewSlider
     {
+        /// <summary>The fader's look (the amplifier input page's master gain).</summary>
+        public NewStyleSlider ChangeImage2 { get { return this; } }
+
+        /// <summary>The muted look: the fader is dimmed.</summary>
+        public bool IsShowNew
+        {
+            get { return Opacity < 1; }
+            set { Opacity = value ? 0.5 : 1; }
+        }
     }
 }

@@ -81,8 +81,8 @@ namespace DevOperate
         public float Val;
     }
 
-    /// <summary>The amplifier input page's commands to one device (its key): text commands and the input channels' gain block ("Ch1" = IN1).</summary>
-    public class DataCtrl
+    /// <summary>The amplifier input page's commands to one device (its key): text commands and the input channels' gain block ("0" = IN1).</summary>
+    public partial class DataCtrl
     {
         public string Key;
 
@@ -93,12 +93,12 @@ namespace DevOperate
 
         public bool SetMute(uint mute, string chan, uint subnet)
         {
-            return DevCmd.SetValue(CSysMess.GetMessForGUID(Key), "GAIN", chan.ToUpper(), "Mute", mute);
+            return DevCmd.SetValue(CSysMess.GetMessForGUID(Key), "GAIN", "IN" + (int.Parse(chan) + 1), "Mute", mute);
         }
 
         public bool SetPhase(uint phase, string chan, uint subnet)
         {
-            return DevCmd.SetValue(CSysMess.GetMessForGUID(Key), "GAIN", chan.ToUpper(), "Phase", phase);
+            return DevCmd.SetValue(CSysMess.GetMessForGUID(Key), "GAIN", "IN" + (int.Parse(chan) + 1), "Phase", phase);
         }
 
         /// <summary>The sensitivity level code ("L", "M", "H" ...) of input chan + 1 ("0" is IN1).</summary>

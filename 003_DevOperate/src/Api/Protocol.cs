@@ -55,7 +55,7 @@ namespace DevOperate
         }
     }
 
-    public static class FirmwareUpdate
+    public static partial class FirmwareUpdate
     {
         /// <summary>A structure read from an answer's bytes after its header.</summary>
         public interface IFixStructure { void Load(byte[] data, int size); }

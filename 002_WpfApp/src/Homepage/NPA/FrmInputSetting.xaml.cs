@@ -12,6 +12,7 @@ using System.Windows.Media;
 using System.Threading;
 using WpfApp.Operation;
 using WpfApp.Homepage.NPA;
+using _langMan = WpfApp.SR;
 namespace WpfApp.Homepage.NPA
 {
     /// <summary>
@@ -35,6 +36,32 @@ namespace WpfApp.Homepage.NPA
         private double min;
         private double max;
         private string overloadThrdStr;
+        // The parameter kind of the page's gains.
+        private string dgObj = "In";
+
+        /// <summary>The page's layout as the loaded handler reads it: the grid's children, its channel columns and object groups ("In" first).</summary>
+        private class PageLayout
+        {
+            public List<FrameworkElement> Children;
+            public int colNum;
+            public List<string> obj0List;
+        }
+
+        private List<PageLayout> elements => new List<PageLayout> { new PageLayout { Children = grdMain.Children.OfType<FrameworkElement>().ToList(), colNum = 6, obj0List = new List<string> { "In" } } };
+        // The clip lights and the borders around each one.
+        private List<System.Windows.Controls.Control> colList => new List<System.Windows.Controls.Control> { ellIn0, ellIn1, ellIn2, ellIn3, ellIn4, ellIn5 };
+        private List<ArrayList> borList => colList.Select(c => new ArrayList(new[] { c.Parent }.OfType<Border>().ToList())).ToList();
+
+        // The clip light of channel "ChN": signal green, overload red, none grey.
+        private void AudioClip(string channel) { ClipLight(channel, Brushes.LimeGreen); }
+        private void OverloadClip(string channel) { ClipLight(channel, Brushes.Red); }
+        private void NoClip(string channel) { ClipLight(channel, Brushes.Gray); }
+
+        private void ClipLight(string channel, Brush brush)
+        {
+            if (FindName("ellIn" + (int.Parse(channel.Substring(2)) - 1)) is Control.StatusLight light)
+                light.Background = brush;
+        }
 
         public void SetLanguage()
         {
