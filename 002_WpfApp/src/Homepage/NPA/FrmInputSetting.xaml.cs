@@ -116,6 +116,9 @@ namespace WpfApp.Homepage.NPA
         public FrmInputSetting()
         {
             InitializeComponent();
+            // The page follows the current device and its model, as the other amplifier pages do.
+            CSysMess.MessCur.CurDeviceChanged += CSysMess_CurDeviceChanged;
+            CSysMess.MessCur.CurDMChanged += CSysMess_CurDMChanged;
             return;
         }
 
