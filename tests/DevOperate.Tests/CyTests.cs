@@ -1,37 +1,16 @@
-using System;
 using System.Collections.Concurrent;
-using System.Threading;
-using DeviceSim;
 using DevOperate;
-using DevOperate.UdpBroadcastLib;
 using Xunit;
 
 namespace DevOperate.Tests
 {
     /// <summary>Device side of the main window's online test: the joint test read, through the core to the stand-in.</summary>
-    public class CyTests : IDisposable
+    public class CyTests : StandInTest
     {
-        private Device dev;
-
-        public CyTests()
-        {
-            CSysMess.LoadProductData();
-        }
-
-        public void Dispose()
-        {
-            TcpOpr.AllTaskClose();
-            ScanNetWorkDev.clearSocket();
-            dev?.Stop();
-        }
-
         [Fact]
         public void JointTestReadGivesTheStrategyOfItsChannelOnly()
         {
-            dev = new Device("DEV-29", 0, 0, 29);
-            var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
-            DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
-            Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
+            DevRelatedInfo rel = Register(29);
             var answers = new BlockingCollection<ProJointTestParmaStatusRead>();
             DataReceive.ReadJointTestParamFunc on = j => answers.Add(j);
             DataReceive.ReadJointTestParam += on;

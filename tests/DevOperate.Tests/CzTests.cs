@@ -1,37 +1,17 @@
 using System;
 using System.Linq;
 using System.Threading;
-using DeviceSim;
 using Xunit;
 
 namespace DevOperate.Tests
 {
     /// <summary>The device list item's device side: the link while a session is open, master gain and mute on the outputs, the locks.</summary>
-    public class CzTests : IDisposable
+    public class CzTests : StandInTest
     {
-        private Device dev;
-
-        public CzTests()
-        {
-            CSysMess.LoadProductData();
-        }
-
-        public void Dispose()
-        {
-            TcpOpr.AllTaskClose();
-            dev?.Stop();
-        }
-
-        private static void WaitFor(Func<bool> done)
-        {
-            for (int i = 0; i < 50 && !done(); i++) Thread.Sleep(100);
-        }
-
         [Fact]
         public void MasterGainAndMuteReachTheOutputsOfTheLinkedDevice()
         {
-            dev = new Device("DEV-29", 0, 0, 29);
-            var rel = DevRelatedInfo.NotFoundSQ.Registration(new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI), DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
+            var rel = Register(29, false);
             Assert.Null(rel.LinkStatus);
             Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
             Assert.NotNull(rel.LinkStatus);
@@ -66,8 +46,7 @@ namespace DevOperate.Tests
         public void ReadAllAnswersThePresetInformationAndEveryBlock()
         {
             // DevDataOpr.BeginRead counts these answers (a block, the preset information, or an error ack) to raise ReadDevFinished
-            dev = new Device("DEV-29", 0, 0, 29);
-            var rel = DevRelatedInfo.NotFoundSQ.Registration(new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI), DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
+            var rel = Register(29, false);
             Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
             ushort out1 = CSysMess.ModuleDt[29].First(r => r.module == "GAIN" && r.channel == "OUT1").mdindex;
             lock (dev.Blocks) dev.Blocks[(out1, 5)] = BitConverter.GetBytes(-4f).Concat(new byte[] { 0, 0 }).ToArray();
