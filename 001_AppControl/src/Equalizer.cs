@@ -1171,6 +1171,31 @@ namespace AppControl
                     _showNum++;
                 }
             }
+            // Each curve's band array (DrawCurve reads _peqList[curve]) gets at least peqCount bands;
+            // new ones start bypassed at 1 kHz, Q 1, as EqualizerList's do.
+            for (int j = 0; j < _curveCount; j++)
+            {
+                Peq[] peqs = _peqList.ContainsKey(j) ? _peqList[j] : new Peq[0];
+                int n = peqs.Length;
+                if (n < peqCount)
+                    Array.Resize(ref peqs, peqCount);
+                for (int k = n; k < peqCount; k++)
+                    peqs[k] = new Peq() { Fc = 1000, Q = 1, Bypass = 1 };
+                _peqList[j] = peqs;
+            }
+            // The shownum points, frequencies evenly spaced on the log scale from 20 Hz to 20 kHz,
+            // gain 0, Q 1, placed on the handle axis; they are the main curve's (0) bands.
+            _eqItems.Clear();
+            for (int i = 0; i < shownum; i++)
+            {
+                EqItem item = new EqItem() { index = i, Gain = 0, Q = 1, Size = _eqItemSize, ActiveItemColor = _activeItemColor,
+                    ItemColor = _itemDiffColor ? colorlist[i % colorlist.Length] : _itemColor };
+                item.Fc = (float)(20 * Math.Pow(1000, shownum > 1 ? i / (shownum - 1.0) : 0));
+                item.Location = new Point((int)(TableLeft + OffsetX * DataSwitch.GetIndexByFc(item.Fc)), (int)(TableTop + (item.Gain - MinGain) / (16f * _steptGain) * TableHeight));
+                item.Invalidate();
+                _eqItems.Add(item);
+            }
+            StoreItems();
             this.Refresh();
 
         }
@@ -1375,6 +1400,9 @@ namespace AppControl
             {
                 this.MoveHlpItem(this.SelectedHlpItem, e);
             }
+            // Without a button held, the point under the cursor becomes the selected one.
+            if (e.Button == MouseButtons.None && this.EqItems.GetObjectAtPoint(e.Location) == null)
+                this.HlpItems.GetObjectAtPoint(e.Location);
             base.OnMouseMove(e);
         }
 
@@ -1513,6 +1541,7 @@ namespace AppControl
 
             //获取频率和增益
             item.Gain = DataSwitch.GetFloat2ByIndexGain1(this.MinGain, this._steptGain, TableTop, TableHeight, item.Y);//调节增益
+            item.Fc = HzAtX(x);
 
 
             // Pair i uses HlpItems[i] as its lower bound and HlpItems[i+1] as its upper bound.
@@ -1535,6 +1564,7 @@ namespace AppControl
                 }
             }
 
+            StoreItems();
             Invalidate();
             // Raised on every mouse move while the left button is held, not only when the drag
             // ends.
@@ -1838,12 +1868,13 @@ namespace AppControl
         /// </summary>
         private void DrawCurve(Graphics g)
         {
+            StoreItems();
             //画Y
-            FilterY(_peqList[0], _showNum, _hLpList[0], _hLpCount + 1, ref _yOutList[0], _pixl, DataSwitch.GetHzByIndex(TableLeft), DataSwitch.GetHzByIndex(TableRight));
+            FilterY(_peqList[0], _showNum, _hLpList[0], _hLpCount + 1, ref _yOutList[0], _pixl, HzAtX(TableLeft), HzAtX(TableLeft + _pixl));
             for (int i = 1; i < _curveCount; i++)
             {
                 float[] t_YOut = new float[_pixl];
-                FilterY(_peqList[i], _showNum, _hLpList[i], _hLpCount + 1, ref t_YOut[0], _pixl, DataSwitch.GetHzByIndex(TableLeft), DataSwitch.GetHzByIndex(TableRight));
+                FilterY(_peqList[i], _showNum, _hLpList[i], _hLpCount + 1, ref t_YOut[0], _pixl, HzAtX(TableLeft), HzAtX(TableLeft + _pixl));
                 for (int j = 0; j < _pixl; j++)
                 {
                     _yOutList[j] += t_YOut[j];
@@ -1851,11 +1882,11 @@ namespace AppControl
             }
 
             //画Phase
-            FilterPhaseY(_peqList[0], _showNum, _hLpList[0], _hLpCount + 1, ref _yPhaseOutList[0], _pixl, DataSwitch.GetHzByIndex(TableLeft), DataSwitch.GetHzByIndex(TableRight));
+            FilterPhaseY(_peqList[0], _showNum, _hLpList[0], _hLpCount + 1, ref _yPhaseOutList[0], _pixl, HzAtX(TableLeft), HzAtX(TableLeft + _pixl));
             for (int i = 1; i < _curveCount; i++)
             {
                 float[] t_yOutPhaseList = new float[_pixl];
-                FilterPhaseY(_peqList[i], _showNum, _hLpList[i], _hLpCount + 1, ref t_yOutPhaseList[0], _pixl, DataSwitch.GetHzByIndex(TableLeft), DataSwitch.GetHzByIndex(TableRight));
+                FilterPhaseY(_peqList[i], _showNum, _hLpList[i], _hLpCount + 1, ref t_yOutPhaseList[0], _pixl, HzAtX(TableLeft), HzAtX(TableLeft + _pixl));
                 for (int j = 0; j < _pixl; j++)
                 {
                     _yPhaseOutList[j] += t_yOutPhaseList[j];
@@ -1882,6 +1913,47 @@ namespace AppControl
             else
                 g.DrawCurve(curve_pen, _eqPointList, 1f);
         }
+        /// <summary>
+        /// Frequency at x on the handle axis: display step (x - TableLeft) / OffsetX, as pStepList
+        /// positions are read by DataSwitch.GetByIndex.
+        /// </summary>
+        private float HzAtX(float x)
+        {
+            return (float)DataSwitch.GetByIndex((x - TableLeft) / OffsetX);
+        }
+
+        /// <summary>
+        /// Writes every point into its band of the main curve (PeqList[0]), which DrawCurve computes.
+        /// </summary>
+        private void StoreItems()
+        {
+            Peq[] peqs = _peqList[0];
+            for (int i = 0; i < _eqItems.Count && i < peqs.Length; i++)
+            {
+                EqItem item = _eqItems[i];
+                peqs[i] = new Peq() { Fc = (uint)item.Fc, Gain = item.Gain, Q = item.Q, Type = item.Type, Bypass = item.Bypass };
+            }
+        }
+
+        /// <summary>
+        /// 滚轮调 Q: 选中 (悬停) 的 Eq 控点的 Q 每格增减 EqItem.QStep (MinQ..MaxQ), 写入主曲线并重画;
+        /// 像拖动一样触发 PeqMoved
+        /// </summary>
+        protected override void OnMouseWheel(MouseEventArgs e)
+        {
+            base.OnMouseWheel(e);
+            EqItem item = this.EqItems.SelectedItem;
+            if (item == null || e.Delta == 0)
+                return;
+            if (e.Delta > 0) item.QUp(); else item.QDw();
+            StoreItems();
+            Invalidate();
+            if (PeqMoved != null)
+            {
+                PeqMoved(item, e);
+            }
+        }
+
         /// <summary>
         /// 主画板
         /// </summary>

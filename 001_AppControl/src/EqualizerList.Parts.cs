@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
@@ -46,6 +47,25 @@ namespace AppControl
         public void Invalidate(int x, int y, int width, int height)
         {
             Invalidate(new Rectangle(x, y, width, height));
+        }
+
+        /// <summary>
+        /// 滚轮调 Q: 悬停选中的 Eq 控点 (锁定时不调) 在主曲线 Peq 中的 Q 每格增减 QStep (MinQ..MaxQ),
+        /// 重画时曲线随之重算; 像拖动一样记下当前控点并触发 PeqMoved
+        /// </summary>
+        protected override void OnMouseWheel(MouseEventArgs e)
+        {
+            base.OnMouseWheel(e);
+            EqItem item = _eqItems.SelectedItem;
+            if (item == null || _eqItems.LockControlPoint || _mainPeqList == null || item.index >= _mainPeqList.Length || e.Delta == 0)
+                return;
+            CurrEqIndex = item.index;
+            item.Q = _mainPeqList[item.index].Q;
+            if (e.Delta > 0) item.QUp(); else item.QDw();
+            _mainPeqList[item.index].Q = item.Q;
+            Invalidate();
+            if (PeqMoved != null)
+                PeqMoved(this, EventArgs.Empty);
         }
     }
 }

@@ -1449,10 +1449,9 @@ namespace AppControl
 
                         if (!(_eqPointList[i].Y > 0 && _eqPointList[i + 1].Y > 0 || _eqPointList[i].Y < 0 && _eqPointList[i + 1].Y < 0))
                         {
-                            // index1 is 2i and index2 is 2i+1, which goes past the end of the
-                            // array once i passes about half its length; so the crossing branch is
-                            // safe only in the first half.
-                            int index1 = 2 * i, index2 = 2 * i + 1, index3 = thirdindex;
+                            // The crossing is drawn between point i and point i + 1 (index 2i
+                            // ran past the end of the array in the second half).
+                            int index1 = i, index2 = i + 1, index3 = thirdindex;
                             firstPoint.X = _eqPointList[index1].X;
                             firstPoint.Y = _eqPointList[index1].Y - (float)TableHeight / 2;
                             firstPointM.X = firstPoint.X;
@@ -1525,7 +1524,7 @@ namespace AppControl
 
                             if (!(_phasePointList[i].Y > 0 && _phasePointList[i + 1].Y > 0 || _phasePointList[i].Y < 0 && _phasePointList[i + 1].Y < 0))
                             {
-                                int index1 = 2 * i, index2 = 2 * i + 1, index3 = thirdindex;
+                                int index1 = i, index2 = i + 1, index3 = thirdindex;
                                 firstPoint.X = _phasePointList[index1].X;
                                 firstPoint.Y = _phasePointList[index1].Y - (float)TableHeight / 2;
                                 firstPointM.X = firstPoint.X;
@@ -1653,7 +1652,7 @@ namespace AppControl
                         {
                             Point firstPoint1 = new Point(), thirdPoint1 = new Point();
                             Point firstPointM1 = new Point(), thirdPointM1 = new Point();
-                            int index1 = 2 * i, index2 = 2 * i + 1, index3 = thirdindex;
+                            int index1 = i, index2 = i + 1, index3 = thirdindex;
                             firstPoint1.X = _eqPointList[index1].X;
                             firstPoint1.Y = _eqPointList[index1].Y - (int)(TableHeight / 2);
                             firstPointM1.X = firstPoint1.X;

@@ -28,12 +28,6 @@ namespace AppControl
             return Math.Round((decimal)GetByIndex(index), 2);
         }
 
-        /// <summary>横向序号对应的频率 (Hz), 与 GetByIndex 同一刻度</summary>
-        public static float GetHzByIndex(float index)
-        {
-            return (float)GetByIndex(index);
-        }
-
         /// <summary>频率对应的刻度序号 (GetByIndex 的反函数)</summary>
         public static float GetIndexByFc(float fc)
         {

@@ -577,6 +577,24 @@ namespace AppControl
             base.OnSizeChanged(e);
         }
 
+        /// <summary>
+        /// 滚轮调 Q: 鼠标下 (控点中心 8 像素内, 中心同 OnPaint 所画) 的 eq 段的 Q 值每格增减
+        /// EqItem.QStep (EqItem.MinQ..MaxQ), 写入 PeqList; 重画时曲线随之重算
+        /// </summary>
+        protected override void OnMouseWheel(MouseEventArgs e)
+        {
+            base.OnMouseWheel(e);
+            for (int i = Math.Min(_peqCount, _peqList == null ? 0 : _peqList.Length) - 1; i >= 0 && e.Delta != 0; i--)
+            {
+                float x = _peqList[i].CenterFrequency * TableWidth / _pixl + TableLeft;
+                float y = (TableBottom) - ((_peqList[i].Gain - MinGain) * (TableBottom - TableTop - 1)) / (MaxGain - MinGain);
+                if (Math.Abs(e.X - x) > 8 || Math.Abs(e.Y - y) > 8)
+                    continue;
+                _peqList[i].QValue = Math.Max(EqItem.MinQ, Math.Min(EqItem.MaxQ, _peqList[i].QValue + Math.Sign(e.Delta) * EqItem.QStep));
+                Invalidate();
+                return;
+            }
+        }
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))

@@ -114,5 +114,22 @@ namespace AppControl
             base.OnMouseMove(e);
             OnLocationChange(e);
         }
+
+        /// <summary>
+        /// 滚轮调 Q: 鼠标下的 Eq 控点 (不在控点上时为当前控点) 的 Q 每格增减 QStep (MinQ..MaxQ),
+        /// 写回 Peq、重算曲线, 并像拖动一样成为当前控点、触发 PeqMoved
+        /// </summary>
+        protected override void OnMouseWheel(MouseEventArgs e)
+        {
+            base.OnMouseWheel(e);
+            var item = HitTestItem(e.X, e.Y) as EqItem ?? CurrEqItem;
+            if (item == null || item.Mode != EqNodeMode.Custom || e.Delta == 0)
+                return;
+            CurrEqIndex = EqItems.IndexOf(item);
+            if (e.Delta > 0) item.QUp(); else item.QDw();
+            item.RefreshFilter(this, _yOutList);
+            Invalidate();
+            PeqMoved?.Invoke(item, e);
+        }
     }
 }

@@ -100,6 +100,139 @@ namespace AppControl.Tests
             }
         }
 
+        /// <summary>Runs a control's own mouse handler (OnMouseMove, OnMouseWheel, ...) as Windows Forms would.</summary>
+        private static void Mouse(Control c, string handler, PointF p, int delta = 0, MouseButtons b = MouseButtons.None)
+        {
+            typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(c, new object[] { new MouseEventArgs(b, b == MouseButtons.None ? 0 : 1, (int)p.X, (int)p.Y, delta) });
+        }
+
+        private static PointF Centre(IItem item) => new PointF(item.Bounds.X + item.Bounds.Width / 2f, item.Bounds.Y + item.Bounds.Height / 2f);
+
+        [Fact]
+        public void MyEqualizerWheelStepsTheQOfTheBandUnderTheCursor()
+        {
+            using (var form = new Form())
+            {
+                var eq = NewEq(form);
+                eq.SetEq(2, 0, 1000, 600, 1f, 0);
+                float before = CurveAt(eq, 1414);
+                var moved = new List<object>();
+                eq.PeqMoved += (s, e) => moved.Add(s);
+
+                Mouse(eq, "OnMouseWheel", Centre(eq.EqItems[2]), 120);
+                Assert.Equal(1.1f, eq.PeqList["A"][2].Q, 3);
+                Assert.Equal(2, eq.CurrEqIndex);
+                Assert.Same(eq.EqItems[2], moved.Single());
+                Assert.True(CurveAt(eq, 1414) < before - 0.1f);     // narrower bell
+                Assert.Equal(6f, CurveAt(eq, 1000), 1);
+
+                eq.SetEq(2, 0, 1000, 600, 20f, 0);
+                Mouse(eq, "OnMouseWheel", Centre(eq.EqItems[2]), 120);
+                Assert.Equal(20f, eq.PeqList["A"][2].Q, 3);         // held at the top of its range
+            }
+        }
+
+        [Fact]
+        public void EqualizerMakesItsPointsWhichDragAndWheelMoveWithTheCurve()
+        {
+            using (var form = new Form())
+            {
+                var eq = new Equalizer();
+                form.Controls.Add(eq);
+                eq.InlitDrawParameters();
+                eq.InitiPeq(5, 5);
+                Assert.Equal(new[] { 20f, 112f, 632f, 3557f, 20000f }, eq.EqItems.Select(i => (float)Math.Round(i.Fc)).ToArray());
+                Assert.Equal(632u, eq.PeqList[0][2].Fc);
+                var moved = new List<object>();
+                eq.PeqMoved += (s, e) => moved.Add(s);
+                Func<float, float> curveAt = f =>
+                {
+                    eq.DrawToBitmap(new Bitmap(eq.Width, eq.Height), new Rectangle(Point.Empty, eq.Size));
+                    return Field<float[]>(eq, "_yOutList")[(int)Math.Round(DataSwitch.GetIndexByFc(f) * eq.OffsetX)];
+                };
+
+                // hover, press, drag: the band takes the frequency and gain of where it is dropped
+                var item = eq.EqItems[2];
+                Mouse(eq, "OnMouseMove", Centre(item));
+                Mouse(eq, "OnMouseDown", Centre(item), 0, MouseButtons.Left);
+                float x = eq.TableLeft + 10 * eq.OffsetX;                    // step 10: 200 Hz
+                int y = (int)eq.TableBottom;                                 // MinGain + 16 steps: +33 dB
+                Mouse(eq, "OnMouseMove", new PointF(x, y), 0, MouseButtons.Left);
+                Mouse(eq, "OnMouseUp", new PointF(x, y), 0, MouseButtons.Left);
+                Assert.InRange(eq.PeqList[0][2].Fc, 198u, 201u);
+                Assert.Equal(eq.MinGain + 16 * eq.SteptGain, eq.PeqList[0][2].Gain, 1);
+                Assert.Same(item, moved.Single());
+                Assert.Equal(eq.PeqList[0][2].Gain, curveAt(200), 0);
+
+                // the wheel over the (still selected) point narrows it
+                eq.SetEq(2, 0, 1000, 6, 1f, 0);
+                float before = curveAt(1414);
+                Mouse(eq, "OnMouseWheel", Centre(item), 120);
+                Assert.Equal(1.1f, eq.PeqList[0][2].Q, 3);
+                Assert.Same(item, moved.Last());
+                Assert.True(curveAt(1414) < before - 0.1f);
+                Assert.Equal(6f, curveAt(1000), 0);
+            }
+        }
+
+        [Fact]
+        public void EqualizerListWheelStepsTheHoveredBandsQ()
+        {
+            using (var form = new Form())
+            {
+                var eq = new EqualizerList { Size = new Size(600, 200), CurveCount = 1, HLpCount = 1, EqItemSize = new Size(20, 20), ColorList = new Dictionary<int, Color> { { 0, Color.Orange } } };
+                form.Controls.Add(eq);
+                eq.InlitDrawParameters();
+                var item = eq.EqItems.Last(i => i.Visible);                  // the topmost point under the cursor
+                eq.PeqList[0][item.index] = new EqualizerList.Peq { Fc = 1000, Gain = 6, Q = 1, Type = 0, Bypass = 0 };
+                int moved = 0;
+                eq.PeqMoved += (s, e) => moved++;
+                Func<float[]> curve = () =>
+                {
+                    eq.DrawToBitmap(new Bitmap(eq.Width, eq.Height), new Rectangle(Point.Empty, eq.Size));
+                    return Field<float[]>(eq, "_yOutList");                 // 30 points, 20 Hz..20 kHz log: point 20 = 2 kHz
+                };
+                float before = curve()[20];
+
+                Mouse(eq, "OnMouseMove", Centre(item));
+                Mouse(eq, "OnMouseWheel", Centre(item), -120);
+                Assert.Equal(0.9f, eq.PeqList[0][item.index].Q, 3);
+                Assert.Equal(item.index, eq.CurrEqIndex);
+                Assert.Equal(1, moved);
+                Assert.True(curve()[20] > before + 0.1f);                   // wider bell
+            }
+        }
+
+        [Fact]
+        public void MyEqIconWheelStepsTheQOfTheBandUnderTheCursor()
+        {
+            using (var form = new Form())
+            {
+                var icon = new MyEqIcon { Size = new Size(560, 240) };
+                icon.InitiPeq(2);
+                icon.PeqBtnColorList = new List<Color> { Color.Red, Color.Red };
+                icon.InlitDrawParameters();
+                form.Controls.Add(icon);
+                icon.SetEq(0, 0, 100, 6, 1f, 0);
+                Func<float> at141 = () =>
+                {
+                    icon.DrawToBitmap(new Bitmap(icon.Width, icon.Height), new Rectangle(Point.Empty, icon.Size));
+                    var y = Field<float[]>(icon, "_yOutList");
+                    return y[(int)Math.Round(Math.Log(141 / 20.0) / Math.Log(1000.0) * (y.Length - 1))];
+                };
+                float before = at141();
+                // the handle is drawn at CenterFrequency · TableWidth / 289 + TableLeft, gain 6 of -50..50 up the table
+                var handle = new PointF(100 * icon.TableWidth / 289 + icon.TableLeft, icon.TableBottom - 56 * (icon.TableHeight - 1) / 100);
+
+                Mouse(icon, "OnMouseWheel", new PointF(handle.X + 30, handle.Y), 120);
+                Assert.Equal(1f, icon.PeqList[0].QValue, 3);                // not over the handle
+                Mouse(icon, "OnMouseWheel", handle, 120);
+                Assert.Equal(1.1f, icon.PeqList[0].QValue, 3);
+                Assert.True(at141() < before - 0.1f);
+            }
+        }
+
         [Fact]
         public void MyEqualizerHighPassActsUnlessBypassed()
         {
