@@ -11,6 +11,7 @@ using System.Windows.Media;
 using DevOperate;
 using WpfApp.Control;
 using WpfApp.Operation;
+using BiquadCoeffCalc = AppControl.BiquadCoeffCalc;
 using Peq = AppControl.MyEqualizer.Peq;
 using Hlpf = AppControl.MyEqualizer.Hlp;
 
@@ -320,10 +321,10 @@ namespace WpfApp.Form
         }
         private void SetComboItems()
         {
-            // list positions are the type codes: eqtype for a band, the slope (EQAlgorithm.eHLPFType) for a pass filter
+            // list positions are the type codes: eqtype for a band, the slope (BiquadCoeffCalc.eHLPFType) for a pass filter
             comEQType.ItemsSource = Enum.GetNames(typeof(eqtype));
-            comHPF.ItemsSource = Enum.GetNames(typeof(EQAlgorithm.eHLPFType));
-            comLPF.ItemsSource = Enum.GetNames(typeof(EQAlgorithm.eHLPFType));
+            comHPF.ItemsSource = Enum.GetNames(typeof(BiquadCoeffCalc.eHLPFType));
+            comLPF.ItemsSource = Enum.GetNames(typeof(BiquadCoeffCalc.eHLPFType));
         }
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
         private void BtnEQ_Click(object sender, RoutedEventArgs e)
@@ -875,7 +876,7 @@ namespace WpfApp.Form
 
         // EQ 算法
         #region Eq Algorithm
-        private void ResetEQAndHLP(ref EQAlgorithm.tHlpfParam[] hlps, ref EQAlgorithm.tEqParam[] peqlist, string chan)
+        private void ResetEQAndHLP(ref BiquadCoeffCalc.tHlpfParam[] hlps, ref BiquadCoeffCalc.tEqParam[] peqlist, string chan)
         {
         }
 
@@ -891,9 +892,9 @@ namespace WpfApp.Form
         /// <summary>
         /// Converts a filter-type name into the algorithm's eHLPFType enum.
         /// </summary>
-        public static EQAlgorithm.eHLPFType MapStringToEnum(string input)
+        public static BiquadCoeffCalc.eHLPFType MapStringToEnum(string input)
         {
-            return (EQAlgorithm.eHLPFType)Enum.Parse(typeof(EQAlgorithm.eHLPFType), input);
+            return (BiquadCoeffCalc.eHLPFType)Enum.Parse(typeof(BiquadCoeffCalc.eHLPFType), input);
         }
         #endregion
 
