@@ -57,7 +57,7 @@ namespace AppControl
             return MagAndPhToFir(taps, mag, pha, windowType, alt);
         }
 
-        private static double Window(int type, float alt, int n, int taps)
+        public static double Window(int type, float alt, int n, int taps)
         {
             if (taps < 2) return 1;
             double x = 2 * Math.PI * n / (taps - 1);

@@ -71,6 +71,7 @@ namespace WpfApp
         public FrmNewFIR frmFIR_In;
         public FrmNewFIR frmFIR_GPA;
         public FrmNewFIR frmFIR_Out;
+        public FrmFIR frmSmallFIR;
         public FrmComp frmComp_In;
         public FrmComp frmComp_Out;
         public FrmLimit frmLimit;
@@ -393,6 +394,7 @@ namespace WpfApp
             frmFIR_In = new FrmNewFIR { Name = "frmFIR_In" };
             frmFIR_GPA = new FrmNewFIR { Name = "frmFIR_GPA", IsGPAForm = true };
             frmFIR_Out = new FrmNewFIR { Name = "frmFIR_Out", ChannelType = "1" };
+            frmSmallFIR = new FrmFIR { Name = "frmSmallFIR" };
             frmComp_In = new FrmComp { ChannelType = "InChannelType" };
             frmComp_Out = new FrmComp { ChannelType = "OutChannelType" };
             frmLimit = new FrmLimit();
@@ -4573,6 +4575,12 @@ namespace WpfApp
         {
             if (e.NewValue)
                 OpenFrm(sender, frmFIR_Out);
+        }
+
+        private void btnSmallFIR_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
+        {
+            if (e.NewValue)
+                OpenFrm(sender, frmSmallFIR);
         }
 
         private void btn_btnPeq_Out_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)

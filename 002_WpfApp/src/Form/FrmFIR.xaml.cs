@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using DevOperate;
@@ -18,6 +19,19 @@ namespace WpfApp.Form
         private List<TextBlock> chanList;
         private List<SelectableButton> bypassList;
         private List<SelectableButton> loadList;
+        /// <summary>The page's current small FIR: [0] the selected channel's label; [1, n] the load's selections, kept by the kernel (GetCurrentFIRInfo).</summary>
+        private readonly SmallFIRState cur_SmallFIR = new SmallFIRState();
+
+        private class SmallFIRState
+        {
+            public TextBlock Channel;
+            public TextBlock this[int row] { get { return row == 0 ? Channel : null; } }
+            public string this[int row, int col]
+            {
+                get { return UP_SET.wKernal.GetCurrentFIRInfo()[row, col]; }
+                set { UP_SET.wKernal.GetCurrentFIRInfo()[row, col] = value; }
+            }
+        }
 
         private TextBlock txtChan0 { get { return _txtChan0; } }
         private TextBlock txtChan1 { get { return _txtChan1; } }
@@ -97,15 +111,46 @@ namespace WpfApp.Form
                 btnLoad0, btnLoad1, btnLoad2, btnLoad3, btnLoad4, btnLoad5, btnLoad6, btnLoad7,
                 btnLoad8, btnLoad9, btnLoad10, btnLoad11, btnLoad12, btnLoad13, btnLoad14, btnLoad15
             };
+            ComChn.ItemsSource = Enumerable.Range(1, chanList.Count).ToList();
+            // The coefficient file's dialogs, the channel read back and the link's messages come to this page.
+            UP_SET.wKernal.AskFileName = save =>
+            {
+                FileDialog dlg = save ? (FileDialog)new SaveFileDialog() : new OpenFileDialog();
+                dlg.Filter = "FIN (*.txt)|*.txt|*.*|*.*";
+                return dlg.ShowDialog() == true ? dlg.FileName : null;
+            };
+            UP_SET.hWnd = ch => Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (UP_SET.LOAD_FIN_COEF_COMPLETE && ch == chanList.IndexOf(cur_SmallFIR[0])) ResetSmallFIR();
+            }));
+            UP_USBControl.SET_NOTIFY_WND(UP_SET.wPCKernal, UP_SET.hWnd);
+            UpCoord.MessShown += mess => Dispatcher.BeginInvoke(new Action(() => MessageBox.Show(mess.StrMess)));
         }
 
         private void ResetButton(DevMess mess)
         {
-           
+            // One label a FIN channel of the device (its FIR rows), named after it; the others are hidden.
+            B3Model3024 model = B3Model3024.Of(mess);
+            for (int i = 0; i < chanList.Count; i++)
+            {
+                bool has = model != null && i < model.Channels.Count;
+                chanList[i].Visibility = has ? Visibility.Visible : Visibility.Collapsed;
+                if (has) chanList[i].Text = model.Channels[i].FirFileName;
+                chanList[i].FontWeight = chanList[i] == cur_SmallFIR[0] ? FontWeights.Bold : FontWeights.Normal;
+            }
         }
         protected override void OnDeviceChanged(string guid, DevRelatedInfo rel, DevMess mess)
         {
-            
+            cur_SmallFIR.Channel = null;
+            ResetButton(mess);
+        }
+
+        /// <summary>Selects a channel and reads its bands back from the device (hWnd then shows them).</summary>
+        private void txtChan_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            cur_SmallFIR.Channel = sender as TextBlock;
+            ResetButton(CurMess);
+            UP_SET.wDevEQ.ReadFIN(chanList.IndexOf(cur_SmallFIR[0]));
         }
         protected override void OnDMChanged(string guid, DevRelatedInfo rel, DevMess mess)
         {
@@ -126,6 +171,7 @@ namespace WpfApp.Form
                 {
                     return;
                 }
+                (sender as SelectableButton).IsChecked = !(sender as SelectableButton).IsChecked;
                 // Every band's bypass state is written on each click, not only the clicked band.
                 // Index i must match the band numbering, so bypassList needs at least
                 // SMALL_FINMAXBAND entries in band order.
@@ -276,7 +322,8 @@ namespace WpfApp.Form
         /// </summary>
         private void btnFir_Click(object sender, RoutedEventArgs e)
         {
-            UP_SET.wKernal.LoadSmallFIRCoeffFile();
+            if (UP_SET.wKernal.LoadSmallFIRCoeffFile())
+                ComB.ItemsSource = Enumerable.Range(1, UP_SET.wKernal.Presets.Count).ToList();
         }
 
         private void btnExport_Click(object sender, RoutedEventArgs e)
@@ -284,166 +331,5 @@ namespace WpfApp.Form
             UP_SET.wKernal.SaveSmallFineCoeffFile();
         }
         #endregion
-    }
-
-	public partial class FrmAFCECNC : FrmBase
-	{
-        private DataRow[] drs2;
-        public MyGrid myGrid { get { return _myGrid; } }
-        public AFCControl afc { get { return _afc; } }
-        public ANCControl anc { get { return _anc; } }
-        public AECControl aec { get { return _aec; } }
-        public EchoControl echo { get { return _echo; } }
-        public ReverbControl reverb { get { return _reverb; } }
-        private SelectableButton btnanc_bypass { get { return _btnanc_bypass; } }
-        public Grid AGrid { get { return _AGrid; } }
-        public Echo_Reveb_Control echo_reveb { get { return _echo_reveb; } }
-        public TabItem AFC { get { return _AFC; } }
-        public TabItem AEC { get { return _AEC; } }
-        public TabItem Echo { get { return _Echo; } }
-        public TabItem Echo_Reveb { get { return _Echo_Reveb; } }
-        public TabItem ANC { get { return _ANC; } }
-        public TabControl tabAFENC { get { return _tabAFENC; } }
-		public FrmAFCECNC()
-		{
-			InitializeComponent();
-			this.IsVisibleChanged += FrmAFCECNC_IsVisibleChanged;
-		}
-
-        private void FrmAFCECNC_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
-        {
-            
-        }
-
-        protected override void OnOutChannelChanged()
-        {
-            base.OnOutChannelChanged();
-        }
-
-        /// <summary>
-        /// Called when the input channel changes. All five controls are reset to the new channel's
-        /// group, then visibility is re-evaluated.
-        /// </summary>
-        protected override void OnInChannelChanged()
-        {
-            DevGroupInfo dgInfo = UP_SET.curdev.Item(UP_SET.InChannelGuid);
-            if (dgInfo == null)
-            {
-                return;
-            }
-            afc.ResetUIState(dgInfo);
-            anc.ResetUIState(dgInfo);
-            aec.ResetUIState(dgInfo);
-            echo.ResetUIState(dgInfo);
-            reverb.ResetUIState(dgInfo);
-            ResetControl(null, null);
-        }
-
-        public void ResetControl(DevRelatedInfo rel, DevMess mess)
-        {
-            // The tabs appear only when both the AEC and ANC coefficients are loaded. Until then
-            // myGrid covers the area instead.
-            if (UP_SET.LOAD_AEC_COEF_COMPLETE && UP_SET.LOAD_ANC_COEF_COMPLETE)
-            {
-                myGrid.Visibility = Visibility.Hidden;
-                _tabAFENC.Visibility = Visibility.Visible;
-            }
-            else
-            {
-                myGrid.Visibility = Visibility.Visible;
-                _tabAFENC.Visibility = Visibility.Hidden;
-            }
-            // The visibility switch above is applied even when no input-channel group exists. The
-            // control resets below need a group.
-            DevGroupInfo dgInfo = UP_SET.curdev.Item(UP_SET.InChannelGuid);
-            if (dgInfo == null)
-            {
-                return;
-            }
-            afc.ResetUIState(dgInfo);
-            anc.ResetUIState(dgInfo);
-            aec.ResetUIState(dgInfo);
-            echo.ResetUIState(dgInfo);
-            reverb.ResetUIState(dgInfo);
-            // Panel colours are updated only when both arguments are given. Callers that pass
-            // nulls get only the state reset.
-            if (rel != null && mess != null)
-            {
-                afc.ResetPanelBackColor(rel,mess);
-            }
-        }
-
-        /// <summary>
-        /// Same visibility rule as ResetControl, without touching the controls' state.
-        /// </summary>
-        public void ResetAECANCButton()
-        {
-            if (UP_SET.LOAD_AEC_COEF_COMPLETE && UP_SET.LOAD_ANC_COEF_COMPLETE)
-            {
-                myGrid.Visibility = Visibility.Hidden;
-                _tabAFENC.Visibility = Visibility.Visible;
-            }
-            else
-            {
-                myGrid.Visibility = Visibility.Visible;
-                _tabAFENC.Visibility = Visibility.Hidden;
-            }
-        }
-
-        protected override void OnDeviceChanged(string guid, DevRelatedInfo rel, DevMess mess)
-        {
-            // Only info messages are handled; other device operations are ignored here.
-            if (mess.Operate == DEVOPType.MESS_INFO)
-            {
-                // Only afc, anc and echo are reset here. ResetControl then resets all five again
-                // whenever the group exists.
-                if (UP_SET.curdev.Item(UP_SET.InChannelGuid) != null)
-                {
-                    afc.ResetUIState(UP_SET.curdev.Item(UP_SET.InChannelGuid));
-                    anc.ResetUIState(UP_SET.curdev.Item(UP_SET.InChannelGuid));
-                    echo.ResetUIState(UP_SET.curdev.Item(UP_SET.InChannelGuid));
-                }
-                ResetControl(rel,mess);
-            }
-        }
-        /// <summary>
-        /// Responds to a DM write on the current input channel's group.
-        /// </summary>
-        protected override void OnDMChanged(string guid, DevRelatedInfo rel, DevMess mess)
-        {
-            DevGroupInfo dgInfo = UP_SET.curdev.Item(UP_SET.InChannelGuid);
-            if (dgInfo == null)
-            {
-                return;
-            }
-            DevByChannel dbc = dgInfo.GetDevByChannel(0);
-            if (dbc == null)
-            {
-                return;
-            }
-            // A write to the AEC or ANC FIN address refreshes only that control's FIR view and
-            // skips the full reset.
-            if (rel.DMAdr == G3SMDefine.DM_AEC_FIN_ADDR)
-            {
-                this.aec.AECSetFIRToUI(dbc);
-                return;
-            }
-            if (rel.DMAdr == G3SMDefine.DM_ANC_FIN_ADDR)
-            {
-                this.anc.AECSetFIRToUI(dbc);
-                return;
-            }
-            // Any other DM address resets every control and re-checks tab visibility.
-            afc.ResetUIState(dgInfo);
-            anc.ResetUIState(dgInfo);
-            aec.ResetUIState(dgInfo);
-            echo.ResetUIState(dgInfo);
-            reverb.ResetUIState(dgInfo);
-            ResetControl(null, null);
-        }
-
-        private void BtnANC_ByPass_Click(object secder, RoutedEventArgs e)
-        {
-		}
     }
 }

@@ -28,14 +28,19 @@ namespace DevOperate
             int chunks = ChunkCount(coefs.Count);
             for (int i = 0; i < chunks; i++)
             {
-                float[] part = coefs.Skip(i * (int)Order.FIR_LEN).Take((int)Order.FIR_LEN).ToArray();
-                byte[] data = new byte[4 + part.Length * 4];
-                BitConverter.GetBytes(channel).CopyTo(data, 0);
-                BitConverter.GetBytes((ushort)i).CopyTo(data, 2);
-                Buffer.BlockCopy(part, 0, data, 4, part.Length * 4);
-                if (!DevCmd.Send(key, new DataFrame(CFunIndex.PL_FUN_FIR_DATA_SET, channel, data))) return false;
+                if (!WriteChunk(key, channel, i, coefs.Skip(i * (int)Order.FIR_LEN).Take((int)Order.FIR_LEN).ToArray())) return false;
             }
             return DevCmd.Send(key, new DataFrame(CFunIndex.PL_FUN_FIR_SET_END, channel, BitConverter.GetBytes((ushort)chunks)));
+        }
+
+        /// <summary>One PL_FUN_FIR_DATA_SET frame: chunk index of the channel with its floats (at most Order.FIR_LEN).</summary>
+        public static bool WriteChunk(string key, ushort channel, int index, float[] part)
+        {
+            byte[] data = new byte[4 + part.Length * 4];
+            BitConverter.GetBytes(channel).CopyTo(data, 0);
+            BitConverter.GetBytes((ushort)index).CopyTo(data, 2);
+            Buffer.BlockCopy(part, 0, data, 4, part.Length * 4);
+            return DevCmd.Send(key, new DataFrame(CFunIndex.PL_FUN_FIR_DATA_SET, channel, data));
         }
 
         /// <summary>One line of a coefficient file: the value in a form that reads back equal.</summary>
