@@ -174,11 +174,7 @@ namespace WpfApp.Control
             ProInputMode mode = Block("INMODE") as ProInputMode;
             btnMic.IsSelected = mode != null && mode.Mode != 0;
             btnLine.IsSelected = !btnMic.IsSelected;
-            double dgt = DM.CurMp.DigitalMap.TryGetValue(Chan, out MpValue v) ? v.SValue : 0;
-            btn_Analog.IsSelected = dgt == 0;
-            btnDante.IsSelected = dgt == 1;
-            btn_AES.IsSelected = dgt == 2;
-            lblDigital.Text = btn_AES.IsSelected ? "AES" : btnDante.IsSelected ? "Dante" : "Analog";
+            ResetSource(Chan);
             int signal = Para.GetSignalType();
             btn_WhiteNoise.IsSelected = signal == 1;
             btn_PinkNoise.IsSelected = signal == 2;
@@ -236,11 +232,20 @@ namespace WpfApp.Control
 
         private void btnSetting_Click(object sender, RoutedEventArgs e)
         {
+            // The strip's settings are the input page (gain, sensitivity, source, 48 V ...) of its channel.
+            WpfApp.Form.FrmBase.SelectInChannel(Channel);
+            MainWindow.Form.btnInput.OnClick();
         }
 
 
+        /// <summary>The source buttons show the source of input chn (0 analog, 1 Dante, 2 AES).</summary>
         private void ResetSource(string chn)
         {
+            double dgt = DM.CurMp.DigitalMap.TryGetValue(chn, out MpValue v) ? v.SValue : 0;
+            btn_Analog.IsSelected = dgt == 0;
+            btnDante.IsSelected = dgt == 1;
+            btn_AES.IsSelected = dgt == 2;
+            lblDigital.Text = btn_AES.IsSelected ? "AES" : btnDante.IsSelected ? "Dante" : "Analog";
         }
         private void btnDante_Click(object sender, RoutedEventArgs e)
         {

@@ -1694,7 +1694,7 @@ namespace WpfApp.Control
                         MainWindow.mw._isglobalcompare = true;
                         // Button state is encoded for the device as 0 when unchecked, otherwise 1
                         // for "AFC", 2 for "HOLD", and 3 for any other label.
-                        MainWindow.mw.compareDialog.SetGainBytns(MainWindow.mw.compareDialog.CurrentInGainControl, 4, btnAFC.IsChecked == false ? (byte)0 : (btnAFC.Content == "AFC" ? (byte)1 : (btnAFC.Content == "HOLD" ? (byte)2 : (byte)3)));
+                        MainWindow.mw.compareDialog.SetGainBytns(MainWindow.mw.compareDialog.CurrentInGainControl, 4, btnAFC.IsChecked == false ? (byte)0 : ((string)btnAFC.Content == "AFC" ? (byte)1 : ((string)btnAFC.Content == "HOLD" ? (byte)2 : (byte)3)));
                         RoutedEvent routedEvent = GainControl.ValueChangedEvent;
                         MainWindow.mw.compareDialog.CurrentInGainControl.RaiseEvent(new RoutedPropertyChangedEventArgs<int>(0, 0, routedEvent));
                         return;
@@ -1702,7 +1702,7 @@ namespace WpfApp.Control
                     else if (btnAFC.IsChecked == true)
                     {
                         MainWindow.mw._isglobalcompare = true;
-                        UpdateGainValue(CurRel, CurMess, Channel, ChannelType, Param.AFC, btnAFC.IsChecked == false ? (byte)0 : (btnAFC.Content == "AFC" ? (byte)1 : (btnAFC.Content == "HOLD" ? (byte)2 : (byte)3)));
+                        UpdateGainValue(CurRel, CurMess, Channel, ChannelType, Param.AFC, btnAFC.IsChecked == false ? (byte)0 : ((string)btnAFC.Content == "AFC" ? (byte)1 : ((string)btnAFC.Content == "HOLD" ? (byte)2 : (byte)3)));
                         return;
                     }
                 }
@@ -1713,12 +1713,12 @@ namespace WpfApp.Control
                     {
                         if (gc.IsSelected == false)
                             continue;
-                        UpdateGainValue(gc.CurRel, gc.CurMess, gc.Channel, gc.ChannelType, Param.AFC, gc.btnAFC.IsChecked == false ? (byte)0 : (gc.btnAFC.Content == "AFC" ? (byte)1 : (gc.btnAFC.Content == "HOLD" ? (byte)2 : (byte)3)));
+                        UpdateGainValue(gc.CurRel, gc.CurMess, gc.Channel, gc.ChannelType, Param.AFC, gc.btnAFC.IsChecked == false ? (byte)0 : ((string)gc.btnAFC.Content == "AFC" ? (byte)1 : ((string)gc.btnAFC.Content == "HOLD" ? (byte)2 : (byte)3)));
                     }
                 }
                 else
                 {
-                    UpdateGainValue(CurRel, CurMess, Channel, ChannelType, Param.AFC, btnAFC.IsChecked == false ? (byte)0 : (btnAFC.Content == "AFC" ? (byte)1 : (btnAFC.Content == "HOLD" ? (byte)2 : (byte)3)));
+                    UpdateGainValue(CurRel, CurMess, Channel, ChannelType, Param.AFC, btnAFC.IsChecked == false ? (byte)0 : ((string)btnAFC.Content == "AFC" ? (byte)1 : ((string)btnAFC.Content == "HOLD" ? (byte)2 : (byte)3)));
                 }
             }
             catch (Exception ex)

@@ -82,10 +82,12 @@ namespace WpfApp.Form
         {
             foreach (ALInputControl al in GainControlMap.Values)
                 al.DeviceChanged();
+            ResetSlider();
         }
 
         protected override void OnDMChanged(string guid, DevRelatedInfo rel, DevMess mess)
         {
+            ResetSlider();
             ResetButton();
         }
 
@@ -101,7 +103,16 @@ namespace WpfApp.Form
                 al.SetSenseLevel(idx);
         }
 
+        /// <summary>Each strip shows the sensitivity and the source the device model holds (the device's last answer).</summary>
         internal void ResetSlider() {
+            foreach (ALInputControl al in GainControlMap.Values)
+            {
+                double? level = DM.GetValue("CH" + al.Channel, EDMControlProp.DCP_IN_DIGISENSITIVE);
+                if (level != null)
+                    SetSenseLevel(al.Channel, (int)level);
+                double? source = DM.GetValue("CH" + al.Channel, EDMControlProp.DCP_IN_DIGIMODE);
+                SetSource(al.Channel, source == null ? uint.MaxValue : (uint)source);
+            }
         }
 
         public FrmALInput()
@@ -115,7 +126,18 @@ namespace WpfApp.Form
             }
         }
 
+        /// <summary>Selects the item of comSource whose Tag is the source input chan shows.</summary>
         internal void FindComboItem(string chan, MyComboBox comSource) {
+            if (!DM.CurMp.DigitalMap.TryGetValue("CH" + chan, out MpValue v))
+                return;
+            foreach (object item in comSource.Items)
+            {
+                if (item is ComboBoxItem ci && ci.Tag != null && System.Convert.ToDouble(ci.Tag) == v.SValue)
+                {
+                    comSource.SelectedItem = item;
+                    break;
+                }
+            }
         }
 
         internal void SetDigital(string chan, int dgt)
@@ -124,7 +146,12 @@ namespace WpfApp.Form
             ResetButton();
         }
 
+        /// <summary>Input chan shows source mode (uint.MaxValue: none reported, the strip keeps what it shows).</summary>
         internal void SetSource(string chan, uint mode) {
+            if (mode == uint.MaxValue || !GainControlMap.TryGetValue(chan, out ALInputControl al))
+                return;
+            DM.CurMp.DigitalMap["CH" + chan] = new MpValue { SValue = mode };
+            al.ResetButton();
         }
 
         private void InputSourceChange(string chans, RoutedEventArgs e)

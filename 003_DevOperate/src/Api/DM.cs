@@ -65,6 +65,7 @@ namespace DevOperate
             { EDMControlProp.DCP_IN_NPHASE, Tuple.Create("GAIN", "Phase") },
             { EDMControlProp.DCP_IN_LINE_NG, Tuple.Create("INMODE", "Mode") },
             { EDMControlProp.DCP_IN_DIGIMODE, Tuple.Create("INSRC", "Source") },
+            { EDMControlProp.DCP_IN_DIGISENSITIVE, Tuple.Create("INSENS", "Index") },
             { EDMControlProp.DCP_IN_NOISEGENTEST, Tuple.Create("PINK", "Enable") },
         };
 
@@ -76,6 +77,15 @@ namespace DevOperate
             isInputChange = true;
             // A module the device has once (the input source) is its "ALL" row.
             return Props.TryGetValue(prop, out var target) && (DevCmd.SetValue(CSysMess.CurMess, target.Item1, chan, target.Item2, v) || DevCmd.SetValue(CSysMess.CurMess, target.Item1, "ALL", target.Item2, v));
+        }
+
+        /// <summary>The value of an input property in the device model (the device's last answer or the last value sent); null when the product lacks its module.</summary>
+        public static double? GetValue(string chan, EDMControlProp prop)
+        {
+            DevMess dm = CSysMess.CurMess;
+            if (!Props.TryGetValue(prop, out var target)) return null;
+            ModIndex row = DevCmd.Row(dm, target.Item1, chan) ?? DevCmd.Row(dm, target.Item1, "ALL");
+            return row != null && dm.Blocks.TryGetValue(row.mdindex, out object b) ? Convert.ToDouble(b.GetType().GetField(target.Item2).GetValue(b)) : (double?)null;
         }
 
         /// <summary>Sets the parameter name of the channel (the first of its blocks that has it).</summary>
