@@ -579,6 +579,14 @@ namespace WpfApp.Form
             {
                 btn48V.IsSelected = (DM.CurMp.inVolType == 1);
             }
+            // The channel's sensitivity box shows the level the device model now holds; the page's map takes it first,
+            // so the box's SelectionChanged sends nothing back.
+            double? level = DM.GetValue(inChannel, EDMControlProp.DCP_IN_DIGISENSITIVE);
+            if (secParaChange.Contains(DevItemNames.IN_SENSITIVITY) && level != null && SensControlMap.ContainsKey(inChannel))
+            {
+                DM.CurMp.InDigiSensitivityMap[inChannel] = new MpValue { SValue = level.Value };
+                SetSenseLevel(inChannel, (int)level.Value);
+            }
         }
         private void showSS15Controls()
         {
