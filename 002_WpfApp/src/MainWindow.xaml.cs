@@ -4278,6 +4278,28 @@ namespace WpfApp
             FrmGPIO frmGPIO = new FrmGPIO();
             frmGPIO.Show();
         }
+
+        private void btnTestSignal_Click(object sender, RoutedEventArgs e)
+        {
+            new FrmTestSignal_DAP { Owner = this }.Show();
+        }
+
+        private void btnVirtualDevice_Click(object sender, RoutedEventArgs e)
+        {
+            new FrmVirtualDeviceManage { Owner = this }.ShowDialog();
+        }
+
+        /// <summary>The selected device's network settings (the device as discovery found it, else its address).</summary>
+        private void btnNetSetting_Click(object sender, RoutedEventArgs e)
+        {
+            if (SelectedItem?.DevRel != null)
+                new FrmNetSetting(SelectedItem.DevRel, SelectedItem.NetDevics ?? new NetDev { IP = SelectedItem.DevRel.IP }, this) { Owner = this }.ShowDialog();
+        }
+
+        private void btnNetLink_Click(object sender, RoutedEventArgs e)
+        {
+            new FrmNetLink { Owner = this }.ShowDialog();
+        }
         #endregion
 
 

@@ -8,7 +8,7 @@ namespace DevOperate
     /// Edits the channel link groups of one device (CSysMess.GroupList, which the pages follow when
     /// a linked channel changes): a channel is in one group at most; Apply keeps the edit.
     /// </summary>
-    public class LinkOpr
+    public partial class LinkOpr
     {
         private readonly string guid;
         public List<DevLinkGroup> Groups;
@@ -48,6 +48,11 @@ namespace DevOperate
         /// <summary>Puts the edited groups in place of the device's groups.</summary>
         public void Apply()
         {
+            if (net)
+            {
+                ApplyNet();
+                return;
+            }
             CSysMess.GroupList = new ConcurrentBag<DevLinkGroup>(CSysMess.GroupList.Where(g => g.Guid != guid).Concat(Groups));
         }
     }

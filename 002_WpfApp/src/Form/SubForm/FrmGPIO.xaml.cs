@@ -191,9 +191,11 @@ namespace WpfApp.Form.SubForm
                 return;
             }
             dtGPIOTypeAndParam = new List<GPIOTypeAndParam>();
+            // The pin's parameter: a channel on the side its direction gives (GPIOType 0 input, 1 output).
+            byte.TryParse(comGPIONo.SelectedValue + "", out byte pin);
+            int.TryParse(comGpioDir.SelectedValue + "", out int dir);
+            dtGPIOTypeAndParam.Add(new GPIOTypeAndParam((uint)(CSysMess.CurMess?.ModelNo ?? 0), pin, dir));
             GPIOType rowControlType;
-            // The list was just created empty, so Any() is false and nothing is added; the loop
-            // below then has no rows.
             if (dtGPIOTypeAndParam.Where(g => g.ControlType == 2).Any())
             {
                 dtGPIOTypeAndParam.Add(new GPIOTypeAndParam(255, 5, 2));
@@ -226,7 +228,7 @@ namespace WpfApp.Form.SubForm
                                 }
                             });
                             rowControl.DataContext = InputChannelNames;
-
+                            addChannels(rowControl, InputChannelNames, "ctrl1_" + i);
                             rowControl.SelectedIndex = 0;
 
                             break;
@@ -242,7 +244,7 @@ namespace WpfApp.Form.SubForm
                                 }
                             });
                             rowControl2.DataContext = OutputChannelNames;
-
+                            addChannels(rowControl2, OutputChannelNames, "ctrl2_" + i);
                             rowControl2.SelectedIndex = 0;
 
                             break;
@@ -260,7 +262,7 @@ namespace WpfApp.Form.SubForm
                             var rowControl = new MyComboBox() { Height = 35, Margin = new Thickness(25, 0, 10, 30), Width = 200 };
                             gridControl.Children.Add(rowControl);
                             rowControl.DataContext = InputChannelNames;
-
+                            addChannels(rowControl, InputChannelNames, "ctrl1_" + i);
                             rowControl.SelectedIndex = 0;
 
                             break;
@@ -268,6 +270,7 @@ namespace WpfApp.Form.SubForm
                             var rowControl2 = new MyComboBox() { Height = 35, Margin = new Thickness(25, 0, 10, 30), Width = 200 };
                             gridControl.Children.Add(rowControl2);
                             rowControl2.DataContext = OutputChannelNames;
+                            addChannels(rowControl2, OutputChannelNames, "ctrl2_" + i);
 
                             rowControl2.SelectedIndex = 0;
                             break;
@@ -275,10 +278,9 @@ namespace WpfApp.Form.SubForm
                 }
             }
 
-            if (dtGPIOTypeAndParam.Count > 0)
+            if (dtGPIOTypeAndParam.Count > 1)
             {
-                // Children[1] is the second child of gridControl; with a single row that index
-                // does not exist, and a StackPanel child fails the cast.
+                // Children[1] is the second child of gridControl: the bare combo of the first pair.
                 MyComboBox fristCom = (MyComboBox)gridControl.Children[1];
                 fristCom.SelectedIndex = 0;
             }
@@ -301,9 +303,8 @@ namespace WpfApp.Form.SubForm
             Dictionary<string, string> paraMap = Methods.parseParam(extraInfotxt);
             foreach (var item in gridControl.Children)
             {
-                // A direct cast throws on a child that is not a Control, such as a StackPanel, so
-                // the null check below never sees that case.
-                System.Windows.Controls.Control control = (System.Windows.Controls.Control)item;
+                // The first combo of a pair stands in a StackPanel under its caption.
+                System.Windows.Controls.Control control = (item as StackPanel)?.Children.OfType<MyComboBox>().FirstOrDefault() ?? item as System.Windows.Controls.Control;
                 if (control == null)
                 {
                     WPFMessageBox.ShowError("Param.lose");
@@ -370,6 +371,15 @@ namespace WpfApp.Form.SubForm
         }
 
         #region 辅助方法
+        /// <summary>A channel list's options: each channel ("CH_n") with its number as FixedVal; name: the key its value is submitted under.</summary>
+        private void addChannels(MyComboBox com, string channelNames, string name)
+        {
+            com.Name = name;
+            com.DisplayMemberPath = "Name";
+            foreach (string ch in channelNames.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                com.Items.Add(new DevOperate.SysLang { Key = ch, Name = ch, FixedVal = ch.Substring(ch.IndexOf('_') + 1) });
+        }
+
         private void getAllChannelNames()
         {
 
