@@ -2,11 +2,12 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DeviceSim;
+using DevOperate.UdpBroadcastLib;
 using Xunit;
 
 namespace DevOperate.Tests
 {
-    /// <summary>Device side of the menu dialogs: net link groups (FrmNetLink through LinkOpr) against two stand-ins.</summary>
+    /// <summary>Device side of the menu dialogs: net link groups (FrmNetLink through LinkOpr), network settings (FrmNetSetting, NetOpr).</summary>
     public class DialogJobsTests : StandInTest
     {
         private Device other;
@@ -57,6 +58,29 @@ namespace DevOperate.Tests
             // An output change isn't linked.
             Assert.True(DevCmd.SetValue(main.Mess, "GAIN", "OUT2", "Gain", -1f));
             Assert.NotEqual(-1f, ((ProGain)member.Mess.Blocks[Md(29, "GAIN", "OUT2")]).Gain);
+        }
+
+        [Fact]
+        public void NetSettingsAreSavedToTheDeviceAndReadBack()
+        {
+            dev = new Device("NET-SIM", 0, 0, 29);
+            BroadCaster.Inst.RemoteRcPort = dev.UdpPort;
+            var netDev = new NetDev { IP = "127.0.0.1" };
+            byte[] answer = null;
+            netDev.NetDeviceSaveParaCallBackEvents += b => answer = b;
+            Assert.True(netDev.SaveNetPara(true, "192.168.10.20", "255.255.255.0", "192.168.10.1", "00-1A-2B-3C-4D-5E"));
+            Assert.Equal(0x81, answer[2]);
+            Assert.Equal(new byte[] { 1, 192, 168, 10, 20, 255, 255, 255, 0, 192, 168, 10, 1, 0, 0x1A, 0x2B, 0x3C, 0x4D, 0x5E }, dev.NetPara);
+            Assert.True(netDev.ReadNetPara());
+            Assert.Equal(new object[] { true, "192.168.10.20", "255.255.255.0", "192.168.10.1", "00-1A-2B-3C-4D-5E" },
+                new object[] { netDev.Dhcp, netDev.NetIP, netDev.Mask, netDev.Gateway, netDev.Mac });
+            Assert.True(netDev.RestartDev());
+            Assert.Equal(0x83, answer[2]);
+
+            // Settings of another length are refused; those held stay.
+            Assert.False(netDev.SaveNetPara(false, "10.0.0.2", "255.0.0.0", "10.0.0.1", "00-11-22"));
+            Assert.Equal(0xC1, answer[2]);
+            Assert.Equal(1, dev.NetPara[0]);
         }
     }
 }

@@ -8,6 +8,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Windows.Threading;
 using WpfApp.Control;
+using WpfApp.Operation;
 
 namespace WpfApp.Form.SubForm
 {
@@ -19,6 +20,8 @@ namespace WpfApp.Form.SubForm
         #region 属性定义
         // 父窗口
         private MainWindow _win;
+        private DevRelatedInfo _related;
+        private NetDev _netDev;
 
         // 保存基本信息是否成功
         private bool SetStandParaSucc = false;
@@ -41,6 +44,8 @@ namespace WpfApp.Form.SubForm
             // device reply.
             InitializeComponent();
             _win = win;
+            _related = related;
+            _netDev = netDev;
             
             // Only an opened device is queried; otherwise the fields stay empty.
             if (DevRelatedInfo.GetIsOpened(related) == true
@@ -67,8 +72,18 @@ namespace WpfApp.Form.SubForm
         // 保存
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            // No function code carries IP mode, IP, mask, gateway or MAC, so nothing can be saved to the device.
-            WPFMessageBox.ShowError("The device takes no network settings from this program; nothing was saved.");
+            if (_netDev == null || !InputValidate())
+            {
+                WPFMessageBox.ShowError(AppCommon.GetText("InputError"));
+                return;
+            }
+            // Saved with the net module's SET, then the device restarts (NetOpr).
+            NetOpr opr = new NetOpr(_related, _netDev, _win);
+            opr.SetIP(comMode.SelectedIndex == 1, tbxIP.Text, tbxSubnetmask.Text, tbxGateway.Text, tbxMac.Text);
+            opr.Dispose();
+            System.Windows.MessageBox.Show(opr.Result.ToString());
+            if (opr.Succeeded)
+                Close();
         }
         #endregion
 
@@ -84,15 +99,24 @@ namespace WpfApp.Form.SubForm
         // 窗口加载
         private void FrmWinBase_Loaded(object sender, RoutedEventArgs e)
         {
+            if (comMode.Items.Count == 0)
+            {
+                comMode.Items.Add(AppCommon.GetText("Static"));
+                comMode.Items.Add("DHCP");
+                comMode.SelectedIndex = _netDev != null && _netDev.Dhcp ? 1 : 0;
+            }
         }
         #endregion
 
         #region 读取各参数
         private void LoadDevInfo(NetDev netDev)
         {
-            // Only what the device reports of itself: its name, address and TCP port.
+            // What the device reports of itself: its name, address and TCP port, and its network settings (ReadNetPara).
             Title = netDev.device_name + " " + (netDev.IpAddress ?? netDev.IP) + ":" + netDev.Port;
-            tbxIP.Text = netDev.IpAddress ?? netDev.IP;
+            tbxIP.Text = netDev.NetIP ?? netDev.IpAddress ?? netDev.IP;
+            tbxSubnetmask.Text = netDev.Mask;
+            tbxGateway.Text = netDev.Gateway;
+            tbxMac.Text = netDev.Mac;
         }
         #endregion
 
@@ -174,8 +198,10 @@ namespace WpfApp.Form.SubForm
         }
         #endregion
 
+        /// <summary>With DHCP the device takes its address, mask and gateway from the network.</summary>
         private void comMode_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            tbxIP.IsEnabled = tbxSubnetmask.IsEnabled = tbxGateway.IsEnabled = comMode.SelectedIndex != 1;
         }
     }
 }
