@@ -330,8 +330,8 @@ namespace WpfApp.Form.SubForm
             byte.TryParse(comActType.SelectedItem != null ? ((DevOperate.SysLang)comActType.SelectedItem).Value.ToString() : "0", out byte IN_OUT);
            
             byte.TryParse(comGpioDir.SelectedValue+"", out byte channel_num);
-            // Action value 2 sends a control frame built from head 0x7E, tail 0x7D and the
-            // direction value; every other action sends a per-pin parameter.
+            // Action value 2 is a control code built from head 0x7E, tail 0x7D and the direction
+            // value; every other action sends the channel of the pin's parameter row.
             if (IN_OUT == 2)
             {
                 byte[] frameHead = { 0x7E };
@@ -339,6 +339,8 @@ namespace WpfApp.Form.SubForm
                 ushort.TryParse(channel_num+"", out ushort valType);
 
                 Protocol.Control(frameHead, frameEnd, valType);
+                // The pin keeps its action and the value the code is built from.
+                Protocol.setGpioParam(gpioNo, IN_OUT, channel_num);
             }
             else {
 

@@ -118,14 +118,14 @@ namespace WpfApp.Form.SubForm
             _paramsItemMap.Clear();
             foreach (DevRelatedInfo rel in LinkOpr.Devices(proid))
                 CreateDeviceList(rel);
+            SetParamsCheckBoxList("IN", LinkOpr.Modules(proid, "IN"), AppCommon.GetText("Input"));
+            SetParamsCheckBoxList("OUT", LinkOpr.Modules(proid, "OUT"), AppCommon.GetText("Output"));
             foreach (DevLinkGroup group in _unionOpr.Groups.Where(g => g.devs.All(_deviceItemMap.ContainsKey)))
             {
                 MyTreeViewItem tvi = CreateGroupNode(group);
                 tvGroup.Items.Add(tvi);
                 tvi.IsSelected = group == select;
             }
-            SetParamsCheckBoxList("IN", LinkOpr.Modules(proid, "IN"), AppCommon.GetText("Input"));
-            SetParamsCheckBoxList("OUT", LinkOpr.Modules(proid, "OUT"), AppCommon.GetText("Output"));
             _editing = false;
             tvGroup_SelectedItemChanged(null, null);
         }
