@@ -253,23 +253,45 @@ namespace AppControl
         #region 属性
         public bool ON
         {
-            set { }
-            get { return true; }
+            set { _ON = value; OnChanged(nameof(ON)); }
+            get { return _ON; }
         }
 
         public int MinFreq
         {
-            set { }
-            get { return 0; }
+            set { _MinFreq = value; OnChanged(nameof(MinFreq)); }
+            get { return _MinFreq; }
         }
 
 
         public int MaxFreq
         {
-            set { }
-            get { return 0; }
+            set { _MaxFreq = value; OnChanged(nameof(MaxFreq)); }
+            get { return _MaxFreq; }
         }
         #endregion 属性
+
+        /// <summary>
+        /// A grid cell of the row ("MinFreq" or "MaxFreq") typed as text: kept within MinValue..MaxValue,
+        /// the lower edge not above the upper one; false (row unchanged) when it is not a number.
+        /// </summary>
+        public bool SetFreq(string column, string text)
+        {
+            double v;
+            if (!double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v))
+                return false;
+            int f = (int)Math.Round(Math.Max(MinValue, Math.Min(MaxValue, v)));
+            if (column == nameof(MinFreq))
+                MinFreq = Math.Min(f, MaxFreq);
+            else
+                MaxFreq = Math.Max(f, MinFreq);
+            return true;
+        }
+
+        private void OnChanged(string name)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+        }
     }
     public class MagPhaseToFir
     {
@@ -312,9 +334,14 @@ namespace AppControl
             return dt;
         }
 
+        /// <summary>The table with its magnitude (or phase) column negated: the inverse of a response.</summary>
         public static DataTable MirrorMagnitude(DataTable dt, MagnitudeOrPhase magOrPha)
         {
-            return null;
+            DataTable res = dt.Copy();
+            int col = magOrPha == MagnitudeOrPhase.Magnitude ? 1 : 2;
+            foreach (DataRow r in res.Rows)
+                r[col] = -Convert.ToDouble(r[col]);
+            return res;
         }
 
         public static DataTable Sum2Data(DataTable dtTarget, DataTable dtSpeaker, double minMagFreq, double maxMagFreq, double minPhaFreq, double maxPhaFreq, MagnitudeOrPhase magOrPha)
@@ -322,9 +349,31 @@ namespace AppControl
             return null;
         }
 
+        /// <summary>
+        /// dtTarget with dtSpeaker (taken at dtTarget's frequencies) added to its magnitude (magOrPha Magnitude)
+        /// or phase column, at the frequencies inside an ON row of magOC (phaOC for the phase); a null list
+        /// adds at every frequency.
+        /// </summary>
         public static DataTable Sum2Data1(DataTable dtTarget, DataTable dtSpeaker, ObservableCollection<MagOrPhaProperty> magOC, ObservableCollection<MagOrPhaProperty> phaOC, MagnitudeOrPhase magOrPha)
         {
-            return null;
+            DataTable res = dtTarget.Copy();
+            int col = magOrPha == MagnitudeOrPhase.Magnitude ? 1 : 2;
+            ObservableCollection<MagOrPhaProperty> ranges = col == 1 ? magOC : phaOC;
+            double[] freqs = new double[res.Rows.Count];
+            for (int i = 0; i < freqs.Length; i++)
+                freqs[i] = Convert.ToDouble(res.Rows[i][0]);
+            DataTable sp = GetMoreData(dtSpeaker, freqs);
+            for (int i = 0; i < freqs.Length; i++)
+            {
+                double f = freqs[i];
+                bool inRange = ranges == null;
+                if (ranges != null)
+                    foreach (MagOrPhaProperty r in ranges)
+                        inRange |= r.ON && f >= r.MinFreq && f <= r.MaxFreq;
+                if (inRange)
+                    res.Rows[i][col] = Convert.ToDouble(res.Rows[i][col]) + Convert.ToDouble(sp.Rows[i][col]);
+            }
+            return res;
         }
 
         public static DataTable Sum2Data(DataTable dtTarget, DataTable dtSpeaker, double minFreq, double maxFreq, MagnitudeOrPhase magOrPha)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.Data;
 using System.Globalization;
 using System.IO;
@@ -320,7 +321,10 @@ namespace WpfApp.Form
         public void InitiEq()
         {
             comB.ItemsSource = Enumerable.Range(1, Eq.PeqNum).ToList();
-            comEQType.ItemsSource = new[] { "PEQ", "Low shelf", "High shelf" };
+            // Band types of the magnitude view; the phase view adds the all-pass bands (phase only).
+            EQItemsForMag = new List<string> { "PEQ", "Low shelf", "High shelf" };
+            EQItemsForPhase = EQItemsForMag.Concat(new[] { "All pass 1st", "All pass 2nd" }).ToList();
+            comEQType.ItemsSource = EQItemsForMag;
             comHPF.ItemsSource = TypeList;
             comLPF.ItemsSource = TypeList;
             comQ.ItemsSource = new[] { 0.5f, 0.707f, 1f, 1.41f, 2f, 4f, 8f };
@@ -328,6 +332,11 @@ namespace WpfApp.Form
             comWN.SelectedIndex = 2;
             bigFir.ListDic["FIR"] = bigFir;
             Eq.EqItemChanged += Eq_EqItemChanged;
+            Eq.PeqMoved += Eq_PeqMoved;
+            myEq.RenderSizeChanged += myEq_RenderSizeChanged;
+            isMagOn = isPhaOn = true;
+            BtnMag.Click += (s, e) => { isMagOn = !isMagOn; phaOnandmagOnEvent(); };
+            BtnPha.Click += (s, e) => { isPhaOn = !isPhaOn; phaOnandmagOnEvent(); };
             foreach (NewFirControl ctrl in FirControls)
                 ctrl.CreateButtonClick += ctrlFir_CreateButtonClick;
         }
@@ -358,6 +367,7 @@ namespace WpfApp.Form
 
         protected override void OnDeviceChanged(string guid, DevRelatedInfo rel, DevMess mess)
         {
+            txt_devName.Text = mess?.DevName;
             LoadMyEq(mess);
         }
 
@@ -388,6 +398,16 @@ namespace WpfApp.Form
 
         private void AllChecked(object sender, RoutedEventArgs e)
         {
+            // Every channel's curve shown or hidden (once the view is set up).
+            if (comB.ItemsSource == null)
+                return;
+            bool visible = ((CheckBox)sender).IsChecked == true;
+            foreach (var itm in Eq.ItemDict.Values)
+                itm.Visible = visible;
+            foreach (SelectableButton btn in new[] { btnShowCh1, btnShowCh2, btnShowCh3, btnShowCh4, btnShowCh5, btnShowCh6, btnShowCh7, btnShowCh8 })
+                btn.IsSelected = visible;
+            bigFir.SetAllVisible(visible);
+            EqChanged();
         }
 
         private void btnBypass_Click(object sender, RoutedEventArgs e)
@@ -420,6 +440,11 @@ namespace WpfApp.Form
 
         public void phaOnandmagOnEvent()
         {
+            // Mag / Pha on: the speaker's magnitude / phase is corrected only inside the rows of its grid
+            // (whose tab is usable then), else at every frequency.
+            BtnMag.IsSelected = tabMag.IsEnabled = isMagOn;
+            BtnPha.IsSelected = tabPha.IsEnabled = isPhaOn;
+            ResultChanged();
         }
 
         private void btnOnOff_Click(object sender, RoutedEventArgs e)
@@ -445,10 +470,10 @@ namespace WpfApp.Form
             if (itm == null)
                 return;
             GetEqualizers();
-            var fresh = new AppControl.MyBigEqualizer.HlpfItem();
             for (int i = 0; i < itm.Hlpf.Peq.Points.Count; i++)
-                fresh.Peq.Points.Add(new EqPoint(Eq.EqPForAll.ParamFreq, Eq.EqPForAll.EqDB, Eq.EqPForAll.Q));
-            itm.Hlpf = fresh;
+                ResetEQInfo(i, EQType.EQ);
+            ResetEQInfo(0, EQType.Hpf);
+            ResetEQInfo(0, EQType.Lpf);
             EqChanged();
         }
 
@@ -533,6 +558,9 @@ namespace WpfApp.Form
 
         private void Eq_PeqMoved(object sender, EventArgs e)
         {
+            // The grid follows a band dragged on the curve.
+            if (sender == CurItem)
+                ResetEQDataGrid(curEQChangeType);
         }
 
         private void GetEqualizers()
@@ -586,6 +614,8 @@ namespace WpfApp.Form
                 return;
             InitiEq();
             GetMaxMinValues();
+            ResetMagOrPhaDataGrid();
+            phaOnandmagOnEvent();
             LoadMyEq(CurMess);
         }
 
@@ -722,22 +752,49 @@ namespace WpfApp.Form
 
         private void myEq_RenderSizeChanged()
         {
+            // Laid out: the lines can now be drawn at the view's size.
+            GeneralEQLine();
         }
 
         private void TabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            // The Magnitude tab shows the curves' magnitude, the Phase tab their phase (not a grid's own selection).
+            TabControl tabs = (TabControl)sender;
+            if (e.OriginalSource != sender)
+                return;
+            if (tabs.SelectedItem == tabMag)
+                btnEQMag_Click(sender, e);
+            else if (tabs.SelectedItem == tabPha)
+                btnEQPha_Click(sender, e);
         }
 
         private void TabTtem_IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            // A tab switched off while shown: back to the EQ grid.
+            TabItem tab = (TabItem)sender;
+            if (!tab.IsEnabled && tab.IsSelected)
+                tabGrids.SelectedIndex = 0;
         }
 
         private void txtValue_Changed(object sender, TextChangedEventArgs e)
         {
+            // The speaker's magnitude offset (dB) as it is typed.
+            float v;
+            if (float.TryParse(txtValue.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out v))
+            {
+                speakerMagOffset = v;
+                SpeakerOffsetChange();
+            }
         }
 
         private void txtTarget_Offset_TextChanged(object sender, TextChangedEventArgs e)
         {
+            float v;
+            if (float.TryParse(txtTarget_Offset.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out v))
+            {
+                targetMagOffset = v;
+                TargetOffsetChange();
+            }
         }
 
         private void txtValue_KeyDown(object sender, KeyEventArgs e)
@@ -782,6 +839,7 @@ namespace WpfApp.Form
 
         private void altText_PreviewKeyDown(object sender, KeyEventArgs e)
         {
+            txtValue_PreviewKeyDown(sender, e);
         }
 
         private void txt_ALT_IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
@@ -851,6 +909,8 @@ namespace WpfApp.Form
 
         public void RestComboBox()
         {
+            // The channel list again from the device's FIR rows.
+            LoadMyEq(CurMess);
         }
 
         public void RestComb(string thisChannel)
@@ -885,9 +945,8 @@ namespace WpfApp.Form
                 return;
             EqPoint p = itm.Hlpf.Peq.GetItem((int)row["Band"] - 1);
             TextBox box = e.EditingElement as TextBox;
-            CheckBox chk = e.EditingElement as CheckBox;
-            float v = 0;
-            if (box != null && !float.TryParse(box.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out v))
+            float v;
+            if (box == null || !float.TryParse(box.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out v))
                 return;
             GetEqualizers();
             switch (e.Column.Header as string)
@@ -895,7 +954,6 @@ namespace WpfApp.Form
                 case "Freq": p.ParamFreq = Math.Max(minFc, Math.Min(maxFc, v)); break;
                 case "Gain": p.EqDB = Math.Max(minGain, Math.Min(maxGain, v)); break;
                 case "Q": p.Q = Math.Max(minQ, Math.Min(maxQ, v)); break;
-                case "Bypass": p.Bypass = chk != null && chk.IsChecked == true; break;
             }
             // The grid is refilled once its edit has ended.
             Dispatcher.BeginInvoke(new Action(EqChanged));
@@ -913,70 +971,174 @@ namespace WpfApp.Form
 
         private void ResetEQDataGrid(EQChangeType eqChangeType)
         {
-            // The channel's bands as rows: the grid edits them like the boxes.
+            // The channel's bands as rows: the grid edits them like the boxes, with the band types of the view.
             var itm = CurItem;
             if (itm == null)
                 return;
+            List<string> types = eqChangeType == EQChangeType.Phase ? EQItemsForPhase : EQItemsForMag;
+            updating = true;
+            comEQType.ItemsSource = types;
+            comEQType.SelectedIndex = itm.Hlpf.Peq.GetItem(Band).CurveType;
+            updating = false;
             DataTable dt = new DataTable();
             dt.Columns.Add("Band", typeof(int));
+            dt.Columns.Add("On", typeof(bool));
+            dt.Columns.Add("Type", typeof(int));
+            dt.Columns.Add("Types", typeof(object));
             dt.Columns.Add("Freq", typeof(float));
             dt.Columns.Add("Gain", typeof(float));
             dt.Columns.Add("Q", typeof(float));
-            dt.Columns.Add("Bypass", typeof(bool));
             dt.Columns[0].ReadOnly = true;
             for (int i = 0; i < itm.Hlpf.Peq.Points.Count; i++)
             {
                 EqPoint p = itm.Hlpf.Peq.Points[i];
-                dt.Rows.Add(i + 1, p.ParamFreq, p.EqDB, p.Q, p.Bypass);
+                dt.Rows.Add(i + 1, !p.Bypass, p.CurveType, types, p.ParamFreq, p.EqDB, p.Q);
             }
             EQDataGrid.ItemsSource = dt.DefaultView;
         }
 
         private void EQDGbtnOnOff_Click(object sender, RoutedEventArgs e)
         {
+            // The row's band on or off.
+            var itm = CurItem;
+            DataRowView row = ((FrameworkElement)sender).DataContext as DataRowView;
+            if (itm == null || row == null)
+                return;
+            GetEqualizers();
+            EqPoint p = itm.Hlpf.Peq.GetItem((int)row["Band"] - 1);
+            p.Bypass = !p.Bypass;
+            Dispatcher.BeginInvoke(new Action(EqChanged));
         }
 
         private void EQDGcomEQType_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            // The row's band type (not the grid's selection).
+            e.Handled = true;
+            var itm = CurItem;
+            MyComboBox box = (MyComboBox)sender;
+            DataRowView row = box.DataContext as DataRowView;
+            if (itm == null || row == null || box.SelectedIndex < 0)
+                return;
+            EqPoint p = itm.Hlpf.Peq.GetItem((int)row["Band"] - 1);
+            if (p.CurveType == box.SelectedIndex)
+                return;
+            GetEqualizers();
+            p.CurveType = box.SelectedIndex;
+            Dispatcher.BeginInvoke(new Action(EqChanged));
         }
 
         private void ResetEQInfo(int i, EQType type)
         {
+            // Band i, or the high / low pass, back to its starting values.
+            var itm = CurItem;
+            if (itm == null)
+                return;
+            var fresh = new AppControl.MyBigEqualizer.HlpfItem();
+            if (type == EQType.Hpf)
+                itm.Hlpf.Hp = fresh.Hp;
+            else if (type == EQType.Lpf)
+                itm.Hlpf.Lp = fresh.Lp;
+            else
+                itm.Hlpf.Peq.SetItem(i, new EqPoint(Eq.EqPForAll.ParamFreq, Eq.EqPForAll.EqDB, Eq.EqPForAll.Q));
         }
 
         private void ResetMagOrPhaDataGrid()
         {
+            // The frequency ranges in which the speaker's magnitude / phase is corrected: one over the whole band each.
+            MagOC = new ObservableCollection<AppControl.MagOrPhaProperty>();
+            PhaOC = new ObservableCollection<AppControl.MagOrPhaProperty>();
+            foreach (var oc in new[] { MagOC, PhaOC })
+            {
+                oc.CollectionChanged += Ranges_CollectionChanged;
+                oc.Add(new AppControl.MagOrPhaProperty());
+            }
+            MagDataGrid.ItemsSource = MagOC;
+            PhaDataGrid.ItemsSource = PhaOC;
+        }
+
+        // A row added (in code or in a grid) covers the whole band until it is edited; the result follows any added or removed row.
+        private void Ranges_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (e.NewItems != null)
+                foreach (AppControl.MagOrPhaProperty r in e.NewItems)
+                {
+                    r.MinValue = (int)minFc;
+                    r.MaxValue = (int)maxFc;
+                    r.MinFreq = r.MinValue;
+                    r.MaxFreq = r.MaxValue;
+                    r.ON = true;
+                }
+            ResultChanged();
         }
 
         private void PhaDGbtnOnOff_Click(object sender, RoutedEventArgs e)
         {
+            MagDGbtnOnOff_Click(sender, e);
         }
 
         private void MagDGbtnOnOff_Click(object sender, RoutedEventArgs e)
         {
+            // The row's range on or off (not the grid's new-row placeholder).
+            var row = ((FrameworkElement)sender).DataContext as AppControl.MagOrPhaProperty;
+            if (row == null)
+                return;
+            row.ON = !row.ON;
+            ResultChanged();
+        }
+
+        // A range typed into the magnitude or phase grid: kept valid (else the old value), then the result and the FIR follow.
+        private void RangeCellEditEnding(DataGridCellEditEndingEventArgs e)
+        {
+            var row = e.Row.Item as AppControl.MagOrPhaProperty;
+            TextBox box = e.EditingElement as TextBox;
+            string col = e.Column.Header as string;
+            if (row == null || box == null || e.EditAction != DataGridEditAction.Commit)
+                return;
+            row.SetFreq(col, box.Text);
+            box.Text = (col == "MinFreq" ? row.MinFreq : row.MaxFreq).ToString(CultureInfo.InvariantCulture);
+            Dispatcher.BeginInvoke(new Action(ResultChanged));
+        }
+
+        // The result line again, and the FIR once one is designed.
+        private void ResultChanged()
+        {
+            GeneralEQLine();
+            GenerateLinesToResult1();
+            if (dtForResult == null)
+                return;
+            Point[] pts = null;
+            bigFir.GeneratePoints(dtForResult, ref pts, curEQChangeType == EQChangeType.Phase ? 1 : 0);
+            bigFir.GenData["Result"] = pts;
+            if (DesgnFir != null)
+                GenFIRAndDraw(dtForResult);
+            else
+                RedrawFir();
         }
 
         private void GenerateLinesToResult1()
         {
-            // Result = EQ + target - speaker (magnitude; phase where its box is ticked) at the EQ's points.
+            // Result = EQ + target - speaker (magnitude; phase where its box is ticked) at the EQ's points,
+            // the speaker only inside the ranges of the magnitude / phase grids while Mag / Pha is on.
             if (dtCalEQ == null)
                 return;
             dtForResult = dtCalEQ.Copy();
             double[] freqs = dtForResult.Rows.Cast<DataRow>().Select(r => (double)r[0]).ToArray();
-            DataTable sp = dtSpeakerAddOffset == null ? null : MagPhaseToFir.GetMoreData(dtSpeakerAddOffset, freqs);
             DataTable tg = dtTargetAddOffset == null ? null : MagPhaseToFir.GetMoreData(dtTargetAddOffset, freqs);
             for (int i = 0; i < freqs.Length; i++)
             {
                 DataRow r = dtForResult.Rows[i];
-                if (sp != null && Import_Magnitude.IsChecked == true)
-                    r[1] = (double)r[1] - (double)sp.Rows[i][1];
-                if (sp != null && Magnitude_Phase.IsChecked == true)
-                    r[2] = (double)r[2] - (double)sp.Rows[i][2];
                 if (tg != null && ChkImportTarget_BMagnitude.IsChecked == true)
                     r[1] = (double)r[1] + (double)tg.Rows[i][1];
                 if (tg != null && Chk_ImportTarget_Phase.IsChecked == true)
                     r[2] = (double)r[2] + (double)tg.Rows[i][2];
             }
+            if (dtSpeakerAddOffset == null)
+                return;
+            dtSpeakerMirror = MagPhaseToFir.MirrorMagnitude(MagPhaseToFir.MirrorMagnitude(dtSpeakerAddOffset, MagnitudeOrPhase.Magnitude), MagnitudeOrPhase.Phase);
+            if (Import_Magnitude.IsChecked == true)
+                dtForResult = MagPhaseToFir.Sum2Data1(dtForResult, dtSpeakerMirror, isMagOn ? MagOC : null, isPhaOn ? PhaOC : null, MagnitudeOrPhase.Magnitude);
+            if (Magnitude_Phase.IsChecked == true)
+                dtForResult = MagPhaseToFir.Sum2Data1(dtForResult, dtSpeakerMirror, isMagOn ? MagOC : null, isPhaOn ? PhaOC : null, MagnitudeOrPhase.Phase);
         }
 
         private void EQDataGrid_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -987,10 +1149,12 @@ namespace WpfApp.Form
 
         private void PhaDataGrid_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {
+            RangeCellEditEnding(e);
         }
 
         private void MagDataGrid_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {
+            RangeCellEditEnding(e);
         }
 
         private void DataGrid_PreviewKeyDown(object sender, KeyEventArgs e)
@@ -1000,17 +1164,35 @@ namespace WpfApp.Form
 
         public DataGridCell GetCell(DataGrid dg, int row, int column)
         {
-            return default(DataGridCell);
+            DataGridRow r = GetRow(dg, row);
+            var cells = r == null ? null : GetVisualChild<System.Windows.Controls.Primitives.DataGridCellsPresenter>(r);
+            return cells?.ItemContainerGenerator.ContainerFromIndex(column) as DataGridCell;
         }
 
         public DataGridRow GetRow(DataGrid dg, int index)
         {
-            return default(DataGridRow);
+            // A row scrolled out of view has no container until it is brought into view.
+            DataGridRow row = dg.ItemContainerGenerator.ContainerFromIndex(index) as DataGridRow;
+            if (row == null && index >= 0 && index < dg.Items.Count)
+            {
+                dg.ScrollIntoView(dg.Items[index]);
+                dg.UpdateLayout();
+                row = dg.ItemContainerGenerator.ContainerFromIndex(index) as DataGridRow;
+            }
+            return row;
         }
 
         private T GetVisualChild<T>(Visual parent) where T : Visual
         {
-            return default(T);
+            // The first T below parent, depth first.
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(parent); i++)
+            {
+                Visual v = VisualTreeHelper.GetChild(parent, i) as Visual;
+                T child = v as T ?? (v == null ? null : GetVisualChild<T>(v));
+                if (child != null)
+                    return child;
+            }
+            return null;
         }
 
         private void ResetEQParams()
@@ -1043,6 +1225,7 @@ namespace WpfApp.Form
             curEQChangeType = EQChangeType.Magnitude;
             btnEQMag.IsSelected = true;
             btnEQPha.IsSelected = false;
+            ResetEQDataGrid(curEQChangeType);
             GeneralEQLine();
         }
 
@@ -1051,6 +1234,7 @@ namespace WpfApp.Form
             curEQChangeType = EQChangeType.Phase;
             btnEQMag.IsSelected = false;
             btnEQPha.IsSelected = true;
+            ResetEQDataGrid(curEQChangeType);
             GeneralEQLine();
         }
 
