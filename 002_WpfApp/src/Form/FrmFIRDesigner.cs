@@ -509,7 +509,8 @@ namespace WpfApp.Form
 
         private float ComputeQ(AppControl.MyBigEqualizer.Peq peq)
         {
-            return 0;
+            // The band's own Q, as FrmEQ computes it.
+            return peq.Q;
         }
 
         private void comQ_SelectionChanged(object sender, SelectionChangedEventArgs e)
