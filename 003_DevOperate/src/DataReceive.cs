@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 using System.Windows.Forms;
@@ -392,17 +392,31 @@ namespace DevOperate
                 case CFunIndex.PL_FUN_DEV_GAIN_VALUE_GET:
                     ReadGGainEvents?.Invoke(key, 0);
                     break;
+                // An amplifier reading or limit of an output: its event carries the channel ("G1" ...; NpaStatus).
                 case CFunIndex.PL_FUN_VOLTAGE_GET:
-                    RestoreAudio(key, frame.MdIndex, buf, offset);
-                    ReadVoltageEvents?.Invoke(key, 0);
+                    ReadVoltageEvents?.Invoke(NpaStatus.Channel(key, frame.MdIndex), 0);
                     break;
                 case CFunIndex.PL_FUN_AMP_CURRENT_GET:
-                    RestoreAudio(key, frame.MdIndex, buf, offset);
-                    ReadCurrentEvents?.Invoke(key, 0);
+                    ReadCurrentEvents?.Invoke(NpaStatus.Channel(key, frame.MdIndex), 0);
                     break;
                 case CFunIndex.PL_FUN_AMP_POWER_GET:
-                    RestoreAudio(key, frame.MdIndex, buf, offset);
-                    ReadPowerEvents?.Invoke(key, 0);
+                    ReadPowerEvents?.Invoke(NpaStatus.Channel(key, frame.MdIndex), 0);
+                    break;
+                case CFunIndex.PL_FUN_POWER_LIMIT_GET:
+                    ReadPowerLimitEvents?.Invoke(NpaStatus.Channel(key, frame.MdIndex), 0);
+                    break;
+                case CFunIndex.PL_FUN_VOLTAGE_LIMIT_GET:
+                    ReadVoltageLimitEvents?.Invoke(NpaStatus.Channel(key, frame.MdIndex), 0);
+                    break;
+                case CFunIndex.PL_FUN_CURRENT_LIMIT_GET:
+                    ReadCurrentLimitEvents?.Invoke(NpaStatus.Channel(key, frame.MdIndex), 0);
+                    break;
+                case CFunIndex.PL_FUN_IMPEDANCE_GET:
+                    ReadOutModeEvents?.Invoke(NpaStatus.Channel(key, frame.MdIndex), 0);
+                    break;
+                // The fault word travels as the event's text.
+                case CFunIndex.PL_FUN_AMP_FAULT_STA_GET:
+                    if (frame.Data.Length >= 4) ReadAMPFaultStaEvents?.Invoke(BitConverter.ToUInt32(frame.Data, 0).ToString(), 0);
                     break;
                 case CFunIndex.PL_FUN_DEVNAME_GET:
                     ReadNameEvent?.Invoke(key, Encoding.GetEncoding("GB2312").GetString(frame.Data).TrimEnd('\0'));
@@ -421,11 +435,11 @@ namespace DevOperate
                     RestoreObject(temper, buf, offset);
                     RefreshTemperatureEvent?.Invoke(key, temper);
                     break;
-                case CFunIndex.PL_FUN_IMPEDANCE_GET:
+                // The measured load (PL_FUN_IMPEDANCE_GET answers the impedance mode byte that PL_FUN_IMPEDANCE_SET sets).
                 case CFunIndex.PL_FUN_CHECKED_IMPEDANCE_GET:
                     ProAMPImpedance imp = new ProAMPImpedance();
                     RestoreObject(imp, buf, offset);
-                    ReadImpedanceEvent?.Invoke(key, imp);
+                    ReadImpedanceEvent?.Invoke(NpaStatus.Channel(key, frame.MdIndex), imp);
                     break;
                 case CFunIndex.PL_FUN_ALL_CH_GAIN_GET:
                     ProAmpChannelGain gain = new ProAmpChannelGain();

@@ -116,6 +116,10 @@ namespace WpfApp.Control
         public bool SliderIsMove { get; set; }
         public string Stack { get; set; }
         public bool DisableIsEnabled { get; set; }
+        /// <summary>The state a click on the amplifier status page's limit button leaves (0 off, 1 on; set by its views).</summary>
+        public int ClickStatus { get; set; }
+        /// <summary>The output mode the amplifier status page's mode button shows.</summary>
+        public int currentStatus { get; set; }
         /// <summary>The button's path toggle (FrmDEQ): ticked, its path is taken out.</summary>
         public DisableToggle btnDisable { get; } = new DisableToggle();
 

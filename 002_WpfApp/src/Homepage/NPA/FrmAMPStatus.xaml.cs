@@ -399,6 +399,81 @@ namespace WpfApp.Homepage.NPA
             get; private set;
         }
         #endregion
+        #region 构造
+        /// <summary>
+        /// Channel i + 1 is "G{i + 1}" in every map; the edit boxes are named so that their handlers find it in their
+        /// names (tbxG1: power, tbxVG1: voltage, tbxIG1: current, comG1: load). The device's answers come through the
+        /// DataReceive events; FrmAMPStatus_Loaded asks for them.
+        /// </summary>
+        public FrmAMPStatus()
+        {
+            InitializeComponent();
+            tbxTemp0 = _tbxTemp0; tbxRTemp0 = _tbxRTemp0; tbxPower0 = tbxG1; tbxRPower0 = _tbxRPower0;
+            tbxCurrent0 = tbxIG1; tbxRCurrent0 = _tbxRCurrent0; tbxVoltage0 = tbxVG1; tbxRVoltage0 = _tbxRVoltage0;
+            comOmg0 = comG1; tbxROmg0 = _tbxROmg0; btnLimit0 = _btnLimit0; btnOutMode0 = _btnOutMode0; sl0 = _sl0;
+            grdROmg0 = _grdROmg0; grdInfinity0 = _grdInfinity0; txtLChan0 = _txtLChan0; txtRChan0 = _txtRChan0;
+            tbxTemp1 = _tbxTemp1; tbxRTemp1 = _tbxRTemp1; tbxPower1 = tbxG2; tbxRPower1 = _tbxRPower1;
+            tbxCurrent1 = tbxIG2; tbxRCurrent1 = _tbxRCurrent1; tbxVoltage1 = tbxVG2; tbxRVoltage1 = _tbxRVoltage1;
+            comOmg1 = comG2; tbxROmg1 = _tbxROmg1; btnLimit1 = _btnLimit1; btnOutMode1 = _btnOutMode1; sl1 = _sl1;
+            grdROmg1 = _grdROmg1; grdInfinity1 = _grdInfinity1; txtLChan1 = _txtLChan1; txtRChan1 = _txtRChan1;
+            tbxTemp2 = _tbxTemp2; tbxRTemp2 = _tbxRTemp2; tbxPower2 = tbxG3; tbxRPower2 = _tbxRPower2;
+            tbxCurrent2 = tbxIG3; tbxRCurrent2 = _tbxRCurrent2; tbxVoltage2 = tbxVG3; tbxRVoltage2 = _tbxRVoltage2;
+            comOmg2 = comG3; tbxROmg2 = _tbxROmg2; btnLimit2 = _btnLimit2; btnOutMode2 = _btnOutMode2; sl2 = _sl2;
+            grdROmg2 = _grdROmg2; grdInfinity2 = _grdInfinity2; txtLChan2 = _txtLChan2; txtRChan2 = _txtRChan2;
+            tbxTemp3 = _tbxTemp3; tbxRTemp3 = _tbxRTemp3; tbxPower3 = tbxG4; tbxRPower3 = _tbxRPower3;
+            tbxCurrent3 = tbxIG4; tbxRCurrent3 = _tbxRCurrent3; tbxVoltage3 = tbxVG4; tbxRVoltage3 = _tbxRVoltage3;
+            comOmg3 = comG4; tbxROmg3 = _tbxROmg3; btnLimit3 = _btnLimit3; btnOutMode3 = _btnOutMode3; sl3 = _sl3;
+            grdROmg3 = _grdROmg3; grdInfinity3 = _grdInfinity3; txtLChan3 = _txtLChan3; txtRChan3 = _txtRChan3;
+            tbxHighR = _tbxHighR; tbxHighR2 = _tbxHighR2; cbiHighR = _cbiHighR; cbiHighR2 = _cbiHighR2;
+            grdComOmg0 = _grdComOmg0; grdComOmg2 = _grdComOmg2; grdProtect = _grdProtect; grdAMP = _grdAMP; myGrid = _myGrid;
+            txtProtect = _txtProtect; txtTemp = _txtTemp; txtPower = _txtPower; txtVoltage = _txtVoltage; txtCurrent = _txtCurrent;
+            txtResistance = _txtResistance; txtRTemp = _txtRTemp;
+
+            NumberTextBox[] p = { tbxPower0, tbxPower1, tbxPower2, tbxPower3 }, rp = { tbxRPower0, tbxRPower1, tbxRPower2, tbxRPower3 };
+            NumberTextBox[] u = { tbxVoltage0, tbxVoltage1, tbxVoltage2, tbxVoltage3 }, ru = { tbxRVoltage0, tbxRVoltage1, tbxRVoltage2, tbxRVoltage3 };
+            NumberTextBox[] c = { tbxCurrent0, tbxCurrent1, tbxCurrent2, tbxCurrent3 }, rc = { tbxRCurrent0, tbxRCurrent1, tbxRCurrent2, tbxRCurrent3 };
+            NumberTextBox[] ro = { tbxROmg0, tbxROmg1, tbxROmg2, tbxROmg3 };
+            MyComboBox[] omg = { comOmg0, comOmg1, comOmg2, comOmg3 };
+            SelectableButton[] limit = { btnLimit0, btnLimit1, btnLimit2, btnLimit3 }, outMode = { btnOutMode0, btnOutMode1, btnOutMode2, btnOutMode3 };
+            StatusLight[] lights = { sl0, sl1, sl2, sl3 };
+            Grid[] infinity = { grdInfinity0, grdInfinity1, grdInfinity2, grdInfinity3 }, vr = { grdROmg0, grdROmg1, grdROmg2, grdROmg3 };
+            for (int i = 0; i < 4; i++)
+            {
+                string ch = "G" + (i + 1);
+                PMap[ch] = p[i]; UMap[ch] = u[i]; IMap[ch] = c[i]; OmgMap[ch] = omg[i];
+                RPMap[ch] = rp[i]; RUMap[ch] = ru[i]; RIMap[ch] = rc[i]; ROmgMap[ch] = ro[i];
+                InfinityMap[ch] = infinity[i]; VROmgMap[ch] = vr[i];
+                limitBtnList["ROmg" + i] = limit[i];
+                limit[i].Tag = 1ul << i;
+                OutModeButtonMap["btnOutMode" + i] = outMode[i];
+                LightMap[Protect.continueKeys[i]] = lights[i];
+                oldPowerValMap[p[i].Name] = p[i].Text;
+                oldVoltageValMap[u[i].Name] = u[i].Text;
+                oldCurrentValMap[c[i].Name] = c[i].Text;
+            }
+            StatusLight[] iso = { slIso0, slIso1, slIso2, slIso3, slIso4 };
+            for (int i = 0; i < iso.Length; i++) LightMap[Protect.isolatedKeys[i]] = iso[i];
+            LightMap["ampworkmode"] = slWorkMode;
+            LightMap["ampcapvol"] = slCapVol;
+            DialogOperate.ComboBoxes["CHANNEL_IMPEDANCE_MODE"] = OmgMap;
+            LoadTexts();
+
+            DataReceive.ReadAMPMagnification += DataReceive_ReadAMPMagnification;
+            DataReceive.ReadPowerLimitEvents += DataReceive_ReadPowerLimitEvents;
+            DataReceive.ReadVoltageLimitEvents += DataReceive_ReadVoltageLimitEvents;
+            DataReceive.ReadCurrentLimitEvents += DataReceive_ReadCurrentLimitEvents;
+            DataReceive.ReadPowerEvents += DataReceive_ReadPowerEvents;
+            DataReceive.ReadVoltageEvents += DataReceive_ReadVoltageEvents;
+            DataReceive.ReadCurrentEvents += DataReceive_ReadCurrentEvents;
+            DataReceive.ReadImpedanceEvent += DataReceive_ReadImpedanceEvent;
+            DataReceive.ReadAMPFaultStaEvents += DataReceive_ReadAMPFaultStaEvents;
+            DataReceive.ReadOutModeEvents += DataReceive_ReadOutModeEvents;
+            DataReceive.RefreshTemperatureEvent += DataReceive_RefreshTemperatureEvent;
+            CSysMess.MessCur.CurLanguageChanged += CSysMess_CurLanguageChanged;
+            CSysMess.MessCur.CurDeviceChanged += CSysMess_CurDeviceChanged;
+            CSysMess.MessCur.CurDMChanged += CSysMess_CurDMChanged;
+        }
+        #endregion
         #region 实现接口
         public void SetLanguage()
         {
@@ -726,6 +801,7 @@ namespace WpfApp.Homepage.NPA
         {
             Action ip = () =>
             {                    
+                reseting = true;
                 // Status 0 selects index 0, status 1 selects index 1 with the measured ohms, and
                 // status 2 selects index 3 with the over-range text. Any other status leaves the
                 // controls as they are.
@@ -755,6 +831,7 @@ namespace WpfApp.Homepage.NPA
 
                     default: break;
                 }
+                reseting = false;
             };
             Dispatcher.Invoke(DispatcherPriority.Background, ip);
         }
@@ -864,6 +941,7 @@ namespace WpfApp.Homepage.NPA
         #region 切换语言
         private void CSysMess_CurLanguageChanged()
         {
+            LoadTexts();
             SetLanguage();
         }
         #endregion
@@ -1037,6 +1115,11 @@ namespace WpfApp.Homepage.NPA
         #endregion
         private void FrmAMPStatus_Loaded(object sender, RoutedEventArgs e)
         {
+            // The current device's status: each answer comes back through the DataReceive events.
+            if (CSysMess.CurDM == null)
+                return;
+            SetLanguage();
+            NpaStatus.Read(CSysMess.CurDM);
         }
         #region 硬件配置
         public void ResetTextBox()
@@ -2249,6 +2332,208 @@ namespace WpfApp.Homepage.NPA
         #region 恢复输出模式按钮字面值
         public void ResetOutModeButton()
         {
+            // Back to what the device holds: the load boxes and the output mode buttons, sending nothing.
+            reseting = true;
+            ResetComboBox();
+            reseting = false;
+            foreach (KeyValuePair<string, uint> mode in CSysMess.CurDM.CHANNEL_IMPEDANCE_MODE)
+            {
+                SetOutModeButtonStatus(mode.Key, mode.Value);
+                SetOutMode(mode.Key, mode.Value);
+            }
+        }
+        #endregion
+        #region 页面的其余方法
+        /// <summary>The texts the page looks up (FindResource / GetText), besides the numbered ones LoadTexts adds.</summary>
+        private static readonly string[] Texts = "Comm1 Comm2 Comm3 Comm7 Comm8 Comm9 Comm10 Comm11 Comm12 Comm13 Comm14 Comm16 Comm17 Comm18 Comm19 Comm20 Comm22 Comm23 Protect_TIP2 Protecttip13 Protecttip14 Com18y0 Com18y1".Split(' ');
+
+        /// <summary>The page's texts in the current language, as its resources.</summary>
+        private void LoadTexts()
+        {
+            IEnumerable<string> numbered = Enumerable.Range(0, 4).SelectMany(i => new[] { "Com" + (2 + i) + "y0", "Com" + (2 + i) + "y1", "ROmg" + i + "y0", "CNAME" + i })
+                .Concat(Enumerable.Range(1, 3).Select(i => "Ctrl_Control_Mode" + i));
+            foreach (string key in Texts.Concat(numbered))
+                Resources[key] = Lang.FindResource(key);
+        }
+
+        /// <summary>The channel's number from 0 ("G1" is 0), else -1.</summary>
+        private static int ChanIndex(string chan)
+        {
+            int n;
+            return int.TryParse(ParamDefaultMap.KeyValueI(chan), out n) ? n - 1 : -1;
+        }
+
+        private void UpdateControl(string chan, string head, string text, Dictionary<string, NumberTextBox> map)
+        {
+            UpdateControl(chan, head, text, false, map);
+        }
+
+        /// <summary>Shows text in the channel's box (head before it in the tooltip); a limit is also the most the box takes.</summary>
+        private void UpdateControl(string chan, string head, string text, bool limit, Dictionary<string, NumberTextBox> map)
+        {
+            if (!map.ContainsKey(chan))
+                return;
+            Dispatcher.Invoke(() =>
+            {
+                NumberTextBox box = map[chan];
+                box.Text = text;
+                box.ToolTip = head + text;
+                double v;
+                if (limit && double.TryParse(text, out v))
+                    box.MaxValue = v;
+            });
+        }
+
+        /// <summary>The temperatures the current device last answered.</summary>
+        private void SetTemperature(TextBox tbxTemp, TextBox tbxRTemp)
+        {
+            tbxTemp.Text = CSysMess.CurDM.TT.ToString("F1");
+            tbxRTemp.Text = CSysMess.CurDM.RT.ToString("F1");
+            tbxTemp.ToolTip = tbxTemp.Text;
+            tbxRTemp.ToolTip = tbxRTemp.Text;
+        }
+
+        private void DataReceive_RefreshTemperatureEvent(string key, ProTemperature temper)
+        {
+            if (CSysMess.CurDM == null || key != CSysMess.CurDM.GUID)
+                return;
+            Dispatcher.Invoke(DispatcherPriority.Background, (Action)(() => CSysMess_CurDeviceChanged(key, CSysMess.CurDevRel, CSysMess.CurDM)));
+        }
+
+        private void DataReceive_ReadOutModeEvents(string key, uint err)
+        {
+            Action ip = () =>
+            {
+                uint mode;
+                if (err == 0 && CSysMess.CurDM != null && CSysMess.CurDM.CHANNEL_IMPEDANCE_MODE.TryGetValue(key, out mode))
+                {
+                    SetOutModeButtonStatus(key, mode);
+                    SetOutMode(key, mode);
+                }
+            };
+            Dispatcher.Invoke(DispatcherPriority.Background, ip);
+        }
+
+        private void resetOutMode(string key)
+        {
+            Dispatcher.Invoke(() => SetOutMode(key, CSysMess.CurDM.CHANNEL_IMPEDANCE_MODE.GetParamValue(key)));
+        }
+
+        private void setOutCurrent(string key, decimal current)
+        {
+            UpdateControl(key, "I:", current.ToString(), IMap);
+        }
+
+        private void setOutPower(string key, decimal power)
+        {
+            UpdateControl(key, "P:", power.ToString(), PMap);
+        }
+
+        /// <summary>The readings shown last, by channel and kind ("G1P", "G1U", "G1I", "G1R").</summary>
+        private readonly Dictionary<string, double> readings = new Dictionary<string, double>();
+
+        private void SetPValue(string chan, double val) { readings[chan + "P"] = val; }
+        private void SetUValue(string chan, double val) { readings[chan + "U"] = val; }
+        private void SetIValue(string chan, double val) { readings[chan + "I"] = val; }
+        private void SetROValue(string chan, double val) { readings[chan + "R"] = val; }
+
+        /// <summary>
+        /// The channel's limit light of a kind (the power, voltage or current text): in fault while the channel's reading
+        /// has reached the limit the device answered (a limit of 0 is off), else normal; its tooltip gives the limit.
+        /// </summary>
+        private void SetLimitLight(string chan, string normal, string kind)
+        {
+            int i = ChanIndex(chan);
+            if (i < 0 || !LightMap.ContainsKey(Protect.continueKeys[i]))
+                return;
+            string k = kind == GetText("Comm7") ? "P" : kind == GetText("Comm8") ? "U" : "I";
+            ChannelValues<float> limits = k == "P" ? CSysMess.CurDM.CHANNEL_P_LIMIT : k == "U" ? CSysMess.CurDM.CHANNEL_V_LIMIT : CSysMess.CurDM.CHANNEL_I_LIMIT;
+            float limit = limits.GetParamValue(chan);
+            string text = kind + " " + normal + ": " + limit;
+            double reading;
+            if (limit != 0 && readings.TryGetValue(chan + k, out reading) && reading >= limit)
+                Protect.IResolve(LightMap[Protect.continueKeys[i]]).Error(text, chan);
+            else
+                Protect.IResolve(LightMap[Protect.continueKeys[i]]).reSet(text);
+        }
+
+        /// <summary>The high load box of channels 1 and 3 is shown while a load is measured.</summary>
+        private void SetComOmg(string chan, int state)
+        {
+            Grid grd = chan == "G1" ? grdComOmg0 : chan == "G3" ? grdComOmg2 : null;
+            if (grd != null)
+                grd.Visibility = state == OutRState.ROUTNOTHING ? Visibility.Collapsed : Visibility.Visible;
+        }
+
+        private void setROmgTextBox(string chan, string text)
+        {
+            if (!ROmgMap.ContainsKey(chan))
+                return;
+            ROmgMap[chan].Text = text;
+            ROmgMap[chan].ToolTip = text;
+        }
+
+        private void SetRText(string chan, string r)
+        {
+            setROmgTextBox(chan, r);
+        }
+
+        /// <summary>The channel's label: its name text and the device's name of it.</summary>
+        private void SetCValue(string chan, string cname, string name)
+        {
+            TextBlock[] labels = { txtLChan0, txtLChan1, txtLChan2, txtLChan3 };
+            int i = ChanIndex(chan);
+            if (i >= 0 && i < labels.Length)
+                labels[i].Text = cname + name;
+        }
+
+        public enum OutXState { OutXSTATE_VOLTAGE, OutXSTATE_CURRENT, NOTOUTXSTATE }
+
+        /// <summary>The box of the quantity the output mode holds can be set: voltage or current, neither without output.</summary>
+        private void setOutXState(string chan, OutXState state)
+        {
+            if (UMap.ContainsKey(chan))
+                UMap[chan].IsEnabled = state == OutXState.OutXSTATE_VOLTAGE;
+            if (IMap.ContainsKey(chan))
+                IMap[chan].IsEnabled = state == OutXState.OutXSTATE_CURRENT;
+        }
+
+        /// <summary>The mode button of the channel takes no mode of DisableOutMode.</summary>
+        private void SetOutModeButtonStatus(string chan, uint mode)
+        {
+            SelectableButton btn;
+            if (OutModeButtonMap.TryGetValue("btnOutMode" + ChanIndex(chan), out btn))
+                btn.IsEnabled = DisableOutMode == null || !DisableOutMode.Contains(mode.ToString());
+        }
+
+        private void SetVisible(string key, bool visible)
+        {
+            LightMap[key].Visibility = visible ? Visibility.Visible : Visibility.Collapsed;
+        }
+
+        private void SetLightTooltip()
+        {
+            foreach (string key in Protect.continueKeys.Where(LightMap.ContainsKey))
+                LightMap[key].ToolTip = GetText("Comm19");
+            foreach (string key in Protect.isolatedKeys.Where(LightMap.ContainsKey))
+                LightMap[key].ToolTip = GetText("Comm22");
+        }
+
+        private void Get(string key)
+        {
+            OnSetAmpLight(key);
+        }
+
+        /// <summary>A light back to normal.</summary>
+        private void OnSetAmpLight(string key)
+        {
+            Protect.IResolve(LightMap[key]).reSet(GetText("Comm19"));
+        }
+
+        /// <summary>The channel is one of the current device's.</summary>
+        private bool isWindow4Chan(string chan)
+        {
+            return CSysMess.CurDevRel != null && CSysMess.CurDevRel.OsId.Contains(chan);
         }
         #endregion
     }
