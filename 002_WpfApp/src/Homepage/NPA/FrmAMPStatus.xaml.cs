@@ -948,6 +948,10 @@ namespace WpfApp.Homepage.NPA
         #region 当前线程中的数据变更
         private void CSysMess_CurDeviceChanged(string guid, DevRelatedInfo rel, DevMess dm)
         {
+            // A device that becomes current while the page is shown is asked for its status (the event passes the
+            // device's name; a temperature answer, which only redraws, passes its key).
+            if (IsLoaded && guid != dm?.GUID)
+                NpaStatus.Read(dm);
             TextBox tbxTemp;
             TextBox tbxRTemp;
             // Only device indexes 0 to 3 have temperature boxes. Other indexes are ignored.
