@@ -2442,8 +2442,9 @@ namespace WpfApp.Homepage.NPA
         private void SetROValue(string chan, double val) { readings[chan + "R"] = val; }
 
         /// <summary>
-        /// The channel's limit light of a kind (the power, voltage or current text): in fault while the channel's reading
-        /// has reached the limit the device answered (a limit of 0 is off), else normal; its tooltip gives the limit.
+        /// The channel's limit of a kind (the power, voltage or current text) as the device answered it: shown in the
+        /// channel's box of that kind, and its light is in fault while the channel's reading has reached it (a limit of
+        /// 0 is off), else normal; the light's tooltip gives the limit.
         /// </summary>
         private void SetLimitLight(string chan, string normal, string kind)
         {
@@ -2453,6 +2454,10 @@ namespace WpfApp.Homepage.NPA
             string k = kind == GetText("Comm7") ? "P" : kind == GetText("Comm8") ? "U" : "I";
             ChannelValues<float> limits = k == "P" ? CSysMess.CurDM.CHANNEL_P_LIMIT : k == "U" ? CSysMess.CurDM.CHANNEL_V_LIMIT : CSysMess.CurDM.CHANNEL_I_LIMIT;
             float limit = limits.GetParamValue(chan);
+            Dictionary<string, NumberTextBox> boxes = k == "P" ? PMap : k == "U" ? UMap : IMap;
+            Dictionary<string, string> shown = k == "P" ? oldPowerValMap : k == "U" ? oldVoltageValMap : oldCurrentValMap;
+            UpdateControl(chan, k + ":", limit.ToString(), boxes);
+            shown[boxes[chan].Name] = boxes[chan].Text;
             string text = kind + " " + normal + ": " + limit;
             double reading;
             if (limit != 0 && readings.TryGetValue(chan + k, out reading) && reading >= limit)
