@@ -942,6 +942,9 @@ namespace WpfApp.Homepage.NPA
         private void CSysMess_CurLanguageChanged()
         {
             LoadTexts();
+            // The channel names are the current device's: without one the labels wait for the page's next load.
+            if (CSysMess.CurDM == null)
+                return;
             SetLanguage();
         }
         #endregion
