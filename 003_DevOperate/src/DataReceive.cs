@@ -454,6 +454,14 @@ namespace DevOperate
                     WorkModes[key] = workMode.Mode;
                     ReadWorkModeEvents?.Invoke(key, 0);
                     break;
+                case CFunIndex.PL_FUN_WORK_STATUS_GET:
+                    // The power state came: the amplifier settings page redraws its work state.
+                    OnLineState?.Invoke(key);
+                    break;
+                case CFunIndex.PL_FUN_MAINS_VOL_GET:
+                case CFunIndex.PL_FUN_MAINS_CUR_GET:
+                    ReadMainsEvents?.Invoke(key, 0);
+                    break;
                 case CFunIndex.PL_FUN_STBY_ACT_TYPE_GET:
                     ReadStByActEvents?.Invoke(key, 0);
                     break;

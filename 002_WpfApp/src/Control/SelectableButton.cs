@@ -70,6 +70,20 @@ namespace WpfApp.Control
             set { IsChecked = value; }
         }
 
+        /// <summary>The amplifier pages keep a button down (pressed) as its selected state.</summary>
+        public new bool IsPressed
+        {
+            get { return IsSelected; }
+            set { IsSelected = value; }
+        }
+
+        /// <summary>The caption: the content as text.</summary>
+        public string Text
+        {
+            get { return Content as string; }
+            set { Content = value; }
+        }
+
         public bool IsHighlight
         {
             get { return (bool)GetValue(IsHighlightProperty); }

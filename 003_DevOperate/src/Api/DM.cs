@@ -47,7 +47,7 @@ namespace DevOperate
     /// The input page's device access: each value goes into the block of the channel's module in the current
     /// device's model (CSysMess.CurMess) and from there to the device (DevCmd, PL_FUN_AM_SET).
     /// </summary>
-    public static class DM
+    public static partial class DM
     {
         public static MpState CurMp = new MpState();
         public static readonly object upadteLock = new object();

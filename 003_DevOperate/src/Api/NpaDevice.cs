@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 namespace DevOperate
 {
     /// <summary>The current device and its change events as one object, the form the amplifier pages use (CSysMess.MessCur).</summary>
-    public class SysMessCur
+    public partial class SysMessCur
     {
         public event Action CurLanguageChanged
         {

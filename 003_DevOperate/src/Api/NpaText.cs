@@ -8,12 +8,12 @@ namespace DevOperate
 {
     /// <summary>
     /// The amplifier (NPA) pages' text commands, each mapped to a frame of the one core (DevCmd):
-    /// "KEYROOT_COM_STANBY_SET(0x02)" work / standby, "KEYROOT_SET_364(0x01)" power LED, "KEYROOT_SET_361(*)" marks the
+    /// "KEYROOT_COM_STANBY_SET(0x02)" work / standby, "KEYROOT_COM_INIT_SET(0x01)" the wiring check, "KEYROOT_SET_364(0x01)" power LED, "KEYROOT_SET_361(*)" marks the
     /// device, "set ChaDgvIn03 2.5" input gain, "set ChaDin03 1" input source; the state "KEYROOT_COM_IsShutDowm".
     /// </summary>
     public static class NpaText
     {
-        private static readonly Regex Code = new Regex(@"^(?<key>.+)_(?<cmd>COM_STANBY_SET|SET_364|SET_361)\((?<val>0x[0-9A-Fa-f]+|\d+|\*)\)$");
+        private static readonly Regex Code = new Regex(@"^(?<key>.+)_(?<cmd>COM_STANBY_SET|COM_INIT_SET|SET_364|SET_361)\((?<val>0x[0-9A-Fa-f]+|\d+|\*)\)$");
         private static readonly Regex Set = new Regex(@"^set ChaDgvIn(?<ch>\d+) (?<val>-?[\d.]+)\s*$");
         private static readonly Regex SetDin = new Regex(@"^set ChaDin(?<ch>\d+) (?<val>\d+)\s*$");
 
@@ -23,6 +23,7 @@ namespace DevOperate
             switch (cmd)
             {
                 case "COM_STANBY_SET": return new[] { CFunIndex.PL_FUN_WORK_STATUS_SET, CFunIndex.PL_FUN_WORK_STATUS_GET };
+                case "COM_INIT_SET": return new[] { CFunIndex.PL_FUN_INIT_STATUS_SET, CFunIndex.PL_FUN_INIT_STATUS_GET };
                 case "SET_364": return new[] { CFunIndex.PL_FUN_PWR_LED_STATUS_SET, CFunIndex.PL_FUN_PWR_LED_STATUS_GET };
                 case "SET_361": return new[] { CFunIndex.PL_FUN_DEVICE_MARK };
                 default: return null;
@@ -32,6 +33,8 @@ namespace DevOperate
         /// <summary>Sends the command to device key (its own key for the "KEYROOT_" form), then reads the state back.</summary>
         public static bool Send(string key, string text)
         {
+            bool? read = NpaSetting.Read(text.Trim());
+            if (read != null) return read.Value;
             Match m = Code.Match(text.Trim());
             if (m.Success)
             {
@@ -49,6 +52,14 @@ namespace DevOperate
             }
             m = SetDin.Match(text);
             return m.Success && SendIn(key, int.Parse(m.Groups["ch"].Value), CFunIndex.PL_FUN_EXTRA_CH1_6_SET, CFunIndex.PL_FUN_EXTRA_CH1_6_GET, new[] { byte.Parse(m.Groups["val"].Value) });
+        }
+
+        /// <summary>Asks the device for the state "KEYROOT_COM_STANBY_SET" (its get code); false for a state without one.</summary>
+        public static bool ReadState(string state)
+        {
+            int cut = state.IndexOf('_');
+            CFunIndex[] funs = cut < 0 ? null : Funs(state.Substring(cut + 1));
+            return funs != null && funs.Length > 1 && DevCmd.Send(state.Substring(0, cut), funs[1], 0);
         }
 
         /// <summary>A block to input n (the module index of its INn gain row), then read back with get.</summary>
@@ -154,7 +165,7 @@ namespace DevOperate
     }
 
     /// <summary>The text-command client of one amplifier, by IP: its commands go through NpaText to the one core.</summary>
-    public class Message
+    public partial class Message
     {
         public static readonly MessageAch Ach = new MessageAch();
         /// <summary>The device's session key ("ip:port").</summary>

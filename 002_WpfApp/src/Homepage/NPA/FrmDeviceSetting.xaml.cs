@@ -16,6 +16,8 @@ using WpfApp.Control;
 
 namespace WpfApp.Homepage.NPA
 {
+    using Message = DevOperate.Message;
+
     /// <summary>
     /// FrmDeviceSetting.xaml 的交互逻辑
     /// </summary>
@@ -186,9 +188,14 @@ namespace WpfApp.Homepage.NPA
             InitializeComponent();
 
             CSysMess.MessCur.CurLanguageChanged += CSysMess_CurLanguageChanged;
-            CSysMess.MessCur.CurDeviceChanged += new CSysMess.CurDeviceChangedHandler(CSysMess_CurDeviceChanged);
+            CSysMess.MessCur.CurDeviceChanged += CSysMess_CurDeviceChanged;
             CSysMess.MessCur.CurDMChanged += CSysMess_CurDMChanged;
             CSysMess.MessCur.CurDeviceBeforeChange += CSysMess_CurDeviceBeforeChanged;
+            // The device's power state and mains answers redraw the page; the timer drives the mark button.
+            DataReceive.OnLineState += DataReceive_OnLineState;
+            DataReceive.ReadMainsEvents += DataReceive_MainsRead;
+            timerMark.Interval = 1000;
+            timerMark.Elapsed += TimerMark_Elapsed;
 
             SetLanguage();
         }
@@ -214,6 +221,9 @@ namespace WpfApp.Homepage.NPA
         bool reseting = false;
         bool isDeviceMark;
         bool IsOneLoad;
+        /// <summary>The current device's wiring check, and the device the page shows (set with the current device).</summary>
+        Mark mark = new Mark();
+        DevTypeReceived tagDev;
 
         /// <summary>
         /// timerCount is incremented on the timer thread but read inside the dispatched lambda, so
@@ -311,6 +321,34 @@ namespace WpfApp.Homepage.NPA
         private void CSysMess_CurDeviceChanged(string guid, DevRelatedInfo rel, DevMess dm)
         {
             this.IsOneLoad = false;
+            dataInfo = tagDev = dm == null ? null : new DevTypeReceived(dm, DevModelType.NPA);
+            mark.Key = rel?.Guid;
+            this.ValidateLoaded();
+        }
+
+        /// <summary>Once per device while the page is loaded: asks for its states and mains, and shows what is known.</summary>
+        private void ValidateLoaded()
+        {
+            if (IsOneLoad || !IsLoaded || DevRel == null || dataInfo == null) return;
+            IsOneLoad = true;
+            Message.GetClientByIp(DevRel.IP)?.Send(Mess.KeyRoot + "_DB_STATE_READ", new DataInfo().DataDispos);
+            ResetMatrix();
+            ResetWorkStatus();
+            ResetSignalAC();
+        }
+
+        /// <summary>Asks the current device for its mains voltage and current; the answer redraws them (DataReceive_MainsRead).</summary>
+        public void ResetSignalAC()
+        {
+            if (DevRel == null || Mess == null) return;
+            Message.GetClientByIp(DevRel.IP)?.Send(Mess.KeyRoot + "_DB_MAINS_READ", new DataInfo().DataDispos);
+        }
+
+        /// <summary>The work button's caption and tag ("ON" / "1", "OFF" / "0").</summary>
+        private void UpdateWorkBtnTextAndTag(string text, string tag)
+        {
+            this._btnWork.Content = text;
+            this._btnWork.Tag = tag;
         }
 
         private void CSysMess_CurDMChanged(string guid, DevRelatedInfo rel, DevMess dm)
@@ -341,7 +379,7 @@ namespace WpfApp.Homepage.NPA
         /// </summary>
         public void ResetMainsAC()
         {
-            MainForm mainForm = (MainForm)Window.GetWindow(this);
+            NpaHost mainForm = NpaHost.Inst;
             DevRelatedInfo rel;
 
             if (mainForm.focusList.Count == 1)
@@ -543,7 +581,7 @@ namespace WpfApp.Homepage.NPA
                 return;
             }
 
-            MainForm mainForm = (MainForm)Window.GetWindow(this);
+            NpaHost mainForm = NpaHost.Inst;
             DevRelatedInfo rel;
             Message mim;
 
@@ -653,10 +691,15 @@ namespace WpfApp.Homepage.NPA
                 // The wiring status is taken from the dialog's markStatus when it closes.
                 this.smallSingleLine.Mark = step.markStatus;
             };
+            step.Show();
         }
 
         private void btnInitOFF_Click(object sender, RoutedEventArgs e)
         {
+            foreach (DevRelatedInfo rel in NpaHost.Inst.focusList)
+            {
+                FrmConfigLanuch.SendCheck(rel, false);
+            }
             this.smallSingleLine.Mark = 0;
         }
 
@@ -667,7 +710,7 @@ namespace WpfApp.Homepage.NPA
         /// </summary>
         internal void ResetMatrix()
         {
-            MainForm mainForm = (MainForm)Window.GetWindow(this);
+            NpaHost mainForm = NpaHost.Inst;
             string status;
             Message mim;
             DevRelatedInfo rel;
@@ -695,10 +738,10 @@ namespace WpfApp.Homepage.NPA
                     {
                         // A group listing a single member is skipped while dataInfo is unset.
                         // Otherwise dataInfo is built once from that member's device row.
-                        if (rel.Mess.List.Split(',').Length == 1 && dataInfo == null) continue;
+                        if (rel.Mess.Members.Split(',').Length == 1 && dataInfo == null) continue;
                         if (dataInfo == null)
                         {
-                            DevMess dm = new DevMess(mainForm.SQLite2.GetDataRow("select * from device where ilinkid = " + rel.Mess.List + ""));
+                            DevMess dm = new DevMess(mainForm.SQLite2.GetDataRow("select * from device where ilinkid = " + rel.Mess.Members + ""));
                             foreach (Param item in CSysMess.MessCur.Games.CustomModelDM[dm.CustomModel][dm.ProCur].Params)
                             {
                                 if (item.Key == "DM_SET_005")
@@ -801,7 +844,7 @@ namespace WpfApp.Homepage.NPA
         {
             Message mim;
             DevRelatedInfo rel;
-            MainForm mainForm = (MainForm)Window.GetWindow(this);
+            NpaHost mainForm = NpaHost.Inst;
 
             this.timerMark.Stop();
             this.timerCount = 0;
@@ -868,7 +911,7 @@ namespace WpfApp.Homepage.NPA
             this._btnPwrLedON.IsPressed = !this._btnPwrLedON.IsPressed;
             this._btnPwrLedOFF.IsPressed = !this._btnPwrLedON.IsPressed;
 
-            MainForm mainForm = (MainForm)Window.GetWindow(this);
+            NpaHost mainForm = NpaHost.Inst;
             DevRelatedInfo rel;
 
             for (int i = mainForm.focusList.Count - 1; i >= 0; i--)
@@ -892,7 +935,7 @@ namespace WpfApp.Homepage.NPA
             this._btnPwrLedOFF.IsPressed = !this._btnPwrLedOFF.IsPressed;
             this._btnPwrLedON.IsPressed = !this._btnPwrLedOFF.IsPressed;
 
-            MainForm mainForm = (MainForm)Window.GetWindow(this);
+            NpaHost mainForm = NpaHost.Inst;
             DevRelatedInfo rel;
 
             for (int i = mainForm.focusList.Count - 1; i >= 0; i--)
@@ -911,6 +954,7 @@ namespace WpfApp.Homepage.NPA
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             ValidateClassProperty.ValidateUserControl((UserControl)sender);
+            this.ValidateLoaded();
         }
 
         private void IsCompanyEntity()
