@@ -12,6 +12,16 @@ namespace WpfApp.Homepage
         public NPAControl()
         {
             InitializeComponent();
+            // The input page fills its control maps in SetLanguage, which may run once only.
+            frmInputSetting.SetLanguage();
+            // The stage shows its mode (mixing until a work mode is set), which opens the pages.
+            ResetMode();
+        }
+
+        /// <summary>A click on the stage opens the amplifier pages (device info, settings, inputs) while the current device is an amplifier (NPA).</summary>
+        private void txtMode_MouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            popPages.IsOpen = CSysMess.CurMess != null && CSysMess.IsNPA;
         }
 
         /// <summary>
