@@ -38,7 +38,7 @@ namespace DevOperate.Tests
                 WaitFor(() => TcpOpr.DevFrameList[rel.Guid].Count >= frames + 3);
                 Assert.Equal(2, info.Device.Status);
                 Assert.Equal("02", mim.CmdStatus.List[rel.Guid + "_COM_STANBY_SET"].Args[0]);
-                Assert.Equal("01", rel.Mess.List["COM_INIT_SET"].Args[0]);
+                Assert.Equal("01", rel.Mess.States["COM_INIT_SET"].Args[0]);
             }
             finally
             {
@@ -71,10 +71,10 @@ namespace DevOperate.Tests
                 DataReceive.ReadMainsEvents -= mains;
             }
 
-            Assert.False(rel.Mess.List.ContainsKey("SET_361"));
+            Assert.False(rel.Mess.States.ContainsKey("SET_361"));
             Assert.True(mim.Send(rel.Mess.KeyRoot + "_SET_361(*)"));
-            WaitFor(() => rel.Mess.List.ContainsKey("SET_361"));
-            Assert.True(rel.Mess.List.ContainsKey("SET_361"));
+            WaitFor(() => rel.Mess.States.ContainsKey("SET_361"));
+            Assert.True(rel.Mess.States.ContainsKey("SET_361"));
             // an unknown read is no command
             Assert.False(mim.Send(rel.Mess.KeyRoot + "_DB_NOTHING_READ"));
         }

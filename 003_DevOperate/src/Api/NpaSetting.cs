@@ -10,7 +10,7 @@ namespace DevOperate
     /// <summary>
     /// The amplifier settings page's reads, NPA text commands as well: "KEY_DB_MAINS_READ" asks for the mains voltage and
     /// current (PL_FUN_MAINS_VOL_GET / PL_FUN_MAINS_CUR_GET, a float each), "KEY_DB_STATE_READ" for the work status, the
-    /// power LED and the wiring check (their get codes). The answers stand in Message.CmdMain / CmdStatus and DevMess.List.
+    /// power LED and the wiring check (their get codes). The answers stand in Message.CmdMain / CmdStatus and DevMess.States.
     /// </summary>
     public static class NpaSetting
     {
@@ -233,10 +233,10 @@ namespace DevOperate
         }
 
         /// <summary>The text states the device answered (NpaSetting.StateList).</summary>
-        public Dictionary<string, CmdEntry> List { get { return NpaSetting.StateList(GUID); } }
-        /// <summary>A group of devices (Members: their link IDs, comma-separated); no device here is a group.</summary>
+        public Dictionary<string, CmdEntry> States { get { return NpaSetting.StateList(GUID); } }
+        /// <summary>A group of devices (List: their link IDs, comma-separated); no device here is a group.</summary>
         public bool IsGroup;
-        public string Members = "";
+        public string List = "";
         /// <summary>No virtual mix is built for a device here.</summary>
         public object VirtualMix;
         /// <summary>An amplifier (NPA) has the wiring check.</summary>

@@ -355,7 +355,7 @@ namespace WpfApp.Homepage.NPA
         {
             // A data-model change that carries SET_361 (machine state) triggers a redraw of the
             // work state and signal display.
-            if (dm.List.ContainsKey("SET_361")) ///显示机器状态
+            if (dm.States.ContainsKey("SET_361")) ///显示机器状态
             {
                 this.myGrid.Dispatcher.BeginInvoke((Action)(() =>
                 {
@@ -738,10 +738,10 @@ namespace WpfApp.Homepage.NPA
                     {
                         // A group listing a single member is skipped while dataInfo is unset.
                         // Otherwise dataInfo is built once from that member's device row.
-                        if (rel.Mess.Members.Split(',').Length == 1 && dataInfo == null) continue;
+                        if (rel.Mess.List.Split(',').Length == 1 && dataInfo == null) continue;
                         if (dataInfo == null)
                         {
-                            DevMess dm = new DevMess(mainForm.SQLite2.GetDataRow("select * from device where ilinkid = " + rel.Mess.Members + ""));
+                            DevMess dm = new DevMess(mainForm.SQLite2.GetDataRow("select * from device where ilinkid = " + rel.Mess.List + ""));
                             foreach (Param item in CSysMess.MessCur.Games.CustomModelDM[dm.CustomModel][dm.ProCur].Params)
                             {
                                 if (item.Key == "DM_SET_005")
