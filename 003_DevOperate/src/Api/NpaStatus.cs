@@ -134,8 +134,9 @@ namespace DevOperate
 
     public partial class Param
     {
-        /// <summary>The channel of an enable row (POWER_LIMIT_EVENTS_ENABLE; Value tells whether it is on).</summary>
-        public string Key;
+        private string key;
+        /// <summary>The channel of an enable row (POWER_LIMIT_EVENTS_ENABLE; Value tells whether it is on); else module_parmname.</summary>
+        public string Key { get { return key ?? module + "_" + parmname; } set { key = value; } }
     }
 
     public partial class DevMess
