@@ -620,6 +620,12 @@ namespace WpfApp.Form
 
         public void btnDesign_Click(object sender, RoutedEventArgs e)
         {
+            // The designer opens (through the main window's menu) on this page's channel; what it
+            // writes comes back through AfterGeneralFir.
+            string chan = Channel;
+            MainWindow.Form.btnFIRDesigner.OnClick();
+            FrmFIRDesigner designer = MainWindow.Form.frmFIRDesigner;
+            designer.Loaded += (s, a) => designer.RestComb(chan);
         }
 
         public void btnFilter_Click(object sender, RoutedEventArgs e)
@@ -678,10 +684,16 @@ namespace WpfApp.Form
         /// </summary>
         private void ctrlFir_CreateButtonClick(NewFirControl obj)
         {
+            ctrlFir_CreateButtonClick((object)obj);
         }
 
         private void ctrlFir_CreateButtonClick(object obj)
         {
+            // A channel's create button: the designer on that channel.
+            NewFirControl ctrl = obj as NewFirControl;
+            if (ctrl != null && ctrl.Channel != null && LeftFirMap.ContainsKey(ctrl.Channel))
+                leftFir_SelectedChanged(LeftFirMap[ctrl.Channel]);
+            btnDesign_Click(obj, null);
         }
 
         /// <summary>
