@@ -86,6 +86,16 @@ namespace WpfApp.Homepage
                 {
                     ResetAFC(chan, afc.Enable != 0, afc.Mode);
                 }
+                ProRmsDrc ng = HomeRules.Block<ProRmsDrc>(dm, "NG", chan);
+                if (ng != null)
+                {
+                    ResetNGLine(chan, ng.Threshold, 0, 0, ng.Bypass == 0);
+                }
+                ProAGC agc = HomeRules.Block<ProAGC>(dm, "AGC", chan);
+                if (agc != null)
+                {
+                    ResetAGCLine(chan, agc.Ratio, agc.Threshold, agc.Target, 0, 0, agc.Enable != 0);
+                }
             }
         }
 
@@ -199,6 +209,14 @@ namespace WpfApp.Homepage
             //1.自动混音
             ResetAutoMixPanel();
             ResetChannelNames();
+            //2.矩阵: the stages show the device's work mode; the matrices are drawn for a device that has all five
+            npaControl0.WorkMode = npaControl1.WorkMode = vm.CurDevice.WorkMode;
+            npaControl0.ResetMode();
+            npaControl1.ResetMode();
+            if (vm.CurDevice.matrixList.Count >= 5)
+            {
+                ResetMatrix();
+            }
         }
 
         public void ResetChannelName()

@@ -131,6 +131,14 @@ namespace DevOperate
             return DevCmd.Send(Key, new DataFrame(CFunIndex.PL_FUN_DEV_GAIN_VALUE_SET, 0, data));
         }
 
+        /// <summary>The master gain block with gain (dB) and the mute the device last answered.</summary>
+        public bool SetGGain(float gain, uint subnet)
+        {
+            DataFrame last = NpaSetting.Last(Key, CFunIndex.PL_FUN_DEV_GAIN_VALUE_GET);
+            byte mute = last != null && last.Data.Length > 4 ? last.Data[4] : (byte)0;
+            return DevCmd.Send(Key, new DataFrame(CFunIndex.PL_FUN_DEV_GAIN_VALUE_SET, 0, BitConverter.GetBytes(gain).Concat(new[] { mute }).ToArray()));
+        }
+
         /// <summary>Reads the master gain; ReadGGainEvents tells when it came.</summary>
         public bool ReadGGainCmd()
         {

@@ -2084,8 +2084,18 @@ namespace WpfApp.Homepage.NPA
         #endregion
 
         #region 恒功率、恒电流、恒电压模式切换
+        /// <summary>The channel's button steps to the next output mode (0 current, 1 voltage, 2 no output, as SetOutMode shows them) and sends it.</summary>
         private void btnOutMode_Click(object sender, RoutedEventArgs e)
         {
+            if (!CSysMess.OPERATE_SETTING)
+                return;
+            SelectableButton btn = (SelectableButton)sender;
+            string chan = "G" + (OutModeButtonMap.First(b => b.Value == btn).Key.Last() - '0' + 1);
+            uint mode = (uint)(btn.currentStatus + 1) % 3;
+            if (CSysMess.p_wndSfm.SetChannelIMod(chan, mode) < 0)
+                PassTools.showMessageWindow(FindResource("Comm1").ToString(), FindResource("Comm17").ToString());
+            else
+                SetOutMode(chan, mode);
         }
         #endregion
 

@@ -169,6 +169,8 @@ namespace WpfApp.Homepage.NPA
             };
             // The device reading is polled every two seconds until two readings in a row agree.
             timerGGain.Interval = 2000;
+            CSysMess.CurDevRelated.dataCtrl.ReadGGainCmd();
+            timerGGain.Enabled = true;
         }
 
         private bool GetIsLock()
@@ -249,8 +251,12 @@ namespace WpfApp.Homepage.NPA
             }, null);
         }
 
+        /// <summary>The user's master gain goes to the device (with the mute it holds).</summary>
         private void SlMainGain_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            if (reseting || DevRel == null)
+                return;
+            DevRel.dataCtrl.SetGGain((float)e.NewValue, CSysMess.CurSubNet);
         }
 
         private void CSysMess_CurLanguageChanged()
