@@ -72,6 +72,7 @@ namespace WpfApp
         public FrmNewFIR frmFIR_GPA;
         public FrmNewFIR frmFIR_Out;
         public FrmFIR frmSmallFIR;
+        public FrmAFCECNC frmAFCECNC;
         public FrmComp frmComp_In;
         public FrmComp frmComp_Out;
         public FrmLimit frmLimit;
@@ -395,6 +396,7 @@ namespace WpfApp
             frmFIR_GPA = new FrmNewFIR { Name = "frmFIR_GPA", IsGPAForm = true };
             frmFIR_Out = new FrmNewFIR { Name = "frmFIR_Out", ChannelType = "1" };
             frmSmallFIR = new FrmFIR { Name = "frmSmallFIR" };
+            frmAFCECNC = new FrmAFCECNC();
             frmComp_In = new FrmComp { ChannelType = "InChannelType" };
             frmComp_Out = new FrmComp { ChannelType = "OutChannelType" };
             frmLimit = new FrmLimit();
@@ -4603,6 +4605,12 @@ namespace WpfApp
         {
             if (e.NewValue)
                 OpenFrm(sender, frmSmallFIR);
+        }
+
+        private void btnAFCECNC_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
+        {
+            if (e.NewValue)
+                OpenFrm(sender, frmAFCECNC);
         }
 
         private void btn_btnPeq_Out_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)

@@ -713,6 +713,7 @@ namespace DevOperate
 				// The field is written before the event, but value is dereferenced for DeviceName,
 				// so assigning null stores null and then throws.
 				CSysMess._curDevRel = value;
+				if (CSysMess.CurMess != null) CSysMess.CurMess.Operate = APDefine.DEVOPType.MESS_INFO;
 				// Listeners receive whatever CurMess holds right now. Set CurMess before CurDevRel
 				// if handlers need the matching message.
 				CSysMess.CurDeviceChanged?.Invoke(value.DeviceName, value, CSysMess.CurMess);
@@ -722,6 +723,7 @@ namespace DevOperate
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public static void CurMessChange()
 		{
+			if (CSysMess.CurMess != null) CSysMess.CurMess.Operate = APDefine.DEVOPType.MESS_INFO;
 			// This re-raises CurDeviceChanged without changing anything. It throws if CurDevRel is
 			// null.
 			CSysMess.CurDeviceChanged?.Invoke(CSysMess.CurDevRel.DeviceName, CSysMess.CurDevRel, CSysMess.CurMess);

@@ -79,10 +79,12 @@ namespace DevOperate
             {
                 ModIndex row = rows.Find(r => r.mdindex == mdindex);
                 rel.ChannelIndex = rows.Where(r => r.module == row.module).Select(r => r.channel).Distinct().ToList().IndexOf(row.channel);
+                rel.DMAdr = row.module;
             }
             dm.Mess = block;
             dm.Code = (Command)((uint)CFunIndex.PL_FUN_AM_SET << 16 | mdindex);
             dm.MessType = type;
+            dm.Operate = APDefine.DEVOPType.MESS_DM;
             CurDMChanged?.Invoke(guid, rel, dm);
         }
 

@@ -8,6 +8,9 @@ using System.Windows.Documents;
 using WpfApp.Properties;
 using DevOperate;
 using System.Windows.Threading;
+using APDefine;
+using APDefine.NP;
+using WpfApp.Homepage;
 
 namespace WpfApp.Control
 {
@@ -156,6 +159,31 @@ namespace WpfApp.Control
             // 设置语言
             SetLanguage();
         }
+        /// <summary>Shows the group's first device: its channel links, automix and levels.</summary>
+        public void ResetUIState(DevGroupInfo dgInfo)
+        {
+            DevByChannel dbc = dgInfo.GetDevByChannel(0);
+            if (dbc == null || !CSysMess.GuidAndDevRel.TryGetValue(dbc.FullName, out DevRelatedInfo rel))
+                return;
+            CSysMess_CurDeviceChanged(rel.Guid, rel, rel.Mess);
+            AECSetFIRToUI(dbc);
+        }
+
+        /// <summary>The device's AEC and noise levels (G3SMDefine's blocks) in their boxes; showing them sends nothing.</summary>
+        public void AECSetFIRToUI(DevByChannel dbc)
+        {
+            DevMess dm = CSysMess.GetMessForGUID(dbc.FullName);
+            ProAEC_Level_Set aec = HomeRules.Block<ProAEC_Level_Set>(dm, G3SMDefine.DM_AEC_FIN_ADDR, "ALL"), noise = HomeRules.Block<ProAEC_Level_Set>(dm, G3SMDefine.DM_ANC_FIN_ADDR, "ALL");
+            comANELevel.SelectionChanged -= comANELevel_SelectionChanged;
+            comNoiseLevel.SelectionChanged -= comNoiseLevel_SelectionChanged;
+            if (aec != null && aec.Level < comANELevel.Items.Count)
+                comANELevel.SelectIndex = (int)aec.Level;
+            if (noise != null && noise.Level < comNoiseLevel.Items.Count)
+                comNoiseLevel.SelectIndex = (int)noise.Level;
+            comANELevel.SelectionChanged += comANELevel_SelectionChanged;
+            comNoiseLevel.SelectionChanged += comNoiseLevel_SelectionChanged;
+        }
+
         /// <summary>
         /// A mapping change is refreshed exactly like a device change.
         /// </summary>

@@ -1,7 +1,9 @@
+using APDefine.NP;
 using DevOperate;
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
 
 namespace WpfApp.Control
 {
@@ -158,6 +160,18 @@ namespace WpfApp.Control
                 btn1.IsChecked = false;
                 btn2.IsChecked = true;
             }
+        }
+
+        /// <summary>Shows the channel's AFC of the group's device: the current one (UP_SET.InChannelGuid).</summary>
+        public void ResetUIState(DevGroupInfo dgInfo)
+        {
+            ResetSmallAFC();
+        }
+
+        /// <summary>The panel is greyed while the device has no session.</summary>
+        public void ResetPanelBackColor(DevRelatedInfo rel, DevMess mess)
+        {
+            Background = mess.UIType == DevDetailType.Dev_Connect ? Brushes.Transparent : Brushes.LightGray;
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using APDefine.NP;
 using DevOperate;
 using System;
 using System.Collections.Generic;
@@ -81,6 +82,18 @@ namespace WpfApp.Control
             ProAutoMix_Out_Set mix = Block<ProAutoMix_Out_Set>("AUTOMIXOUT");
             btnAutoMix.IsSelected = mix != null && mix.Enable != 0;
             reseting = false;
+        }
+
+        /// <summary>Shows the ANC blocks of the device (the group's first device is the current one).</summary>
+        public void ResetUIState(DevGroupInfo dgInfo)
+        {
+            ShowBlocks();
+        }
+
+        /// <summary>The noise level block (G3SMDefine.DM_ANC_FIN_ADDR) changed: the panel shows it.</summary>
+        public void AECSetFIRToUI(DevByChannel dbc)
+        {
+            ShowBlocks();
         }
 
         /// <summary>The 16 input and 16 output buttons; InChannel names the channel ("IN1", "OUT1").</summary>

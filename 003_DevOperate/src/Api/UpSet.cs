@@ -20,6 +20,9 @@ namespace APDefine
     {
         /// <summary>A FIN coefficient file has been loaded (LoadSmallFIRCoeffFile); the page's jobs wait for it.</summary>
         public static bool LOAD_FIN_COEF_COMPLETE;
+        /// <summary>The current device's model holds its AEC (ANC) level block: the AFC/AEC/ANC page shows its tabs for it.</summary>
+        public static bool LOAD_AEC_COEF_COMPLETE { get { return DevCmd.Row(CSysMess.CurMess, G3SMDefine.DM_AEC_FIN_ADDR, "ALL") != null; } }
+        public static bool LOAD_ANC_COEF_COMPLETE { get { return DevCmd.Row(CSysMess.CurMess, G3SMDefine.DM_ANC_FIN_ADDR, "ALL") != null; } }
         public static readonly UpDevEQ wDevEQ = new UpDevEQ();
         public static readonly UpKernal wKernal = new UpKernal();
         /// <summary>The kernel the refresh calls act on: the same one.</summary>
@@ -299,6 +302,15 @@ namespace APDefine
         }
     }
 
+    /// <summary>The AEC and ANC level blocks (modules) of the AFC/AEC/ANC page: a change to one refreshes only its panel (DevRelatedInfo.DMAdr).</summary>
+    public static class G3SMDefine
+    {
+        public const string DM_AEC_FIN_ADDR = "AECLEVEL", DM_ANC_FIN_ADDR = "ANCLEVEL";
+    }
+
+    /// <summary>What CSysMess last reported of a device (DevMess.Operate): its selection (CurDeviceChanged) or one of its blocks (CurDMChanged).</summary>
+    public enum DEVOPType { MESS_INFO, MESS_DM }
+
     public static class COMMESS
     {
         public const int INTERR_FAILURE = 1;
@@ -389,5 +401,12 @@ namespace DevOperate
         /// <summary>A message for the user (UpCoord.ShowMess): its level (COMMESS) and text.</summary>
         public int ErrorLevel;
         public string StrMess;
+        public APDefine.DEVOPType Operate;
+    }
+
+    public partial class DevRelatedInfo
+    {
+        /// <summary>The module of the block last changed (CSysMess.DMChanged).</summary>
+        public string DMAdr;
     }
 }
