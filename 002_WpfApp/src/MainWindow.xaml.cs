@@ -396,7 +396,6 @@ namespace WpfApp
             frmFIR_GPA = new FrmNewFIR { Name = "frmFIR_GPA", IsGPAForm = true };
             frmFIR_Out = new FrmNewFIR { Name = "frmFIR_Out", ChannelType = "1" };
             frmSmallFIR = new FrmFIR { Name = "frmSmallFIR" };
-            frmAFCECNC = new FrmAFCECNC();
             frmComp_In = new FrmComp { ChannelType = "InChannelType" };
             frmComp_Out = new FrmComp { ChannelType = "OutChannelType" };
             frmLimit = new FrmLimit();
@@ -4610,7 +4609,7 @@ namespace WpfApp
         private void btnAFCECNC_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
         {
             if (e.NewValue)
-                OpenFrm(sender, frmAFCECNC);
+                OpenFrm(sender, frmAFCECNC ?? (frmAFCECNC = new FrmAFCECNC()));
         }
 
         private void btn_btnPeq_Out_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
