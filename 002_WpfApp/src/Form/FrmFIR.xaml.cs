@@ -359,7 +359,9 @@ namespace WpfApp.Form
 
         private void FrmAFCECNC_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            
+            // A page being shown shows the current device: its tabs or the cover, and every panel.
+            if (IsVisible)
+                ResetControl(null, null);
         }
 
         protected override void OnOutChannelChanged()
