@@ -72,6 +72,7 @@ namespace WpfApp
         public FrmNewFIR frmFIR_GPA;
         public FrmNewFIR frmFIR_Out;
         public FrmFIR frmSmallFIR;
+        public FrmAFCECNC frmAFCECNC;
         public FrmComp frmComp_In;
         public FrmComp frmComp_Out;
         public FrmLimit frmLimit;
@@ -4603,6 +4604,12 @@ namespace WpfApp
         {
             if (e.NewValue)
                 OpenFrm(sender, frmSmallFIR);
+        }
+
+        private void btnAFCECNC_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
+        {
+            if (e.NewValue)
+                OpenFrm(sender, frmAFCECNC ?? (frmAFCECNC = new FrmAFCECNC()));
         }
 
         private void btn_btnPeq_Out_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
