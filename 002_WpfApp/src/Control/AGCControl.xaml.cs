@@ -134,6 +134,7 @@ namespace WpfApp.Control
         /// </summary>
         public virtual void SetLanguage()
         {
+            btnAGCEnable.Content = Lang.FindResource("AGC");
         }
 
         // 获取link信息
@@ -215,6 +216,7 @@ namespace WpfApp.Control
         /// </summary>
         private void SliderResetLine(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            ResetLine();
         }
 
         /// <summary>

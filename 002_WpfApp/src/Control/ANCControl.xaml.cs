@@ -113,8 +113,15 @@ namespace WpfApp.Control
         }
         #endregion
 
+        /// <summary>The labels' texts (the key itself where the language file lacks it).</summary>
         public virtual void SetLanguage()
         {
+            txtInput.Text = Lang.FindResource("Input").ToString();
+            txtOutput.Text = Lang.FindResource("Output").ToString();
+            txtAIAFC.Text = Lang.FindResource("AI AFC").ToString();
+            txtAIANS.Text = Lang.FindResource("AI ANS").ToString();
+            txtNoiseLevel.Text = Lang.FindResource("Noise Level").ToString();
+            btnAutoMix.Content = Lang.FindResource("AutoMix");
         }
 
         /// <summary>

@@ -227,9 +227,12 @@ namespace WpfApp.Control
             SetValue("Priority", (float)(this.btnPR.IsSelected ? this.sliderPR.Value : 0));
         }
 
+        /// <summary>The buttons' texts (the key itself where the language file lacks it).</summary>
         public void SetLanguage()
         {
-
+            this.btnBypass.Content = Lang.FindResource("Bypass");
+            this.btnMute.Content = Lang.FindResource("Mute");
+            this.btnPR.Content = Lang.FindResource("PR");
         }
     }
 

@@ -33,8 +33,19 @@ namespace WpfApp.Control
             CSysMess.CurDeviceChanged += CSysMess_CurDeviceChanged;
         }
 
+        /// <summary>The labels' texts (the key itself where the language file lacks it).</summary>
         public void SetLanguage()
         {
+            tbkMode.Text = Lang.FindResource("Mode").ToString();
+            tbkThrd.Text = Lang.FindResource("Threshold").ToString();
+            tbkQ.Text = Lang.FindResource("Q").ToString();
+            tbkRatio.Text = Lang.FindResource("Ratio").ToString();
+            tbkMaxGain.Text = Lang.FindResource("Max Gain").ToString();
+            tbkAttack.Text = Lang.FindResource("Attack").ToString();
+            tbkFc.Text = Lang.FindResource("Fc").ToString();
+            tbkRelease.Text = Lang.FindResource("Release").ToString();
+            tbkType.Text = Lang.FindResource("Type").ToString();
+            tbkBypass.Text = Lang.FindResource("Bypass").ToString();
         }
 
         private Timer updateTimer;
@@ -148,6 +159,8 @@ namespace WpfApp.Control
 
         private void tbx_PreviewKeyDown(object sender, KeyEventArgs e)
         {
+            // only the keys of a number reach the box
+            e.Handled = ControlExtend.PreviewText((NumberTextBox)sender, e.Key);
         }
 
         private void tbx_KeyDown(object sender, KeyEventArgs e)
@@ -160,6 +173,8 @@ namespace WpfApp.Control
 
         private void tbx_GotFocus(object sender, RoutedEventArgs e)
         {
+            // a new value replaces the whole text
+            ((NumberTextBox)sender).SelectAll();
         }
 
 

@@ -257,8 +257,14 @@ namespace WpfApp.Form
             }
         }
 
+        /// <summary>The title and the texts of the mute and refresh buttons of both sides.</summary>
         public override void SetLanguage()
         {
+            base.SetLanguage();
+            btnMuteInAll.Content = GetText("Mute In");
+            btnRefreshInAll.Content = GetText("Refresh In");
+            btnMuteOutAll.Content = GetText("Mute Out");
+            btnRefreshOutAll.Content = GetText("Refresh Out");
         }
 
         public FrmALDelay()
@@ -286,10 +292,7 @@ namespace WpfApp.Form
         private void FrmALDelay_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             if (IsVisible)
-            {
-                ResetSlider(CurDevRel, null, _curUnit);
-                ResetButton();
-            }
+                ResetSmallDelay();
         }
         public string Unit
         {
@@ -364,8 +367,11 @@ namespace WpfApp.Form
             }
         }
 
+        /// <summary>Every strip shows its delay and mute as the device model holds them.</summary>
         public void ResetSmallDelay()
         {
+            ResetSlider(CurDevRel, null, _curUnit);
+            ResetButton();
         }
 
         /// <summary>The mute buttons show the bypass of each channel's delay.</summary>

@@ -125,9 +125,14 @@ namespace WpfApp.Form
             set { SetValue(SliderBrushProperty, value); }
         }
 
+        /// <summary>The title and the texts of the mute and refresh buttons (each channel's and the all buttons).</summary>
         public override void SetLanguage()
         {
-
+            base.SetLanguage();
+            foreach (SelectableButton btn in btnList.Concat(new[] { btnMuteAll }))
+                btn.Content = GetText("Mute");
+            foreach (SelectableButton btn in btnRefreshList.Concat(new[] { btnRefreshAll }))
+                btn.Content = GetText("Refresh");
         }
 
         public FrmDelay()

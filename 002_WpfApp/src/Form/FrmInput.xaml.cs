@@ -369,8 +369,16 @@ namespace WpfApp.Form
             this.IsVisibleChanged += new DependencyPropertyChangedEventHandler(FrmInput_IsVisibleChanged);
         }
 
+        /// <summary>A shown page shows the current channel's gain, buttons and slider as the device model holds them.</summary>
         private void FrmInput_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (!IsVisible)
+                return;
+            isPageLoad = true;
+            ResetGain(new[] { inChannel });
+            ResetButton();
+            ResetSlider(new[] { inChannel });
+            isPageLoad = false;
         }
         public void ResetGain(string[] channels)
         {
@@ -943,8 +951,14 @@ namespace WpfApp.Form
                 DM.SetAsylumValue(inChannel, lstSensitivityLevel.SelectedIndex, EDMControlProp.DCP_IN_DIGISENSITIVE);
             }
         }
+        /// <summary>
+        /// The shared box of input mode 3 sends the level like the channel boxes (comSens_SelectionChanged): only a level
+        /// that differs from the stored one, so ResetcomSens showing the device's level sends nothing back.
+        /// </summary>
         private void cboSensitivityLevel_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (cboSensitivityLevel.SelectedIndex >= 0 && (!DM.CurMp.InDigiSensitivityMap.TryGetValue(inChannel, out MpValue level) || level.SValue != cboSensitivityLevel.SelectedIndex))
+                DM.SetAsylumValue(inChannel, cboSensitivityLevel.SelectedIndex, EDMControlProp.DCP_IN_DIGISENSITIVE);
         }
 
         private void btnMic_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)

@@ -382,8 +382,11 @@ namespace WpfApp.Form
         {
         }
 
+        /// <summary>The slider sets the gain of the selected crosspoint.</summary>
         private void SliderGain_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            if (!this.reseting && this._selectedButton != null)
+                DevSettings.setGain(this._selectedButton.OutChannel, this._selectedButton.InChannel, (float)e.NewValue);
         }
 
         //恢复

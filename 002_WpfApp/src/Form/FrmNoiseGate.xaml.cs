@@ -28,12 +28,18 @@ namespace WpfApp.Form
             this.updateTimer.Elapsed += UpdateTimer_Elapsed;
             this.updateTimer.Start();
         }
+        /// <summary>A shown page shows the current input's gate and its curve's layers.</summary>
         private void FrmNoiseGate_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (!IsVisible)
+                return;
+            OnInChannelChanged();
+            ResetLine();
         }
 
         private void SliderResetLine(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            ResetLine();
         }
 
         private void BtnNGEnabled_Click(object sender, RoutedEventArgs e)
@@ -170,6 +176,13 @@ namespace WpfApp.Form
         protected override void OnDeviceChanged(string guid, DevRelatedInfo rel, DevMess mess)
         {
             OnInChannelChanged();
+        }
+
+        /// <summary>The page's title and its AGC panel's texts.</summary>
+        public override void SetLanguage()
+        {
+            base.SetLanguage();
+            AGC.SetLanguage();
         }
 
         /// <summary>Shows the current input's gate as the device's model holds it.</summary>

@@ -540,8 +540,10 @@ namespace WpfApp.Form
             DevCmd.SetChannelValue(CurMess, chan, Param.OUTPHASE, phase);
         }
 
+        /// <summary>The strips of the channels show the gain the device model holds (as the input page's ResetSlider).</summary>
         internal void ResetSlider(string[] channels)
         {
+            ResetGain(channels);
         }
 
         private void btnMute_Click(object sender, RoutedEventArgs e)
