@@ -871,9 +871,10 @@ namespace WpfApp
             });
         }
 
+        /// <summary>Turns DSP mode (showDSP) on or off; the button shows it checked while on.</summary>
         private void BtnDsp_Click(object sender, RoutedEventArgs e)
         {
-
+            btnDsp.IsChecked = showDSP = !showDSP;
         }
 
         private void BtnFIRDesigner_Click(object sender, RoutedEventArgs e)

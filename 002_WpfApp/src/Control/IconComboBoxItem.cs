@@ -72,11 +72,12 @@ namespace WpfApp.Control
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return (string)GetValue(TextProperty);
             }
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             set
             {
+                SetValue(TextProperty, value);
             }
         }
 
@@ -85,11 +86,12 @@ namespace WpfApp.Control
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return (Brush)GetValue(SelectedBackgroundProperty);
             }
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             set
             {
+                SetValue(SelectedBackgroundProperty, value);
             }
         }
 
@@ -98,11 +100,12 @@ namespace WpfApp.Control
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return (Brush)GetValue(MouseOverBackgroundProperty);
             }
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             set
             {
+                SetValue(MouseOverBackgroundProperty, value);
             }
         }
 
@@ -111,11 +114,12 @@ namespace WpfApp.Control
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return (Brush)GetValue(MousePressBackgroundProperty);
             }
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             set
             {
+                SetValue(MousePressBackgroundProperty, value);
             }
         }
 
@@ -124,11 +128,12 @@ namespace WpfApp.Control
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return (Brush)GetValue(IconBrushProperty);
             }
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             set
             {
+                SetValue(IconBrushProperty, value);
             }
         }
 
@@ -137,11 +142,12 @@ namespace WpfApp.Control
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return (object)GetValue(IconProperty);
             }
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             set
             {
+                SetValue(IconProperty, value);
             }
         }
 
@@ -150,11 +156,12 @@ namespace WpfApp.Control
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             get
             {
-                return default(Visibility);
+                return (Visibility)GetValue(ShowArrowProperty);
             }
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             set
             {
+                SetValue(ShowArrowProperty, value);
             }
         }
 
@@ -167,11 +174,12 @@ namespace WpfApp.Control
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             get
             {
-                return null;
+                return _parentMenu;
             }
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             internal set
             {
+                _parentMenu = value;
             }
         }
 
@@ -190,10 +198,12 @@ namespace WpfApp.Control
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             add
             {
+                _click += value;
             }
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             remove
             {
+                _click -= value;
             }
         }
 
@@ -204,6 +214,8 @@ namespace WpfApp.Control
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
         {
+            base.OnMouseLeftButtonUp(e);
+            _click?.Invoke(this, e);
         }
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]

@@ -171,8 +171,15 @@ namespace WpfApp.Control
         }
 
         #endregion
+        /// <summary>
+        /// With AutoSet each slider shows only while the content overflows the view in its direction.
+        /// </summary>
         private void GrdContent_SizeChanged(object sender, SizeChangedEventArgs e)
         {
+            if (!AutoSet)
+                return;
+            _slHorizontal.Visibility = grdContent.ActualWidth > svForm.ActualWidth ? Visibility.Visible : Visibility.Hidden;
+            SetVerticalScroll(grdContent.ActualHeight > svForm.ActualHeight);
         }
 
         #region 滚动到指定垂直位置

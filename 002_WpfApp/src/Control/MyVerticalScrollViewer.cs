@@ -210,7 +210,8 @@ namespace WpfApp.Control
         /// </summary>
         private void GrdContent_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-
+            // the page buttons show only while the content is wider than the view
+            btnPrePage.Visibility = btnNextPage.Visibility = grdContent.ActualWidth > svForm.ActualWidth ? Visibility.Visible : Visibility.Hidden;
         }
 
         /// <summary>
