@@ -4078,9 +4078,6 @@ namespace WpfApp
                 span.SetResourceReference(Label.StyleProperty, "MenuItemText");
                 span.Content = DevOperate.Content.BasicConfig.DevNameExCommon[key];
 
-                // Every entry also opens the save dialog on mouse-down, before its click handler
-                // runs.
-                ig.PreviewMouseDown += this.btnOpenFile_Click;
                 ig.Content = span;
                 this.popNewDevice.Items.Add(ig);
             }
