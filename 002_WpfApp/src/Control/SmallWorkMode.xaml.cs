@@ -251,18 +251,37 @@ namespace WpfApp.Control
         }
         private static void IsRouteLockyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
+            // The flag chooses the view ResetButton shows: the route lock or the matrix.
+            SmallWorkMode swm = (SmallWorkMode)d;
+            swm.DeviceChanged(null, null, swm.Mess);
         }
         #endregion
         #region Method
 
         internal void DeviceChanged(string guid, DevRelatedInfo rel, DevMess dm)
         {
+            // The current device's buttons are shown again; what is selected in code is not sent back to the device.
+            if (dm == null || dm != Mess || _comMode == null)
+                return;
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                reseting = true;
+                ResetButton();
+                reseting = false;
+            }));
         }
         private void btnRoute_Click(object sender, RoutedEventArgs e)
         {
         }
         private void SmallWorkMode_Loaded(object sender, RoutedEventArgs e)
         {
+            CSysMess.CurLanguageChanged -= CSysMess_CurLanguageChanged;
+            CSysMess.CurLanguageChanged += CSysMess_CurLanguageChanged;
+            CSysMess.CurDeviceChanged -= DeviceChanged;
+            CSysMess.CurDeviceChanged += DeviceChanged;
+            CSysMess.CurDMChanged -= DeviceChanged;
+            CSysMess.CurDMChanged += DeviceChanged;
+            DeviceChanged(null, null, Mess);
         }
 
         private DevMess Mess

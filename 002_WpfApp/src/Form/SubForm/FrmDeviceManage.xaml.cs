@@ -14,6 +14,7 @@ namespace WpfApp.Form.SubForm
     using System.Windows.Input;
     using WpfApp.Control;
     using WpfApp.Form;
+    using WpfApp.Operation;
 
     public partial class FrmDeviceManage : FrmWinBase
     {
@@ -47,6 +48,9 @@ namespace WpfApp.Form.SubForm
         private bool RestartDevSucc;
 
         private static ManualResetEvent saveDone;
+
+        /// <summary>The current device's network settings as it reported them (SetDeviceInfo).</summary>
+        private NetDev netDev;
 
         static FrmDeviceManage()
         {
@@ -96,14 +100,33 @@ namespace WpfApp.Form.SubForm
 
         private void btnDHCP_Click(object sender, RoutedEventArgs e)
         {
+            // The device takes its address from the network; mask, gateway and MAC stay.
+            SaveNetPara(true, netDev?.NetIP);
         }
 
         private void btnStaticIP_Click(object sender, RoutedEventArgs e)
         {
+            // The device keeps the address it has as a fixed one.
+            SaveNetPara(false, netDev?.NetIP);
         }
 
         private void btnUpdateIP_Click(object sender, RoutedEventArgs e)
         {
+            SaveNetPara(false, txtIP.Text.Trim());
+        }
+
+        /// <summary>
+        /// Saves the settings read from the device with the mode and address given, then restarts it
+        /// (NetOpr, as FrmNetSetting does).
+        /// </summary>
+        private void SaveNetPara(bool dhcp, string ip)
+        {
+            if (netDev == null)
+                return;
+            NetOpr opr = new NetOpr(Para.rel, netDev, Owner as MainWindow);
+            opr.SetIP(dhcp, ip, netDev.Mask, netDev.Gateway, netDev.Mac);
+            opr.Dispose();
+            txtResult.Text = opr.Result.ToString();
         }
 
         private void btnUpdateName_Click(object sender, RoutedEventArgs e)
@@ -157,6 +180,16 @@ namespace WpfApp.Form.SubForm
             txtName.Text = rel.name;
             txtIP.Text = rel.IP;
             isUpdateName = false;
+            // Its network settings, asked as FrmNetSetting asks them (answer: ScanNetWorkDev_NetDeviceSaveParaCallBackEvents).
+            netDev = (comDevice.SelectedItem as ComboBoxItem)?.Tag as NetDev ?? new NetDev { IP = rel.IP };
+            if (!DevRelatedInfo.GetIsOpened(rel))
+                return;
+            saveDone.Reset();
+            netDev.NetDeviceSaveParaCallBackEvents += ScanNetWorkDev_NetDeviceSaveParaCallBackEvents;
+            netDev.ParseNetDeviceAllInfo();
+            if (saveDone.WaitOne(1000) && netDev.NetIP != null)
+                txtIP.Text = netDev.NetIP;
+            netDev.NetDeviceSaveParaCallBackEvents -= ScanNetWorkDev_NetDeviceSaveParaCallBackEvents;
         }
 
         private void txtName_TextChanged(object sender, TextChangedEventArgs e)

@@ -369,7 +369,10 @@ namespace WpfApp.Form.SubForm
 
         private void btnResetALL_Click(object sender, RoutedEventArgs e)
         {
-
+            // Every pin goes back to action 0 with value 0, and the dialog to its first options.
+            for (int i = 0; i < scanBase.tblGpioType.Count; i++)
+                Protocol.setGpioParam((byte)i, 0, 0);
+            comGPIONo.SelectedIndex = comGpioDir.SelectedIndex = comActType.SelectedIndex = 0;
         }
 
         #region 辅助方法
