@@ -24,7 +24,7 @@ namespace DevOperate.Tests
             DevRelatedInfo fresh = DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
             ProGain out1 = (ProGain)fresh.Mess.Blocks[rows.First(r => r.channel == "OUT1").mdindex];
             DevCmd.ReadAll(fresh.Mess);
-            WaitFor(() => out1.Mute == 1);
+            WaitFor(() => rows.Where(r => r.channel.StartsWith("OUT")).All(r => ((ProGain)fresh.Mess.Blocks[r.mdindex]).Mute == 1));
             foreach (var r in rows)
             {
                 ProGain g = (ProGain)fresh.Mess.Blocks[r.mdindex];
