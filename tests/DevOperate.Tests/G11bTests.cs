@@ -34,7 +34,7 @@ namespace DevOperate.Tests
             Assert.Equal(new byte[] { 0, 1, 0, 0, 0, 0, 0, 0 }, Held(rel.Mess, "PHANTOM", "ALL"));
             DM.UpdateMpInTest("CH2", EProInTest.EIT_48V);
             Assert.Equal(0, DM.CurMp.inVolType);
-            Thread.Sleep(300);
+            WaitFor(() => Held(rel.Mess, "PHANTOM", "ALL")[1] == 0);
             Assert.Equal(new byte[8], Held(rel.Mess, "PHANTOM", "ALL"));
         }
 
