@@ -473,6 +473,7 @@ namespace WpfApp
             InitNewDevices();
             SetLanguage();
             VUTm.Start();
+            ReadTm.Start();
         }
 
         /// <summary>The local settings discovery hands on.</summary>

@@ -366,6 +366,7 @@ namespace WpfApp.Control
                 InitializeComponent();
                 CSysMess.CurLanguageChanged += CSysMess_CurLanguageChanged;
                 MainWindow.ForceRefreshUI += CSysMess_CurLanguageChanged;
+                MainWindow.ReadVUChanged += MainWindow_ReadVUChanged;
                 // Captured in the constructor, which runs on the UI thread, so later Post calls
                 // land back on that dispatcher.
                 dsc = (DispatcherSynchronizationContext)DispatcherSynchronizationContext.Current;
