@@ -322,13 +322,11 @@ namespace WpfApp.Form
             resetting = true;
             if (mess != null && mess.Mess != null)
             {
-                // unit defaults to Millisecond, so callers that omit it get the "ms" suffix
-                // stripped. mess.Mess must be a DevDelay, or the cast throws InvalidCastException.
+                // unit defaults to Millisecond: the block's delay (ms) is shown in that unit.
+                // mess.Mess must be a ProDelay, or the cast throws InvalidCastException.
                 switch (unit)
                 {
                     case DelayUnit.Millisecond:
-                        // float.Parse uses the current culture. A value like "1.5ms" parses as
-                        // expected only where '.' is the decimal separator.
                         float msVal = (float)MsToOther(((ProDelay)mess.Mess).Delay, DelayUnit.Millisecond);
                         this.txtsliderList[rel.ChannelIndex].Value = msVal;
 
