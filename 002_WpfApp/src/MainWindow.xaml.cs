@@ -745,6 +745,19 @@ namespace WpfApp
                 NpaHost.Inst.focusList.Add(rel);
             RefreshDevItemState();
             var _dm = CSysMess.CurMess;
+            // The gain strips show the current device: its model (Tag), its entry (DataContext) and their channel
+            // ("IN3": input strip "3"), then its gains and switches.
+            if (dm != null)
+                foreach (var gc in _gainControlMap)
+                {
+                    gc.Value.Tag = dm;
+                    gc.Value.DataContext = rel;
+                    gc.Value.Channel = gc.Key.TrimStart('I', 'N', 'O', 'U', 'T');
+                    gc.Value.ChannelType = gc.Key.StartsWith("IN") ? ControlType.In : ControlType.Out;
+                    gc.Value.ControlDataContext = dm.inPut.GetChannelData(gc.Value.Channel, gc.Value.ChannelType);
+                    gc.Value.UpdateGain(dm);
+                    gc.Value.UpdateButton(dm);
+                }
             this.HotKeys();
             this.OnlinTestModeChanged();
         }
