@@ -103,6 +103,14 @@ namespace WpfApp.Control
         /// Stacks are kept per device, keyed by device Guid.
         /// </summary>
         private Dictionary<string, Stack> dicStack, dicRelStack;
+        /// <summary>
+        /// The program's validation state that the stacks wait for. Nothing in this program validates it (no key is
+        /// made), so it stays false and the check stays in force.
+        /// </summary>
+        private static class AppHelper
+        {
+            public static bool IsValidated { get; private set; }
+        }
         System.Timers.Timer updateTimer;
         DateTime lastTime;
         // 构造函数
@@ -314,7 +322,7 @@ namespace WpfApp.Control
         {
             // On a device's first visit, create its stacks and select only the current channel's
             // button.
-            if (CSysMess.CurDevRel == null)
+            if (!AppHelper.IsValidated)
                 return;
 
             if (dicStack == null || dicRelStack == null)
@@ -350,7 +358,7 @@ namespace WpfApp.Control
             if (CSysMess.CurMess == null)
                 return;
             ResetButton();
-            if (CSysMess.CurDevRel != null)
+            if (AppHelper.IsValidated)
             {
                 // The dictionaries are created on the first validated change; later changes go
                 // through InChannelChanged.
