@@ -118,8 +118,8 @@ namespace WpfApp.Form {
         }
 
         /// <summary>
-        /// On show, the hardware path refreshes the grid from the live device; offline, the design
-        /// grid is shown in place of myGrid. On hide only the design grid is collapsed.
+        /// On show, the design grid is shown in place of myGrid. On hide only the design grid is
+        /// collapsed.
         /// </summary>
         private void FrmLimit_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e) {
             if (this.IsVisible) {
@@ -429,9 +429,7 @@ namespace WpfApp.Form {
         }
 
         /// <summary>
-        /// IChecked true sends 1. In the hardware path, the bypass is only set when it differs from
-        /// the device value; a param that is neither decimal nor convertible to decimal throws at
-        /// the cast.
+        /// IChecked true sends 1.
         /// </summary>
         private void btnLimitEnable_Click(object sender, RoutedEventArgs e) {
             if (CSysMess.CurMess == null || Channel == null)
