@@ -220,8 +220,7 @@ namespace WpfApp.Form {
         }
 
         private void SliderLimitRelease_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e) {
-            // Only reacts once the thumb is released, so a drag sends one order instead of one per
-            // step.
+            // Values ResetUI shows (reseting) are not sent back.
             if (reseting == false) {
                     SliderResetLine(sender, e);
                     GetLinkInfo(Channel, DevDefine.piSetReleaseTime);
