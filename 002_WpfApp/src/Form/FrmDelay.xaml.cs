@@ -272,8 +272,7 @@ namespace WpfApp.Form
                             ResetSlider(rel, mess, _curUnit);
                         }
 
-                        // A small-delay message only triggers recalculation from slider 0; it does
-                        // not touch the indexed slider.
+                        // The same delay message also recalculates the small delay from slider 0.
                         if (rel.ChannelIndex < txtsliderList.Count && ((mess.MessType == DevMessType.SendSuccess && mess.Mess is ProDelay) || (mess.MessType == DevMessType.ReceiveSuccess && mess.Mess is ProDelay)))
                         {
                             ResetSmallDelay();
