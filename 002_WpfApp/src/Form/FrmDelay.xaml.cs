@@ -272,8 +272,7 @@ namespace WpfApp.Form
                             ResetSlider(rel, mess, _curUnit);
                         }
 
-                        // A small-delay message only triggers recalculation from slider 0; it does
-                        // not touch the indexed slider.
+                        // The same delay message also recalculates the small delay from slider 0.
                         if (rel.ChannelIndex < txtsliderList.Count && ((mess.MessType == DevMessType.SendSuccess && mess.Mess is ProDelay) || (mess.MessType == DevMessType.ReceiveSuccess && mess.Mess is ProDelay)))
                         {
                             ResetSmallDelay();
@@ -322,13 +321,11 @@ namespace WpfApp.Form
             resetting = true;
             if (mess != null && mess.Mess != null)
             {
-                // unit defaults to Millisecond, so callers that omit it get the "ms" suffix
-                // stripped. mess.Mess must be a DevDelay, or the cast throws InvalidCastException.
+                // unit defaults to Millisecond: the block's delay (ms) is shown in that unit.
+                // mess.Mess must be a ProDelay, or the cast throws InvalidCastException.
                 switch (unit)
                 {
                     case DelayUnit.Millisecond:
-                        // float.Parse uses the current culture. A value like "1.5ms" parses as
-                        // expected only where '.' is the decimal separator.
                         float msVal = (float)MsToOther(((ProDelay)mess.Mess).Delay, DelayUnit.Millisecond);
                         this.txtsliderList[rel.ChannelIndex].Value = msVal;
 
