@@ -16,7 +16,7 @@ namespace AppControl.Tests
         struct Hlp { public ushort Fc; public byte Type; public byte Slope; public byte Enable; }
 
         // Magnitude in dB of the FIR at f for the sample rate fs.
-        static double Db(float[] fir, double f, double fs)
+        internal static double Db(float[] fir, double f, double fs)
         {
             double re = 0, im = 0;
             for (int n = 0; n < fir.Length; n++)

@@ -28,17 +28,7 @@ namespace AppControl.Tests
             return (double)dt.Rows.Cast<DataRow>().First(r => (double)r[0] >= f)[col];
         }
 
-        // Magnitude in dB of the FIR at f for the sample rate fs.
-        static double Db(float[] fir, double f, double fs)
-        {
-            double re = 0, im = 0;
-            for (int n = 0; n < fir.Length; n++)
-            {
-                re += fir[n] * Math.Cos(2 * Math.PI * f * n / fs);
-                im -= fir[n] * Math.Sin(2 * Math.PI * f * n / fs);
-            }
-            return 10 * Math.Log10(re * re + im * im);
-        }
+        static double Db(float[] fir, double f, double fs) => FirDesignTests.Db(fir, f, fs);
 
         [Fact]
         public void SpeakerIsCorrectedInsideTheOnRowsOnlyAndARowEditChangesTheFir()
