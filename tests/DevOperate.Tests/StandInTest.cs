@@ -33,6 +33,7 @@ namespace DevOperate.Tests
         protected static void WaitFor(Func<bool> done)
         {
             for (int i = 0; i < 50 && !done(); i++) Thread.Sleep(100);
+            Assert.True(done(), "not within 5 s");
         }
 
         /// <summary>Plays product proid (one device a test), registers it as a found device with a fresh model; connected when asked.</summary>
