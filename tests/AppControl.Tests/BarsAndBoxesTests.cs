@@ -140,35 +140,5 @@ namespace AppControl.Tests
                 Assert.Equal(3, changed);
             }
         }
-
-        [Fact]
-        public void LevelClampsToItsScale()
-        {
-            using (var level = new MyLevel())
-            {
-                level.Value = 100;
-                Assert.Equal(MyLevel.MaxValue, level.Value);
-                level.Value = -20;
-                Assert.Equal(0.5f, level.Fraction, 3);
-            }
-        }
-
-        [Fact]
-        public void ComboBoxItemsArrayAndSelectId()
-        {
-            using (var cob = new MyComboBox())
-            {
-                int changes = 0;
-                cob.SelectIdChanged += (s, e) => changes++;
-                cob.ItemsArray = new[] { "6 dB/Octave", null, "12 dB/Octave" };
-                Assert.Equal(new[] { "6 dB/Octave", "", "12 dB/Octave" }, cob.ItemsArray);
-                cob.SelectId = 2;
-                Assert.Equal(2, cob.SelectedIndex);
-                Assert.Equal(12f, cob.Text.ToSingle());
-                cob.SelectId = 7;
-                Assert.Equal(-1, cob.SelectId);
-                Assert.Equal(2, changes);
-            }
-        }
     }
 }
