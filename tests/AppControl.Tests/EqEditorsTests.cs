@@ -54,7 +54,7 @@ namespace AppControl.Tests
 
                 var item = eq.EqItems[1];
                 eq.Down(new PointF(item.Rect.X + item.Rect.Width / 2, item.Rect.Y + item.Rect.Height / 2));
-                // 100 Hz sits a third of the way across (20 Hz..20 kHz), +10 dB a quarter of the way down (±20 dB).
+                // 200 Hz sits a third of the way across (20 Hz..20 kHz), +10 dB a quarter of the way down (±20 dB).
                 int x = (int)(eq.TableLeft + eq.TableWidth / 3), y = (int)(eq.TableTop + eq.TableHeight / 4);
                 eq.Drag(x, y);
                 eq.Up(x, y);
