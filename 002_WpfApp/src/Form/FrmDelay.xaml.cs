@@ -413,11 +413,9 @@ namespace WpfApp.Form
         {
             DevMess dm = CSysMess.CurMess;
             if (dm == null) return;
-            List<string> chans = new List<string> { channel };
             // A linked channel follows: every channel of the device's link groups that hold this one.
-            if (chanLink)
-                chans.AddRange(CSysMess.GroupList.Where(g => g.Guid == dm.GUID && g.chans.Contains(channel)).SelectMany(g => g.chans));
-            foreach (string chan in chans.Distinct())
+            List<string> chans = chanLink ? DataHelper.GetSyncChannel(channel) : new List<string> { channel };
+            foreach (string chan in chans)
                 DevCmd.SetValue(dm, "DELAY", chan, "Bypass", val);
         }
 
