@@ -349,8 +349,7 @@ namespace WpfApp.Form
         /// <summary>The delay block of a strip's channel in the current device's model, or null.</summary>
         private ProDelay Block(ALDelayControl ctrl)
         {
-            ModIndex row = DevCmd.Row(CurMess, "DELAY", ctrl.Channel);
-            return row != null && CurMess.Blocks.TryGetValue(row.mdindex, out object b) ? b as ProDelay : null;
+            return WpfApp.Homepage.HomeRules.Block<ProDelay>(CurMess, "DELAY", ctrl.Channel);
         }
 
         /// <summary>

@@ -380,15 +380,13 @@ namespace WpfApp.Form
         /// <summary>The block is the delay of this page's channel chan (an input page shows no output delay).</summary>
         private bool ShowsBlock(int chan, object block)
         {
-            ModIndex row = DevCmd.Row(CurMess, "DELAY", Channel(chan));
-            return row != null && CurMess.Blocks.TryGetValue(row.mdindex, out object b) && b == block;
+            return WpfApp.Homepage.HomeRules.Block<ProDelay>(CurMess, "DELAY", Channel(chan)) == block;
         }
 
         /// <summary>The delay of channel chan that the device model holds, in ms.</summary>
         private double MsDelayTime(int chan)
         {
-            ModIndex row = DevCmd.Row(CurMess, "DELAY", Channel(chan));
-            return row != null && CurMess.Blocks.TryGetValue(row.mdindex, out object b) && b is ProDelay d ? d.Delay : 0;
+            return WpfApp.Homepage.HomeRules.Block<ProDelay>(CurMess, "DELAY", Channel(chan))?.Delay ?? 0;
         }
 
         public void ResetSmallDelay()

@@ -88,8 +88,7 @@ namespace WpfApp.Form
         /// <summary>The GAIN block of an output channel in the device model, null when the product lacks it.</summary>
         private ProGain Gain(string chan)
         {
-            ModIndex row = DevCmd.Row(CurMess, "GAIN", chan);
-            return row != null && CurMess.Blocks.TryGetValue(row.mdindex, out object block) ? block as ProGain : null;
+            return WpfApp.Homepage.HomeRules.Block<ProGain>(CurMess, "GAIN", chan);
         }
 
         public void ResetGain(string[] channels)
