@@ -150,7 +150,7 @@ namespace WpfApp
         /// <summary>The gain strips of one kind ("In" or "Out"), channel order.</summary>
         public List<GainControl> GetControlsByType(string type)
         {
-            return _gainControlList.Where(g => _gainControlMap.First(kv => kv.Value == g).Key.StartsWith(type.ToUpper())).ToList();
+            return _gainControlMap.Where(kv => kv.Key.StartsWith(type.ToUpper())).Select(kv => kv.Value).ToList();
         }
 
         /// <summary>A strip was picked in multi-selection mode: the all-select button is shown.</summary>
