@@ -183,6 +183,12 @@ namespace WpfApp.Form
 			base.OnApplyTemplate();
 		}
 
+		/// <summary>MainWindow calls it when it switches pages: the page's on-screen keyboard (the focused text box's popup) closes.</summary>
+		public void CloseSubKeyboard()
+		{
+			System.Windows.Input.Keyboard.ClearFocus();
+		}
+
 		protected virtual void OnOutChannelChanged()
 		{
 		}

@@ -340,12 +340,6 @@ namespace WpfApp.Form
             contentRegulator.externalRegDelayWidth = 0;
         }
 
-        /// <summary>MainWindow calls it when it switches pages: the focused text box's on-screen keyboard closes.</summary>
-        public void CloseSubKeyboard()
-        {
-            System.Windows.Input.Keyboard.ClearFocus();
-        }
-
         public FrmInput()
         {
             InitializeComponent();

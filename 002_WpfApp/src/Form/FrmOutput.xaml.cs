@@ -79,12 +79,6 @@ namespace WpfApp.Form
             }
         }
 
-        /// <summary>MainWindow calls it when it switches pages: the page's on-screen keyboard (the focused text box's popup) closes.</summary>
-        public void CloseSubKeyboard()
-        {
-            Keyboard.ClearFocus();
-        }
-
         /// <summary>The GAIN block of an output channel in the device model, null when the product lacks it.</summary>
         private ProGain Gain(string chan)
         {
