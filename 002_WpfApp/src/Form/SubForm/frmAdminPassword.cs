@@ -28,8 +28,8 @@ namespace WpfApp.Form.SubForm
 
         private static bool IsAdmin(string typed)
         {
-            string stored = Para.GetCurDevFac()?.playD5001.Count > 0 && Para.GetCurDevFac().playD5001[0].parameters.Count > 0
-                ? Para.GetCurDevFac().playD5001[0].parameters[0].password : null;
+            DevFactory fac = Para.GetCurDevFac();
+            string stored = fac?.playD5001.Count > 0 && fac.playD5001[0].parameters.Count > 0 ? fac.playD5001[0].parameters[0].password : null;
             return !string.IsNullOrEmpty(stored) && typed == stored;
         }
     }
