@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 using DevOperate;
@@ -27,8 +26,7 @@ namespace WpfApp.Control
         {
             DevMess dm = CSysMess.CurMess;
             grdBtns.Children.Clear();
-            List<ModIndex> rows = dm != null && CSysMess.ModuleDt.TryGetValue((uint)dm.ModelNo, out List<ModIndex> all) ? all : new List<ModIndex>();
-            foreach (string chan in rows.Where(r => r.module == Module).Select(r => r.channel).Distinct())
+            foreach (string chan in HomeRules.Rows(dm).Where(r => r.module == Module).Select(r => r.channel).Distinct())
             {
                 SelectableButton btn = new SelectableButton { Content = chan, MinWidth = 50, IsSelected = HomeRules.Block<ProBypass>(dm, Module, chan)?.Bypass == 0 };
                 btn.Click += (sender, e) => { if (DevCmd.SetValue(dm, Module, chan, "Bypass", btn.IsSelected)) btn.IsSelected = !btn.IsSelected; };

@@ -7,7 +7,8 @@ namespace WpfApp.Homepage
     /// <summary>What the home page reads from a device model: its channels, their gain and EQ state, the mixer points.</summary>
     public static class HomeRules
     {
-        private static List<ModIndex> Rows(DevMess dm)
+        /// <summary>The module rows of the device's product (none for no device).</summary>
+        public static List<ModIndex> Rows(DevMess dm)
         {
             return dm != null && CSysMess.ModuleDt.TryGetValue((uint)dm.ModelNo, out List<ModIndex> rows) ? rows : new List<ModIndex>();
         }
@@ -28,9 +29,7 @@ namespace WpfApp.Homepage
         /// <summary>An EQ band of the channel is in use: not bypassed and with a gain.</summary>
         public static bool EqActive(DevMess dm, string chan)
         {
-            ModIndex first = DevCmd.Row(dm, "PEQ", chan);
-            return first != null && Rows(dm).Where(r => r.module == "PEQ" && r.channel == first.channel)
-                .Any(r => dm.Blocks.TryGetValue(r.mdindex, out object b) && b is ProPeq p && p.Bypass == 0 && p.Gain != 0);
+            return DevEQ.Bands(dm, chan).Any(p => p.Bypass == 0 && p.Gain != 0);
         }
 
         /// <summary>
