@@ -110,8 +110,7 @@ namespace WpfApp.Control
         /// <summary>The block of a module of this input in the device model, null when the product lacks it.</summary>
         private object Block(string module)
         {
-            ModIndex row = DevCmd.Row(CurMess, module, "IN" + Channel);
-            return row != null && CurMess.Blocks.TryGetValue(row.mdindex, out object block) ? block : null;
+            return WpfApp.Homepage.HomeRules.Block<object>(CurMess, module, "IN" + Channel);
         }
         private void SetDigital(int dgt)
         {

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using WpfApp.Homepage;
 
 namespace WpfApp.Control
 {
@@ -50,8 +51,7 @@ namespace WpfApp.Control
         /// <summary>The block of a module of the device (channel "ALL" for the device-wide ones).</summary>
         private T Block<T>(string module, string channel = "ALL") where T : class
         {
-            ModIndex row = DevCmd.Row(CurMess, module, channel);
-            return row != null && CurMess.Blocks.TryGetValue(row.mdindex, out object block) ? block as T : null;
+            return HomeRules.Block<T>(CurMess, module, channel);
         }
 
         /// <summary>The panel shows the device's ANC blocks: noise level, AI AFC / AI ANS, channels with ANC on, automix.</summary>

@@ -16,11 +16,9 @@ namespace WpfApp.Homepage
         /// <summary>The name the device holds for the channel (its NAME block), else the channel itself.</summary>
         public string GetDisplayChanName(string chan)
         {
-            DevMess dm = CSysMess.CurDm;
-            ModIndex row = DevCmd.Row(dm, "NAME", chan);
-            object block;
-            if (row == null || !dm.Blocks.TryGetValue(row.mdindex, out block) || !(block is ProChanel_Name_Set)) return chan;
-            string name = Encoding.GetEncoding("GB2312").GetString(((ProChanel_Name_Set)block).Name).TrimEnd('\0');
+            ProChanel_Name_Set block = HomeRules.Block<ProChanel_Name_Set>(CSysMess.CurDm, "NAME", chan);
+            if (block == null) return chan;
+            string name = Encoding.GetEncoding("GB2312").GetString(block.Name).TrimEnd('\0');
             return name == "" ? chan : name;
         }
     }

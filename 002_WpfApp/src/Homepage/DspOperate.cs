@@ -23,10 +23,8 @@ namespace WpfApp.Homepage
         /// <summary>The bypass flag of the channel's FIR block (false where the device has none).</summary>
         public bool GetBypassNewFIR(string chan)
         {
-            DevMess dm = CSysMess.CurDm;
-            ModIndex row = DevCmd.Row(dm, "FIR", chan);
-            object block;
-            return row != null && dm.Blocks.TryGetValue(row.mdindex, out block) && block is ProBypass && ((ProBypass)block).Bypass != 0;
+            ProBypass block = HomeRules.Block<ProBypass>(CSysMess.CurDm, "FIR", chan);
+            return block != null && block.Bypass != 0;
         }
     }
 }
