@@ -21,8 +21,8 @@ namespace WpfApp.Operation
             if (dm == null || chn == null) return;
             foreach (Param pp in pa.Skip(1))
             {
-                ModIndex row = DevCmd.Row(dm, pp.module, chn);
-                if (row != null && pp.FromProperty.Value != null && dm.Blocks.TryGetValue(row.mdindex, out object block))
+                object block = WpfApp.Homepage.HomeRules.Block<object>(dm, pp.module, chn);
+                if (block != null && pp.FromProperty.Value != null)
                     DevCmd.SetField(block, pp.parmname, pp.FromProperty.Value);
             }
         }
