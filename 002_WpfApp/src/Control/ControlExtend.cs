@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using WpfApp.Operation;
 
 namespace WpfApp.Control
 {
@@ -39,7 +40,7 @@ namespace WpfApp.Control
 
         private static Point OffsetInScrollContent(FrameworkElement element)
         {
-            ScrollViewer sv = FindParent<ScrollViewer>(element);
+            ScrollViewer sv = VisualTreeHelper.GetParent(element).FindParent<ScrollViewer>();
             Visual content = sv == null ? null : sv.Content as Visual;
             if (content == null || !content.IsAncestorOf(element))
                 return new Point();
@@ -90,20 +91,6 @@ namespace WpfApp.Control
                     return false;
             }
             return true;
-        }
-
-        /// <summary>
-        /// Nearest visual ancestor of type T, or null.
-        /// </summary>
-        public static T FindParent<T>(DependencyObject d) where T : DependencyObject
-        {
-            while (d != null)
-            {
-                d = VisualTreeHelper.GetParent(d);
-                if (d is T)
-                    return (T)d;
-            }
-            return null;
         }
     }
 }
