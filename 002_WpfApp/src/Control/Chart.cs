@@ -12,6 +12,12 @@ namespace WpfApp.Control
     /// </summary>
     public delegate void ChartPointMovedHandler(int idx, Point pos, bool update);
 
+    /// <summary>How an added line runs: Parallel a level line at its end value (or its function), XAxis its function over X.</summary>
+    public enum ChartLineOrientation { Parallel, XAxis }
+
+    /// <summary>The pen styles of added lines.</summary>
+    public enum LineBrushStyle { BrushStyle7, BrushStyle16, BrushStyle17 }
+
     /// <summary>
     /// The transfer curve of the dynamics pages (compressor, limiter, noise gate): input level on X,
     /// output level on Y, both over Range = { xMin, xMax, yMin, yMax }. The curve runs through the
@@ -19,12 +25,6 @@ namespace WpfApp.Control
     /// user drags a handle within Range and not left of ArrayMin[idx], and PointMoved reports it.
     /// A vertical marker shows the measured level DrcRmsValue while DrcRmsIsVisibility is Visible.
     /// </summary>
-    /// <summary>How an added line runs: Parallel a level line at its end value (or its function), XAxis its function over X.</summary>
-    public enum ChartLineOrientation { Parallel, XAxis }
-
-    /// <summary>The pen styles of added lines.</summary>
-    public enum LineBrushStyle { BrushStyle7, BrushStyle16, BrushStyle17 }
-
     public class Chart : FrameworkElement
     {
         private const double HandleRadius = 5;
