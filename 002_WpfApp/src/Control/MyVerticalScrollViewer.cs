@@ -91,16 +91,6 @@ namespace WpfApp.Control
             // holding a page button repeats its step until the button is let go
             tmMouseDown = new Timer(500);
             tmMouseDown.Elapsed += TmMouseDown_Elapsed;
-            MouseButtonEventHandler start = (s, e) => tmMouseDown.Start();
-            MouseButtonEventHandler stop = (s, e) =>
-            {
-                tmMouseDown.Stop();
-                isNextDown = isPreDown = false;
-            };
-            _btnPrePage.PreviewMouseDown += start;
-            _btnNextPage.PreviewMouseDown += start;
-            _btnPrePage.PreviewMouseUp += stop;
-            _btnNextPage.PreviewMouseUp += stop;
         }
 
         #endregion
@@ -158,6 +148,8 @@ namespace WpfApp.Control
             catch
             {
             }
+            tmMouseDown.Stop();
+            isNextDown = isPreDown = false;
         }
 
         /// <summary>
@@ -174,6 +166,7 @@ namespace WpfApp.Control
             catch
             {
             }
+            tmMouseDown.Start();
         }
 
         private void btnPrePage_MouseDown(object sender, MouseButtonEventArgs e)
@@ -186,6 +179,7 @@ namespace WpfApp.Control
             catch
             {
             }
+            tmMouseDown.Start();
         }
 
         /// <summary>
