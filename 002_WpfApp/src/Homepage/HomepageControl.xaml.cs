@@ -466,8 +466,7 @@ namespace WpfApp.Homepage
 
         private static void DrawCells(Grid grd, int rowcnt, int colcnt, Func<int, int, bool> on, Func<int, int, object> tag)
         {
-            grd.Children.Clear();
-            grd.RowDefinitions.Clear();
+            ClearRows(grd);
             grd.ColumnDefinitions.Clear();
             for (int r = 0; r < rowcnt; r++)
             {
