@@ -79,7 +79,6 @@ namespace DevOperate
                 var dic = new Dictionary<string, List<Param>> { ["In"] = new List<Param>(), ["InOutput"] = new List<Param>(), ["AdjustInOut"] = new List<Param>() };
                 if (!CSysMess.ModuleDt.TryGetValue((uint)ModelNo, out List<ModIndex> rows)) return dic;
                 Param def = CSysMess.ParamsDefMap.TryGetValue((uint)ModelNo, out var defs) ? defs.Find(r => r.module == "GAIN" && r.parmname == "Gain") : null;
-                TcpOpr.DevFrameList.TryGetValue(GUID ?? "", out System.Collections.Concurrent.ConcurrentQueue<DataFrame> frames);
                 foreach (ModIndex row in rows.Where(r => r.module == "GAIN" && r.channel.StartsWith("IN")))
                 {
                     if (!Blocks.TryGetValue(row.mdindex, out object block)) continue;
@@ -91,7 +90,7 @@ namespace DevOperate
                     dic["InOutput"].Add(new Param { Channel = ch, Tag = "Mute", Val = (int)get("Mute") });
                     dic["InOutput"].Add(new Param { Channel = ch, Tag = "Phase", Val = (int)get("Phase") });
                     // the level code ("L", "M", "H" ...) the device last answered for the input
-                    DataFrame level = frames?.LastOrDefault(f => f.Fun == CFunIndex.PL_FUN_SENSITIVITY_ONOFF_GET && f.MdIndex == row.mdindex);
+                    DataFrame level = NpaSetting.Last(GUID, CFunIndex.PL_FUN_SENSITIVITY_ONOFF_GET, row.mdindex);
                     dic["AdjustInOut"].Add(new Param { Channel = ch, Tag = "Level", Val_str = level == null ? "" : System.Text.Encoding.ASCII.GetString(level.Data).TrimEnd('\0') });
                 }
                 return dic;

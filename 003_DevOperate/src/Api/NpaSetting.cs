@@ -30,10 +30,11 @@ namespace DevOperate
             }
         }
 
-        /// <summary>The last answer of device key with code fun, else null.</summary>
-        public static DataFrame Last(string key, CFunIndex fun)
+        /// <summary>The last answer of device key with code fun (at module index md, with at least minLength data bytes, where given), else null.</summary>
+        public static DataFrame Last(string key, CFunIndex fun, ushort? md = null, int minLength = 0)
         {
-            return key != null && TcpOpr.DevFrameList.TryGetValue(key, out ConcurrentQueue<DataFrame> frames) ? frames.LastOrDefault(f => f.Fun == fun) : null;
+            return key != null && TcpOpr.DevFrameList.TryGetValue(key, out ConcurrentQueue<DataFrame> frames)
+                ? frames.LastOrDefault(f => f.Fun == fun && (md == null || f.MdIndex == md) && f.Data.Length >= minLength) : null;
         }
 
         /// <summary>The states device key answered, by name ("SET_364" ...: the answer's bytes in hex); "SET_361" once a mark was acked.</summary>

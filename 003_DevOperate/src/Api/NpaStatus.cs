@@ -153,47 +153,39 @@ namespace DevOperate
             return rows;
         }
 
-        /// <summary>The data of the device's last answer with code fun at module index md, else null.</summary>
-        private byte[] Answer(CFunIndex fun, ushort? md = null)
+        /// <summary>The data (at least minLength bytes) of the device's last answer with code fun at module index md, else null.</summary>
+        private byte[] Answer(CFunIndex fun, ushort? md = null, int minLength = 4)
         {
-            TcpOpr.DevFrameList.TryGetValue(GUID ?? "", out ConcurrentQueue<DataFrame> frames);
-            DataFrame last = frames?.LastOrDefault(f => f.Fun == fun && (md == null || f.MdIndex == md) && f.Data.Length >= 4);
-            return last?.Data;
+            return NpaSetting.Last(GUID, fun, md, minLength)?.Data;
         }
 
         /// <summary>Each channel's value in the last answer with code fun (channels without one are left out).</summary>
-        private ChannelValues<T> Values<T>(CFunIndex fun, Func<byte[], T> read)
+        private ChannelValues<T> Values<T>(CFunIndex fun, Func<byte[], T> read, int minLength = 4)
         {
             var map = new ChannelValues<T>();
             foreach (var row in AmpRows())
             {
-                byte[] data = Answer(fun, row.Value.mdindex);
+                byte[] data = Answer(fun, row.Value.mdindex, minLength);
                 if (data != null) map[row.Key] = read(data);
             }
             return map;
         }
 
-        private ChannelValues<float> Floats(CFunIndex fun, int at = 0)
+        private ChannelValues<float> Floats(CFunIndex fun)
         {
-            return Values(fun, d => d.Length >= at + 4 ? BitConverter.ToSingle(d, at) : 0f);
+            return Values(fun, d => BitConverter.ToSingle(d, 0));
         }
 
         /// <summary>Limits and set values travel as u32 (AmpChannels).</summary>
-        private ChannelValues<float> Words(CFunIndex fun, int at = 0)
+        private ChannelValues<float> Words(CFunIndex fun)
         {
-            return Values(fun, d => d.Length >= at + 4 ? (float)BitConverter.ToUInt32(d, at) : 0f);
+            return Values(fun, d => (float)BitConverter.ToUInt32(d, 0));
         }
 
+        /// <summary>A mode is the first byte of its answer.</summary>
         private ChannelValues<uint> Modes(CFunIndex fun)
         {
-            var map = new ChannelValues<uint>();
-            TcpOpr.DevFrameList.TryGetValue(GUID ?? "", out ConcurrentQueue<DataFrame> frames);
-            foreach (var row in AmpRows())
-            {
-                DataFrame last = frames?.LastOrDefault(f => f.Fun == fun && f.MdIndex == row.Value.mdindex && f.Data.Length > 0);
-                if (last != null) map[row.Key] = last.Data[0];
-            }
-            return map;
+            return Values(fun, d => (uint)d[0], 1);
         }
 
         public ChannelValues<float> CHANNEL_P { get { return Floats(CFunIndex.PL_FUN_AMP_POWER_GET); } }

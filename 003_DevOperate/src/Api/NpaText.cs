@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Concurrent;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -80,8 +79,7 @@ namespace DevOperate
                 return work == "" ? "" : work.Split(',')[0] == "00" ? "1" : "0";
             }
             CFunIndex[] funs = cut < 0 ? null : Funs(state.Substring(cut + 1));
-            if (funs == null || funs.Length < 2 || !TcpOpr.DevFrameList.TryGetValue(state.Substring(0, cut), out ConcurrentQueue<DataFrame> frames)) return "";
-            DataFrame last = frames.LastOrDefault(f => f.Fun == funs[1]);
+            DataFrame last = funs == null || funs.Length < 2 ? null : NpaSetting.Last(state.Substring(0, cut), funs[1]);
             return last == null ? "" : string.Join(",", last.Data.Select(b => b.ToString("X2")));
         }
     }
@@ -165,9 +163,7 @@ namespace DevOperate
         /// <summary>The master gain the device key (else the current device) last answered (0 before one came).</summary>
         public static Gain GetGGain(string key = null)
         {
-            DataFrame last = null;
-            if (TcpOpr.DevFrameList.TryGetValue(key ?? CurDevRel?.Guid ?? "", out ConcurrentQueue<DataFrame> frames))
-                last = frames.LastOrDefault(f => f.Fun == CFunIndex.PL_FUN_DEV_GAIN_VALUE_GET && f.Data.Length >= 4);
+            DataFrame last = NpaSetting.Last(key ?? CurDevRel?.Guid, CFunIndex.PL_FUN_DEV_GAIN_VALUE_GET, null, 4);
             return new Gain { Val = last == null ? 0 : BitConverter.ToSingle(last.Data, 0) };
         }
     }
