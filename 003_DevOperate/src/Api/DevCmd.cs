@@ -25,12 +25,17 @@ namespace DevOperate
             return Send(key, block == null ? new DataFrame(fun, mdindex) : new DataFrame(fun, mdindex, block));
         }
 
+        /// <summary>The module rows of the device's product (none for no device or an unknown product).</summary>
+        public static List<ModIndex> Rows(DevMess dm)
+        {
+            return dm != null && CSysMess.ModuleDt.TryGetValue((uint)dm.ModelNo, out List<ModIndex> rows) ? rows : new List<ModIndex>();
+        }
+
         /// <summary>The module row of the device's product; "CHn" names input n ("INn").</summary>
         public static ModIndex Row(DevMess dm, string module, string channel)
         {
-            if (dm == null || !CSysMess.ModuleDt.TryGetValue((uint)dm.ModelNo, out var rows)) return null;
             string alias = channel != null && channel.StartsWith("CH") ? "IN" + channel.Substring(2) : channel;
-            return rows.Find(r => r.module == module && (r.channel == channel || r.channel == alias));
+            return Rows(dm).Find(r => r.module == module && (r.channel == channel || r.channel == alias));
         }
 
         /// <summary>Sets one field of a block of the device model and sends the block (PL_FUN_AM_SET).</summary>

@@ -65,7 +65,7 @@ namespace DevOperate
                 {
                     chanelMapOf = dm;
                     chanelMap.Clear();
-                    chanelMap[CurrentType] = (dm != null && CSysMess.ModuleDt.TryGetValue((uint)dm.ModelNo, out List<ModIndex> rows) ? rows : new List<ModIndex>())
+                    chanelMap[CurrentType] = DevCmd.Rows(dm)
                         .Where(r => r.module == "GAIN")
                         .Select(r => new ChanelInfo { Name = r.channel, In1 = r.channel.StartsWith("IN") ? r.channel.ToLower() : null, Out1 = r.channel.StartsWith("OUT") ? r.channel.ToLower() : null }).ToList();
                 }

@@ -83,7 +83,7 @@ namespace DevOperate
         /// <summary>Changes every crosspoint of the device's mixer blocks and sends each block once.</summary>
         private static bool ForEachCrosspoint(DevMess dm, System.Action<ProMixer, int> change)
         {
-            var rows = CSysMess.ModuleDt.TryGetValue((uint)dm.ModelNo, out var r) ? r.Where(x => x.module == "MIXER").ToList() : new List<ModIndex>();
+            var rows = DevCmd.Rows(dm).Where(x => x.module == "MIXER").ToList();
             return rows.Count > 0 && rows.All(row =>
             {
                 if (!(dm.Blocks.TryGetValue(row.mdindex, out object block) && block is ProMixer mixer)) return false;

@@ -10,11 +10,6 @@ namespace DevOperate
         public List<string> OutputChanList = new List<string>();
         public ushort MdIndex;
 
-        private static List<ModIndex> Rows(DevMess dm)
-        {
-            return dm != null && CSysMess.ModuleDt.TryGetValue((uint)dm.ModelNo, out List<ModIndex> rows) ? rows : new List<ModIndex>();
-        }
-
         private static List<string> Chans(List<ModIndex> rows, string prefix)
         {
             return rows.Where(r => r.module == "GAIN" && r.channel.StartsWith(prefix)).Select(r => r.channel).Distinct().ToList();
@@ -23,7 +18,7 @@ namespace DevOperate
         /// <summary>The device's matrices: the rows of its MIXER module, each from all its inputs to all its outputs ("ALL") or to its own channel.</summary>
         public static List<MatrixInfo> List(DevMess dm)
         {
-            List<ModIndex> rows = Rows(dm);
+            List<ModIndex> rows = DevCmd.Rows(dm);
             return rows.Where(r => r.module == "MIXER").Select(r => new MatrixInfo
             {
                 MdIndex = r.mdindex,
@@ -35,7 +30,7 @@ namespace DevOperate
         /// <summary>The mixer block of matrix index, by its MIXER row's channel (empty when the device has no such matrix).</summary>
         public static Dictionary<string, ProMixer> MixerMap(DevMess dm, int index)
         {
-            ModIndex row = Rows(dm).Where(r => r.module == "MIXER").ElementAtOrDefault(index);
+            ModIndex row = DevCmd.Rows(dm).Where(r => r.module == "MIXER").ElementAtOrDefault(index);
             var map = new Dictionary<string, ProMixer>();
             if (row != null && dm.Blocks.TryGetValue(row.mdindex, out object block) && block is ProMixer mixer) map[row.channel] = mixer;
             return map;

@@ -14,23 +14,17 @@ namespace DevOperate
         /// <summary>The project in use: its channel names (AppCommon.Current).</summary>
         public static SysPreset Current = new SysPreset();
 
-        /// <summary>The module rows of the device's product.</summary>
-        private static List<ModIndex> Rows(DevMess dm)
-        {
-            return dm != null && CSysMess.ModuleDt.TryGetValue((uint)dm.ModelNo, out List<ModIndex> rows) ? rows : new List<ModIndex>();
-        }
-
         /// <summary>The blocks of the device (of one channel, and of one module, where given) as file entries.</summary>
         public static List<DevPreset> Presets(DevMess dm, string channel = null, string module = null)
         {
-            return Rows(dm).Where(r => dm.Blocks.ContainsKey(r.mdindex) && (channel == null || r.channel == channel) && (string.IsNullOrEmpty(module) || r.module == module))
+            return DevCmd.Rows(dm).Where(r => dm.Blocks.ContainsKey(r.mdindex) && (channel == null || r.channel == channel) && (string.IsNullOrEmpty(module) || r.module == module))
                 .Select(r => new DevPreset { Chane = r.channel, Module = r.module, MdIndex = r.mdindex, Value = DataFrame.ObjectToBytes(dm.Blocks[r.mdindex]) }).ToList();
         }
 
         /// <summary>The channels of the device whose name starts with prefix ("IN", "OUT"), in module row order.</summary>
         public static List<string> Channels(DevMess dm, string prefix)
         {
-            return Rows(dm).Select(r => r.channel).Where(c => c.StartsWith(prefix)).Distinct().ToList();
+            return DevCmd.Rows(dm).Select(r => r.channel).Where(c => c.StartsWith(prefix)).Distinct().ToList();
         }
 
         public static DevArchive Build(DevRelatedInfo rel)
@@ -131,7 +125,7 @@ namespace DevOperate
         /// </summary>
         public static int Paste(DevMess dm, string channel, List<DevPreset> copied)
         {
-            List<ModIndex> rows = Rows(dm).Where(r => r.channel == channel && dm.Blocks.ContainsKey(r.mdindex)).ToList();
+            List<ModIndex> rows = DevCmd.Rows(dm).Where(r => r.channel == channel && dm.Blocks.ContainsKey(r.mdindex)).ToList();
             List<DevPreset> moved = copied.GroupBy(p => p.Module).SelectMany(g =>
             {
                 List<ModIndex> targets = rows.Where(r => r.module == g.Key).ToList();
