@@ -93,6 +93,6 @@ namespace DevOperate
         /// <summary>The device's name (its DevRelatedInfo's DeviceName).</summary>
         public string DevName { get { return CSysMess.GuidAndDevRel.TryGetValue(GUID ?? "", out DevRelatedInfo rel) ? rel.DeviceName ?? "" : ""; } }
         /// <summary>The number of input channels (GAIN rows of the inputs).</summary>
-        public uint ChannelNum { get { return CSysMess.ModuleDt.TryGetValue((uint)ModelNo, out var rows) ? (uint)rows.Count(r => r.module == "GAIN" && r.channel.StartsWith("IN")) : 0; } }
+        public uint ChannelNum { get { return (uint)(GainRows("IN") ?? 0); } }
     }
 }
