@@ -38,6 +38,13 @@ namespace DevOperate
             return Rows(dm).Find(r => r.module == module && (r.channel == channel || r.channel == alias));
         }
 
+        /// <summary>Every row of the module for the channel (named as Row takes it), in band order; none when it has none.</summary>
+        public static List<ModIndex> ChannelRows(DevMess dm, string module, string channel)
+        {
+            ModIndex first = Row(dm, module, channel);
+            return first == null ? new List<ModIndex>() : Rows(dm).Where(r => r.module == module && r.channel == first.channel).OrderBy(r => r.xh).ToList();
+        }
+
         /// <summary>Sets one field of a block of the device model and sends the block (PL_FUN_AM_SET).</summary>
         public static bool SetValue(DevMess dm, string module, string channel, string field, object value)
         {
@@ -64,8 +71,7 @@ namespace DevOperate
             string[] parts = field.Split('.');
             if (parts.Length == 2)
             {
-                ModIndex first = Row(dm, parts[0], channel);
-                List<ModIndex> bands = first == null ? new List<ModIndex>() : rows.FindAll(r => r.module == first.module && r.channel == first.channel);
+                List<ModIndex> bands = ChannelRows(dm, parts[0], channel);
                 return bands.Count > 0 && bands.All(r => dm.Blocks.TryGetValue(r.mdindex, out object b) && SetField(b, parts[1], value) && SendBlock(dm, r.mdindex, b));
             }
             ModIndex row = rows.FirstOrDefault(r => Row(dm, r.module, channel) == r && dm.Blocks.TryGetValue(r.mdindex, out object b) && b.GetType().GetField(field) != null);

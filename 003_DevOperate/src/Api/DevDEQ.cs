@@ -23,8 +23,7 @@ namespace DevOperate
         /// <summary>Block xh (from 0) of the channel's DEQ rows, null when it has none.</summary>
         private static ModIndex Row(DevMess dm, string channel, int xh)
         {
-            ModIndex first = DevCmd.Row(dm, "DEQ", channel);
-            return first == null ? null : CSysMess.ModuleDt[(uint)dm.ModelNo].Where(r => r.module == "DEQ" && r.channel == first.channel).OrderBy(r => r.xh).ElementAtOrDefault(xh);
+            return DevCmd.ChannelRows(dm, "DEQ", channel).ElementAtOrDefault(xh);
         }
 
         private static string Field(Tag tag)

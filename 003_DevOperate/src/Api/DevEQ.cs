@@ -21,9 +21,7 @@ namespace DevOperate
         /// <summary>The PEQ band rows of a channel ("IN1", "OUT2", "CH1"), in band order.</summary>
         public static List<ModIndex> BandRows(DevMess dm, string channel)
         {
-            ModIndex first = DevCmd.Row(dm, "PEQ", channel);
-            if (first == null) return new List<ModIndex>();
-            return CSysMess.ModuleDt[(uint)dm.ModelNo].Where(r => r.module == "PEQ" && r.channel == first.channel).OrderBy(r => r.xh).ToList();
+            return DevCmd.ChannelRows(dm, "PEQ", channel);
         }
 
         /// <summary>The band blocks of a channel in the model (what the device last reported or was sent).</summary>
