@@ -53,6 +53,13 @@ namespace DevOperate
             return SetField(block, field, value) && SendBlock(dm, row.mdindex, block);
         }
 
+        /// <summary>One field of a block of the device model; null when the product has no such row, the model no such block or the block no such field.</summary>
+        public static object GetValue(DevMess dm, string module, string channel, string field)
+        {
+            ModIndex row = Row(dm, module, channel);
+            return row != null && dm.Blocks.TryGetValue(row.mdindex, out object block) ? block.GetType().GetField(field)?.GetValue(block) : null;
+        }
+
         /// <summary>Sends a block of the model (PL_FUN_AM_SET) and tells the pages (CSysMess.DMChanged).</summary>
         public static bool SendBlock(DevMess dm, ushort mdindex, object block)
         {

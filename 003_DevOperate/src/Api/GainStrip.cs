@@ -176,16 +176,14 @@ namespace DevOperate
 
         internal object GetGainValue(string chan)
         {
-            ModIndex row = DevCmd.Row(this, "GAIN", chan);
-            return row != null && Blocks.TryGetValue(row.mdindex, out object b) ? b.GetType().GetField("Gain")?.GetValue(b) : null;
+            return DevCmd.GetValue(this, "GAIN", chan, "Gain");
         }
 
         /// <summary>A "MODULE.Field" of the channel's first block of that module, as a whole number (0 when missing).</summary>
         internal int Field(string param, string chan)
         {
             string[] p = param.Split('.');
-            ModIndex row = DevCmd.Row(this, p[0], chan);
-            object v = row != null && Blocks.TryGetValue(row.mdindex, out object b) ? b.GetType().GetField(p[1])?.GetValue(b) : null;
+            object v = DevCmd.GetValue(this, p[0], chan, p[1]);
             return v == null ? 0 : Convert.ToInt32(v);
         }
     }

@@ -128,11 +128,8 @@ namespace DevOperate
         /// <summary>The value the current device's model holds (0 when the block has no such field).</summary>
         public static double GetFromViewValue(string channel, string pt, string pi)
         {
-            DevMess dm = CSysMess.CurMess;
-            ModIndex row = DevCmd.Row(dm, pt, channel);
-            if (row == null || !dm.Blocks.TryGetValue(row.mdindex, out object block)) return 0;
-            var fi = block.GetType().GetField(pi);
-            return fi == null ? 0 : Convert.ToDouble(fi.GetValue(block));
+            object v = DevCmd.GetValue(CSysMess.CurMess, pt, channel, pi);
+            return v == null ? 0 : Convert.ToDouble(v);
         }
     }
 

@@ -73,12 +73,8 @@ namespace DevOperate
 
         private static double Value(string module, string field)
         {
-            DevMess dm = CSysMess.CurMess;
-            ModIndex row = DevCmd.Row(dm, module, "ALL");
-            object block = null;
-            if (row == null || !dm.Blocks.TryGetValue(row.mdindex, out block)) return 0;
-            var fi = block.GetType().GetField(field);
-            return fi == null ? 0 : System.Convert.ToDouble(fi.GetValue(block));
+            object v = DevCmd.GetValue(CSysMess.CurMess, module, "ALL", field);
+            return v == null ? 0 : System.Convert.ToDouble(v);
         }
 
         private static Param Row(string module, string parmname)
