@@ -539,8 +539,9 @@ namespace DevOperate
                 }
                 buf = buf.Skip(head).ToArray();
                 // A frame not yet whole stays in the cache for the next read.
-                if (buf.Length < 4 || buf.Length < DataFrame.FrameLength(buf, 0)) break;
+                if (buf.Length < 4) break;
                 int len = DataFrame.FrameLength(buf, 0);
+                if (buf.Length < len) break;
                 if (isPassReceive(buf, 0))
                 {
                     ProcessCacheData(key, buf.Take(len).ToArray());
