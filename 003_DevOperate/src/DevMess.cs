@@ -38,7 +38,7 @@ namespace DevOperate
             get
             {
                 ushort md = Blocks.FirstOrDefault(kv => kv.Value == Mess && Mess != null).Key;
-                ModIndex row = CSysMess.ModuleDt.TryGetValue((uint)ModelNo, out List<ModIndex> rows) ? rows.Find(r => r.mdindex == md) : null;
+                ModIndex row = DevCmd.Rows(this).Find(r => r.mdindex == md);
                 return row == null ? null : new List<DevItem> { new DevItem { Name = row.module } };
             }
         }
