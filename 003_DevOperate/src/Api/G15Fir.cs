@@ -30,6 +30,12 @@ namespace DevOperate
             {
                 if (!WriteChunk(key, channel, i, coefs.Skip(i * (int)Order.FIR_LEN).Take((int)Order.FIR_LEN).ToArray())) return false;
             }
+            return End(key, channel, chunks);
+        }
+
+        /// <summary>The PL_FUN_FIR_SET_END frame that closes a transfer of chunks chunks to the channel.</summary>
+        public static bool End(string key, ushort channel, int chunks)
+        {
             return DevCmd.Send(key, new DataFrame(CFunIndex.PL_FUN_FIR_SET_END, channel, BitConverter.GetBytes((ushort)chunks)));
         }
 

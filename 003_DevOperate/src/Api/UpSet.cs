@@ -109,8 +109,7 @@ namespace APDefine
             if (model == null || channel < 0 || channel >= model.Channels.Count || band < 0 || band >= B3define.SMALL_FINMAXBAND || coefs.Length > Order.FIR_LEN) return false;
             ushort md = (ushort)model.Channels[channel].channlIndex;
             Select(rel.Guid);
-            if (!FirTransfer.WriteChunk(rel.Guid, md, band, coefs)
-                || !DevCmd.Send(rel.Guid, new DataFrame(CFunIndex.PL_FUN_FIR_SET_END, md, BitConverter.GetBytes((ushort)B3define.SMALL_FINMAXBAND)))) return false;
+            if (!FirTransfer.WriteChunk(rel.Guid, md, band, coefs) || !FirTransfer.End(rel.Guid, md, B3define.SMALL_FINMAXBAND)) return false;
             taps[(channel, band)] = coefs.Length;
             return true;
         }
