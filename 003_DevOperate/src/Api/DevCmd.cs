@@ -25,12 +25,24 @@ namespace DevOperate
             return Send(key, block == null ? new DataFrame(fun, mdindex) : new DataFrame(fun, mdindex, block));
         }
 
+        /// <summary>The module rows of the device's product (none for no device or an unknown product).</summary>
+        public static List<ModIndex> Rows(DevMess dm)
+        {
+            return dm != null && CSysMess.ModuleDt.TryGetValue((uint)dm.ModelNo, out List<ModIndex> rows) ? rows : new List<ModIndex>();
+        }
+
         /// <summary>The module row of the device's product; "CHn" names input n ("INn").</summary>
         public static ModIndex Row(DevMess dm, string module, string channel)
         {
-            if (dm == null || !CSysMess.ModuleDt.TryGetValue((uint)dm.ModelNo, out var rows)) return null;
             string alias = channel != null && channel.StartsWith("CH") ? "IN" + channel.Substring(2) : channel;
-            return rows.Find(r => r.module == module && (r.channel == channel || r.channel == alias));
+            return Rows(dm).Find(r => r.module == module && (r.channel == channel || r.channel == alias));
+        }
+
+        /// <summary>Every row of the module for the channel (named as Row takes it), in band order; none when it has none.</summary>
+        public static List<ModIndex> ChannelRows(DevMess dm, string module, string channel)
+        {
+            ModIndex first = Row(dm, module, channel);
+            return first == null ? new List<ModIndex>() : Rows(dm).Where(r => r.module == module && r.channel == first.channel).OrderBy(r => r.xh).ToList();
         }
 
         /// <summary>Sets one field of a block of the device model and sends the block (PL_FUN_AM_SET).</summary>
@@ -39,6 +51,13 @@ namespace DevOperate
             ModIndex row = Row(dm, module, channel);
             if (row == null || !dm.Blocks.TryGetValue(row.mdindex, out object block)) return false;
             return SetField(block, field, value) && SendBlock(dm, row.mdindex, block);
+        }
+
+        /// <summary>One field of a block of the device model; null when the product has no such row, the model no such block or the block no such field.</summary>
+        public static object GetValue(DevMess dm, string module, string channel, string field)
+        {
+            ModIndex row = Row(dm, module, channel);
+            return row != null && dm.Blocks.TryGetValue(row.mdindex, out object block) ? block.GetType().GetField(field)?.GetValue(block) : null;
         }
 
         /// <summary>Sends a block of the model (PL_FUN_AM_SET) and tells the pages (CSysMess.DMChanged).</summary>
@@ -59,8 +78,7 @@ namespace DevOperate
             string[] parts = field.Split('.');
             if (parts.Length == 2)
             {
-                ModIndex first = Row(dm, parts[0], channel);
-                List<ModIndex> bands = first == null ? new List<ModIndex>() : rows.FindAll(r => r.module == first.module && r.channel == first.channel);
+                List<ModIndex> bands = ChannelRows(dm, parts[0], channel);
                 return bands.Count > 0 && bands.All(r => dm.Blocks.TryGetValue(r.mdindex, out object b) && SetField(b, parts[1], value) && SendBlock(dm, r.mdindex, b));
             }
             ModIndex row = rows.FirstOrDefault(r => Row(dm, r.module, channel) == r && dm.Blocks.TryGetValue(r.mdindex, out object b) && b.GetType().GetField(field) != null);
