@@ -21,7 +21,7 @@ namespace DevOperate.Tests
             Assert.Equal(26, rel.SetGain.CurrData.AsDevData<DevOption<DevGainOption>>().Data.G.Value);
             var rows = CSysMess.ModuleDt[29].Where(r => r.module == "GAIN").ToList();
             // a fresh model reads back what the device now holds: outputs at +6 dB and muted, inputs as they were
-            DevRelatedInfo fresh = DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
+            DevRelatedInfo fresh = Fresh(rel);
             ProGain out1 = (ProGain)fresh.Mess.Blocks[rows.First(r => r.channel == "OUT1").mdindex];
             DevCmd.ReadAll(fresh.Mess);
             WaitFor(() => rows.Where(r => r.channel.StartsWith("OUT")).All(r => ((ProGain)fresh.Mess.Blocks[r.mdindex]).Mute == 1));

@@ -51,7 +51,7 @@ namespace DevOperate.Tests
             Assert.Equal(-12.5, DM.CurMp.InVolMap["CH1"].SValue);
 
             // A fresh model of the device reads back what the device now holds.
-            DevRelatedInfo fresh = DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
+            DevRelatedInfo fresh = Fresh(rel);
             ProGain in1 = (ProGain)fresh.Mess.Blocks[Md(29, "GAIN", "IN1")];
             ProGain in2 = (ProGain)fresh.Mess.Blocks[Md(29, "GAIN", "IN2")];
             DevCmd.ReadAll(fresh.Mess);

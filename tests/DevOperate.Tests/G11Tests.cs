@@ -10,7 +10,7 @@ namespace DevOperate.Tests
         /// <summary>A model of the same device, filled by reading every block from it.</summary>
         private static DevMess ReadBack(DevRelatedInfo rel, Func<DevMess, bool> done)
         {
-            DevRelatedInfo fresh = DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
+            DevRelatedInfo fresh = Fresh(rel);
             DevCmd.ReadAll(fresh.Mess);
             WaitFor(() => done(fresh.Mess));
             return fresh.Mess;

@@ -53,7 +53,7 @@ namespace DevOperate.Tests
             Assert.Equal(1, Held(rel.Mess, "PINK", "ALL")[4]);
 
             // A fresh model of the device reads the modes back.
-            DevRelatedInfo fresh = DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 11 }, null, null);
+            DevRelatedInfo fresh = Fresh(rel);
             DevCmd.ReadAll(fresh.Mess);
             var mode = (ProInputMode)fresh.Mess.Blocks[DevCmd.Row(fresh.Mess, "INMODE", "IN1").mdindex];
             for (int i = 0; i < 50 && mode.Mode != 2; i++) { Thread.Sleep(100); mode = (ProInputMode)fresh.Mess.Blocks[DevCmd.Row(fresh.Mess, "INMODE", "IN1").mdindex]; }

@@ -26,7 +26,7 @@ namespace DevOperate.Tests
             }
 
             // A fresh model of the device reads the channel's EQ back.
-            DevRelatedInfo fresh = DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
+            DevRelatedInfo fresh = Fresh(rel);
             // OUT1 has a high- and a low-pass, IN2 two bands.
             Assert.Equal(2, DevEQ.Read(fresh.Mess, "OUT1"));
             Assert.Equal(2, DevEQ.Read(fresh.Mess, "IN2"));

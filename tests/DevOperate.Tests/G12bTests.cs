@@ -27,7 +27,7 @@ namespace DevOperate.Tests
             }
 
             // a fresh model of the device reads the block back
-            DevRelatedInfo fresh = DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
+            DevRelatedInfo fresh = Fresh(rel);
             Assert.True(DevDEQ.Read(fresh.Mess, "IN2", 2));
             for (int i = 0; i < 50 && (byte)fresh.Mess.GetTagValue(Tag.DEQTypeValue, "IN2", 2) != 3; i++) Thread.Sleep(100);
             Assert.Equal((byte)3, fresh.Mess.GetTagValue(Tag.DEQTypeValue, "IN2", 2));

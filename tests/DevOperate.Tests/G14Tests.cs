@@ -26,7 +26,7 @@ namespace DevOperate.Tests
             Assert.Equal(10f, BitConverter.ToSingle(held, 0), 3);
 
             // The refresh button reads the block back into a fresh model of the device.
-            DevRelatedInfo fresh = DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 29 }, null, null);
+            DevRelatedInfo fresh = Fresh(rel);
             ProDelay delay = (ProDelay)fresh.Mess.Blocks[Md(29, "DELAY", "OUT2")];
             Assert.True(DevCmd.Send(fresh.Guid, CFunIndex.PL_FUN_AM_GET, Md(29, "DELAY", "OUT2")));
             for (int i = 0; i < 50 && delay.Bypass == 0; i++) Thread.Sleep(100);

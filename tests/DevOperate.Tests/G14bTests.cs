@@ -66,7 +66,7 @@ namespace DevOperate.Tests
             Assert.Equal(3f, BitConverter.ToSingle(held, 1));
 
             // A fresh model of the device reads the strip back.
-            DevRelatedInfo fresh = DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 11 }, null, null);
+            DevRelatedInfo fresh = Fresh(rel);
             ProAutoMix_In_Set block = (ProAutoMix_In_Set)fresh.Mess.Blocks[md];
             block.Enable = 1;
             Assert.True(DevCmd.Send(fresh.Guid, CFunIndex.PL_FUN_AM_GET, md));
@@ -103,7 +103,7 @@ namespace DevOperate.Tests
             Assert.NotNull(Held(md, CFunIndex.PL_FUN_AM_SET, b => b[0] == 2));
 
             // ResetSmallAFC reads the value of the channel's position from a model read back from the device.
-            DevRelatedInfo fresh = DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 11 }, null, null);
+            DevRelatedInfo fresh = Fresh(rel);
             Assert.Equal(0u, InfoDeal.FindCurComm(fresh.Mess, DataDefine.AFC).Parameters[1].Value);
             Assert.True(DevCmd.Send(fresh.Guid, CFunIndex.PL_FUN_AM_GET, md));
             CommParam par = null;

@@ -14,7 +14,7 @@ namespace DevOperate.Tests
         /// <summary>A fresh model of the played device reads all its blocks back and becomes the current one.</summary>
         private DevMess ReadBack(DevRelatedInfo rel)
         {
-            DevRelatedInfo fresh = DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = 11 }, null, null);
+            DevRelatedInfo fresh = Fresh(rel);
             CSysMess.CurMess = fresh.Mess;
             DevCmd.ReadAll(fresh.Mess);
             return fresh.Mess;

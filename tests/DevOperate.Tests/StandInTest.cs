@@ -46,6 +46,12 @@ namespace DevOperate.Tests
             return rel;
         }
 
+        /// <summary>A fresh model of the device behind rel: the same address and product, nothing read yet.</summary>
+        protected static DevRelatedInfo Fresh(DevRelatedInfo rel)
+        {
+            return DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = rel.ModelID }, null, null);
+        }
+
         /// <summary>Plays product proid, registers it as a found device, connects and selects it.</summary>
         protected DevRelatedInfo Connected(uint proid, string name = "DEV")
         {
