@@ -44,7 +44,7 @@ namespace DevOperate.Tests
             // The page's ANC bypass: the noise level block off, as the device then holds it.
             Assert.True(DevCmd.SetValue(rel.Mess, G3SMDefine.DM_ANC_FIN_ADDR, "ALL", "Enable", false));
             Assert.Equal(G3SMDefine.DM_ANC_FIN_ADDR, rel.DMAdr);
-            WaitFor(() => { lock (dev.Blocks) return dev.Blocks.TryGetValue((Md(11, "ANCLEVEL", "ALL"), 5), out byte[] b) && b[4] == 0; });
+            WaitFor(() => Held(Md(11, "ANCLEVEL", "ALL"))?[4] == 0);
             lock (dev.Blocks) Assert.Equal(0, dev.Blocks[(Md(11, "ANCLEVEL", "ALL"), 5)][4]);
         }
     }

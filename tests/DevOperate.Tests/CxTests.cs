@@ -77,9 +77,7 @@ namespace DevOperate.Tests
             string[] link = InputChannelLink.getInstance().GetLinkChans(dm.devType, rel, 1, "In", changed);
             Assert.Equal(new[] { "IN1", "IN2" }, link);
             Assert.Equal(new[] { "2" }, changed);
-            byte[] held = null;
-            ushort md = DevCmd.Row(dm, "GAIN", "IN2").mdindex;
-            WaitFor(() => { lock (dev.Blocks) return dev.Blocks.TryGetValue((md, 5), out held); });
+            byte[] held = Held(DevCmd.Row(dm, "GAIN", "IN2").mdindex, CFunIndex.PL_FUN_AM_SET, b => true);
             Assert.Equal(-5f, BitConverter.ToSingle(held, 0));
             // Output 1 is in no group: nothing else changes.
             changed.Clear();

@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using System.Linq;
-using System.Threading;
 using DeviceSim;
 using DevOperate;
 using Xunit;
@@ -97,8 +96,7 @@ namespace DevOperate.Tests
 
                 TcpOpr.ditTcpObj[key].Send(new DataFrame(CFunIndex.PL_FUN_AM_GET, 7).ToBytes());
                 DataFrame back = null;
-                for (int i = 0; i < 50 && back == null; i++, Thread.Sleep(100))
-                    back = TcpOpr.DevFrameList[key].FirstOrDefault(f => f.Fun == CFunIndex.PL_FUN_AM_GET && f.MdIndex == 7);
+                WaitFor(() => (back = TcpOpr.DevFrameList[key].FirstOrDefault(f => f.Fun == CFunIndex.PL_FUN_AM_GET && f.MdIndex == 7)) != null);
                 var got = new ProDspVu();
                 DataReceive.RestoreObject(got, back.ToBytes(), DataFrame.HeadLength);
                 Assert.Equal(vu.Mask, got.Mask);

@@ -1,5 +1,4 @@
 using System.Collections.Concurrent;
-using System.Threading;
 using DeviceSim;
 using DevOperate;
 using Xunit;
@@ -48,7 +47,7 @@ namespace DevOperate.Tests
                 ProGain back = (ProGain)fresh.Blocks[Md(Npa, "GAIN", "OUT1")];
                 Assert.Equal(0f, back.Gain);
                 session.Send(new DataFrame(CFunIndex.PL_FUN_AM_GET, Md(Npa, "GAIN", "OUT1")).ToBytes());
-                for (int i = 0; i < 50 && back.Mute == 0; i++) Thread.Sleep(100);
+                WaitFor(() => back.Mute != 0);
                 Assert.Equal(-12.5f, back.Gain);
                 Assert.Equal(1, back.Mute);
 

@@ -19,11 +19,6 @@ namespace DevOperate.Tests
             other?.Stop();
         }
 
-        private static byte[] Held(Device d, ushort md)
-        {
-            lock (d.Blocks) return d.Blocks.TryGetValue((md, (ushort)CFunIndex.PL_FUN_AM_SET), out byte[] b) ? b : null;
-        }
-
         [Fact]
         public void NetLinkSendsTheMainDevicesLinkedModulesToTheMembers()
         {
@@ -44,17 +39,17 @@ namespace DevOperate.Tests
             op.Apply();
 
             // The linked input gains went into the member's model and to the member; its outputs did not.
-            WaitFor(() => Held(dev, Md(29, "GAIN", "IN2")) != null);
+            WaitFor(() => Held(Md(29, "GAIN", "IN2")) != null);
             Assert.Equal(-6f, ((ProGain)member.Mess.Blocks[Md(29, "GAIN", "IN1")]).Gain);
-            Assert.Equal(DataFrame.ObjectToBytes(main.Mess.Blocks[Md(29, "GAIN", "IN1")]), Held(dev, Md(29, "GAIN", "IN1")));
-            Assert.Null(Held(dev, Md(29, "GAIN", "OUT1")));
+            Assert.Equal(DataFrame.ObjectToBytes(main.Mess.Blocks[Md(29, "GAIN", "IN1")]), Held(Md(29, "GAIN", "IN1")));
+            Assert.Null(Held(Md(29, "GAIN", "OUT1")));
             Assert.NotEqual(-9f, ((ProGain)member.Mess.Blocks[Md(29, "GAIN", "OUT1")]).Gain);
 
             // A group that follows its main device: a change sent to the main goes to the member as it is made.
             LinkOpr.NetGroups.Single().Asyn = true;
             Assert.True(DevCmd.SetValue(main.Mess, "GAIN", "IN2", "Gain", -3f));
-            WaitFor(() => ((ProGain)member.Mess.Blocks[Md(29, "GAIN", "IN2")]).Gain == -3f && Held(dev, Md(29, "GAIN", "IN2"))?.Take(4).SequenceEqual(System.BitConverter.GetBytes(-3f)) == true);
-            Assert.Equal(System.BitConverter.GetBytes(-3f), Held(dev, Md(29, "GAIN", "IN2")).Take(4).ToArray());
+            WaitFor(() => ((ProGain)member.Mess.Blocks[Md(29, "GAIN", "IN2")]).Gain == -3f && Held(Md(29, "GAIN", "IN2"))?.Take(4).SequenceEqual(System.BitConverter.GetBytes(-3f)) == true);
+            Assert.Equal(System.BitConverter.GetBytes(-3f), Held(Md(29, "GAIN", "IN2")).Take(4).ToArray());
             // An output change isn't linked.
             Assert.True(DevCmd.SetValue(main.Mess, "GAIN", "OUT2", "Gain", -1f));
             Assert.NotEqual(-1f, ((ProGain)member.Mess.Blocks[Md(29, "GAIN", "OUT2")]).Gain);

@@ -16,11 +16,6 @@ namespace DevOperate.Tests
             File.Delete(path);
         }
 
-        private byte[] Held(ushort md)
-        {
-            lock (dev.Blocks) return dev.Blocks.TryGetValue((md, (ushort)CFunIndex.PL_FUN_AM_SET), out byte[] b) ? b : null;
-        }
-
         [Fact]
         public void SavedProjectOpensIntoFreshModelAndReachesDevice()
         {

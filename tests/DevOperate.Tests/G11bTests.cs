@@ -1,4 +1,3 @@
-using System.Threading;
 using DevOperate;
 using Xunit;
 
@@ -12,17 +11,10 @@ namespace DevOperate.Tests
             DM.CurMp = new MpState();
         }
 
-        /// <summary>The block the stand-in holds for the row (PL_FUN_AM_SET), null when none came.</summary>
+        /// <summary>The block the stand-in holds for the row (PL_FUN_AM_SET), once one came.</summary>
         private byte[] Held(DevMess dm, string module, string channel)
         {
-            ushort md = DevCmd.Row(dm, module, channel).mdindex;
-            for (int i = 0; i < 50; i++)
-            {
-                lock (dev.Blocks)
-                    if (dev.Blocks.TryGetValue((md, 5), out byte[] data)) return data;
-                Thread.Sleep(100);
-            }
-            return null;
+            return Held(DevCmd.Row(dm, module, channel).mdindex, CFunIndex.PL_FUN_AM_SET, b => true);
         }
 
         [Fact]
@@ -55,9 +47,9 @@ namespace DevOperate.Tests
             // A fresh model of the device reads the modes back.
             DevRelatedInfo fresh = Fresh(rel);
             DevCmd.ReadAll(fresh.Mess);
-            var mode = (ProInputMode)fresh.Mess.Blocks[DevCmd.Row(fresh.Mess, "INMODE", "IN1").mdindex];
-            for (int i = 0; i < 50 && mode.Mode != 2; i++) { Thread.Sleep(100); mode = (ProInputMode)fresh.Mess.Blocks[DevCmd.Row(fresh.Mess, "INMODE", "IN1").mdindex]; }
-            Assert.Equal(2, mode.Mode);
+            ushort inMode = DevCmd.Row(fresh.Mess, "INMODE", "IN1").mdindex;
+            WaitFor(() => ((ProInputMode)fresh.Mess.Blocks[inMode]).Mode == 2);
+            Assert.Equal(2, ((ProInputMode)fresh.Mess.Blocks[inMode]).Mode);
         }
     }
 }

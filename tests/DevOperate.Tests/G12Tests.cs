@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 using DevOperate;
 using DevOperate.MessageClass;
 using Xunit;
@@ -31,12 +30,12 @@ namespace DevOperate.Tests
             Assert.Equal(2, DevEQ.Read(fresh.Mess, "OUT1"));
             Assert.Equal(2, DevEQ.Read(fresh.Mess, "IN2"));
             ProPeq read = DevEQ.Bands(fresh.Mess, "IN2")[1];
-            for (int i = 0; i < 50 && read.Fc != 2500; i++) Thread.Sleep(100);
+            WaitFor(() => read.Fc == 2500);
             Assert.Equal(2500u, read.Fc);
             Assert.Equal(2.5f, read.Q);
             Assert.Equal(1, read.Type);
             ProHlpf lpf = DevEQ.Pass(fresh.Mess, "LPF", "OUT1");
-            for (int i = 0; i < 50 && lpf.Fc != 8000; i++) Thread.Sleep(100);
+            WaitFor(() => lpf.Fc == 8000);
             Assert.Equal(3, lpf.Slope);
             Assert.Equal(1, lpf.Enable);
         }

@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 using DevOperate;
 using DevOperate.MessageClass;
 using Xunit;
@@ -29,7 +28,7 @@ namespace DevOperate.Tests
             // a fresh model of the device reads the block back
             DevRelatedInfo fresh = Fresh(rel);
             Assert.True(DevDEQ.Read(fresh.Mess, "IN2", 2));
-            for (int i = 0; i < 50 && (byte)fresh.Mess.GetTagValue(Tag.DEQTypeValue, "IN2", 2) != 3; i++) Thread.Sleep(100);
+            WaitFor(() => (byte)fresh.Mess.GetTagValue(Tag.DEQTypeValue, "IN2", 2) == 3);
             Assert.Equal((byte)3, fresh.Mess.GetTagValue(Tag.DEQTypeValue, "IN2", 2));
             Assert.Equal(-20.5f, fresh.Mess.GetTagValue(Tag.DEQThresholdValue, "IN2", 2));
             Assert.Null(fresh.Mess.GetTagValue(Tag.DEQTypeValue, "OUT1", 0));
@@ -44,7 +43,7 @@ namespace DevOperate.Tests
             // PEQ_rx0 + 1: the second channel with DEQ blocks (IN2), its three blocks
             Assert.Equal(new[] { "IN1", "IN2" }, DevDEQ.Channels(rel.Mess));
             Assert.Equal(3, DevDEQ.NetSend(rel.Mess, "2-" + ((int)ChannelTypeInt.PEQ_rx0 + 1)));
-            for (int i = 0; i < 50 && ((ProDeq)rel.Mess.Blocks[22]).Q != 4.5f; i++) Thread.Sleep(100);
+            WaitFor(() => ((ProDeq)rel.Mess.Blocks[22]).Q == 4.5f);
             Assert.Equal(4.5f, ((ProDeq)rel.Mess.Blocks[22]).Q);
             // a code before PEQ_rx0, past the channels, or a set command reads nothing
             Assert.Equal(0, DevDEQ.NetSend(rel.Mess, "2-30"));

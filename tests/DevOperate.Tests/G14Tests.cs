@@ -1,5 +1,4 @@
 using System;
-using System.Threading;
 using DevOperate;
 using Xunit;
 
@@ -16,12 +15,7 @@ namespace DevOperate.Tests
             // FrmDelay: 343 cm is 10 ms; the mute button sets the delay's bypass.
             Assert.True(DevCmd.SetValue(rel.Mess, "DELAY", "OUT2", "Delay", (float)DelayConvert.OtherToMs(343, DelayUnit.Centimeter)));
             Assert.True(DevCmd.SetValue(rel.Mess, "DELAY", "OUT2", "Bypass", (byte)1));
-            byte[] held = null;
-            for (int i = 0; i < 50 && held == null; i++)
-            {
-                Thread.Sleep(100);
-                lock (dev.Blocks) if (dev.Blocks.TryGetValue((Md(29, "DELAY", "OUT2"), 5), out byte[] b) && b[4] == 1) held = b;
-            }
+            byte[] held = Held(Md(29, "DELAY", "OUT2"), CFunIndex.PL_FUN_AM_SET, b => b[4] == 1);
             Assert.NotNull(held);
             Assert.Equal(10f, BitConverter.ToSingle(held, 0), 3);
 
@@ -29,7 +23,7 @@ namespace DevOperate.Tests
             DevRelatedInfo fresh = Fresh(rel);
             ProDelay delay = (ProDelay)fresh.Mess.Blocks[Md(29, "DELAY", "OUT2")];
             Assert.True(DevCmd.Send(fresh.Guid, CFunIndex.PL_FUN_AM_GET, Md(29, "DELAY", "OUT2")));
-            for (int i = 0; i < 50 && delay.Bypass == 0; i++) Thread.Sleep(100);
+            WaitFor(() => delay.Bypass != 0);
             Assert.Equal(1, delay.Bypass);
             Assert.Equal(343, DelayConvert.MsToOther(delay.Delay, DelayUnit.Centimeter), 2);
         }
@@ -42,19 +36,14 @@ namespace DevOperate.Tests
             // MatrixMixControl's slider on the crosspoint OUT2 / IN2 (two inputs: entry 3 of the ALL block).
             Assert.True(DevSettings.setGain("OUT2", "IN2", -6.5f));
             Assert.False(DevSettings.setGain("OUT5", "IN2", -6.5f));
-            byte[] held = null;
-            for (int i = 0; i < 50 && held == null; i++)
-            {
-                Thread.Sleep(100);
-                lock (dev.Blocks) dev.Blocks.TryGetValue((Md(78, "MIXER", "ALL"), 5), out held);
-            }
+            byte[] held = Held(Md(78, "MIXER", "ALL"), CFunIndex.PL_FUN_AM_SET, b => true);
             Assert.NotNull(held);
             Assert.Equal(-6.5f, BitConverter.ToSingle(held, 12));
 
             ProMixer mixer = (ProMixer)rel.Mess.Blocks[Md(78, "MIXER", "ALL")];
             mixer.Gain[3] = 0;
             Assert.True(DevCmd.Send(rel.Guid, CFunIndex.PL_FUN_AM_GET, Md(78, "MIXER", "ALL")));
-            for (int i = 0; i < 50 && mixer.Gain[3] == 0; i++) Thread.Sleep(100);
+            WaitFor(() => mixer.Gain[3] != 0);
             Assert.Equal(3, DevSettings.Crosspoint("OUT2", "IN2", out ProMixer read, out _));
             Assert.Equal(-6.5f, read.Gain[3]);
         }

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Threading;
 using DevOperate;
 using Xunit;
 
@@ -9,17 +8,6 @@ namespace DevOperate.Tests
     /// <summary>The device side of the matrix mixing page (FrmMatrixMix), automix, AEC, AFC and ANC against the stand-in.</summary>
     public class G14bTests : StandInTest
     {
-        /// <summary>The block the stand-in holds under (mdindex, fun) once it satisfies done.</summary>
-        private byte[] Held(ushort md, CFunIndex fun, Func<byte[], bool> done)
-        {
-            for (int i = 0; i < 50; i++)
-            {
-                lock (dev.Blocks) if (dev.Blocks.TryGetValue((md, (ushort)fun), out byte[] b) && done(b)) return b;
-                Thread.Sleep(100);
-            }
-            return null;
-        }
-
         [Fact]
         public void MatrixRestoreAndRoutingReachDevice()
         {
@@ -70,7 +58,7 @@ namespace DevOperate.Tests
             ProAutoMix_In_Set block = (ProAutoMix_In_Set)fresh.Mess.Blocks[md];
             block.Enable = 1;
             Assert.True(DevCmd.Send(fresh.Guid, CFunIndex.PL_FUN_AM_GET, md));
-            for (int i = 0; i < 50 && block.Gain != -4f; i++) Thread.Sleep(100);
+            WaitFor(() => block.Gain == -4f);
             Assert.False(fresh.Mess.ProAutoMixMap["IN2"].Enabled);
             Assert.Equal(-4f, block.Gain);
         }
@@ -107,11 +95,7 @@ namespace DevOperate.Tests
             Assert.Equal(0u, InfoDeal.FindCurComm(fresh.Mess, DataDefine.AFC).Parameters[1].Value);
             Assert.True(DevCmd.Send(fresh.Guid, CFunIndex.PL_FUN_AM_GET, md));
             CommParam par = null;
-            for (int i = 0; i < 50 && (par == null || par.Value != 2); i++)
-            {
-                Thread.Sleep(100);
-                par = InfoDeal.FindCurComm(fresh.Mess, DataDefine.AFC).Parameters.Find(p => p.Channel == 1 && p.ChipID == 1);
-            }
+            WaitFor(() => (par = InfoDeal.FindCurComm(fresh.Mess, DataDefine.AFC).Parameters.Find(p => p.Channel == 1 && p.ChipID == 1))?.Value == 2);
             Assert.Equal(2u, par.Value);
             Assert.Null(InfoDeal.FindCurComm(fresh.Mess, "MIXER"));
         }

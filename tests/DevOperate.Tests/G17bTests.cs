@@ -57,8 +57,7 @@ namespace DevOperate.Tests
             Assert.Equal(-3.5f, CSysMess.GetGGain().Val);
 
             Assert.True(rel.dataCtrl.SetGGainMute(1, CSysMess.CurSubNet));
-            byte[] held = null;
-            WaitFor(() => { lock (dev.Blocks) return dev.Blocks.TryGetValue((0, (ushort)CFunIndex.PL_FUN_DEV_GAIN_VALUE_SET), out held) && held[4] == 1; });
+            byte[] held = Held(0, CFunIndex.PL_FUN_DEV_GAIN_VALUE_SET, b => b[4] == 1);
             Assert.Equal(-3.5f, BitConverter.ToSingle(held, 0));
             Assert.Equal(1, held[4]);
         }

@@ -36,6 +36,20 @@ namespace DevOperate.Tests
             Assert.True(done(), "not within 5 s");
         }
 
+        /// <summary>The block the played device holds under (mdindex, fun), null when it holds none.</summary>
+        protected byte[] Held(ushort md, CFunIndex fun = CFunIndex.PL_FUN_AM_SET)
+        {
+            lock (dev.Blocks) return dev.Blocks.TryGetValue((md, (ushort)fun), out byte[] b) ? b : null;
+        }
+
+        /// <summary>That block once it satisfies done; asserts that it does within 5 s.</summary>
+        protected byte[] Held(ushort md, CFunIndex fun, Func<byte[], bool> done)
+        {
+            byte[] held = null;
+            WaitFor(() => (held = Held(md, fun)) != null && done(held));
+            return held;
+        }
+
         /// <summary>Plays product proid (one device a test), registers it as a found device with a fresh model; connected when asked.</summary>
         protected DevRelatedInfo Register(uint proid, bool connect = true, string name = "DEV")
         {
