@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using DevOperate;
 using Xunit;
 
@@ -19,22 +17,7 @@ namespace DevOperate.Tests
             Assert.Equal(3, FirTransfer.ChunkCount(coefs.Length));
             Assert.True(FirTransfer.Write(rel.Guid, 5, coefs));
 
-            var chunks = new ConcurrentDictionary<int, float[]>();
-            int end = 0;
-            DataReceive.FirGetDataEvents got = (r, fir) => { if (r == rel && fir.Channel == 5) chunks[fir.Index] = fir.Data; };
-            DataReceive.FirGetEvents done = (r, p, chunk) => { if (r == rel && p.channlIndex == 5 && chunk == Order.FINISHED_CHK) end++; };
-            DataReceive.Inst.FirGetDataEvent += got;
-            DataReceive.Inst.FirGetEvent += done;
-            try
-            {
-                Assert.True(FirTransfer.Read(rel.Guid, 5, coefs.Length));
-                for (int i = 0; i < 50 && end == 0; i++) Thread.Sleep(100);
-            }
-            finally
-            {
-                DataReceive.Inst.FirGetDataEvent -= got;
-                DataReceive.Inst.FirGetEvent -= done;
-            }
+            var chunks = ReadFir(rel, 5, coefs.Length, out int end);
             Assert.Equal(1, end);
             Assert.Equal(new[] { 69, 69, 62 }, Enumerable.Range(0, 3).Select(i => chunks[i].Length));
             Assert.Equal(coefs, Enumerable.Range(0, 3).SelectMany(i => chunks[i]).ToArray());

@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Concurrent;
 using System.Data;
 using System.Linq;
-using System.Threading;
 using AppControl;
 using AppHelper;
 using DevOperate;
@@ -51,22 +49,7 @@ namespace DevOperate.Tests
             ushort ch = (ushort)out1.channlIndex;
             Assert.True(FirTransfer.Write(rel.Guid, ch, fir));
 
-            var chunks = new ConcurrentDictionary<int, float[]>();
-            int end = 0;
-            DataReceive.FirGetDataEvents got = (r, f) => { if (r == rel && f.Channel == ch) chunks[f.Index] = f.Data; };
-            DataReceive.FirGetEvents done = (r, p, chunk) => { if (r == rel && p.channlIndex == ch && chunk == Order.FINISHED_CHK) end++; };
-            DataReceive.Inst.FirGetDataEvent += got;
-            DataReceive.Inst.FirGetEvent += done;
-            try
-            {
-                Assert.True(FirTransfer.Read(rel.Guid, ch, fir.Length));
-                for (int i = 0; i < 50 && end == 0; i++) Thread.Sleep(100);
-            }
-            finally
-            {
-                DataReceive.Inst.FirGetDataEvent -= got;
-                DataReceive.Inst.FirGetEvent -= done;
-            }
+            var chunks = ReadFir(rel, ch, fir.Length, out _);
             Assert.Equal(fir, chunks.OrderBy(c => c.Key).SelectMany(c => c.Value).ToArray());
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Linq;
 using System.Threading;
 using DeviceSim;
@@ -48,6 +49,29 @@ namespace DevOperate.Tests
             byte[] held = null;
             WaitFor(() => (held = Held(md, fun)) != null && done(held));
             return held;
+        }
+
+        /// <summary>Reads length coefficients of FIR channel ch back from the device: the chunks by index, and how often the read finished.</summary>
+        protected static ConcurrentDictionary<int, float[]> ReadFir(DevRelatedInfo rel, ushort ch, int length, out int finished)
+        {
+            var chunks = new ConcurrentDictionary<int, float[]>();
+            int end = 0;
+            DataReceive.FirGetDataEvents got = (r, f) => { if (r == rel && f.Channel == ch) chunks[f.Index] = f.Data; };
+            DataReceive.FirGetEvents done = (r, p, chunk) => { if (r == rel && p.channlIndex == ch && chunk == Order.FINISHED_CHK) end++; };
+            DataReceive.Inst.FirGetDataEvent += got;
+            DataReceive.Inst.FirGetEvent += done;
+            try
+            {
+                Assert.True(FirTransfer.Read(rel.Guid, ch, length));
+                WaitFor(() => end != 0);
+            }
+            finally
+            {
+                DataReceive.Inst.FirGetDataEvent -= got;
+                DataReceive.Inst.FirGetEvent -= done;
+            }
+            finished = end;
+            return chunks;
         }
 
         /// <summary>Plays product proid (one device a test), registers it as a found device with a fresh model; connected when asked.</summary>
