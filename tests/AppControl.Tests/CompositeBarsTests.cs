@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -8,12 +9,6 @@ namespace AppControl.Tests
     /// <summary>The slider and the up/down box of the composite bars stay in step through the bars' own wiring.</summary>
     public class CompositeBarsTests
     {
-        private static void Wheel(Control c, int delta)
-        {
-            typeof(Control).GetMethod("OnMouseWheel", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.None, 0, 0, 0, delta) });
-        }
-
         [Fact]
         public void NiceTextBarSliderFollowsTheBoxButtons()
         {
@@ -40,7 +35,7 @@ namespace AppControl.Tests
             {
                 bar.Value = 40;
                 bar.TkBar.SmallChange = 5;
-                Wheel(bar.TkBar, 120);
+                EqEditorsTests.Mouse(bar.TkBar, "OnMouseWheel", PointF.Empty, 120);
                 Assert.Equal((45f, 45f, 45f), (bar.Value, bar.TkBar.Value, bar.UpDownText.Value));
 
                 bar.UpDownText.Value = 70;
@@ -59,8 +54,7 @@ namespace AppControl.Tests
                 int p = tBar.ValueToPosition(-20);
                 int x = tBar.Orientation == Orientation.Vertical ? 3 : p, y = tBar.Orientation == Orientation.Vertical ? p : 3;
                 foreach (var handler in new[] { "OnMouseDown", "OnMouseUp" })
-                    typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(tBar, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+                    EqEditorsTests.Mouse(tBar, handler, new PointF(x, y), 0, MouseButtons.Left);
                 Assert.InRange(bar.Value, -21f, -19f);
                 Assert.Equal(bar.Value, bar.UpDownText.Value);
                 Assert.True(changed >= 1);
@@ -75,8 +69,7 @@ namespace AppControl.Tests
                 var tBar = (MyNewTrackBar)typeof(MyValueBar).GetField("tBar", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bar);
                 int x = tBar.ValueToPosition(1500);
                 foreach (var handler in new[] { "OnMouseDown", "OnMouseUp" })
-                    typeof(Control).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(tBar, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, 5, 0) });
+                    EqEditorsTests.Mouse(tBar, handler, new PointF(x, 5), 0, MouseButtons.Left);
                 Assert.InRange(bar.Value, 1480f, 1520f);         // 0..2000 over the slider's length
                 Assert.Equal(bar.Value.ToString(), bar.Text);
             }

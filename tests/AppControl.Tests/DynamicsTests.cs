@@ -19,10 +19,6 @@ namespace AppControl.Tests
             }
         }
 
-        private static void Mouse(Control c, string handler, int x, int y) =>
-            typeof(Control).GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                .Invoke(c, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
-
         [Fact]
         public void DrcSliderSetsTheThresholdAndTheBoxesCarryTheTimes()
         {
@@ -37,8 +33,8 @@ namespace AppControl.Tests
                 drc.ValueChanged += (s, e) => changed++;
 
                 int y = bar.ValueToPosition(80);
-                Mouse(bar, "OnMouseDown", 5, y);
-                Mouse(bar, "OnMouseUp", 5, y);
+                EqEditorsTests.Mouse(bar, "OnMouseDown", new PointF(5, y), 0, MouseButtons.Left);
+                EqEditorsTests.Mouse(bar, "OnMouseUp", new PointF(5, y), 0, MouseButtons.Left);
                 Assert.InRange(drc.ThrdValue, 199f, 201f);      // 280 - 80
                 Assert.Equal(1, changed);
 

@@ -101,7 +101,7 @@ namespace AppControl.Tests
         }
 
         /// <summary>Runs a control's own mouse handler (OnMouseMove, OnMouseWheel, ...) as Windows Forms would.</summary>
-        private static void Mouse(Control c, string handler, PointF p, int delta = 0, MouseButtons b = MouseButtons.None)
+        internal static void Mouse(Control c, string handler, PointF p, int delta = 0, MouseButtons b = MouseButtons.None)
         {
             typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(c, new object[] { new MouseEventArgs(b, b == MouseButtons.None ? 0 : 1, (int)p.X, (int)p.Y, delta) });
