@@ -26,7 +26,7 @@ namespace WpfApp.Control
         {
             DevMess dm = CSysMess.CurMess;
             grdBtns.Children.Clear();
-            foreach (string chan in HomeRules.Rows(dm).Where(r => r.module == Module).Select(r => r.channel).Distinct())
+            foreach (string chan in DevCmd.Rows(dm).Where(r => r.module == Module).Select(r => r.channel).Distinct())
             {
                 SelectableButton btn = new SelectableButton { Content = chan, MinWidth = 50, IsSelected = HomeRules.Block<ProBypass>(dm, Module, chan)?.Bypass == 0 };
                 btn.Click += (sender, e) => { if (DevCmd.SetValue(dm, Module, chan, "Bypass", btn.IsSelected)) btn.IsSelected = !btn.IsSelected; };

@@ -7,16 +7,10 @@ namespace WpfApp.Homepage
     /// <summary>What the home page reads from a device model: its channels, their gain and EQ state, the mixer points.</summary>
     public static class HomeRules
     {
-        /// <summary>The module rows of the device's product (none for no device).</summary>
-        public static List<ModIndex> Rows(DevMess dm)
-        {
-            return dm != null && CSysMess.ModuleDt.TryGetValue((uint)dm.ModelNo, out List<ModIndex> rows) ? rows : new List<ModIndex>();
-        }
-
         /// <summary>The device's channels (of its GAIN rows) that begin with prefix ("IN", "OUT").</summary>
         public static List<string> Channels(DevMess dm, string prefix)
         {
-            return Rows(dm).Where(r => r.module == "GAIN" && r.channel.StartsWith(prefix)).Select(r => r.channel).Distinct().ToList();
+            return DevCmd.Rows(dm).Where(r => r.module == "GAIN" && r.channel.StartsWith(prefix)).Select(r => r.channel).Distinct().ToList();
         }
 
         /// <summary>The channel's first block of the module, or null.</summary>
