@@ -7,6 +7,7 @@ using System.Data;
 using System.Globalization;
 using System.Runtime.CompilerServices;
 using AppControl;
+using AppHelper;
 
 namespace DevOperate
 {

@@ -1,4 +1,4 @@
-﻿using System;
+using System;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 using System.Windows.Forms;
@@ -149,6 +149,8 @@ namespace DevOperate
         public delegate void DeviceLockSetEvents(string key, byte result);
         public static event DeviceLockSetEvents DeviceLockSetAckEvents;
 
+        public delegate void DeviceUnLockAckEvents(string key, string str);
+        public static event DeviceUnLockAckEvents DeviceUnLockAck;
 
         #endregion
         #region 补充方法

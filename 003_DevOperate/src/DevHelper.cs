@@ -7,6 +7,7 @@ using System.Reflection;
 using Newtonsoft.Json.Linq;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using AppHelper;
 using AppControl;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using System.Threading;
 using System.Collections.Concurrent;
 using System.Runtime.CompilerServices;
+using AppControl;
 using SuperSocket.ClientEngine;
 
 

@@ -27,6 +27,16 @@ namespace WpfApp.Form
     public partial class FrmFIRDesigner : FrmBase
     {
         /// <summary>
+        /// Native entry point for tap generation. It uses Cdecl, so the caller clears the stack and
+        /// this attribute has to match how the DLL exports mathfir. The double arrays are passed as
+        /// pointers to their first element, with no length, so both must hold as many points as the
+        /// native side reads. The return value is a raw native pointer: it has to be copied into
+        /// managed memory before it is used.
+        /// </summary>
+        [DllImport("MagAndPhToFir.dll", EntryPoint = "mathfir", CallingConvention = CallingConvention.Cdecl)]
+        private static extern IntPtr mathfir(int taps, double[] magnitude, double[] phase, int windowType, float alt);
+
+        /// <summary>
         /// Raised with a single string argument. Subscribers are attached from outside the form.
         /// </summary>
         public event Action<string> AfterGeneralFir;
