@@ -204,6 +204,7 @@ namespace WpfApp.Form
             // The picked input ("IN2", "CH2") becomes the grid's current input.
             if (InChannel != null && int.TryParse(new string(InChannel.Where(char.IsDigit).ToArray()), out int ch))
                 this.myGrid.CurrentInChanel = ch;
+            this.myGrid.CurrentInChanelName = this.myGrid.CurrentInChanelName;
             OnDMChanged(null, null, CSysMess.CurMess);
         }
 
