@@ -1478,7 +1478,7 @@ namespace WpfApp
 
             System.Windows.Forms.OpenFileDialog dialog = new System.Windows.Forms.OpenFileDialog();
             dialog.DefaultExt = "pea";
-            dialog.Filter = "增益分配器工程文件|*.pea";
+            dialog.Filter = "增益分配器工程文件|*.pea;*.plt";
             dialog.RestoreDirectory = true;
             dialog.Title = "打开工程";
 
@@ -1500,12 +1500,14 @@ namespace WpfApp
                 return;
 
             // 解决 当文件被占用 【进程无法访问的情况】
+            // The devices other than the selected one (all of them when none is selected), taken here on the UI
+            // thread: a device item's GUID can't be read from the task.
+            var others = this._deviceMap.Keys.Where(k => k != this.SelectedItem?.GUID).ToList();
             Task.Factory.StartNew(() =>
             {
                 // The background loop sleeps 500 ms per pass and pauses every device except the
-                // selected one. It exits once DataReceive reports that the last paused GUID can be
-                // paused. With no other devices, guid stays on the selected item, so the check is
-                // made against that device.
+                // selected one. It exits once DataReceive reports that all of them are paused
+                // (at once when there are none).
                 bool flag = false;
                 while (flag == false)
                 {
@@ -1513,15 +1515,12 @@ namespace WpfApp
 
                     if (isPre == false)
                     {
-                        var guid = this.SelectedItem.GUID;
-                        var devs = this._deviceMap.Values.Where(d => d.GUID != this.SelectedItem.GUID).ToList();
-                        foreach(var dev in devs)
+                        foreach(var guid in others)
                         {
-                            guid = dev.GUID;
                             DataReceive.SetPause(guid);
                         }
                         
-                        flag = DataReceive.IsEnablePause(guid);
+                        flag = others.All(DataReceive.IsEnablePause);
                     }
                     else
                     {
@@ -1588,11 +1587,8 @@ namespace WpfApp
                     // 解决 当文件被占用 【进程无法访问的情况】
                     if (isPre == false)
                     {
-                        var guid = this.SelectedItem.GUID;
-                        var devs = this._deviceMap.Values.Where(d => d.GUID != this.SelectedItem.GUID).ToList();
-                        foreach (var dev in devs)
+                        foreach (var guid in others)
                         {
-                            guid = dev.GUID;
                             DataReceive.SetResume(guid);
                         }
                     }
