@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using DevOperate;
+using Newtonsoft.Json;
 using Xunit;
 
 namespace DevOperate.Tests
@@ -73,6 +74,17 @@ namespace DevOperate.Tests
             Assert.NotEqual(-20f, ((ProGain)rel.Mess.Blocks[Md(29, "GAIN", "IN2")]).Gain);
             WaitFor(() => Held(Md(29, "PEQ", "IN2", 1)) != null);
             Assert.Equal(DataFrame.ObjectToBytes(dst), Held(Md(29, "PEQ", "IN2", 1)));
+        }
+
+        [Fact]
+        public void EmptyOrNullHoldingFileIsRefusedLikeABrokenOne()
+        {
+            // AppCommon.OpenProSave answers false for a JsonException; anything else would end the program
+            foreach (string text in new[] { "{\"Devices\": [", "", "{\"Devices\": null}", "{\"Devices\": [{\"Guid\": \"g\", \"ModelNo\": 29, \"Presets\": null}]}" })
+            {
+                File.WriteAllText(path, text);
+                Assert.ThrowsAny<JsonException>(() => ProjectFile.Open(path));
+            }
         }
     }
 }

@@ -43,9 +43,12 @@ namespace DevOperate
             File.WriteAllText(path, JsonConvert.SerializeObject(ps, Formatting.Indented));
         }
 
+        /// <summary>The file's project; an empty file, or one without its devices or a device's blocks, is refused as broken (JsonException).</summary>
         public static SysPreset Load(string path)
         {
-            return JsonConvert.DeserializeObject<SysPreset>(File.ReadAllText(path));
+            SysPreset ps = JsonConvert.DeserializeObject<SysPreset>(File.ReadAllText(path));
+            if (ps?.Devices == null || ps.Devices.Any(d => d?.Presets == null)) throw new JsonSerializationException(path + ": no devices or blocks");
+            return ps;
         }
 
         /// <summary>Puts the file's blocks into the blocks of the model with the same module index; the count put.</summary>
