@@ -4088,6 +4088,9 @@ namespace WpfApp
                 span.SetResourceReference(Label.StyleProperty, "MenuItemText");
                 span.Content = DevOperate.Content.BasicConfig.DevNameExCommon[key];
 
+                // Every entry also opens the save dialog on mouse-down, before its click handler
+                // runs.
+                ig.PreviewMouseDown += this.btnOpenFile_Click;
                 ig.Content = span;
                 this.popNewDevice.Items.Add(ig);
             }
@@ -4160,16 +4163,16 @@ namespace WpfApp
                 Thread.Sleep(500);
 
                 {
-                    var guid = this.SelectedItem.GUID;
+                    var guid = this.SelectedItem?.GUID;
 
-                    var devs = this._deviceMap.Values.Where(d => d.GUID != this.SelectedItem.GUID).ToList();
+                    var devs = this._deviceMap.Values.Where(d => d.GUID != this.SelectedItem?.GUID).ToList();
                     foreach (var dev in devs)
                     {
                         guid = dev.GUID;
                         DataReceive.SetPause(guid);
                     }
 
-                    flag = DataReceive.IsEnablePause(guid);
+                    flag = devs.Count == 0 || DataReceive.IsEnablePause(guid);
                 }
             }
 
@@ -4210,9 +4213,9 @@ namespace WpfApp
             {
                 // This resumes every non-selected device paused above, whatever the dialog result
                 // was.
-                var guid = this.SelectedItem.GUID;
+                var guid = this.SelectedItem?.GUID;
 
-                var devs = this._deviceMap.Values.Where(d => d.GUID != this.SelectedItem.GUID).ToList();
+                var devs = this._deviceMap.Values.Where(d => d.GUID != this.SelectedItem?.GUID).ToList();
                 foreach (var dev in devs)
                 {
                     guid = dev.GUID;
