@@ -86,5 +86,17 @@ namespace DevOperate.Tests
                 Assert.ThrowsAny<JsonException>(() => ProjectFile.Open(path));
             }
         }
+
+        [Fact]
+        public void MenuCopyFromAStripsChannelCopiesThatInput()
+        {
+            // The channel menu copies FrmBase.InChannel, which a strip click sets to its number ("1": IN1), every module.
+            DevRelatedInfo rel = Register(29, false);
+            ((ProGain)rel.Mess.Blocks[Md(29, "GAIN", "IN1")]).Gain = -20f;
+            var copied = ProjectFile.Presets(rel.Mess, "1", "");
+            Assert.Equal(ProjectFile.Presets(rel.Mess, "IN1").Count, copied.Count);
+            Assert.True(ProjectFile.Paste(rel.Mess, "IN2", copied) > 0);
+            Assert.Equal(-20f, ((ProGain)rel.Mess.Blocks[Md(29, "GAIN", "IN2")]).Gain);
+        }
     }
 }

@@ -14,9 +14,10 @@ namespace DevOperate
         /// <summary>The project in use: its channel names (AppCommon.Current).</summary>
         public static SysPreset Current = new SysPreset();
 
-        /// <summary>The blocks of the device (of one channel, and of one module, where given) as file entries.</summary>
+        /// <summary>The blocks of the device (of one channel, a strip's "3" or "IN3", and of one module, where given) as file entries.</summary>
         public static List<DevPreset> Presets(DevMess dm, string channel = null, string module = null)
         {
+            channel = GainSet.DevChannel(channel);
             return DevCmd.Rows(dm).Where(r => dm.Blocks.ContainsKey(r.mdindex) && (channel == null || r.channel == channel) && (string.IsNullOrEmpty(module) || r.module == module))
                 .Select(r => new DevPreset { Chane = r.channel, Module = r.module, MdIndex = r.mdindex, Value = DataFrame.ObjectToBytes(dm.Blocks[r.mdindex]) }).ToList();
         }
@@ -128,6 +129,7 @@ namespace DevOperate
         /// </summary>
         public static int Paste(DevMess dm, string channel, List<DevPreset> copied)
         {
+            channel = GainSet.DevChannel(channel);
             List<ModIndex> rows = DevCmd.Rows(dm).Where(r => r.channel == channel && dm.Blocks.ContainsKey(r.mdindex)).ToList();
             List<DevPreset> moved = copied.GroupBy(p => p.Module).SelectMany(g =>
             {
