@@ -663,6 +663,14 @@ namespace WpfApp
             DispatcherInvoke(UpdateGain);
         }
 
+        /// <summary>The strips and the home page show the names of the current device's channels (ProjectFile.ChannelName).</summary>
+        private void ShowChannelNames()
+        {
+            foreach (var gc in _gainControlMap)
+                gc.Value.ChannelName = ProjectFile.ChannelName(CSysMess.CurMess, gc.Key);
+            homepage.ResetChannelName();
+        }
+
         /// <summary>Ctrl + the current device family's key (App.config ShortKey, AMPShortKey for amplifiers) opens the device management.</summary>
         private void HotKeys()
         {
@@ -758,6 +766,7 @@ namespace WpfApp
                     gc.Value.UpdateGain(dm);
                     gc.Value.UpdateButton(dm);
                 }
+            this.ShowChannelNames();
             this.HotKeys();
             this.OnlinTestModeChanged();
         }
@@ -1347,7 +1356,11 @@ namespace WpfApp
         private void btnChannelName_Click(object sender, RoutedEventArgs e)
         {
             if (new FrmChannelNames { Owner = this }.ShowDialog() == true)
+            {
                 IsModified = true;
+                ProjectFile.SendNames(CSysMess.CurMess);
+                ShowChannelNames();
+            }
         }
         /// <summary>
         /// 通道管理
@@ -1574,6 +1587,7 @@ namespace WpfApp
 
                     this.EndDelayTime(); //gpa 关闭前向延时后向延时
                     this.GPA_MaskLayerGrid.Visibility = System.Windows.Visibility.Hidden;
+                    this.ShowChannelNames();
 
                     var ct = (this.GetCurFrm() as FrmBase);
                     if (ct != null)

@@ -1,12 +1,13 @@
 using System.IO;
 using System.Linq;
+using System.Text;
 using DevOperate;
 using Newtonsoft.Json;
 using Xunit;
 
 namespace DevOperate.Tests
 {
-    /// <summary>Project files (ProjectFile, behind AppCommon): save, open into fresh models and send; channel copy.</summary>
+    /// <summary>Project files (ProjectFile, behind AppCommon): save, open into fresh models and send; channel copy; channel names.</summary>
     public class G10Tests : StandInTest
     {
         private readonly string path = Path.GetTempFileName();
@@ -15,6 +16,7 @@ namespace DevOperate.Tests
         {
             base.Dispose();
             File.Delete(path);
+            ProjectFile.Current = new SysPreset();
         }
 
         [Fact]
@@ -97,6 +99,23 @@ namespace DevOperate.Tests
             Assert.Equal(ProjectFile.Presets(rel.Mess, "IN1").Count, copied.Count);
             Assert.True(ProjectFile.Paste(rel.Mess, "IN2", copied) > 0);
             Assert.Equal(-20f, ((ProGain)rel.Mess.Blocks[Md(29, "GAIN", "IN2")]).Gain);
+        }
+
+        [Fact]
+        public void ChannelNamesReachTheDeviceAndShowOnStripsAndPages()
+        {
+            DevRelatedInfo rel = Register(11);
+            ProjectFile.Current.InCHNames["IN1"] = "Vocal";
+            ProjectFile.Current.OutCHNames["OUT2"] = "Main";
+            Assert.Equal(2, ProjectFile.SendNames(rel.Mess));
+            byte[] held = Held(Md(11, "NAME", "IN1"), CFunIndex.PL_FUN_AM_SET, b => b[0] != 0);
+            Assert.Equal("Vocal", Encoding.GetEncoding("GB2312").GetString(held).TrimEnd('\0'));
+
+            // the input strip "1" (its tag), the amplifier input and status pages; a channel without a name shows itself
+            Assert.Equal("Vocal", GainSet.Query(rel.Mess, "1").tag);
+            Assert.Equal("Vocal", rel.Mess.paramDic["In"].First(p => p.Channel == "Ch1").Text);
+            Assert.Equal(new[] { "OUT1", "Main" }, new[] { rel.Mess.CHANNEL_NAME["G1"], rel.Mess.CHANNEL_NAME["G2"] });
+            Assert.Equal("IN2", ProjectFile.ChannelName(rel.Mess, "IN2"));
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Text;
 using DevOperate;
 
 namespace WpfApp.Homepage
@@ -13,13 +12,10 @@ namespace WpfApp.Homepage
             return instance;
         }
 
-        /// <summary>The name the device holds for the channel (its NAME block), else the channel itself.</summary>
+        /// <summary>The name the channel of the current device shows (ProjectFile.ChannelName).</summary>
         public string GetDisplayChanName(string chan)
         {
-            ProChanel_Name_Set block = HomeRules.Block<ProChanel_Name_Set>(CSysMess.CurDm, "NAME", chan);
-            if (block == null) return chan;
-            string name = Encoding.GetEncoding("GB2312").GetString(block.Name).TrimEnd('\0');
-            return name == "" ? chan : name;
+            return ProjectFile.ChannelName(CSysMess.CurDm, chan);
         }
     }
 }

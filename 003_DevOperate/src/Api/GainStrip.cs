@@ -92,13 +92,13 @@ namespace DevOperate
         /// <summary>The device channel of key: a strip's channel ("3", an input) is "IN3"; a device channel ("IN3", "OUT1") stays.</summary>
         public static string DevChannel(string key) => key != null && char.IsDigit(key.FirstOrDefault()) ? "IN" + key : key;
 
-        /// <summary>key: a strip's channel or a device channel (DevChannel); null when the device lacks it.</summary>
+        /// <summary>key: a strip's channel or a device channel (DevChannel); null when the device lacks it. Its tag is the name the channel shows.</summary>
         public static GainSet Query(DevMess dm, string key)
         {
             string chan = DevChannel(key);
             if (chan == null || DevCmd.Row(dm, "GAIN", chan) == null) return null;
             bool input = chan.StartsWith("IN");
-            return new GainSet { type = input ? "Input" : "Output", channel = chan.Substring(input ? 2 : 3), tag = chan };
+            return new GainSet { type = input ? "Input" : "Output", channel = chan.Substring(input ? 2 : 3), tag = ProjectFile.ChannelName(dm, chan) };
         }
     }
 

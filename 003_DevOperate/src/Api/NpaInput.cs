@@ -85,7 +85,7 @@ namespace DevOperate
                     string ch = "Ch" + row.channel.Substring(2);
                     Func<string, double> get = f => Convert.ToDouble(block.GetType().GetField(f)?.GetValue(block) ?? 0);
                     int gain = (int)Math.Round(get("Gain") * 10);
-                    dic["In"].Add(new Param { Channel = ch, Tag = "Gain", Text = row.channel, Val = gain, C_max = Inv(def?.maxvalue), C_min = Inv(def?.minvalue), C_sp = Inv(def?.step) });
+                    dic["In"].Add(new Param { Channel = ch, Tag = "Gain", Text = ProjectFile.ChannelName(this, row.channel), Val = gain, C_max = Inv(def?.maxvalue), C_min = Inv(def?.minvalue), C_sp = Inv(def?.step) });
                     dic["InOutput"].Add(new Param { Channel = ch, Tag = "Gain", Val = gain });
                     dic["InOutput"].Add(new Param { Channel = ch, Tag = "Mute", Val = (int)get("Mute") });
                     dic["InOutput"].Add(new Param { Channel = ch, Tag = "Phase", Val = (int)get("Phase") });

@@ -244,13 +244,13 @@ namespace DevOperate
             get { return CHANNEL_P_LIMIT.Select(p => new Param { Key = p.Key, Value = p.Value != 0 }).ToList(); }
         }
 
-        /// <summary>The name of channels G1 ... G4: the output each is (empty where the device has fewer).</summary>
+        /// <summary>The name of channels G1 ... G4: the name its output shows (ProjectFile.ChannelName; empty where the device has fewer).</summary>
         public Dictionary<string, string> CHANNEL_NAME
         {
             get
             {
                 Dictionary<string, ModIndex> rows = AmpRows();
-                return Enumerable.Range(1, 4).ToDictionary(n => "G" + n, n => rows.TryGetValue("G" + n, out ModIndex r) ? r.channel : "");
+                return Enumerable.Range(1, 4).ToDictionary(n => "G" + n, n => rows.TryGetValue("G" + n, out ModIndex r) ? ProjectFile.ChannelName(this, r.channel) : "");
             }
         }
 

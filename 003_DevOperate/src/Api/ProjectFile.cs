@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using Newtonsoft.Json;
 
 namespace DevOperate
@@ -26,6 +28,37 @@ namespace DevOperate
         public static List<string> Channels(DevMess dm, string prefix)
         {
             return DevCmd.Rows(dm).Select(r => r.channel).Where(c => c.StartsWith(prefix)).Distinct().ToList();
+        }
+
+        /// <summary>
+        /// The name channel chan ("IN1", "OUT2") of the device shows: the text of its NAME block, else the project's name
+        /// for it, else chan itself.
+        /// </summary>
+        public static string ChannelName(DevMess dm, string chan)
+        {
+            string name = DevCmd.GetValue(dm, DevItemNames.IN_NAME, chan, "Name") is byte[] text ? Encoding.GetEncoding("GB2312").GetString(text).TrimEnd('\0') : "";
+            if (name == "" && chan != null) Names(chan).TryGetValue(chan, out name);
+            return string.IsNullOrEmpty(name) ? chan : name;
+        }
+
+        private static Dictionary<string, string> Names(string chan)
+        {
+            return chan.StartsWith("OUT") ? Current.OutCHNames : Current.InCHNames;
+        }
+
+        /// <summary>Puts the project's channel names into the device's NAME blocks (16 bytes GB2312) and sends them; the count sent.</summary>
+        public static int SendNames(DevMess dm)
+        {
+            int n = 0;
+            foreach (ModIndex row in DevCmd.Rows(dm).Where(r => r.module == DevItemNames.IN_NAME && dm.Blocks.ContainsKey(r.mdindex)))
+            {
+                if (!Names(row.channel).TryGetValue(row.channel, out string name)) continue;
+                byte[] field = ((ProChanel_Name_Set)dm.Blocks[row.mdindex]).Name, text = Encoding.GetEncoding("GB2312").GetBytes(name ?? "");
+                Array.Clear(field, 0, field.Length);
+                Array.Copy(text, field, Math.Min(text.Length, field.Length));
+                if (DevCmd.SendBlock(dm, row.mdindex, dm.Blocks[row.mdindex])) n++;
+            }
+            return n;
         }
 
         public static DevArchive Build(DevRelatedInfo rel)

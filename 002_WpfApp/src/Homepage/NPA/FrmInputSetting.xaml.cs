@@ -307,6 +307,7 @@ namespace WpfApp.Homepage.NPA
                 if (dm != null)
                 {
                     ResetcomSens();
+                    ResetChannelName();
                     foreach (DevOperate.Param param in dm.paramDic["AdjustInOut"])
                     {
                         if (param.Tag == "Level")
