@@ -663,6 +663,14 @@ namespace WpfApp
             DispatcherInvoke(UpdateGain);
         }
 
+        /// <summary>The strips and the home page show the names of the current device's channels (ProjectFile.ChannelName).</summary>
+        private void ShowChannelNames()
+        {
+            foreach (var gc in _gainControlMap)
+                gc.Value.ChannelName = ProjectFile.ChannelName(CSysMess.CurMess, gc.Key);
+            homepage.ResetChannelName();
+        }
+
         /// <summary>Ctrl + the current device family's key (App.config ShortKey, AMPShortKey for amplifiers) opens the device management.</summary>
         private void HotKeys()
         {
@@ -758,6 +766,7 @@ namespace WpfApp
                     gc.Value.UpdateGain(dm);
                     gc.Value.UpdateButton(dm);
                 }
+            this.ShowChannelNames();
             this.HotKeys();
             this.OnlinTestModeChanged();
         }
@@ -1347,7 +1356,11 @@ namespace WpfApp
         private void btnChannelName_Click(object sender, RoutedEventArgs e)
         {
             if (new FrmChannelNames { Owner = this }.ShowDialog() == true)
+            {
                 IsModified = true;
+                ProjectFile.SendNames(CSysMess.CurMess);
+                ShowChannelNames();
+            }
         }
         /// <summary>
         /// 通道管理
@@ -1478,7 +1491,7 @@ namespace WpfApp
 
             System.Windows.Forms.OpenFileDialog dialog = new System.Windows.Forms.OpenFileDialog();
             dialog.DefaultExt = "pea";
-            dialog.Filter = "增益分配器工程文件|*.pea";
+            dialog.Filter = "增益分配器工程文件|*.pea;*.plt";
             dialog.RestoreDirectory = true;
             dialog.Title = "打开工程";
 
@@ -1500,12 +1513,14 @@ namespace WpfApp
                 return;
 
             // 解决 当文件被占用 【进程无法访问的情况】
+            // The devices other than the selected one (all of them when none is selected), taken here on the UI
+            // thread: a device item's GUID can't be read from the task.
+            var others = this._deviceMap.Keys.Where(k => k != this.SelectedItem?.GUID).ToList();
             Task.Factory.StartNew(() =>
             {
                 // The background loop sleeps 500 ms per pass and pauses every device except the
-                // selected one. It exits once DataReceive reports that the last paused GUID can be
-                // paused. With no other devices, guid stays on the selected item, so the check is
-                // made against that device.
+                // selected one. It exits once DataReceive reports that all of them are paused
+                // (at once when there are none).
                 bool flag = false;
                 while (flag == false)
                 {
@@ -1513,15 +1528,12 @@ namespace WpfApp
 
                     if (isPre == false)
                     {
-                        var guid = this.SelectedItem.GUID;
-                        var devs = this._deviceMap.Values.Where(d => d.GUID != this.SelectedItem.GUID).ToList();
-                        foreach(var dev in devs)
+                        foreach(var guid in others)
                         {
-                            guid = dev.GUID;
                             DataReceive.SetPause(guid);
                         }
                         
-                        flag = DataReceive.IsEnablePause(guid);
+                        flag = others.All(DataReceive.IsEnablePause);
                     }
                     else
                     {
@@ -1575,6 +1587,7 @@ namespace WpfApp
 
                     this.EndDelayTime(); //gpa 关闭前向延时后向延时
                     this.GPA_MaskLayerGrid.Visibility = System.Windows.Visibility.Hidden;
+                    this.ShowChannelNames();
 
                     var ct = (this.GetCurFrm() as FrmBase);
                     if (ct != null)
@@ -1588,11 +1601,8 @@ namespace WpfApp
                     // 解决 当文件被占用 【进程无法访问的情况】
                     if (isPre == false)
                     {
-                        var guid = this.SelectedItem.GUID;
-                        var devs = this._deviceMap.Values.Where(d => d.GUID != this.SelectedItem.GUID).ToList();
-                        foreach (var dev in devs)
+                        foreach (var guid in others)
                         {
-                            guid = dev.GUID;
                             DataReceive.SetResume(guid);
                         }
                     }
@@ -4092,6 +4102,9 @@ namespace WpfApp
                 span.SetResourceReference(Label.StyleProperty, "MenuItemText");
                 span.Content = DevOperate.Content.BasicConfig.DevNameExCommon[key];
 
+                // Every entry also opens the save dialog on mouse-down, before its click handler
+                // runs.
+                ig.PreviewMouseDown += this.btnOpenFile_Click;
                 ig.Content = span;
                 this.popNewDevice.Items.Add(ig);
             }
@@ -4164,16 +4177,16 @@ namespace WpfApp
                 Thread.Sleep(500);
 
                 {
-                    var guid = this.SelectedItem.GUID;
+                    var guid = this.SelectedItem?.GUID;
 
-                    var devs = this._deviceMap.Values.Where(d => d.GUID != this.SelectedItem.GUID).ToList();
+                    var devs = this._deviceMap.Values.Where(d => d.GUID != this.SelectedItem?.GUID).ToList();
                     foreach (var dev in devs)
                     {
                         guid = dev.GUID;
                         DataReceive.SetPause(guid);
                     }
 
-                    flag = DataReceive.IsEnablePause(guid);
+                    flag = devs.Count == 0 || DataReceive.IsEnablePause(guid);
                 }
             }
 
@@ -4214,9 +4227,9 @@ namespace WpfApp
             {
                 // This resumes every non-selected device paused above, whatever the dialog result
                 // was.
-                var guid = this.SelectedItem.GUID;
+                var guid = this.SelectedItem?.GUID;
 
-                var devs = this._deviceMap.Values.Where(d => d.GUID != this.SelectedItem.GUID).ToList();
+                var devs = this._deviceMap.Values.Where(d => d.GUID != this.SelectedItem?.GUID).ToList();
                 foreach (var dev in devs)
                 {
                     guid = dev.GUID;

@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using Newtonsoft.Json;
 
 namespace DevOperate
@@ -14,9 +16,10 @@ namespace DevOperate
         /// <summary>The project in use: its channel names (AppCommon.Current).</summary>
         public static SysPreset Current = new SysPreset();
 
-        /// <summary>The blocks of the device (of one channel, and of one module, where given) as file entries.</summary>
+        /// <summary>The blocks of the device (of one channel, a strip's "3" or "IN3", and of one module, where given) as file entries.</summary>
         public static List<DevPreset> Presets(DevMess dm, string channel = null, string module = null)
         {
+            channel = GainSet.DevChannel(channel);
             return DevCmd.Rows(dm).Where(r => dm.Blocks.ContainsKey(r.mdindex) && (channel == null || r.channel == channel) && (string.IsNullOrEmpty(module) || r.module == module))
                 .Select(r => new DevPreset { Chane = r.channel, Module = r.module, MdIndex = r.mdindex, Value = DataFrame.ObjectToBytes(dm.Blocks[r.mdindex]) }).ToList();
         }
@@ -25,6 +28,37 @@ namespace DevOperate
         public static List<string> Channels(DevMess dm, string prefix)
         {
             return DevCmd.Rows(dm).Select(r => r.channel).Where(c => c.StartsWith(prefix)).Distinct().ToList();
+        }
+
+        /// <summary>
+        /// The name channel chan ("IN1", "OUT2") of the device shows: the text of its NAME block, else the project's name
+        /// for it, else chan itself.
+        /// </summary>
+        public static string ChannelName(DevMess dm, string chan)
+        {
+            string name = DevCmd.GetValue(dm, DevItemNames.IN_NAME, chan, "Name") is byte[] text ? Encoding.GetEncoding("GB2312").GetString(text).TrimEnd('\0') : "";
+            if (name == "" && chan != null) Names(chan).TryGetValue(chan, out name);
+            return string.IsNullOrEmpty(name) ? chan : name;
+        }
+
+        private static Dictionary<string, string> Names(string chan)
+        {
+            return chan.StartsWith("OUT") ? Current.OutCHNames : Current.InCHNames;
+        }
+
+        /// <summary>Puts the project's channel names into the device's NAME blocks (16 bytes GB2312) and sends them; the count sent.</summary>
+        public static int SendNames(DevMess dm)
+        {
+            int n = 0;
+            foreach (ModIndex row in DevCmd.Rows(dm).Where(r => r.module == DevItemNames.IN_NAME && dm.Blocks.ContainsKey(r.mdindex)))
+            {
+                if (!Names(row.channel).TryGetValue(row.channel, out string name)) continue;
+                byte[] field = ((ProChanel_Name_Set)dm.Blocks[row.mdindex]).Name, text = Encoding.GetEncoding("GB2312").GetBytes(name ?? "");
+                Array.Clear(field, 0, field.Length);
+                Array.Copy(text, field, Math.Min(text.Length, field.Length));
+                if (DevCmd.SendBlock(dm, row.mdindex, dm.Blocks[row.mdindex])) n++;
+            }
+            return n;
         }
 
         public static DevArchive Build(DevRelatedInfo rel)
@@ -43,9 +77,12 @@ namespace DevOperate
             File.WriteAllText(path, JsonConvert.SerializeObject(ps, Formatting.Indented));
         }
 
+        /// <summary>The file's project; an empty file, or one without its devices or a device's blocks, is refused as broken (JsonException).</summary>
         public static SysPreset Load(string path)
         {
-            return JsonConvert.DeserializeObject<SysPreset>(File.ReadAllText(path));
+            SysPreset ps = JsonConvert.DeserializeObject<SysPreset>(File.ReadAllText(path));
+            if (ps?.Devices == null || ps.Devices.Any(d => d?.Presets == null)) throw new JsonSerializationException(path + ": no devices or blocks");
+            return ps;
         }
 
         /// <summary>Puts the file's blocks into the blocks of the model with the same module index; the count put.</summary>
@@ -125,6 +162,7 @@ namespace DevOperate
         /// </summary>
         public static int Paste(DevMess dm, string channel, List<DevPreset> copied)
         {
+            channel = GainSet.DevChannel(channel);
             List<ModIndex> rows = DevCmd.Rows(dm).Where(r => r.channel == channel && dm.Blocks.ContainsKey(r.mdindex)).ToList();
             List<DevPreset> moved = copied.GroupBy(p => p.Module).SelectMany(g =>
             {
