@@ -200,6 +200,8 @@ namespace WpfApp
                 return;
             }
 
+            // the product data beside the program and the system settings, before the main window builds its menus
+            AppCommon.InitiSystemSet(AppDomain.CurrentDomain.BaseDirectory);
             MainWindow mainWindow = new MainWindow();
 
             mainWindow.Show();

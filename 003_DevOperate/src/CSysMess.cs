@@ -922,22 +922,19 @@ namespace DevOperate
 			set
 			{
 				bool flag = CSysMess.SystemSet != null;
+				// The old value is captured before anything is written so that a change can be
+				// detected; handlers read the new language. No event fires while SystemSet is null.
+				string sysLang = CSysMess.sysLang;
+				CSysMess.sysLang = value;
 				if (flag)
 				{
-					// The old value is captured before anything is written so that a change can be
-					// detected.
-					string sysLang = CSysMess.sysLang;
 					CSysMess.SystemSet.Language = value;
 					bool flag2 = value != sysLang;
 					if (flag2)
 					{
-						// Handlers run before sysLang is assigned below, so reading SysLang inside
-						// a handler still gives the previous language. No event fires while
-						// SystemSet is null.
 						CSysMess.CurLanguageChanged?.Invoke();
 					}
 				}
-				CSysMess.sysLang = value;
 			}
 		}
 

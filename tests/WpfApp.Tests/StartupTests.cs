@@ -1,13 +1,88 @@
+using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Resources;
+using System.Text.RegularExpressions;
 using AppHelper;
+using DevOperate;
 using WpfApp.Operation;
 using Xunit;
 
 namespace WpfApp.Tests
 {
-    /// <summary>The WPF-free steps of the program's start: version check, themes, language files.</summary>
+    /// <summary>The WPF-free steps of the program's start: version check, themes, language files, product data, resources.</summary>
     public class StartupTests
     {
+        /// <summary>The program's folder (WpfApp.exe and what is copied beside it), as App.OnStartup takes it.</summary>
+        private static string ProgramDir => AppDomain.CurrentDomain.BaseDirectory;
+
+        /// <summary>A file of the checkout (the folder that holds DspConfig.sln).</summary>
+        private static string Source(string rel)
+        {
+            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(Path.Combine(dir.FullName, "DspConfig.sln")))
+                dir = dir.Parent;
+            return Path.Combine(dir.FullName, rel);
+        }
+
+        private static string Read(string rel) => File.ReadAllText(Source(rel));
+
+        [Fact]
+        public void Start_LoadsProductDataBesideProgram_AndLanguageChangeReachesPages()
+        {
+            ProductData before = CSysMess.ProductData;
+            var seen = new List<string>();
+            Action onChange = () => seen.Add(CSysMess.SysLang);
+            CSysMess.CurLanguageChanged += onChange;
+            try
+            {
+                AppCommon.InitiSystemSet(ProgramDir);   // as App.OnStartup, before the main window builds its menus
+                Assert.NotSame(before, CSysMess.ProductData);
+                // the new-device menu (InitNewDevices) lists every product of the file beside the program
+                var names = DevLink.DevLinks.Select(d => d.NewDev).Distinct().Where(DataControlFactory.KeyMap.ContainsKey).ToList();
+                Assert.NotEmpty(names);
+                Assert.Equal(CSysMess.ProductData.DevList.Select(d => d.devname).Distinct(), names);
+
+                // the language popup (Item_Click) sets SysLang: the pages hear of it once and read the new language
+                string other = CSysMess.SysLang == "zh_CN" ? "en_US" : "zh_CN";
+                CSysMess.SysLang = other;
+                CSysMess.SysLang = other;
+                Assert.Equal(new[] { other }, seen);
+            }
+            finally
+            {
+                CSysMess.CurLanguageChanged -= onChange;
+                CSysMess.SystemSet = null;
+            }
+        }
+
+        [Fact]
+        public void MergedDictionaries_PointAtCompiledPages()
+        {
+            var compiled = new HashSet<string>();
+            using (var reader = new ResourceReader(typeof(AppCommon).Assembly.GetManifestResourceStream("WpfApp.g.resources")))
+                foreach (DictionaryEntry e in reader)
+                    compiled.Add((string)e.Key);
+            string project = Read("002_WpfApp/WpfApp.csproj");
+            var sources = new List<string>();
+            foreach (string file in Directory.GetFiles(Source("002_WpfApp/src"), "*.xaml", SearchOption.AllDirectories))
+            {
+                string rel = file.Substring(Source("002_WpfApp").Length + 1).Replace('\\', '/');
+                // where the page is compiled: its path, or its Link
+                Match link = Regex.Match(project, "Update=\"" + Regex.Escape(rel.Replace('/', '\\')) + "\" Link=\"([^\"]+)\"");
+                string dir = Path.GetDirectoryName(link.Success ? link.Groups[1].Value.Replace('\\', '/') : rel).Replace('\\', '/');
+                foreach (Match m in Regex.Matches(File.ReadAllText(file), "ResourceDictionary Source=\"([^\"]+)\""))
+                    sources.Add(m.Groups[1].Value.StartsWith("/") ? m.Groups[1].Value : (dir == "" ? "" : dir + "/") + m.Groups[1].Value);
+            }
+            foreach (string file in Directory.GetFiles(Source("002_WpfApp/src"), "*.cs", SearchOption.AllDirectories))
+                sources.AddRange(Regex.Matches(File.ReadAllText(file), "new Uri\\(\"(/WpfApp;component/[^\"]+\\.xaml)\"").Cast<Match>().Select(m => m.Groups[1].Value));
+            Assert.Contains("/WpfApp;component/src/Themes/Icons.xaml", sources);
+            var missing = sources.Select(s => s.Replace("/WpfApp;component/", "").TrimStart('/').ToLowerInvariant().Replace(".xaml", ".baml")).Where(b => !compiled.Contains(b)).ToList();
+            Assert.Empty(missing);
+        }
+
         [Fact]
         public void VersionCheck_PassesFrom452On()
         {

@@ -14,7 +14,7 @@ using Newtonsoft.Json;
 
 namespace WpfApp.Operation
 {
-    class AppCommon
+    public class AppCommon
     {
 
         /// <summary>
@@ -56,10 +56,14 @@ namespace WpfApp.Operation
 
 
         #region ---------------写入XML文件和读取初始化-------------------
+        /// <summary>
+        /// The system state the start sets up before the main window builds its menus: the product data
+        /// (ProductData.json in the folder path) and the system settings, which a language change goes through.
+        /// </summary>
         public static void InitiSystemSet(string path)
         {
-
-
+            CSysMess.LoadProductData(Path.Combine(path, "ProductData.json"));
+            CSysMess.SystemSet = new SystemSet();
         }
 
 
