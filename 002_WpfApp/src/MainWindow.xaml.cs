@@ -1923,7 +1923,7 @@ namespace WpfApp
 
             // Texts are refreshed only while btnInst0 is selected. English takes texts from the
             // Language service, and any other language reads keys of the form "<EN.Text>:<key>"
-            // from the English JSON file, which throws if a key is absent.
+            // from the English JSON file, which holds each of them.
             if (frmmore.btnInst0.IsSelected)
             {
                 if(EN.IsSelected)
@@ -3751,11 +3751,10 @@ namespace WpfApp
             this.GPA_MaskLayerGrid.Visibility = System.Windows.Visibility.Hidden;
             MaskGPALayer.Visibility = System.Windows.Visibility.Hidden;
 
-            if (frm != null)
+            // A page shows the selected device (an item of _deviceMap): none is opened before one is selected.
+            if (frm != null && SelectedItem != null)
             {
 
-                // This needs a selected device that is already registered in _deviceMap, otherwise
-                // the lookup throws.
                 var ii = this._deviceMap[SelectedItem.GUID].SelectedIndex;
 
                 // Delay and FIR forms keep their drag state. Every other form resets it first.

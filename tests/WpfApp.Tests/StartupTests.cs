@@ -29,6 +29,14 @@ namespace WpfApp.Tests
 
         private static string Read(string rel) => File.ReadAllText(Source(rel));
 
+        /// <summary>The body of the method whose declaration is signature, braces included.</summary>
+        private static string Body(string code, string signature)
+        {
+            int start = code.IndexOf('{', code.IndexOf(signature)), depth = 0, i = start;
+            do depth += code[i] == '{' ? 1 : code[i] == '}' ? -1 : 0; while (depth > 0 && ++i < code.Length);
+            return code.Substring(start, i - start + 1);
+        }
+
         [Fact]
         public void Start_LoadsProductDataBesideProgram_AndLanguageChangeReachesPages()
         {
@@ -56,6 +64,23 @@ namespace WpfApp.Tests
                 CSysMess.CurLanguageChanged -= onChange;
                 CSysMess.SystemSet = null;
             }
+        }
+
+        [Fact]
+        public void LanguageFile_HoldsEveryKeyMainWindowReadsFromIt()
+        {
+            string code = Read("002_WpfApp/src/MainWindow.xaml.cs");
+            string en = Regex.Match(Read("002_WpfApp/src/MainWindow.xaml"), "x:Name=\"EN\"[^>]*?Text=\"([^\"]*)\"").Groups[1].Value;
+            Assert.NotEqual("", en);
+            // dicLang[...] (InitLanguage, SetLanguage for a language other than English): literals and EN.Text joined by +
+            var keys = Regex.Matches(code, @"dicLang\[([^\]]+)\]").Cast<Match>()
+                .Select(m => string.Concat(m.Groups[1].Value.Split('+').Select(p => p.Trim()).Select(p => p.EndsWith("EN.Text") ? en : p.Trim('"')))).ToList();
+            // GetText(...) in SetLanguage (English): the key itself would show
+            keys.AddRange(Regex.Matches(Body(code, "public void SetLanguage()"), "GetText\\(\"([^\"]+)\"\\)").Cast<Match>().Select(m => m.Groups[1].Value));
+            Assert.Contains(en + ":Minimize", keys);
+            Assert.Contains("Minimize", keys);
+            Dictionary<string, string> file = Language.ReadFile(Path.Combine(ProgramDir, "Languages_en_US.json"));
+            Assert.Empty(keys.Where(k => !file.ContainsKey(k)));
         }
 
         [Fact]
