@@ -109,6 +109,62 @@ namespace WpfApp.Tests
         }
 
         [Fact]
+        public void ResourceKeys_LookedUpByCode_AreDefinedWhereTheCodeFindsThem()
+        {
+            string src = Source("002_WpfApp/src");
+            Func<string, IEnumerable<string>> keysOf = xaml => Regex.Matches(xaml, @"x:Key=""([^""]+)""").Cast<Match>().Select(m => m.Groups[1].Value);
+            string[] xamls = Directory.GetFiles(src, "*.xaml", SearchOption.AllDirectories);
+            ILookup<string, string> views = xamls.Select(File.ReadAllText).ToLookup(x => Regex.Match(x, @"x:Class=""(?:[\w.]*\.)?(\w+)""").Groups[1].Value);
+            // the dictionaries App.OnStartup merges into the application's resources
+            var app = new HashSet<string>(Regex.Matches(Read("002_WpfApp/src/App.xaml.cs"), @"new Uri\(""/WpfApp;component/([^""]+)""").Cast<Match>()
+                .SelectMany(m => keysOf(Read("002_WpfApp/" + m.Groups[1].Value))));
+            var lookups = new List<string>();
+            var missing = new List<string>();
+            foreach (string file in Directory.GetFiles(src, "*.cs", SearchOption.AllDirectories))
+            {
+                string code = File.ReadAllText(file);
+                // a class that fills its own resources in code under computed keys (FrmAMPStatus.LoadTexts) is left to that code
+                if (Regex.IsMatch(code, @"Resources\[key\]\s*="))
+                    continue;
+                string view = string.Concat(Regex.Matches(code, @"partial class (\w+)").Cast<Match>().SelectMany(m => views[m.Groups[1].Value]));
+                var own = new HashSet<string>(keysOf(view));
+                // FindResource throws on a key it does not find: the element's view or the application's resources
+                // (Application.Current: the latter only); a key of a prefix and a channel number ("c" + n) once per
+                // channel the view names ("CH<n>"). Lang.FindResource is the language file's; TryFindResource does not throw.
+                foreach (Match m in Regex.Matches(code, @"([\w.]*)FindResource\(""([^""]+)""(\s*\+)?"))
+                {
+                    string by = m.Groups[1].Value;
+                    if (by.EndsWith("Try") || by.EndsWith("Lang."))
+                        continue;
+                    List<string> keys = m.Groups[3].Success
+                        ? Regex.Matches(view, @"""CH(\d+)""").Cast<Match>().Select(c => m.Groups[2].Value + c.Groups[1].Value).Distinct().ToList()
+                        : new List<string> { m.Groups[2].Value };
+                    Assert.NotEmpty(keys);
+                    lookups.AddRange(keys);
+                    missing.AddRange(keys.Where(k => !app.Contains(k) && (by.EndsWith("Current.") || !own.Contains(k))).Select(k => Path.GetFileName(file) + ": " + k));
+                }
+                // Resources["key"] dereferenced: the element's own resources (a missing key gives null)
+                foreach (Match m in Regex.Matches(code, @"Resources\[""([^""]+)""\]\."))
+                {
+                    lookups.Add(m.Groups[1].Value);
+                    if (!own.Contains(m.Groups[1].Value))
+                        missing.Add(Path.GetFileName(file) + ": " + m.Groups[1].Value);
+                }
+            }
+            // {StaticResource key} in a view: that view or the application's resources
+            foreach (string file in xamls)
+            {
+                string xaml = File.ReadAllText(file);
+                missing.AddRange(Regex.Matches(xaml, @"\{StaticResource ([^}]+)\}").Cast<Match>().Select(m => m.Groups[1].Value)
+                    .Where(k => !app.Contains(k) && !keysOf(xaml).Contains(k)).Select(k => Path.GetFileName(file) + ": " + k));
+            }
+            Assert.Contains("c6", lookups);
+            Assert.Contains("HelveticaNeue-LightA", lookups);
+            Assert.Contains("themeRedBrush", lookups);
+            Assert.Empty(missing);
+        }
+
+        [Fact]
         public void VersionCheck_PassesFrom452On()
         {
             // what GetVersionFromRegistry lists on a machine with 4.8, and with 4.5.1 only

@@ -643,9 +643,8 @@ namespace WpfApp.Form
                     reLineIco1.SetValue(Grid.RowSpanProperty, gc.Value.GetValue(Grid.RowSpanProperty));
                     reLineChan.SetValue(Grid.ColumnProperty, gc.Value.GetValue(Grid.ColumnProperty));
                     reLineChan.SetValue(Grid.RowProperty, gc.Value.GetValue(Grid.RowProperty));
-                    // This looks up a resource named "c" plus the channel number, for example "c3"
-                    // for "CH3". That resource must exist in _grdChanIco's scope, or FindResource
-                    // throws.
+                    // The resource named "c" plus the channel number ("c3" for "CH3", in _grdChanIco's
+                    // resources) is the channel's column.
                     reLineIco1.SetValue(Grid.ColumnProperty, _grdChanIco.FindResource("c" + inChannel.Substring(2)));
                 }
                 else
