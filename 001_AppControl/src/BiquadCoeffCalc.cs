@@ -216,17 +216,18 @@ namespace AppControl
         }
 
 
+        // H(z) = (c + z^-1) / (1 + c·z^-1), c = (k - 1) / (k + 1), k = tan(w0/2): 0 dB everywhere,
+        // phase 0 at DC, -90 degrees at cFreq, -180 at Nyquist.
         private void Calc1orderAllPassFilterCoeff(float cFreq, ref tBiquadCoeff biquad)
         {
             float w0 = (float)(2 * M_PI * cFreq / SAMPLING_RATE);
-            float cosw0 = (float)Math.Cos(w0);
-            float sinw0 = (float)Math.Sin(w0);
+            float k = (float)Math.Tan(w0 / 2.0);
 
-            biquad.a0 = (1 - sinw0) / 2;
-            biquad.a1 = -cosw0;
-            biquad.a2 = (1 + sinw0) / 2;
-            biquad.b0 = 1.0;
-            biquad.b1 = 0.0;
+            biquad.a0 = 1.0;
+            biquad.a1 = (k - 1.0) / (k + 1.0);
+            biquad.a2 = 0.0;
+            biquad.b0 = biquad.a1;
+            biquad.b1 = 1.0;
             biquad.b2 = 0.0;
         }
 
@@ -356,72 +357,47 @@ namespace AppControl
             biquad.a0 = 1.0;
         }
 
+        // RBJ notch: zeros on the unit circle at w0, 0 dB away from it, -3 dB at the band edges
+        // that Q sets.
         private void CalcNotchFilterCoeff(float cFreq, float Q, ref tBiquadCoeff biquad)
         {
-            float g_tmp;
-            float w0 = (float)(2 * M_PI * cFreq / SAMPLING_RATE); /* Normalize cutoff frequency between 0 and 1. */
+            float w0 = (float)(2 * M_PI * cFreq / SAMPLING_RATE);
             float cos_w0 = (float)(Math.Cos(w0));
-            float c = (float)(-((1 - 2 * Q) * (1 + cos_w0) - (Math.Sin(w0) - Math.Sqrt(1 - 8 * Q + 4 * Q * Q))) / 2.0f);
+            float alpha = (float)(Math.Sin(w0) / (2 * Q));
 
-            // 8 / 20 is integer division and equals 0, so the power is 1 and g_tmp is always 0.
-            g_tmp = (1 - (float)Math.Pow(10, 8 / 20));
-            if (c >= (1 + g_tmp) / 2)
-            {
-                biquad.a0 = (1 + g_tmp) - c;
-                biquad.a1 = 2 * (c - 1);
-                biquad.a2 = c;
-                biquad.b0 = 1.0f;
-                biquad.b1 = (2 * (Q + 1) * (cos_w0 - 1)) / biquad.a0;
-                biquad.b2 = (c + Q) / biquad.a0;
-            }
-            else
-            {
-                biquad.a0 = 1.0f;
-                biquad.a1 = 2.0f * (cos_w0 - 1.0f);
-                biquad.a2 = c + Q;
-                biquad.b0 = (1.0f + g_tmp) - c;
-                biquad.b1 = 2.0f * (c - 1.0f);
-                biquad.b2 = c;
-            }
+            biquad.a0 = 1 + alpha;
+            biquad.a1 = -2 * cos_w0;
+            biquad.a2 = 1 - alpha;
+            biquad.b0 = 1.0f;
+            biquad.b1 = -2 * cos_w0;
+            biquad.b2 = 1.0f;
         }
+        // A 1st-order all-pass (H(z) = (c + z^-1) / (1 + c·z^-1)) whose phase at cFreq is degree
+        // (taken from the band's gain field): its phase there is w0 - 2·atan(sin w0 / (c + cos w0)).
+        // 0 degrees gives c = 1, a flat 0 dB and 0 degrees.
         private void CalcPhaseFilterCoeff(float cFreq, float degree, ref tBiquadCoeff biquad)
         {
-            float w0 = (float)(2 * M_PI * cFreq / SAMPLING_RATE);
-            float cosw0 = (float)Math.Cos(w0);
-            float sinw0 = (float)Math.Sin(w0);
-            // degree is taken from the band's gain field; 0 degrees makes the tangent 0 and the
-            // divisions below yield infinities.
-            float denominator_0 = 2.0f * (float)Math.Tan((degree * M_PI / 180.0f) / 2.0f);
+            double w0 = 2 * M_PI * cFreq / SAMPLING_RATE;
+            double c = Math.Sin(w0) / Math.Tan((w0 - degree * M_PI / 180.0) / 2.0) - Math.Cos(w0);
 
-            biquad.b0 = 1 - cosw0 * 2.0f / denominator_0;
-            biquad.b1 = 1 + cosw0 * 2.0f / denominator_0;
+            biquad.b0 = c;
+            biquad.b1 = 1.0f;
             biquad.b2 = 0.0f;
             biquad.a0 = 1.0f;
-            biquad.a1 = -cosw0;
-            biquad.a2 = sinw0;
-
+            biquad.a1 = c;
+            biquad.a2 = 0.0f;
         }
 
+        // The "elliptic" pass types are the 2nd-order Linkwitz-Riley section: two 1st-order
+        // Butterworth filters in one biquad (Q 0.5), -6 dB at cFreq and 12 dB/oct beyond it.
         private void CalcEllipticLowPassFilterCoeff(float cFreq, ref tBiquadCoeff biquad)
         {
-            // The q used for the peak section is fixed by the constants g and gn2, not by any band
-            // setting.
-            float q = 1.0f / (2.0f * (((float)Math.Sqrt(g * gn2)) / (g - gn2)));
-            CalcPeakfilterCoeff(cFreq, (float)(20.0 * Math.Log10(gn2 / g)), q, ref biquad);
-
-            // d1 and d2 are passed in the Q position, so the 2nd-order sections see damping 1/d1
-            // and 1/d2.
-            Calc2orderLowPassFilterCoeff(cFreq, d1, ref biquad);
-            Calc2orderLowPassFilterCoeff(cFreq, d2, ref biquad);
+            Calc2orderLowPassFilterCoeff(cFreq, 0.5f, ref biquad);
         }
 
         private void CalcEllipticHighPassFilterCoeff(float cFreq, ref tBiquadCoeff biquad)
         {
-            float q = 1.0f / (2.0f * (((float)Math.Sqrt(g * gn2)) / (g - gn2)));
-            CalcPeakfilterCoeff(cFreq, (float)(20 * Math.Log10(gn2 / g)), q, ref biquad);
-            Calc2orderHighPassFilterCoeff(cFreq, d1, ref biquad);
-            Calc2orderHighPassFilterCoeff(cFreq, d2, ref biquad);
-
+            Calc2orderHighPassFilterCoeff(cFreq, 0.5f, ref biquad);
         }
 
         /// <summary>
@@ -481,14 +457,17 @@ namespace AppControl
         }
 
         /// <summary>
-        /// Q1 = 0.7071 is the 2nd-order Butterworth Q; 6 dB and 18 dB options take a 1st-order
-        /// section in slot 3.
+        /// An order-n Butterworth filter is -3 dB at cFreq: its 2nd-order sections have the Qs
+        /// 1 / (2·sin((2k - 1)·π / 2n)), k = 1 .. n/2 (Q1 = 0.7071 for n = 2), and 6 dB and 18 dB
+        /// options take a 1st-order section in slot 3.
         /// </summary>
         private void CalcButterworthFilterCoeff(tHlpfParam hlpf, tBiquadCoeff[] biquad)
         {
             float Q1 = (float)(0.7071 / 1);
-            float Q2 = (float)(0.7071 / 2);
-            float Q6 = (float)(0.7071 / 6);
+            float Q3 = 1.0f;
+            float Q4a = 0.5412f, Q4b = 1.3066f;
+            float Q6a = 0.5176f, Q6b = 0.7071f, Q6c = 1.9319f;
+            float Q8a = 0.5098f, Q8b = 0.6013f, Q8c = 0.9000f, Q8d = 2.5629f;
 
             switch ((int)hlpf.filterType)
             {
@@ -508,54 +487,54 @@ namespace AppControl
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
                     {
                         Calc1orderHighPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q3, ref biquad[2]);
                     }
                     else
                     {
                         Calc1orderLowPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q3, ref biquad[2]);
                     }
                     break;
                 case (int)eHLPFType.ENUM_HLPF_BW_24DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
                     {
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[3]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q4a, ref biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q4b, ref biquad[2]);
                     }
                     else
                     {
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[3]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q4a, ref biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q4b, ref biquad[2]);
                     }
                     break;
                 case (int)eHLPFType.ENUM_HLPF_BW_36DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
                     {
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[3]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[2]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[1]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q6a, ref biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q6b, ref biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q6c, ref biquad[1]);
                     }
                     else
                     {
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[3]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[2]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[1]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q6a, ref biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q6b, ref biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q6c, ref biquad[1]);
                     }
                     break;
                 case (int)eHLPFType.ENUM_HLPF_BW_48DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
                     {
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[3]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[2]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[1]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[0]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q8a, ref biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q8b, ref biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q8c, ref biquad[1]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q8d, ref biquad[0]);
                     }
                     else
                     {
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[3]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[2]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[1]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q1, ref biquad[0]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q8a, ref biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q8b, ref biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q8c, ref biquad[1]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q8d, ref biquad[0]);
                     }
                     break;
                 default:
@@ -564,14 +543,18 @@ namespace AppControl
         }
 
         /// <summary>
-        /// Bessel sections use Q2 = 0.2887 and Q3 = 0.2916; Q1 is declared but not passed to any
-        /// call.
+        /// Bessel filters normalised to -3 dB at cFreq: each 2nd-order section has its own Q and
+        /// its own frequency, cFreq times F for a low pass and cFreq / F for a high pass (F from
+        /// the roots of the reverse Bessel polynomial of the order, scaled so that the whole
+        /// filter is -3 dB at cFreq).
         /// </summary>
         private void CalcBesselFilterCoeff(tHlpfParam hlpf, tBiquadCoeff[] biquad)
         {
-            float Q1 = (float)(0.6923);
-            float Q2 = (float)(0.5774 / 2);
-            float Q3 = (float)(0.2916);
+            float F2 = 1.2720f, Q2 = 0.5774f;
+            float F3r = 1.3227f, F3 = 1.4476f, Q3 = 0.6910f;
+            float F4a = 1.4302f, Q4a = 0.5219f, F4b = 1.6034f, Q4b = 0.8055f;
+            float F6a = 1.6039f, Q6a = 0.5103f, F6b = 1.6892f, Q6b = 0.6112f, F6c = 1.9047f, Q6c = 1.0233f;
+            float F8a = 1.7785f, Q8a = 0.5060f, F8b = 1.8321f, Q8b = 0.5596f, F8c = 1.9532f, Q8c = 0.7109f, F8d = 2.1887f, Q8d = 1.2257f;
 
 
             switch ((int)hlpf.filterType)
@@ -584,60 +567,62 @@ namespace AppControl
                     break;
                 case (int)eHLPFType.ENUM_HLPF_BL_12DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq / F2, Q2, ref biquad[2]);
                     else
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq * F2, Q2, ref biquad[2]);
                     break;
                 case (int)eHLPFType.ENUM_HLPF_BL_18DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
                     {
-                        Calc1orderHighPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[2]);
+                        Calc1orderHPFCoeff(hlpf.cFreq / F3r, 1, ref biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq / F3, Q3, ref biquad[2]);
                     }
                     else
                     {
-                        Calc1orderLowPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[2]);
+                        Calc1orderLPFCoeff(hlpf.cFreq * F3r, 1, ref biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq * F3, Q3, ref biquad[2]);
                     }
                     break;
                 case (int)eHLPFType.ENUM_HLPF_BL_24DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
                     {
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[3]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq / F4a, Q4a, ref biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq / F4b, Q4b, ref biquad[2]);
                     }
                     else
                     {
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[3]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq * F4a, Q4a, ref biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq * F4b, Q4b, ref biquad[2]);
                     }
                     break;
                 case (int)eHLPFType.ENUM_HLPF_BL_36DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
                     {
-                        Calc1orderHighPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[2]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q3, ref biquad[1]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq / F6a, Q6a, ref biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq / F6b, Q6b, ref biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq / F6c, Q6c, ref biquad[1]);
                     }
                     else
                     {
-                        Calc1orderLowPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[2]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q3, ref biquad[1]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq * F6a, Q6a, ref biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq * F6b, Q6b, ref biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq * F6c, Q6c, ref biquad[1]);
                     }
                     break;
                 case (int)eHLPFType.ENUM_HLPF_BL_48DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
                     {
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[3]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[2]);
-                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q3, ref biquad[1]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq / F8a, Q8a, ref biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq / F8b, Q8b, ref biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq / F8c, Q8c, ref biquad[1]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq / F8d, Q8d, ref biquad[0]);
                     }
                     else
                     {
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[3]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[2]);
-                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q3, ref biquad[1]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq * F8a, Q8a, ref biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq * F8b, Q8b, ref biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq * F8c, Q8c, ref biquad[1]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq * F8d, Q8d, ref biquad[0]);
                     }
                     break;
                 default:
@@ -646,10 +631,13 @@ namespace AppControl
         }
 
         /// <summary>
-        /// Each Linkwitz order cascades elliptic sections; only the 48 dB option also uses slot 0.
+        /// A Linkwitz-Riley filter of order 2n is two order-n Butterworth filters in cascade, -6 dB
+        /// at cFreq: 12 dB is the "elliptic" section (two 1st-order), 24 dB two Q2 sections, 36 dB
+        /// that section and two Q3 sections, 48 dB the Q4a and Q4b sections twice (slots 3 to 0).
         /// </summary>
         private void CalcLinkwitzFilterCoeff(tHlpfParam hlpf, tBiquadCoeff[] biquad)
         {
+            float Q2 = 0.7071f, Q3 = 1.0f, Q4a = 0.5412f, Q4b = 1.3066f;
 
             switch ((int)hlpf.filterType)
             {
@@ -662,43 +650,43 @@ namespace AppControl
                 case (int)eHLPFType.ENUM_HLPF_LW_24DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
                     {
-                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
-                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, ref biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[2]);
                     }
                     else
                     {
-                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
-                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, ref biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q2, ref biquad[2]);
                     }
                     break;
                 case (int)eHLPFType.ENUM_HLPF_LW_36DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
                     {
                         CalcEllipticHighPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
-                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, ref biquad[2]);
-                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, ref biquad[1]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q3, ref biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q3, ref biquad[1]);
                     }
                     else
                     {
                         CalcEllipticLowPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
-                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, ref biquad[2]);
-                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, ref biquad[1]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q3, ref biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q3, ref biquad[1]);
                     }
                     break;
                 case (int)eHLPFType.ENUM_HLPF_LW_48DB:
                     if (hlpf.hlpf == eHLPF.ENUM_HPF)
                     {
-                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
-                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, ref biquad[2]);
-                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, ref biquad[1]);
-                        CalcEllipticHighPassFilterCoeff(hlpf.cFreq, ref biquad[0]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q4a, ref biquad[3]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q4a, ref biquad[2]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q4b, ref biquad[1]);
+                        Calc2orderHighPassFilterCoeff(hlpf.cFreq, Q4b, ref biquad[0]);
                     }
                     else
                     {
-                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, ref biquad[3]);
-                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, ref biquad[2]);
-                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, ref biquad[1]);
-                        CalcEllipticLowPassFilterCoeff(hlpf.cFreq, ref biquad[0]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q4a, ref biquad[3]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q4a, ref biquad[2]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q4b, ref biquad[1]);
+                        Calc2orderLowPassFilterCoeff(hlpf.cFreq, Q4b, ref biquad[0]);
                     }
                     break;
                 default:
