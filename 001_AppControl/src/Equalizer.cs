@@ -1191,7 +1191,7 @@ namespace AppControl
                 EqItem item = new EqItem() { index = i, Gain = 0, Q = 1, Size = _eqItemSize, ActiveItemColor = _activeItemColor,
                     ItemColor = _itemDiffColor ? colorlist[i % colorlist.Length] : _itemColor };
                 item.Fc = (float)(20 * Math.Pow(1000, shownum > 1 ? i / (shownum - 1.0) : 0));
-                item.Location = new Point((int)(TableLeft + OffsetX * DataSwitch.GetIndexByFc(item.Fc)), (int)(TableTop + (item.Gain - MinGain) / (16f * _steptGain) * TableHeight));
+                item.Location = new Point((int)(TableLeft + OffsetX * DataSwitch.GetIndexByFc(item.Fc)), (int)(TableBottom - (item.Gain - MinGain) / (16f * _steptGain) * TableHeight));
                 item.Invalidate();
                 _eqItems.Add(item);
             }
@@ -1344,9 +1344,9 @@ namespace AppControl
                 Brush b = new SolidBrush(_fontColor);
                 for (int i = 0; i < 64; i += _tickStept)
                 {
-                    // Four rows make one gain unit above MinGain. Row 16 with MinGain −15 gives
-                    // label −11.
-                    string txt = string.Format((i / 4 + _minGain).ToString());
+                    // The gain axis of the handles and the curve: MinGain at the bottom (row 64),
+                    // one SteptGain up every 4 rows. Row 16 with MinGain −15 and step 3 gives 21.
+                    string txt = string.Format(((64 - i) * _steptGain / 4 + _minGain).ToString());
                     SizeF sf = g.MeasureString(txt, m_font);
                     g.DrawString(txt, m_font, b, new PointF((float)(TableLeft - System.Math.Floor((sf.Width + 1) / 2)), (float)(TableTop + (TableHeight * i) / 64 - 5)));
                 }
@@ -1895,16 +1895,16 @@ namespace AppControl
 
 
 
-            // 64 and 72 are the vertical divisions for magnitude and phase. With the default 310
-            // px table height, _ratio = 4.84375 px per unit and _phaseRatio ≈ 4.306 px per unit.
-            _ratio = TableHeight / 64;
+            // The magnitude is drawn on the handles' gain axis (DataSwitch.GetFloat2ByIndexGain1):
+            // 16 steps over the table height, MinGain at the bottom. 72 are the vertical divisions
+            // for phase: with the default 310 px table height _phaseRatio ≈ 4.306 px per unit.
+            _ratio = TableHeight / (16f * _steptGain);
             _phaseRatio = TableHeight / 72;
             for (int i = 0; i < _pixl; i++)
             {
-                // Magnitude is measured upward from 15 px above RCO_Y; phase is measured from
-                // RCO_Y itself. With defaults, 0 lands at y = 300 and 10 lands at 300 − 48.4 ≈
-                // 251.
-                _eqPointList[i] = new Point((int)(i + TableLeft), (int)(RCO_Y - 15 - _yOutList[i] * _ratio));
+                // Magnitude is measured upward from MinGain at the table bottom; phase is measured
+                // from RCO_Y. With defaults, 0 dB lands at y = 315 − 15 · 310 / 48 ≈ 218.
+                _eqPointList[i] = new Point((int)(i + TableLeft), (int)(TableBottom - (_yOutList[i] - _minGain) * _ratio));
                 _phasePointList[i] = new Point((int)(i + TableLeft), (int)(RCO_Y - _yPhaseOutList[i] * _phaseRatio));
             }
             // Only one of the two curves is drawn, although both are always computed above.

@@ -50,6 +50,21 @@ namespace AppControl
         }
 
         /// <summary>
+        /// 拖动后的控点中心在坐标轴上的频率 (TickHz.minHz..maxHz 对数刻度, 同纵向网格) 与增益
+        /// (中线 0dB, 每像素 _ratio dB, ±TickGain.maxGain) 写入控点与主曲线的 Peq; 重画时曲线随之重算
+        /// </summary>
+        private void StoreMovedItem(EqItem item)
+        {
+            float cx = item.Rect.X + item.Rect.Width / 2f, cy = item.Rect.Y + item.Rect.Height / 2f;
+            item.Freq = (float)(TickHz.minHz * Math.Pow(TickHz.maxHz / TickHz.minHz, Math.Max(0f, Math.Min(1f, cx / Width))));
+            item.Gain = Math.Max(-TickGain.maxGain, Math.Min(TickGain.maxGain, (Height / 2f - cy) * _ratio));
+            if (_mainPeqList == null || item.index >= _mainPeqList.Length)
+                return;
+            _mainPeqList[item.index].Fc = (uint)item.Freq;
+            _mainPeqList[item.index].Gain = item.Gain;
+        }
+
+        /// <summary>
         /// 滚轮调 Q: 悬停选中的 Eq 控点 (锁定时不调) 在主曲线 Peq 中的 Q 每格增减 QStep (MinQ..MaxQ),
         /// 重画时曲线随之重算; 像拖动一样记下当前控点并触发 PeqMoved
         /// </summary>

@@ -1161,6 +1161,7 @@ namespace AppControl
             if (!_eqItems.LockControlPoint)
             {
                 _eqItems.MoveItem(item, new Point(e.X, e.Y), true);
+                StoreMovedItem(item);
                 Invalidate();
             }
 

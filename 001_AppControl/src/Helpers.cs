@@ -34,10 +34,10 @@ namespace AppControl
             return (float)(10.0 * Math.Log10(Math.Max(fc, 1e-6f) / 20.0));
         }
 
-        /// <summary>纵坐标 y 对应的增益: 表格顶为 minGain, 每 1/16 表高为一个 step</summary>
+        /// <summary>纵坐标 y 对应的增益: 表格底 (top + height) 为 minGain, 向上每 1/16 表高加一个 step</summary>
         public static float GetFloat2ByIndexGain1(float minGain, float step, float top, float height, int y)
         {
-            return height <= 0 ? minGain : minGain + (y - top) / height * 16f * step;
+            return height <= 0 ? minGain : minGain + (top + height - y) / height * 16f * step;
         }
 
         /// <summary>增益对应的格数位置 (相对 top, 每 step 一格)</summary>

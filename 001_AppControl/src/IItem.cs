@@ -9,10 +9,10 @@ namespace AppControl
     /// </summary>
     public abstract class IItem
     {
-        private static readonly string[] TypeStrings = { "Peak", "Shelf", "High Pass", "Low Pass" };
+        private static readonly string[] TypeStrings = { "Peak", "Low Shelf", "High Shelf", "All Pass" };
         private static readonly string[] BypassStrings = { "Gain", "Q" };
 
-        /// <summary>滤波器类型的显示文本: 0 峰, 1 搁板, 2 高通, 3 低通</summary>
+        /// <summary>滤波器类型的显示文本 (BiquadCoeffCalc.eEqType): 0 峰, 1 低搁板, 2 高搁板, 3 一阶全通</summary>
         public static string GetTypeString(int type)
         {
             return type >= 0 && type < TypeStrings.Length ? TypeStrings[type] : type.ToString();
@@ -138,14 +138,14 @@ namespace AppControl
                 if (GetTypeString(t) == text) { Type = t; Store(); return; }
         }
 
-        /// <summary>拖动时频率与增益随位置变化 (增益 MinGainDb..MaxGainDb, 上大下小)</summary>
-        public override void Move(int x, int y, RectangleF area)
+        /// <summary>拖动时频率与增益随位置变化: 增益取宿主的刻度范围, area 顶为 maxGain, 底为 minGain</summary>
+        public void Move(int x, int y, RectangleF area, float minGain, float maxGain)
         {
             base.Move(x, y, area);
             if (area.Height > 0)
             {
                 float cy = Rect.Top + Rect.Height / 2f;
-                Gain = MaxGainDb - (cy - area.Top) / area.Height * (MaxGainDb - MinGainDb);
+                Gain = maxGain - (cy - area.Top) / area.Height * (maxGain - minGain);
             }
             Store();
         }

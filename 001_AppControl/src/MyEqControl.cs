@@ -628,6 +628,15 @@ namespace AppControl
             this.cob_SlvQ = new MyComboBox();
             this.tp = new ToolTip(this.components);
             this.SuspendLayout();
+            // the ranges of a band: 20 Hz..20 kHz, Q EqItem.MinQ..MaxQ, gain EqItem.MinGainDb..MaxGainDb
+            this.txt_Freq.MinValue = 20f;
+            this.txt_Freq.MaxValue = 20000f;
+            this.txt_Q.MinValue = EqItem.MinQ;
+            this.txt_Q.MaxValue = EqItem.MaxQ;
+            this.txt_Q.Places = 2;
+            this.txt_Gain.MinValue = EqItem.MinGainDb;
+            this.txt_Gain.MaxValue = EqItem.MaxGainDb;
+            this.txt_Gain.Places = 1;
             this.cob_Type.MyTextChanged += this.cob_Type_MyTextChanged;
             this.cob_SlvQ.MyTextChanged += this.cob_SlvQ_MyTextChanged;
             this.txt_Freq.ValueChanged += this.txt_Freq_ValueChanged;

@@ -2040,7 +2040,7 @@ namespace AppControl
             if (item.Mode != EqNodeMode.Custom)
                 return;
             RectangleF rect = new RectangleF(this._tableLeft, this._tableTop, this.TableWidth, this.TableHeight);
-            item.Move(e.X, e.Y, rect);
+            item.Move(e.X, e.Y, rect, this._minTickGain, this._maxTickGain);
 
             this.CurrEqItemChanged();
             this.Invalidate();
@@ -2087,8 +2087,8 @@ namespace AppControl
             this.CtextMenu.item1 = new ToolStripMenuItem("滤波器类型");
             this.CtextMenu.item2 = new ToolStripMenuItem(IItem.GetTypeString(0)); //峰
             this.CtextMenu.item3 = new ToolStripMenuItem(IItem.GetTypeString(1));//搁板
-            this.CtextMenu.item4 = new ToolStripMenuItem(IItem.GetTypeString(2));//高通
-            this.CtextMenu.item5 = new ToolStripMenuItem(IItem.GetTypeString(3));//低通
+            this.CtextMenu.item4 = new ToolStripMenuItem(IItem.GetTypeString(2));//高搁板
+            this.CtextMenu.item5 = new ToolStripMenuItem(IItem.GetTypeString(3));//一阶全通
 
             this.CtextMenu.item2.Click += item_Click;
             this.CtextMenu.item3.Click += item_Click;

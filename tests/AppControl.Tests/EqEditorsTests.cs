@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Xunit;
 
 namespace AppControl.Tests
@@ -29,9 +31,9 @@ namespace AppControl.Tests
             return y[(int)Math.Round(Math.Log(fc / 20.0) / Math.Log(1000.0) * eq._pixl)];
         }
 
-        private static Eq NewEq(Form form)
+        private static Eq NewEq(Form form, int tick = 20)
         {
-            var eq = new Eq { Dock = DockStyle.None, Bounds = new Rectangle(0, 0, 560, 300), CurChannel = "A", MinTickGain = -20, MaxTickGain = 20, SteptGain = 2,
+            var eq = new Eq { Dock = DockStyle.None, Bounds = new Rectangle(0, 0, 560, 300), CurChannel = "A", MinTickGain = -tick, MaxTickGain = tick, SteptGain = 2,
                 VisibleList = new Dictionary<string, bool> { { "A", true } } };
             eq.AllByPass = false;
             form.Controls.Add(eq);
@@ -46,7 +48,7 @@ namespace AppControl.Tests
         {
             using (var form = new Form())
             {
-                var eq = NewEq(form);
+                var eq = NewEq(form, 12);
                 eq.SetEq(1, 0, 1000, 0, 2f, 0);
                 Assert.Equal(0f, CurveAt(eq, 1000), 1);
                 var moved = new List<object>();
@@ -54,20 +56,46 @@ namespace AppControl.Tests
 
                 var item = eq.EqItems[1];
                 eq.Down(new PointF(item.Rect.X + item.Rect.Width / 2, item.Rect.Y + item.Rect.Height / 2));
-                // 200 Hz sits a third of the way across (20 Hz..20 kHz), +10 dB a quarter of the way down (±20 dB).
+                // 200 Hz sits a third of the way across (20 Hz..20 kHz), +6 dB a quarter of the way down (±12 dB).
                 int x = (int)(eq.TableLeft + eq.TableWidth / 3), y = (int)(eq.TableTop + eq.TableHeight / 4);
                 eq.Drag(x, y);
                 eq.Up(x, y);
 
                 var peq = eq.PeqList["A"][1];
                 Assert.InRange(peq.Fc, 195u, 205u);
-                Assert.InRange(peq.Gain, 990f, 1010f);          // 0.01 dB
+                Assert.InRange(peq.Gain, 590f, 610f);           // 0.01 dB
                 Assert.Same(item, moved.Single());
-                Assert.Equal(10f, CurveAt(eq, peq.Fc), 0);
+                Assert.Equal(6f, CurveAt(eq, peq.Fc), 0);
                 Assert.Equal(0f, CurveAt(eq, 1000), 0);
                 // The point is drawn where it was dropped.
                 eq.DrawCurve(Graphics.FromImage(new Bitmap(560, 300)));
                 Assert.InRange(eq.EqItems[1].Rect.X + eq.EqItems[1].Rect.Width / 2, x - 2, x + 2);
+                Assert.InRange(eq.EqItems[1].Rect.Y + eq.EqItems[1].Rect.Height / 2, y - 2, y + 2);
+            }
+        }
+
+        /// <summary>The EQ page (002 FrmEQ.xaml) hosts MyEqualizer with its gain axis; ResetEQ shows the channel and sets its bands.</summary>
+        [Fact]
+        public void TheEqPagesChartIsBuiltWithItsBands()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "DspConfig.sln")))
+                dir = Path.GetDirectoryName(dir);
+            var host = XDocument.Load(Path.Combine(dir, "002_WpfApp/src/Form/FrmEQ.xaml")).Descendants().Single(e => e.Name.LocalName == "MyEqualizer");
+            using (var form = new Form())
+            {
+                var eq = new MyEqualizer { Dock = DockStyle.None, Bounds = new Rectangle(0, 0, 560, 300) };
+                foreach (var a in host.Attributes().Where(a => a.Name.LocalName.EndsWith("Gain")))
+                    typeof(MyEqualizer).GetProperty(a.Name.LocalName).SetValue(eq, int.Parse(a.Value));
+                form.Controls.Add(eq);
+                eq.CurChannel = "OUT1";
+                eq.VisibleList["OUT1"] = true;
+                eq.InitiPeq(3, 3);
+                eq.InitiHlp();
+                eq.SetOtherEq("OUT1", 1, 0, 1000, 600, 1f, 0);
+                eq.DrawToBitmap(new Bitmap(560, 300), new Rectangle(0, 0, 560, 300));
+                Assert.Equal(6f, CurveAt(eq, 1000), 1);
+                Assert.InRange(eq.EqItems[1].Rect.Y + eq.EqItems[1].Rect.Height / 2, eq.TableTop, eq.TableTop + eq.TableHeight / 2);
             }
         }
 
@@ -97,6 +125,15 @@ namespace AppControl.Tests
                 Assert.Equal(1, eq.PeqList["A"][2].Type);
                 Assert.Equal(6f, CurveAt(eq, 25), 0);               // a low shelf lifts the bass
                 Assert.Equal(0f, CurveAt(eq, 15000), 0);
+                // each label names the type the curve draws
+                menu.item4.PerformClick();
+                Assert.Equal(("High Shelf", 2), (menu.item4.Text, (int)eq.PeqList["A"][2].Type));
+                Assert.Equal(6f, CurveAt(eq, 15000), 0);
+                Assert.Equal(0f, CurveAt(eq, 25), 0);
+                menu.item5.PerformClick();
+                Assert.Equal(("All Pass", 3), (menu.item5.Text, (int)eq.PeqList["A"][2].Type));
+                Assert.Equal(0f, CurveAt(eq, 1000), 2);
+                Assert.Equal(0f, CurveAt(eq, 25), 2);
             }
         }
 
@@ -151,19 +188,24 @@ namespace AppControl.Tests
                     eq.DrawToBitmap(new Bitmap(eq.Width, eq.Height), new Rectangle(Point.Empty, eq.Size));
                     return Field<float[]>(eq, "_yOutList")[(int)Math.Round(DataSwitch.GetIndexByFc(f) * eq.OffsetX)];
                 };
+                // where the curve is drawn at x: points and curve share one gain axis
+                Func<float, int> curveY = x0 => Field<Point[]>(eq, "_eqPointList")[(int)Math.Round(x0 - eq.TableLeft)].Y;
 
-                // hover, press, drag: the band takes the frequency and gain of where it is dropped
                 var item = eq.EqItems[2];
+                curveAt(632);
+                Assert.InRange(item.Location.Y, curveY(item.Location.X) - 2, curveY(item.Location.X) + 2);
+                // hover, press, drag: the band takes the frequency and gain of where it is dropped
                 Mouse(eq, "OnMouseMove", Centre(item));
                 Mouse(eq, "OnMouseDown", Centre(item), 0, MouseButtons.Left);
                 float x = eq.TableLeft + 10 * eq.OffsetX;                    // step 10: 200 Hz
-                int y = (int)eq.TableBottom;                                 // MinGain + 16 steps: +33 dB
+                int y = (int)(eq.TableTop + eq.TableHeight / 4);             // MinGain + 12 steps: +21 dB
                 Mouse(eq, "OnMouseMove", new PointF(x, y), 0, MouseButtons.Left);
                 Mouse(eq, "OnMouseUp", new PointF(x, y), 0, MouseButtons.Left);
                 Assert.InRange(eq.PeqList[0][2].Fc, 198u, 201u);
-                Assert.Equal(eq.MinGain + 16 * eq.SteptGain, eq.PeqList[0][2].Gain, 1);
+                Assert.Equal(eq.MinGain + 12 * eq.SteptGain, eq.PeqList[0][2].Gain, 0);
                 Assert.Same(item, moved.Single());
                 Assert.Equal(eq.PeqList[0][2].Gain, curveAt(200), 0);
+                Assert.InRange(curveY(x), y - 2, y + 2);                     // the curve peaks at the point
 
                 // the wheel over the (still selected) point narrows it
                 eq.SetEq(2, 0, 1000, 6, 1f, 0);
@@ -201,6 +243,40 @@ namespace AppControl.Tests
                 Assert.Equal(item.index, eq.CurrEqIndex);
                 Assert.Equal(1, moved);
                 Assert.True(curve()[20] > before + 0.1f);                   // wider bell
+            }
+        }
+
+        [Fact]
+        public void EqualizerListDragStoresTheDropInTheBandAndItsCurve()
+        {
+            using (var form = new Form())
+            {
+                var eq = new EqualizerList { Size = new Size(600, 200), CurveCount = 1, HLpCount = 1, EqItemSize = new Size(20, 20), ColorList = new Dictionary<int, Color> { { 0, Color.Orange } } };
+                form.Controls.Add(eq);
+                eq.InlitDrawParameters();
+                var item = eq.EqItems.Last(i => i.Visible);
+                eq.PeqList[0][item.index] = new EqualizerList.Peq { Fc = 500, Gain = 3, Q = 2, Type = 0, Bypass = 0 };
+                var events = new List<string>();
+                eq.PeqMoved += (s, e) => events.Add("moved");
+                eq.EqMouseUp += (s, e) => events.Add("up");
+                Func<float[]> curve = () =>
+                {
+                    eq.DrawToBitmap(new Bitmap(eq.Width, eq.Height), new Rectangle(Point.Empty, eq.Size));
+                    return Field<float[]>(eq, "_yOutList");                 // point 20 = 2 kHz
+                };
+                Assert.Equal(0f, curve()[20], 0);
+
+                // 2 kHz two thirds across (20 Hz..20 kHz log); +6 dB 39 px above the middle (±15 dB on 98 px)
+                Mouse(eq, "OnMouseMove", Centre(item));
+                Mouse(eq, "OnMouseDown", Centre(item), 0, MouseButtons.Left);
+                Mouse(eq, "OnMouseMove", new PointF(400, 100 - 39), 0, MouseButtons.Left);
+                Mouse(eq, "OnMouseUp", new PointF(400, 100 - 39), 0, MouseButtons.Left);
+                var band = eq.PeqList[0][item.index];
+                Assert.InRange(band.Fc, 1990u, 2010u);
+                Assert.Equal(6f, band.Gain, 0);
+                Assert.Equal((band.Fc, band.Gain), ((uint)item.Freq, item.Gain));
+                Assert.Equal(new[] { "moved", "up" }, events);
+                Assert.Equal(6f, curve()[20], 0);
             }
         }
 
@@ -269,6 +345,11 @@ namespace AppControl.Tests
                 typeof(Control).GetMethod("OnClick", flags).Invoke(bypass, new object[] { EventArgs.Empty });
                 Assert.Equal(before, c.ByPassValue);
                 Assert.Equal(new[] { "gain", "value", "bypass", "value", "bypass", "value" }, events);
+                // the boxes hold a band: 2500 Hz, Q 0.5, -4.5 dB
+                c.FreqValue = 2500;
+                c.QValue = 0.5f;
+                c.GainValue = -4.5f;
+                Assert.Equal((2500f, 0.5f, -4.5f), (c.FreqValue, c.QValue, c.GainValue));
             }
         }
 

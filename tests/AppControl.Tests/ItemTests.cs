@@ -47,15 +47,16 @@ namespace AppControl.Tests
         public void MovingAnEqItemSetsFrequencyAndGainFromThePosition()
         {
             var items = EqItems(out var peq);
+            // The gain axis is the host's tick range: a quarter down a ±12 dB axis is +6 dB.
             var area = new RectangleF(0, 0, 300, 400);
-            items[0].Move(150, 100, area);
+            items[0].Move(150, 100, area, -12, 12);
             Assert.Equal(632.5f, items[0].Fc, 0);
-            Assert.Equal(10f, items[0].Gain, 3);
-            Assert.Equal((632u, 1000f), (peq["A"][0].Fc, peq["A"][0].Gain));
+            Assert.Equal(6f, items[0].Gain, 3);
+            Assert.Equal((632u, 600f), (peq["A"][0].Fc, peq["A"][0].Gain));
 
-            // Positions beyond the area are held at its edges: 20 kHz and -20 dB.
-            items[0].Move(900, 900, area);
-            Assert.Equal((20000u, -2000f), (peq["A"][0].Fc, peq["A"][0].Gain));
+            // Positions beyond the area are held at its edges: 20 kHz and -12 dB.
+            items[0].Move(900, 900, area, -12, 12);
+            Assert.Equal((20000u, -1200f), (peq["A"][0].Fc, peq["A"][0].Gain));
         }
 
         [Fact]

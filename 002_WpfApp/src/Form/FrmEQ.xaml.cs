@@ -447,6 +447,9 @@ namespace WpfApp.Form
             initing = true;
             List<ProPeq> bands = DevEQ.Bands(dm, chan);
             myEq.CurChannel = chan;
+            // the chart shows the points of the channel it draws (MyEqualizer reads VisibleList[CurChannel])
+            if (!myEq.VisibleList.ContainsKey(chan))
+                myEq.VisibleList[chan] = true;
             txtChannel.Text = chan;
             if (!myEq.PeqList.ContainsKey(chan) || myEq.PeqList[chan].Length != bands.Count)
             {
