@@ -72,7 +72,7 @@ namespace AppControl.Tests
             foreach (float f in new[] { 100f, 1000f, 4000f })
             {
                 FilterDll.FilterY(new Peq[0], 0, hlp, 1, ref y[0], 1, f, 2 * f);
-                Assert.Equal(y[0], Db(fir, f, fs), 1);
+                Assert.Equal(y[0], Db(fir, f, fs), 0.1);      // within 0.1 dB
             }
             Assert.True(y[0] < -40);
         }
