@@ -314,7 +314,8 @@ namespace DevOperate
         /// <summary>Settings may be changed on the current device.</summary>
         public static bool OPERATE_SETTING { get { return CurDM?.CanOperate == true; } }
 
-        public static string Language { get { return SysLang; } }
+        /// <summary>The current language by its name in the language menu ("English" for en_US), which the pages compare with.</summary>
+        public static string Language { get { return SysLang == "en_US" ? "English" : SysLang; } }
 
         /// <summary>The highest voltage limit of the current device's channels (0 before one was read).</summary>
         public static decimal ChannelVoltageU()
