@@ -8,6 +8,7 @@ namespace DevOperate
     public partial class Param
     {
         // Channel switches of the gain strips (GainControl): "MODULE.Field" of the channel's blocks (DevCmd.SetChannelValue).
+        // NG is the noise gate block's own switch, as COMP and LIMIT are theirs.
         public const string GAIN = "GAIN.Gain";
         public const string MUTE = "GAIN.Mute";
         public const string INPHASE = "GAIN.Phase";
@@ -15,7 +16,7 @@ namespace DevOperate
         public const string EQ = "PEQ.Bypass";
         public const string COMPRESS = "COMP.Bypass";
         public const string LIMIT = "LIMIT.Bypass";
-        public const string NG = "NGBP.Bypass";
+        public const string NG = "NG.Bypass";
         public const string AFC = "AFC.Enable";
 
         /// <summary>

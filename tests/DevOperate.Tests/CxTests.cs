@@ -44,6 +44,25 @@ namespace DevOperate.Tests
         }
 
         [Fact]
+        public void NoiseGateButtonReachesTheInputsGateAndReadsBack()
+        {
+            DevRelatedInfo rel = Connected(11);
+            DevMess dm = rel.Mess;
+            // btnNG_Click (GainControl.UpdateGainValue): "ON" on input 2, then "NK", in the switch of its NG block; input 1 is left alone.
+            ushort md = DevCmd.Row(dm, "NG", "IN2").mdindex;
+            foreach (byte state in new byte[] { 1, 2 })
+            {
+                Assert.True(DevCmd.SetChannelValue(dm, "IN2", Param.NG, state));
+                // ProRmsDrc: five floats, then the switch.
+                Held(md, CFunIndex.PL_FUN_AM_SET, b => b[20] == state);
+                DevRelatedInfo fresh = Fresh(rel);
+                DevCmd.ReadAll(fresh.Mess);
+                WaitFor(() => Convert.ToInt32(DevCmd.GetValue(fresh.Mess, "NG", "IN2", "Bypass")) == state);
+            }
+            Assert.Null(Held(DevCmd.Row(dm, "NG", "IN1").mdindex));
+        }
+
+        [Fact]
         public void LevelOfInputIsGainAgainstMaximumAndZeroWithoutBlock()
         {
             DevRelatedInfo rel = Connected(11);
