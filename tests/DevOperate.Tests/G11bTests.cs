@@ -18,16 +18,27 @@ namespace DevOperate.Tests
         }
 
         [Fact]
-        public void PhantomPowerOfOneInputReachesDeviceAndTogglesOff()
+        public void PhantomPowerOfEachInputGoesToItsOwnPlaceAndReadsBack()
         {
             DevRelatedInfo rel = Connected(11);
-            // btn48V_Click: input 2's byte of the device-wide PHANTOM block.
+            // btn48V_Click on input 1, then on input 2: each switches on its own byte of the device-wide PHANTOM block.
+            DM.UpdateMpInTest("CH1", EProInTest.EIT_48V);
             DM.UpdateMpInTest("CH2", EProInTest.EIT_48V);
-            Assert.Equal(new byte[] { 0, 1, 0, 0, 0, 0, 0, 0 }, Held(rel.Mess, "PHANTOM", "ALL"));
+            Assert.Equal(1, DM.CurMp.inVolType);
+            WaitFor(() => Held(rel.Mess, "PHANTOM", "ALL")[1] == 1);
+            Assert.Equal(new byte[] { 1, 1, 0, 0, 0, 0, 0, 0 }, Held(rel.Mess, "PHANTOM", "ALL"));
+            // Input 2 again: off, input 1 stays on.
             DM.UpdateMpInTest("CH2", EProInTest.EIT_48V);
             Assert.Equal(0, DM.CurMp.inVolType);
             WaitFor(() => Held(rel.Mess, "PHANTOM", "ALL")[1] == 0);
-            Assert.Equal(new byte[8], Held(rel.Mess, "PHANTOM", "ALL"));
+            Assert.Equal(1, Held(rel.Mess, "PHANTOM", "ALL")[0]);
+
+            // A fresh model of the device: the page (EIT_UpdatePhantomV) reads the block back, each input shows its own.
+            CSysMess.CurMess = Fresh(rel).Mess;
+            Assert.Equal(0, DM.LoadPhantom("CH1"));
+            DM.UpdateMpInTest("CH1", EProInTest.EIT_UpdatePhantomV);
+            WaitFor(() => DM.LoadPhantom("CH1") == 1);
+            Assert.Equal(0, DM.LoadPhantom("CH2"));
         }
 
         [Fact]

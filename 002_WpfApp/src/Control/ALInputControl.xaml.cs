@@ -174,6 +174,10 @@ namespace WpfApp.Control
             btnMic.IsSelected = mode != null && mode.Mode != 0;
             btnLine.IsSelected = !btnMic.IsSelected;
             ResetSource(Chan);
+            bool reset = isreset;
+            isreset = true;
+            com48V.SelectedIndex = DM.LoadPhantom(Chan);
+            isreset = reset;
             int signal = Para.GetSignalType();
             btn_WhiteNoise.IsSelected = signal == 1;
             btn_PinkNoise.IsSelected = signal == 2;
@@ -285,8 +289,8 @@ namespace WpfApp.Control
 
         private void com48V_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Index 1 is on; the 48 V toggle only sends when the state differs.
-            if (!isreset && com48V.SelectedIndex >= 0 && (com48V.SelectedIndex == 1) != (DM.CurMp.inVolType == 1))
+            // Index 1 is on; the 48 V toggle only sends when the state differs from this input's.
+            if (!isreset && com48V.SelectedIndex >= 0 && (com48V.SelectedIndex == 1) != (DM.LoadPhantom(Chan) == 1))
                 DM.UpdateMpInTest(Chan, EProInTest.EIT_48V);
         }
 
@@ -364,7 +368,7 @@ namespace WpfApp.Control
         {
             isreset = true;
             com48V.ItemsSource = new[] { "OFF", "48V" };
-            com48V.SelectedIndex = DM.CurMp.inVolType;
+            com48V.SelectedIndex = DM.LoadPhantom(Chan);
             comSensitivityLevel.ItemsSource = SensitivityLevelList = DM.CurMp.SensitivityStr;
             comSensitivityLevel.SelectedIndex = DM.CurMp.InDigiSensitivityMap.TryGetValue(Chan, out MpValue v) ? (int)v.SValue : -1;
             isreset = false;

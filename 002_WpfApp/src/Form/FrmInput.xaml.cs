@@ -579,6 +579,7 @@ namespace WpfApp.Form
             }
             if (secParaChange.Contains(DevItemNames.SYS_POWER) || (secParaChange.Contains(DevItemNames.IN_48V)))
             {
+                DM.LoadPhantom(inChannel);
                 btn48V.IsSelected = (DM.CurMp.inVolType == 1);
             }
             // The channel's sensitivity box shows the level the device model now holds; the page's map takes it first,
@@ -1387,10 +1388,10 @@ namespace WpfApp.Form
             btn.IsEnabled = enabled;
         }
 
-        /// <summary>The 48 V and test switches show what the page last set.</summary>
+        /// <summary>The 48 V switch shows the input's own 48 V in the device model, the test switch what the page last set.</summary>
         private void ResetSwitchStatus()
         {
-            btn48V.IsSelected = DM.CurMp.inVolType == 1;
+            btn48V.IsSelected = DM.LoadPhantom(inChannel) == 1;
             btnTest.IsSelected = DM.CurMp.OutputTestStatus == EProTestStatus.Running;
         }
 

@@ -24,7 +24,7 @@ namespace DevOperate
         public Dictionary<string, MpValue> NoiseTestMap = new Dictionary<string, MpValue>();
         public Dictionary<string, double> InVolumeMin = new Dictionary<string, double>();
         public string[] SensitivityStr = { "-10dBV", "+4dBu", "Mic" };
-        /// <summary>Phantom power (48 V): 1 = on.</summary>
+        /// <summary>Phantom power (48 V) of the input last read or switched (DM.LoadPhantom): 1 = on.</summary>
         public int inVolType;
         public EProTestStatus OutputTestStatus = EProTestStatus.Stopped;
 
@@ -97,25 +97,41 @@ namespace DevOperate
             return DevCmd.SetChannelValue(CSysMess.CurMess, chan, name, value);
         }
 
-        /// <summary>The 48 V of input n ("CHn" / "INn"): byte n-1 of the device's PHANTOM block (its ALL row).</summary>
-        private static bool SetPhantom(string chan, byte on)
+        /// <summary>The device's PHANTOM block (its ALL row) in the model and the place of input n ("CHn" / "INn") in it: byte n-1; null when either is missing.</summary>
+        private static ProPhantomPower Phantom(string chan, out ModIndex row, out int n)
         {
             DevMess dm = CSysMess.CurMess;
-            ModIndex row = DevCmd.Row(dm, "PHANTOM", "ALL");
+            row = DevCmd.Row(dm, "PHANTOM", "ALL");
+            n = 0;
             if (row == null || !(dm.Blocks.TryGetValue(row.mdindex, out object b) && b is ProPhantomPower pp)
-                || !int.TryParse(chan.Substring(2), out int n) || n < 1 || n > pp.Power.Length) return false;
-            pp.Power[n - 1] = on;
-            return DevCmd.SendBlock(dm, row.mdindex, pp);
+                || !int.TryParse(chan.Substring(2), out n) || n < 1 || n > pp.Power.Length) return null;
+            return pp;
         }
 
-        /// <summary>Input tests: 48 V and the output test toggle; the others read the channel's blocks back from the device.</summary>
+        /// <summary>The 48 V of input chan as the device model holds it (the device's last answer or the last value sent), 0 without one; CurMp.inVolType takes it.</summary>
+        public static int LoadPhantom(string chan)
+        {
+            ProPhantomPower pp = Phantom(chan, out _, out int n);
+            return CurMp.inVolType = pp == null ? 0 : pp.Power[n - 1];
+        }
+
+        /// <summary>Sets the 48 V of input chan in its byte of the PHANTOM block and sends the block.</summary>
+        private static bool SetPhantom(string chan, byte on)
+        {
+            ProPhantomPower pp = Phantom(chan, out ModIndex row, out int n);
+            if (pp == null) return false;
+            pp.Power[n - 1] = on;
+            return DevCmd.SendBlock(CSysMess.CurMess, row.mdindex, pp);
+        }
+
+        /// <summary>Input tests: the input's own 48 V and the output test toggle; the others read the channel's blocks and the PHANTOM block back from the device.</summary>
         public static void UpdateMpInTest(string chan, EProInTest test)
         {
             switch (test)
             {
                 case EProInTest.EIT_48V:
-                    CurMp.inVolType = 1 - CurMp.inVolType;
-                    SetPhantom(chan, (byte)CurMp.inVolType);
+                    SetPhantom(chan, (byte)(LoadPhantom(chan) == 1 ? 0 : 1));
+                    LoadPhantom(chan);
                     break;
                 case EProInTest.EIT_OutputTest:
                     CurMp.OutputTestStatus = CurMp.OutputTestStatus == EProTestStatus.Running ? EProTestStatus.Stopped : EProTestStatus.Running;
@@ -125,7 +141,7 @@ namespace DevOperate
                     DevMess dm = CSysMess.CurMess;
                     if (dm == null || !CSysMess.ModuleDt.TryGetValue((uint)dm.ModelNo, out var rows)) return;
                     foreach (ModIndex row in rows)
-                        if (DevCmd.Row(dm, row.module, chan) == row) DevCmd.Send(dm.GUID, CFunIndex.PL_FUN_AM_GET, row.mdindex);
+                        if (DevCmd.Row(dm, row.module, chan) == row || row.module == "PHANTOM") DevCmd.Send(dm.GUID, CFunIndex.PL_FUN_AM_GET, row.mdindex);
                     break;
             }
         }
