@@ -63,6 +63,26 @@ namespace DevOperate.Tests
         }
 
         [Fact]
+        public void OutputStripsTakeTheGainRowsRangeAndNegativeGainsReadBack()
+        {
+            DevRelatedInfo rel = Connected(11);
+            DevMess dm = rel.Mess;
+            // FrmOutput.OnDeviceChanged: the strips' range is the product's GAIN row, so a fader at 50 sends nothing (no +50 dB).
+            Param row = DevCmd.ParamRow(dm, "GAIN", "Gain");
+            Assert.Equal((-60.0, 12.0), (row.minvalue, row.maxvalue));
+            Assert.Null(DevCmd.ParamRow(dm, "GAIN", "Knee"));
+            // SliderValueChanged in that range: a negative gain reaches output 1 and a fresh model reads it back as it is.
+            foreach (double gain in new[] { -20.5, 6.0 })
+            {
+                Assert.True(DevCmd.SetChannelValue(dm, "OUT1", Param.GAIN, gain));
+                Held(DevCmd.Row(dm, "GAIN", "OUT1").mdindex, CFunIndex.PL_FUN_AM_SET, b => BitConverter.ToSingle(b, 0) == gain);
+                DevRelatedInfo fresh = Fresh(rel);
+                DevCmd.ReadAll(fresh.Mess);
+                WaitFor(() => Convert.ToDouble(DevCmd.GetValue(fresh.Mess, "GAIN", "OUT1", "Gain")) == gain);
+            }
+        }
+
+        [Fact]
         public void LevelOfInputIsGainAgainstMaximumAndZeroWithoutBlock()
         {
             DevRelatedInfo rel = Connected(11);

@@ -118,12 +118,16 @@ namespace WpfApp.Control
         /// <summary>The same value as SliderValue.</summary>
         public double Value { get { return SliderValue; } set { SliderValue = value; } }
 
+        // Set while the range and the value shown are applied: a value the slider takes on the way is not the user's.
+        private bool applying;
         private void ApplySlider()
         {
             if (slider == null) return;
+            applying = true;
             slider.Minimum = sliderMin;
             slider.Maximum = sliderMax;
             slider.Value = sliderValue;
+            applying = false;
         }
 
         /// <summary>
@@ -216,6 +220,8 @@ namespace WpfApp.Control
         }
         private void slMainGain_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
+            if (applying)
+                return;
             sliderValue = e.NewValue;
             // Changes of 1e-6 or less are dropped, so setting the same value again raises nothing;
             // for example, moving from 1.0 to 1.0000005 is ignored.

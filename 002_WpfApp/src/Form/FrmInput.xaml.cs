@@ -414,6 +414,7 @@ namespace WpfApp.Form
                     {
                         ctr.SliderMaximum = 60;
                     }
+                    SetGainRange(ctr);
                     // This method writes the stored gain with no range check. ResetSlider does the
                     // same work but skips a value outside the slider's minimum and maximum.
                     if (DM.CurMp.InVolMap.ContainsKey(chn))
@@ -1066,6 +1067,7 @@ namespace WpfApp.Form
                         ctr.SliderMaximum = 60;
                     }
                 }
+                SetGainRange(ctr);
                 if (DM.CurMp.InVolMap.ContainsKey(chn))
                 {
                     // A stored gain below the channel minimum is raised to the minimum in the
@@ -1084,6 +1086,16 @@ namespace WpfApp.Form
                 }
             }
         }
+        /// <summary>A strip takes the dB range of the product's GAIN row, the device's own, over the mode's ceiling; a product without one keeps the ceiling.</summary>
+        private void SetGainRange(MyChannelControl ctr)
+        {
+            Param row = DevCmd.ParamRow(CurMess, "GAIN", "Gain");
+            if (row == null)
+                return;
+            ctr.SliderMinimum = row.minvalue;
+            ctr.SliderMaximum = row.maxvalue;
+        }
+
         private void com48V_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             _com48V.Background = Brushes.White;

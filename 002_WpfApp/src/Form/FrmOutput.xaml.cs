@@ -369,6 +369,20 @@ namespace WpfApp.Form
             }
             
 
+            // The strips take the dB range of the product's GAIN row, the device's own, where it has one.
+            Param gainRow = DevCmd.ParamRow(mess, "GAIN", "Gain");
+            if (gainRow != null)
+            {
+                this.GainMinvalue = gainRow.minvalue;
+                this.GainMaxvalue = gainRow.maxvalue;
+                this.GainStep = gainRow.step;
+            }
+            foreach (MyChannelControl cgc in new[] { gain0, gain1, gain2, gain3, gain4, gain5, gain6, gain7 })
+            {
+                cgc.SliderMinimum = this.GainMinvalue;
+                cgc.SliderMaximum = this.GainMaxvalue;
+            }
+
             // The main control and output slider are always set to 0 to 100, even when type 12
             // sets the channel range to -72 to 12.
             this.mainGain.Minimum = 0;

@@ -45,6 +45,12 @@ namespace DevOperate
             return first == null ? new List<ModIndex>() : Rows(dm).Where(r => r.module == module && r.channel == first.channel).OrderBy(r => r.xh).ToList();
         }
 
+        /// <summary>The parameter row (range, step, unit) of a module's field for the device's product; null when it has none.</summary>
+        public static Param ParamRow(DevMess dm, string module, string parmname)
+        {
+            return dm != null && CSysMess.ParamsDefMap != null && CSysMess.ParamsDefMap.TryGetValue((uint)dm.ModelNo, out List<Param> rows) ? rows.Find(r => r.module == module && r.parmname == parmname) : null;
+        }
+
         /// <summary>Sets one field of a block of the device model and sends the block (PL_FUN_AM_SET).</summary>
         public static bool SetValue(DevMess dm, string module, string channel, string field, object value)
         {
