@@ -390,6 +390,8 @@ namespace WpfApp
                 _gainControlList.Add(gin);
                 _gainControlList.Add(gout);
             }
+            // The USB strip follows the PC's playback endpoint (hidden on a machine without one).
+            gainUsb.StartUsbDevice();
             frmEQ_In = new FrmEQ { ChannelType = "InChannelType", Channel = "InChannel" };
             frmEQ_Out = new FrmEQ { ChannelType = "OutChannelType", Channel = "OutChannel" };
             frmFIR_In = new FrmNewFIR { Name = "frmFIR_In" };

@@ -282,6 +282,31 @@ namespace WpfApp.Control
                 return value.usbDevice;
             return null;
         }
+        /// <summary>The key of the USB strip (the PC's playback endpoint) in the strips' map: GetNAudioDevice(UsbChannel).</summary>
+        public const string UsbChannel = "USB";
+        /// <summary>
+        /// Makes this strip the USB (virtual) channel: its fader, on the 0 to 100 scale UsbDevice_VolumeChanged shows the
+        /// endpoint's 0 to 200 in, sets the PC volume, and the PC's volume and mute show on it. A machine without an audio
+        /// endpoint hides the strip and goes on.
+        /// </summary>
+        public void StartUsbDevice()
+        {
+            NAudioDevice device = new NAudioDevice(NAudio.CoreAudioApi.DataFlow.Render, 0);
+            if (!device.Start())
+            {
+                Visibility = Visibility.Collapsed;
+                return;
+            }
+            usbDevice = device;
+            isVirtualChannel = true;
+            _gainControlMap[UsbChannel] = this;
+            ApplyTemplate();
+            sliderGain.Minimum = 0;
+            sliderGain.Maximum = 100;
+            usbDevice.MuteChanged += UsbDevice_MuteChanged;
+            usbDevice.VolumeChanged += UsbDevice_VolumeChanged;
+            usbDevice.UpdateVolume();
+        }
         public static void SetSelectedGainControl(string type, string chan)
         {
             // A null or unregistered channel leaves the current selection unchanged.
@@ -629,6 +654,13 @@ namespace WpfApp.Control
             if ((e.NewValue < Math.Truncate(e.NewValue)) || tbxGain.IsFocused)
                 return;
             tbxGain.Text = ((int)e.NewValue).ToString() + " dB";
+            // The USB strip's fader sets the PC volume: the inverse of UsbDevice_VolumeChanged (100 gives 0, 0 gives 200).
+            if (usbDevice != null)
+            {
+                if (!IsEditing)
+                    usbDevice.Volume = (float)(200 - 2 * e.NewValue);
+                return;
+            }
             // Below this point the change is sent and logged. Compact view, missing device data,
             // not yet initialised, or a refresh from device data in progress (isUpdateH) all stop
             // here, so syncing the UI does not echo back to the device.

@@ -112,12 +112,17 @@ namespace WpfApp.Form
         {
         }
 
+        /// <summary>The main fader (0 to 100) shows the PC volume of the USB strip's endpoint (0 to 200).</summary>
         private void UpdateVirGain()
         {
+            if (usbDevice != null)
+                mainGain.Value = usbDevice.Volume / 2;
         }
 
+        /// <summary>The endpoint reports on its own thread.</summary>
         private void UsbDevice_VolumeChanged(object sender, VolumeEventArgs e)
         {
+            Dispatcher.BeginInvoke(new Action(UpdateVirGain));
         }
 
         /// <summary>
@@ -131,6 +136,10 @@ namespace WpfApp.Form
 
             danteChannel.Clear();
             chanMap.Clear();
+            // The page follows the USB strip's endpoint once the main window has started it (none on a machine without one).
+            if (usbDevice == null && (usbDevice = GainControl.GetNAudioDevice(GainControl.UsbChannel)) != null)
+                usbDevice.VolumeChanged += UsbDevice_VolumeChanged;
+            UpdateVirGain();
 
             // Product type picks the gain range and which of gain0 to gain7 appear; types without
             // a case get the single General layout.

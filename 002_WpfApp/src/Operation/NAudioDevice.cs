@@ -45,6 +45,24 @@ namespace WpfApp.Operation
             session.RegisterEventClient(this);
             DeviceChanged?.Invoke(this, EventArgs.Empty);
         }
+        /// <summary>
+        /// InitNAudioDevice where the machine has the endpoint; false, and USBDevice null, where it has none
+        /// (no audio endpoint, no Windows audio service), so a start there goes on without it.
+        /// </summary>
+        public bool Start()
+        {
+            try
+            {
+                InitNAudioDevice();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+                USBDevice = null;
+                return false;
+            }
+        }
         public bool Mute
         {
             get
