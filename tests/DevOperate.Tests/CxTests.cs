@@ -44,6 +44,45 @@ namespace DevOperate.Tests
         }
 
         [Fact]
+        public void NoiseGateButtonReachesTheInputsGateAndReadsBack()
+        {
+            DevRelatedInfo rel = Connected(11);
+            DevMess dm = rel.Mess;
+            // btnNG_Click (GainControl.UpdateGainValue): "ON" on input 2, then "NK", in the switch of its NG block; input 1 is left alone.
+            ushort md = DevCmd.Row(dm, "NG", "IN2").mdindex;
+            foreach (byte state in new byte[] { 1, 2 })
+            {
+                Assert.True(DevCmd.SetChannelValue(dm, "IN2", Param.NG, state));
+                // ProRmsDrc: five floats, then the switch.
+                Held(md, CFunIndex.PL_FUN_AM_SET, b => b[20] == state);
+                DevRelatedInfo fresh = Fresh(rel);
+                DevCmd.ReadAll(fresh.Mess);
+                WaitFor(() => Convert.ToInt32(DevCmd.GetValue(fresh.Mess, "NG", "IN2", "Bypass")) == state);
+            }
+            Assert.Null(Held(DevCmd.Row(dm, "NG", "IN1").mdindex));
+        }
+
+        [Fact]
+        public void OutputStripsTakeTheGainRowsRangeAndNegativeGainsReadBack()
+        {
+            DevRelatedInfo rel = Connected(11);
+            DevMess dm = rel.Mess;
+            // FrmOutput.OnDeviceChanged: the strips' range is the product's GAIN row, so a fader at 50 sends nothing (no +50 dB).
+            Param row = DevCmd.ParamRow(dm, "GAIN", "Gain");
+            Assert.Equal((-60.0, 12.0), (row.minvalue, row.maxvalue));
+            Assert.Null(DevCmd.ParamRow(dm, "GAIN", "Knee"));
+            // SliderValueChanged in that range: a negative gain reaches output 1 and a fresh model reads it back as it is.
+            foreach (double gain in new[] { -20.5, 6.0 })
+            {
+                Assert.True(DevCmd.SetChannelValue(dm, "OUT1", Param.GAIN, gain));
+                Held(DevCmd.Row(dm, "GAIN", "OUT1").mdindex, CFunIndex.PL_FUN_AM_SET, b => BitConverter.ToSingle(b, 0) == gain);
+                DevRelatedInfo fresh = Fresh(rel);
+                DevCmd.ReadAll(fresh.Mess);
+                WaitFor(() => Convert.ToDouble(DevCmd.GetValue(fresh.Mess, "GAIN", "OUT1", "Gain")) == gain);
+            }
+        }
+
+        [Fact]
         public void LevelOfInputIsGainAgainstMaximumAndZeroWithoutBlock()
         {
             DevRelatedInfo rel = Connected(11);

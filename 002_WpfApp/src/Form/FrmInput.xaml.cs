@@ -414,6 +414,7 @@ namespace WpfApp.Form
                     {
                         ctr.SliderMaximum = 60;
                     }
+                    SetGainRange(ctr);
                     // This method writes the stored gain with no range check. ResetSlider does the
                     // same work but skips a value outside the slider's minimum and maximum.
                     if (DM.CurMp.InVolMap.ContainsKey(chn))
@@ -579,6 +580,7 @@ namespace WpfApp.Form
             }
             if (secParaChange.Contains(DevItemNames.SYS_POWER) || (secParaChange.Contains(DevItemNames.IN_48V)))
             {
+                DM.LoadPhantom(inChannel);
                 btn48V.IsSelected = (DM.CurMp.inVolType == 1);
             }
             // The channel's sensitivity box shows the level the device model now holds; the page's map takes it first,
@@ -1064,6 +1066,7 @@ namespace WpfApp.Form
                         ctr.SliderMaximum = 60;
                     }
                 }
+                SetGainRange(ctr);
                 if (DM.CurMp.InVolMap.ContainsKey(chn))
                 {
                     // A stored gain below the channel minimum is raised to the minimum in the
@@ -1082,6 +1085,16 @@ namespace WpfApp.Form
                 }
             }
         }
+        /// <summary>A strip takes the dB range of the product's GAIN row, the device's own, over the mode's ceiling; a product without one keeps the ceiling.</summary>
+        private void SetGainRange(MyChannelControl ctr)
+        {
+            Param row = DevCmd.ParamRow(CurMess, "GAIN", "Gain");
+            if (row == null)
+                return;
+            ctr.SliderMinimum = row.minvalue;
+            ctr.SliderMaximum = row.maxvalue;
+        }
+
         private void com48V_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             _com48V.Background = Brushes.White;
@@ -1386,10 +1399,10 @@ namespace WpfApp.Form
             btn.IsEnabled = enabled;
         }
 
-        /// <summary>The 48 V and test switches show what the page last set.</summary>
+        /// <summary>The 48 V switch shows the input's own 48 V in the device model, the test switch what the page last set.</summary>
         private void ResetSwitchStatus()
         {
-            btn48V.IsSelected = DM.CurMp.inVolType == 1;
+            btn48V.IsSelected = DM.LoadPhantom(inChannel) == 1;
             btnTest.IsSelected = DM.CurMp.OutputTestStatus == EProTestStatus.Running;
         }
 

@@ -112,12 +112,17 @@ namespace WpfApp.Form
         {
         }
 
+        /// <summary>The main fader (0 to 100) shows the PC volume of the USB strip's endpoint (0 to 200).</summary>
         private void UpdateVirGain()
         {
+            if (usbDevice != null)
+                mainGain.Value = usbDevice.Volume / 2;
         }
 
+        /// <summary>The endpoint reports on its own thread.</summary>
         private void UsbDevice_VolumeChanged(object sender, VolumeEventArgs e)
         {
+            Dispatcher.BeginInvoke(new Action(UpdateVirGain));
         }
 
         /// <summary>
@@ -131,6 +136,10 @@ namespace WpfApp.Form
 
             danteChannel.Clear();
             chanMap.Clear();
+            // The page follows the USB strip's endpoint once the main window has started it (none on a machine without one).
+            if (usbDevice == null && (usbDevice = GainControl.GetNAudioDevice(GainControl.UsbChannel)) != null)
+                usbDevice.VolumeChanged += UsbDevice_VolumeChanged;
+            UpdateVirGain();
 
             // Product type picks the gain range and which of gain0 to gain7 appear; types without
             // a case get the single General layout.
@@ -368,6 +377,20 @@ namespace WpfApp.Form
                     break;
             }
             
+
+            // The strips take the dB range of the product's GAIN row, the device's own, where it has one.
+            Param gainRow = DevCmd.ParamRow(mess, "GAIN", "Gain");
+            if (gainRow != null)
+            {
+                this.GainMinvalue = gainRow.minvalue;
+                this.GainMaxvalue = gainRow.maxvalue;
+                this.GainStep = gainRow.step;
+            }
+            foreach (MyChannelControl cgc in new[] { gain0, gain1, gain2, gain3, gain4, gain5, gain6, gain7 })
+            {
+                cgc.SliderMinimum = this.GainMinvalue;
+                cgc.SliderMaximum = this.GainMaxvalue;
+            }
 
             // The main control and output slider are always set to 0 to 100, even when type 12
             // sets the channel range to -72 to 12.
