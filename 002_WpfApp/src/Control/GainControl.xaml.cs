@@ -202,6 +202,15 @@ namespace WpfApp.Control
                 _groupButtonMap[Str.GroupName + (char)('A' + _groupButtonMap.Count)] = b;
                 b.Click += groupClick;
             }
+            // The USB strip's fader follows the PC volume once its parts exist.
+            if (usbDevice != null)
+            {
+                sliderGain.Minimum = 0;
+                sliderGain.Maximum = 100;
+                usbDevice.MuteChanged += UsbDevice_MuteChanged;
+                usbDevice.VolumeChanged += UsbDevice_VolumeChanged;
+                usbDevice.UpdateVolume();
+            }
         }
         static GainControl()
         {
@@ -300,12 +309,6 @@ namespace WpfApp.Control
             usbDevice = device;
             isVirtualChannel = true;
             _gainControlMap[UsbChannel] = this;
-            ApplyTemplate();
-            sliderGain.Minimum = 0;
-            sliderGain.Maximum = 100;
-            usbDevice.MuteChanged += UsbDevice_MuteChanged;
-            usbDevice.VolumeChanged += UsbDevice_VolumeChanged;
-            usbDevice.UpdateVolume();
         }
         public static void SetSelectedGainControl(string type, string chan)
         {
