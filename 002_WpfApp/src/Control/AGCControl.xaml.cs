@@ -16,8 +16,8 @@ namespace WpfApp.Control
     public partial class AGCControl : UserControl
     {
         /// <summary>
-        /// The enable logic indexes this with "btnChan" plus 0 to 15, so all sixteen entries must
-        /// exist.
+        /// Keyed by the buttons' names (AgcChannelKey); the enable logic indexes this with "btnChan" plus 0 to 15, so
+        /// all sixteen entries must exist.
         /// </summary>
         public Dictionary<string, SelectableButton> btnChanList;
         // 通道列表
@@ -118,7 +118,7 @@ namespace WpfApp.Control
         {
             InitializeComponent();
             this.DataContext = this;
-            btnChanList = Enumerable.Range(0, 16).ToDictionary(i => "btnChan" + i, i => (SelectableButton)FindName("btnChan" + i));
+            btnChanList = Enumerable.Range(0, 16).ToDictionary(i => AgcChannelKey.Of(i), i => (SelectableButton)FindName(AgcChannelKey.Of(i)));
 
             CSysMess.CurDeviceChanged += CSysMess_CurDeviceChanged;
             CSysMess.CurDMChanged += CSysMess_CurDMChanged;
@@ -335,7 +335,7 @@ namespace WpfApp.Control
                 {
                     chan.Value.IsSelected = false;
                 }
-                btnChanList[btnChan0.ButtonType].IsSelected = true;
+                btnChanList[AgcChannelKey.Of(btnChan0.ButtonType)].IsSelected = true;
             }
 
             if (!dicRelStack.ContainsKey(CurMess.Guid))
@@ -346,7 +346,7 @@ namespace WpfApp.Control
                 {
                     chan.Value.IsSelected = false;
                 }
-                btnChanList[btnChan0.ButtonType].IsSelected = true;
+                btnChanList[AgcChannelKey.Of(btnChan0.ButtonType)].IsSelected = true;
             }
         }
 
@@ -662,9 +662,18 @@ namespace WpfApp.Control
             {
                 chan.Value.IsSelected = false;
             }
-            btnChanList[btnChan0.ButtonType].IsSelected = true;
+            btnChanList[AgcChannelKey.Of(btnChan0.ButtonType)].IsSelected = true;
 
             ResetLine();
+        }
+    }
+
+    /// <summary>The key of a channel button in AGCControl.btnChanList: its name, "btnChan" and its ButtonType ("0".."15").</summary>
+    public static class AgcChannelKey
+    {
+        public static string Of(object buttonType)
+        {
+            return "btnChan" + buttonType;
         }
     }
 }
