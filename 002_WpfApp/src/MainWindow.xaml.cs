@@ -4290,8 +4290,8 @@ namespace WpfApp
 
         private void btnGPIO_Click(object sender, RoutedEventArgs e)
         {
-            FrmGPIO frmGPIO = new FrmGPIO();
-            frmGPIO.Show();
+            FrmGPIO frmGPIO = new FrmGPIO { Owner = this };
+            frmGPIO.ShowDialog();
         }
 
         private void btnTestSignal_Click(object sender, RoutedEventArgs e)
