@@ -489,10 +489,17 @@ namespace WpfApp.Form
         private void btnView_Click(object sender, RoutedEventArgs e)
         {
             // Switches between the EQ design view and the nine result panels.
-            bool filter = RowFilter.Height.Value == 0;
+            ShowFilter(RowFilter.Height.Value == 0);
+        }
+
+        /// <summary>Shows the nine result panels (the Filter view), else the EQ design view.</summary>
+        public void ShowFilter(bool filter)
+        {
+            IsFilter = filter;
             RowFilter.Height = new GridLength(filter ? 600 : 0);
             RowDesign.Height = new GridLength(filter ? 0 : 300);
-            btnView.IsSelected = filter;
+            btnView.IsSelected = btnFilter.IsSelected = filter;
+            btnDesign.IsSelected = !filter;
         }
 
         private void Clear_Click(object sender, RoutedEventArgs e)

@@ -630,6 +630,10 @@ namespace WpfApp.Form
 
         public void btnFilter_Click(object sender, RoutedEventArgs e)
         {
+            // As btnDesign_Click, on the designer's Filter view.
+            btnDesign_Click(sender, e);
+            FrmFIRDesigner designer = MainWindow.Form.frmFIRDesigner;
+            designer.Loaded += (s, a) => designer.ShowFilter(true);
         }
 
         public void FrmFIRDesigner_AfterGeneralFir(string channel)
