@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 
@@ -49,12 +50,31 @@ namespace DevOperate
         public static string DBUnit { get { return Row("PINK", "Level")?.unit ?? "dB"; } }
         public static string SineFreqUnit { get { return Row("SINE", "Freq")?.unit ?? "Hz"; } }
 
+        /// <summary>The generators in the order of the signal types 1 (white), 2 (pink), 3 (sine).</summary>
+        private static readonly string[] Generators = { "WHITE", "PINK", "SINE" };
+
         /// <summary>0 none, 1 white, 2 pink, 3 sine: the first generator that is on.</summary>
         public static int GetSignalType()
         {
-            string[] order = { "WHITE", "PINK", "SINE" };
-            for (int i = 0; i < order.Length; i++) if (Value(order[i], "Enable") != 0) return i + 1;
+            for (int i = 0; i < Generators.Length; i++) if (Value(Generators[i], "Enable") != 0) return i + 1;
             return 0;
+        }
+
+        /// <summary>
+        /// Queues on the page's stack "Dan" the text commands that switch the generators to type (0 none, 1 white, 2 pink,
+        /// 3 sine: each block's Enable), in place of those still queued; DataOperate.WriteQueued sends them. "Dig" is the
+        /// stack sent after it.
+        /// </summary>
+        public static void QueueSignal(Dictionary<string, Stack> dicStack, int type)
+        {
+            lock (dicStack)
+            {
+                foreach (string key in new[] { "Dan", "Dig" })
+                    if (!dicStack.ContainsKey(key)) dicStack[key] = new Stack();
+                dicStack["Dan"].Clear();
+                for (int i = 0; i < Generators.Length; i++)
+                    dicStack["Dan"].Push("set " + Generators[i] + " Enable " + (i + 1 == type ? 1 : 0));
+            }
         }
 
         public static int GetInputSourceMode() { return (int)Value("INSRC", "Source"); }
