@@ -4299,6 +4299,13 @@ namespace WpfApp
             new FrmTestSignal_DAP { Owner = this }.Show();
         }
 
+        /// <summary>The selected device's name (sent to the device), group and factory.</summary>
+        private void btnDeviceName_Click(object sender, RoutedEventArgs e)
+        {
+            if (SelectedItem?.DevRel != null)
+                new FrmDeviceName(SelectedItem.DevRel) { Owner = this }.ShowDialog();
+        }
+
         private void btnVirtualDevice_Click(object sender, RoutedEventArgs e)
         {
             new FrmVirtualDeviceManage { Owner = this }.ShowDialog();

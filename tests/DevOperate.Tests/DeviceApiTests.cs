@@ -248,17 +248,25 @@ namespace DevOperate.Tests
             [Fact]
         public void DeviceNameIsSavedOnDeviceAndReadBack()
         {
-            DevRelatedInfo rel = Connected(29);
+            // FrmDeviceName saves the name of the device it is given, not the current device's.
+            DevRelatedInfo rel = Register(29);
+            CSysMess.CurDevRel = Fresh(rel);
             var names = new BlockingCollection<string>();
             DataReceive.ReadNameEvents onName = (k, name) => names.Add(name);
             DataReceive.ReadNameEvent += onName;
             try
             {
-                Para.rel.name = "Hall-2";
-                Assert.True(Para.SaveDeviceName());
+                rel.name = "Hall-2";
+                Assert.True(Para.SaveDeviceName(rel));
                 Assert.True(DevCmd.Send(rel.Guid, CFunIndex.PL_FUN_DEVNAME_GET, 0));
                 Assert.True(names.TryTake(out string back, 5000));
                 Assert.Equal("Hall-2", back);
+                // A name of more than 16 bytes is cut to 16.
+                rel.name = "Conference-Room-12";
+                Assert.True(Para.SaveDeviceName(rel));
+                Assert.True(DevCmd.Send(rel.Guid, CFunIndex.PL_FUN_DEVNAME_GET, 0));
+                Assert.True(names.TryTake(out back, 5000));
+                Assert.Equal("Conference-Room-", back);
             }
             finally
             {

@@ -35,10 +35,16 @@ namespace DevOperate
         /// <summary>Gives the current device the name rel.name (PL_FUN_DEVNAME_SET; a read answers DataReceive.ReadNameEvent).</summary>
         public static bool SaveDeviceName()
         {
+            return SaveDeviceName(rel);
+        }
+
+        /// <summary>Gives device dev the name dev.name (at most 16 bytes).</summary>
+        public static bool SaveDeviceName(DevRelatedInfo dev)
+        {
             byte[] name = new byte[16];
-            byte[] text = Encoding.GetEncoding("GB2312").GetBytes(rel?.name ?? "");
+            byte[] text = Encoding.GetEncoding("GB2312").GetBytes(dev?.name ?? "");
             System.Array.Copy(text, name, System.Math.Min(text.Length, name.Length));
-            return DevCmd.Send(rel?.Guid, CFunIndex.PL_FUN_DEVNAME_SET, 0, new ArrayByte { Data = name });
+            return DevCmd.Send(dev?.Guid, CFunIndex.PL_FUN_DEVNAME_SET, 0, new ArrayByte { Data = name });
         }
 
         /// <summary>Range of a test signal slider.</summary>

@@ -21,9 +21,12 @@ namespace WpfApp.Form.SubForm
         private bool isCtrl = false;
         private bool isAlt = false;
         private bool isShift = false;
+        /// <summary>The device whose name the dialog edits.</summary>
+        private readonly DevRelatedInfo rel;
         public FrmDeviceName(DevRelatedInfo rel)
         {
             InitializeComponent();
+            this.rel = rel;
             this.PreviewKeyDown += new System.Windows.Input.KeyEventHandler(frm_PreviewKeyDown);
 
             this.Title = App.CommonLanguage.GetMessage("FrmDeviceName_Title");
@@ -39,21 +42,21 @@ namespace WpfApp.Form.SubForm
 
         private void FrmWinBase_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
-            // The fields are filled on Loaded rather than in the constructor, from the shared
-            // Para.rel instead of the rel argument.
-            txtDeviceName.Text = Para.rel.name;
-            txtDeviceGroup.Text = Para.rel.DeviceGroup;
-            txtFactoryName.Text = Para.rel.FactoryName;
+            // The fields are filled on Loaded rather than in the constructor, from the device the
+            // dialog was given.
+            txtDeviceName.Text = rel.name;
+            txtDeviceGroup.Text = rel.DeviceGroup;
+            txtFactoryName.Text = rel.FactoryName;
         }
 
         private void btnUpdateName_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            // Writes straight into the shared Para.rel, so the new values apply without any
+            // Writes straight into the device's rel, so the new values apply without any
             // further confirmation; the name goes to the device.
-            Para.rel.name = txtDeviceName.Text;
-            Para.rel.DeviceGroup = txtDeviceGroup.Text;
-            Para.rel.FactoryName = txtFactoryName.Text;
-            Para.SaveDeviceName();
+            rel.name = txtDeviceName.Text;
+            rel.DeviceGroup = txtDeviceGroup.Text;
+            rel.FactoryName = txtFactoryName.Text;
+            Para.SaveDeviceName(rel);
 
             this.Close();
         }
