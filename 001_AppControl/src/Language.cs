@@ -93,7 +93,8 @@ namespace AppHelper
     /// <summary>The front language (the texts' file) and lookups by section and key ("section:key").</summary>
     public static class MultiLanguage
     {
-        public enum FrontLanguageType { en_US, zh_CN }
+        /// <summary>In the order of FrmLanguageSetting's list (中文, English), whose index the dialog casts to this.</summary>
+        public enum FrontLanguageType { zh_CN, en_US }
 
         public static FrontLanguageType GetFrontLanguageType()
         {

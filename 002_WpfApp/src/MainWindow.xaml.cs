@@ -4299,6 +4299,13 @@ namespace WpfApp
             new FrmTestSignal_DAP { Owner = this }.Show();
         }
 
+        /// <summary>The program's language, chosen in a dialog; the main window shows it.</summary>
+        private void btnLanguageSetting_Click(object sender, RoutedEventArgs e)
+        {
+            new FrmLanguageSetting { Owner = this }.ShowDialog();
+            SetLanguage();
+        }
+
         /// <summary>The selected device's name (sent to the device), group and factory.</summary>
         private void btnDeviceName_Click(object sender, RoutedEventArgs e)
         {
