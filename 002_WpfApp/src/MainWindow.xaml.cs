@@ -4231,8 +4231,8 @@ namespace WpfApp
         private void btnCenterControl_Click(object sender, RoutedEventArgs e)
         {
             DataReadTask dt = new DataReadTask();
-            // Dereferences SelectedItem, so a selected device is required.
-            dt.GetWorkMode(this.SelectedItem.GUID);
+            // Reads the selected device's work mode (nothing is read without one).
+            dt.GetWorkMode(this.SelectedItem?.GUID);
 
             btnCenterControl.IsSelected = true;
             StByMenuGroup();
@@ -4269,7 +4269,8 @@ namespace WpfApp
                 frmSceneOld.StByTitle.Content = this.GetText("CenterControl");
                 OpenFrm(this.grdBigCenter, frmSceneOld);
             }
-            
+            // The central control commands, over the scene panel.
+            new FrmCenterControl { Owner = this }.ShowDialog();
         }
 
         private void frm_ContentRendered(object sender, EventArgs e)

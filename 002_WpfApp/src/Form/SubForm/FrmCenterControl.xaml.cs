@@ -84,12 +84,15 @@ namespace WpfApp.Form.SubForm
         }
         private void comControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Skips loadParam while the Loaded handler is still filling the combo boxes.
-            if (!this.IsLoaded)
+            // Skips loadParam while the Loaded handler is still filling the combo boxes, and while
+            // the list is emptied for a new control type.
+            if (!this.IsLoaded || comControl.SelectedValue == null)
             {
                 return;
             }
             loadParam();
+            // Shows the code of the chosen control.
+            buildFrame();
         }
         /// <summary>
         /// Builds a SysLang option with Value i and a caption looked up under
@@ -163,9 +166,9 @@ namespace WpfApp.Form.SubForm
             // Parses the selected value as a CentralControl name or number, then selects the
             // matching row of scanBase.tblpCentralControl by its enum value.
             CentralControl rowControlType = (CentralControl)Enum.Parse(typeof(CentralControl), comControl.SelectedValue.ToString());
-            // Changing SelectedValue here raises comControl_SelectionChanged again, which calls
-            // back into loadParam.
-            comControl.SelectedValue = scanBase.tblpCentralControl[(int)rowControlType];
+            // Selects the row's control again (its ID is its option's Value), so no selection
+            // change follows.
+            comControl.SelectedValue = scanBase.tblpCentralControl[(int)rowControlType].ID;
 
             gridControl.Children.Clear();
             bool isAdd = false;
