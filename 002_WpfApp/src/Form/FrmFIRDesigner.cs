@@ -492,6 +492,19 @@ namespace WpfApp.Form
             ShowFilter(RowFilter.Height.Value == 0);
         }
 
+        /// <summary>Chooses the band table's columns to show (FrmColumns, which shows their names as resources: their texts).</summary>
+        private void btnColumns_Click(object sender, RoutedEventArgs e)
+        {
+            var cols = EQDataGrid.Columns;
+            var names = Enumerable.Range(0, cols.Count).ToDictionary(i => i, i => (string)cols[i].Header);
+            var frm = new SubForm.FrmColumns(names, Enumerable.Range(0, cols.Count).ToDictionary(i => i, i => cols[i].Visibility == Visibility.Visible)) { Owner = Window.GetWindow(this) };
+            foreach (string name in names.Values)
+                frm.Resources[name] = Lang.FindResource(name);
+            if (frm.ShowDialog() == true)
+                for (int i = 0; i < cols.Count; i++)
+                    cols[i].Visibility = frm.ColumnsVisible[i] ? Visibility.Visible : Visibility.Collapsed;
+        }
+
         /// <summary>Shows the nine result panels (the Filter view), else the EQ design view.</summary>
         public void ShowFilter(bool filter)
         {
