@@ -123,7 +123,10 @@ namespace WpfApp.Control
 
         private void CSysMess_CurDeviceChanged(string guid, DevRelatedInfo rel, DevMess dm)
         {
+            // Clearing the strip sends nothing to the new device; it then shows that device's block.
+            reseting = true;
             ResetButton();
+            reseting = false;
             ShowBlock();
         }
 

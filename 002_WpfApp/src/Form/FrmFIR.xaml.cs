@@ -403,6 +403,10 @@ namespace WpfApp.Form
                 _tabAFENC.Visibility = Visibility.Hidden;
             }
             btnanc_bypass.IsSelected = WpfApp.Homepage.HomeRules.Block<ProAEC_Level_Set>(CurMess, G3SMDefine.DM_ANC_FIN_ADDR, "ALL")?.Enable == 0;
+            // The automix strips: input n of the device's automix blocks is strip "n"; kept while the inputs stay.
+            List<string> mixIns = CurMess?.ProAutoMixMap.Keys.Select(k => k.Substring(2)).ToList() ?? new List<string>();
+            if (!(_autoMix.ItemsSource is List<string> shown && shown.SequenceEqual(mixIns)))
+                _autoMix.ItemsSource = mixIns;
             // The visibility switch above is applied even when no input-channel group exists. The
             // control resets below need a group.
             DevGroupInfo dgInfo = UP_SET.curdev.Item(UP_SET.InChannelGuid);
