@@ -73,6 +73,8 @@ namespace WpfApp
         public FrmNewFIR frmFIR_Out;
         public FrmFIR frmSmallFIR;
         public FrmAFCECNC frmAFCECNC;
+        public FrmAGC frmAGC;
+        public FrmVirtualNetwork frmVirtualNetwork;
         public FrmComp frmComp_In;
         public FrmComp frmComp_Out;
         public FrmLimit frmLimit;
@@ -4637,6 +4639,18 @@ namespace WpfApp
         {
             if (e.NewValue)
                 OpenFrm(sender, frmAFCECNC ?? (frmAFCECNC = new FrmAFCECNC()));
+        }
+
+        private void btnAGC_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
+        {
+            if (e.NewValue)
+                OpenFrm(sender, frmAGC ?? (frmAGC = new FrmAGC()));
+        }
+
+        /// <summary>The virtual network page: while it is shown the online test's strategies are kept (DataReceive_ReadJointTestParam).</summary>
+        private void btnVirtualNetwork_Click(object sender, RoutedEventArgs e)
+        {
+            OpenFrm(sender, frmVirtualNetwork ?? (frmVirtualNetwork = new FrmVirtualNetwork()));
         }
 
         private void btn_btnPeq_Out_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
