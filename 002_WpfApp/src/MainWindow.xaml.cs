@@ -73,6 +73,8 @@ namespace WpfApp
         public FrmNewFIR frmFIR_Out;
         public FrmFIR frmSmallFIR;
         public FrmAFCECNC frmAFCECNC;
+        public FrmAGC frmAGC;
+        public FrmVirtualNetwork frmVirtualNetwork;
         public FrmComp frmComp_In;
         public FrmComp frmComp_Out;
         public FrmLimit frmLimit;
@@ -4245,8 +4247,8 @@ namespace WpfApp
         private void btnCenterControl_Click(object sender, RoutedEventArgs e)
         {
             DataReadTask dt = new DataReadTask();
-            // Dereferences SelectedItem, so a selected device is required.
-            dt.GetWorkMode(this.SelectedItem.GUID);
+            // Reads the selected device's work mode (nothing is read without one).
+            dt.GetWorkMode(this.SelectedItem?.GUID);
 
             btnCenterControl.IsSelected = true;
             StByMenuGroup();
@@ -4283,7 +4285,8 @@ namespace WpfApp
                 frmSceneOld.StByTitle.Content = this.GetText("CenterControl");
                 OpenFrm(this.grdBigCenter, frmSceneOld);
             }
-            
+            // The central control commands, over the scene panel.
+            new FrmCenterControl { Owner = this }.ShowDialog();
         }
 
         private void frm_ContentRendered(object sender, EventArgs e)
@@ -4304,13 +4307,27 @@ namespace WpfApp
 
         private void btnGPIO_Click(object sender, RoutedEventArgs e)
         {
-            FrmGPIO frmGPIO = new FrmGPIO();
-            frmGPIO.Show();
+            FrmGPIO frmGPIO = new FrmGPIO { Owner = this };
+            frmGPIO.ShowDialog();
         }
 
         private void btnTestSignal_Click(object sender, RoutedEventArgs e)
         {
             new FrmTestSignal_DAP { Owner = this }.Show();
+        }
+
+        /// <summary>The program's language, chosen in a dialog; the main window shows it.</summary>
+        private void btnLanguageSetting_Click(object sender, RoutedEventArgs e)
+        {
+            new FrmLanguageSetting { Owner = this }.ShowDialog();
+            SetLanguage();
+        }
+
+        /// <summary>The selected device's name (sent to the device), group and factory.</summary>
+        private void btnDeviceName_Click(object sender, RoutedEventArgs e)
+        {
+            if (SelectedItem?.DevRel != null)
+                new FrmDeviceName(SelectedItem.DevRel) { Owner = this }.ShowDialog();
         }
 
         private void btnVirtualDevice_Click(object sender, RoutedEventArgs e)
@@ -4636,6 +4653,18 @@ namespace WpfApp
         {
             if (e.NewValue)
                 OpenFrm(sender, frmAFCECNC ?? (frmAFCECNC = new FrmAFCECNC()));
+        }
+
+        private void btnAGC_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
+        {
+            if (e.NewValue)
+                OpenFrm(sender, frmAGC ?? (frmAGC = new FrmAGC()));
+        }
+
+        /// <summary>The virtual network page: while it is shown the online test's strategies are kept (DataReceive_ReadJointTestParam).</summary>
+        private void btnVirtualNetwork_Click(object sender, RoutedEventArgs e)
+        {
+            OpenFrm(sender, frmVirtualNetwork ?? (frmVirtualNetwork = new FrmVirtualNetwork()));
         }
 
         private void btn_btnPeq_Out_IsSelectedChanged(object sender, RoutedPropertyChangedEventArgs<bool> e)
