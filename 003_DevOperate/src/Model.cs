@@ -67,10 +67,13 @@ namespace DevOperate
         {
             /// <summary>
             /// The found device, keyed by its "ip:port", with a device model built from its product's module rows,
-            /// entered in CSysMess (GuidAndDevRel, GuidAndMess).
+            /// entered in CSysMess (GuidAndDevRel, GuidAndMess). A device found again with the same product keeps its
+            /// one DevRelatedInfo and model (what was read into it).
             /// </summary>
             public static DevRelatedInfo Registration(BigMac bigMac, DataReceive receive, object owner, ProDevInf inf, System.Net.IPEndPoint localep, System.Net.IPEndPoint remoteep)
             {
+                if (CSysMess.GuidAndDevRel.TryGetValue(bigMac.Key, out DevRelatedInfo known) && known.ModelID == inf.ProductId)
+                    return known;
                 DevRelatedInfo rel = new DevRelatedInfo
                 {
                     Guid = bigMac.Key, BigMac = bigMac, IP = bigMac.AddrInf, Port = bigMac.Port,

@@ -79,6 +79,7 @@ namespace DevOperate.Tests
         {
             dev = dev ?? new Device(name + "-" + proid, 0, 0, proid);
             var bigMac = new BigMac("127.0.0.1:" + dev.TcpPort, BigMac.EthrType.UDP_CLI);
+            CSysMess.GuidAndDevRel.TryRemove(bigMac.Key, out _);   // an earlier test's device on this port
             DevRelatedInfo rel = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, new ProDevInf { DevName = name, ProductId = proid }, null, null);
             if (connect) Assert.True(TcpOpr.ConnectTCP(rel.IP, rel.Port));
             return rel;
@@ -87,6 +88,7 @@ namespace DevOperate.Tests
         /// <summary>A fresh model of the device behind rel: the same address and product, nothing read yet.</summary>
         protected static DevRelatedInfo Fresh(DevRelatedInfo rel)
         {
+            CSysMess.GuidAndDevRel.TryRemove(rel.Guid, out _);
             return DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = "DEV", ProductId = rel.ModelID }, null, null);
         }
 

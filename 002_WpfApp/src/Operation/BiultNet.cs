@@ -156,7 +156,9 @@ namespace WpfApp.Operation
                 // are dropped without being registered.
                 if (err != 0) return;
                 if (bRefreshWorker.CancellationPending) return;
-                AddDeviceEvents(key, bm, inf);
+                // Answers come on the receive threads of several requests: one registers at a time.
+                lock (MainWindow.DevRelated)
+                    AddDeviceEvents(key, bm, inf);
             }, wait);
             //作用是发送搜索设备命令,返回参数只有BIM和PRO的参数，他们的公共参数
             //key为物理地址，bm为BIM基本信息,inf为PRO公共参数
@@ -219,8 +221,8 @@ namespace WpfApp.Operation
         private DevRelatedInfo AddNewDevice(string newKey, uint devId, string devUint, ProDevInf inf, BaseMode bm)
         {
             // Builds endpoints for both ports on the device IP, stores the device row in the
-            // database, and registers a fresh DevRelatedInfo. A known device therefore gets a
-            // second entry in DevRelated under its old GUID.
+            // database, and registers the device: a known one keeps its one DevRelatedInfo and
+            // model (Registration gives them back), so DevRelated lists it once.
             _newKey = newKey;
             BigMac bigMac = new BigMac(newKey, BigMac.EthrType.UDP_CLI);
 
@@ -237,7 +239,8 @@ namespace WpfApp.Operation
             });
 
             DevRelatedInfo related = DevRelatedInfo.NotFoundSQ.Registration(bigMac, DataReceive.Inst, null, inf, localep, remoteep);
-            MainWindow.DevRelated.Add(related);
+            if (!MainWindow.DevRelated.Contains(related))
+                MainWindow.DevRelated.Add(related);
             BaseMode bm1 = _win.DevBms.Find(delegate (BaseMode b) { return b.LocalAddr == bm.LocalAddr; });
 
             if (bm1 == null)

@@ -61,9 +61,9 @@ namespace WpfApp.Operation
             public static string DevOprAddDefaultPreset(string guid, uint proid, string ver, int count, string json, byte address)
             {
                 DevRelatedInfo rel = CSysMess.GuidAndDevRel[guid];
-                DevRelatedInfo fresh = DevRelatedInfo.NotFoundSQ.Registration(rel.BigMac, DataReceive.Inst, null, new ProDevInf { DevName = rel.DeviceName, ProductId = proid }, null, null);
-                foreach (var block in fresh.Mess.Blocks)
-                    DevCmd.SendBlock(fresh.Mess, block.Key, block.Value);
+                DevMess fresh = CSysMess.GuidAndMess[guid] = DevHelper.InlitDevMess(CSysMess.ModuleDt[proid], rel, CSysMess.ProInterface[proid]);
+                foreach (var block in fresh.Blocks)
+                    DevCmd.SendBlock(fresh, block.Key, block.Value);
                 return json;
             }
         }
