@@ -16,8 +16,8 @@ namespace DevOperate {
     public class ScanNetWorkDev {
         private bool debug;
         /// <summary>
-        /// IPs already reported through GetNetDeviceParaEvents; a plain List, so access from
-        /// several receive callbacks at once is not synchronized.
+        /// IPs already reported through GetNetDeviceParaEvents; used under its own lock, since
+        /// the receive callbacks and ScanStart reach it from several threads.
         /// </summary>
         private static List<string> listNetDevAdded = new List<string>();
         public static Dictionary<string, Socket> my_socketList;
@@ -139,6 +139,9 @@ namespace DevOperate {
                                 dev_add.device_name = ss[0];
                                 dev_add.BaudrateName = ss[4];
                                 dev_add.SN = ss[2];
+                                // Field 1 is the product; the answer's sender is the device.
+                                uint.TryParse(ss[1], out dev_add.ProductId);
+                                dev_add.IP = ip;
                                 // Raised for every such frame; unlike case 0x0F there is no
                                 // duplicate check, so a repeated announcement raises the event
                                 // again.
@@ -182,7 +185,8 @@ namespace DevOperate {
                         if (bufferLength >= 20 && receiveBuffer.Length >= 20)
                         {
                             // Each IP is reported once per search request (ScanStart clears it).
-                            bool flag3 = !ScanNetWorkDev.listNetDevAdded.Contains(ip);
+                            bool flag3;
+                            lock (listNetDevAdded) flag3 = !ScanNetWorkDev.listNetDevAdded.Contains(ip);
                             if (flag3)
                             {
                                 // The device name is the text before the first NUL, including the
@@ -205,14 +209,18 @@ namespace DevOperate {
                                     Port = devPort,
                                     device_name = text
                                 };
+                                // The IP is recorded before the event runs, and only by the
+                                // first of two answers that arrive together.
+                                lock (listNetDevAdded)
+                                {
+                                    if (listNetDevAdded.Contains(ip)) break;
+                                    ScanNetWorkDev.listNetDevAdded.Add(ip);
+                                }
                                 bool flag4 = !(ScanNetWorkDev.GetNetDeviceParaEvents == null);
                                 if (flag4)
                                 {
                                     ScanNetWorkDev.GetNetDeviceParaEvents(this, dev2);
                                 }
-                                // The IP is recorded after the event runs, so if a handler throws,
-                                // the IP stays unrecorded and a later frame can report it again.
-                                ScanNetWorkDev.listNetDevAdded.Add(ip);
                             }
                         }
                         break;

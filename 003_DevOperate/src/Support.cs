@@ -86,6 +86,8 @@ namespace DevOperate
         public string Unit;
         public string SN;
         public string BaudrateName;
+        /// <summary>The product the device reported (its answer to 55 AA 01).</summary>
+        public uint ProductId;
         // The row of the known-devices table (BiultNet).
         public int ID { get; set; }
         public string DbMac { get; set; }

@@ -48,7 +48,8 @@ namespace DevOperate.UdpBroadcastLib
 
     /// <summary>
     /// Discovery: sends the search request (55 AA 0F) through ScanNetWorkDev to the App.config address `IP`,
-    /// port `UDPServerPort`, and calls back once per answer with the device's key "ip:port", base mode and product.
+    /// port `UDPServerPort`, asks the device that answers for its information (55 AA 01), and calls back once per
+    /// answer with the device's key "ip:port", base mode and product.
     /// </summary>
     public class BroadCaster
     {
@@ -66,7 +67,7 @@ namespace DevOperate.UdpBroadcastLib
         public int WaitMs = 3000;
 
         private readonly ScanNetWorkDev scan = new ScanNetWorkDev();
-        private ScanNetWorkDev.NetDeviceEvents pending;
+        private ScanNetWorkDev.NetDeviceEvents pending, pendingInfo;
 
         /// <param name="url">the local web address (not used by the device search)</param>
         /// <param name="wait">true: return at once; false: wait for the first answer (or WaitMs)</param>
@@ -79,13 +80,24 @@ namespace DevOperate.UdpBroadcastLib
                 if (dev.IP == null) return;
                 ScanNetWorkDev.GetNetDeviceParaEvents -= found;
                 IsSending = false;
-                // The answer carries name and TCP port; the product is the device list row whose name the device bears.
-                DevList row = CSysMess.DevListDt.Find(d => !string.IsNullOrEmpty(d.devname) && dev.device_name.EndsWith(d.devname));
-                uint proid = row == null ? 0 : row.proId;
-                // A device found by unicast answers at address 1, preset 1.
-                BaseMode bm = new BaseMode { LocalAddr = 1, Preset = 1, ProductId = proid };
-                callback(row == null ? 1u : 0u, dev.IP + ":" + dev.Port, bm, new ProDevInf { DevName = row?.devname ?? dev.device_name, ProductId = proid });
-                first.Add(dev);
+                // The answer carries name and TCP port; the product is the one the device reports in its
+                // information (55 AA 01: name, product, serial...), asked for next.
+                ScanNetWorkDev.NetDeviceEvents info = null;
+                info = (s1, about) =>
+                {
+                    if (about.IP != dev.IP) return;
+                    ScanNetWorkDev.FoundNetDeviceEvents -= info;
+                    uint proid = about.ProductId;
+                    DevList row = CSysMess.DevListDt.Find(d => d.proId == proid);
+                    // A device found by unicast answers at address 1, preset 1.
+                    BaseMode bm = new BaseMode { LocalAddr = 1, Preset = 1, ProductId = proid };
+                    callback(row == null ? 1u : 0u, dev.IP + ":" + dev.Port, bm, new ProDevInf { DevName = row?.devname ?? dev.device_name, ProductId = proid });
+                    first.Add(dev);
+                };
+                ScanNetWorkDev.FoundNetDeviceEvents -= pendingInfo;
+                pendingInfo = info;
+                ScanNetWorkDev.FoundNetDeviceEvents += info;
+                scan.ScanStart(new byte[] { 0x55, 0xAA, 0x01 }, dev.IP, RemoteRcPort);
             };
             // A new request replaces one still waiting for its answer.
             ScanNetWorkDev.GetNetDeviceParaEvents -= pending;
