@@ -516,9 +516,7 @@ namespace WpfApp.Control
                 // While offline, both lock indicators are cleared.
                 UpdateLockState(false, false);
             }
-            // The mute state is sent to the device whether it is online or offline; this is
-            // skipped when DevRel is null.
-            DevRel?.ActiveNetDevMuteState(DevRel.IPAddr, DevRel.TempGain.G.Value, DevRel.TempGain.GS.Value);
+            // Showing the state sends nothing: the mute goes to the device from btnMute_Click.
         }
 
         /// <summary>
@@ -611,7 +609,7 @@ namespace WpfApp.Control
         {
             DevRel.TempGain.GS.Value = !DevRel.TempGain.GS.Value;
             btnMute.IsSelected = DevRel.TempGain.GS.Value;
-            DevControl.ActiveNetDevMuteState(DevRel.IPAddr, DevRel.TempGain.G.Value, DevRel.TempGain.GS.Value);
+            DevRel.ActiveNetDevMuteState(DevRel.IPAddr, DevRel.TempGain.G.Value, DevRel.TempGain.GS.Value);
         }
 
         public void SetLinkState()

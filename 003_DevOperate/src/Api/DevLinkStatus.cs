@@ -147,10 +147,11 @@ namespace DevOperate
             }
         }
 
-        /// <summary>Mutes (gs) or unmutes the outputs of the device at ip.</summary>
+        /// <summary>Mutes (gs) or unmutes the outputs of this device (its master mute).</summary>
         public void ActiveNetDevMuteState(string ip, int g, bool gs)
         {
-            DevControl.ActiveNetDevMuteState(ip, g, gs);
+            if (Mess != null)
+                OutGains(b => b.GS = gs);
         }
 
         /// <summary>Takes gain as the master gain and mute; sends both when upload.</summary>
