@@ -457,14 +457,14 @@ namespace WpfApp
             DataReceive.DeviceLockGetStatus += DataReceive_DeviceLockGetStatus;
             CSysMess.CurDeviceChanged += CSysMess_CurDeviceChanged;
             CSysMess.CurDMChanged += CSysMess_CurDMChanged;
-            DevDataHelper.ReadDevFinished += DevDataHelper_ReadDevFinished;
+            DevDataHelper.ReadDevFinished += rel => DispatcherInvoke(() => DevDataHelper_ReadDevFinished(rel));
             DevDataHelper.ReadDevFinished += rel => DispatcherInvoke(() =>
             {
                 frmFIR_In.Inst_ReadDevFinished(rel);
                 frmFIR_GPA.Inst_ReadDevFinished(rel);
                 frmFIR_Out.Inst_ReadDevFinished(rel);
             });
-            DevDataHelper.Refrshed += DevDataHelper_Refrshed;
+            DevDataHelper.Refrshed += rel => DispatcherInvoke(() => DevDataHelper_Refrshed(rel));
             SourceInitialized += (s, e) => HwndSource = (HwndSource)PresentationSource.FromVisual(this);
 
             InitLanguage();

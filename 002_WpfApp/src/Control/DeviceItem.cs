@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
@@ -203,11 +204,16 @@ namespace WpfApp.Control
         public TextBlock _deviceState => this.GetChildObject<TextBlock>("txtState") ?? _state;
         private readonly TextBlock _state = new TextBlock();
 
-        /// <summary>Opens the device's session; once it is open all its parameters are read.</summary>
+        /// <summary>Opens the device's session off the caller's thread; once it is open all its parameters are read.</summary>
         public void Connect()
         {
-            if (DevRel != null && TcpOpr.ConnectTCP(DevRel.IP, DevRel.Port))
-                DevDataOpr.Inst.BeginRead(DevRel);
+            DevRelatedInfo rel = DevRel;
+            if (rel != null)
+                Task.Factory.StartNew(() =>
+                {
+                    if (TcpOpr.ConnectTCP(rel.IP, rel.Port))
+                        DevDataOpr.Inst.BeginRead(rel);
+                });
         }
 
         /// <summary>Shows the model's image (a file beside the program) as the item's logo.</summary>

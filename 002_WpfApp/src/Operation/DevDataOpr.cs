@@ -104,6 +104,7 @@ namespace WpfApp.Operation
             DataReceive.RecAckEvents += RecAckEvents;
             CSysMess.CurDMChanged += DevBlockChanged;
             DataReceive.PresetValidGet += key => ReadAnswered(MainWindow.DevRelated.FirstOrDefault(d => d.Guid == key), null);
+            TcpOpr.DevOffLine += StopMonitorDev;
         }
 
         /// <summary>
@@ -163,13 +164,44 @@ namespace WpfApp.Operation
         private void ReadAnswered(DevRelatedInfo rel, object block)
         {
             if (rel == null || !readAnswers.TryGetValue(rel.Guid, out HashSet<object> got)) return;
+            int count;
             lock (got)
             {
                 got.Add(block ?? new object());
-                if (got.Count < rel.devMess.Blocks.Count + 1) return;
+                count = got.Count;
             }
+            if (count < rel.devMess.Blocks.Count + 1)
+            {
+                ShowProgress(rel, count);
+                return;
+            }
+            // The read is done: a later BeginRead (a reconnect) reads the device again.
             if (readAnswers.TryRemove(rel.Guid, out _))
+            {
+                StopMonitorDev(rel.Guid);
+                ShowProgress(rel, count);
                 ReadDevFinished?.Invoke(rel);
+            }
+        }
+
+        /// <summary>FrmProgress shows the answers of rel's read (of its blocks and preset information) while a read runs; it hides after the last read.</summary>
+        private void ShowProgress(DevRelatedInfo rel, int count)
+        {
+            MainWindow.Form?.Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (rel != null)
+                {
+                    FrmProgress.Total = rel.devMess.Blocks.Count + 1;
+                    FrmProgress.Value = count;
+                }
+                if (readAnswers.IsEmpty)
+                    FrmProgress.Hide();
+                else if (!FrmProgress.IsVisible)
+                {
+                    FrmProgress.Owner = MainWindow.Form;
+                    FrmProgress.Show();
+                }
+            }));
         }
 
         /// <summary>
@@ -749,7 +781,7 @@ namespace WpfApp.Operation
         public void BeginRead(DevRelatedInfo related, byte presentNum = 0)
         {
             // A GUID already present means a read for that device is running, so the call returns.
-            // SetIsCancel clears all entries when a read ends.
+            // The read's end, the device going offline (StopMonitorDev) and SetIsCancel clear it.
             lock (devReadMark)
             {
                 if (devReadMark.ContainsKey(related.Guid))
@@ -759,7 +791,8 @@ namespace WpfApp.Operation
             if (presentNum != 0)
                 DevDataOpr.Inst.reSetust("FIR", related.devMess);
             //设备获取FIR相关数据
-            GetAllDevData(related, presentNum);
+            // The read runs off the caller's thread, so the window answers meanwhile; FrmProgress follows it.
+            System.Threading.Tasks.Task.Factory.StartNew(() => GetAllDevData(related, presentNum));
         }
 
         public event Action<DevRelatedInfo> ReadDevFinished;
@@ -784,6 +817,7 @@ namespace WpfApp.Operation
 
             DevDataOpr.Inst.reSetust("PC", related.devMess);
             readAnswers[guid] = new HashSet<object>();
+            ShowProgress(related, 0);
             DevUdp.rxc_all_read(related.PDevice, 0); //普通反馈
             related.statu = "Ready";
 
@@ -1013,12 +1047,14 @@ namespace WpfApp.Operation
             SetIsCancel();
         }
 
-        /// <summary>Ends the read of one device, so that a later BeginRead reads it again.</summary>
+        /// <summary>Ends the read of one device (also when it goes offline), so that a later BeginRead reads it again.</summary>
         public void StopMonitorDev(string key)
         {
             if (key == null) return;
             lock (devReadMark)
                 devReadMark.TryRemove(key, out _);
+            if (readAnswers.TryRemove(key, out _))
+                ShowProgress(null, 0);
         }
 
         public event Action<DevRelatedInfo> Refrshed;
