@@ -710,13 +710,13 @@ namespace DevOperate
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-				// The field is written before the event, but value is dereferenced for DeviceName,
+				// The field is written before the event, but value is dereferenced for its GUID,
 				// so assigning null stores null and then throws.
 				CSysMess._curDevRel = value;
 				if (CSysMess.CurMess != null) CSysMess.CurMess.Operate = APDefine.DEVOPType.MESS_INFO;
 				// Listeners receive whatever CurMess holds right now. Set CurMess before CurDevRel
 				// if handlers need the matching message.
-				CSysMess.CurDeviceChanged?.Invoke(value.DeviceName, value, CSysMess.CurMess);
+				CSysMess.CurDeviceChanged?.Invoke(value.Guid, value, CSysMess.CurMess);
 			}
 		}
 

@@ -952,8 +952,8 @@ namespace WpfApp.Homepage.NPA
         private void CSysMess_CurDeviceChanged(string guid, DevRelatedInfo rel, DevMess dm)
         {
             // A device that becomes current while the page is shown is asked for its status (the event passes the
-            // device's name; a temperature answer, which only redraws, passes its key).
-            if (IsLoaded && guid != dm?.GUID)
+            // device's GUID; a temperature answer, which only redraws, passes none).
+            if (IsLoaded && guid != null)
                 NpaStatus.Read(dm);
             TextBox tbxTemp;
             TextBox tbxRTemp;
@@ -2414,7 +2414,7 @@ namespace WpfApp.Homepage.NPA
         {
             if (CSysMess.CurDM == null || key != CSysMess.CurDM.GUID)
                 return;
-            Dispatcher.Invoke(DispatcherPriority.Background, (Action)(() => CSysMess_CurDeviceChanged(key, CSysMess.CurDevRel, CSysMess.CurDM)));
+            Dispatcher.Invoke(DispatcherPriority.Background, (Action)(() => CSysMess_CurDeviceChanged(null, CSysMess.CurDevRel, CSysMess.CurDM)));
         }
 
         private void DataReceive_ReadOutModeEvents(string key, uint err)
