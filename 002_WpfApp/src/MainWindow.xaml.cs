@@ -584,11 +584,14 @@ namespace WpfApp
         /// <summary>Reads the levels of the current device's strips while ReadVU is on.</summary>
         private void VUTm_Elapsed(object sender, ElapsedEventArgs e)
         {
-            var item = SelectedItem;
-            if (!ReadVU || !ReadGain || item == null || !TcpOpr.SocketList.ContainsKey(item.GUID))
+            // The item belongs to the window's thread, so its GUID is read there.
+            string guid = null;
+            DispatcherInvoke(() => guid = SelectedItem?.GUID);
+            if (!ReadVU || !ReadGain || guid == null || !TcpOpr.SocketList.ContainsKey(guid))
                 return;
             foreach (var chan in _gainControlMap.Keys)
-                DataReceive_ReadChannelGain(item.GUID, chan);
+                DataReceive_ReadChannelGain(guid, chan);
+            DataReceive.AsyncReadVu(guid);
         }
 
         /// <summary>Moves the strips' view a step from startPos toward endPos per tick (the wheel).</summary>

@@ -36,6 +36,16 @@ namespace DevOperate
             });
         }
 
+        /// <summary>Reads the levels of the device (its VU module); the answer lands in its VU block (DspVuEvents).</summary>
+        public static Task AsyncReadVu(string key)
+        {
+            return Task.Factory.StartNew(() =>
+            {
+                ModIndex row = DevCmd.Rows(CSysMess.GetMessForGUID(key)).Find(r => r.module == "VU");
+                if (row != null) DevCmd.Send(key, CFunIndex.PL_FUN_AM_GET, row.mdindex);
+            });
+        }
+
         /// <summary>Holds the device's received frames until SetResume.</summary>
         public static void SetPause(string guid)
         {
