@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
@@ -203,11 +204,16 @@ namespace WpfApp.Control
         public TextBlock _deviceState => this.GetChildObject<TextBlock>("txtState") ?? _state;
         private readonly TextBlock _state = new TextBlock();
 
-        /// <summary>Opens the device's session; once it is open all its parameters are read.</summary>
+        /// <summary>Opens the device's session off the caller's thread; once it is open all its parameters are read.</summary>
         public void Connect()
         {
-            if (DevRel != null && TcpOpr.ConnectTCP(DevRel.IP, DevRel.Port))
-                DevDataOpr.Inst.BeginRead(DevRel);
+            DevRelatedInfo rel = DevRel;
+            if (rel != null)
+                Task.Factory.StartNew(() =>
+                {
+                    if (TcpOpr.ConnectTCP(rel.IP, rel.Port))
+                        DevDataOpr.Inst.BeginRead(rel);
+                });
         }
 
         /// <summary>Shows the model's image (a file beside the program) as the item's logo.</summary>
@@ -516,9 +522,7 @@ namespace WpfApp.Control
                 // While offline, both lock indicators are cleared.
                 UpdateLockState(false, false);
             }
-            // The mute state is sent to the device whether it is online or offline; this is
-            // skipped when DevRel is null.
-            DevRel?.ActiveNetDevMuteState(DevRel.IPAddr, DevRel.TempGain.G.Value, DevRel.TempGain.GS.Value);
+            // Showing the state sends nothing: the mute goes to the device from btnMute_Click.
         }
 
         /// <summary>
@@ -611,7 +615,7 @@ namespace WpfApp.Control
         {
             DevRel.TempGain.GS.Value = !DevRel.TempGain.GS.Value;
             btnMute.IsSelected = DevRel.TempGain.GS.Value;
-            DevControl.ActiveNetDevMuteState(DevRel.IPAddr, DevRel.TempGain.G.Value, DevRel.TempGain.GS.Value);
+            DevRel.ActiveNetDevMuteState(DevRel.IPAddr, DevRel.TempGain.G.Value, DevRel.TempGain.GS.Value);
         }
 
         public void SetLinkState()
