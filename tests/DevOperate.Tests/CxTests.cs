@@ -44,20 +44,27 @@ namespace DevOperate.Tests
         }
 
         [Fact]
-        public void NoiseGateButtonReachesTheInputsGateAndReadsBack()
+        public void InputStripShowsGateAfcPhaseAndEqAsTheDeviceHoldsThem()
         {
             DevRelatedInfo rel = Connected(11);
             DevMess dm = rel.Mess;
-            // btnNG_Click (GainControl.UpdateGainValue): "ON" on input 2, then "NK", in the switch of its NG block; input 1 is left alone.
+            // Output 1 has no gate or AFC block: UpdateButton keeps those buttons hidden on its strip.
+            Assert.IsNotType<Dev_8430_ChannelData>(dm.inPut.GetChannelData("1", "Out"));
+            // btnNG_Click "ON" then "NK", btnAFC_Click "AFC" then "HOLD", btnPhase_Click and btnEQ_Click checked then not, on input 2
+            // (GainControl.UpdateGainValue); the strip of one fresh model reads each back as UpdateButton shows it.
+            DevRelatedInfo fresh = Fresh(rel);
+            var cd = Assert.IsType<Dev_8430_ChannelData>(fresh.Mess.inPut.GetChannelData("2", "In"));
             ushort md = DevCmd.Row(dm, "NG", "IN2").mdindex;
-            foreach (byte state in new byte[] { 1, 2 })
+            foreach ((byte state, byte on) in new[] { ((byte)1, (byte)1), ((byte)2, (byte)0) })
             {
                 Assert.True(DevCmd.SetChannelValue(dm, "IN2", Param.NG, state));
+                Assert.True(DevCmd.SetChannelValue(dm, "IN2", Param.AFC, state));
+                Assert.True(DevCmd.SetChannelValue(dm, "IN2", Param.INPHASE, on));
+                Assert.True(DevCmd.SetChannelValue(dm, "IN2", Param.EQ, on));
                 // ProRmsDrc: five floats, then the switch.
                 Held(md, CFunIndex.PL_FUN_AM_SET, b => b[20] == state);
-                DevRelatedInfo fresh = Fresh(rel);
                 DevCmd.ReadAll(fresh.Mess);
-                WaitFor(() => Convert.ToInt32(DevCmd.GetValue(fresh.Mess, "NG", "IN2", "Bypass")) == state);
+                WaitFor(() => cd.noise_sw == state && cd.feedback_suppressor == state && cd.eq_calc_Flg == 1 - on && cd.input_invert == 1 - on && cd.output_invert == 1 - on);
             }
             Assert.Null(Held(DevCmd.Row(dm, "NG", "IN1").mdindex));
         }

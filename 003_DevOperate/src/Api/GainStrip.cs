@@ -14,7 +14,7 @@ namespace DevOperate
     /// <summary>One channel strip's switches as the device model holds them (GainControl.UpdateButton).</summary>
     public class ChannelData
     {
-        private readonly DevMess dm;
+        protected readonly DevMess dm;
         public ChannelData() { }
         public ChannelData(DevMess dm, string chan) { this.dm = dm; dspSignalPath = chan; }
         // Read from the model each time, so they show what the device last reported.
@@ -25,10 +25,21 @@ namespace DevOperate
         public string dspSignalPath;
     }
 
-    /// <summary>A strip of another product family (AFC, noise gate, phase, EQ); no product here has one.</summary>
+    /// <summary>
+    /// The strip of a channel with noise gate and AFC blocks (product 11's inputs): UpdateButton shows its AFC, NG, phase and
+    /// EQ buttons too. The gate and AFC switches are what the buttons send (NG 1 ON, 2 NK, 3 DNK; AFC 1 AFC, 2 HOLD, 3 FIXED);
+    /// the EQ and phase flags are 0 while the switch the buttons set to 1 is on, as UpdateButton shows them checked.
+    /// </summary>
     public class Dev_8430_ChannelData : ChannelData
     {
-        public int InputType, eq_calc_Flg, input_invert, output_invert, feedback_suppressor, noise_sw;
+        public Dev_8430_ChannelData(DevMess dm, string chan) : base(dm, chan) { }
+        /// <summary>Not 0: the channel has the blocks, so its buttons show.</summary>
+        public int InputType = 1;
+        public int eq_calc_Flg => 1 - dm.Field(Param.EQ, dspSignalPath);
+        public int input_invert => 1 - dm.Field(Param.INPHASE, dspSignalPath);
+        public int output_invert => 1 - dm.Field(Param.OUTPHASE, dspSignalPath);
+        public int feedback_suppressor => dm.Field(Param.AFC, dspSignalPath);
+        public int noise_sw => dm.Field(Param.NG, dspSignalPath);
     }
 
     /// <summary>The input group of a channel (another product family's bus groups: bit n = group A + n).</summary>
@@ -68,12 +79,12 @@ namespace DevOperate
         private readonly DevMess dm;
         public ChannelInputs(DevMess dm) { this.dm = dm; }
 
-        /// <summary>The switches of channel ("3") of kind "In" / "Out" in the model's blocks; null when it has no GAIN block.</summary>
+        /// <summary>The switches of channel ("3") of kind "In" / "Out" in the model's blocks (with its gate and AFC when it has them); null when it has no GAIN block.</summary>
         public ChannelData GetChannelData(string channel, string channelType)
         {
             string chan = GainSet.DevChannel(channelType, channel);
             if (DevCmd.Row(dm, "GAIN", chan) == null) return null;
-            return new ChannelData(dm, chan);
+            return DevCmd.Row(dm, "NG", chan) != null && DevCmd.Row(dm, "AFC", chan) != null ? new Dev_8430_ChannelData(dm, chan) : new ChannelData(dm, chan);
         }
     }
 
