@@ -187,6 +187,9 @@ namespace WpfApp.Control
             tbxGain.LostFocus += tbxGain_LostFocus;
             tbxGain.KeyDown += tbxGain_KeyDown;
             tbxGain.PreviewKeyDown += tbxGain_PreviewKeyDown;
+            // A switch flips on its click (a SelectableButton does not by itself), before its handler sends the state it shows.
+            foreach (SelectableButton b in new[] { btnLimit, btnCompress, btnAFC, btnNG, btnInPhase, btnOutPhase, btnEQ, btnMute })
+                b.Click += (s, e) => { if (!IsEditing) b.IsChecked = !b.IsChecked; };
             btnLimit.Click += btnLimit_Click;
             btnCompress.Click += btnCompress_Click;
             btnAFC.Click += btnAFC_Click;
