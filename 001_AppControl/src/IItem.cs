@@ -122,9 +122,11 @@ namespace AppControl
             Tips = "Eq" + (index + 1) + " : " + Fc + "Hz " + Gain + "dB " + LeDu + "Q";
         }
 
-        public void GainUp() { Gain = Math.Min(MaxGainDb, Gain + GainStep); Store(); }
+        /// <summary>增益加一步, 至多 maxGain (宿主刻度的上限, 默认 MaxGainDb)</summary>
+        public void GainUp(float maxGain = MaxGainDb) { Gain = Math.Min(maxGain, Gain + GainStep); Store(); }
 
-        public void GainDowm() { Gain = Math.Max(MinGainDb, Gain - GainStep); Store(); }
+        /// <summary>增益减一步, 至少 minGain (宿主刻度的下限, 默认 MinGainDb)</summary>
+        public void GainDowm(float minGain = MinGainDb) { Gain = Math.Max(minGain, Gain - GainStep); Store(); }
 
         public void QUp() { Q = Math.Min(MaxQ, Q + QStep); Store(); }
 

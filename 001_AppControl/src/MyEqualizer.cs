@@ -2184,12 +2184,12 @@ namespace AppControl
             }
             else if (this.CtextMenu.item2_gain == sender)
             {
-                item.GainUp();
+                item.GainUp(this._maxTickGain);
                 this.BitmapCall(this.CurrEqItem);
             }
             else if (this.CtextMenu.item3_gain == sender)
             {
-                item.GainDowm();
+                item.GainDowm(this._minTickGain);
                 this.BitmapCall(this.CurrEqItem);
             }
             else if (this.CtextMenu.item7_q == sender)

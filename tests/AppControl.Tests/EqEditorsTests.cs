@@ -104,7 +104,7 @@ namespace AppControl.Tests
         {
             using (var form = new Form())
             {
-                var eq = NewEq(form);
+                var eq = NewEq(form, 12);
                 eq.SetEq(2, 0, 1000, 600, 1f, 0);
                 Assert.Equal(6f, CurveAt(eq, 1000), 1);
                 float halfOctave = CurveAt(eq, 1414);
@@ -120,6 +120,18 @@ namespace AppControl.Tests
                 Assert.Equal(0f, CurveAt(eq, 1000), 2);
                 menu.item10.PerformClick();                         // enable
                 Assert.Equal(6f, CurveAt(eq, 1000), 1);
+
+                // gain up / down in steps of 0.5 dB, held at the chart's ±12 dB
+                eq.SetEq(2, 0, 1000, 1150, 1.1f, 0);
+                menu.item2_gain.PerformClick();
+                menu.item2_gain.PerformClick();
+                Assert.Equal(1200f, eq.PeqList["A"][2].Gain, 1);      // 0.01 dB
+                Assert.Equal(12f, CurveAt(eq, 1000), 1);
+                eq.SetEq(2, 0, 1000, -1150, 1.1f, 0);
+                menu.item3_gain.PerformClick();
+                menu.item3_gain.PerformClick();
+                Assert.Equal(-1200f, eq.PeqList["A"][2].Gain, 1);
+                eq.SetEq(2, 0, 1000, 600, 1.1f, 0);
 
                 menu.item3.PerformClick();                          // type: shelf
                 Assert.Equal(1, eq.PeqList["A"][2].Type);
