@@ -64,6 +64,19 @@ namespace AppControl
             _mainPeqList[item.index].Gain = item.Gain;
         }
 
+        /// <summary>控点中心放到其频率与增益在坐标轴上的位置 (StoreMovedItem 的逆运算), 绘制前调用</summary>
+        private void PlaceItem(EqItem item)
+        {
+            float cx = (float)(Math.Log(Math.Max(item.Freq, TickHz.minHz) / TickHz.minHz) / Math.Log(TickHz.maxHz / TickHz.minHz) * Width);
+            float cy = Height / 2f - item.Gain / _ratio;
+            item.Rect = new RectangleF(cx - item.Size.Width / 2f, cy - item.Size.Height / 2f, item.Size.Width, item.Size.Height);
+            item.Location = Point.Round(item.Rect.Location);
+        }
+
+        /// <summary>拖动开始时控点的频率、增益与其主曲线 Peq; 右键取消拖动时放回</summary>
+        private float _preMoveFreq, _preMoveGain;
+        private Peq _preMovePeq;
+
         /// <summary>
         /// 滚轮调 Q: 悬停选中的 Eq 控点 (锁定时不调) 在主曲线 Peq 中的 Q 每格增减 QStep (MinQ..MaxQ),
         /// 重画时曲线随之重算; 像拖动一样记下当前控点并触发 PeqMoved

@@ -976,6 +976,7 @@ namespace AppControl
         {
             for (int i = 0; i < _eqItems.Count; i++)
             {
+                PlaceItem(_eqItems[i]);
                 DrawOneItem(g, format, _eqItems[i]);
             }
         }
@@ -1426,23 +1427,17 @@ namespace AppControl
                 using (Pen curve_pen = new Pen(ColorList[j], 1.0f) { DashStyle = DashStyle.Solid })
                 {
                     _eqPointList = new Point[1 + _pStepList.Length];
-                    float ed = 0;
-                    _eqPointList[0].X = (int)(OffsetX);
-                    // The first point uses half the scale of the later points, which use the full
-                    // scale times 0.9375; for example, with 12 dB, maxGain 15 and TableHeight 200
-                    // it gives 79, against 149 for later points.
-                    _eqPointList[0].Y = (int)((_yOutList[0] / TickGain.maxGain / 2 * (TableHeight - 2)));
+                    // The curve is drawn on the axis of the grid and the points (StoreMovedItem):
+                    // sample i of n (minHz..maxHz, log) at i / n of the width, a gain of y dB
+                    // y / _ratio pixels up; the first point repeats sample 0 at the left edge.
+                    _eqPointList[0].X = 0;
+                    _eqPointList[0].Y = (int)(_yOutList[0] / _ratio);
 
 
                     for (int i = 0; i < _yOutList.Length; i++)
                     {
-                        _eqPointList[i + 1].X = (int)(ed + _pStepList[i] + OffsetX);
-                        _eqPointList[i + 1].Y = (int)((_yOutList[i] / this.TickGain.maxGain * (TableHeight - 2) * 0.9375));
-                        ed = ed + _pStepList[i];
-
-                        // ed is advanced twice per column and truncated to int, so the running x
-                        // grows by about two column widths per step.
-                        ed = (int)(ed + _pStepList[i]);
+                        _eqPointList[i + 1].X = i * Width / _yOutList.Length;
+                        _eqPointList[i + 1].Y = (int)(_yOutList[i] / _ratio);
 
                         int thirdindex = i + 1;
                         //三点确定曲线二次曲线
@@ -1506,19 +1501,15 @@ namespace AppControl
                         // The phase buffer is sized to _pStepList.Length just above because
                         // FilterPhaseY writes that many values from the first element onward.
                         FilterPhaseY(PeqList[j], PeqList[j].Length, HLpList[j], HLpList[j].Length, ref _yPhaseOutList[0], _pStepList.Length, this.TickHz.minHz, this.TickHz.maxHz);
-                        float ed = 0;
-                        _phasePointList[0].X = (int)(OffsetX);
+                        _phasePointList[0].X = 0;
                         // The phase values use the gain scale, so the phase curve is drawn against
                         // the same vertical range as the response.
                         _phasePointList[0].Y = (int)((_yPhaseOutList[0] / TickGain.maxGain / 2 * (TableHeight - 2)));
 
                         for (int i = 0; i < _yPhaseOutList.Length; i++)
                         {
-                            _phasePointList[i + 1].X = (int)(ed + _pStepList[i] + OffsetX);
+                            _phasePointList[i + 1].X = _eqPointList[i + 1].X;
                             _phasePointList[i + 1].Y = (int)((_yPhaseOutList[i] / this.TickGain.maxGain * (TableHeight - 2) * 0.9375));
-                            ed = ed + _pStepList[i];
-
-                            ed = (int)(ed + _pStepList[i]);
 
                             int thirdindex = i + 1;
                             //三点确定PhasePoints二次曲线
@@ -1982,6 +1973,10 @@ namespace AppControl
                 {
                     if (_eqItems.Focused == null && _eqItems.SelectedObjects.Count > 0)
                     {
+                        EqItem pressed = _eqItems.SelectedObjects[0];
+                        _preMoveFreq = pressed.Freq;
+                        _preMoveGain = pressed.Gain;
+                        _preMovePeq = _mainPeqList[pressed.index];
                         _eqItems.MoveItem(_eqItems.SelectedObjects[0], e.Location, true);
                         this.Invalidate();
                     }
@@ -2024,6 +2019,10 @@ namespace AppControl
                     }
                     if (_eqItems.Focused != null)
                     {
+                        // the point and its band take back the values they had before the drag
+                        _eqItems.Focused.Freq = _preMoveFreq;
+                        _eqItems.Focused.Gain = _preMoveGain;
+                        _mainPeqList[_eqItems.Focused.index] = _preMovePeq;
                         _eqItems.CancelMove();
                     }
                 }

@@ -289,6 +289,51 @@ namespace AppControl.Tests
                 Assert.Equal((band.Fc, band.Gain), ((uint)item.Freq, item.Gain));
                 Assert.Equal(new[] { "moved", "up" }, events);
                 Assert.Equal(6f, curve()[20], 0);
+                // the curve's peak is drawn where the point was dropped, and the point stays there
+                Assert.Equal(new Point(400, 100 - 39), ListCurveAt(eq, 20), new PointsWithin(3));
+                Assert.Equal(new Point(400, 100 - 39), Point.Round(Centre(item)), new PointsWithin(1));
+
+                // a right click during a drag puts the point, its band and the curve back
+                Mouse(eq, "OnMouseDown", Centre(item), 0, MouseButtons.Left);
+                Mouse(eq, "OnMouseMove", new PointF(200, 150), 0, MouseButtons.Left);
+                Mouse(eq, "OnMouseUp", new PointF(200, 150), 0, MouseButtons.Right);
+                Assert.Equal((band.Fc, band.Gain), (eq.PeqList[0][item.index].Fc, eq.PeqList[0][item.index].Gain));
+                Assert.Equal(6f, curve()[20], 0);
+                Assert.Equal(new Point(400, 100 - 39), Point.Round(Centre(item)), new PointsWithin(1));
+            }
+        }
+
+        /// <summary>Where EqualizerList draws its curve's sample i (of 30, 20 Hz..20 kHz log); the curve is drawn y-flipped about TableHeight / 2.</summary>
+        private static Point ListCurveAt(EqualizerList eq, int i)
+        {
+            var p = Field<Point[]>(eq, "_eqPointList")[i + 1];
+            return new Point(p.X, (int)(eq.TableHeight / 2 - p.Y));
+        }
+
+        private class PointsWithin : IEqualityComparer<Point>
+        {
+            private readonly int _px;
+            public PointsWithin(int px) { _px = px; }
+            public bool Equals(Point a, Point b) => Math.Abs(a.X - b.X) <= _px && Math.Abs(a.Y - b.Y) <= _px;
+            public int GetHashCode(Point p) => 0;
+        }
+
+        [Fact]
+        public void EqualizerListPlacesItsPointsAtTheirBandOnTheCurve()
+        {
+            using (var form = new Form())
+            {
+                var eq = new EqualizerList { Size = new Size(600, 200), CurveCount = 1, HLpCount = 1, EqItemSize = new Size(20, 20), ColorList = new Dictionary<int, Color> { { 0, Color.Orange } } };
+                form.Controls.Add(eq);
+                eq.InlitDrawParameters();
+                eq.PeqList[0][14] = new EqualizerList.Peq { Fc = 500, Gain = 3, Q = 2, Type = 0, Bypass = 0 };
+                eq.SetEq(14, 0, 500, 3, 2, 0);
+                eq.DrawToBitmap(new Bitmap(eq.Width, eq.Height), new Rectangle(Point.Empty, eq.Size));
+
+                // 500 Hz: log(25) / log(1000) of 600 px = 280; +3 dB: 3 · 98 / 15 = 20 px above the middle
+                Assert.Equal(new Point(280, 100 - 20), Point.Round(Centre(eq.EqItems[14])), new PointsWithin(1));
+                Assert.Equal(3f, Field<float[]>(eq, "_yOutList")[14], 0);                  // sample 14: 502 Hz
+                Assert.Equal(new Point(280, 100 - 20), ListCurveAt(eq, 14), new PointsWithin(3));
             }
         }
 
