@@ -507,10 +507,9 @@ namespace AppControl
             // 绘制控点
             for (int i = 0; i < _peqCount; i++)
             {
-                // The handle X position is linear in the stored CenterFrequency value, scaled by
-                // TableWidth / _pixl.
-                g.DrawLine(darkPen, _peqList[i].CenterFrequency * TableWidth / _pixl + TableLeft, TableTop - 1, _peqList[i].CenterFrequency * TableWidth / _pixl + TableLeft, TableBottom);
-                g.DrawLine(bPen, _peqList[i].CenterFrequency * TableWidth / _pixl + TableLeft - 1, TableTop - 2, _peqList[i].CenterFrequency * TableWidth / _pixl + TableLeft - 1, TableBottom + 1);
+                // The handle sits on the curve at its centre frequency (XAtHz).
+                g.DrawLine(darkPen, XAtHz(_peqList[i].CenterFrequency) + TableLeft, TableTop - 1, XAtHz(_peqList[i].CenterFrequency) + TableLeft, TableBottom);
+                g.DrawLine(bPen, XAtHz(_peqList[i].CenterFrequency) + TableLeft - 1, TableTop - 2, XAtHz(_peqList[i].CenterFrequency) + TableLeft - 1, TableBottom + 1);
 
                 // Gain maps linearly onto height - 1 pixels. With defaults, gain 0 sits at 209.5 -
                 // 50 * 199 / 100 = 110 px.
@@ -530,7 +529,7 @@ namespace AppControl
                     linerBrush = new SolidBrush(Color.FromArgb(120, 255, 72, 72));
                 }
 
-                g.FillPie(linerBrush, _peqList[i].CenterFrequency * TableWidth / _pixl - 5 + TableLeft, (TableBottom) - ((_peqList[i].Gain - MinGain) * (TableBottom - TableTop - 1)) / (MaxGain - MinGain) - 5, 11, 11, 0f, 360);
+                g.FillPie(linerBrush, XAtHz(_peqList[i].CenterFrequency) - 5 + TableLeft, (TableBottom) - ((_peqList[i].Gain - MinGain) * (TableBottom - TableTop - 1)) / (MaxGain - MinGain) - 5, 11, 11, 0f, 360);
             }
             for (int i = 0; i < _peqCount; i++)
             {
@@ -538,15 +537,15 @@ namespace AppControl
                 // out.
                 if (AllByPass)
                 {
-                    g.FillPie(new SolidBrush(Color.FromArgb(80, 85, 85, 92)), _peqList[i].CenterFrequency * TableWidth / _pixl - buttonleft / 2 + TableLeft,
+                    g.FillPie(new SolidBrush(Color.FromArgb(80, 85, 85, 92)), XAtHz(_peqList[i].CenterFrequency) - buttonleft / 2 + TableLeft,
                     (TableBottom) - ((_peqList[i].Gain - MinGain) * (TableBottom - TableTop - 1)) / (MaxGain - MinGain) - buttonleft / 2, buttonleft, buttonleft, 0f, 360);
                 }
                 else
                 {
-                    g.FillPie(new SolidBrush(Color.FromArgb(80, _peqBtnColorList[i].R, _peqBtnColorList[i].G, _peqBtnColorList[i].B)), _peqList[i].CenterFrequency * TableWidth / _pixl - buttonleft / 2 + TableLeft,
+                    g.FillPie(new SolidBrush(Color.FromArgb(80, _peqBtnColorList[i].R, _peqBtnColorList[i].G, _peqBtnColorList[i].B)), XAtHz(_peqList[i].CenterFrequency) - buttonleft / 2 + TableLeft,
                     (TableBottom) - ((_peqList[i].Gain - MinGain) * (TableBottom - TableTop - 1)) / (MaxGain - MinGain) - buttonleft / 2, buttonleft, buttonleft, 0f, 360);
 
-                    g.FillPie(new SolidBrush(Color.White), _peqList[i].CenterFrequency * TableWidth / _pixl - 2 + TableLeft,
+                    g.FillPie(new SolidBrush(Color.White), XAtHz(_peqList[i].CenterFrequency) - 2 + TableLeft,
                     (TableBottom) - ((_peqList[i].Gain - MinGain) * (TableBottom - TableTop - 1)) / (MaxGain - MinGain) - 2, 4, 4, 0f, 360);
                 }
             }
@@ -578,6 +577,15 @@ namespace AppControl
         }
 
         /// <summary>
+        /// 频率在曲线上的横坐标 (相对 TableLeft): 曲线的第 k 点 (共 _pixl + 1 点, 20Hz..20kHz 对数刻度)
+        /// 画在 k · TableWidth / _pixl
+        /// </summary>
+        private float XAtHz(float hz)
+        {
+            return (float)(Math.Log(Math.Max(hz, 20f) / 20.0) / Math.Log(1000.0) * (_pixl + 1)) * TableWidth / _pixl;
+        }
+
+        /// <summary>
         /// 滚轮调 Q: 鼠标下 (控点中心 8 像素内, 中心同 OnPaint 所画) 的 eq 段的 Q 值每格增减
         /// EqItem.QStep (EqItem.MinQ..MaxQ), 写入 PeqList; 重画时曲线随之重算
         /// </summary>
@@ -586,7 +594,7 @@ namespace AppControl
             base.OnMouseWheel(e);
             for (int i = Math.Min(_peqCount, _peqList == null ? 0 : _peqList.Length) - 1; i >= 0 && e.Delta != 0; i--)
             {
-                float x = _peqList[i].CenterFrequency * TableWidth / _pixl + TableLeft;
+                float x = XAtHz(_peqList[i].CenterFrequency) + TableLeft;
                 float y = (TableBottom) - ((_peqList[i].Gain - MinGain) * (TableBottom - TableTop - 1)) / (MaxGain - MinGain);
                 if (Math.Abs(e.X - x) > 8 || Math.Abs(e.Y - y) > 8)
                     continue;

@@ -355,8 +355,11 @@ namespace AppControl.Tests
                     return y[(int)Math.Round(Math.Log(141 / 20.0) / Math.Log(1000.0) * (y.Length - 1))];
                 };
                 float before = at141();
-                // the handle is drawn at CenterFrequency · TableWidth / 289 + TableLeft, gain 6 of -50..50 up the table
-                var handle = new PointF(100 * icon.TableWidth / 289 + icon.TableLeft, icon.TableBottom - 56 * (icon.TableHeight - 1) / 100);
+                // the handle sits on the curve at its band: 100 Hz is the curve's sample k = 290 · log(5) / log(1000),
+                // drawn at OffsetX + k · TableWidth / 289, where the curve is at the band's +6 dB (56 of -50..50 up the table)
+                double k = 290 * Math.Log(5) / Math.Log(1000);
+                Assert.Equal(6f, Field<float[]>(icon, "_yOutList")[(int)Math.Round(k)], 0);
+                var handle = new PointF((float)(icon.OffsetX + k * icon.TableWidth / 289), icon.OffsetY - 56 * icon.TableHeight / 100);
 
                 Mouse(icon, "OnMouseWheel", new PointF(handle.X + 30, handle.Y), 120);
                 Assert.Equal(1f, icon.PeqList[0].QValue, 3);                // not over the handle
