@@ -140,14 +140,14 @@ namespace AppControl
         byte _fcPlaces = 1;
 
         /// <summary>
-        /// 精确曲线的点集及相应输出
+        /// 精确曲线的点集及相应输出: 表格每像素一点 (表宽 610 - 20)
         /// </summary>
-        private int _pixl = 395;
-        private float[] _yOutList = new float[395];
+        private int _pixl = 590;
+        private float[] _yOutList = new float[590];
         /// <summary>
         /// 相位曲线的点集及相应输出
         /// </summary>
-        private float[] _yPhaseOutList = new float[395];
+        private float[] _yPhaseOutList = new float[590];
         /// <summary>
         /// 频率响应曲线比率
         /// </summary>
@@ -160,11 +160,11 @@ namespace AppControl
         /// <summary>
         /// 坐标点集
         /// </summary>
-        private Point[] _eqPointList = new Point[395];
+        private Point[] _eqPointList = new Point[590];
         /// <summary>
         /// 相位点集
         /// </summary>
-        private Point[] _phasePointList = new Point[395];
+        private Point[] _phasePointList = new Point[590];
         /// <summary>
         /// 显示相位曲线的标志
         /// </summary>
@@ -2016,9 +2016,9 @@ namespace AppControl
         /// </summary>
         public void SetEqGain(int eqIndex, float gain)
         {
-            // Only the item's gain changes. The conversion result on the next line is not stored.
+            // The item takes the gain and its place on the gain axis (MinGain at the table bottom).
             this.EqItems[eqIndex].Gain = gain;
-            DataSwitch.GetIndexByFloat2Gain(gain, this.MinGain, this.SteptGain, this.TableTop);
+            this.EqItems[eqIndex].Y = (int)(TableBottom - (gain - MinGain) / (16f * _steptGain) * TableHeight);
             this.Invalidate();
         }
         /// <summary>
@@ -2029,7 +2029,7 @@ namespace AppControl
         public void SetEqFc(int eqIndex, float fc)
         {
             this.EqItems[eqIndex].Fc = fc;
-            DataSwitch.GetIndexByFc(fc);
+            this.EqItems[eqIndex].Location = new Point((int)(TableLeft + OffsetX * DataSwitch.GetIndexByFc(fc)), this.EqItems[eqIndex].Y);
             this.Invalidate();
         }
         /// <summary>

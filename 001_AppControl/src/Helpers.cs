@@ -40,12 +40,6 @@ namespace AppControl
             return height <= 0 ? minGain : minGain + (top + height - y) / height * 16f * step;
         }
 
-        /// <summary>增益对应的格数位置 (相对 top, 每 step 一格)</summary>
-        public static float GetIndexByFloat2Gain(float gain, float minGain, float step, float top)
-        {
-            return step == 0 ? top : top + (gain - minGain) / step;
-        }
-
         /// <summary>CSV 字段转为文本: 去掉两端引号, 双引号还原为单个引号</summary>
         public static string CsvStringtoUtf8(string s)
         {

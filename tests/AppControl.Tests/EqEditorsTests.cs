@@ -219,8 +219,16 @@ namespace AppControl.Tests
                 Assert.Equal(eq.PeqList[0][2].Gain, curveAt(200), 0);
                 Assert.InRange(curveY(x), y - 2, y + 2);                     // the curve peaks at the point
 
-                // the wheel over the (still selected) point narrows it
+                // a band set from outside takes its point there (1 kHz: step 17), on the curve; the curve spans the table
                 eq.SetEq(2, 0, 1000, 6, 1f, 0);
+                Assert.InRange(item.Location.X - eq.TableLeft, 16.9f * eq.OffsetX, 17f * eq.OffsetX);
+                Assert.Equal(6f, curveAt(1000), 0);
+                Assert.InRange(item.Location.Y, curveY(item.Location.X) - 2, curveY(item.Location.X) + 2);
+                eq.SetEq(3, 0, 8000, -6, 2f, 0);
+                Assert.Equal(-6f, curveAt(8000), 0);
+                Assert.InRange(eq.EqItems[3].Location.Y, curveY(eq.EqItems[3].Location.X) - 2, curveY(eq.EqItems[3].Location.X) + 2);
+
+                // the wheel over the (still selected) point narrows it
                 float before = curveAt(1414);
                 Mouse(eq, "OnMouseWheel", Centre(item), 120);
                 Assert.Equal(1.1f, eq.PeqList[0][2].Q, 3);
