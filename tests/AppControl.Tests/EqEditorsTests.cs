@@ -104,7 +104,7 @@ namespace AppControl.Tests
         {
             using (var form = new Form())
             {
-                var eq = NewEq(form);
+                var eq = NewEq(form, 12);
                 eq.SetEq(2, 0, 1000, 600, 1f, 0);
                 Assert.Equal(6f, CurveAt(eq, 1000), 1);
                 float halfOctave = CurveAt(eq, 1414);
@@ -120,6 +120,18 @@ namespace AppControl.Tests
                 Assert.Equal(0f, CurveAt(eq, 1000), 2);
                 menu.item10.PerformClick();                         // enable
                 Assert.Equal(6f, CurveAt(eq, 1000), 1);
+
+                // gain up / down in steps of 0.5 dB, held at the chart's ±12 dB
+                eq.SetEq(2, 0, 1000, 1150, 1.1f, 0);
+                menu.item2_gain.PerformClick();
+                menu.item2_gain.PerformClick();
+                Assert.Equal(1200f, eq.PeqList["A"][2].Gain, 1);      // 0.01 dB
+                Assert.Equal(12f, CurveAt(eq, 1000), 1);
+                eq.SetEq(2, 0, 1000, -1150, 1.1f, 0);
+                menu.item3_gain.PerformClick();
+                menu.item3_gain.PerformClick();
+                Assert.Equal(-1200f, eq.PeqList["A"][2].Gain, 1);
+                eq.SetEq(2, 0, 1000, 600, 1.1f, 0);
 
                 menu.item3.PerformClick();                          // type: shelf
                 Assert.Equal(1, eq.PeqList["A"][2].Type);
@@ -207,8 +219,16 @@ namespace AppControl.Tests
                 Assert.Equal(eq.PeqList[0][2].Gain, curveAt(200), 0);
                 Assert.InRange(curveY(x), y - 2, y + 2);                     // the curve peaks at the point
 
-                // the wheel over the (still selected) point narrows it
+                // a band set from outside takes its point there (1 kHz: step 17), on the curve; the curve spans the table
                 eq.SetEq(2, 0, 1000, 6, 1f, 0);
+                Assert.InRange(item.Location.X - eq.TableLeft, 16.9f * eq.OffsetX, 17f * eq.OffsetX);
+                Assert.Equal(6f, curveAt(1000), 0);
+                Assert.InRange(item.Location.Y, curveY(item.Location.X) - 2, curveY(item.Location.X) + 2);
+                eq.SetEq(3, 0, 8000, -6, 2f, 0);
+                Assert.Equal(-6f, curveAt(8000), 0);
+                Assert.InRange(eq.EqItems[3].Location.Y, curveY(eq.EqItems[3].Location.X) - 2, curveY(eq.EqItems[3].Location.X) + 2);
+
+                // the wheel over the (still selected) point narrows it
                 float before = curveAt(1414);
                 Mouse(eq, "OnMouseWheel", Centre(item), 120);
                 Assert.Equal(1.1f, eq.PeqList[0][2].Q, 3);
@@ -277,6 +297,51 @@ namespace AppControl.Tests
                 Assert.Equal((band.Fc, band.Gain), ((uint)item.Freq, item.Gain));
                 Assert.Equal(new[] { "moved", "up" }, events);
                 Assert.Equal(6f, curve()[20], 0);
+                // the curve's peak is drawn where the point was dropped, and the point stays there
+                Assert.Equal(new Point(400, 100 - 39), ListCurveAt(eq, 20), new PointsWithin(3));
+                Assert.Equal(new Point(400, 100 - 39), Point.Round(Centre(item)), new PointsWithin(1));
+
+                // a right click during a drag puts the point, its band and the curve back
+                Mouse(eq, "OnMouseDown", Centre(item), 0, MouseButtons.Left);
+                Mouse(eq, "OnMouseMove", new PointF(200, 150), 0, MouseButtons.Left);
+                Mouse(eq, "OnMouseUp", new PointF(200, 150), 0, MouseButtons.Right);
+                Assert.Equal((band.Fc, band.Gain), (eq.PeqList[0][item.index].Fc, eq.PeqList[0][item.index].Gain));
+                Assert.Equal(6f, curve()[20], 0);
+                Assert.Equal(new Point(400, 100 - 39), Point.Round(Centre(item)), new PointsWithin(1));
+            }
+        }
+
+        /// <summary>Where EqualizerList draws its curve's sample i (of 30, 20 Hz..20 kHz log); the curve is drawn y-flipped about TableHeight / 2.</summary>
+        private static Point ListCurveAt(EqualizerList eq, int i)
+        {
+            var p = Field<Point[]>(eq, "_eqPointList")[i + 1];
+            return new Point(p.X, (int)(eq.TableHeight / 2 - p.Y));
+        }
+
+        private class PointsWithin : IEqualityComparer<Point>
+        {
+            private readonly int _px;
+            public PointsWithin(int px) { _px = px; }
+            public bool Equals(Point a, Point b) => Math.Abs(a.X - b.X) <= _px && Math.Abs(a.Y - b.Y) <= _px;
+            public int GetHashCode(Point p) => 0;
+        }
+
+        [Fact]
+        public void EqualizerListPlacesItsPointsAtTheirBandOnTheCurve()
+        {
+            using (var form = new Form())
+            {
+                var eq = new EqualizerList { Size = new Size(600, 200), CurveCount = 1, HLpCount = 1, EqItemSize = new Size(20, 20), ColorList = new Dictionary<int, Color> { { 0, Color.Orange } } };
+                form.Controls.Add(eq);
+                eq.InlitDrawParameters();
+                eq.PeqList[0][14] = new EqualizerList.Peq { Fc = 500, Gain = 3, Q = 2, Type = 0, Bypass = 0 };
+                eq.SetEq(14, 0, 500, 3, 2, 0);
+                eq.DrawToBitmap(new Bitmap(eq.Width, eq.Height), new Rectangle(Point.Empty, eq.Size));
+
+                // 500 Hz: log(25) / log(1000) of 600 px = 280; +3 dB: 3 · 98 / 15 = 20 px above the middle
+                Assert.Equal(new Point(280, 100 - 20), Point.Round(Centre(eq.EqItems[14])), new PointsWithin(1));
+                Assert.Equal(3f, Field<float[]>(eq, "_yOutList")[14], 0);                  // sample 14: 502 Hz
+                Assert.Equal(new Point(280, 100 - 20), ListCurveAt(eq, 14), new PointsWithin(3));
             }
         }
 
@@ -298,8 +363,11 @@ namespace AppControl.Tests
                     return y[(int)Math.Round(Math.Log(141 / 20.0) / Math.Log(1000.0) * (y.Length - 1))];
                 };
                 float before = at141();
-                // the handle is drawn at CenterFrequency · TableWidth / 289 + TableLeft, gain 6 of -50..50 up the table
-                var handle = new PointF(100 * icon.TableWidth / 289 + icon.TableLeft, icon.TableBottom - 56 * (icon.TableHeight - 1) / 100);
+                // the handle sits on the curve at its band: 100 Hz is the curve's sample k = 290 · log(5) / log(1000),
+                // drawn at OffsetX + k · TableWidth / 289, where the curve is at the band's +6 dB (56 of -50..50 up the table)
+                double k = 290 * Math.Log(5) / Math.Log(1000);
+                Assert.Equal(6f, Field<float[]>(icon, "_yOutList")[(int)Math.Round(k)], 0);
+                var handle = new PointF((float)(icon.OffsetX + k * icon.TableWidth / 289), icon.OffsetY - 56 * icon.TableHeight / 100);
 
                 Mouse(icon, "OnMouseWheel", new PointF(handle.X + 30, handle.Y), 120);
                 Assert.Equal(1f, icon.PeqList[0].QValue, 3);                // not over the handle
