@@ -778,14 +778,15 @@ namespace WpfApp.Operation
         /// </summary>
         /// <param name="related">相关设备</param>
         /// <param name="presentNum">预置号</param>
-        public void BeginRead(DevRelatedInfo related, byte presentNum = 0)
+        /// <returns>false when a read of the device is running already (nothing is begun)</returns>
+        public bool BeginRead(DevRelatedInfo related, byte presentNum = 0)
         {
             // A GUID already present means a read for that device is running, so the call returns.
             // The read's end, the device going offline (StopMonitorDev) and SetIsCancel clear it.
             lock (devReadMark)
             {
                 if (devReadMark.ContainsKey(related.Guid))
-                    return;
+                    return false;
                 devReadMark.TryAdd(related.Guid, ReadMark.Online);
             }
             if (presentNum != 0)
@@ -793,6 +794,7 @@ namespace WpfApp.Operation
             //设备获取FIR相关数据
             // The read runs off the caller's thread, so the window answers meanwhile; FrmProgress follows it.
             System.Threading.Tasks.Task.Factory.StartNew(() => GetAllDevData(related, presentNum));
+            return true;
         }
 
         public event Action<DevRelatedInfo> ReadDevFinished;
