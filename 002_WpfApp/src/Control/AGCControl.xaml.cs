@@ -474,7 +474,14 @@ namespace WpfApp.Control
             // The enable state is read by position for ChannelType; only a stored 1 counts as on.
             this.GetControlChannel(DataDefine.AGC, ChannelType, out channel, out chipID, false);
 
-            var par = CSysMess.GetChanInfo(CurMess.Guid, DataDefine.AGC + "7", channel);
+            CommInfo info = InfoDeal.FindCurComm(CurMess, DataDefine.AGC);
+            if (info == null)
+                return;
+
+            var par = info.Parameters.Find(p => p.Channel == channel && p.ChipID == chipID);
+            if (par == null)
+                return;
+
             btnAGCEnable.IsChecked = par.Value == 1;
         }
         // 重置线
