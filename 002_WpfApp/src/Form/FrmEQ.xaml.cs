@@ -413,22 +413,21 @@ namespace WpfApp.Form
             set { _computeQ = value; }
         }
         /// <summary>
-        /// A null band gives a Q of 0 instead of throwing. Otherwise the band's own Q is passed
-        /// through, narrowed to float.
+        /// The band's own Q, narrowed to float (a band is a struct, never null).
         /// </summary>
         private float ComputeQ(AppControl.MyEqualizer.Peq peq)
         {
             return (float)peq.Q;
         }
         /// <summary>
-        /// A null filter gives 0. Any other filter gives 3, whatever its settings.
+        /// Any filter gives 3, whatever its settings.
         /// </summary>
         private ushort ComputeHpf(AppControl.MyEqualizer.Hlp peq)
         {
             return 3;
         }
         /// <summary>
-        /// Behaves the same as ComputeHpf: 0 for null and 3 otherwise.
+        /// Behaves the same as ComputeHpf: 3.
         /// </summary>
         private ushort ComputeLpf(AppControl.MyEqualizer.Hlp peq)
         {
