@@ -51,6 +51,14 @@ namespace DevOperate
             return dm != null && CSysMess.ParamsDefMap != null && CSysMess.ParamsDefMap.TryGetValue((uint)dm.ModelNo, out List<Param> rows) ? rows.Find(r => r.module == module && r.parmname == parmname) : null;
         }
 
+        /// <summary>A name as a device keeps it: 16 bytes GB2312, cut or padded with NULs.</summary>
+        public static byte[] NameBytes(string name)
+        {
+            byte[] data = new byte[16], text = System.Text.Encoding.GetEncoding("GB2312").GetBytes(name ?? "");
+            Array.Copy(text, data, Math.Min(text.Length, data.Length));
+            return data;
+        }
+
         /// <summary>Sets one field of a block of the device model and sends the block (PL_FUN_AM_SET).</summary>
         public static bool SetValue(DevMess dm, string module, string channel, string field, object value)
         {

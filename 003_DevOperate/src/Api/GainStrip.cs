@@ -143,7 +143,7 @@ namespace DevOperate
 
         public VolumeConsult getVolume(string devType, DevMess info)
         {
-            Param p = info != null && CSysMess.ParamsDefMap.TryGetValue((uint)info.ModelNo, out var rows) ? rows.Find(r => r.module == "GAIN" && r.parmname == "Gain") : null;
+            Param p = DevCmd.ParamRow(info, "GAIN", "Gain");
             return new VolumeConsult { MaxInput = Math.Pow(10, (p?.maxvalue ?? 0) / 20) };
         }
     }

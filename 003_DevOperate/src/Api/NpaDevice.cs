@@ -58,11 +58,8 @@ namespace DevOperate
         public static bool ModifyName(DevRelatedInfo rel, string name)
         {
             rel.Name = name;
-            byte[] data = new byte[16];
-            byte[] text = Encoding.GetEncoding("GB2312").GetBytes(name ?? "");
-            Array.Copy(text, data, Math.Min(text.Length, data.Length));
             Sql.SaveDevice(rel);
-            return DevCmd.Send(rel.Guid, CFunIndex.PL_FUN_DEVNAME_SET, 0, new ArrayByte { Data = data });
+            return DevCmd.Send(rel.Guid, CFunIndex.PL_FUN_DEVNAME_SET, 0, new ArrayByte { Data = DevCmd.NameBytes(name) });
         }
     }
 

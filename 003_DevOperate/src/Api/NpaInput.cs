@@ -78,7 +78,7 @@ namespace DevOperate
             {
                 var dic = new Dictionary<string, List<Param>> { ["In"] = new List<Param>(), ["InOutput"] = new List<Param>(), ["AdjustInOut"] = new List<Param>() };
                 if (!CSysMess.ModuleDt.TryGetValue((uint)ModelNo, out List<ModIndex> rows)) return dic;
-                Param def = CSysMess.ParamsDefMap.TryGetValue((uint)ModelNo, out var defs) ? defs.Find(r => r.module == "GAIN" && r.parmname == "Gain") : null;
+                Param def = DevCmd.ParamRow(this, "GAIN", "Gain");
                 foreach (ModIndex row in rows.Where(r => r.module == "GAIN" && r.channel.StartsWith("IN")))
                 {
                     if (!Blocks.TryGetValue(row.mdindex, out object block)) continue;

@@ -41,10 +41,7 @@ namespace DevOperate
         /// <summary>Gives device dev the name dev.name (at most 16 bytes).</summary>
         public static bool SaveDeviceName(DevRelatedInfo dev)
         {
-            byte[] name = new byte[16];
-            byte[] text = Encoding.GetEncoding("GB2312").GetBytes(dev?.name ?? "");
-            System.Array.Copy(text, name, System.Math.Min(text.Length, name.Length));
-            return DevCmd.Send(dev?.Guid, CFunIndex.PL_FUN_DEVNAME_SET, 0, new ArrayByte { Data = name });
+            return DevCmd.Send(dev?.Guid, CFunIndex.PL_FUN_DEVNAME_SET, 0, new ArrayByte { Data = DevCmd.NameBytes(dev?.name) });
         }
 
         /// <summary>Range of a test signal slider.</summary>
@@ -105,9 +102,7 @@ namespace DevOperate
 
         private static Param Row(string module, string parmname)
         {
-            DevMess dm = CSysMess.CurMess;
-            if (dm == null || CSysMess.ParamsDefMap == null || !CSysMess.ParamsDefMap.TryGetValue((uint)dm.ModelNo, out List<Param> rows)) return null;
-            return rows.Find(r => r.module == module && r.parmname == parmname);
+            return DevCmd.ParamRow(CSysMess.CurMess, module, parmname);
         }
 
         private static SliderArg Arg(string module, string parmname)

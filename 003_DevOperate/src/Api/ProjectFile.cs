@@ -53,9 +53,7 @@ namespace DevOperate
             foreach (ModIndex row in DevCmd.Rows(dm).Where(r => r.module == DevItemNames.IN_NAME && dm.Blocks.ContainsKey(r.mdindex)))
             {
                 if (!Names(row.channel).TryGetValue(row.channel, out string name)) continue;
-                byte[] field = ((ProChanel_Name_Set)dm.Blocks[row.mdindex]).Name, text = Encoding.GetEncoding("GB2312").GetBytes(name ?? "");
-                Array.Clear(field, 0, field.Length);
-                Array.Copy(text, field, Math.Min(text.Length, field.Length));
+                ((ProChanel_Name_Set)dm.Blocks[row.mdindex]).Name = DevCmd.NameBytes(name);
                 if (DevCmd.SendBlock(dm, row.mdindex, dm.Blocks[row.mdindex])) n++;
             }
             return n;
