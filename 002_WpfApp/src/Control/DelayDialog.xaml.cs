@@ -33,8 +33,7 @@ namespace WpfApp.Control
         /// <summary>Shows the delay the device model holds for the channel.</summary>
         public void InitControlValue()
         {
-            if (Param == null && dm != null && CSysMess.ParamsDefMap != null && CSysMess.ParamsDefMap.TryGetValue((uint)dm.ModelNo, out var rows))
-                Param = rows.Find(r => r.module == "DELAY" && r.parmname == "Delay");
+            Param = Param ?? DevCmd.ParamRow(dm, "DELAY", "Delay");
             unit = unit ?? Param?.unit ?? "ms";
             txtUnit.Text = unit;
             ModIndex row = DevCmd.Row(dm, "DELAY", Channel);
