@@ -1,3 +1,5 @@
+// Stand-in for filter.dll, the native EQ curve library the first commit's EQ editors import (outside code that is
+// not here); compiled into AppControl (AppControl.csproj links it). What it computes is below.
 using System;
 using System.Runtime.InteropServices;
 
