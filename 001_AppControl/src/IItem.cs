@@ -9,10 +9,13 @@ namespace AppControl
     /// </summary>
     public abstract class IItem
     {
-        private static readonly string[] TypeStrings = { "Peak", "Low Shelf", "High Shelf", "All Pass" };
+        private static readonly string[] TypeStrings = { "Peak", "Low Shelf", "High Pass", "Low Pass" };
+        /// <summary>菜单第 n 项所设的滤波器类型 (BiquadCoeffCalc.eEqType)</summary>
+        protected static readonly byte[] MenuTypes = { (byte)BiquadCoeffCalc.eEqType.EQ_TYPE_PEQ, (byte)BiquadCoeffCalc.eEqType.EQ_TYPE_LSLV,
+            (byte)BiquadCoeffCalc.eEqType.EQ_TYPE_2ORDER_HP, (byte)BiquadCoeffCalc.eEqType.EQ_TYPE_2ORDER_LP };
         private static readonly string[] BypassStrings = { "Gain", "Q" };
 
-        /// <summary>滤波器类型的显示文本 (BiquadCoeffCalc.eEqType): 0 峰, 1 低搁板, 2 高搁板, 3 一阶全通</summary>
+        /// <summary>类型菜单第 n 项的显示文本: 0 峰, 1 低搁板, 2 高通, 3 低通 (二阶)</summary>
         public static string GetTypeString(int type)
         {
             return type >= 0 && type < TypeStrings.Length ? TypeStrings[type] : type.ToString();
@@ -132,12 +135,12 @@ namespace AppControl
 
         public void QDw() { Q = Math.Max(MinQ, Q - QStep); Store(); }
 
-        /// <summary>由菜单项的文本 (IItem.GetTypeString) 取滤波器类型</summary>
+        /// <summary>由菜单项的文本 (IItem.GetTypeString 第 n 项) 取滤波器类型 MenuTypes[n]</summary>
         public void GetTypeFromString(object sender)
         {
             string text = sender is System.Windows.Forms.ToolStripItem ti ? ti.Text : Convert.ToString(sender);
             for (byte t = 0; t < 4; t++)
-                if (GetTypeString(t) == text) { Type = t; Store(); return; }
+                if (GetTypeString(t) == text) { Type = MenuTypes[t]; Store(); return; }
         }
 
         /// <summary>拖动时频率与增益随位置变化: 增益取宿主的刻度范围, area 顶为 maxGain, 底为 minGain</summary>

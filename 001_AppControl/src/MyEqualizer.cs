@@ -2087,8 +2087,8 @@ namespace AppControl
             this.CtextMenu.item1 = new ToolStripMenuItem("滤波器类型");
             this.CtextMenu.item2 = new ToolStripMenuItem(IItem.GetTypeString(0)); //峰
             this.CtextMenu.item3 = new ToolStripMenuItem(IItem.GetTypeString(1));//搁板
-            this.CtextMenu.item4 = new ToolStripMenuItem(IItem.GetTypeString(2));//高搁板
-            this.CtextMenu.item5 = new ToolStripMenuItem(IItem.GetTypeString(3));//一阶全通
+            this.CtextMenu.item4 = new ToolStripMenuItem(IItem.GetTypeString(2));//高通
+            this.CtextMenu.item5 = new ToolStripMenuItem(IItem.GetTypeString(3));//低通
 
             this.CtextMenu.item2.Click += item_Click;
             this.CtextMenu.item3.Click += item_Click;

@@ -137,15 +137,15 @@ namespace AppControl.Tests
                 Assert.Equal(1, eq.PeqList["A"][2].Type);
                 Assert.Equal(6f, CurveAt(eq, 25), 0);               // a low shelf lifts the bass
                 Assert.Equal(0f, CurveAt(eq, 15000), 0);
-                // each label names the type the curve draws
+                // each label names the type the curve draws: the 2nd-order high and low pass at the band's 1 kHz
                 menu.item4.PerformClick();
-                Assert.Equal(("High Shelf", 2), (menu.item4.Text, (int)eq.PeqList["A"][2].Type));
-                Assert.Equal(6f, CurveAt(eq, 15000), 0);
-                Assert.Equal(0f, CurveAt(eq, 25), 0);
+                Assert.Equal(("High Pass", 11), (menu.item4.Text, (int)eq.PeqList["A"][2].Type));
+                Assert.Equal(0f, CurveAt(eq, 15000), 0);
+                Assert.True(CurveAt(eq, 100) < -30);                // 40 dB a decade below the corner
                 menu.item5.PerformClick();
-                Assert.Equal(("All Pass", 3), (menu.item5.Text, (int)eq.PeqList["A"][2].Type));
-                Assert.Equal(0f, CurveAt(eq, 1000), 2);
-                Assert.Equal(0f, CurveAt(eq, 25), 2);
+                Assert.Equal(("Low Pass", 10), (menu.item5.Text, (int)eq.PeqList["A"][2].Type));
+                Assert.Equal(0f, CurveAt(eq, 100), 0);
+                Assert.True(CurveAt(eq, 10000) < -30);
             }
         }
 

@@ -32,7 +32,7 @@ namespace AppControl.Tests
             Assert.Equal(EqItem.MinQ, peq["A"][1].Q);
 
             items[1].GetTypeFromString(new ToolStripMenuItem(IItem.GetTypeString(2)));
-            Assert.Equal(2, peq["A"][1].Type);
+            Assert.Equal((byte)BiquadCoeffCalc.eEqType.EQ_TYPE_2ORDER_HP, peq["A"][1].Type);
             items[1].Mode = EqNodeMode.ByPass;
             items[1].GainDowm();
             Assert.Equal(1, peq["A"][1].Bypass);
