@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using System.Xml.Linq;
 using Xunit;
 
 namespace AppControl.Tests
@@ -71,31 +69,6 @@ namespace AppControl.Tests
                 eq.DrawCurve(Graphics.FromImage(new Bitmap(560, 300)));
                 Assert.InRange(eq.EqItems[1].Rect.X + eq.EqItems[1].Rect.Width / 2, x - 2, x + 2);
                 Assert.InRange(eq.EqItems[1].Rect.Y + eq.EqItems[1].Rect.Height / 2, y - 2, y + 2);
-            }
-        }
-
-        /// <summary>The EQ page (002 FrmEQ.xaml) hosts MyEqualizer with its gain axis; ResetEQ shows the channel and sets its bands.</summary>
-        [Fact]
-        public void TheEqPagesChartIsBuiltWithItsBands()
-        {
-            string dir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "DspConfig.sln")))
-                dir = Path.GetDirectoryName(dir);
-            var host = XDocument.Load(Path.Combine(dir, "002_WpfApp/src/Form/FrmEQ.xaml")).Descendants().Single(e => e.Name.LocalName == "MyEqualizer");
-            using (var form = new Form())
-            {
-                var eq = new MyEqualizer { Dock = DockStyle.None, Bounds = new Rectangle(0, 0, 560, 300) };
-                foreach (var a in host.Attributes().Where(a => a.Name.LocalName.EndsWith("Gain")))
-                    typeof(MyEqualizer).GetProperty(a.Name.LocalName).SetValue(eq, int.Parse(a.Value));
-                form.Controls.Add(eq);
-                eq.CurChannel = "OUT1";
-                eq.VisibleList["OUT1"] = true;
-                eq.InitiPeq(3, 3);
-                eq.InitiHlp();
-                eq.SetOtherEq("OUT1", 1, 0, 1000, 600, 1f, 0);
-                eq.DrawToBitmap(new Bitmap(560, 300), new Rectangle(0, 0, 560, 300));
-                Assert.Equal(6f, CurveAt(eq, 1000), 1);
-                Assert.InRange(eq.EqItems[1].Rect.Y + eq.EqItems[1].Rect.Height / 2, eq.TableTop, eq.TableTop + eq.TableHeight / 2);
             }
         }
 

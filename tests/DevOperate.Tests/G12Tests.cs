@@ -1,4 +1,11 @@
 using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using AppControl;
 using DevOperate;
 using DevOperate.MessageClass;
 using Xunit;
@@ -38,6 +45,63 @@ namespace DevOperate.Tests
             WaitFor(() => lpf.Fc == 8000);
             Assert.Equal(3, lpf.Slope);
             Assert.Equal(1, lpf.Enable);
+        }
+
+        private class Chart : MyEqualizer
+        {
+            public void Drag(PointF from, int x, int y)
+            {
+                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, (int)from.X, (int)from.Y, 0));
+                OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, x, y, 0));
+                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+            }
+
+            /// <summary>The curve's magnitude (dB) at fc: one point a table pixel, 20 Hz..20 kHz log.</summary>
+            public float CurveAt(float fc)
+            {
+                var y = (float[])typeof(MyEqualizer).GetField("_yOutList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(this);
+                return y[(int)Math.Round(Math.Log(fc / 20.0) / Math.Log(1000.0) * _pixl)];
+            }
+
+            /// <summary>The y of a gain on the chart's axis: MaxTickGain at the table's top, MinTickGain at its bottom.</summary>
+            public float YOf(float gain) => TableTop + (MaxTickGain - gain) / (MaxTickGain - MinTickGain) * TableHeight;
+        }
+
+        /// <summary>
+        /// The EQ page's chart (MyEqualizer with FrmEQ.xaml's gain axis) shows a channel's bands from the model as ResetEQ does
+        /// (DevEQ.ShowBands), and a band dragged on it goes to the device as UpdateEQ sends it (DevEQ.SetBand): both in dB.
+        /// </summary>
+        [Fact]
+        public void TheEqPagesChartShowsAndSendsBandsInDb()
+        {
+            DevRelatedInfo rel = Connected(29);
+            Assert.True(DevEQ.SetBand(rel.Mess, "IN2", 1, 1000, 6f, 1f, 0, 0));
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "DspConfig.sln")))
+                dir = Path.GetDirectoryName(dir);
+            var host = XDocument.Load(Path.Combine(dir, "002_WpfApp/src/Form/FrmEQ.xaml")).Descendants().Single(e => e.Name.LocalName == "MyEqualizer");
+            using (var form = new Form())
+            {
+                var eq = new Chart { Dock = DockStyle.None, Bounds = new Rectangle(0, 0, 560, 300) };
+                foreach (var a in host.Attributes().Where(a => a.Name.LocalName.EndsWith("Gain")))
+                    typeof(MyEqualizer).GetProperty(a.Name.LocalName).SetValue(eq, int.Parse(a.Value));
+                form.Controls.Add(eq);
+                eq.CurChannel = "IN2";
+                eq.VisibleList["IN2"] = true;
+                eq.InitiPeq(2, 2);
+                eq.InitiHlp();
+                DevEQ.ShowBands(rel.Mess, "IN2", eq);
+                eq.DrawToBitmap(new Bitmap(560, 300), new Rectangle(0, 0, 560, 300));
+                Assert.Equal(6f, eq.CurveAt(1000), 1);
+                RectangleF point = eq.EqItems[1].Rect;
+                Assert.InRange(point.Y + point.Height / 2, eq.YOf(6) - 2, eq.YOf(6) + 2);
+
+                eq.Drag(new PointF(point.X + point.Width / 2, point.Y + point.Height / 2), (int)(point.X + point.Width / 2), (int)eq.YOf(-6));
+                Assert.True(DevEQ.SetBand(rel.Mess, "IN2", 1, eq.PeqList["IN2"][1]));
+                byte[] band = Held(Md(29, "PEQ", "IN2", 1), CFunIndex.PL_FUN_AM_SET, b => BitConverter.ToSingle(b, 4) < 0);
+                Assert.InRange(BitConverter.ToUInt32(band, 0), 980u, 1020u);
+                Assert.InRange(BitConverter.ToSingle(band, 4), -6.2f, -5.8f);
+            }
         }
 
         [Fact]

@@ -156,7 +156,7 @@ namespace WpfApp.Form
                 Peq p = myEq.PeqList[chan][idx];
                 txtFreq.Value = p.Fc;
                 txtQ.Value = p.Q;
-                txtGain.Value = p.Gain;
+                txtGain.Value = p.Gain / 100;
                 comEQType.SelectedIndex = p.Type;
                 cmbBandNum.SelectedIndex = idx;
                 btnOnOff.IsSelected = p.Bypass == 0;
@@ -456,8 +456,7 @@ namespace WpfApp.Form
                 myEq.InitiHlp();
                 ResetEQButtonList();
             }
-            for (int i = 0; i < bands.Count; i++)
-                myEq.SetOtherEq(chan, i, bands[i].Type, bands[i].Fc, bands[i].Gain, bands[i].Q, bands[i].Bypass);
+            DevEQ.ShowBands(dm, chan, myEq);
             ProHlpf hpf = DevEQ.Pass(dm, "HPF", chan);
             ProHlpf lpf = DevEQ.Pass(dm, "LPF", chan);
             if (hpf != null)
@@ -502,9 +501,9 @@ namespace WpfApp.Form
         private void txtGainLostFocus(object sender, RoutedEventArgs e)
         {
             int idx; Peq p;
-            if (!CurBand(out idx, out p) || p.Gain == (float)txtGain.Value)
+            if (!CurBand(out idx, out p) || p.Gain == (float)txtGain.Value * 100)
                 return;
-            myEq.SetEqGain(idx, (float)txtGain.Value);
+            myEq.SetEqGain(idx, (float)txtGain.Value * 100);
             UpdateEQ(CurChan, ChannelType, p, "Gain", idx);
         }
 
@@ -573,7 +572,7 @@ namespace WpfApp.Form
             {
                 int count = Math.Min(copiedEQ.Length, DevEQ.BandRows(CurMess, chan).Count);
                 for (int i = 0; i < count; i++)
-                    sent |= DevEQ.SetBand(CurMess, chan, i, copiedEQ[i].Fc, copiedEQ[i].Gain, copiedEQ[i].Q, copiedEQ[i].Type, copiedEQ[i].Bypass);
+                    sent |= DevEQ.SetBand(CurMess, chan, i, copiedEQ[i]);
             }
             return sent;
         }
@@ -769,8 +768,7 @@ namespace WpfApp.Form
             Peq[] peqs;
             if (channel == null || !myEq.PeqList.TryGetValue(channel, out peqs) || idx < 0 || idx >= peqs.Length)
                 return;
-            Peq p = peqs[idx];
-            DevEQ.SetBand(CurMess, channel, idx, p.Fc, p.Gain, p.Q, p.Type, p.Bypass);
+            DevEQ.SetBand(CurMess, channel, idx, peqs[idx]);
         }
 
         private void UpdateHPF(Hlpf old, string param)

@@ -39,6 +39,22 @@ namespace DevOperate
             return DevCmd.SendBlock(dm, row.mdindex, peq);
         }
 
+        /// <summary>
+        /// The EQ page's chart (AppControl.MyEqualizer) keeps a band's gain in 0.01 dB (it draws Gain / 100), the model in dB:
+        /// the channel's bands shown on the chart, and a band of the chart set on the device.
+        /// </summary>
+        public static void ShowBands(DevMess dm, string channel, AppControl.MyEqualizer eq)
+        {
+            List<ProPeq> bands = Bands(dm, channel);
+            for (int i = 0; i < bands.Count; i++)
+                eq.SetOtherEq(channel, i, bands[i].Type, bands[i].Fc, bands[i].Gain * 100f, bands[i].Q, bands[i].Bypass);
+        }
+
+        public static bool SetBand(DevMess dm, string channel, int band, AppControl.MyEqualizer.Peq p)
+        {
+            return SetBand(dm, channel, band, p.Fc, p.Gain / 100f, p.Q, p.Type, p.Bypass);
+        }
+
         /// <summary>Bypasses (1) or enables (0) every band of the channel.</summary>
         public static bool SetBypass(DevMess dm, string channel, byte bypass)
         {
