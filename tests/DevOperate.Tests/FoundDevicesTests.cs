@@ -152,6 +152,24 @@ namespace DevOperate.Tests
         }
 
         [Fact]
+        public void AFoundDevicesNewAddressGoesToItAndTheSelectedOneStaysAsItWas()
+        {
+            // A selected and connected; B found (with the same local address, another product) and connected
+            DevRelatedInfo a = Connected(29, "DSP-A");
+            other = Play("DSP-B", 11);
+            DevRelatedInfo b = Find(other);
+            Assert.True(TcpOpr.ConnectTCP(b.IP, b.Port));
+            Assert.Equal(a.Guid, CSysMess.CurGUID);
+            byte[][] before;
+            lock (dev.Blocks) before = dev.Blocks.Values.ToArray();
+
+            // BiultNet.AddNewDevice sends the drawn address to the device it found
+            DevUdp.rxc_device_init(b.PDevice, 254, new BaseMode { LocalAddr = 7, Preset = 1, ProductId = 11 });
+            WaitFor(() => { lock (other.Blocks) return other.Blocks.TryGetValue((0, (ushort)CFunIndex.PL_FUN_DEV_ADDR_SET), out byte[] addr) && addr.SequenceEqual(new byte[] { 7 }); });
+            lock (dev.Blocks) Assert.Equal(before, dev.Blocks.Values.ToArray());
+        }
+
+        [Fact]
         public void LevelsFollowTheDevice()
         {
             DevRelatedInfo rel = Connected(29);

@@ -257,7 +257,7 @@ namespace WpfApp.Operation
                         bm.LocalAddr = (byte)(new Random()).Next(1, 254);
                         bm1 = _win.DevBms.Find(delegate (BaseMode b) { return b.LocalAddr == bm.LocalAddr; });
                     } while (bm1 != null);
-                    DevUdp.rxc_device_init(MainWindow.DevOprInfo.PDevice, 254, bm);
+                    DevUdp.rxc_device_init(related.PDevice, 254, bm);
                     _win.DevBms.Add(bm);
                 }
             }
