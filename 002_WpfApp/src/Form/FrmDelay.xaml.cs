@@ -264,19 +264,10 @@ namespace WpfApp.Form
                 {
                     if (!string.IsNullOrEmpty(ChannelType))
                     {
-
-                        // ChannelIndex is checked against the slider count before indexing. A
-                        // successful send and a successful receive are treated the same way.
-                        if (rel.ChannelIndex < txtsliderList.Count && ((mess.MessType == DevMessType.SendSuccess && mess.Mess is ProDelay) || (mess.MessType == DevMessType.ReceiveSuccess && mess.Mess is ProDelay)))
-                        {
-                            ResetSlider(rel, mess, _curUnit);
-                        }
-
-                        // The same delay message also recalculates the small delay from slider 0.
-                        if (rel.ChannelIndex < txtsliderList.Count && ((mess.MessType == DevMessType.SendSuccess && mess.Mess is ProDelay) || (mess.MessType == DevMessType.ReceiveSuccess && mess.Mess is ProDelay)))
-                        {
-                            ResetSmallDelay();
-                        }
+                        // A change of device: every slider and mute button shows that device's delays.
+                        ResetSlider(rel, null, _curUnit);
+                        ResetSmallDelay();
+                        ResetButton();
                     }
                 }));
             }
