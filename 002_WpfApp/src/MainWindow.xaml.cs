@@ -915,7 +915,7 @@ namespace WpfApp
             // The work-mode read is started only in DSP mode. The designer is recreated on every
             // click.
             DataReadTask dt = new DataReadTask();
-            dt.GetWorkMode(this.SelectedItem.GUID);
+            dt.GetWorkMode(this.SelectedItem?.GUID);
             }
             btnFIRDesigner.IsSelected = true;
 
