@@ -1940,7 +1940,7 @@ namespace WpfApp
 
             // Texts are refreshed only while btnInst0 is selected. English takes texts from the
             // Language service, and any other language reads keys of the form "<EN.Text>:<key>"
-            // from the English JSON file, which holds each of them.
+            // from the English JSON file, which holds each of them in Chinese, the one other language.
             if (frmmore.btnInst0.IsSelected)
             {
                 if(EN.IsSelected)

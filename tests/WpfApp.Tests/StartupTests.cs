@@ -81,6 +81,9 @@ namespace WpfApp.Tests
             Assert.Contains("Minimize", keys);
             Dictionary<string, string> file = Language.ReadFile(Path.Combine(ProgramDir, "Languages_en_US.json"));
             Assert.Empty(keys.Where(k => !file.ContainsKey(k)));
+            // the other branch shows Chinese, the one other language: "<EN.Text>:<key>" holds the Chinese file's text of <key>
+            Dictionary<string, string> zh = Language.ReadFile(Path.Combine(ProgramDir, "Languages_zh_CN.json"));
+            Assert.Empty(keys.Where(k => k.StartsWith(en + ":") && (!zh.TryGetValue(k.Substring(en.Length + 1), out string text) || file[k] != text)));
         }
 
         [Fact]
