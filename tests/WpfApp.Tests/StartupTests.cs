@@ -29,14 +29,6 @@ namespace WpfApp.Tests
 
         private static string Read(string rel) => File.ReadAllText(Source(rel));
 
-        /// <summary>The body of the method whose declaration is signature, braces included.</summary>
-        private static string Body(string code, string signature)
-        {
-            int start = code.IndexOf('{', code.IndexOf(signature)), depth = 0, i = start;
-            do depth += code[i] == '{' ? 1 : code[i] == '}' ? -1 : 0; while (depth > 0 && ++i < code.Length);
-            return code.Substring(start, i - start + 1);
-        }
-
         [Fact]
         public void Start_LoadsProductDataBesideProgram_AndLanguageChangeReachesPages()
         {
@@ -67,7 +59,7 @@ namespace WpfApp.Tests
         }
 
         [Fact]
-        public void LanguageFile_HoldsEveryKeyMainWindowReadsFromIt()
+        public void LanguageFiles_HoldEveryKeyTheCodeReads()
         {
             string code = Read("002_WpfApp/src/MainWindow.xaml.cs");
             string en = Regex.Match(Read("002_WpfApp/src/MainWindow.xaml"), "x:Name=\"EN\"[^>]*?Text=\"([^\"]*)\"").Groups[1].Value;
@@ -75,14 +67,40 @@ namespace WpfApp.Tests
             // dicLang[...] (InitLanguage, SetLanguage for a language other than English): literals and EN.Text joined by +
             var keys = Regex.Matches(code, @"dicLang\[([^\]]+)\]").Cast<Match>()
                 .Select(m => string.Concat(m.Groups[1].Value.Split('+').Select(p => p.Trim()).Select(p => p.EndsWith("EN.Text") ? en : p.Trim('"')))).ToList();
-            // GetText(...) in SetLanguage (English): the key itself would show
-            keys.AddRange(Regex.Matches(Body(code, "public void SetLanguage()"), "GetText\\(\"([^\"]+)\"\\)").Cast<Match>().Select(m => m.Groups[1].Value));
-            Assert.Contains(en + ":Minimize", keys);
-            Assert.Contains("Minimize", keys);
+            foreach (string path in Directory.GetFiles(Source("002_WpfApp/src"), "*.cs", SearchOption.AllDirectories))
+            {
+                string src = File.ReadAllText(path);
+                string xaml = path.Substring(0, path.Length - 3), view = File.Exists(xaml) ? File.ReadAllText(xaml) : "";
+                // the lookups of a text by the keys they are given (a literal, either of a choice, not a part joined by +);
+                // two literals are "section:key" (AppCommon.GetText(type, key), MultiLanguage.Find)
+                foreach (Match m in Regex.Matches(src, @"\b(?:GetText|GetMessage|GetItemString|Lang\.FindResource|LanguageManager\.GetValue|SR\.GetString|_langMan\.GetString|MultiLanguage\.Find)\(([^()]*)\)"))
+                {
+                    var literals = Regex.Matches(m.Groups[1].Value, @"(?<!\+\s*)""([^""]*)""(?!\s*\+)").Cast<Match>().Select(l => l.Groups[1].Value).ToList();
+                    keys.AddRange(Regex.IsMatch(m.Groups[1].Value, "^\\s*\"[^\"]*\"\\s*,\\s*\"") ? new[] { literals[0] + ":" + literals[1] } : literals);
+                }
+                // languageHelper's map is the section of the window's Name (its view's root x:Name): its texts, and the
+                // options addOptions adds, "<combo name>_<i>" for each row of a ScanBase.json table (FrmCenterControl, FrmGPIO)
+                string section = Regex.Match(view, "x:Name=\"(\\w+)\"").Groups[1].Value + ":";
+                keys.AddRange(Regex.Matches(src, @"languageHelper\.GetString\(languageMap, ""([^""]+)""\)").Cast<Match>().Select(m => section + m.Groups[1].Value));
+                foreach (Match m in Regex.Matches(src, @"i < scanBase\.(\w+)\.Count; i\+\+\)\s*\{\s*addOptions\((\w+), i,"))
+                    keys.AddRange(Enumerable.Range(0, ((IList)typeof(scanBase).GetField(m.Groups[1].Value).GetValue(null)).Count).Select(i => section + m.Groups[2].Value + "_" + i));
+                // FrmInputSetting's sensitivity options, FrmDeviceInfo's labels ("Page:name"), FrmAMPStatus's texts
+                keys.AddRange(Regex.Matches(src, @"CreateComboBoxItem\(\w+, ""[^""]*"", ""([^""]+)""\)").Cast<Match>().Select(m => m.Groups[1].Value));
+                Match labels = Regex.Match(src, @"GetTexts\(nameof\((\w+)\)\);\s*foreach \(\w+ \w+ in new\[\] \{ ([^}]+) \}");
+                keys.AddRange(labels.Groups[2].Value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(n => labels.Groups[1].Value + ":" + n.Trim()));
+                keys.AddRange(Regex.Matches(src, @"Texts = ""([^""]+)""\.Split").Cast<Match>().SelectMany(m => m.Groups[1].Value.Split(' ')));
+            }
+            // Lang.FindResource(name) of the band table's column headers (FrmFIRDesigner.btnColumns_Click)
+            string grid = Regex.Match(Read("002_WpfApp/src/Form/FrmFIRDesigner.xaml"), "x:Name=\"EQDataGrid\".*?</DataGrid>", RegexOptions.Singleline).Value;
+            keys.AddRange(Regex.Matches(grid, "Header=\"([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value));
+            foreach (string key in new[] { en + ":Minimize", "Minimize", "MsgOnLine", "Progress:Progress", "MsgBox:SecondOperateYES", "frm:CTRL_List", "frm:comControlType_3", "SensLevel1", "FrmDeviceInfo:txtIP", "Comm18", "Freq" })
+                Assert.Contains(key, keys);
             Dictionary<string, string> file = Language.ReadFile(Path.Combine(ProgramDir, "Languages_en_US.json"));
-            Assert.Empty(keys.Where(k => !file.ContainsKey(k)));
-            // the other branch shows Chinese, the one other language: "<EN.Text>:<key>" holds the Chinese file's text of <key>
             Dictionary<string, string> zh = Language.ReadFile(Path.Combine(ProgramDir, "Languages_zh_CN.json"));
+            // both files hold every key the code reads, and the Chinese one every key of the English one
+            Assert.Empty(keys.Distinct().Where(k => !file.ContainsKey(k)));
+            Assert.Empty(keys.Concat(file.Keys).Distinct().Where(k => !zh.ContainsKey(k)));
+            // the other branch shows Chinese, the one other language: "<EN.Text>:<key>" holds the Chinese file's text of <key>
             Assert.Empty(keys.Where(k => k.StartsWith(en + ":") && (!zh.TryGetValue(k.Substring(en.Length + 1), out string text) || file[k] != text)));
         }
 
