@@ -4323,6 +4323,7 @@ namespace WpfApp
         private void btnLanguageSetting_Click(object sender, RoutedEventArgs e)
         {
             new FrmLanguageSetting { Owner = this }.ShowDialog();
+            EN.IsSelected = AppHelper.Language.Instance().Code == "en_US";
             SetLanguage();
         }
 

@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using AppHelper;
+using DevOperate;
 using WpfApp.Control;
 using Xunit;
 
@@ -33,22 +35,43 @@ namespace WpfApp.Tests
         }
 
         [Fact]
-        public void LanguageDialogsChoiceLoadsThatLanguage()
+        public void LanguageDialogsChoiceLoadsThatLanguage_AndReachesThePages()
         {
             var items = View("src/Form/SubForm/FrmLanguageSetting.xaml").Descendants().Where(e => e.Name.LocalName == "ComboBoxItem").Select(e => (string)e.Attribute("Content")).ToList();
-            // FrmLanguageSetting.btnOK_Click casts the chosen item's index to the front language.
+            // FrmLanguageSetting.btnOK_Click casts the chosen item's index to the front language, loads it and sets SysLang
+            Action<string> choose = item =>
+            {
+                var type = (MultiLanguage.FrontLanguageType)items.IndexOf(item);
+                if (MultiLanguage.GetFrontLanguageType() != type)
+                {
+                    MultiLanguage.SetFrontLanguage(type);
+                    CSysMess.SysLang = MultiLanguage.GetFrontLanguageType().ToString();
+                }
+            };
+            // an open page redoes its texts when told (CurLanguageChanged), in the language SysLang names
+            var seen = new List<string>();
+            Action onChange = () => seen.Add(CSysMess.SysLang + " " + Language.Instance().GetText("Save"));
+            SystemSet before = CSysMess.SystemSet;
+            CSysMess.SystemSet = new SystemSet();   // as App.OnStartup
+            CSysMess.CurLanguageChanged += onChange;
             try
             {
-                MultiLanguage.SetFrontLanguage((MultiLanguage.FrontLanguageType)items.IndexOf("中文"));
+                choose("中文");
                 Assert.Equal(MultiLanguage.FrontLanguageType.zh_CN, MultiLanguage.GetFrontLanguageType());
-                Assert.Equal("保存", Language.Instance().GetText("Save"));
+                // the code the language menu sets for the same language (its item's Name, from the language file)
+                var file = Language.ReadFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Languages_en_US.json"));
+                Assert.Equal(file["Language:中文（简体）_Name"], CSysMess.SysLang);
+                choose("English");
+                Assert.Equal(file["Language:English_Name"], CSysMess.SysLang);
+                Assert.Equal(new[] { "zh_CN 保存", "en_US Save" }, seen);
             }
             finally
             {
+                CSysMess.CurLanguageChanged -= onChange;
                 MultiLanguage.SetFrontLanguage((MultiLanguage.FrontLanguageType)items.IndexOf("English"));
+                CSysMess.SystemSet = before;
             }
             Assert.Equal("en_US", Language.Instance().Code);
-            Assert.Equal("Save", Language.Instance().GetText("Save"));
         }
     }
 }
