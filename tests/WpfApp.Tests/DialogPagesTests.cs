@@ -38,21 +38,14 @@ namespace WpfApp.Tests
         public void LanguageDialogsChoiceLoadsThatLanguage_AndReachesThePages()
         {
             var items = View("src/Form/SubForm/FrmLanguageSetting.xaml").Descendants().Where(e => e.Name.LocalName == "ComboBoxItem").Select(e => (string)e.Attribute("Content")).ToList();
-            // FrmLanguageSetting.btnOK_Click casts the chosen item's index to the front language, loads it and sets SysLang
-            Action<string> choose = item =>
-            {
-                var type = (MultiLanguage.FrontLanguageType)items.IndexOf(item);
-                if (MultiLanguage.GetFrontLanguageType() != type)
-                {
-                    MultiLanguage.SetFrontLanguage(type);
-                    CSysMess.SysLang = MultiLanguage.GetFrontLanguageType().ToString();
-                }
-            };
+            // FrmLanguageSetting.btnOK_Click casts the chosen item's index to the front language and sets it
+            Action<string> choose = item => MultiLanguage.SetFrontLanguage((MultiLanguage.FrontLanguageType)items.IndexOf(item));
             // an open page redoes its texts when told (CurLanguageChanged), in the language SysLang names
             var seen = new List<string>();
             Action onChange = () => seen.Add(CSysMess.SysLang + " " + Language.Instance().GetText("Save"));
             SystemSet before = CSysMess.SystemSet;
             CSysMess.SystemSet = new SystemSet();   // as App.OnStartup
+            choose("English");
             CSysMess.CurLanguageChanged += onChange;
             try
             {

@@ -1,4 +1,3 @@
-using AppHelper;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -28,8 +27,6 @@ namespace WpfApp.Form.SubForm
                 // The combo index is cast straight to the enum, so item order in the XAML must
                 // match the enum order.
                 MultiLanguage.SetFrontLanguage((MultiLanguage.FrontLanguageType)comLanguage.SelectedIndex);
-                // The open pages and strips are told, as by the language menu.
-                CSysMess.SysLang = MultiLanguage.GetFrontLanguageType().ToString();
             }
 
             this.Dispatcher.Invoke(new Action(() =>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using AppHelper;
 using System;
 using System.Windows;
 using System.Windows.Controls;
