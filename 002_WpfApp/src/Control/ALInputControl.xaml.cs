@@ -393,9 +393,7 @@ namespace WpfApp.Control
         private void ChangeAudioNoise(uint noiseVal)
         {
             // 1 white, 2 pink, 3 sine (Para.GetSignalType's order); 0 turns every generator off.
-            string[] gens = { "WHITE", "PINK", "SINE" };
-            for (int i = 0; i < gens.Length; i++)
-                DevCmd.SetValue(CurMess, gens[i], "ALL", "Enable", noiseVal == i + 1 ? 1 : 0);
+            Para.SetSignalType((int)noiseVal);
             ResetButton();
         }
         #endregion

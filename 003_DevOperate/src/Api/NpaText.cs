@@ -8,15 +8,13 @@ namespace DevOperate
     /// <summary>
     /// The amplifier (NPA) pages' text commands, each mapped to a frame of the one core (DevCmd):
     /// "KEYROOT_COM_STANBY_SET(0x02)" work / standby, "KEYROOT_COM_INIT_SET(0x01)" the wiring check, "KEYROOT_SET_364(0x01)" power LED, "KEYROOT_SET_361(*)" marks the
-    /// device, "set ChaDgvIn03 2.5" input gain, "set ChaDin03 1" input source, "set PINK Enable 1" a field of a test signal
-    /// generator (SINE, PINK, WHITE); the state "KEYROOT_COM_IsShutDowm".
+    /// device, "set ChaDgvIn03 2.5" input gain, "set ChaDin03 1" input source; the state "KEYROOT_COM_IsShutDowm".
     /// </summary>
     public static class NpaText
     {
         private static readonly Regex Code = new Regex(@"^(?<key>.+)_(?<cmd>COM_STANBY_SET|COM_INIT_SET|SET_364|SET_361)\((?<val>0x[0-9A-Fa-f]+|\d+|\*)\)$");
         private static readonly Regex Set = new Regex(@"^set ChaDgvIn(?<ch>\d+) (?<val>-?[\d.]+)\s*$");
         private static readonly Regex SetDin = new Regex(@"^set ChaDin(?<ch>\d+) (?<val>\d+)\s*$");
-        private static readonly Regex SetGen = new Regex(@"^set (?<mod>SINE|PINK|WHITE) (?<field>\w+) (?<val>-?[\d.]+)\s*$");
 
         /// <summary>The set and get function codes of each state name (a mark has no get).</summary>
         private static CFunIndex[] Funs(string cmd)
@@ -51,9 +49,6 @@ namespace DevOperate
                 float gain = float.Parse(m.Groups["val"].Value, CultureInfo.InvariantCulture);
                 return DevCmd.SetValue(CSysMess.GetMessForGUID(key), "GAIN", "IN" + int.Parse(m.Groups["ch"].Value), "Gain", gain);
             }
-            m = SetGen.Match(text);
-            if (m.Success)
-                return DevCmd.SetValue(CSysMess.GetMessForGUID(key), m.Groups["mod"].Value, "ALL", m.Groups["field"].Value, double.Parse(m.Groups["val"].Value, CultureInfo.InvariantCulture));
             m = SetDin.Match(text);
             return m.Success && SendIn(key, int.Parse(m.Groups["ch"].Value), CFunIndex.PL_FUN_EXTRA_CH1_6_SET, CFunIndex.PL_FUN_EXTRA_CH1_6_GET, new[] { byte.Parse(m.Groups["val"].Value) });
         }

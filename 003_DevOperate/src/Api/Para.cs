@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 
@@ -63,21 +62,11 @@ namespace DevOperate
             return 0;
         }
 
-        /// <summary>
-        /// Queues on the page's stack "Dan" the text commands that switch the generators to type (0 none, 1 white, 2 pink,
-        /// 3 sine: each block's Enable), in place of those still queued; DataOperate.WriteQueued sends them. "Dig" is the
-        /// stack sent after it.
-        /// </summary>
-        public static void QueueSignal(Dictionary<string, Stack> dicStack, int type)
+        /// <summary>Switches the generators to type (0 none, 1 white, 2 pink, 3 sine): each block's Enable.</summary>
+        public static void SetSignalType(int type)
         {
-            lock (dicStack)
-            {
-                foreach (string key in new[] { "Dan", "Dig" })
-                    if (!dicStack.ContainsKey(key)) dicStack[key] = new Stack();
-                dicStack["Dan"].Clear();
-                for (int i = 0; i < Generators.Length; i++)
-                    dicStack["Dan"].Push("set " + Generators[i] + " Enable " + (i + 1 == type ? 1 : 0));
-            }
+            for (int i = 0; i < Generators.Length; i++)
+                DevCmd.SetValue(CSysMess.CurMess, Generators[i], "ALL", "Enable", i + 1 == type ? 1 : 0);
         }
 
         public static int GetInputSourceMode() { return (int)Value("INSRC", "Source"); }

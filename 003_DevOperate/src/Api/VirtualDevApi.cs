@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 
 namespace DevOperate
@@ -77,26 +76,6 @@ namespace DevOperate
         public static bool WriteCmd(string com, string cmd)
         {
             return com != null && NpaText.Send(com, cmd);
-        }
-
-        /// <summary>
-        /// Sends a page's queued text commands (Para.QueueSignal) to device com: the stack "Dan", last queued first, then
-        /// "Dig". Nothing is sent while "Dan" is empty, so queued "Dig" commands wait until a "Dan" command is queued too.
-        /// </summary>
-        public static void WriteQueued(string com, Dictionary<string, Stack> dicStack)
-        {
-            lock (dicStack)
-            {
-                if (dicStack.Count == 0 || dicStack["Dan"].Count == 0) return;
-                while (dicStack["Dan"].Count > 0)
-                {
-                    WriteCmd(com, (string)dicStack["Dan"].Pop());
-                }
-                while (dicStack["Dig"].Count > 0)
-                {
-                    WriteCmd(com, (string)dicStack["Dig"].Pop());
-                }
-            }
         }
     }
 }

@@ -37,8 +37,8 @@ namespace WpfApp.Form.SubForm
         string[] dantechan;
         string[] digitalchan;
         /// <summary>
-        /// Holds the "Dan" and "Dig" command stacks that the generator buttons fill (Para.QueueSignal) and
-        /// UpdateTimer_Elapsed drains; commands pop in last-in, first-out order.
+        /// Holds the "Dan" and "Dig" command stacks drained by UpdateTimer_Elapsed; commands pop in
+        /// last-in, first-out order.
         /// </summary>
         Dictionary<string, Stack> dicStack = new Dictionary<string, Stack>();
 
@@ -247,7 +247,7 @@ namespace WpfApp.Form.SubForm
                 btnPink.IsHighlight = false;
                 btnSine.IsHighlight = true;
             }
-            Para.QueueSignal(dicStack, btnSine.IsHighlight ? 3 : 0);
+            Para.SetSignalType(btnSine.IsHighlight ? 3 : 0);
         }
 
         private void btnPink_Click(object sender, RoutedEventArgs e)
@@ -259,7 +259,7 @@ namespace WpfApp.Form.SubForm
                 btnPink.IsHighlight = true;
                 btnSine.IsHighlight = false;
             }
-            Para.QueueSignal(dicStack, btnPink.IsHighlight ? 2 : 0);
+            Para.SetSignalType(btnPink.IsHighlight ? 2 : 0);
         }
 
         private void btnWhite_Click(object sender, RoutedEventArgs e)
@@ -271,13 +271,25 @@ namespace WpfApp.Form.SubForm
                 btnPink.IsHighlight = false;
                 btnSine.IsHighlight = false;
             }
-            Para.QueueSignal(dicStack, btnWhite.IsHighlight ? 1 : 0);
+            Para.SetSignalType(btnWhite.IsHighlight ? 1 : 0);
         }
 
-        /// <summary>Sends what the buttons queued (DataOperate.WriteQueued).</summary>
+        /// <summary>
+        /// Both stacks must exist once any entry is present: the "Dig" lookup throws
+        /// KeyNotFoundException if only "Dan" was added. The early return checks only "Dan", so
+        /// queued "Dig" commands wait until a "Dan" command is also queued.
+        /// </summary>
         private void UpdateTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            DataOperate.WriteQueued(App.macInfo.comSndSignalTest, dicStack);
+            if (dicStack.Count == 0 || dicStack["Dan"].Count == 0) return;
+            while (dicStack["Dan"].Count > 0)
+            {
+                DataOperate.WriteCmd(App.macInfo.comSndSignalTest, (string)dicStack["Dan"].Pop());
+            }
+            while (dicStack["Dig"].Count > 0)
+            {
+                DataOperate.WriteCmd(App.macInfo.comSndSignalTest, (string)dicStack["Dig"].Pop());
+            }
         }
 
         private void sliderWhite_SliderValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
