@@ -117,5 +117,21 @@ namespace DevOperate.Tests
             Assert.Equal(new[] { "OUT1", "Main" }, new[] { rel.Mess.CHANNEL_NAME["G1"], rel.Mess.CHANNEL_NAME["G2"] });
             Assert.Equal("IN2", ProjectFile.ChannelName(rel.Mess, "IN2"));
         }
+
+        [Fact]
+        public void ChannelNamesDialogStartsFromTheDevicesNames()
+        {
+            // The device holds "Vocal" on IN1, the project no names: FrmChannelNames' boxes start from ChannelName, and
+            // OK without a change sends them back (SendNames) in row order, leaving "Vocal".
+            DevRelatedInfo rel = Register(11);
+            lock (dev.Blocks) dev.Blocks[(Md(11, "NAME", "IN1"), (ushort)CFunIndex.PL_FUN_AM_SET)] = DevCmd.NameBytes("Vocal");
+            DevCmd.ReadAll(rel.Mess);
+            WaitFor(() => ProjectFile.ChannelName(rel.Mess, "IN1") == "Vocal");
+            foreach (string chan in ProjectFile.Channels(rel.Mess, "IN"))
+                ProjectFile.Current.InCHNames[chan] = ProjectFile.ChannelName(rel.Mess, chan);
+            Assert.Equal(2, ProjectFile.SendNames(rel.Mess));
+            Held(Md(11, "NAME", "IN2"), CFunIndex.PL_FUN_AM_SET, b => b[0] != 0);
+            Assert.Equal("Vocal", Encoding.GetEncoding("GB2312").GetString(Held(Md(11, "NAME", "IN1"))).TrimEnd('\0'));
+        }
     }
 }

@@ -58,7 +58,7 @@ namespace WpfApp.Form.SubForm {
             foreach (string chan in chans) {
                 grid.RowDefinitions.Add(new RowDefinition() { Height = GridLength.Auto });
                 TextBlock label = new TextBlock() { Text = chan, Margin = new Thickness(2), VerticalAlignment = VerticalAlignment.Center };
-                TextBox box = new TextBox() { Text = names.TryGetValue(chan, out string name) ? name : chan, Tag = chan, Margin = new Thickness(2) };
+                TextBox box = new TextBox() { Text = ProjectFile.ChannelName(CSysMess.CurMess, chan), Tag = chan, Margin = new Thickness(2) };
                 Grid.SetRow(label, grid.RowDefinitions.Count - 1);
                 Grid.SetRow(box, grid.RowDefinitions.Count - 1);
                 Grid.SetColumn(box, 1);
