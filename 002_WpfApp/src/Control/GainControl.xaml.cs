@@ -660,11 +660,11 @@ namespace WpfApp.Control
             if ((e.NewValue < Math.Truncate(e.NewValue)) || tbxGain.IsFocused)
                 return;
             tbxGain.Text = ((int)e.NewValue).ToString() + " dB";
-            // The USB strip's fader sets the PC volume: the inverse of UsbDevice_VolumeChanged (100 gives 0, 0 gives 200).
+            // The USB strip's fader sets the PC volume: the inverse of UsbDevice_VolumeChanged (100 gives 200, 0 gives 0).
             if (usbDevice != null)
             {
                 if (!IsEditing)
-                    usbDevice.Volume = (float)(200 - 2 * e.NewValue);
+                    usbDevice.Volume = (float)(2 * e.NewValue);
                 return;
             }
             // Below this point the change is sent and logged. Compact view, missing device data,
@@ -1073,10 +1073,10 @@ namespace WpfApp.Control
             this.Dispatcher.Invoke(new Action(delegate ()
             {
                 this.sliderGain.SetForbidAutoSyncFlag();
-                // Converts the USB volume (0–200) to the slider scale: 0 gives 100, 200 gives 0,
-                // and 60 gives 70. SetForbidAutoSyncFlag is called first so this assignment is
+                // Converts the USB volume (0–200) to the slider scale: 0 gives 0, 200 gives 100,
+                // and 60 gives 30. SetForbidAutoSyncFlag is called first so this assignment is
                 // marked as not user-driven.
-                this.sliderGain.Value = (200 - usbDevice.Volume) / 2;
+                this.sliderGain.Value = usbDevice.Volume / 2;
                 this.UpdateVirGain();
             }));
         }
