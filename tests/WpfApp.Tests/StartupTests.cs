@@ -90,10 +90,13 @@ namespace WpfApp.Tests
                 keys.AddRange(labels.Groups[2].Value.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(n => labels.Groups[1].Value + ":" + n.Trim()));
                 keys.AddRange(Regex.Matches(src, @"Texts = ""([^""]+)""\.Split").Cast<Match>().SelectMany(m => m.Groups[1].Value.Split(' ')));
             }
+            // a page's Title, which FrmBase.SetLanguage looks up as a key
+            foreach (string path in Directory.GetFiles(Source("002_WpfApp/src"), "*.xaml", SearchOption.AllDirectories))
+                keys.AddRange(Regex.Matches(File.ReadAllText(path), @"^\s*<\w+:FrmBase\b[^>]*?\sTitle=""([^""]+)""").Cast<Match>().Select(m => m.Groups[1].Value));
             // Lang.FindResource(name) of the band table's column headers (FrmFIRDesigner.btnColumns_Click)
             string grid = Regex.Match(Read("002_WpfApp/src/Form/FrmFIRDesigner.xaml"), "x:Name=\"EQDataGrid\".*?</DataGrid>", RegexOptions.Singleline).Value;
             keys.AddRange(Regex.Matches(grid, "Header=\"([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value));
-            foreach (string key in new[] { en + ":Minimize", "Minimize", "MsgOnLine", "Progress:Progress", "MsgBox:SecondOperateYES", "frm:CTRL_List", "frm:comControlType_3", "SensLevel1", "FrmDeviceInfo:txtIP", "Comm18", "Freq" })
+            foreach (string key in new[] { en + ":Minimize", "Minimize", "MsgOnLine", "Progress:Progress", "MsgBox:SecondOperateYES", "frm:CTRL_List", "frm:comControlType_3", "SensLevel1", "FrmDeviceInfo:txtIP", "Comm18", "Freq", "AFC_EC_NC" })
                 Assert.Contains(key, keys);
             Dictionary<string, string> file = Language.ReadFile(Path.Combine(ProgramDir, "Languages_en_US.json"));
             Dictionary<string, string> zh = Language.ReadFile(Path.Combine(ProgramDir, "Languages_zh_CN.json"));
