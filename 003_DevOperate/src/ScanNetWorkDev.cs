@@ -141,6 +141,8 @@ namespace DevOperate {
                                 dev_add.SN = ss[2];
                                 // Field 1 is the product; the answer's sender is the device.
                                 uint.TryParse(ss[1], out dev_add.ProductId);
+                                // Field 3 is the device's address.
+                                byte.TryParse(ss[3], out dev_add.LocalAddr);
                                 dev_add.IP = ip;
                                 // Raised for every such frame; unlike case 0x0F there is no
                                 // duplicate check, so a repeated announcement raises the event

@@ -88,6 +88,8 @@ namespace DevOperate
         public string BaudrateName;
         /// <summary>The product the device reported (its answer to 55 AA 01).</summary>
         public uint ProductId;
+        /// <summary>The address the device reported (its answer to 55 AA 01).</summary>
+        public byte LocalAddr;
         // The row of the known-devices table (BiultNet).
         public int ID { get; set; }
         public string DbMac { get; set; }

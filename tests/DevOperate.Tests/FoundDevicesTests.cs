@@ -15,6 +15,8 @@ namespace DevOperate.Tests
     public class FoundDevicesTests : StandInTest
     {
         private Device other;
+        /// <summary>The base mode of the last answer Find registered.</summary>
+        private static BaseMode foundMode;
 
         public override void Dispose()
         {
@@ -28,7 +30,10 @@ namespace DevOperate.Tests
             var got = new BlockingCollection<DevRelatedInfo>();
             BroadCaster.Inst.RemoteRcPort = d.UdpPort;
             BroadCaster.Inst.Broadcast(null, (err, key, bm, inf) =>
-                got.Add(err != 0 ? null : DevRelatedInfo.NotFoundSQ.Registration(new BigMac(key, BigMac.EthrType.UDP_CLI), DataReceive.Inst, null, inf, null, null)), false);
+            {
+                foundMode = bm;
+                got.Add(err != 0 ? null : DevRelatedInfo.NotFoundSQ.Registration(new BigMac(key, BigMac.EthrType.UDP_CLI), DataReceive.Inst, null, inf, null, null));
+            }, false);
             Assert.True(got.TryTake(out DevRelatedInfo found, 5000));
             Assert.NotNull(found);   // not dropped
             return found;
@@ -158,6 +163,7 @@ namespace DevOperate.Tests
             DevRelatedInfo a = Connected(29, "DSP-A");
             other = Play("DSP-B", 11);
             DevRelatedInfo b = Find(other);
+            Assert.Equal(1, foundMode.LocalAddr);
             Assert.True(TcpOpr.ConnectTCP(b.IP, b.Port));
             Assert.Equal(a.Guid, CSysMess.CurGUID);
             byte[][] before;
@@ -167,6 +173,9 @@ namespace DevOperate.Tests
             DevUdp.rxc_device_init(b.PDevice, 254, new BaseMode { LocalAddr = 7, Preset = 1, ProductId = 11 });
             WaitFor(() => { lock (other.Blocks) return other.Blocks.TryGetValue((0, (ushort)CFunIndex.PL_FUN_DEV_ADDR_SET), out byte[] addr) && addr.SequenceEqual(new byte[] { 7 }); });
             lock (dev.Blocks) Assert.Equal(before, dev.Blocks.Values.ToArray());
+            // the next Refresh finds it under its new address, so it is not drawn again
+            Assert.Same(b, Find(other));
+            Assert.Equal(7, foundMode.LocalAddr);
         }
 
         [Fact]

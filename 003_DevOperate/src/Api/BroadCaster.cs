@@ -89,8 +89,8 @@ namespace DevOperate.UdpBroadcastLib
                     ScanNetWorkDev.FoundNetDeviceEvents -= info;
                     uint proid = about.ProductId;
                     DevList row = CSysMess.DevListDt.Find(d => d.proId == proid);
-                    // A device found by unicast answers at address 1, preset 1.
-                    BaseMode bm = new BaseMode { LocalAddr = 1, Preset = 1, ProductId = proid };
+                    // A device found by unicast: the address it reported, preset 1.
+                    BaseMode bm = new BaseMode { LocalAddr = about.LocalAddr, Preset = 1, ProductId = proid };
                     callback(row == null ? 1u : 0u, dev.IP + ":" + dev.Port, bm, new ProDevInf { DevName = row?.devname ?? dev.device_name, ProductId = proid });
                     first.Add(dev);
                 };
