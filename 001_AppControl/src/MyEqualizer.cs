@@ -2185,22 +2185,18 @@ namespace AppControl
             else if (this.CtextMenu.item2_gain == sender)
             {
                 item.GainUp(this._maxTickGain);
-                this.BitmapCall(this.CurrEqItem);
             }
             else if (this.CtextMenu.item3_gain == sender)
             {
                 item.GainDowm(this._minTickGain);
-                this.BitmapCall(this.CurrEqItem);
             }
             else if (this.CtextMenu.item7_q == sender)
             {
                 item.QUp();
-                this.BitmapCall(this.CurrEqItem);
             }
             else if (this.CtextMenu.item8_q == sender)
             {
                 item.QDw();
-                this.BitmapCall(this.CurrEqItem);
             }
             else if (this.CtextMenu.item9 == sender)
             {
@@ -2213,6 +2209,7 @@ namespace AppControl
             // After every command the filter is refreshed and the control redrawn, even for the
             // type entries.
             item.RefreshFilter(this, this._yOutList);
+            this.BitmapCall(item);
             Invalidate();
         }
         #endregion

@@ -56,6 +56,14 @@ namespace DevOperate.Tests
                 OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
             }
 
+            /// <summary>A right click on a point, then the entry of its menu (MyContextMenuStrip) that pick chooses.</summary>
+            public void Menu(PointF at, Func<MyContextMenuStrip, ToolStripItem> pick)
+            {
+                OnMouseDown(new MouseEventArgs(MouseButtons.Right, 1, (int)at.X, (int)at.Y, 0));
+                OnMouseUp(new MouseEventArgs(MouseButtons.Right, 1, (int)at.X, (int)at.Y, 0));
+                pick((MyContextMenuStrip)ContextMenuStrip).PerformClick();
+            }
+
             /// <summary>The curve's magnitude (dB) at fc: one point a table pixel, 20 Hz..20 kHz log.</summary>
             public float CurveAt(float fc)
             {
@@ -69,7 +77,8 @@ namespace DevOperate.Tests
 
         /// <summary>
         /// The EQ page's chart (MyEqualizer with FrmEQ.xaml's gain axis) shows a channel's bands from the model as ResetEQ does
-        /// (DevEQ.ShowBands), and a band dragged on it goes to the device as UpdateEQ sends it (DevEQ.SetBand): both in dB.
+        /// (DevEQ.ShowBands), and a band dragged on it goes to the device as UpdateEQ sends it (DevEQ.SetBand): both in dB;
+        /// so does a band changed from the chart's menu.
         /// </summary>
         [Fact]
         public void TheEqPagesChartShowsAndSendsBandsInDb()
@@ -101,6 +110,17 @@ namespace DevOperate.Tests
                 byte[] band = Held(Md(29, "PEQ", "IN2", 1), CFunIndex.PL_FUN_AM_SET, b => BitConverter.ToSingle(b, 4) < 0);
                 Assert.InRange(BitConverter.ToUInt32(band, 0), 980u, 1020u);
                 Assert.InRange(BitConverter.ToSingle(band, 4), -6.2f, -5.8f);
+
+                // the band's menu: each entry goes to the device as FrmEQ.Eq_EqItemChanged sends it (UpdateEQ of the current band)
+                eq.EqItemChanged += item => DevEQ.SetBand(rel.Mess, "IN2", eq.CurrEqIndex, eq.PeqList["IN2"][eq.CurrEqIndex]);
+                point = eq.EqItems[1].Rect;
+                var at = new PointF(point.X + point.Width / 2, point.Y + point.Height / 2);
+                eq.Menu(at, m => m.item4);                                     // High Pass
+                Held(Md(29, "PEQ", "IN2", 1), CFunIndex.PL_FUN_AM_SET, b => b[12] == 11);
+                eq.Menu(at, m => m.item2_gain);                                // +0.5 dB
+                Held(Md(29, "PEQ", "IN2", 1), CFunIndex.PL_FUN_AM_SET, b => Math.Abs(BitConverter.ToSingle(b, 4) - (BitConverter.ToSingle(band, 4) + 0.5f)) < 0.01f);
+                eq.Menu(at, m => m.item9);                                     // bypass
+                Held(Md(29, "PEQ", "IN2", 1), CFunIndex.PL_FUN_AM_SET, b => b[13] == 1);
             }
         }
 

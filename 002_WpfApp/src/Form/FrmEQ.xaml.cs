@@ -386,6 +386,8 @@ namespace WpfApp.Form
         }
         private void Eq_EqItemChanged(AppControl.EqItem item)
         {
+            // a band changed from the chart's menu goes to the device as a drag does
+            UpdateEQ(CurChan, ChannelType, default(Peq), "", myEq.CurrEqIndex);
             ResetButtonText();
         }
         private void ResetButton()
