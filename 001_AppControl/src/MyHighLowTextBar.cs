@@ -634,7 +634,7 @@ namespace AppControl
                         this.upDowTxt.Visible =
                         this.cob_Slope.Visible = flag1;
 
-                    this.pnl_Control.Visible = !flag1;
+                    this.pnl_Control.Visible = true;
 
                     this.Refresh();
                 }
@@ -1063,9 +1063,9 @@ namespace AppControl
         {
             // Below a maximum of 100 the slider position is scaled and inverted. With MaxValue 50,
             // 255 / 50 is 5 in integer division, so position 10 gives 255 - 50 = 205. The product
-            // is cut to a byte first, so it wraps once it passes 255. MaxValue must not truncate
-            // to 0 here, or the division throws.
-            int num1 = 255 - (int)(byte)((int)this.tBar.Value * (255 / (int)this.MaxValue));
+            // is cut to a byte first, so it wraps once it passes 255. A MaxValue that truncates
+            // to 0 is divided as 1.
+            int num1 = 255 - (int)(byte)((int)this.tBar.Value * (255 / Math.Max(1, (int)this.MaxValue)));
             // From 100 upward the slider position is copied to the text box unchanged.
             if (this.MaxValue >= 100.0)
             {
@@ -1166,8 +1166,8 @@ namespace AppControl
         private void cob_Slope_SelectIdChanged(object sender, EventArgs e)
         {
             this._slopeId = (byte)this.cob_Slope.SelectId;
-            // The meaning flips with the text box's current state. When it is enabled, choosing FC
-            // hides the frequency parts. When it is disabled, only FC shows them again.
+            // Choosing FC hides the frequency parts, and choosing any other slope shows them
+            // again.
             if (this.upDowTxt.Enabled)
             {
                 this.upDowTxt.Enabled = 
@@ -1188,9 +1188,9 @@ namespace AppControl
             else
             {
                 this.upDowTxt.Enabled =
-                    this.upDowTxt.Visible = this.cob_Slope.SelectId == 6;                
-                this.upDowTxt.VisibledUpDown = this.cob_Slope.SelectId == 6;
-                this.tBar.Visible = this.cob_Slope.SelectId == 6;
+                    this.upDowTxt.Visible = this.cob_Slope.SelectId != 6;
+                this.upDowTxt.VisibledUpDown = this.cob_Slope.SelectId != 6;
+                this.tBar.Visible = this.cob_Slope.SelectId != 6;
                 if (this.cob_Slope.SelectId != 6)
                 {
                     this.upDowTxt.Unit = "dB";

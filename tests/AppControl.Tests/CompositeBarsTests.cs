@@ -76,6 +76,30 @@ namespace AppControl.Tests
         }
 
         [Fact]
+        public void HighLowBarKeepsItsPartsShownAndTakesTheMouseAtItsDefaultRange()
+        {
+            using (var form = new Form { Size = new Size(400, 300) })
+            {
+                var bar = new MyHighLowTextBar { Bounds = new Rectangle(0, 0, 230, 175), SlopeItems = new[] { "6", "12", "18", "24", "36", "48", "FC" } };
+                form.Controls.Add(bar);
+                form.Show();
+                var panel = (Control)typeof(MyHighLowTextBar).GetField("pnl_Control", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bar);
+                bar.BypassValue = 1;
+                bar.BypassValue = 0;
+                Assert.True(panel.Visible && bar.TkBar.Visible);
+
+                bar.SlopeId = 6;                      // FC hides the frequency parts, another slope shows them again
+                Assert.False(bar.UpDownText.Visible);
+                bar.SlopeId = 1;
+                Assert.True(bar.UpDownText.Visible && bar.TkBar.Visible);
+
+                EqEditorsTests.Mouse(bar.TkBar, "OnMouseMove", new PointF(5, 5));   // MaxValue is still 0
+                Assert.Equal(0f, bar.MaxValue);
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void HorizontalTextBarTakesATypedValueOnEnter()
         {
             using (var bar = new MyHorizontalTextBar { MaxValue = 100, MinValue = 0 })
