@@ -745,7 +745,7 @@ namespace AppControl
                     // TickLargeStep/5 is an integer division, so a step below 5 gives a divisor of
                     // 0 and an infinite offset.
                     float labelOffset = trackWidth / (float)(this.TickLargeStep / 5);
-                    float tickX = this.tBar.Left + stepWidth;
+                    float tickX = this.tBar.Left + stepWidth * (i - Convert.ToInt32(this.tBar.MinValue)) * 5f / this.TickLargeStep;
                     if (this.Mod(i, this.TickLargeStep))
                     {
                         g.DrawLine(pen, tickX, lineTop, tickX, lineBottom);
