@@ -43,7 +43,7 @@ namespace AppControl
             }
         }
 
-        [DefaultValue(1), Description("线条宽度"), Category("附加属性")]
+        [Description("线条宽度"), Category("附加属性")]
         public int LineWith
         {
             get => 
@@ -85,13 +85,13 @@ namespace AppControl
                 switch (this.Orientation)
                 {
                     case Orientation.Horizontal:
-                        // Integer division centres the line. For example, Height 20 with LineWith
-                        // 1 gives y = 9.
-                        graphics.DrawLine(pen, new Point(0, (base.Height - this.LineWith) / 2), new Point(base.Width, (base.Height - this.LineWith) / 2));
+                        // The pen is centred on the line, so it runs through the middle whatever its
+                        // width. For example, Height 20 gives y = 10.
+                        graphics.DrawLine(pen, new Point(0, base.Height / 2), new Point(base.Width, base.Height / 2));
                         break;
 
                     case Orientation.Vertical:
-                        graphics.DrawLine(pen, new Point((base.Width - this.LineWith) / 2, 0), new Point((base.Width - this.LineWith) / 2, base.Height));
+                        graphics.DrawLine(pen, new Point(base.Width / 2, 0), new Point(base.Width / 2, base.Height));
                         break;
 
                     default:
