@@ -653,12 +653,13 @@ namespace AppControl
 		}
 
 		/// <summary>
-		/// The base is not called, so SizeChanged subscribers are not raised from here.
+		/// Lays the table out for the new size, then lets the base raise SizeChanged.
 		/// </summary>
 		protected override void OnSizeChanged(EventArgs e)
 		{
 			this.CallSizeChanged();
 			this.Invalidate();
+			base.OnSizeChanged(e);
 		}
 
 		private void DrawRegularPoly(Graphics g, HlpItem item, Color backcolor, Color bordercolor)

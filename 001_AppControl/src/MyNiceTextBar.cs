@@ -837,6 +837,7 @@ namespace AppControl
         this.SetControlSize();
       }
       catch { }//检测错误，保证用户可以只操作属性栏
+      base.OnSizeChanged(e);
     }
 
     /// <summary>
@@ -1113,6 +1114,7 @@ namespace AppControl
     /// </summary>
     protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
     {
+      bool handled = false;
       try
       {
         // Arrow keys move the slider only while _lostfocus is false. It is set when the box or the
@@ -1152,6 +1154,7 @@ namespace AppControl
             // Marks the control as active. Slider Scroll then raises ValueChanged, and the Bar
             // mouse events pass through.
             this._activity = true;
+            handled = true;
           }
         }
       }
@@ -1159,9 +1162,9 @@ namespace AppControl
       // This runs after every key, handled or not. So after a focus loss, the first key is ignored
       // and the next one moves the slider again.
       this._lostfocus = false;//无论是什么值都要赋值为真
-      // This returns true for every key, so every key that reaches this method counts as handled
-      // here.
-      return true;
+      // Only the arrow keys that moved the slider count as handled here; every other key goes on
+      // to the base handling.
+      return handled || base.ProcessCmdKey(ref msg, keyData);
     }
     #endregion
 
@@ -1225,14 +1228,14 @@ namespace AppControl
         {
           pLeft.Visible = false;
         }
-        Graphics graphics1 = this.CreateGraphics();
-        Rectangle drawRect = new Rectangle((int)min, 6, (int)max, 30);
+        Graphics graphics1 = g;
+        Rectangle drawRect = new Rectangle((int)min, 6, (int)(max - min), 30);
         if (bs != BorderStyle.None && this.TitleType == TitleMode.Line)
         {
           switch (bs)
           {
             case BorderStyle.Fixed3D:
-              drawRect = new Rectangle((int)min, 6, (int)max, 30);
+              drawRect = new Rectangle((int)min, 6, (int)(max - min), 30);
               break;
             case BorderStyle.FixedSingle:
               drawRect = new Rectangle(1, 1, (int)max, 29);
@@ -1244,7 +1247,7 @@ namespace AppControl
         }
         else
         {
-          drawRect = new Rectangle((int)min, 6, (int)max, 30);
+          drawRect = new Rectangle((int)min, 6, (int)(max - min), 30);
         }
 
         // Painting stops when the rectangle is empty or starts above or left of the control, as
@@ -1488,13 +1491,14 @@ namespace AppControl
         }
         else
         {
-          // Middle labels show Minimum + TickFrequency × i. They are nudged 6 pixels left for
+          // Middle labels split the range and the band evenly. They are nudged 6 pixels left for
           // bottom ticks and 6 pixels right for top ticks.
-          tickText = (this.tBar.Minimum + (this.tBar.TickFrequency * i)).ToString();
+          float labelX = minimum + (float)(maximum - minimum) * i / tickFrequency;
+          tickText = (this.tBar.Minimum + (this.tBar.Maximum - this.tBar.Minimum) * i / tickFrequency).ToString();
           tickText = DrawTxt.GetFormattedDrawText(tickText);
           if (i != 0 && i != (this.tBar.Maximum - this.tBar.Minimum) / this.tBar.TickFrequency)
           {
-            g.DrawString(tickText, font, new SolidBrush(foreColor), this.tBar.TickStyle == TickStyle.BottomRight ? minimum + this.tBar.TickFrequency * i - 6f : minimum + this.tBar.TickFrequency * i + 6f, this.tBar.TickStyle == TickStyle.BottomRight ? 20f : 1f);
+            g.DrawString(tickText, font, new SolidBrush(foreColor), this.tBar.TickStyle == TickStyle.BottomRight ? labelX - 6f : labelX + 6f, this.tBar.TickStyle == TickStyle.BottomRight ? 20f : 1f);
           }
         }
       }
@@ -1508,7 +1512,7 @@ namespace AppControl
       #region 拉杆的刻度线
       // Draw tick line.
       Pen drawPen = new Pen(tickColor, 2F);
-      for (int i = minimum; i <= tickFrequency; i++)
+      for (int i = 0; i <= this.tBar.Maximum; i += Math.Max(1, tickFrequency))
       {
         //ClientRectangle[]]桃红色框出来的区域，是杆的整个长度
         float num = drawRect.Left + ((int)((((float)i) / this.tBar.Maximum) * (drawRect.Right - drawRect.Left)));

@@ -100,6 +100,24 @@ namespace AppControl.Tests
         }
 
         [Fact]
+        public void NiceTextBarLetsItsBoxTakeKeysOtherThanTheArrows()
+        {
+            using (var bar = new MyNiceTextBar { MinValue = -20, MaxValue = 20, SmallChange = 1 })
+            {
+                bar.Value = 5;
+                Func<Keys, bool> key = k =>
+                {
+                    var msg = Message.Create(IntPtr.Zero, 0x100, (IntPtr)k, IntPtr.Zero);
+                    return (bool)typeof(MyNiceTextBar).GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(bar, new object[] { msg, k });
+                };
+                Assert.False(key(Keys.D7));
+                Assert.False(key(Keys.Enter));
+                Assert.True(key(Keys.Up));
+                Assert.Equal(6f, bar.TkBar.Value);
+            }
+        }
+
+        [Fact]
         public void HorizontalTextBarTakesATypedValueOnEnter()
         {
             using (var bar = new MyHorizontalTextBar { MaxValue = 100, MinValue = 0 })
