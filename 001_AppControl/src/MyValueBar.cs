@@ -55,7 +55,18 @@ namespace AppControl
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
         [Category("附加属性")]
         [Description("控件的文本")]
-        public override string Text { get; set; } = "";
+        public override string Text
+        {
+            get { return base.Text; }
+            set
+            {
+                base.Text = value;
+                if (lbl_Text != null)
+                {
+                    lbl_Text.Text = value;
+                }
+            }
+        }
 
         /// <summary>
         /// 文本的字体
@@ -136,12 +147,16 @@ namespace AppControl
         public event EventHandler ValueChanged;
         /// <summary>
         /// The track bar's integer position, from 0 to 2000 by default, is copied into Value.
-        /// ValueChanged is not raised from here.
+        /// ValueChanged is raised from here.
         /// </summary>
         private void tBar_Scroll(object sender, EventArgs e)
         {
             this.Value =(float) this.tBar.Value;
-            this.Text = this.Value.ToString();
+            lbl_Value.Text = this.Value.ToString();
+            if (ValueChanged != null)
+            {
+                ValueChanged(this, e);
+            }
         }
 
         /// <summary>

@@ -66,12 +66,16 @@ namespace AppControl.Tests
         {
             using (var bar = new MyValueBar { Size = new System.Drawing.Size(300, 50) })
             {
+                int changed = 0;
+                bar.ValueChanged += (s, e) => changed++;
                 var tBar = (MyNewTrackBar)typeof(MyValueBar).GetField("tBar", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bar);
                 int x = tBar.ValueToPosition(1500);
                 foreach (var handler in new[] { "OnMouseDown", "OnMouseUp" })
                     EqEditorsTests.Mouse(tBar, handler, new PointF(x, 5), 0, MouseButtons.Left);
                 Assert.InRange(bar.Value, 1480f, 1520f);         // 0..2000 over the slider's length
-                Assert.Equal(bar.Value.ToString(), bar.Text);
+                var value = (Control)typeof(MyValueBar).GetField("lbl_Value", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(bar);
+                Assert.Equal(bar.Value.ToString(), value.Text);
+                Assert.True(changed >= 1);
             }
         }
 
