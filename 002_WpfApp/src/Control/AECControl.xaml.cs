@@ -223,6 +223,7 @@ namespace WpfApp.Control
             foreach (var btn in btnList)
             {
                 btn.IsEnabled = true;
+                btn.IsSelected = false;
             }
             // These keys must exist. A missing key makes the indexer return null and ToString
             // throw.
