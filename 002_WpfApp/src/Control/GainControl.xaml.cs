@@ -420,20 +420,22 @@ namespace WpfApp.Control
         bool isChangeGroupInfo = false;
         void DrawVU()
         {
+            bool isLocked = false;
             try
             {
                 if (!IsLoaded || canvasVU == null)
                     return;
 
-                // The bitmap is created once, with the canvas height at that moment. Its height is
-                // fixed after that even if the canvas is resized.
-                if (wBitmap == null)
+                // The bitmap is created with the canvas height at that moment, and created again
+                // whenever the canvas height no longer matches it.
+                if (wBitmap == null || wBitmap.PixelHeight != (int)canvasVU.ActualHeight)
                 {
                     wBitmap = new WriteableBitmap(1, (int)canvasVU.ActualHeight, 96, 96, PixelFormats.Pbgra32, null);
                     imgVU.Source = wBitmap;
                 }
                 // Lock and Unlock must pair. Both early-return paths below unlock before leaving.
                 wBitmap.Lock();
+                isLocked = true;
 
                 unsafe
                 {
@@ -525,7 +527,12 @@ namespace WpfApp.Control
                 }
                 wBitmap.Unlock();
             }
-            catch { }
+            catch (Exception ex)
+            {
+                if (isLocked)
+                    wBitmap.Unlock();
+                Console.WriteLine(ex.Message);
+            }
         }
         void RefreshVU(string key)
         {
@@ -1094,6 +1101,7 @@ namespace WpfApp.Control
             List<DevOperate.LockPolicy> list = new List<DevOperate.LockPolicy>();
             switch (CurMess.DevType)
             {
+                case Str.S332:
                 case Str.S4XX:
                     // The "all channels" control is never locked. For S332 the lock list comes
                     // from the first input gain module rather than the device's own policy.
@@ -1290,7 +1298,10 @@ namespace WpfApp.Control
                                 // In multi-select mode the extend button does not change group
                                 // bits.
                                 if (sender == gc.btnExtend)
+                                {
+                                    this.isChangeGroupInfo = false;
                                     return;
+                                }
                                 gc.isChangeGroupInfo = true;
                                 if (gc.CurRel.InputGroupSetMap.TryGetValue(gc.Channel, out DevOperate.IOGroup group))
                                     groupbit = group.groupno;
@@ -1912,7 +1923,7 @@ namespace WpfApp.Control
                         if (sender != null && sender.GetType().ToString() == "WpfApp.Control.SelectableButton" && ((SelectableButton)sender).Name == "btnInPhase")
                             MainWindow.mw.compareDialog.SetGainBytns(MainWindow.mw.compareDialog.CurrentInGainControl, 2, btnInPhase.IsChecked == false ? (byte)0 : (btnInPhase.Content == "AFC" ? (byte)1 : (btnInPhase.Content == "HOLD" ? (byte)2 : (byte)3)));
                         else
-                            MainWindow.mw.compareDialog.SetGainBytns(MainWindow.mw.compareDialog.CurrentInGainControl, 3, btnOutPhase.IsChecked == true ? (byte)0 : (btnOutPhase.Content == "AFC" ? (byte)1 : (btnOutPhase.Content == "HOLD" ? (byte)2 : (byte)3)));
+                            MainWindow.mw.compareDialog.SetGainBytns(MainWindow.mw.compareDialog.CurrentInGainControl, 3, btnOutPhase.IsChecked == false ? (byte)0 : (btnOutPhase.Content == "AFC" ? (byte)1 : (btnOutPhase.Content == "HOLD" ? (byte)2 : (byte)3)));
                         RoutedEvent routedEvent = GainControl.ValueChangedEvent;
                         MainWindow.mw.compareDialog.CurrentInGainControl.RaiseEvent(new RoutedPropertyChangedEventArgs<int>(0, 0, routedEvent));
                         return;
@@ -1920,13 +1931,13 @@ namespace WpfApp.Control
                     else if (sender != null && sender.GetType().ToString() == "WpfApp.Control.SelectableButton" && ((SelectableButton)sender).Name == "btnInPhase" && btnInPhase.IsChecked == true)
                     {
                         MainWindow.mw._isglobalcompare = true;
-                        UpdateGainValue(CurRel, CurMess, Channel, ChannelType, Param.INPHASE, btnInPhase.IsChecked == false ? (byte)0 : (btnInPhase.Content == "AFC" ? (byte)1 : (btnInPhase.Content == "HOLD" ? (byte)2 : (byte)3)));
+                        UpdateGainValue(CurRel, CurMess, Channel, ChannelType, Param.INPHASE, btnInPhase.IsChecked == true ? (byte)1 : (byte)0);
                         return;
                     }
                     else if (sender != null && sender.GetType().ToString() == "WpfApp.Control.SelectableButton" && ((SelectableButton)sender).Name == "btnOutPhase" && btnOutPhase.IsChecked == true)
                     {
                         MainWindow.mw._isglobalcompare = true;
-                        UpdateGainValue(CurRel, CurMess, Channel, ChannelType, Param.OUTPHASE, btnOutPhase.IsChecked == false ? (byte)0 : (btnInPhase.Content == "AFC" ? (byte)1 : (btnInPhase.Content == "HOLD" ? (byte)2 : (byte)3)));
+                        UpdateGainValue(CurRel, CurMess, Channel, ChannelType, Param.OUTPHASE, btnOutPhase.IsChecked == true ? (byte)1 : (byte)0);
                         return;
                     }
                 }
