@@ -321,10 +321,10 @@ namespace WpfApp.Control
         private void GetInOutNum(String key, out String innum, out String outnum)
         {
             Int32 index = Int32.Parse(key.Substring(4)) - 1;
-            // Divides by the input count and takes the remainder by the output count. These give a
-            // true row and column only when the two counts are equal; a count of zero throws.
+            // Divides by the input count and takes the remainder by the input count, as InitRoute
+            // numbers one button per input on each line; a count of zero throws.
             Int32 line = index / CurMess.MatrixIn.Value;
-            Int32 row = index % CurMess.MatrixOut.Value + 1;
+            Int32 row = index % CurMess.MatrixIn.Value + 1;
 
             // Modes without a route mapping report "0" for both numbers.
             switch (WpfApplication.CurMess.WorkMode)
