@@ -41,6 +41,11 @@ namespace WpfApp.Control
             Loaded += delegate
             {
                 BuildGraphics();
+                updateTimer.Start();
+            };
+            Unloaded += delegate
+            {
+                updateTimer.Stop();
             };
             // The stack has to exist before the timer starts, because the Elapsed handler can
             // reach RaisePeqChanged, which reads it.
