@@ -66,6 +66,7 @@ namespace WpfApp.Control
         Stack<object> updateStack;
         protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
         {
+            base.OnRenderSizeChanged(sizeInfo);
             {
                 // The margins are added back so that the bitmap covers the element's full layout
                 // slot rather than only its render size.
@@ -139,6 +140,10 @@ namespace WpfApp.Control
                 return;
             }
 
+            if (bmp != null)
+            {
+                bmp.Dispose();
+            }
             bmp = new System.Drawing.Bitmap(width, height);
 
             wbmp = new System.Windows.Media.Imaging.WriteableBitmap(

@@ -44,6 +44,7 @@ namespace WpfApp.Control
         public event Action RenderSizeChanged;
         protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
         {
+            base.OnRenderSizeChanged(sizeInfo);
             {
                 // Adding the margins lets the bitmap cover the full layout slot.
                 width = (int)(sizeInfo.NewSize.Width + Margin.Left + Margin.Right);
@@ -128,6 +129,10 @@ namespace WpfApp.Control
                 return;
             }
 
+            if (bmp != null)
+            {
+                bmp.Dispose();
+            }
             bmp = new System.Drawing.Bitmap(width, height);
             // The drawer lays itself out for the same size.
             firPannel.Size = new System.Drawing.Size(width, height);
