@@ -165,6 +165,7 @@ namespace WpfApp.Control
         /// </summary>
         private void SvForm_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
         {
+            e.Handled = true;
             if (IsIsEnabledMouseWheel)
             {
                 // With either Shift key held the wheel scrolls sideways; wheel up moves left by
