@@ -55,7 +55,7 @@ namespace WpfApp.Control
         private List<List<SelectableButton>> routeBtnList;
         private Dictionary<string, SelectableButton> dictRouteBtn;
         /// <summary>
-        /// Set while ResetComboBox changes the selection in code, so comMode_SelectionChanged does
+        /// Set while the selection is changed in code, so comMode_SelectionChanged does
         /// not send that change back to the device.
         /// </summary>
         private bool reseting;
