@@ -233,10 +233,14 @@ namespace WpfApp.Form
                 int presetN = ComB.SelectedIndex;
                 int dataN = ComWN.SelectedIndex;
                 int chanN = ComChn.SelectedIndex;
-                // Convert.ToInt32 throws on empty or non-numeric text, so these two boxes must
-                // hold whole numbers before a load.
-                int fln = Convert.ToInt32(TxtFLN.Text);
-                int fhn = Convert.ToInt32(TxtFHN.Text);
+                // These two boxes must hold whole numbers before a load; otherwise the user is
+                // told and nothing is loaded.
+                int fln, fhn;
+                if (!int.TryParse(TxtFLN.Text, out fln) || !int.TryParse(TxtFHN.Text, out fhn))
+                {
+                    MessageBox.Show(GetText("InputError"));
+                    return;
+                }
 
                 // The band number comes from the clicked button's Tag. Each load button's Tag must
                 // hold its band index.
