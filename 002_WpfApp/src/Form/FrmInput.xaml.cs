@@ -717,13 +717,13 @@ namespace WpfApp.Form
             }
         }
         /// <summary>
-        /// This runs off the UI thread but still sets btn48V.IsSelected, a WPF property that
-        /// belongs to the dispatcher thread.
+        /// This runs off the UI thread and sets btn48V.IsSelected through the dispatcher, since
+        /// that WPF property belongs to the dispatcher thread.
         /// </summary>
         private void Bw48V_DoWork(object sender, DoWorkEventArgs e)
         {
             DM.UpdateMpInTest(inChannel, EProInTest.EIT_48V);
-            btn48V.IsSelected = (DM.CurMp.inVolType == 1);
+            Dispatcher.Invoke(new Action(() => btn48V.IsSelected = (DM.CurMp.inVolType == 1)));
         }
 
         private void btn48V_Click(object sender, RoutedEventArgs e)
@@ -775,8 +775,9 @@ namespace WpfApp.Form
             changePower = true;
             RestoreInitStatus("all");
             DevOperate.DM.UpdateMpInTest(inChannel, DevOperate.EProInTest.EIT_UpdatePhantomV);
-            timeChangePower.Stop();
-            timeChangePower.Dispose();
+            var firedTimer = (System.Timers.Timer)sender;
+            firedTimer.Stop();
+            firedTimer.Dispose();
         }
 
         /// <summary>
@@ -789,8 +790,8 @@ namespace WpfApp.Form
             MpUserSet(new RestoreRelay("all"));
             changePower = true;
             // Each call replaces the field with a new timer. A timer still pending from an earlier
-            // call keeps running, but only the newest one is stopped and disposed by the Elapsed
-            // handler, and each handler disposes whatever timer the field holds when it runs.
+            // call keeps running, and each Elapsed handler stops and disposes the timer that
+            // raised it.
             timeChangePower = new System.Timers.Timer();
             timeChangePower.AutoReset = false;
             timeChangePower.Interval = Math.Max(1, beforeDelay);
@@ -912,11 +913,15 @@ namespace WpfApp.Form
         }
 
         /// <summary>
-        /// SelectedItem is null while the selection is being cleared, and ToString would then
-        /// throw.
+        /// SelectedItem is null while the selection is being cleared, so the handler then returns
+        /// early.
         /// </summary>
         private void lstSensitivityLevel_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (lstSensitivityLevel.SelectedItem == null)
+            {
+                return;
+            }
             txtSens.Text = lstSensitivityLevel.SelectedItem.ToString();
 
             FrmAdvanceConfig frm = new FrmAdvanceConfig();
@@ -937,7 +942,10 @@ namespace WpfApp.Form
             txtSens.Visibility = Visibility.Hidden;
             // SelectedIndex is -1 when nothing is selected, and indexing SensitivityStr with it
             // would throw.
-            _cboSensitivityLevel.SelectedItem = DM.CurMp.SensitivityStr[cboSensitivityLevel.SelectedIndex];
+            if (cboSensitivityLevel.SelectedIndex >= 0)
+            {
+                _cboSensitivityLevel.SelectedItem = DM.CurMp.SensitivityStr[cboSensitivityLevel.SelectedIndex];
+            }
             _cboSensitivityLevel.Visibility = Visibility.Visible;
             _lstSensitivityLevel.Visibility = Visibility.Hidden;
 
@@ -1111,14 +1119,14 @@ namespace WpfApp.Form
             {
                 case "gain0":
                     // InMuteMap is indexed without ContainsKey, so a missing channel throws. The
-                    // value sent for muting is 1, but unmuting sends 2 rather than 0.
+                    // value sent for muting is 1, and unmuting sends 0.
                     if (DM.CurMp.InMuteMap["CH1"].SValue == 0)
                     {
                         DM.SetAsylumValue("CH1", 1, EDMControlProp.DCP_IN_MUTETRIM);
                     }
                     else
                     {
-                        DM.SetAsylumValue("CH1", 2, EDMControlProp.DCP_IN_MUTETRIM);
+                        DM.SetAsylumValue("CH1", 0, EDMControlProp.DCP_IN_MUTETRIM);
                     }
                     break;
                 case "gain1":
@@ -1128,7 +1136,7 @@ namespace WpfApp.Form
                     }
                     else
                     {
-                        DM.SetAsylumValue("CH2", 2, EDMControlProp.DCP_IN_MUTETRIM);
+                        DM.SetAsylumValue("CH2", 0, EDMControlProp.DCP_IN_MUTETRIM);
                     }
                     break;
                 case "gain2":
@@ -1138,7 +1146,7 @@ namespace WpfApp.Form
                     }
                     else
                     {
-                        DM.SetAsylumValue("CH3", 2, EDMControlProp.DCP_IN_MUTETRIM);
+                        DM.SetAsylumValue("CH3", 0, EDMControlProp.DCP_IN_MUTETRIM);
                     }
                     break;
                 case "gain3":
@@ -1148,7 +1156,7 @@ namespace WpfApp.Form
                     }
                     else
                     {
-                        DM.SetAsylumValue("CH4", 2, EDMControlProp.DCP_IN_MUTETRIM);
+                        DM.SetAsylumValue("CH4", 0, EDMControlProp.DCP_IN_MUTETRIM);
                     }
                     break;
                 case "gain4":
@@ -1158,7 +1166,7 @@ namespace WpfApp.Form
                     }
                     else
                     {
-                        DM.SetAsylumValue("CH5", 2, EDMControlProp.DCP_IN_MUTETRIM);
+                        DM.SetAsylumValue("CH5", 0, EDMControlProp.DCP_IN_MUTETRIM);
                     }
                     break;
                 case "gain5":
@@ -1168,7 +1176,7 @@ namespace WpfApp.Form
                     }
                     else
                     {
-                        DM.SetAsylumValue("CH6", 2, EDMControlProp.DCP_IN_MUTETRIM);
+                        DM.SetAsylumValue("CH6", 0, EDMControlProp.DCP_IN_MUTETRIM);
                     }
                     break;
             }
@@ -1305,10 +1313,12 @@ namespace WpfApp.Form
                 return;
             }
             // The wait time of 0 means a tick is skipped when the lock is busy, instead of piling
-            // up on the timer thread. Exit is not in a finally block, so an exception from the
-            // update would leave the lock held.
+            // up on the timer thread. Exit is in a finally block, so an exception from the
+            // update still releases the lock.
             if (Monitor.TryEnter(DM.upadteLock ,0))
             {
+                try
+                {
                 string[] key;
                 key = new string[4];
                 key[0] = "channel";
@@ -1322,6 +1332,8 @@ namespace WpfApp.Form
                     UpdateInputPanel(key);
                     DM.isInputChange = false;
                 }
+                Dispatcher.Invoke(new Action(() =>
+                {
                 ChangeSrcControlsVisiableAndContent();
                 if (DM.isSS15)
                 {
@@ -1331,8 +1343,12 @@ namespace WpfApp.Form
                 {
                     txtSens.FontSize = 17;
                 }
-
+                }));
+                }
+                finally
+                {
                 Monitor.Exit(DM.upadteLock);
+                }
             }
         }
 
