@@ -136,6 +136,11 @@ namespace WpfApp.Form
 
             danteChannel.Clear();
             chanMap.Clear();
+
+            // Restore the output slider and path that a type 12 layout removes and shifts.
+            if (!myGrid.Children.Contains(slOutGain))
+                myGrid.Children.Insert(0, slOutGain);
+            pathDante.RenderTransform = Transform.Identity;
             // The page follows the USB strip's endpoint once the main window has started it (none on a machine without one).
             if (usbDevice == null && (usbDevice = GainControl.GetNAudioDevice(GainControl.UsbChannel)) != null)
                 usbDevice.VolumeChanged += UsbDevice_VolumeChanged;
