@@ -46,11 +46,13 @@ namespace WpfApp.Form.SubForm
         // 保存
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            // The background is set as this window's frame content just before the window closes.
+            // The background's content is set as this window's frame content just before the window closes.
             FrmBackground frmBackground = new FrmBackground();
             frmBackground.Owner = this;
             frmBackground.ShowInTaskbar = false;
-            frameBackground.Content = frmBackground;
+            object backgroundContent = frmBackground.Content;
+            frmBackground.Content = null;
+            frameBackground.Content = backgroundContent;
 
             this.Close();
         }
