@@ -123,9 +123,12 @@ namespace WpfApp.Form.SubForm
             {
                 return;
             }
-            // int.Parse throws on text that is not a whole number, for example when there is a
-            // sign only.
-            int pad_value = int.Parse(txtBox.Text);
+            // Text that is not a whole number, for example a sign only, is left as typed.
+            int pad_value;
+            if (!int.TryParse(txtBox.Text, out pad_value))
+            {
+                return;
+            }
             // Writing the text back normalises it, for example "007" becomes "7", and raises
             // TextChanged once more.
             txtBox.Text = pad_value + "";
