@@ -90,8 +90,7 @@ namespace WpfApp.Form.SubForm
             {
                 return;
             }
-            // Only this handler clears comActType; comGpioDir_SelectionChanged appends without
-            // clearing, so each direction change adds a further copy of every action option.
+            // comActType is cleared here and in comGpioDir_SelectionChanged before it is refilled.
             comActType.Items.Clear();
             var com = (ComboBox)sender;
             if (com == null)
@@ -121,6 +120,7 @@ namespace WpfApp.Form.SubForm
             {
                 return;
             }
+            comActType.Items.Clear();
 
             for (int i = 0; i < scanBase.tblpGpioActType.Count; i++)
             {
@@ -178,7 +178,10 @@ namespace WpfApp.Form.SubForm
 
             // Setting SelectedValue here can raise comActType_SelectionChanged again, which calls
             // back into loadParam.
-            comActType.SelectedValue = scanBase.tblpGpioActType[1].GpioActType;
+            if (comActType.SelectedValue == null)
+            {
+                comActType.SelectedValue = scanBase.tblpGpioActType[1].GpioActType;
+            }
 
 
             gridControl.Children.Clear();
