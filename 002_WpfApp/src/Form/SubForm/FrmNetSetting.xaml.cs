@@ -51,6 +51,7 @@ namespace WpfApp.Form.SubForm
             if (DevRelatedInfo.GetIsOpened(related) == true
                  && netDev != null)
             {
+                saveDone.Reset();
                 // 参数赋值
                 netDev.NetDeviceSaveParaCallBackEvents += new NetDev.NetDeviceSaveParaCallBack(ScanNetWorkDev_NetDeviceSaveParaCallBackEvents);
                 // The parse is expected to raise the save-para callback, which sets saveDone.
@@ -177,8 +178,8 @@ namespace WpfApp.Form.SubForm
 
         #region 参数读取回调
         /// <summary>
-        /// saveDone is static and is never reset here, so after the first reply later WaitOne calls
-        /// return at once.
+        /// saveDone is static; the constructor resets it before each query, so WaitOne waits for
+        /// the new reply.
         /// </summary>
         private void ScanNetWorkDev_NetDeviceSaveParaCallBackEvents(byte[] buffer)
         {
