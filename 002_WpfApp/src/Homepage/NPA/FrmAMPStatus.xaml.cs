@@ -1001,13 +1001,12 @@ namespace WpfApp.Homepage.NPA
                         result = nn / v.Value;
                     UpdateControl(v.Key, "U:", ((double)result).ToString("F2"), UMap);
                 }
-                // Every current entry is written to every matching channel key, so each channel
-                // ends up showing the value of the last entry in CHANNEL_I.
+                // Each current entry is written only to its own channel key.
                 foreach (KeyValuePair<string, float> v in dm.CHANNEL_I)
                 {
                     foreach (string key in vuMap.Keys)
                     {
-                        if (rel.OsId.Contains(key) == false)
+                        if (key != v.Key || rel.OsId.Contains(key) == false)
                             continue;
                         UpdateControl(key, "I:", v.Value.ToString("F2"), IMap);
                     }
@@ -1161,6 +1160,7 @@ namespace WpfApp.Homepage.NPA
                         if (find == -1)
                         {
                             string key = p.Key;
+                            I = (decimal)CSysMess.CurDM.CHANNEL_I_LIMIT.GetParamValue(key);
                             float Ps = CSysMess.CurDM.CHANNEL_P_SET.GetParamValue<float>(key);
                             decimal pow = (decimal)CSysMess.CurDM.CHANNEL_P_LIMIT.GetParamValue(key);
                            
@@ -1180,7 +1180,7 @@ namespace WpfApp.Homepage.NPA
                                 // to 5, while 12 stays 12.
                                 decimal newI = (decimal)((pow*2 /CSysMess.ChannelVoltageU()) > 5 ? (pow*2 / CSysMess.ChannelVoltageU()) : 5m);
                                 newI = (iV > newI ? newI : iV);
-                                newI = iV > 2000 ? 2000 : iV;
+                                newI = newI > 2000 ? 2000 : newI;
                                 string ttl = FindResource("Protect_TIP2").ToString();
 
                                 setOutCurrent(key, newI);
@@ -1795,9 +1795,9 @@ namespace WpfApp.Homepage.NPA
                 if (kvp.Key != (chan + "max"))
                     continue;
                 n++;
-                // n is incremented before the lookup, so the first match reads G1. A missing unit
+                // The unit under test of the selected channel is read. A missing unit
                 // under test is skipped without error.
-                if (ReportModuleItem.dictAllUUT.TryGetValue("G"+n, out ZZReportMod.ZReportMod UUT)==false)
+                if (ReportModuleItem.dictAllUUT.TryGetValue(chan, out ZZReportMod.ZReportMod UUT)==false)
                 {
                     continue;
                 }
