@@ -303,10 +303,10 @@ namespace WpfApp.Homepage.NPA
                 DevMess d = new DevMess();
                 d.Insert(ds.Tables[0]);
 
-                // If the reloaded row count differs from the number of selected entries, the
+                // If the reloaded row count is smaller than the number of selected entries, the
                 // freshly built DevMess is discarded and CSysMess.MessCur.Devs keeps its previous
                 // content. Returning true is the callback's result either way.
-                if (ds.Tables[0].Rows.Count != list.Count)
+                if (ds.Tables[0].Rows.Count < list.Count)
                 {
                     return true;
                 }
@@ -364,9 +364,9 @@ namespace WpfApp.Homepage.NPA
                 DevMess d = new DevMess();
                 d.Insert(ds.Tables[0]);
 
-                // As in UpdateIP, a row-count mismatch after the reload leaves the previous device
-                // set in place.
-                if (ds.Tables[0].Rows.Count != list.Count)
+                // As in UpdateIP, a reload with fewer rows than selected entries leaves the previous
+                // device set in place.
+                if (ds.Tables[0].Rows.Count < list.Count)
                 {
                     return true;
                 }
