@@ -587,7 +587,7 @@ namespace WpfApp.Homepage.NPA
             Message mim;
 
             // Iterates backwards, so index Count-1 is the first device processed. Only that device
-            // falls back to the button text when its stored state is neither "02" nor "04".
+            // follows the button text; the others follow their stored "02" or "04" state.
             for (int i = mainForm.focusList.Count - 1; i >= 0; i--)
             {
                 rel = mainForm.focusList[i];
@@ -611,10 +611,11 @@ namespace WpfApp.Homepage.NPA
                         mim.Send(rel.Mess.KeyRoot + "_" + "COM_STANBY_SET(" + dm_s01 + ")", new DataInfo().DataDispos);
 
 
-                        // The first field of the stored COM_STANBY_SET state decides the command:
+                        // For the first device processed the button text decides the command; for
+                        // the others the first field of the stored COM_STANBY_SET state decides:
                         // "02" resends 0x02 and "04" resends 0x04. Local Status is set to match
                         // before sending.
-                        if (Message.Ach.Manage.GetState(rel.Mess.KeyRoot + "_" + "COM_STANBY_SET").Split(',')[0] == "02" || (i == mainForm.focusList.Count - 1 && this.btnWork.Content.ToString() == "ON"))
+                        if ((i != mainForm.focusList.Count - 1 && Message.Ach.Manage.GetState(rel.Mess.KeyRoot + "_" + "COM_STANBY_SET").Split(',')[0] == "02") || (i == mainForm.focusList.Count - 1 && this.btnWork.Content.ToString() == "ON"))
                         {
                             dm_s01 = "0x02";
                             this.dataInfo.Device.Status = 2;
@@ -629,7 +630,7 @@ namespace WpfApp.Homepage.NPA
                     }
                     else
                     {
-                        if (Message.Ach.Manage.GetState(rel.Mess.KeyRoot + "_" + "COM_STANBY_SET").Split(',')[0] == "02" || (i == mainForm.focusList.Count - 1 && this.btnWork.Content.ToString() == "ON"))
+                        if ((i != mainForm.focusList.Count - 1 && Message.Ach.Manage.GetState(rel.Mess.KeyRoot + "_" + "COM_STANBY_SET").Split(',')[0] == "02") || (i == mainForm.focusList.Count - 1 && this.btnWork.Content.ToString() == "ON"))
                         {
                             dm_s01 = "0x02";
                             this.dataInfo.Device.Status = 2;
@@ -737,9 +738,9 @@ namespace WpfApp.Homepage.NPA
 
                     if (rel.Mess.IsGroup)
                     {
-                        // A group listing a single member is skipped while dataInfo is unset.
+                        // A group listing several members is skipped while dataInfo is unset.
                         // Otherwise dataInfo is built once from that member's device row.
-                        if (rel.Mess.List.Split(',').Length == 1 && dataInfo == null) continue;
+                        if (rel.Mess.List.Split(',').Length != 1 && dataInfo == null) continue;
                         if (dataInfo == null)
                         {
                             DevMess dm = new DevMess(mainForm.SQLite2.GetDataRow("select * from device where ilinkid = " + rel.Mess.List + ""));
