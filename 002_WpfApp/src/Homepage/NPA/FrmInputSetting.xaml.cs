@@ -67,6 +67,10 @@ namespace WpfApp.Homepage.NPA
         {
             // Dictionary.Add throws on a key that is already present, so these maps can be filled
             // only once per instance.
+            if (GainMap.Count > 0)
+            {
+                return;
+            }
             GainMap.Add("Ch1", tbxGain0);
             GainMap.Add("Ch2", tbxGain1);
             GainMap.Add("Ch3", tbxGain2);
@@ -718,12 +722,12 @@ namespace WpfApp.Homepage.NPA
                 ((Control.NumberTextBox)sender).Text = Math.Min(((Control.NumberTextBox)sender).Text.ToDouble() + (double)((Control.NumberTextBox)sender).step, ((Control.NumberTextBox)sender).Max).ToString();
                 // The old value is rebuilt as the new value minus one step. When the step was
                 // capped at Max, this differs from the real previous value.
-                UpdateGainValue(currentTbx, "Ch"+localMode, currentTbx.Text.ToDouble()- (double)((Control.NumberTextBox)sender).step, currentTbx.Text.ToDouble());
+                UpdateGainValue(currentTbx, "Ch"+(localMode + 1), currentTbx.Text.ToDouble()- (double)((Control.NumberTextBox)sender).step, currentTbx.Text.ToDouble());
             }
             else
             {
                 ((Control.NumberTextBox)sender).Text = Math.Max(((Control.NumberTextBox)sender).Text.ToDouble() - (double)((Control.NumberTextBox)sender).step, ((Control.NumberTextBox)sender).Min).ToString();
-                UpdateGainValue(currentTbx, "Ch" + localMode, currentTbx.Text.ToDouble() + (double)((Control.NumberTextBox)sender).step, currentTbx.Text.ToDouble());
+                UpdateGainValue(currentTbx, "Ch" + (localMode + 1), currentTbx.Text.ToDouble() + (double)((Control.NumberTextBox)sender).step, currentTbx.Text.ToDouble());
             }
         }
 
@@ -779,9 +783,12 @@ namespace WpfApp.Homepage.NPA
                 {
                     throw;
                 }
-                // double.Parse throws on empty or non-numeric text, because there is no fallback
-                // here.
-                double num = double.Parse(((Control.NumberTextBox)sender).Text);
+                // Empty or non-numeric text sends nothing.
+                double num;
+                if (!double.TryParse(((Control.NumberTextBox)sender).Text, out num))
+                {
+                    return;
+                }
                 if (num != slSetting.Value)
                 {
                     // Out-of-range input is clamped to the slider limits, and the box shows the
@@ -833,7 +840,11 @@ namespace WpfApp.Homepage.NPA
             if (e.Key == Key.Enter)
             {
                 uint mode = uint.Parse(((Control.NumberTextBox)sender).Name.Substring(7));
-                double newval = double.Parse(((Control.NumberTextBox)sender).Text);
+                double newval;
+                if (!double.TryParse(((Control.NumberTextBox)sender).Text, out newval))
+                {
+                    return;
+                }
                 Slider slSetting = this.FindName("sl" + mode) as Slider;
                 // The unsigned check mode - 1 <= 1 accepts only modes 1 and 2. Nothing is sent if
                 // the typed value already equals the slider value.
