@@ -62,7 +62,7 @@ namespace DevOperate {
                 DevCommunicate.multiSockets = new Socket(mIpAddress.AddressFamily, SocketType.Dgram, ProtocolType.Udp);
                 // ReuseAddress must be set before Bind so another socket can share the multicast
                 // port.
-                DevCommunicate.multiSockets.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.ReuseAddress, true);
+                DevCommunicate.multiSockets.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
                 DevCommunicate.multiSockets.ExclusiveAddressUse = false;
                 // Bound to the local interface address and the multicast registration port;
                 // membership is added only after Bind.
@@ -191,9 +191,9 @@ namespace DevOperate {
                             lock (listNetDevAdded) flag3 = !ScanNetWorkDev.listNetDevAdded.Contains(ip);
                             if (flag3)
                             {
-                                // The device name is the text before the first NUL, including the
+                                // The device name is the text before the first NUL, after the
                                 // 0x55 0xAA header and command bytes.
-                                string text = Encoding.GetEncoding("GB2312").GetString(receiveBuffer).Split(new char[]
+                                string text = Encoding.GetEncoding("GB2312").GetString(receiveBuffer, 3, Math.Min(bufferLength, receiveBuffer.Length) - 3).Split(new char[]
                                 {
                                         '\0'
                                 })[0];

@@ -33,7 +33,7 @@ namespace DevOperate.Tests
                 var scan = new ScanNetWorkDev();
                 scan.ScanStart(new byte[] { 0x55, 0xAA, 0x0F }, "127.0.0.1", dev.UdpPort, "127.0.0.1");
                 NetDev para = Wait(found);
-                Assert.EndsWith("DSP-T1", para.device_name);
+                Assert.Equal("DSP-T1", para.device_name);
                 Assert.Equal(dev.TcpPort, para.Port);
                 Assert.Equal("127.0.0.1", para.IP);
 
