@@ -120,12 +120,17 @@ namespace DevOperate
                     this.messageReceived = false;
                 }
             }
+            catch (ObjectDisposedException e)
+            {
+                // The receive socket has been closed, so no further receive can be started.
+                NetMonitor.AddString("接收数据异常" + e.Message, NetMonitor.LogLevel.Default);
+                return;
+            }
             catch (Exception e)
             {
                 NetMonitor.AddString("接收数据异常" + e.Message, NetMonitor.LogLevel.Default);
-                // After an exception is rethrown, ReceiveMessage below does not run, so the
-                // listener stops receiving.
-                throw;
+                // After an exception is logged, ReceiveMessage below still runs, so the
+                // listener keeps receiving.
             }
             // 继续等待从远端发送过来的信息
             ReceiveMessage();
