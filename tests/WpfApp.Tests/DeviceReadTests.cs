@@ -5,7 +5,7 @@ using DevOperate;
 using WpfApp.Operation;
 using Xunit;
 
-// the tests share TcpOpr's sessions (G12bTests closes them all when it ends)
+// the tests share TcpOpr's sessions (EqPresetTests closes them all when it ends)
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace WpfApp.Tests

@@ -14,7 +14,7 @@ namespace DevOperate
     public class DevAuto { public bool[] Bypass = new bool[(int)ChannelTypeInt.Gain_Rx + 1]; }
 
     /// <summary>
-    /// The dynamic EQ page's device access (G12b): the DEQ blocks of a channel are its DEQ rows in the device model,
+    /// The dynamic EQ page's device access: the DEQ blocks of a channel are its DEQ rows in the device model,
     /// block xh (from 0) in row order; a change goes into the block and to the device (DevCmd, PL_FUN_AM_SET), a read
     /// asks the device for them (PL_FUN_AM_GET).
     /// </summary>

@@ -4,7 +4,7 @@ using System.Linq;
 namespace DevOperate
 {
     /// <summary>
-    /// The EQ page's device access (G12): the PEQ bands and the high/low-pass of a channel are the blocks of its
+    /// The EQ page's device access: the PEQ bands and the high/low-pass of a channel are the blocks of its
     /// PEQ, HPF and LPF rows in the device model; each change goes into the block and to the device (DevCmd,
     /// PL_FUN_AM_SET), a read asks the device for them (PL_FUN_AM_GET).
     /// </summary>

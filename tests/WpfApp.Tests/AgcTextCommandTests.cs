@@ -5,7 +5,7 @@ using Xunit;
 namespace WpfApp.Tests
 {
     // The text commands of the AGC page (FrmAGC): which field of which channel's AGC block they set.
-    public class G13Tests
+    public class AgcTextCommandTests
     {
         [Fact]
         public void AgcCommandsNameTheirChannelFieldAndSignedValue()

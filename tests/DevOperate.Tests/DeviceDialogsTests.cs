@@ -6,7 +6,7 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>Device side of the device dialogs (lock / unlock, GPIO, COM), through the core to the stand-in.</summary>
-    public class G16Tests : StandInTest
+    public class DeviceDialogsTests : StandInTest
     {
         [Fact]
         public void LockStateFollowsTheDevicesAnswers()

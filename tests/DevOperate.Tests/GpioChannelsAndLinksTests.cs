@@ -6,9 +6,9 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>The GPIO dialog's channel lists; the channel link groups (LinkOpr).</summary>
-    public class G16bTests
+    public class GpioChannelsAndLinksTests
     {
-        public G16bTests()
+        public GpioChannelsAndLinksTests()
         {
             CSysMess.LoadProductData();
         }

@@ -9,7 +9,7 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>The FIR designer's job: EQ bands -> magnitude/phase -> FIR -> written to the device's FIR channel and read back.</summary>
-    public class G15bTests : StandInTest
+    public class FirDesignerJobTests : StandInTest
     {
         // Gain in dB of the FIR at f Hz (sample rate fs).
         private static double Response(float[] fir, double f, double fs)

@@ -7,7 +7,7 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>The amplifier (NPA) pages' text commands, through the core to the stand-in and read back.</summary>
-    public class G17Tests : StandInTest
+    public class AmplifierTextCommandsTests : StandInTest
     {
         [Fact]
         public void StandbyAndPowerLedReachDeviceAndReadBack()

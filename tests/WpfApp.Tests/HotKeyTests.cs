@@ -4,7 +4,7 @@ using Xunit;
 namespace WpfApp.Tests
 {
     // The main window's hot key: the virtual-key code of the current device's family from App.config.
-    public class CyTests
+    public class HotKeyTests
     {
         [Fact]
         public void HotKeyIsTheFamilysCodeElseA()

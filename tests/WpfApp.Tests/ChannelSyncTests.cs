@@ -8,7 +8,7 @@ using Xunit;
 namespace WpfApp.Tests
 {
     // The channel sync DevDataOpr.SysnChannel hands to the device service: a channel's blocks copied to other channels.
-    public class CzTests
+    public class ChannelSyncTests
     {
         [Fact]
         public void SyncChannelCopiesTheChannelByNameAndByNumber()

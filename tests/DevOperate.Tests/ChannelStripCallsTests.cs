@@ -5,7 +5,7 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>The channel strips (GainControl) and their delay dialog: the API calls their handlers make, to the stand-in and back.</summary>
-    public class G11Tests : StandInTest
+    public class ChannelStripCallsTests : StandInTest
     {
         /// <summary>A model of the same device, filled by reading every block from it.</summary>
         private static DevMess ReadBack(DevRelatedInfo rel, Func<DevMess, bool> done)

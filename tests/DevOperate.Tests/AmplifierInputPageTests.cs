@@ -6,7 +6,7 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>The amplifier input page: its gain command reaches the stand-in and its parameter model reads the device's blocks.</summary>
-    public class G17InputTests : StandInTest
+    public class AmplifierInputPageTests : StandInTest
     {
         [Fact]
         public void InputGainAndMuteReadBackIntoParamModel()

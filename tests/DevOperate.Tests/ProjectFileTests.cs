@@ -8,7 +8,7 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>Project files (ProjectFile, behind AppCommon): save, open into fresh models and send; channel copy; channel names.</summary>
-    public class G10Tests : StandInTest
+    public class ProjectFileTests : StandInTest
     {
         private readonly string path = Path.GetTempFileName();
 

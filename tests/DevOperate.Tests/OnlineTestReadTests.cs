@@ -5,7 +5,7 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>Device side of the main window's online test: the joint test read, through the core to the stand-in.</summary>
-    public class CyTests : StandInTest
+    public class OnlineTestReadTests : StandInTest
     {
         [Fact]
         public void JointTestReadGivesTheStrategyOfItsChannelOnly()

@@ -4,7 +4,7 @@ using Xunit;
 namespace WpfApp.Tests
 {
     // The address rules of the network setting and device management dialogs.
-    public class G16Tests
+    public class AddressRulesTests
     {
         [Fact]
         public void SubnetMaskNeedsContiguousOnes()

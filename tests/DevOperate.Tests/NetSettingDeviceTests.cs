@@ -6,7 +6,7 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>Network settings dialog: what the device reports of itself.</summary>
-    public class RbTests : StandInTest
+    public class NetSettingDeviceTests : StandInTest
     {
         [Fact]
         public void ParseNetDeviceAllInfoTakesNameAndPortFromTheDevice()

@@ -6,7 +6,7 @@ using Xunit;
 namespace AppControl.Tests
 {
     /// <summary>The FIR designer's equalizer (MyBigEqualizer): a point dragged, and bands kept for undo and the EQ file.</summary>
-    public class G15bTests
+    public class BigEqualizerTests
     {
         [Fact]
         public void DraggedPointTakesFrequencyAndGainAndReportsItsChannel()

@@ -13,7 +13,7 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>The EQ page's device side (DevEQ) through the core to the stand-in.</summary>
-    public class G12Tests : StandInTest
+    public class EqPageTests : StandInTest
     {
         [Fact]
         public void BandAndPassEditsReachTheDeviceAndReadBack()

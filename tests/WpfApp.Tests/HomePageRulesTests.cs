@@ -7,7 +7,7 @@ using Xunit;
 namespace WpfApp.Tests
 {
     // The home page's rules: the matrix points its cells show and switch, and its channels' EQ state.
-    public class G17Tests
+    public class HomePageRulesTests
     {
         [Fact]
         public void MixerPointFindsTheBlockAndIndexOfACell()

@@ -6,7 +6,7 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>The dynamic EQ page's device side (DevDEQ) through the core to the stand-in.</summary>
-    public class G12bTests : StandInTest
+    public class DynamicEqPageTests : StandInTest
     {
         [Fact]
         public void DeqValueReachesItsBlockAndReadsBack()

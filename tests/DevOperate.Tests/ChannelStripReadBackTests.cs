@@ -8,7 +8,7 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>The channel strips (GainControl): switches and gain to the stand-in, and what the strip reads back (switches, gain, level, links).</summary>
-    public class CxTests : StandInTest
+    public class ChannelStripReadBackTests : StandInTest
     {
         public override void Dispose()
         {

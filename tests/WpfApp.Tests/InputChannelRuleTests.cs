@@ -7,7 +7,7 @@ using Xunit;
 namespace WpfApp.Tests
 {
     // The input page's channel rule: a Mic/Line or NG change goes to the channel and the channels linked with it.
-    public class G11bTests
+    public class InputChannelRuleTests
     {
         [Fact]
         public void InputChangeReachesLinkedChannelsOfTheCurrentDeviceOnly()

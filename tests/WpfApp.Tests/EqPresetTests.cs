@@ -10,12 +10,12 @@ using Xunit;
 namespace WpfApp.Tests
 {
     /// <summary>EQ presets: a channel's bands saved to a preset file, read back and used on a channel through DevEQ to the stand-in.</summary>
-    public class G12bTests : IDisposable
+    public class EqPresetTests : IDisposable
     {
         private readonly Device dev;
         private readonly string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + "IN2Preset_EQ1.bin");
 
-        public G12bTests()
+        public EqPresetTests()
         {
             CSysMess.LoadProductData();
             dev = new Device("DEV-29", 0, 0, 29);

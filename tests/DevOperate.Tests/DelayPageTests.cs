@@ -5,7 +5,7 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>The delay page's device side: a delay in another unit reaches the stand-in as ms, and reads back.</summary>
-    public class G14Tests : StandInTest
+    public class DelayPageTests : StandInTest
     {
         [Fact]
         public void DelaySetInCentimetersReachesDeviceAsMsAndReadsBack()

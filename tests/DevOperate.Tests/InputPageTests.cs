@@ -4,9 +4,9 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>The input page (FrmInput): 48 V, Mic/Line mode and test noise, to the stand-in and back.</summary>
-    public class G11bTests : StandInTest
+    public class InputPageTests : StandInTest
     {
-        public G11bTests()
+        public InputPageTests()
         {
             DM.CurMp = new MpState();
         }

@@ -7,7 +7,7 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>The dynamics pages (compressor, limiter, AGC): values through the core to the stand-in, and read back from it.</summary>
-    public class G13Tests : StandInTest
+    public class DynamicsPagesTests : StandInTest
     {
         /// <summary>Forgets the model's copy of a block, reads every block from the device and waits for it.</summary>
         private static void ReadBack(DevMess dm, ushort mdindex, Func<bool> arrived)

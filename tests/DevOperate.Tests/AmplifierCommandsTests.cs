@@ -6,7 +6,7 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>The amplifier pages' remaining commands (source, sensitivity, master gain, shutdown state, V/I set, protection), through the core to the stand-in and read back.</summary>
-    public class G17bTests : StandInTest
+    public class AmplifierCommandsTests : StandInTest
     {
         private DataFrame Answer(DevRelatedInfo rel, CFunIndex fun, ushort md)
         {

@@ -6,7 +6,7 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>The device side of the matrix mixing page (FrmMatrixMix), automix, AEC, AFC and ANC against the stand-in.</summary>
-    public class G14bTests : StandInTest
+    public class MixingPagesTests : StandInTest
     {
         [Fact]
         public void MatrixRestoreAndRoutingReachDevice()

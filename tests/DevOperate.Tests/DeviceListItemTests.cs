@@ -6,7 +6,7 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>The device list item's device side: the link while a session is open, master gain and mute on the outputs, the locks.</summary>
-    public class CzTests : StandInTest
+    public class DeviceListItemTests : StandInTest
     {
         [Fact]
         public void MasterGainAndMuteReachTheOutputsOfTheLinkedDevice()

@@ -7,7 +7,7 @@ using Xunit;
 namespace DevOperate.Tests
 {
     /// <summary>The FIR pages' coefficient transfer: written to the stand-in in chunks and read back.</summary>
-    public class G15Tests : StandInTest
+    public class FirTransferTests : StandInTest
     {
         [Fact]
         public void FirCoefficientsWrittenInChunksReadBackEqual()
