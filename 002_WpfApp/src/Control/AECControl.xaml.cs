@@ -237,8 +237,8 @@ namespace WpfApp.Control
         /// </summary>
         private void LocalBtn_Click(object sender, RoutedEventArgs e)
         {
-            // The button toggles its own selection. The map is then found by "btn" plus the
-            // button's content, so that text must match a map key.
+            // The button toggles its own selection. The map is then found by the button's content,
+            // so that text must match a map key.
             SelectableButton btn = sender as SelectableButton;
             btn.IsSelected = !btn.IsSelected;
             string key = btn.Content.ToString();

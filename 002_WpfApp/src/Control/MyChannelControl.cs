@@ -9,7 +9,7 @@ namespace WpfApp.Control
 {
     /// <summary>
     /// Channel strip whose parts are exposed through read-only properties backed by fields that
-    /// nothing in this class assigns.
+    /// OnApplyTemplate takes from the template.
     /// </summary>
     public class MyChannelControl : UserControl
     {
