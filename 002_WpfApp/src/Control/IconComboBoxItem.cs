@@ -142,7 +142,7 @@ namespace WpfApp.Control
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             get
             {
-                return (object)GetValue(IconProperty);
+                return GetValue(IconProperty);
             }
             [MethodImplAttribute(MethodImplOptions.NoInlining)]
             set
