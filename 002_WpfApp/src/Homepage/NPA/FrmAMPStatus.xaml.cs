@@ -1173,14 +1173,14 @@ namespace WpfApp.Homepage.NPA
                             // The threshold is twice the power limit divided by ChannelVoltageU().
                             // With power 100 and voltage 20 it is 10, so a current of 10 to 2000
                             // (excluding 10) takes this branch.
-                            if (I > (pow*2 / CSysMess.ChannelVoltageU()) && I<=2000)
+                            if (I > (pow*2 / CSysMess.ChannelVoltageU()) && I<=CurrentLimitMax)
                             {
                                 decimal iV = (decimal)CSysMess.CurDM.CHANNEL_I_LIMIT.GetParamValue(key);
                                 // The candidate current is never below 5. A computed 3 is raised
                                 // to 5, while 12 stays 12.
                                 decimal newI = (decimal)((pow*2 /CSysMess.ChannelVoltageU()) > 5 ? (pow*2 / CSysMess.ChannelVoltageU()) : 5m);
                                 newI = (iV > newI ? newI : iV);
-                                newI = newI > 2000 ? 2000 : newI;
+                                newI = newI > CurrentLimitMax ? CurrentLimitMax : newI;
                                 string ttl = FindResource("Protect_TIP2").ToString();
 
                                 setOutCurrent(key, newI);
@@ -1188,21 +1188,21 @@ namespace WpfApp.Homepage.NPA
                                 resetOutMode(key);
                             }
                             #region 屏蔽由上位机自动调整制式的情况
-                            else if(I>2000)
+                            else if(I>CurrentLimitMax)
                             {
                                 decimal iV = (decimal)CSysMess.CurDM.CHANNEL_I_LIMIT.GetParamValue(key);
                                 decimal newI = (decimal)((pow*2 / CSysMess.ChannelVoltageU()) > 5 ? (pow*2 / CSysMess.ChannelVoltageU()) : 5m);
                                 newI = (iV > newI ? newI : iV);
-                                newI = iV > 2000 ? 2000 : iV;
+                                newI = iV > CurrentLimitMax ? CurrentLimitMax : iV;
                                 string ttl = FindResource("Protect_TIP2").ToString();
                                 resetOutMode(key);
                             }
-                            else if (I == 2000)
+                            else if (I == CurrentLimitMax)
                             {
                                 decimal iV = (decimal)CSysMess.CurDM.CHANNEL_I_LIMIT.GetParamValue(key);//当前电流
                                 decimal newI = (decimal)((pow*2 / CSysMess.ChannelVoltageU()) > 5 ? (pow*2 / CSysMess.ChannelVoltageU0()) : 5m);//选择大的电流
                                 newI = (iV > newI ? newI : iV);//自动选择合适的电流
-                                newI = iV > 2000 ? newI : iV;//防止超过最大档位
+                                newI = iV > CurrentLimitMax ? newI : iV;//防止超过最大档位
                                 string ttl = FindResource("Protect_TIP2").ToString();//最大电流功率受限提示文本
                                 setOutCurrent(key, I);
                                 setOutPower(key, pow);
