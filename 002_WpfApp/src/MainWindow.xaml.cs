@@ -919,7 +919,7 @@ namespace WpfApp
             }
             btnFIRDesigner.IsSelected = true;
 
-            println.previousScreen = GetCurFrm()?.Name ?? "";
+            FirDesignerWorkMode.previousScreen = GetCurFrm()?.Name ?? "";
             frmFIRDesigner = new FrmFIRDesigner();
             frmFIRDesigner.AfterGeneralFir += frmFIR_In.FrmFIRDesigner_AfterGeneralFir;
             frmFIRDesigner.AfterGeneralFir += frmFIR_GPA.FrmFIRDesigner_AfterGeneralFir;
@@ -933,23 +933,23 @@ namespace WpfApp
             {
                 if (key == Form.SelectedItem.GUID)
                 {
-                    println.dataScopeIndex = DataReceive.WorkModes.TryGetValue(key, out byte mode) ? mode : 0;
+                    FirDesignerWorkMode.dataScopeIndex = DataReceive.WorkModes.TryGetValue(key, out byte mode) ? mode : 0;
                     // Messages are raised only while the designer's max grid has non-zero width.
                     // This dereferences frmFIRDesigner, which is created only by the designer
                     // button handler.
                     if (String.IsNullOrEmpty(frmFIRDesigner.txblPath.Text) == false && frmFIRDesigner.Grid_MaxGrid.Width != 0)
                     PopupCtrl.Instance().PopUpFIRDesignerMessageDialog(frmFIRDesigner.txblPath.Text, this.GetText("pathMes"), (MessageDialogBtn)7, 4000);
-                    if (println.dataScopeIndex != 0 && String.IsNullOrEmpty(frmFIRDesigner.txblPath.Text) == true && frmFIRDesigner.Grid_MaxGrid.Width != 0)
+                    if (FirDesignerWorkMode.dataScopeIndex != 0 && String.IsNullOrEmpty(frmFIRDesigner.txblPath.Text) == true && frmFIRDesigner.Grid_MaxGrid.Width != 0)
                     {
                         if (frmFIRDesigner.Grid_MaxGrid.Width != 0)
-                            PopupCtrl.Instance().PopUpFIRDesignerMessageDialog(this.GetText("PreviousScreen:") + " " + println.previousScreen, this.GetText("engineerStatus") + " " + this.GetText("isStartMes"), (MessageDialogBtn)9, 4000);
+                            PopupCtrl.Instance().PopUpFIRDesignerMessageDialog(this.GetText("PreviousScreen:") + " " + FirDesignerWorkMode.previousScreen, this.GetText("engineerStatus") + " " + this.GetText("isStartMes"), (MessageDialogBtn)9, 4000);
                     }
                     // Audio-set 0 produces no work-mode message, and 26 is displayed as "User"
                     // instead of a translated index.
-                    if (println.dataAudioSetIndex != 0 && println.dataAudioSetIndex != 26 && frmFIRDesigner.Grid_MaxGrid.Width != 0)
-                    PopupCtrl.Instance().PopUpFIRDesignerMessageDialog(this.GetText("dataScopeTxt") + " " + this.GetText(println.dataScopeIndex.ToString()) + " " + this.GetText("dataAudioSetTxt") + " " + this.GetText(println.dataAudioSetIndex.ToString()), this.GetText("wrokeModeMes"), (MessageDialogBtn)8, 3000);
-                    else if (println.dataAudioSetIndex == 26 && frmFIRDesigner.Grid_MaxGrid.Width != 0)
-                    PopupCtrl.Instance().PopUpFIRDesignerMessageDialog(this.GetText("dataScopeTxt") + " " + this.GetText(println.dataScopeIndex.ToString()) + " " + this.GetText("dataAudioSetTxt") + " " + "User", this.GetText("wrokeModeMes"), (MessageDialogBtn)8, 3000);
+                    if (FirDesignerWorkMode.dataAudioSetIndex != 0 && FirDesignerWorkMode.dataAudioSetIndex != 26 && frmFIRDesigner.Grid_MaxGrid.Width != 0)
+                    PopupCtrl.Instance().PopUpFIRDesignerMessageDialog(this.GetText("dataScopeTxt") + " " + this.GetText(FirDesignerWorkMode.dataScopeIndex.ToString()) + " " + this.GetText("dataAudioSetTxt") + " " + this.GetText(FirDesignerWorkMode.dataAudioSetIndex.ToString()), this.GetText("wrokeModeMes"), (MessageDialogBtn)8, 3000);
+                    else if (FirDesignerWorkMode.dataAudioSetIndex == 26 && frmFIRDesigner.Grid_MaxGrid.Width != 0)
+                    PopupCtrl.Instance().PopUpFIRDesignerMessageDialog(this.GetText("dataScopeTxt") + " " + this.GetText(FirDesignerWorkMode.dataScopeIndex.ToString()) + " " + this.GetText("dataAudioSetTxt") + " " + "User", this.GetText("wrokeModeMes"), (MessageDialogBtn)8, 3000);
                 }
             }
         }

@@ -27,7 +27,7 @@ namespace WpfApp.Operation
 
     /// <summary>What the FIR designer reports of the device's work mode: its data scope (the mode the
     /// device answers), audio set, and the page shown before the designer.</summary>
-    public static class println
+    public static class FirDesignerWorkMode
     {
         public static int dataScopeIndex;
         public static int dataAudioSetIndex;
