@@ -427,8 +427,8 @@ namespace WpfApp.Control
                     return;
 
                 // The bitmap is created with the canvas height at that moment, and created again
-                // whenever the canvas height no longer matches it.
-                if (wBitmap == null || wBitmap.PixelHeight != (int)canvasVU.ActualHeight)
+                // whenever the canvas takes another height; a collapsed canvas (height 0) keeps the last one.
+                if (wBitmap == null || (wBitmap.PixelHeight != (int)canvasVU.ActualHeight && canvasVU.ActualHeight >= 1))
                 {
                     wBitmap = new WriteableBitmap(1, (int)canvasVU.ActualHeight, 96, 96, PixelFormats.Pbgra32, null);
                     imgVU.Source = wBitmap;
