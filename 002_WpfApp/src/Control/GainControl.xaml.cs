@@ -475,7 +475,7 @@ namespace WpfApp.Control
                     wBitmap.Clear(Color.FromArgb(0, 0, 0, 0));
                     // With a 1-pixel-wide Pbgra32 bitmap each row is exactly 4 bytes, so row n
                     // starts at BackBuffer + n·4.
-                    int pBbackBuffer = (int)wBitmap.BackBuffer + left * 4;
+                    IntPtr pBbackBuffer = wBitmap.BackBuffer + left * 4;
 
                     // The gradient is rendered off-screen into a 1-px column so its colours can be
                     // read back as raw pixels and copied into the bar row by row.
