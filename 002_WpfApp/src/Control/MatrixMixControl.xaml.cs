@@ -315,8 +315,8 @@ namespace WpfApp.Control
             reseting = false;
         }
         /// <summary>
-        /// The key is read as a 1-based number after a four-character prefix. Example: key "Btn_6"
-        /// with 4 inputs and 4 outputs gives index 5, line 1, row 2, so innum "0" and outnum "2".
+        /// The key is read as a 1-based number after a four-character prefix. Example: key "Btn_7"
+        /// with 4 inputs and 4 outputs gives index 6, line 1, row 3, so innum "3" and outnum "2".
         /// </summary>
         private void GetInOutNum(String key, out String innum, out String outnum)
         {
@@ -332,8 +332,8 @@ namespace WpfApp.Control
                 case ProWorkMode.SEP:
                 case ProWorkMode.THCV:
                 case ProWorkMode.Matrix:
-                    innum = (line - 1).ToString();
-                    outnum = row.ToString();
+                    innum = row.ToString();
+                    outnum = (line + 1).ToString();
                     break;
 
                 default:
