@@ -131,9 +131,15 @@ namespace WpfApp.Form
         /// <summary>
         /// Timer handler: it stops the timer while it works and starts it again only at the end, so
         /// two polls never overlap. An exception before the final Start leaves polling stopped.
+        /// The timer raises Elapsed on a pool thread, so the work runs on the page's thread.
         /// </summary>
         private void UpdateTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
+            if (!Dispatcher.CheckAccess())
+            {
+                Dispatcher.Invoke(() => UpdateTimer_Elapsed(sender, e));
+                return;
+            }
             updateTimer.Stop();
             if (DevMess.DevList.Count > 0)
             {
@@ -172,9 +178,9 @@ namespace WpfApp.Form
                 }
                 else
                 {
-                    // For an unlinked channel only one element exists, and the param2/param3 lines
-                    // below index linkChans[1] and [2].
-                    linkChans = new string[] { Channel };
+                    // An unlinked channel fills all three slots, as the param2/param3 lines below
+                    // index linkChans[1] and [2].
+                    linkChans = new string[] { Channel, Channel, Channel };
                 }
             }
 
