@@ -452,7 +452,7 @@ namespace WpfApp
                     item._deviceState.Text = GetText("DeviceOffline");
             });
             DataReceive.PresetValidGet += DataReceive_PresetValidGet;
-            DataReceive.ReadWorkModeEvents += DataReceive_ReadWorkModeEvents;
+            DataReceive.ReadWorkModeEvents += (key, err) => DispatcherInvoke(() => DataReceive_ReadWorkModeEvents(key, err));
             DataReceive.ReadStByActEvents += DataReceive_ReadStByActEvents;
             DataReceive.ReadChannelGain += g => DispatcherInvoke(UpdateGain);
             DataReceive.ReadNameEvent += ReadNameEvent;
@@ -935,8 +935,9 @@ namespace WpfApp
                 {
                     FirDesignerWorkMode.dataScopeIndex = DataReceive.WorkModes.TryGetValue(key, out byte mode) ? mode : 0;
                     // Messages are raised only while the designer's max grid has non-zero width.
-                    // This dereferences frmFIRDesigner, which is created only by the designer
-                    // button handler.
+                    // frmFIRDesigner is created only by the designer button handler, so a reply
+                    // the center-control or input button asked for before that shows nothing.
+                    if (frmFIRDesigner == null) return;
                     if (String.IsNullOrEmpty(frmFIRDesigner.txblPath.Text) == false && frmFIRDesigner.Grid_MaxGrid.Width != 0)
                     PopupCtrl.Instance().PopUpFIRDesignerMessageDialog(frmFIRDesigner.txblPath.Text, this.GetText("pathMes"), (MessageDialogBtn)7, 4000);
                     if (FirDesignerWorkMode.dataScopeIndex != 0 && String.IsNullOrEmpty(frmFIRDesigner.txblPath.Text) == true && frmFIRDesigner.Grid_MaxGrid.Width != 0)
@@ -1107,13 +1108,16 @@ namespace WpfApp
 
         private void bStByChangeWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            // This touches frmScene's visual tree directly from the worker thread and not through
-            // the Dispatcher.
-            if (frmScene.StByMenuGrid.Children.Count == 2)
+            // frmScene's visual tree belongs to the UI thread, so it is changed through the
+            // Dispatcher.
+            this.Dispatcher.Invoke(() =>
             {
-                frmScene.StByMenuGrid.Children.Remove(frmScene.labStByTitle2);
-                frmScene.StByMenuGrid.Children.Remove(frmScene.labStByTitle3);
-            }
+                if (frmScene.StByMenuGrid.Children.Count == 2)
+                {
+                    frmScene.StByMenuGrid.Children.Remove(frmScene.labStByTitle2);
+                    frmScene.StByMenuGrid.Children.Remove(frmScene.labStByTitle3);
+                }
+            });
 
             // The worker busy-loops, marshalling a label update to the UI thread on every pass
             // until _stByChangeTotalTime reaches 1000. It relies on another thread advancing that
