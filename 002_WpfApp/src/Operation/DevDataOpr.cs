@@ -957,6 +957,7 @@ namespace WpfApp.Operation
                                 }
                                 else
                                     pa.KeyChanged = true;
+                                continue;
                             }
 
                             if ((readMark & ReadMark.ReadAll) != ReadMark.ReadAll)
