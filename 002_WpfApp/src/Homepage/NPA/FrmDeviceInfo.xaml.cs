@@ -313,11 +313,11 @@ namespace WpfApp.Homepage.NPA
                 //更新Custom
                 CSysMess.MessCur.Devs = d;
 
-                // Walks the focus list from the end. Each slot whose current device now reports
-                // the new IP is replaced with the refreshed DevRel, and the focus view is redrawn.
+                // Walks the focus list from the end. Each slot whose own device now reports the
+                // new IP is stored again, and the focus view is redrawn.
                 for (int i = mainForm.focusList.Count - 1; i >= 0; i--)
                 {
-                    DevRelatedInfo newRel = CSysMess.MessCur.DevRel;
+                    DevRelatedInfo newRel = mainForm.focusList[i];
 
                     if (newRel.IP == ip)
                     {
@@ -375,7 +375,7 @@ namespace WpfApp.Homepage.NPA
 
                 for (int i = mainForm.focusList.Count - 1; i >= 0; i--)
                 {
-                    DevRelatedInfo newRel = CSysMess.MessCur.DevRel;
+                    DevRelatedInfo newRel = mainForm.focusList[i];
 
                     if (newRel.Name == name)
                     {
