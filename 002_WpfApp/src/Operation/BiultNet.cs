@@ -85,9 +85,8 @@ namespace WpfApp.Operation
                         continue;
                     }
                     this.SendRefreshBroadcast(true);
-                    // scanTime grows by the full time elapsed since dt1 on every pass, not by the
-                    // length of that pass alone.
-                    scanTime += (int)(DateTime.Now - dt1).TotalMilliseconds;
+                    // scanTime is the time elapsed since dt1.
+                    scanTime = (int)(DateTime.Now - dt1).TotalMilliseconds;
                 }
             }
             catch { }
