@@ -653,6 +653,7 @@ namespace AppControl
                 // Each column width is that tick interval's share of the whole frequency span,
                 // scaled to the control width; this spacing is linear in Hz, not logarithmic.
                 _pStepList[i] = (TickHz.Hz[i + 1] - hz) / xlange * Width;
+                hz = TickHz.Hz[i + 1];
             }
             _isDrawText = false;
 

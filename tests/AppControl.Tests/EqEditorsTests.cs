@@ -319,6 +319,18 @@ namespace AppControl.Tests
         }
 
         [Fact]
+        public void EqualizerListColumnsSpanTheControlWidth()
+        {
+            var eq = new EqualizerList { Size = new Size(600, 200), CurveCount = 1, HLpCount = 1, EqItemSize = new Size(20, 20), ColorList = new Dictionary<int, Color> { { 0, Color.Orange } } };
+            eq.InlitDrawParameters();
+            // each column is its tick interval's share of 20 Hz..20 kHz: 20..25 Hz is 5 / 19980 of 600 px, 16..20 kHz 4000 / 19980
+            Assert.Equal(30, eq.pStepList.Length);
+            Assert.Equal(600f * 5 / 19980, eq.pStepList[0], 3);
+            Assert.Equal(600f * 4000 / 19980, eq.pStepList[29], 3);
+            Assert.Equal(600f, eq.pStepList.Sum(), 2);
+        }
+
+        [Fact]
         public void MyEqIconWheelStepsTheQOfTheBandUnderTheCursor()
         {
             using (var form = new Form())
