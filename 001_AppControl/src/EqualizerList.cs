@@ -1008,10 +1008,14 @@ namespace AppControl
                         }
                         else if (key.Key != "date")
                         {
+                            // A frequency text ("1000Hz") is shown with DecCount decimals; other
+                            // texts (band names, labels) are shown as they are.
                             string value = key.Value.Replace("hz", "Hz");
-                            value = value.Replace("Hz", (Convert.ToDouble(value.Replace("Hz", "")) / 1).ToString("f" + DecCount.ToString()) + "Hz");
+                            double fc;
+                            if (value.Contains("Hz") && double.TryParse(value.Replace("Hz", ""), out fc))
+                                value = fc.ToString("f" + DecCount.ToString()) + "Hz";
                             sizey = g.MeasureString(value, texttemp);
-                            g.DrawString(value, texttemp, _textBrush, 2 + _tableLeft + (_tableRight - _tableLeft) / 15 * (Convert.ToInt32(key.Key) - 1), 0);
+                            g.DrawString(value, texttemp, _textBrush, 2 + _tableLeft + (_tableRight - _tableLeft) / 15 * (Convert.ToInt32(key.Key.Replace("eq", "")) - 1), 0);
                         }
                     }
                     // Keys starting with "eq" have that prefix removed and the rest is parsed as

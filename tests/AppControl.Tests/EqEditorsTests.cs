@@ -331,6 +331,27 @@ namespace AppControl.Tests
         }
 
         [Fact]
+        public void EqualizerListPaintsWithItsLabelTexts()
+        {
+            using (var form = new Form())
+            {
+                var eq = new EqualizerList { Size = new Size(600, 200), CurveCount = 1, HLpCount = 1, EqItemSize = new Size(20, 20), ColorList = new Dictionary<int, Color> { { 0, Color.Orange } } };
+                form.Controls.Add(eq);
+                eq.InlitDrawParameters();
+                var item = eq.EqItems[14];
+                eq.DrawToBitmap(new Bitmap(eq.Width, eq.Height), new Rectangle(Point.Empty, eq.Size));
+                Mouse(eq, "OnMouseMove", Centre(item));
+                eq.CurrEqIndex = item.index;
+                // the band names ("Eq0", "HP", ...) and the texts set here are drawn with the grid
+                eq.SetLableText("1000Hz");
+                eq.DrawToBitmap(new Bitmap(eq.Width, eq.Height), new Rectangle(Point.Empty, eq.Size));
+                eq.SetLableText("Vocal");
+                eq.DrawToBitmap(new Bitmap(eq.Width, eq.Height), new Rectangle(Point.Empty, eq.Size));
+                Assert.Equal("Vocal", eq.GetLableText());
+            }
+        }
+
+        [Fact]
         public void MyEqIconWheelStepsTheQOfTheBandUnderTheCursor()
         {
             using (var form = new Form())
