@@ -216,10 +216,12 @@ namespace AppControl
 
         /// <summary>
         /// Forwards knob changes, including those caused by txt_Gain_ValueChanged, so subscribers
-        /// also see one event for each text box edit.
+        /// also see one event for each text box edit. A turn of the knob is written to the text
+        /// box first, so GainValue already reads it.
         /// </summary>
         private void kobBtn_ValueChanged(object sender, EventArgs e)
         {
+            this.txt_Gain.Value = this.kobBtn.Value;
             if (this.ValueChanged != null)
             {
                 this.ValueChanged(this, e);
@@ -236,9 +238,8 @@ namespace AppControl
 
         private void txt_Gain_ValueChanged(object sender, EventArgs e)
         {
-            // Only the text box pushes its value into the knob; a knob change raises ValueChanged
-            // but never writes back to txt_Gain, so GainValue reads the text box value, not the
-            // knob position.
+            // The text box pushes its value into the knob, as a knob change writes back to
+            // txt_Gain; GainValue reads the text box value.
             this.kobBtn.Value = this.txt_Gain.Value;
         }
 

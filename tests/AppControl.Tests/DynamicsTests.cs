@@ -56,6 +56,13 @@ namespace AppControl.Tests
                 Assert.Equal((12f, 12f, 1), (noise.GainValue, knob.Value, changed));
                 noise.GainValue = 30;
                 Assert.Equal((20f, 20f), (noise.GainValue, knob.Value));
+
+                // a turn of the knob reaches the box: a ValueChanged handler reads the new gain
+                float seen = -1;
+                noise.ValueChanged += (s, e) => seen = noise.GainValue;
+                noise.GainTickFrequency = 2;
+                EqEditorsTests.Mouse(knob, "OnMouseWheel", PointF.Empty, -120);
+                Assert.Equal((18f, 18f, 18f, 3), (knob.Value, noise.GainValue, seen, changed));
             }
         }
 
