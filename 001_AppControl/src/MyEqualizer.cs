@@ -1717,13 +1717,13 @@ namespace AppControl
             var peqList = new Peq[peqCount];
             for (int i = 0; i < peqCount; i++)
             {
-                // Fc comes from a 1-2-5-10-20 pattern that repeats every five bands, using integer
-                // division, and any result above 20000 is capped at 20000.
+                // Fc comes from a 1-2-5-10-20 pattern that repeats every five bands, times the band
+                // number and the decade of its group of five; any result above 20000 is capped at 20000.
                 if ((i + 1) % 5 == 1)
                 {
                     peqList[i] = new Peq()
                     {
-                        Fc = (uint)100 * (uint)((i + 1) / (uint)Math.Pow(10, i / 5)),
+                        Fc = (uint)100 * (uint)((i + 1) * (uint)Math.Pow(10, i / 5)),
                         Gain = 0,
                         Q = 1,
                         Type = 2,
@@ -1734,7 +1734,7 @@ namespace AppControl
                 {
                     peqList[i] = new Peq()
                     {
-                        Fc = (uint)200 * (uint)((i + 1) / (uint)Math.Pow(10, i / 5)),
+                        Fc = (uint)200 * (uint)((i + 1) * (uint)Math.Pow(10, i / 5)),
                         Gain = 0,
                         Q = 1,
                         Type = 2,
@@ -1745,7 +1745,7 @@ namespace AppControl
                 {
                     peqList[i] = new Peq()
                     {
-                        Fc = (uint)500 * (uint)((i + 1) / (uint)Math.Pow(10, i / 5)),
+                        Fc = (uint)500 * (uint)((i + 1) * (uint)Math.Pow(10, i / 5)),
                         Gain = 0,
                         Q = 1,
                         Type = 2,
@@ -1756,7 +1756,7 @@ namespace AppControl
                 {
                     peqList[i] = new Peq()
                     {
-                        Fc = (uint)1000 * (uint)((i + 1) / (uint)Math.Pow(10, i / 5)),
+                        Fc = (uint)1000 * (uint)((i + 1) * (uint)Math.Pow(10, i / 5)),
                         Gain = 0,
                         Q = 1,
                         Type = 2,
@@ -1767,7 +1767,7 @@ namespace AppControl
                 {
                     peqList[i] = new Peq()
                     {
-                        Fc = (uint)2000 * (uint)((i + 1) / (uint)Math.Pow(10, i / 5)),
+                        Fc = (uint)2000 * (uint)((i + 1) * (uint)Math.Pow(10, i / 5)),
                         Gain = 0,
                         Q = 1,
                         Type = 2,

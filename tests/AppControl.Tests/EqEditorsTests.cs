@@ -73,6 +73,22 @@ namespace AppControl.Tests
         }
 
         [Fact]
+        public void MyEqualizerDefaultBandsLieOnTheFrequencyAxis()
+        {
+            using (var form = new Form())
+            {
+                var eq = new Eq { Dock = DockStyle.None, Bounds = new Rectangle(0, 0, 560, 300), CurChannel = "A", MinTickGain = -20, MaxTickGain = 20, SteptGain = 2,
+                    VisibleList = new Dictionary<string, bool> { { "A", true } } };
+                form.Controls.Add(eq);
+                eq.InlitDrawParameters();
+                eq.InitiPeq(31, 31);                            // the control's default band count
+                var fcs = eq.PeqList["A"].Select(p => p.Fc).ToArray();
+                Assert.Equal(new uint[] { 100, 400, 1500, 4000, 10000 }, fcs.Take(5));
+                Assert.All(fcs, fc => Assert.InRange(fc, 20u, 20000u));
+            }
+        }
+
+        [Fact]
         public void MyEqualizerMenuQBypassAndTypeReachTheCurve()
         {
             using (var form = new Form())
