@@ -1100,25 +1100,24 @@ namespace AppControl
             InitiHlp();
 
 
-            // Builds the 32 display positions used as the frequency axis. The loop sets index i−1
-            // to 34 − i·29/39, so index 0 ≈ 33.26 and index 31 ≈ 10.21. Several entries are then
-            // overwritten with fixed values below.
+            // Builds the 32 display positions used as the frequency axis: step i lies i step widths
+            // right of TableLeft (DataSwitch.GetByIndex(i) Hz), so the positions rise with the index
+            // as the snap loops of MoveHlpItem expect.
             _pStepList = new float[32];
             for (int i = 32; i > 0; i--)
             {
-                _pStepList[i - 1] = 29 - i * 29.0f / 39 + 5;
+                _pStepList[i - 1] = i - 1;
             }
-            // These assignments run after the loop, so they replace its computed values. They must
-            // stay after the loop.
-            _pStepList[31] = 20f;
-            _pStepList[30] = 25f;
-            _pStepList[29] = 30f;
-            _pStepList[19] = 76f;
-            _pStepList[18] = 76f;
+            // These assignments run after the loop and give their steps the same positions.
+            _pStepList[31] = 31f;
+            _pStepList[30] = 30f;
+            _pStepList[29] = 29f;
+            _pStepList[19] = 19f;
+            _pStepList[18] = 18f;
 
             
-            _pStepList[16] = 12f;
-            _pStepList[15] = 145f;
+            _pStepList[16] = 16f;
+            _pStepList[15] = 15f;
 
         }
         /// <summary>

@@ -228,6 +228,44 @@ namespace AppControl.Tests
         }
 
         [Fact]
+        public void EqualizerPassHandlesDragAndStopAtTheirPartner()
+        {
+            using (var form = new Form())
+            {
+                var eq = new Equalizer { Size = new Size(640, 340) };
+                form.Controls.Add(eq);
+                eq.InlitDrawParameters();
+                Assert.NotEqual(IntPtr.Zero, eq.Handle);                    // the stops are posted with BeginInvoke
+                Func<HlpItem, int, int> drag = (handle, step) =>
+                {
+                    Mouse(eq, "OnMouseMove", Centre(handle));
+                    Mouse(eq, "OnMouseDown", Centre(handle), 0, MouseButtons.Left);
+                    int x = (int)(eq.TableLeft + step * eq.OffsetX);         // step n: 20 Hz · 10^(n / 10)
+                    Mouse(eq, "OnMouseMove", new PointF(x, handle.Location.Y), 0, MouseButtons.Left);
+                    Mouse(eq, "OnMouseUp", new PointF(x, handle.Location.Y), 0, MouseButtons.Left);
+                    Application.DoEvents();
+                    return x;
+                };
+                int stop = (int)(eq.TableLeft + 17 * eq.OffsetX - 0.5) - 26;  // 26 px left of step 17 (1 kHz)
+
+                // the high pass goes where it is dropped below its low pass (1 kHz), and stops there above it
+                var hp = eq.HlpItems[0];
+                eq.SetHlpFc(0, "L", 1000);
+                Assert.Equal(drag(hp, 10), hp.Location.X);                  // 200 Hz
+                drag(hp, 20);                                               // 2 kHz
+                Assert.Equal(stop, hp.Location.X);
+                eq.SetHlpFc(0, "L", 0);
+
+                // the low pass likewise above its high pass (1 kHz), and stops there below it
+                var lp = eq.HlpItems[1];
+                eq.SetHlpFc(0, "H", 1000);
+                Assert.Equal(drag(lp, 20), lp.Location.X);
+                drag(lp, 10);
+                Assert.Equal(stop, lp.Location.X);
+            }
+        }
+
+        [Fact]
         public void EqualizerListWheelStepsTheHoveredBandsQ()
         {
             using (var form = new Form())
