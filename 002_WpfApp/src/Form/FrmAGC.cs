@@ -527,6 +527,7 @@ namespace WpfApp.Form
                     }
                     this.chart.Range = new double[] { Math.Min(minValue, 0), maxValue, -120, threshold };
                     thrdRange[ChannelType] = new decimal[] { (decimal)this.chart.Range[0], (decimal)this.chart.Range[1], (decimal)this.chart.Range[2], (decimal)this.chart.Range[3] };
+                    selectBtnChanged = new Dictionary<string, double>() { { "Gate Threshold", threshold }, { "Compression Threshold", threshold }, { "Attack Time", double.Parse(sliderAttack.Text) }, { "Release Time", double.Parse(sliderRelease.Text) }, { "Compression Ratio", double.Parse(Coefficient_CalculateCal(42, GetThrdValue("Ratio", (0, false)))) } };
                 }
                 if (string.IsNullOrWhiteSpace(selectBtn.Stack))
                 {
@@ -572,7 +573,7 @@ namespace WpfApp.Form
                                     {
                                         param.Value = param.Origin;
                                         SetThrdParamValue(back, param.Origin, keyValue.Key, true, key);
-                                        param.Origin = stack.Pop() as double?;
+                                        stack.Pop();
                                         SetThrdParamValue(back, param.Origin, keyValue.Key, true, key);
                                     }
                                     continue;
@@ -633,7 +634,7 @@ namespace WpfApp.Form
                             if (selectBtn.IsSelected || (!originSet))
                             {
                                 SetThrdParamValue(back, threshold, keyValue.Key, false);
-                                param.Origin = stack.Pop() as double?;
+                                stack.Pop();
                             }
                             continue;
                         }
@@ -674,7 +675,7 @@ namespace WpfApp.Form
                             {
                                 param.Value = param.Origin;
                                 SetThrdParamValue(back, param.Origin, keyValue.Key, true);
-                                param.Origin = stack.Pop() as double?;
+                                stack.Pop();
                                 SetThrdParamValue(back, param.Origin, keyValue.Key, true);
                             }
                             continue;
