@@ -239,7 +239,7 @@ namespace WpfApp.Control
                 // The current channel is removed from its chip's link group, and the rest get the
                 // value by position. The current channel is then sent through its link. Each
                 // slider sends its own field of the AGC block, in the slider's units.
-                foreach (var s in this.linkChans[(int)CurMess.CtrChipID - 1].Replace(btnChan0.ButtonType, "").Split(DevInfo.SplitStr.ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
+                foreach (var s in this.linkChans[(int)CurMess.CtrChipID - 1].Split(DevInfo.SplitStr.ToCharArray(), StringSplitOptions.RemoveEmptyEntries).Where(c => c != btnChan0.ButtonType))
                 {
                     btnChanList["btnChan" + s].Target_Threshold = sliderTargetThrd.Value;
                     SetAGCValue(s, "Target", sliderTargetThrd.Value, false);
@@ -257,7 +257,7 @@ namespace WpfApp.Control
                 return;
             if (linkChans != null)
             {
-                foreach (var s in this.linkChans[(int)CurMess.CtrChipID - 1].Replace(btnChan0.ButtonType, "").Split(DevInfo.SplitStr.ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
+                foreach (var s in this.linkChans[(int)CurMess.CtrChipID - 1].Split(DevInfo.SplitStr.ToCharArray(), StringSplitOptions.RemoveEmptyEntries).Where(c => c != btnChan0.ButtonType))
                 {
                     btnChanList["btnChan" + s].Attack = sliderAttack.Value;
                     SetAGCValue(s, "Attack", sliderAttack.Value, false);
@@ -276,7 +276,7 @@ namespace WpfApp.Control
 
             if (linkChans != null)
             {
-                foreach (var s in this.linkChans[(int)CurMess.CtrChipID - 1].Replace(btnChan0.ButtonType, "").Split(DevInfo.SplitStr.ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
+                foreach (var s in this.linkChans[(int)CurMess.CtrChipID - 1].Split(DevInfo.SplitStr.ToCharArray(), StringSplitOptions.RemoveEmptyEntries).Where(c => c != btnChan0.ButtonType))
                 {
                     btnChanList["btnChan" + s].Release = sliderRelease.Value;
                     SetAGCValue(s, "Release", sliderRelease.Value, false);
@@ -307,7 +307,7 @@ namespace WpfApp.Control
 
             if (linkChans != null)
             {
-                foreach (var s in this.linkChans[(int)CurMess.CtrChipID - 1].Replace(btnChan0.ButtonType, "").Split(DevInfo.SplitStr.ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
+                foreach (var s in this.linkChans[(int)CurMess.CtrChipID - 1].Split(DevInfo.SplitStr.ToCharArray(), StringSplitOptions.RemoveEmptyEntries).Where(c => c != btnChan0.ButtonType))
                 {
                     btnChanList["btnChan" + s].Attack_Threshold = sliderAttackThrd.Value;
                     SetAGCValue(s, "Threshold", sliderAttackThrd.Value, false);
