@@ -719,12 +719,13 @@ namespace WpfApp.Operation
         /// <param name="presetNo"></param>
         public void ReadFIR(DevRelatedInfo related, Queue<DataFrame> dataFrameList, byte presetNo)
         {
-            // Starts a fresh read, replacing both the queues and the counters. After that, the
-            // first frame is sent up to 5 times 20 ms apart and stops early on a non-zero
-            // checksum. The method then spins until Order.TimeoutSpan reports the timeout, so it
-            // blocks the caller for the full timeout.
+            // Starts a fresh read, replacing both the queues and the counters and clearing the
+            // timeout an earlier read left. After that, the first frame is sent up to 5 times
+            // 20 ms apart and stops early on a non-zero checksum. The method then spins until
+            // Order.TimeoutSpan reports the timeout, so it blocks the caller for the full timeout.
             _tempDicList = new Dictionary<string, Queue<DataFrame>>();
             devCounter = new ConcurrentDictionary<string, int>();
+            IsTimeOut = false;
             DevDataOpr.Inst.reSetust("FIR", related.devMess);
             DevUdp.rxc_all_read(related.PDevice, presetNo); //read    
             string guid = related.Guid;
