@@ -1544,13 +1544,13 @@ namespace AppControl
 
 
             // Pair i uses HlpItems[i] as its lower bound and HlpItems[i+1] as its upper bound.
-            // FillWeight is stored in tenths, so 1000 means 100 Hz. A value of 0 falls back to 20
-            // Hz or 20000 Hz.
+            // FillWeight is divided by FcPlaces, as MoveHlpItem reads the frequency SetHlpFc
+            // stores. A value of 0 falls back to 20 Hz or 20000 Hz.
             for (int i = 0; i < _hLpCount; i++)
             {
 
-                minHz = (HlpItems[i].FillWeight == 0) ? 20 : (HlpItems[i].FillWeight / 10.0f);
-                maxHz = (HlpItems[i + 1].FillWeight == 0) ? 20000 : (HlpItems[i + 1].FillWeight / 10.0f);
+                minHz = (HlpItems[i].FillWeight == 0) ? 20 : (HlpItems[i].FillWeight / FcPlaces);
+                maxHz = (HlpItems[i + 1].FillWeight == 0) ? 20000 : (HlpItems[i + 1].FillWeight / FcPlaces);
                 // With more than one pair, each pass can re-clamp the result of the previous one.
                 // The last pair's range therefore has the final say.
                 if (item.Fc < minHz)

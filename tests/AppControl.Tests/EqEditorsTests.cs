@@ -224,6 +224,14 @@ namespace AppControl.Tests
                 Assert.Same(item, moved.Last());
                 Assert.True(curveAt(1414) < before - 0.1f);
                 Assert.Equal(6f, curveAt(1000), 0);
+
+                // a low pass set from outside (5 kHz) holds a band dragged beyond it (10 kHz: step 27)
+                eq.SetHlpFc(0, "L", 5000);
+                Mouse(eq, "OnMouseMove", Centre(item));
+                Mouse(eq, "OnMouseDown", Centre(item), 0, MouseButtons.Left);
+                Mouse(eq, "OnMouseMove", new PointF(eq.TableLeft + 27 * eq.OffsetX, y), 0, MouseButtons.Left);
+                Mouse(eq, "OnMouseUp", new PointF(eq.TableLeft + 27 * eq.OffsetX, y), 0, MouseButtons.Left);
+                Assert.Equal(5000u, eq.PeqList[0][2].Fc);
             }
         }
 
