@@ -921,14 +921,15 @@ namespace AppControl
         /// </summary>
         public string GetLableText()
         {
-            // Builds "label=text" pairs joined by commas in a fixed order: Thrd, Ratio, Hold,
-            // Attack, Release, Knee. SetLableText takes the same shape.
-            return this.lbl_Thrd.Text + "=" + this.txt_Thrd.Text + "," +
-                   this.lbl_Ratio.Text + "=" + this.txt_Ratio.Text + "," +
-                   this.lbl_Hold.Text + "=" + this.txt_Hold.Text + "," +
-                   this.lbl_Attack.Text + "=" + this.txt_Attack.Text + "," +
-                   this.lbl_Release.Text + "=" + this.txt_Release.Text + "," +
-                   this.lbl_Knee.Text + "=" + this.txt_Knee.Text;
+            // Builds "name=text" pairs joined by commas in a fixed order: Thrd, Ratio, Hold,
+            // Attack, Release, Knee. SetLableText takes the same shape. The names are the boxes'
+            // own, not the labels' texts, which show readings once the slider or a time moves.
+            return "Thrd=" + this.txt_Thrd.Text + "," +
+                   "Ratio=" + this.txt_Ratio.Text + "," +
+                   "Hold=" + this.txt_Hold.Text + "," +
+                   "Attack=" + this.txt_Attack.Text + "," +
+                   "Release=" + this.txt_Release.Text + "," +
+                   "Knee=" + this.txt_Knee.Text;
         }
 
         /// <summary>

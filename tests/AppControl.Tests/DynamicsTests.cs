@@ -41,6 +41,10 @@ namespace AppControl.Tests
                 drc.AttackValue = 9;                            // clamped to its range
                 drc.ReleaseValue = 4;
                 Assert.Equal((6u, 4u), (drc.AttackValue, drc.ReleaseValue));
+
+                // Text names each box, also now that the threshold's label shows a reading: it reads back as written
+                drc.Text = "Thrd=150,Ratio=2,Hold=1,Attack=3,Release=4,Knee=5";
+                Assert.Equal("Thrd=150,Ratio=2,Hold=1,Attack=3,Release=4,Knee=5", drc.Text);
             }
         }
 
