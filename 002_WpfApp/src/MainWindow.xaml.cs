@@ -2242,9 +2242,8 @@ namespace WpfApp
 
             //调用MoveToFrm,完成界面显示
             var ii = this._deviceMap[this.SelectedItem.GUID].SelectedIndex;
-            // adc and dac default to channel 0. The Mic, Vox and PlayStream cases never reassign
-            // adc, so getCurGain always receives input channel 0 for them, whatever gain control
-            // they select.
+            // adc and dac default to channel 0; each case sets the channel of the gain control it
+            // selects.
             var adc = Tuple.Create(SystemChannelType.Input, 0);
             var dac = Tuple.Create(SystemChannelType.Output, 0);
             // Each case returns once it has handled a supported index. A case hits "break" only
@@ -2977,6 +2976,7 @@ namespace WpfApp
                     }
                     return;
                 case "MicA":
+                    adc = Tuple.Create(SystemChannelType.Input, 12);
                     if (ii == 19)
                     {
                         this.gainIn12.IsSelected = true;
@@ -2993,6 +2993,7 @@ namespace WpfApp
                     }
                     return;
                 case "MicB":
+                    adc = Tuple.Create(SystemChannelType.Input, 13);
                     if (ii == 19)
                     {
                         this.gainIn13.IsSelected = true;
@@ -3009,6 +3010,7 @@ namespace WpfApp
                     }
                     return;
                 case "MicC":
+                    adc = Tuple.Create(SystemChannelType.Input, 14);
                     if (ii == 19)
                     {
                         this.gainIn14.IsSelected = true;
@@ -3025,6 +3027,7 @@ namespace WpfApp
                     }
                     return;
                 case "MicD":
+                    adc = Tuple.Create(SystemChannelType.Input, 15);
                     if (ii == 19)
                     {
                         this.gainIn15.IsSelected = true;
@@ -3041,6 +3044,7 @@ namespace WpfApp
                     }
                     return;
                 case "VoxA":
+                    adc = Tuple.Create(SystemChannelType.Input, 8);
                     if (ii == 19)
                     {
                         this.gainIn8.IsSelected = true;
@@ -3057,6 +3061,7 @@ namespace WpfApp
                     }
                     return;
                 case "VoxB":
+                    adc = Tuple.Create(SystemChannelType.Input, 9);
                     if (ii == 19)
                     {
                         this.gainIn9.IsSelected = true;
@@ -3073,6 +3078,7 @@ namespace WpfApp
                     }
                     return;
                 case "VoxC":
+                    adc = Tuple.Create(SystemChannelType.Input, 10);
                     if (ii == 19)
                     {
                         this.gainIn10.IsSelected = true;
@@ -3089,6 +3095,7 @@ namespace WpfApp
                     }
                     return;
                 case "VoxD":
+                    adc = Tuple.Create(SystemChannelType.Input, 11);
                     if (ii == 19)
                     {
                         this.gainIn11.IsSelected = true;
@@ -3105,6 +3112,7 @@ namespace WpfApp
                     }
                     return;
                 case "PlayStreamA":
+                    adc = Tuple.Create(SystemChannelType.Input, 0);
                     if (ii == 19)
                     {
                         this.gainIn0.IsSelected = true;
@@ -3121,6 +3129,7 @@ namespace WpfApp
                     }
                     return;
                 case "PlayStreamB":
+                    adc = Tuple.Create(SystemChannelType.Input, 1);
                     if (ii == 19)
                     {
                         this.gainIn1.IsSelected = true;
@@ -3137,6 +3146,7 @@ namespace WpfApp
                     }
                     return;
                 case "PlayStreamC":
+                    adc = Tuple.Create(SystemChannelType.Input, 2);
                     if (ii == 19)
                     {
                         this.gainIn2.IsSelected = true;
@@ -3153,6 +3163,7 @@ namespace WpfApp
                     }
                     return;
                 case "PlayStreamD":
+                    adc = Tuple.Create(SystemChannelType.Input, 3);
                     if (ii == 19)
                     {
                         this.gainIn3.IsSelected = true;
