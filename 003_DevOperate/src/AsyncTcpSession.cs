@@ -181,12 +181,12 @@ namespace DevOperate
         }
 
         /// <summary>
-        /// Sends the idle-status message with GUID appended; it calls the base Send directly, so it
-        /// does not wait for a reply.
+        /// Sends the idle-status message with GUID appended, in UTF-8, which carries its Chinese
+        /// text; it calls the base Send directly, so it does not wait for a reply.
         /// </summary>
         public void Send()
         {
-            byte[] buffer = ASCIIEncoding.ASCII.GetBytes("ASIMC_SMTealim为閒置状态" + GUID);
+            byte[] buffer = Encoding.UTF8.GetBytes("ASIMC_SMTealim为閒置状态" + GUID);
             Send(buffer, 0, buffer.Length);
         }
     }

@@ -79,6 +79,33 @@ namespace DevOperate.Tests
         }
 
         [Fact]
+        public void IdleStatusReachesThePeerWithItsChineseText()
+        {
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                var session = new AsyncTcpSession("127.0.0.1", ((System.Net.IPEndPoint)listener.LocalEndpoint).Port) { GUID = "G1" };
+                session.Connect();
+                using (var peer = listener.AcceptTcpClient())
+                {
+                    session.Send();
+                    string expected = "ASIMC_SMTealim为閒置状态G1";
+                    var got = new byte[System.Text.Encoding.UTF8.GetByteCount(expected)];
+                    peer.GetStream().ReadTimeout = 5000;
+                    for (int n = 0, r = 1; n < got.Length && r > 0; n += r)
+                        r = peer.GetStream().Read(got, n, got.Length - n);
+                    Assert.Equal(expected, System.Text.Encoding.UTF8.GetString(got));
+                }
+                session.Close();
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        [Fact]
         public void SetIsAckedAndGetReturnsTheSameBlock()
         {
             var acks = new BlockingCollection<string>();
