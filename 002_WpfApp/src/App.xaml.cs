@@ -24,8 +24,8 @@ namespace WpfApp
             get
             {
                 Uri uri = new Uri(Assembly.GetEntryAssembly().CodeBase);
-                int iLen = uri.AbsolutePath.LastIndexOf("/");
-                return uri.AbsolutePath.Substring(0, iLen);
+                int iLen = Uri.UnescapeDataString(uri.AbsolutePath).LastIndexOf("/");
+                return Uri.UnescapeDataString(uri.AbsolutePath).Substring(0, iLen);
 
             }
 
