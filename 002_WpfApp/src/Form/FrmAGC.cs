@@ -505,7 +505,6 @@ namespace WpfApp.Form
                 {
                     strParams = new Dictionary<uint, string>() { { 1, sliderTargetThrd.Text }, { 2, sliderAttackThrd.Text }, { 35, sliderAttack.Text }, { 36, sliderRelease.Text }, { 42, sliderRatio.Text } };
                     threshold = Math.Min(double.Parse(Coefficient_CalculateCal(41, GetThrdValue("Threshold", (1, true)))), double.Parse(Coefficient_CalculateCal(52, GetThrdValue("AttackThrd", (2, true)))));
-                    selectBtnChanged = new Dictionary<string, double>() { { "Gate Threshold", threshold }, { "Compression Threshold", threshold }, { "Attack Time", double.Parse(sliderAttack.Text) }, { "Release Time", double.Parse(sliderRelease.Text) }, { "Compression Ratio", double.Parse(Coefficient_CalculateCal(42, GetThrdValue("Ratio", (0, false)))) } };
                     // The chart range and the stored range are updated only when the lower bound
                     // or the threshold has changed. Here the threshold is the lower of the
                     // compression and gate thresholds.
@@ -527,8 +526,8 @@ namespace WpfApp.Form
                     }
                     this.chart.Range = new double[] { Math.Min(minValue, 0), maxValue, -120, threshold };
                     thrdRange[ChannelType] = new decimal[] { (decimal)this.chart.Range[0], (decimal)this.chart.Range[1], (decimal)this.chart.Range[2], (decimal)this.chart.Range[3] };
-                    selectBtnChanged = new Dictionary<string, double>() { { "Gate Threshold", threshold }, { "Compression Threshold", threshold }, { "Attack Time", double.Parse(sliderAttack.Text) }, { "Release Time", double.Parse(sliderRelease.Text) }, { "Compression Ratio", double.Parse(Coefficient_CalculateCal(42, GetThrdValue("Ratio", (0, false)))) } };
                 }
+                selectBtnChanged = new Dictionary<string, double>() { { "Gate Threshold", threshold }, { "Compression Threshold", threshold }, { "Attack Time", double.Parse(sliderAttack.Text) }, { "Release Time", double.Parse(sliderRelease.Text) }, { "Compression Ratio", double.Parse(Coefficient_CalculateCal(42, GetThrdValue("Ratio", (0, false)))) } };
                 if (string.IsNullOrWhiteSpace(selectBtn.Stack))
                 {
                     if ((LogicalTreeHelper.GetParent(selectBtn) as FrmBase).Name == "grdDermin")
