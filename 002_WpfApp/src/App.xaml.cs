@@ -24,8 +24,9 @@ namespace WpfApp
             get
             {
                 Uri uri = new Uri(Assembly.GetEntryAssembly().CodeBase);
-                int iLen = Uri.UnescapeDataString(uri.AbsolutePath).LastIndexOf("/");
-                return Uri.UnescapeDataString(uri.AbsolutePath).Substring(0, iLen);
+                string path = Uri.UnescapeDataString(uri.AbsolutePath);
+                int iLen = path.LastIndexOf("/");
+                return path.Substring(0, iLen);
 
             }
 
