@@ -728,6 +728,7 @@ namespace AppControl
             this.Width = this.Width < 100 ? 100 : this.Width;
             this.Height = this.Height < 50 ? 50 : this.Height;
             this.grpBuff?.Dispose();
+            this.bmpBuff?.Dispose();
             this.bmpBuff = new Bitmap(this.Width, this.Height);
 
             this.grpBuff = Graphics.FromImage(this.bmpBuff);
@@ -1559,8 +1560,9 @@ namespace AppControl
             set
             {
                 this._visbleList = value;
-                // AllByPass becomes true only when no channel in the list is marked false.
-                if (this._visbleList.Values.Contains(false))
+                // AllByPass becomes true only when no channel in the list is marked true (visible),
+                // as SetAllVisible(false) sets it.
+                if (this._visbleList.Values.Contains(true))
                     this.AllByPass = false;
                 else
                     this.AllByPass = true;
@@ -2986,6 +2988,7 @@ namespace AppControl
             this.Width = this.Width < 100 ? 100 : this.Width;
             this.Height = this.Height < 50 ? 50 : this.Height;
             this.grpBuff?.Dispose();
+            this.bmpBuff?.Dispose();
             this.bmpBuff = new Bitmap(this.Width, this.Height);
             this.grpBuff = Graphics.FromImage(this.bmpBuff);
             try
@@ -3074,7 +3077,7 @@ namespace AppControl
                 return;
             // Converts y to pixels from the top, e.g. y 0.25 on a height of 200 gives tableTop +
             // 150.
-            MouseEventArgs args = new MouseEventArgs(lastMouseButtons, 1, (int)(this._tableLeft + x), (int)(this._tableTop + (1.0 - y) * this.TableHeight), 1);
+            MouseEventArgs args = new MouseEventArgs(lastMouseButtons, 1, (int)x, (int)(this._tableTop + (1.0 - y) * this.TableHeight), 1);
             this.OnMouseDown(args);
             this.OnLocationChange(args);
         }
@@ -3166,7 +3169,7 @@ namespace AppControl
                 return;
             if (y < 0 || y > 1.0)
                 return;
-            MouseEventArgs args = new MouseEventArgs(MouseButtons.Left, 1, (int)(_tableLeft + x), (int)(_tableTop + (1.0 - y) * TableHeight), 1);
+            MouseEventArgs args = new MouseEventArgs(MouseButtons.Left, 1, (int)x, (int)(_tableTop + (1.0 - y) * TableHeight), 1);
             OnMouseUp(args);
             OnLocationChange(args);
         }

@@ -21,7 +21,6 @@ namespace AppControlDemo
 
             var eq = new MyEqualizer { Dock = DockStyle.None, Bounds = new Rectangle(10, 10, 580, 300), CurChannel = "CH1", MinTickGain = -20, MaxTickGain = 20, SteptGain = 2,
                 VisibleList = new System.Collections.Generic.Dictionary<string, bool> { { "CH1", true } } };
-            eq.AllByPass = false;   // VisibleList with every channel shown sets it
             form.Controls.Add(eq);
             eq.InlitDrawParameters();
             eq.InitiPeq(5, 5);

@@ -33,7 +33,6 @@ namespace AppControl.Tests
         {
             var eq = new Eq { Dock = DockStyle.None, Bounds = new Rectangle(0, 0, 560, 300), CurChannel = "A", MinTickGain = -tick, MaxTickGain = tick, SteptGain = 2,
                 VisibleList = new Dictionary<string, bool> { { "A", true } } };
-            eq.AllByPass = false;
             form.Controls.Add(eq);
             eq.InlitDrawParameters();
             eq.InitiPeq(5, 5);
@@ -47,6 +46,7 @@ namespace AppControl.Tests
             using (var form = new Form())
             {
                 var eq = NewEq(form, 12);
+                Assert.False(eq.AllByPass);                     // every channel of the list shown
                 eq.SetEq(1, 0, 1000, 0, 2f, 0);
                 Assert.Equal(0f, CurveAt(eq, 1000), 1);
                 var moved = new List<object>();
@@ -65,10 +65,19 @@ namespace AppControl.Tests
                 Assert.Same(item, moved.Single());
                 Assert.Equal(6f, CurveAt(eq, peq.Fc), 0);
                 Assert.Equal(0f, CurveAt(eq, 1000), 0);
-                // The point is drawn where it was dropped.
+                // The point is drawn where it was dropped; each paint frees the buffer of the one before.
+                var buffer = Field<Bitmap>(eq, "bmpBuff");
+                eq.DrawToBitmap(new Bitmap(560, 300), new Rectangle(0, 0, 560, 300));
+                Assert.Throws<ArgumentException>(() => buffer.Width);
                 eq.DrawCurve(Graphics.FromImage(new Bitmap(560, 300)));
                 Assert.InRange(eq.EqItems[1].Rect.X + eq.EqItems[1].Rect.Width / 2, x - 2, x + 2);
                 Assert.InRange(eq.EqItems[1].Rect.Y + eq.EqItems[1].Rect.Height / 2, y - 2, y + 2);
+
+                // a press made in code (x in the table's pixels, y from 0 at its bottom to 1 at its top) hits the point there
+                object pressed = null;
+                eq.EqPressed += (s, e) => pressed = s;
+                eq.CallMouseDown(true, false, false, x, 1.0 - (y - eq.TableTop) / eq.TableHeight);
+                Assert.Same(eq.EqItems[1], pressed);
             }
         }
 
