@@ -1691,8 +1691,10 @@ namespace AppControl
 
                 return;
             }
-            // A new Bitmap and Graphics are created on every paint and neither is disposed here,
-            // so each repaint allocates GDI+ objects.
+            // A new Bitmap and Graphics are created on every paint, and the previous ones are
+            // disposed first.
+            grpBuff?.Dispose();
+            bmpBuff?.Dispose();
             bmpBuff = new Bitmap(Width, Height);
             grpBuff = Graphics.FromImage(bmpBuff);
             // OriTransform keeps the identity transform of the buffer so every flipped drawing
@@ -1801,6 +1803,8 @@ namespace AppControl
                 return;
             }
 
+            grpBuff.Dispose();
+            bmpBuff.Dispose();
             bmpBuff = new Bitmap(Width, Height);
             grpBuff = Graphics.FromImage(bmpBuff);
             OriTransform = grpBuff.Transform;
@@ -2338,8 +2342,11 @@ namespace AppControl
         /// <param name="NameAndTexts">The text to show for the current item.</param>        
         public void SetLableText(string NameAndTexts)
         {
-            // The current point is read here before it is reloaded from the selection below, so
-            // the label goes to the previously current point.
+            // The label goes to the selected point (else the current one); with neither there is
+            // no point to label.
+            _currEqItem = (EqItem)_eqItems.SelectedObjects.FirstOrDefault() ?? _currEqItem;
+            if (_currEqItem == null)
+                return;
             if (!_textList.ContainsKey(_currEqItem.index.ToString()))
             {
                 _textList.Add(_currEqItem.index.ToString(), NameAndTexts);
@@ -2349,7 +2356,6 @@ namespace AppControl
                 _textList[_currEqItem.index.ToString()] = NameAndTexts;
             }
             _isDrawText = true;
-            _currEqItem = (EqItem)_eqItems.SelectedObjects.FirstOrDefault();
             
             // Longer labels are written only for ids from 2 up to the smaller of the column count
             // and _peqCount.

@@ -409,15 +409,24 @@ namespace AppControl.Tests
                 var eq = new EqualizerList { Size = new Size(600, 200), CurveCount = 1, HLpCount = 1, EqItemSize = new Size(20, 20), ColorList = new Dictionary<int, Color> { { 0, Color.Orange } } };
                 form.Controls.Add(eq);
                 eq.InlitDrawParameters();
+                Assert.Null(Record.Exception(() => eq.SetLableText("none")));   // no band selected or current yet: nothing to label
                 var item = eq.EqItems[14];
                 eq.DrawToBitmap(new Bitmap(eq.Width, eq.Height), new Rectangle(Point.Empty, eq.Size));
                 Mouse(eq, "OnMouseMove", Centre(item));
                 eq.CurrEqIndex = item.index;
                 // the band names ("Eq0", "HP", ...) and the texts set here are drawn with the grid
                 eq.SetLableText("1000Hz");
+                var buffer = Field<Bitmap>(eq, "bmpBuff");
                 eq.DrawToBitmap(new Bitmap(eq.Width, eq.Height), new Rectangle(Point.Empty, eq.Size));
+                Assert.Throws<ArgumentException>(() => buffer.Width);          // each paint frees the buffer of the one before
                 eq.SetLableText("Vocal");
                 eq.DrawToBitmap(new Bitmap(eq.Width, eq.Height), new Rectangle(Point.Empty, eq.Size));
+                Assert.Equal("Vocal", eq.GetLableText());
+                // the text goes to the band the pointer selects now, not to the one before
+                Mouse(eq, "OnMouseMove", Centre(eq.EqItems[20]));
+                eq.SetLableText("Bass");
+                Assert.Equal("Bass", eq.GetLableText());
+                eq.CurrEqIndex = item.index;
                 Assert.Equal("Vocal", eq.GetLableText());
             }
         }
