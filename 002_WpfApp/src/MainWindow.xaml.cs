@@ -1792,7 +1792,7 @@ namespace WpfApp
         {
             DevRelatedInfo related = null;
             // Dif440, Dif440AB and Avb devices use a fixed 64 x 64 link count and version 0. Every
-            // other mode takes both from the link record of the currently selected device.
+            // other mode takes both from the new device's own link record.
             if (bm.Mode == ModeName.Dif440)
             {
                 var rel = DevLink.Dif440.GetDataSet().FirstOrDefault(d => d.DevId == devId);
@@ -1853,9 +1853,9 @@ namespace WpfApp
             }
             else
             {
-                // Other modes need a selected device with a link record. If there is none, the
+                // Other modes need the new device's link record. If there is none, the
                 // method returns null and the caller must handle that.
-                var rel = DevLink.GetDevLink(this.SelectedItem.GUID);
+                var rel = DevLink.GetDevLink(newKey);
                 if (rel != null)
                 {
                     var rel1 = DevLinkAll.GetDevLink(rel.TupVersion).GetDataSet().FirstOrDefault(d => d.DevId == devId);
@@ -4229,11 +4229,10 @@ namespace WpfApp
                     }
                 }
 
-                // After a successful save to the chosen file, the project is also saved to the old
-                // CurrentPath, and only then is CurrentPath switched to the new file.
+                // After a successful save to the chosen file, CurrentPath is switched to the new
+                // file; the old file is left as it was.
                 if (this.PcSave(dialog.FileName))
                 {
-                    this.PcSave(this.CurrentPath);
                     PopupCtrl.Form.POP(this.GetText("Save") + " " + this.GetText("Success"), PopupCtrl.PopupType.Succeed);
                     this.CurrentPath = dialog.FileName;
                     this.Reset_txtArchiveName();
